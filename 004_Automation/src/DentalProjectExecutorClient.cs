@@ -1,0 +1,7 @@
+using BelvoVex;
+
+namespace Automation {
+    public interface DentalProjectExecutorClient : ProjectExecutorClient {
+        void PerformDentalProject(FilePath pathToDentalProject, string multiDiePluginName);
+    }
+}

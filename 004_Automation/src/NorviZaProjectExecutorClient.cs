@@ -1,0 +1,5 @@
+namespace Automation {
+    public interface NorviZaProjectExecutorClient : ProjectExecutorClient {
+        void PerformNorviZaProject(NorviZaProjectAssignment projectToPerform);
+    }
+}

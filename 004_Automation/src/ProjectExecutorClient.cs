@@ -1,0 +1,7 @@
+using System;
+
+namespace Automation {
+    public interface ProjectExecutorClient {
+        Boolean IsProjectDefined { get; }
+    }
+}

@@ -1,0 +1,5 @@
+namespace Automation {
+    public interface ProjectFolderProjectExecutorClient : ProjectExecutorClient {
+        void PerformProjectFolderProject(ProjectFolderProjectAssignment projectToPerform);
+    }
+}

@@ -1,0 +1,5 @@
+namespace Automation {
+    public interface SelnoTiaProjectExecutorClient : ProjectExecutorClient {
+        void PerformSelnoTiaProject(SelnoTiaProjectAssignment projectToPerform);
+    }
+}

@@ -1,0 +1,23 @@
+using CommonWin32;
+using DentInfoModul;
+using TorneLin;
+using Tools;
+using SO.Security;
+
+namespace Activity
+{
+    /// <summary>
+    /// Abstraction of a single scan measurement (standard scan process without separating layers).
+    /// </summary>
+    public class SingleScanMeasurement : Measurement
+    {
+        /// <summary>
+        /// A single scan has no jaw of its own, so the arch starts as NoJaw.
+        /// </summary>
+        public SingleScanMeasurement(string mainName, string title, DentalProjectModel projectModel)
+            : base(mainName, title, projectModel: projectModel)
+        {
+            DentalArch = new DentalArch(JawType.NoJaw);
+        }
+    }
+}

@@ -1,0 +1,40 @@
+using System;
+
+using BelvoVex;
+using SO_Reflection;
+
+namespace Tools
+{
+    public class ResourceDirectories
+    {
+
+        public static FolderPath ResourcesDir
+        {
+            #if !DEBUG
+            get { return new FolderPath(SO_App.AppDirectory.Path + "Resources\\"); }
+            #elif DEBUG
+                get { return new FolderPath(SO_App.AppDirectory.Path + "Resources\\"); }
+            #endif
+        }
+
+        public static FolderPath UserResourcesDir
+        {
+            get { return new FolderPath(System.IO.Path.Combine(Environment.GetFolderPath(
+                Environment.SpecialFolder.LocalApplicationData), "3D-Scanner", "Resources")); }
+        }
+
+        public static FilePath PathToSettingsFile { get { return new FilePath(ResourceDirectories.ResourcesDir, "SystemSettings.xml"); } }
+
+        public static string PathToHardwareDb { get { return new FilePath(ResourceDirectories.ResourcesDir, "HardwareDB.xml").Path; } }
+
+        public static FolderPath ImageResourcesDir { get { return new FolderPath(ResourcesDir.Path + @"Images\"); } }
+
+        /// <summary>
+        /// Directory containing the single projection images. The file names denote the position in real time and the
+        /// exposure in case of color or laser images.
+        /// </summary>
+        public static FolderPath ProjectionsResourcesDir { get { return new FolderPath(ImageResourcesDir.Path + @"Projections\"); } }
+
+        public static FolderPath FontsResourcesDir { get { return new FolderPath(ResourcesDir.Path + @"Fonts\"); } }
+    }
+}

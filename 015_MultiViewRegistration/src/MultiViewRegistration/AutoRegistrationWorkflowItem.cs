@@ -1,0 +1,295 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Threading;
+using System.Collections.Generic;
+using System.Windows.Threading;
+//--------------------------------------------------------------------
+using SO.Logging;
+using SO.VectorMath;
+using SO_Registration;
+
+namespace MultiViewRegistration
+{
+	/// <summary>
+	/// Workflow step that runs registration on a worker thread and forwards its results as events.
+	/// On success or failure it moves on to NextIndex.
+	/// </summary>
+	public abstract class AutoRegistrationWorkflowItem : AutoProceedWorkflowItem
+	{
+		public unsafe AutoRegistrationWorkflowItem(int nextIndex, IScene* scene,
+			RegistrationTaskDesc desc, RegistrationTask owner)
+			: base(nextIndex, owner)
+		{
+			m_scene = scene;
+			m_regInfo = new AutoRegistrationInfo();
+			m_autoRegThread = null;
+			m_aboutToCancel = false;
+			m_hasCompleted = false;
+			m_taskDesc = desc;
+		}
+
+		public RegistrationTaskDesc TaskDesc
+		{
+			get { return m_taskDesc; }
+			set { m_taskDesc = value; }
+		}
+
+		public bool HasCompleted
+		{
+			[return: MarshalAs(UnmanagedType.U1)]
+			get { return m_hasCompleted; }
+		}
+
+		/// <summary>
+		/// Order matters. Setting m_aboutToCancel first silences the forwarding handlers, and Join
+		/// then waits for the worker to stop before the base class leaves the step.
+		/// </summary>
+		public override void Leave()
+		{
+			UserInterface.ShowProgressBar = false;
+			m_aboutToCancel = true;
+			// m_autoRegThread is dereferenced here with no null check, so the thread must have
+			// been assigned before Leave runs.
+			if (m_autoRegThread.IsAlive) {
+				m_regInfo.AsyncCancel();
+				m_autoRegThread.Join();
+			}
+			base.Leave();
+		}
+
+		public delegate void NotifyEvent(AutoRegistrationWorkflowItem sender);
+
+		public event NotifyEvent AutoRegistrationCompleted
+		{
+			add
+			{
+				lock (this)
+				{
+					m_autoRegistrationCompleted = (NotifyEvent)Delegate.Combine(m_autoRegistrationCompleted, value);
+				}
+				GC.KeepAlive(this);
+			}
+			remove
+			{
+				lock (this)
+				{
+					m_autoRegistrationCompleted = (NotifyEvent)Delegate.Remove(m_autoRegistrationCompleted, value);
+				}
+				GC.KeepAlive(this);
+			}
+		}
+
+		protected void raise_AutoRegistrationCompleted(AutoRegistrationWorkflowItem value0)
+		{
+			// A local copy is taken so that a concurrent unsubscribe cannot null the field between
+			// the check and the call.
+			NotifyEvent ev = m_autoRegistrationCompleted;
+			if (ev != null)
+			{
+				ev(value0);
+			}
+		}
+
+		public delegate void ObjectRegisteredEvent(AutoRegistrationWorkflowItem sender, 
+			string objName, [MarshalAs(UnmanagedType.U1)] bool succeeded, Matrix4f rbt);
+
+		public event ObjectRegisteredEvent ObjectRegistered
+		{
+			add
+			{
+				lock (this)
+				{
+					m_objectRegistered = (ObjectRegisteredEvent)Delegate.Combine(m_objectRegistered, value);
+				}
+				GC.KeepAlive(this);
+			}
+			remove
+			{
+				lock (this)
+				{
+					m_objectRegistered = (ObjectRegisteredEvent)Delegate.Remove(m_objectRegistered, value);
+				}
+				GC.KeepAlive(this);
+			}
+		}
+
+		protected void raise_ObjectRegistered(AutoRegistrationWorkflowItem value0, 
+			string value1, [MarshalAs(UnmanagedType.U1)] bool value2, Matrix4f value3)
+		{
+			ObjectRegisteredEvent ev = m_objectRegistered;
+			if (ev != null)
+			{
+				ev(value0, value1, value2, value3);
+			}
+		}
+
+		public delegate void ScanICPedEvent(AutoRegistrationWorkflowItem sender,
+			string objName, int scanIndex, [MarshalAs(UnmanagedType.U1)] bool succeeded, Matrix4f rbt);
+
+		public event ScanICPedEvent ScanICPed
+		{
+			add
+			{
+				lock (this)
+				{
+					m_scanICPed = (ScanICPedEvent)Delegate.Combine(m_scanICPed, value);
+				}
+				GC.KeepAlive(this);
+			}
+			remove
+			{
+				lock (this)
+				{
+					m_scanICPed = (ScanICPedEvent)Delegate.Remove(m_scanICPed, value);
+				}
+				GC.KeepAlive(this);
+			}
+		}
+
+		protected void raise_ScanICPed(AutoRegistrationWorkflowItem value0,
+			string value1, int value2, [MarshalAs(UnmanagedType.U1)] bool value3, Matrix4f value4)
+		{
+			ScanICPedEvent ev = m_scanICPed;
+			if (ev != null)
+			{
+				ev(value0, value1, value2, value3, value4);
+			}
+		}
+
+		public event ScanICPedEvent VestScanICPed
+		{
+			add
+			{
+				lock (this)
+				{
+					m_vestScanICPed = (ScanICPedEvent)Delegate.Combine(m_vestScanICPed, value);
+				}
+				GC.KeepAlive(this);
+			}
+			remove
+			{
+				lock (this)
+				{
+					m_vestScanICPed = (ScanICPedEvent)Delegate.Remove(m_vestScanICPed, value);
+				}
+				GC.KeepAlive(this);
+			}
+		}
+
+		protected void raise_VestScanICPed(AutoRegistrationWorkflowItem value0,
+			string value1, int value2, [MarshalAs(UnmanagedType.U1)] bool value3, Matrix4f value4)
+		{
+			ScanICPedEvent ev = m_vestScanICPed;
+			if (ev != null)
+			{
+				ev(value0, value1, value2, value3, value4);
+			}
+		}
+
+		public override WorkflowItem.BusyStatusHintEnum BusyStatusHint
+		{
+			get
+			{
+				// This is the default for all auto-registration steps; subclasses may report a
+				// different hint.
+				return WorkflowItem.BusyStatusHintEnum.IsBusy;
+			}
+		}
+
+		protected virtual void PrepareRegistrationInfo(AutoRegistrationInfo regInfo)
+		{
+		}
+
+		private void OnThreadSucceeded()
+		{
+			if (!m_aboutToCancel)
+			{
+				// The step is only marked completed and announced when no cancel is pending, so
+				// leaving the step never fires a late completion.
+				Owner.AsyncGotoWorkflowItem(NextIndex, RegistrationTask.Reason.TriggeredByWorkflowItem);
+				m_hasCompleted = true;
+
+				NotifyEvent ev = m_autoRegistrationCompleted;
+				if (ev != null)
+				{
+					ev(this);
+				}
+			}
+		}
+
+		private void OnThreadFailed()
+		{
+			// A failed run proceeds exactly like a successful one: the workflow advances to
+			// NextIndex and the completion event still fires.
+			OnThreadSucceeded();
+		}
+
+		/// <summary>
+		/// After a cancel, the workflow does not advance and no event is raised.
+		/// </summary>
+		private void OnThreadCanceled()
+		{
+		}
+
+		private void OnObjectRegistered(string objName, [MarshalAs(UnmanagedType.U1)] bool succeeded, Matrix4f rbt)
+		{
+			if (!m_aboutToCancel)
+			{
+				ObjectRegisteredEvent ev = m_objectRegistered;
+				if (ev != null)
+				{
+					ev(this, objName, succeeded, rbt);
+				}
+			}
+		}
+
+		private void OnScanICPed(string objName, int scanIndex, [MarshalAs(UnmanagedType.U1)] bool succeeded, Matrix4f rbt)
+		{
+			if (!m_aboutToCancel)
+			{
+				ScanICPedEvent ev = m_scanICPed;
+				if (ev != null)
+				{
+					ev(this, objName, scanIndex, succeeded, rbt);
+				}
+			}
+		}
+
+		private void OnVestScanICPed(string objName, int scanIndex, [MarshalAs(UnmanagedType.U1)] bool succeeded, Matrix4f rbt)
+		{
+			if (!m_aboutToCancel)
+			{
+				ScanICPedEvent ev = m_vestScanICPed;
+				if (ev != null)
+				{
+					ev(this, objName, scanIndex, succeeded, rbt);
+				}
+			}
+		}
+
+		private void OnAsyncProgressChanged(int p)
+		{
+			// Progress arrives on the worker thread and is posted asynchronously to the UI
+			// dispatcher, so the worker does not wait for the UI.
+			Owner.UserInterface.UiThreadDispatcher.BeginInvoke(new Action<int>(OnProgressChanged), new object[] { p });
+			GC.KeepAlive(this);
+		}
+
+		private void OnProgressChanged(int p)
+		{
+			raise_ProgressChanged(this, p);
+		}
+
+		private unsafe IScene* m_scene;
+		private AutoRegistrationInfo m_regInfo;
+		private Thread m_autoRegThread;
+		private bool m_aboutToCancel;
+		private bool m_hasCompleted;
+
+		private RegistrationTaskDesc m_taskDesc;
+		private NotifyEvent m_autoRegistrationCompleted;
+		private ObjectRegisteredEvent m_objectRegistered;
+		private ScanICPedEvent m_scanICPed;
+		private ScanICPedEvent m_vestScanICPed;
+	}
+}

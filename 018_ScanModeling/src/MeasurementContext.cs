@@ -1,0 +1,4 @@
+namespace ScanModeling
+{
+    public enum MeasurementContext { Rescan, Automated3DScan }
+}

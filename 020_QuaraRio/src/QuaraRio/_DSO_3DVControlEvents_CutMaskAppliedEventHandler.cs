@@ -1,0 +1,11 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace QuaraRio
+{
+	// *********************************************************************
+	//  Definition of Delegate: QuaraRio._DSO_3DVControlEvents_CutMaskAppliedEventHandler
+	// *********************************************************************
+	[ComVisible(false)]
+	public delegate void _DSO_3DVControlEvents_CutMaskAppliedEventHandler(long addr);
+}

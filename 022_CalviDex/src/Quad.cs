@@ -1,0 +1,66 @@
+using SharpGL;
+using System;
+using static SharpGL.OpenGL;
+using SharpGL.VertexBuffers;
+
+namespace CalviDex
+{
+    /// <summary>
+    /// Simple quadratic mesh geometry, rendered by rasterizing two triangles.
+    /// </summary>
+    internal partial class Quad : IOpenGLObject
+    {
+        private VertexBufferArray m_vertexBuffer = null;
+        private readonly int m_indexCount;
+
+        public Quad(OpenGL gl, int xNumVertices, int yNumVertices, float aspectRatio = 1, float scale = 1)
+        {
+            // The first vertex buffer is created at attribute location 0 and texture coordinates
+            // at location 1, so shaders drawing this quad must read position and UV from those
+            // locations.
+            m_indexCount = GenerateGeometry(gl, 0, xNumVertices, yNumVertices, aspectRatio, scale);
+        }
+
+        public Quad(OpenGL gl, float aspectRatio = 1, float scale = 1)
+        {
+            // A 2 by 2 grid is the four corners only, giving two triangles and six indices.
+            m_indexCount = GenerateGeometry(gl, 0, 2, 2, aspectRatio, scale);
+        }
+
+        public override void Draw(OpenGL gl)
+        {
+            if (m_vertexBuffer == null)
+                return;
+
+            m_vertexBuffer.Bind(gl);
+            // The index count comes from the geometry generation, and indices are 16-bit, so a
+            // grid must stay within 65536 vertices.
+            gl.DrawElements(GL_TRIANGLES, m_indexCount, GL_UNSIGNED_SHORT, IntPtr.Zero);
+            m_vertexBuffer.Unbind(gl);
+        }
+
+        public override void Destroy(OpenGL gl)
+        {
+            // Safe to call twice: the buffer is set to null, and Draw then does nothing.
+            m_vertexBuffer?.Delete(gl);
+            m_vertexBuffer = null;
+        }
+
+        private int GenerateGeometry(OpenGL gl, uint vertexAttributeLocation, int xNumVertices, int yNumVertices, float aspectRatio, float scale)
+        {
+            // The vertex array must be bound before the buffers are created so that they are
+            // recorded in it; unbinding afterwards keeps later buffer calls from changing it.
+            m_vertexBuffer = new VertexBufferArray();
+            m_vertexBuffer.Create(gl);
+            m_vertexBuffer.Bind(gl);
+
+            CreateVertexBuffer(gl, vertexAttributeLocation, xNumVertices, yNumVertices, aspectRatio, scale);
+            CreateTextureCoordinateBuffer(gl, 1, xNumVertices, yNumVertices);
+            int indexCount = CreateIndexBuffer(gl, xNumVertices, yNumVertices);
+
+            m_vertexBuffer.Unbind(gl);
+
+            return indexCount;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace TorneLin
+{
+    /// <summary>
+    /// Used to select a project provider.
+    /// </summary>
+    public enum DentalProjectProvider
+    {
+        SelnoTia, WelnoDor
+    }
+}

@@ -1,0 +1,94 @@
+namespace SO.Licensing
+{
+    /// <summary>
+    /// Use this class to represent a reseller license
+    /// </summary>
+    public sealed class Zenvirio
+        : Reseller
+    {
+        #region Constructors
+
+        /// <summary>
+        /// Convenience constructor
+        /// </summary>
+        public Zenvirio()
+        {
+        }
+
+        #endregion
+
+        #region Properties
+
+        /// <summary>
+        /// Overridden base member
+        /// 
+        /// Indicates the name of the reseller (NOTE: Should be short enough to be displayed as a customer name in a table
+        /// </summary>
+        public override string Name
+        {
+            get
+            {
+                // This is the display name, kept short enough to fit a table column.
+                return "Corvina";
+            }
+        }
+
+        /// <summary>
+        /// Overridden base member
+        /// 
+        /// Indicates the formal name of the reseller
+        /// </summary>
+        public override string FormalName
+        {
+            get
+            {
+                return "Corvina s.c.";
+            }
+        }
+
+        /// <summary>
+        /// Overridden base member
+        /// 
+        /// Indicates the URL of the reseller
+        /// </summary>
+        public override string URL
+        {
+            get
+            {
+                return "https://www.corvina.example/";
+            }
+        }
+
+        /// <summary>
+        /// Overridden base member
+        /// 
+        /// Indicates the short name of the reseller
+        /// </summary>
+        public override string ShortName
+        {
+            get
+            {
+                return "CV";
+            }
+        }
+
+        /// <summary>
+        /// Overridden base member
+        /// 
+        /// Indicates the code by which this reseller is uniquely defined
+        /// 
+        /// NOTE: It is highly recommended that the codes be unique across all Resellers
+        /// </summary>
+        protected internal override byte Code
+        {
+            get
+            {
+                // This is the highest reseller code here. ResellerCode is a byte, so codes above
+                // 255 cannot be stored.
+                return 8;
+            }
+        }
+
+        #endregion
+    }
+}

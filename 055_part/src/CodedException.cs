@@ -1,0 +1,16 @@
+using System;
+using System.Runtime.Serialization;
+
+[Serializable]
+public sealed class CodedException : ApplicationFailureException
+{
+    public CodedException(string message, int code) : base(ResourceStrings.gle(-417453693) + message + ResourceStrings.gle(-417453609) + code.ToString())
+    {
+    }
+    /// <summary>
+    /// Required by deserialization; without it this Serializable exception cannot be rebuilt.
+    /// </summary>
+    protected CodedException(SerializationInfo info, StreamingContext context) : base(info, context)
+    {
+    }
+}
