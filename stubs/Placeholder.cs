@@ -1,0 +1,1 @@
+// Stand-ins for outside code live in this project; see README.md, "Stand-ins".

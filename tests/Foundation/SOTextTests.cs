@@ -1,0 +1,30 @@
+using System;
+using SO_Text;
+using Xunit;
+
+namespace Activity.Tests.Foundation
+{
+    public class SOTextTests
+    {
+        [Fact]
+        public void ParsesListsInGermanAndEnglishNotation()
+        {
+            Assert.Equal(new[] { 1.5, 2.25 }, NumericalParser.ParseAllFloatingPointValues("1,5;2,25", ",", ";"));
+            Assert.Equal(new[] { 1.5, 2.25 }, NumericalParser.ParseAllFloatingPointValues("1.5 2.25", ".", " "));
+            Assert.Equal(new[] { 3, 4 }, NumericalParser.ParseAllIntegerValues("3;4", ";"));
+        }
+
+        [Fact]
+        public void RefusesTextThatIsNoNumberAndListsWithoutSeparator()
+        {
+            Assert.Throws<Exception>(() => NumericalParser.ParseFloatingPointValue("abc"));
+            Assert.Throws<Exception>(() => NumericalParser.ParseAllFloatingPointValues("1 2", ".", null));
+        }
+
+        [Fact]
+        public void WritesEightDecimalPlaces()
+        {
+            Assert.Equal("1.50000000", NumericalWriter.DoubleToString(1.5));
+        }
+    }
+}
