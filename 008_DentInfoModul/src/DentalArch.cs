@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Xml;
-using SO_Logging;
+using SO.Logging;
 using BelvoVex;
 using MelbeRix;
 using Segment = Tools.Segment;

@@ -1,5 +1,5 @@
 using DalroTec;
-using SO_Logging;
+using SO.Logging;
 using SO_Reflection;
 using BelvoVex;
 using RaltaTor;

@@ -1,4 +1,4 @@
-using SO_Logging;
+using SO.Logging;
 using BelvoVex;
 using SO_Text;
 using System;

@@ -3,7 +3,7 @@ using System.Xml;
 using System;
 using SO_ApplicationSettings;
 using DalroTec;
-using SO_Logging;
+using SO.Logging;
 using SO_Reflection;
 using BelvoVex;
 using SO_Text;

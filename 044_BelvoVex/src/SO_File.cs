@@ -2,8 +2,15 @@ using System;
 
 namespace BelvoVex
 {
-    public static class SO_File
+    public class SO_File
     {
+        protected FilePath myPathToFile;
+
+        public SO_File (FilePath pathToFile)
+        {
+            myPathToFile = pathToFile;
+        }
+
         public static bool FileExists (FilePath pathToFile)
         {
             if ((FilePath)null == pathToFile)

@@ -73,7 +73,7 @@ namespace BelvoVex
                 return false;
             // The read-only flag is cleared first so that Save can overwrite a protected settings
             // file.
-            Files.RemoveReadOnlyAttribute (myPathToXmlFile);
+            SO_File.RemoveFileAttribute (new FilePath (myPathToXmlFile), System.IO.FileAttributes.ReadOnly);
             Document.Save (myPathToXmlFile);
             return true;
         }
