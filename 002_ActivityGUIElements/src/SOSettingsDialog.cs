@@ -203,7 +203,7 @@ namespace ActivityGUIElements
     /// <summary>
     /// A single shared resource instance, so every label reads from the same translation source.
     /// </summary>
-    private static readonly ResourceManager s_resources = SO.Resources.Resources.Instance;
+    private static readonly ResourceManager s_resources = SO.Resources.ResourceManager.Instance;
 
     /// <summary>
     /// Custom touchscreen images chosen while the dialog is open, keyed by image type and holding

@@ -14,7 +14,7 @@ using System.Collections.Generic;
 
 namespace SO {
     public class FullImpressionSingleDependencyGraphFactory {
-        private static readonly Resources s_resources = Resources.Instance;
+        private static readonly Resources.ResourceManager s_resources = Resources.ResourceManager.Instance;
 
         /// <summary>
         /// Create a DependencyGraph for a new impression scan of a single jaw.

@@ -7,7 +7,7 @@ using static GlobalMembers;
 namespace IxbeLix {
     public sealed class SO_TransactionNumber {
 
-        private static readonly TALLABEX.Resources.ResourceManager s_resources = TALLABEX.Resources.ResourceManager.Instance;
+        private static readonly SO.Resources.ResourceManager s_resources = SO.Resources.ResourceManager.Instance;
 
         internal SO_TransactionNumber(Reseller associatedReseller, Feature associatedFeature, MonthTimestamp availabilityDate, int numMonthsAvailable) {
             myVersion = ourCurrentVersion;
