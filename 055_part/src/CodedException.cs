@@ -2,7 +2,7 @@ using System;
 using System.Runtime.Serialization;
 
 [Serializable]
-public sealed class CodedException : ApplicationFailureException
+public sealed class CodedException : LegacyApplicationException
 {
     public CodedException(string message, int code) : base(ResourceStrings.gle(-417453693) + message + ResourceStrings.gle(-417453609) + code.ToString())
     {

@@ -2,7 +2,7 @@ using System;
 using System.Runtime.Serialization;
 
 [Serializable]
-public sealed class DecoratedException : ApplicationFailureException {
+public sealed class DecoratedException : LegacyApplicationException {
     /// <summary>
     /// Detail sits between two resource texts.
     /// </summary>

@@ -2,7 +2,7 @@ using System;
 using System.Runtime.Serialization;
 
 [Serializable]
-public sealed class InvalidIdException : ApplicationFailureException
+public sealed class InvalidIdException : LegacyApplicationException
 {
     // Methods
     public InvalidIdException(int id) : base(ResourceStrings.gle(-417452243) + id.ToString() + ResourceStrings.gle(-417452256))

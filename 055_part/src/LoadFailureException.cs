@@ -2,7 +2,7 @@ using System;
 using System.Runtime.Serialization;
 
 [Serializable]
-public sealed class LoadFailureException : ApplicationFailureException
+public sealed class LoadFailureException : LegacyApplicationException
 {
 	// Methods
 	public LoadFailureException(string message) : base(message)

@@ -2,7 +2,7 @@ using System;
 using System.Runtime.Serialization;
 
 [Serializable]
-public sealed class ContextException : ApplicationFailureException
+public sealed class ContextException : LegacyApplicationException
 {
     /// <summary>
     /// inner must be non-null; its Message is read while building the text, so null throws
@@ -19,7 +19,7 @@ public sealed class ContextException : ApplicationFailureException
 }
 
 [Serializable]
-public sealed class NamedContextException : ApplicationFailureException
+public sealed class NamedContextException : LegacyApplicationException
 {
     /// <summary>
     /// Same non-null rule for inner as ContextException.

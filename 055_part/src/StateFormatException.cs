@@ -2,7 +2,7 @@ using System;
 using System.Runtime.Serialization;
 
 [Serializable]
-public sealed class StateFormatException : ApplicationFailureException
+public sealed class StateFormatException : LegacyApplicationException
 {
     public StateFormatException() : base(ResourceStrings.gle(-417455255))
     {

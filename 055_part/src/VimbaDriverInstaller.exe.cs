@@ -1,5 +1,5 @@
 [System.Serializable]
-public sealed class ValueException : ApplicationFailureException {
+public sealed class ValueException : LegacyApplicationException {
     /// <summary>
     /// e must be non-null, since its Message is read.
     /// </summary>

@@ -2,7 +2,7 @@ using System;
 using System.Runtime.Serialization;
 
 [Serializable]
-public sealed class WrappedException2 : ApplicationFailureException
+public sealed class WrappedException2 : LegacyApplicationException
 {
 	/// <summary>
 	/// innerException must not be null, since its Message is read first.
