@@ -1,4 +1,6 @@
-namespace TALLABEX.ApplicationSettings.Records;
+using System.ComponentModel;
+
+namespace SO.ApplicationSettings.Records;
 /// <summary>Defines <see cref="MeshTransformation"/>.</summary>
 /// <see cref="MeshTransformation"/>
 [TypeConverter(typeof(Converters.MeshTransformationConverter))]
