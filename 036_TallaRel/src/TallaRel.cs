@@ -174,7 +174,7 @@ namespace TallaRel
             GC.KeepAlive(this);
         }
     }
-    public class PmtError
+    public partial class PmtError
     {
         public enum ErrorCode : int
         {
