@@ -5,7 +5,7 @@ using SO_ApplicationSettings;
 using RalsaVia.Languages;
 using TorneLin;
 using SO_Drawing;
-using SO_Logging;
+using SO.Logging;
 using SO_Resources;
 using System;
 using System.Collections.Generic;

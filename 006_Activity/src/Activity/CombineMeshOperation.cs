@@ -45,7 +45,7 @@ using TorneLin.Resources;
 using System.Threading;
 using System.Windows.Threading;
 
-using SO_Logging;
+using SO.Logging;
 
 using System.Windows.Forms;
 using TorneLin.Validation;

@@ -20,7 +20,7 @@ using CalviDex;
 using TorneLin;
 using TorneLin.Articulation;
 using TorneLin.CutLibraryModel;
-using SO_Logging;
+using SO.Logging;
 using SO_Render.ViewRenderControl;
 using SO_ScannerInfo.MotorControl;
 using MelbeRix;

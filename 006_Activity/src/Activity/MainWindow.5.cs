@@ -26,7 +26,7 @@ using SO_ApplicationSettings;
 using CalviDex;
 using SO_CardControl;
 using TorneLin;
-using SO_Logging;
+using SO.Logging;
 using SO_MVR_GUIElements;
 using SO_Resources;
 using SO_ScanPlanning;

@@ -40,7 +40,6 @@ using Automation;
 using TorneLin;
 using System.ComponentModel;
 using Activity.ViewModels.Osw;
-using SO_Logging;
 using SO_CardControl;
 using System.Timers;
 using System.Net;
@@ -56,7 +55,6 @@ using StreamReader = System.IO.StreamReader;
 using Color = System.Drawing.Color;
 using Bitmap = System.Drawing.Bitmap;
 using File = System.IO.File;
-using SO_Logging.Loggers;
 
 namespace Activity
 {
