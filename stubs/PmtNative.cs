@@ -17,6 +17,11 @@ public unsafe struct PMT_BaseControl
 
     public const string Version = "0.0";
 
+    /// <summary>Fringe images per measurement that the stand-in asks for: the least a phase shift needs.</summary>
+    public const int RequiredImagesCount = 3;
+
+    public float TriangulationAngle;
+    public float ReferenceTriangulationAngle;
     public short SizeX;
     public short SizeY;
     public float AMaximum;
@@ -56,6 +61,15 @@ public unsafe struct PMT_BaseControl
         for (int i = 0; i < heightMap.Length; i++)
             heightMap[i] = NoValue;
         return heightMap;
+    }
+
+    /// <summary>One value per pixel, NaN where there is no confidence.</summary>
+    public float[] CalcConfidenceMap(int width, int height)
+    {
+        var confidence = new float[width * height];
+        for (int i = 0; i < confidence.Length; i++)
+            confidence[i] = float.NaN;
+        return confidence;
     }
 
     /// <summary>Three floats per pixel; x = -1 marks an undefined point.</summary>

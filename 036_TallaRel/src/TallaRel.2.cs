@@ -90,10 +90,31 @@ namespace TallaRel
         /// <summary>
         /// The 3D point of one pixel.
         /// </summary>
-        public unsafe Tuple<float, float, float> EvaluateXyz(short x, short y)
+        public unsafe (float, float, float) EvaluateXyz(short x, short y)
         {
             m_baseControl->EvaluateXyz(x, y, out float px, out float py, out float pz);
-            return Tuple.Create(px, py, pz);
+            return (px, py, pz);
+        }
+
+        /// <summary>
+        /// The 3D point of the sensor's center pixel.
+        /// </summary>
+        public (float, float, float)? Center => EvaluateXyz((short)(SizeX / 2), (short)(SizeY / 2));
+
+        public int RequiredImagesCount => PMT_BaseControl.RequiredImagesCount;
+
+        public unsafe void SetCyclopianParameters(float triangulationAngle, float referenceTriangulationAngle)
+        {
+            m_baseControl->TriangulationAngle = triangulationAngle;
+            m_baseControl->ReferenceTriangulationAngle = referenceTriangulationAngle;
+        }
+
+        /// <summary>
+        /// One confidence value per pixel of the given point map.
+        /// </summary>
+        public unsafe float[] CalcConfidenceMap(byte[] images, float[] xyz, int width, int height, float smoothSigma, float centerToCenterDistance, float lateralResolution, float maxValue)
+        {
+            return m_baseControl->CalcConfidenceMap(width, height);
         }
 
         public unsafe (PmtError pmtError, ushort[] heightMap) CalcHeight(byte[] images, int width, int height, int horizontalBinning, int verticalBinning, int firstImage, bool mirrorY, int filterKernelWidth, float filterStandardDeviation)
