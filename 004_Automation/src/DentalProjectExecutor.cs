@@ -8,11 +8,11 @@ using Tools;
 
 namespace Automation {
     public class DentalProjectExecutor : ProjectExecutor {
-        private readonly DentalProjectExecutorClient m_dentalClient;
+        private readonly IDentalProjectExecutorClient m_dentalClient;
 
         private static readonly ResourceManager s_resources = ResourceManager.Instance;
 
-        public DentalProjectExecutor(ProjectCommunicator communicator, DentalProjectExecutorClient dentalClient) : base(communicator, dentalClient) {
+        public DentalProjectExecutor(ProjectCommunicator communicator, IDentalProjectExecutorClient dentalClient) : base(communicator, dentalClient) {
             if (dentalClient == null) {
                 throw new ArgumentNullException("dentalClient", "A client must be associated with every dental project executor");
             }

@@ -8,11 +8,11 @@ using Tools;
 
 namespace Automation {
     public class NorviZaProjectExecutor : ProjectExecutor {
-        private readonly NorviZaProjectExecutorClient m_norviZaClient;
+        private readonly INorviZaProjectExecutorClient m_norviZaClient;
 
         private static readonly ResourceManager s_resources = ResourceManager.Instance;
 
-        public NorviZaProjectExecutor(ProjectCommunicator communicator, NorviZaProjectExecutorClient norviZaClient) : base(communicator, norviZaClient) {
+        public NorviZaProjectExecutor(ProjectCommunicator communicator, INorviZaProjectExecutorClient norviZaClient) : base(communicator, norviZaClient) {
             if (norviZaClient == null)
                 throw new ArgumentNullException("norviZaClient", "A client must be associated with every NorviZa project executor");
             m_norviZaClient = norviZaClient;

@@ -7,20 +7,21 @@ using System.ComponentModel;
 using SO.Resources;
 
 using JalviRa;
+using SO.SocketCommunication;
 using Tools;
 
 namespace Automation {
-    public class ProjectCommunicator : SocketListenerClient, SocketCommunicationClient, IDisposable {
+    public class ProjectCommunicator : ISocketListenerClient, ISocketCommunicationClient, IDisposable {
         private static readonly ResourceManager s_resources = ResourceManager.Instance;
 
         private SocketCommunicator m_listener;
         private Boolean m_isProcessingMessage;
         private ProjectExecutor m_executor;
 
-        protected readonly AutomationClient m_client;
+        protected readonly IAutomationClient m_client;
         protected static Logger log = Logger.GetLogger("Automation");
 
-        public ProjectCommunicator(String ipAddress, Int32 portNo, AutomationClient client) {
+        public ProjectCommunicator(String ipAddress, Int32 portNo, IAutomationClient client) {
             if (client == null) {
                 throw new ArgumentNullException("client", "A client must be associated with every project communicator");
             }

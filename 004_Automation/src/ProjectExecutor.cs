@@ -21,9 +21,9 @@ using System.Xml.Xsl;
         protected static Logger log = Logger.GetLogger("Automation");
 
         private readonly ProjectCommunicator Communicator;
-        protected readonly ProjectExecutorClient m_client;
+        protected readonly IProjectExecutorClient m_client;
 
-        public ProjectExecutor(ProjectCommunicator communicator, ProjectExecutorClient client) {
+        public ProjectExecutor(ProjectCommunicator communicator, IProjectExecutorClient client) {
             if (communicator == null) {
                 throw new ArgumentNullException("communicator", "A project communicator must be associated with every project executor");
             }

@@ -9,11 +9,11 @@ using Tools;
 namespace Automation {
     public class ProjectFolderProjectExecutor : ProjectExecutor {
         
-        private ProjectFolderProjectExecutorClient m_Client;
+        private IProjectFolderProjectExecutorClient m_Client;
 
         private static readonly ResourceManager s_resources = ResourceManager.Instance;
 
-        public ProjectFolderProjectExecutor(ProjectCommunicator communicator, ProjectFolderProjectExecutorClient projectFolderClient) : base( communicator, projectFolderClient ) {
+        public ProjectFolderProjectExecutor(ProjectCommunicator communicator, IProjectFolderProjectExecutorClient projectFolderClient) : base( communicator, projectFolderClient ) {
             m_Client = projectFolderClient;
             if (projectFolderClient == null) {
                 throw new ArgumentNullException("projectFolderClient", "A client must be associated with every project folder project executor");

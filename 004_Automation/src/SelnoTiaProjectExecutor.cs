@@ -8,11 +8,11 @@ using Tools;
 
 namespace Automation {
     public class SelnoTiaProjectExecutor : ProjectExecutor {
-        private readonly SelnoTiaProjectExecutorClient m_selnoTiaClient;
+        private readonly ISelnoTiaProjectExecutorClient m_selnoTiaClient;
 
         private static readonly ResourceManager s_resources = ResourceManager.Instance;
 
-        public SelnoTiaProjectExecutor(ProjectCommunicator communicator, SelnoTiaProjectExecutorClient selnoTiaClient) : base(communicator, selnoTiaClient) {
+        public SelnoTiaProjectExecutor(ProjectCommunicator communicator, ISelnoTiaProjectExecutorClient selnoTiaClient) : base(communicator, selnoTiaClient) {
             if (selnoTiaClient == null) {
                 throw new ArgumentNullException("selnoTiaClient", "A client must be associated with every selnotia project executor");
             }

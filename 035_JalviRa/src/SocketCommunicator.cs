@@ -1,4 +1,5 @@
 using System;
+using SO.SocketCommunication;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -12,7 +13,7 @@ namespace JalviRa
    /// </summary>
    public class SocketCommunicator : IDisposable
    {
-      public SocketCommunicator(string ipAddress, int portNo, SocketListenerClient client)
+      public SocketCommunicator(string ipAddress, int portNo, ISocketListenerClient client)
       {
          myHasBeenDisposed = false;
          myOutgoingMessageEncoding = new UTF8Encoding();

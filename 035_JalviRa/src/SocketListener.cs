@@ -1,4 +1,5 @@
 using System;
+using SO.SocketCommunication;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -19,7 +20,7 @@ namespace JalviRa
       /// <param name="ipAddress">The IP address on which the application is to run.</param>
       /// <param name="portNo">The port number to be used for listening.</param>
       /// <param name="client">The client (object) associated with this SocketListener. It is used for various callbacks to receive commands, send back results, etc. CANNOT be null.</param>
-      public SocketListener(string ipAddress, int portNo, SocketListenerClient client)
+      public SocketListener(string ipAddress, int portNo, ISocketListenerClient client)
       {
          myHasBeenDisposed = false;
          initialize(ipAddress, portNo, client);
@@ -165,7 +166,7 @@ namespace JalviRa
       /// <param name="ipAddress">The IP address of the machine on which to listen.</param>
       /// <param name="portNo">The number of the port on which to listen.</param>
       /// <param name="client">The client on which to call the callback function</param>
-      private void initialize(string ipAddress, int portNo, SocketListenerClient client)
+      private void initialize(string ipAddress, int portNo, ISocketListenerClient client)
       {
          if(client == null)
             throw new ArgumentNullException("client", "A client must be associated with every SocketListener");
@@ -324,7 +325,7 @@ namespace JalviRa
       private const int ourBufferSize = 8192;                         // size of the receive buffer
       protected static string ourMessageClosingTag = "<EOF>";         // signals the end of the message
       protected IPEndPoint myEndPoint;                                // the IP endpoint to which to listen.
-      protected SocketListenerClient myClient;                                 // the "thread" (object) to call for callbacks.
+      protected ISocketListenerClient myClient;                                 // the "thread" (object) to call for callbacks.
       protected ManualResetEvent myAllDone;                           // lets the listening loop wait until a connection has been accepted.
       protected volatile bool myIsToKeepListening;                    // used to aquire data until the client wants off
 

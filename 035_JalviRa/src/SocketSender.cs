@@ -1,4 +1,5 @@
 using System;
+using SO.SocketCommunication;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -17,7 +18,7 @@ namespace JalviRa
       /// Initializes the object for connection sockets.
       /// </summary>
       /// <param name="client">The client object from which the send was started. We can use this to log problems that may occur while trying to send.</param>
-      public SocketSender(SocketCommunicationClient client)
+      public SocketSender(ISocketCommunicationClient client)
       {
          // Create ManualResetEvent instances so we can wait for the connection and for the send to complete.
          myHasBeenDisposed = false;
@@ -236,7 +237,7 @@ namespace JalviRa
       } // end of onSent
 
       protected static string ourMessageClosingTag = "<EOF>";
-      protected SocketCommunicationClient myClient;       // associated client to which to log
+      protected ISocketCommunicationClient myClient;       // associated client to which to log
       protected ManualResetEvent myConnectDone;
       protected ManualResetEvent mySendDone;
       private bool myHasBeenDisposed;

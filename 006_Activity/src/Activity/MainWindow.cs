@@ -21,6 +21,7 @@ using SO.Resources;
 using SO.ScannerInfo;
 using SO.SensorInfo;
 using SO.SocketCommunication;
+using JalviRa;
 using SO.Version;
 using BelvoVex;
 using RaltaTor;
@@ -516,23 +517,23 @@ namespace Activity
             {
                 switch (CliCommandDeterminator.recognizeCommandFromCommandLineArguments(commandLineArgs))
                 {
-                    case CliCommand.SelnoTiaProject:
+                    case CliCommand.ExecuteSelnoTiaProject:
                         SendSelnoTiaProject(commandLineArgs);
                         isToTerminate = true;
                         break;
-                    case CliCommand.DentalProject:
+                    case CliCommand.ExecuteDentalProject:
                         SendDentalProject(commandLineArgs);
                         isToTerminate = true;
                         break;
-                    case CliCommand.ProjectFolderProject:
+                    case CliCommand.ExecuteFolderBasedProject:
                         SendProjectFolderProject(commandLineArgs);
                         isToTerminate = true;
                         break;
-                    case CliCommand.NorviZaProject:
+                    case CliCommand.ExecuteNorviZaProject:
                         SendNorviZaProject(commandLineArgs);
                         isToTerminate = true;
                         break;
-                    case CliCommand.Standby:
+                    case CliCommand.PerformStandby:
                         myIsBeginningInStandbyMode = true;
                         break;
                 }
