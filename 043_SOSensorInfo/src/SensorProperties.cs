@@ -73,7 +73,7 @@ namespace SO.SensorInfo
             Init();
         }
 
-        public Version Version { get; private set; }
+        public System.Version Version { get; private set; }
 
 
         public CameraInfo[] getCameraInfo()
@@ -207,7 +207,7 @@ namespace SO.SensorInfo
         /// Files with a higher major version are rejected by Load. A higher minor version with the
         /// same major is still read.
         /// </summary>
-        public static readonly Version LatestXmlVersion = new Version(1, 2);
+        public static readonly System.Version LatestXmlVersion = new System.Version(1, 2);
 
         public Single getFastScanGain() { return m_FastScanGain; }
 
@@ -333,13 +333,13 @@ namespace SO.SensorInfo
             {
                 // Both Major and Minor attributes are required once a Version element exists; a
                 // missing one throws.
-                Version = new Version(
+                Version = new System.Version(
                     int.Parse(versionNode.Attributes.GetNamedItem("Major").Value, c),
                     int.Parse(versionNode.Attributes.GetNamedItem("Minor").Value, c));
             }
             else
             {
-                Version = new Version(1, 0);
+                Version = new System.Version(1, 0);
             }
 
             if (Version.Major > LatestXmlVersion.Major)
@@ -542,7 +542,7 @@ namespace SO.SensorInfo
                 // - Image exposure time: 15 ms
                 // - Time per LED (incl image exposure): 57 ms for cameras with width < 1920 px, else 108 ms
 
-                if (Version <= new Version(1, 2))
+                if (Version <= new System.Version(1, 2))
                 {
                     var exposure = TimeSpan.FromMilliseconds(15);
                     // For these two sensor numbers, the green/blue time is a fixed 15 ms and is
@@ -682,10 +682,10 @@ namespace SO.SensorInfo
         /// on, the element is required. Every element child must carry Index, OutputFolder,
         /// SerialCom, SerialNumber and RequiredBusSpeedInMB, or the read throws.
         /// </summary>
-        private static List<CameraInfo> parseCameras(Version version, XmlNode xml)
+        private static List<CameraInfo> parseCameras(System.Version version, XmlNode xml)
         {
             List<CameraInfo> cameraInfo = new List<CameraInfo>();
-            if (version < new Version(1, 1))
+            if (version < new System.Version(1, 1))
             {
                 cameraInfo.Add(CameraInfo.CreateLegacyCameraInfo());
             }
