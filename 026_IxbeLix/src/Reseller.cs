@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using SO.Serialization;
 using SO.Resources;
 
 #pragma warning disable 1591

@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
-namespace RenmeTix
+namespace SO.Licensing
 {
     /// <summary>
     /// Base set of inputs and outputs for one access determination; the two feature lists are
@@ -37,7 +37,7 @@ namespace RenmeTix
         /// When set, its result is awaited during determination instead of reading the calibration
         /// directory.
         /// </summary>
-        public Task<SO_ByteArray> PreStartedCalibrationFileBytes;
+        public Task<IList<byte[]>> PreStartedCalibrationFileBytes;
         public DateTime StartOfAccessDetermination;
         public List<string> ActivationCodes;
         public string DongleCharacteristicsScannerProperty;
@@ -48,7 +48,7 @@ namespace RenmeTix
             bool hasSystemDateBeenManipulated,
             SO_ByteArray encodedDongleCharacteristicsHashInEEPROM,
             FolderPath calibrationDirectory,
-            Task<SO_ByteArray> preStartedCalibrationFileBytes,
+            Task<IList<byte[]>> preStartedCalibrationFileBytes,
             DateTime startOfAccessDetermination,
             List<string> activationCodes,
             string dongleCharacteristicsScannerProperty) : base(sensorId, logMessages)

@@ -3,30 +3,28 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
-using IxbeLix;
-
-namespace RenmeTix
+namespace SO.Licensing
 {
     /// <summary>
-    /// Holds ActivityFeature items without duplicates, kept in the order they were first added.
+    /// Holds Feature items without duplicates, kept in the order they were first added.
     /// </summary>
     public class FeatureList:IEnumerable
     {
-        private List<ActivityFeature> myFeatures;
+        private List<Feature> myFeatures;
 
         public FeatureList() 
         {
             myFeatures = null;
-            myFeatures = new List<ActivityFeature>();
+            myFeatures = new List<Feature>();
         }
-        public FeatureList(ActivityFeature[] features)
+        public FeatureList(Feature[] features)
         {
             myFeatures = null;
-            myFeatures = new List<ActivityFeature>();
+            myFeatures = new List<Feature>();
 
             // A null array throws here, and repeats collapse through Add, so [A, A, B] gives Count
             // 2.
-            foreach (ActivityFeature featureToAdd in features)
+            foreach (Feature featureToAdd in features)
             {
                 Add(featureToAdd);
             }
@@ -45,18 +43,18 @@ namespace RenmeTix
         // *******************
         //  Add/Delete items
         // *******************
-        public void Add(ActivityFeature featureToAdd)
+        public void Add(Feature featureToAdd)
         {
-            // Uniqueness rests on ActivityFeature's Equals through List.Contains, so each add
+            // Uniqueness rests on Feature's Equals through List.Contains, so each add
             // scans the whole list.
             if (!Includes(featureToAdd))
             {
                 myFeatures.Add(featureToAdd);
             }
         }
-        public void AddList(List<ActivityFeature> features)
+        public void AddList(List<Feature> features)
         {
-            foreach (ActivityFeature feature in features)
+            foreach (Feature feature in features)
             {
                 if(!Includes(feature))
                 {
@@ -64,11 +62,11 @@ namespace RenmeTix
                 }
             }
         }
-        public void Remove(ActivityFeature featureToRemove)
+        public void Remove(Feature featureToRemove)
         {
-            foreach (ActivityFeature feature in myFeatures)
+            foreach (Feature feature in myFeatures)
             {
-                // Matching here uses ActivityFeature's == operator, not the Equals used by
+                // Matching here uses Feature's == operator, not the Equals used by
                 // Includes.
                 if (featureToRemove == feature)
                 {
@@ -79,7 +77,7 @@ namespace RenmeTix
                 }
             }
         }
-        public bool Includes(ActivityFeature featureToCheckFor)
+        public bool Includes(Feature featureToCheckFor)
         {
             return myFeatures.Contains(featureToCheckFor);
         }
@@ -91,7 +89,7 @@ namespace RenmeTix
         // *******************
         //  Iteration method
         // *******************
-        public ActivityFeature GetAt(int featureIdx)
+        public Feature GetAt(int featureIdx)
         {
             // Index must be 0 to Count - 1, otherwise ArgumentOutOfRangeException is thrown.
             return myFeatures[featureIdx];
@@ -100,7 +98,7 @@ namespace RenmeTix
         // **********************
         //  Property definitions
         // **********************
-        public ActivityFeature[] Features
+        public Feature[] Features
         {
             get
             {
@@ -120,6 +118,22 @@ namespace RenmeTix
                 return myFeatures.Count;
             }
         }
+
+        // Whether the list holds the feature of that name.
+        public bool MainActivitySoftwareAccessFeature => Includes(new SO.Licensing.MainActivitySoftwareAccessFeature());
+        public bool DemoUnitSoftwareAccessFeature => Includes(new SO.Licensing.DemoUnitSoftwareAccessFeature());
+        public bool MultiCaseFeature => Includes(new SO.Licensing.MultiCaseFeature());
+        public bool SecondDieFeature => Includes(new SO.Licensing.SecondDieFeature());
+        public bool SegmentationFeature => Includes(new SO.Licensing.SegmentationFeature());
+        public bool VirtualArticulatorFeature => Includes(new SO.Licensing.VirtualArticulatorFeature());
+        public bool AutoArticulationFeature => Includes(new SO.Licensing.AutoArticulationFeature());
+        public bool AllInScanProcedureFeature => Includes(new SO.Licensing.AllInScanProcedureFeature());
+        public bool ImpressionScanFeature => Includes(new SO.Licensing.ImpressionScanFeature());
+        public bool MultiDiePresentationFeature => Includes(new SO.Licensing.MultiDiePresentationFeature());
+        public bool HybridScanFeature => Includes(new SO.Licensing.HybridScanFeature());
+        public bool ComfortModeFeature => Includes(new SO.Licensing.ComfortModeFeature());
+        public bool MapFxImpressionUpgrade => Includes(new SO.Licensing.MapFxImpressionUpgrade());
+        public bool MapFxProUpgrade => Includes(new SO.Licensing.MapFxProUpgrade());
 
         // ************
         //  Overrides
@@ -143,7 +157,7 @@ namespace RenmeTix
                 return false;
             }
             // ... Check for all the same
-            foreach (ActivityFeature feature in myFeatures)
+            foreach (Feature feature in myFeatures)
             {
                 if(!cObj.Includes(feature))
                 {
@@ -155,7 +169,7 @@ namespace RenmeTix
         }
         public override int GetHashCode()
         {
-            return 343196428 + EqualityComparer<List<ActivityFeature>>.Default.GetHashCode(myFeatures);
+            return 343196428 + EqualityComparer<List<Feature>>.Default.GetHashCode(myFeatures);
         }
 
         // *******************
@@ -183,7 +197,7 @@ namespace RenmeTix
             }
 
             // ... Check for all the same
-            foreach (ActivityFeature feature in l.myFeatures)
+            foreach (Feature feature in l.myFeatures)
             {
                 // Since Add keeps items unique, equal counts plus every item of l found in r mean
                 // the same contents in any order, so {A,B} equals {B,A}.

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
+using SO.Licensing;
 
-namespace RenmeTix
+namespace FlexeraFacade
 {
     /// <summary>
     /// Parameters for online activation; the ids are keyed by activation type, as used by

@@ -1,8 +1,6 @@
 using SO.Resources;
 using System;
 
-namespace RenmeTix
-{
     public class FlexeraHelpers
     {
         private static readonly ResourceManager s_resources = ResourceManager.Instance;
@@ -10,7 +8,14 @@ namespace RenmeTix
         public enum FlexeraActivationIdType
         {
             Operational,
-            Demo
+            Demo,
+            // Further ids the programs name; the helpers below know only the two above and
+            // throw for these, as for any other type.
+            Main,
+            Visible,
+            DemoMapFX,
+            SO_ACCESS_1U,
+            SO_ACCESS_2U
         }
 
         /// <summary>
@@ -81,4 +86,3 @@ namespace RenmeTix
             }
         }
     }
-}
