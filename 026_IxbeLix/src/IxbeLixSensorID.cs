@@ -8,7 +8,8 @@ namespace IxbeLix
 	//
 	// * Summary: The sensor ID in the compact form an activation code carries: the
 	//            model number above 20200, the revision, the year and the production
-	//            number, each cut to its bit count, packed into ByteCount bytes.
+	//            number, each cut to its bit count, packed in that order into ByteCount
+	//            bytes, most significant first (the compact form SensorID reads).
 	//
 
 	internal sealed class IxbeLixSensorID
@@ -17,10 +18,10 @@ namespace IxbeLix
 
 		public IxbeLixSensorID(SO_SensorID sensorID)
 		{
-			myBits = ((sensorID.ModelNumber - 20200u) % (1u << ourModelNumBitCount))
-				| ((sensorID.Revision % (1u << ourSubModelNumBitCount)) << ourModelNumBitCount)
-				| ((sensorID.Year % (1u << ourYearBitCount)) << (ourModelNumBitCount + ourSubModelNumBitCount))
-				| ((sensorID.ProductionNumber % (1u << ourProductionNumBitCount)) << (ourModelNumBitCount + ourSubModelNumBitCount + ourYearBitCount));
+			myBits = (((sensorID.ModelNumber - 20200u) % (1u << ourModelNumBitCount)) << (ourSubModelNumBitCount + ourYearBitCount + ourProductionNumBitCount))
+				| ((sensorID.Revision % (1u << ourSubModelNumBitCount)) << (ourYearBitCount + ourProductionNumBitCount))
+				| ((sensorID.Year % (1u << ourYearBitCount)) << ourProductionNumBitCount)
+				| (sensorID.ProductionNumber % (1u << ourProductionNumBitCount));
 		}
 
 		public IxbeLixSensorID(byte[] bytes)
@@ -31,7 +32,7 @@ namespace IxbeLix
 			}
 			for(int i = 0; i < ByteCount; ++i)
 			{
-				myBits |= (uint) bytes[i] << (8 * i);
+				myBits = (myBits << 8) | bytes[i];
 			}
 		}
 
@@ -40,7 +41,7 @@ namespace IxbeLix
 			byte[] bytes = new byte[ByteCount];
 			for(int i = 0; i < ByteCount; ++i)
 			{
-				bytes[i] = (byte) (myBits >> (8 * i));
+				bytes[i] = (byte) (myBits >> (8 * (ByteCount - 1 - i)));
 			}
 			return bytes;
 		}
@@ -48,10 +49,10 @@ namespace IxbeLix
 		public override string ToString()
 		{
 			return new SO_SensorID(
-				20200u + field(0, ourModelNumBitCount),
-				field(ourModelNumBitCount, ourSubModelNumBitCount),
-				field(ourModelNumBitCount + ourSubModelNumBitCount, ourYearBitCount),
-				field(ourModelNumBitCount + ourSubModelNumBitCount + ourYearBitCount, ourProductionNumBitCount)).ToString();
+				20200u + field(ourSubModelNumBitCount + ourYearBitCount + ourProductionNumBitCount, ourModelNumBitCount),
+				field(ourYearBitCount + ourProductionNumBitCount, ourSubModelNumBitCount),
+				field(ourProductionNumBitCount, ourYearBitCount),
+				field(0, ourProductionNumBitCount)).ToString();
 		}
 
 		private uint field(int shift, int bitCount)

@@ -59,19 +59,15 @@ namespace IxbeLix
 		}
 
 		/// <summary>
-		/// Reads the 13 digits MMMMMRRYYPPPP; with withSeparators the "SO-", "." and "-" of the
-		/// written form are dropped first. Throws ArgumentException for any other text.
+		/// Reads the 13 digits MMMMMRRYYPPPP; with withSeparators the written form is read too
+		/// (its "SO-", "." and "-" dropped). Throws ArgumentException for any other text.
 		/// </summary>
 		protected void initializeFromDigitString(string digits, bool withSeparators)
 		{
 			string value = (digits ?? string.Empty).Trim().TrimEnd('\0');
-			if(withSeparators)
+			Match match = regex().Match(value);
+			if(withSeparators && match.Success)
 			{
-				Match match = regex().Match(value);
-				if(!match.Success)
-				{
-					throw new ArgumentException(string.Format("\"{0}\" is not a sensor ID", digits), "digits");
-				}
 				string[] parts = match.Value.Substring(3).Split('.', '-');
 				value = parts[0] + parts[1] + parts[2] + parts[3].PadLeft(4, '0');
 			}
