@@ -511,7 +511,7 @@ namespace ActivityControl
             // when no type answers.
             foreach (var camType in Enum.GetValues(typeof(Camera.CameraType)).Cast<Camera.CameraType>())
             {
-                if (camType == Camera.CameraType.VIRTUAL) continue;
+                if (camType == Camera.CameraType.Virtual) continue;
 
                 try
                 {
@@ -555,7 +555,7 @@ namespace ActivityControl
                 {
                     // The device index is not advanced for virtual cameras, so each pass asks for
                     // the same virtual index.
-                    cam = Camera.Create(Camera.CameraType.VIRTUAL, nextDeviceIndex);
+                    cam = Camera.Create(Camera.CameraType.Virtual, nextDeviceIndex);
                 }
                 else
                 {
@@ -648,10 +648,10 @@ namespace ActivityControl
                 switch (SensorProperties.Current.getTriggerPolarity())
                 {
                     case TriggerPolarity.ACTIVE_LOW:
-                        triggerPolarity = Camera.TriggerPolarity.ActiveLow;
+                        triggerPolarity = Camera.TriggerPolarity.Falling;
                         break;
                     case TriggerPolarity.ACTIVE_HIGH:
-                        triggerPolarity = Camera.TriggerPolarity.ActiveHigh;
+                        triggerPolarity = Camera.TriggerPolarity.Raising;
                         break;
                 }
 

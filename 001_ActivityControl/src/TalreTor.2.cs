@@ -425,7 +425,7 @@ namespace ActivityControl
             // connects; null means no type matched.
             foreach (SO_CameraWrapper.Camera.CameraType cam in Enum.GetValues(typeof(SO_CameraWrapper.Camera.CameraType)))
             {
-                if (cam == SO_CameraWrapper.Camera.CameraType.VirtualScanner) //skip the virtual scanner as real cameras shall be used
+                if (cam == SO_CameraWrapper.Camera.CameraType.Virtual) //skip the virtual scanner as real cameras shall be used
                     continue;
                 try
                 {
@@ -463,7 +463,7 @@ namespace ActivityControl
             {
                 for (int i = 0; i < numCams; i++)
                 {
-                    cams[i] = SO_CameraWrapper.Camera.Create(SO_CameraWrapper.Camera.CameraType.VirtualScanner, (uint)i);
+                    cams[i] = SO_CameraWrapper.Camera.Create(SO_CameraWrapper.Camera.CameraType.Virtual, (uint)i);
                 }
             }
             else
@@ -560,10 +560,10 @@ namespace ActivityControl
                     switch (Tools.SensorInfo.Current.getTriggerPolarity())
                     {
                         case Tools.SensorInfo.TriggerPolarity.ActiveHigh:
-                            triggerPolarity = SO_CameraWrapper.Camera.TriggerPolarity.ActiveHigh;
+                            triggerPolarity = SO_CameraWrapper.Camera.TriggerPolarity.Raising;
                             break;
                         case Tools.SensorInfo.TriggerPolarity.ActiveLow:
-                            triggerPolarity = SO_CameraWrapper.Camera.TriggerPolarity.ActiveLow;
+                            triggerPolarity = SO_CameraWrapper.Camera.TriggerPolarity.Falling;
                             break;
                         case Tools.SensorInfo.TriggerPolarity.Undefined:
                             break;

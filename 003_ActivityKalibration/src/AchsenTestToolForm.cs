@@ -8,7 +8,7 @@ using SO.ScannerInfo;
 using System.Diagnostics;
 using System.IO;
 using System.Collections.Generic;
-using MotorControl.MotorControllerCard;
+using static MotorControl.MotorControllerCard;
 using System.Globalization;
 using SO.Logging;
 using System.Linq;

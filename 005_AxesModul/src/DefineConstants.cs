@@ -1,4 +1,4 @@
-internal static class DefineConstants
+internal static partial class DefineConstants
 {
     /// <summary>
     /// The wedge axis point values are in the same units as the shifts.

@@ -2,7 +2,7 @@
     /// Tag and attribute names used in the XML settings file. Changing a value breaks reading of
     /// existing files.
     /// </summary>
-    static class DefineConstants
+    static partial class DefineConstants
     {
 
         public const int startwinkel1 = 0;

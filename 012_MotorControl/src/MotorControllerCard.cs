@@ -3,14 +3,9 @@ using System.Windows.Forms;
 using System.Collections;
 using System.Threading;
 using System.Diagnostics;
-using SO.Util;
-using SO.IO;
-using SO.IO.Device;
 using SO.Reflection;
 using SO.Resources;
-using SO.General;
 using Tools;
-using MotorParameters;
 
 
 namespace MotorControl

@@ -27,7 +27,7 @@ namespace SO_CardControl
             if (this.m_Camera != null)
             {
                 // The camera link always starts at 9600 baud, whatever was set before.
-                this.m_Camera.SetBaudRate(SO_CameraWrapper.Camera.BaudRates._9600);
+                this.m_Camera.SetBaudRate(SO_CameraWrapper.Camera.BaudRates.Baud_9k6);
             }
         }
 
@@ -57,11 +57,11 @@ namespace SO_CardControl
             // returned.
             if (bps == 115200)
             {
-                this.m_Camera.SetBaudRate(SO_CameraWrapper.Camera.BaudRates._115200);
+                this.m_Camera.SetBaudRate(SO_CameraWrapper.Camera.BaudRates.Baud_115k2);
             }
             else
             {
-                this.m_Camera.SetBaudRate(SO_CameraWrapper.Camera.BaudRates._9600);
+                this.m_Camera.SetBaudRate(SO_CameraWrapper.Camera.BaudRates.Baud_9k6);
             }
 
             return 0x00;
