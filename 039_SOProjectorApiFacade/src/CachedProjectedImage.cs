@@ -8,7 +8,7 @@ namespace SO_ProjectorApiFacade
     /// Image turned into a flat point cloud, kept so it can be drawn again without recomputing the
     /// points.
     /// </summary>
-    public class CachedProjectedImage
+    public partial class CachedProjectedImage
     {
         //================================================================================================================
         public Size OriginalSize;

@@ -6,7 +6,7 @@ namespace SO_ProjectorApiFacade
     /// <summary>
     /// Helpers for the point clouds passed to the frame composer.
     /// </summary>
-    public class FrameComposerDrawUtils
+    public partial class FrameComposerDrawUtils
     {
         //---------------------------------------------------------------------------
         public static byte[] ColorsFor(float[] points, byte r, byte g, byte b)

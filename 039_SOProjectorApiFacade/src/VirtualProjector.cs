@@ -19,6 +19,8 @@ namespace SO_ProjectorApiFacade
             {
                 // A virtual device has no hardware to query, so both versions report 0.0.
                 SetVersion(new Version(0, 0), new Version(0, 0));
+                // No hardware reports a resolution, so the virtual frames take a fixed 720p size.
+                m_size = new Size(1280, 720);
                 initiated = true;
             }
             finally
