@@ -316,7 +316,7 @@ namespace SO.StereoSensorFacade.Hardware
             }
         }
 
-        public (Bitmap image, float ratio) GetOneDepthImage()
+        public (Bitmap depthImage, float scale) GetOneDepthImage()
         {
             m_logger.Trace("GetOneDepthImage()");
             Utils.ThrowIfError(StereoSensorApi.GetCurrentStreamProfile(m_apiHandle!.Value, StreamType.Depth, out var depthPofile));
@@ -340,7 +340,7 @@ namespace SO.StereoSensorFacade.Hardware
             }
         }
 
-        public (Bitmap infrared, (Bitmap color, float depthRatio) color) GetOneFrameSet() {
+        public (Bitmap color, (Bitmap depthImage, float scale)) GetOneFrameSet() {
             m_logger.Trace("GetOneFrameSet()");
             Utils.ThrowIfError(StereoSensorApi.GetCurrentStreamProfile(m_apiHandle!.Value, StreamType.Depth, out var depthProfile));
             Utils.ThrowIfError(StereoSensorApi.GetCurrentStreamProfile(m_apiHandle!.Value, StreamType.Infrared, out var irProfile));
@@ -375,7 +375,7 @@ namespace SO.StereoSensorFacade.Hardware
         }
 
 
-        public (Size resolution, float[] xyz) GetOnePointCloud()
+        public (Size size, float[] points) GetOnePointCloud()
         {
             m_logger.Trace("GetOnePointCloud()");
             Utils.ThrowIfError(StereoSensorApi.GetCurrentStreamProfile(m_apiHandle!.Value, StreamType.Points, out var pointProfile));

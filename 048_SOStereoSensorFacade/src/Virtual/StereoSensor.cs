@@ -79,12 +79,12 @@ namespace SO.StereoSensorFacade.Virtual
 
         }
 
-        public (TimeSpan exposureTime, Rectangle? roi, int? meanIntensity) GetExposureSettings()
+        public (TimeSpan exposure, Rectangle? imageRoi, int? meanIntensity) GetExposureSettings()
         {
             return (TimeSpan.Zero, null, null);
         }
 
-        public (Bitmap frame, float objectDistanceInMillimeter) GetOneDepthImage()
+        public (Bitmap depthImage, float scale) GetOneDepthImage()
         {
             Size size = DepthImageSize();
             // Every call allocates a new 1280 by 720 Bitmap that the caller must dispose, and the
@@ -92,7 +92,7 @@ namespace SO.StereoSensorFacade.Virtual
             return (new Bitmap( size.Width, size.Height ), 0);
         }
 
-        public (Bitmap depthFrame, (Bitmap texture, float objectDistanceInMillimeter) texture) GetOneFrameSet()
+        public (Bitmap color, (Bitmap depthImage, float scale)) GetOneFrameSet()
         {
             m_logger.Trace( "GetOneFrameSet()");
 
@@ -100,7 +100,7 @@ namespace SO.StereoSensorFacade.Virtual
             return (new Bitmap( size.Width, size.Height ), ( new Bitmap( size.Width, size.Height ), 0 ));
         }
 
-        public (Size frameSize, float[] samples) GetOnePointCloud()
+        public (Size size, float[] points) GetOnePointCloud()
         {
             m_logger.Trace( "GetOnePointCloud()" );
 
