@@ -1,0 +1,93 @@
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using RaltaTor;
+using SO.StereoSensorFacade;
+using SO_ProjectorApiFacade;
+using UnitsNet;
+using Xunit;
+
+namespace Activity.Tests.Devices
+{
+    public class VirtualProjectorTests
+    {
+        [Fact]
+        public void UncorrectedImageReachesTheSubscriber()
+        {
+            using (IInteriorProjector projector = new VirtualProjector())
+            using (var image = new Bitmap(projector.Size.Width, projector.Size.Height, PixelFormat.Format24bppRgb))
+            {
+                Bitmap received = null;
+                projector.NewImage += frame => received = frame;
+                projector.RenderUncorrectedImage(image);
+                Assert.Same(image, received);
+            }
+        }
+
+        [Fact]
+        public void ComposedFrameNeedsCalibration()
+        {
+            using (IInteriorProjector projector = new VirtualProjector())
+            {
+                Assert.Throws<Exception>(() => projector.RenderComposedFrame());
+            }
+        }
+
+        [Fact]
+        public void ComposedFrameAfterCalibrationHasTheProjectorSize()
+        {
+            using (IInteriorProjector projector = new VirtualProjector())
+            {
+                Bitmap received = null;
+                projector.NewImage += frame => received = frame;
+                projector.SetCalibrationInformation("calibProjector.json", "1", "virtual", 2f);
+                projector.RenderComposedFrame();
+                Assert.Equal(projector.Size, received.Size);
+                Assert.Equal(2f, projector.MinimumPixelPerMillimeter);
+            }
+        }
+
+        [Fact]
+        public unsafe void DrawnCircleLightsTheFrameCentreOnly()
+        {
+            using (var composer = new FrameComposer(null, new Size(40, 20), 2f))
+            {
+                composer.DrawCircle(new Vector3D(0, 0, 0), 2000f, 255, 0, 0, SimpleTrafo.getIdentityTransformationMatrix());
+                using (var frame = composer.GetFrame())
+                {
+                    Assert.Equal(Color.FromArgb(255, 0, 0).ToArgb(), frame.GetPixel(20, 10).ToArgb());
+                    Assert.Equal(Color.Black.ToArgb(), frame.GetPixel(0, 0).ToArgb());
+                }
+                composer.Clear();
+                using (var frame = composer.GetFrame())
+                    Assert.Equal(Color.Black.ToArgb(), frame.GetPixel(20, 10).ToArgb());
+            }
+        }
+    }
+
+    public class VirtualStereoSensorTests
+    {
+        [Fact]
+        public void MonitoredRegionIsAnnouncedWithANewId()
+        {
+            using (IStereoSensor sensor = new SO.StereoSensorFacade.Virtual.StereoSensor())
+            {
+                IMonitoredRegion announced = null;
+                sensor.NewDepthImageRegionCreated += (s, region) => announced = region;
+                var first = sensor.MonitorRegion(new float[8], new Plane3D(0, 0, 1, 0), Length.FromMillimeters(10), false);
+                var second = sensor.MonitorRegion(new float[8], new Plane3D(0, 0, 1, 0), Length.FromMillimeters(10), false);
+                Assert.Same(second, announced);
+                Assert.NotEqual(first.Id, second.Id);
+            }
+        }
+
+        [Fact]
+        public void UnprojectGivesOnePixelPerWholePoint()
+        {
+            using (IStereoSensor sensor = new SO.StereoSensorFacade.Virtual.StereoSensor())
+            {
+                Assert.Equal(4, sensor.UnprojectPoints(new float[7], false).Length);
+            }
+        }
+    }
+}
