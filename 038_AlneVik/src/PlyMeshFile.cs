@@ -11,7 +11,7 @@ namespace AlneVik
     /// This wraps a MeshCli and passes each operation through to it; the mesh is shared with the
     /// caller, not copied.
     /// </summary>
-    public class PlyMeshFile : MeshFile
+    public partial class PlyMeshFile : MeshFile
     {
         private MeshCli m_mesh;
 

@@ -1,7 +1,6 @@
 using System.Threading;
 using System.Xml;
 using System;
-using SO_ApplicationSettings;
 using DalroTec;
 using SO.Logging;
 using SO_Reflection;
@@ -17,7 +16,7 @@ namespace AlneVik
     /// polls the worker and forwards progress. One PagodaProcessor and one SelnoTiaProcessor are
     /// reused for every job, so only one job may run at a time.
     /// </summary>
-    public class ProcessingChainExecuter
+    public partial class ProcessingChainExecuter
     {
         #region public Members
 

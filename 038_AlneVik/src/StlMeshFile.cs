@@ -18,7 +18,7 @@ namespace AlneVik
     /// <remarks>
     /// This class is able to deal with binary STL-files only. 
     /// </remarks>
-    public class StlMeshFile : MeshFile
+    public partial class StlMeshFile : MeshFile
     {
         /// <summary>
         /// Len: 80

@@ -1,0 +1,53 @@
+using System;
+using System.IO;
+
+namespace BelvoVex
+{
+    /// <summary>
+    /// File name checks by extension (case ignored) and file helpers.
+    /// </summary>
+    public static partial class Files
+    {
+        public static bool IsPCMFilename(string fileName) { return hasExtension(fileName, ".pcm"); }
+        public static bool IsSTLFilename(string fileName) { return hasExtension(fileName, ".stl"); }
+        public static bool IsPLYFilename(string fileName) { return hasExtension(fileName, ".ply"); }
+        public static bool IsMSHFilename(string fileName) { return hasExtension(fileName, ".msh"); }
+
+        /// <summary>
+        /// The first file below the folder (the folder's own files first) that can't be opened
+        /// for exclusive writing, or null when there is none or the folder doesn't exist.
+        /// </summary>
+        public static FileInfo GetFirstLockedFileRecursive(DirectoryInfo folder)
+        {
+            if (!folder.Exists)
+                return null;
+            foreach (FileInfo file in folder.GetFiles())
+            {
+                try
+                {
+                    using (file.Open(FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { }
+                }
+                catch (IOException)
+                {
+                    return file;
+                }
+                catch (UnauthorizedAccessException)
+                {
+                    return file;
+                }
+            }
+            foreach (DirectoryInfo subFolder in folder.GetDirectories())
+            {
+                FileInfo locked = GetFirstLockedFileRecursive(subFolder);
+                if (locked != null)
+                    return locked;
+            }
+            return null;
+        }
+
+        private static bool hasExtension(string fileName, string extension)
+        {
+            return fileName != null && fileName.EndsWith(extension, StringComparison.OrdinalIgnoreCase);
+        }
+    }
+}
