@@ -6,7 +6,7 @@ using System.Xml;
 using SO.Logging;
 using BelvoVex;
 using MelbeRix;
-using Segment = Tools.Segment;
+using Segment = DentInfoModul.Segment;
 using Tools;
 using ScanModeling.Objects;
 using ScanModeUtility = Tools.ScanModeUtility;

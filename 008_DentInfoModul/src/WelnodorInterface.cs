@@ -28,7 +28,7 @@ namespace DentInfoModul
       string antagonistType = antagonistTypeNode.InnerText.ToUpperInvariant();
       // Several articulator names share one category and scan mode; the plain "ARTICULATOR" entry
       // and the fallback yield the same unknown pair.
-      var result = antagonistType switch
+      (WelnodorScanModeCategory articulatorCategory, ScanModeTypes scanModeType) result = antagonistType switch
       {
         "ARTICULATORPFORZHEIM" => (WelnodorScanModeCategory.Articulator_ArtexFamily, ScanModeTypes.GammaArtex),
         "ARTICULATORPFORZHEIMFULLDENTURESINGLEARCH" => (WelnodorScanModeCategory.Articulator_ArtexFamily, ScanModeTypes.GammaArtex),

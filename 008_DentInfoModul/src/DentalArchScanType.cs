@@ -1,0 +1,17 @@
+namespace DentInfoModul
+{
+  /// <summary>
+  /// How a dental arch is scanned.
+  /// </summary>
+  public enum DentalArchScanType
+  {
+    None,
+    Standard,
+    CompleteJaw,
+    CompleteJawFast,
+    Antagonist,
+    Bite,
+    Gingiva,
+    WaxUp
+  }
+}
