@@ -1,5 +1,6 @@
 using System.IO;
 using MathNet.Spatial.Euclidean;
+using Vector3D = MathNet.Spatial.Euclidean.Vector3D;
 using SO.ApplicationSettings.Properties;
 using BelvoVex;
 using RaltaTor;
