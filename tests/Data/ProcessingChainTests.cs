@@ -97,5 +97,24 @@ namespace Activity.Tests.Data
             Assert.Equal(ProcessingState.Error, chain.getProgressEvent().ChainState);
             Assert.False(File.Exists(InFolder("out.stl")));
         }
+    
+        [Fact]
+        public void ExecuterWritesProgressIntoTheChainsOutputFile()
+        {
+            WriteSmallMesh(InFolder("in.stl"));
+            string file = InFolder("chain.pcd");
+            ImportThinExportChain(InFolder("in.stl"), InFolder("out.stl")).serializeToXml().Save(file);
+            var executer = new ProcessingChainExecuter();
+            executer.reportProgressViaFile(true);
+
+            var chain = ProcessingChain.fromXmlFile(new FilePath(file));
+            executer.executeProcessingChain(chain);
+
+            ProcessingChain written = ProcessingChain.fromXmlFile(chain.getPathToOutputFile());
+            Assert.Equal(ProcessingState.Finished, written.getProgressEvent().ChainState);
+            Assert.Equal(100, written.getProgressEvent().ChainProgress);
+            Assert.Equal(0, written.count3DData());
+            Assert.True(File.Exists(InFolder("out.stl")));
+        }
     }
 }
