@@ -8,6 +8,14 @@ using System.Text;
 
 namespace PcmStorage
 {
+	/// <summary>
+	/// A measurement held by the native library; the code keeps pointers to it (NativeModule).
+	/// </summary>
+	public struct PCM
+	{
+		public int Handle;
+	}
+
 	public class PcmFile
 	{
 		static readonly byte[] Magic = Encoding.ASCII.GetBytes("SOPCM\u0001\0\0");

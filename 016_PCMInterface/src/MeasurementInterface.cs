@@ -5,7 +5,7 @@ using static NativeModule;
 
 namespace PCMInterface
 {	
-	public class MeasurementInterface: IDisposable
+	public partial class MeasurementInterface: IDisposable
 	{
 		private static readonly Logger log = Logger.GetLogger("Device.Axis");
 
