@@ -20,5 +20,15 @@ namespace Tools
             // handle null.
             return null;
         }
+
+        /// <summary>
+        /// The scan mode that the camera setting stands for.
+        /// </summary>
+        public static CameraScanMode AsCameraScanMode(this SO.ApplicationSettings.Enumerations.DefaultCameraScanTypes val)
+        {
+            return val == SO.ApplicationSettings.Enumerations.DefaultCameraScanTypes.AllAvailable
+                ? CameraScanMode.AllAvailableCameras
+                : CameraScanMode.PrimaryCameraOnly;
+        }
     }
 }
