@@ -661,7 +661,7 @@ namespace ActivityControl
             ArrayList list = new ArrayList();
             for (int i = 0; i < 16; i++)
             {
-                if (dentalArch.GetSingleTooth(i).Type != eMType.NONE)
+                if (dentalArch.GetSingleTooth(i).Type != eMType.emt_EMPTY)
                 {
                     string name = dentalArch.GetSingleTooth(i).GetGlobalScanStrategyName();
                     if (!list.Contains(name))

@@ -47,7 +47,7 @@ namespace ActivityControl
 			}
 
 
-			m_dentalArch = new DentInfoModul.DentalArch(DentInfoModul.JawType.kUpper);
+			m_dentalArch = new DentInfoModul.DentalArch(DentInfoModul.JawType.UpperJaw);
 
 			try
 			{

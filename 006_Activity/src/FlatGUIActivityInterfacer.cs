@@ -24,7 +24,7 @@ public class FlatGUIActivityInterfacer
         if (dentDefineControl != null)
         {
             // Any jaw type other than Upper is treated as the lower jaw.
-            bool isUpperJaw = dentDefineControl.getDentalArch().JawType == DentInfoModul.JawType.Upper;
+            bool isUpperJaw = dentDefineControl.getDentalArch().JawType == DentInfoModul.JawType.UpperJaw;
 
             for (int index = 0; index < 16; index++)
             {
@@ -56,7 +56,7 @@ public class FlatGUIActivityInterfacer
             toothBowPanel.LowerJawTeeth[index].SetDentDefineControlToBeHookedOn(null);
         }
 
-        bool isUpperJaw = dentDefineControl.getDentalArch().JawType == DentInfoModul.JawType.Upper;
+        bool isUpperJaw = dentDefineControl.getDentalArch().JawType == DentInfoModul.JawType.UpperJaw;
         for (int toothIndex = 0; toothIndex < teeth.Count; toothIndex++)
         {
             int toothNumber = teeth[toothIndex];
@@ -86,8 +86,8 @@ public class FlatGUIActivityInterfacer
     {
         if (def == null)
             return;
-        UpdateToothBowPanelJawFromDentalDefinition(toothBowPanel, def, DentInfoModul.JawType.Upper, true);
-        UpdateToothBowPanelJawFromDentalDefinition(toothBowPanel, def, DentInfoModul.JawType.Lower, true);
+        UpdateToothBowPanelJawFromDentalDefinition(toothBowPanel, def, DentInfoModul.JawType.UpperJaw, true);
+        UpdateToothBowPanelJawFromDentalDefinition(toothBowPanel, def, DentInfoModul.JawType.LowerJaw, true);
     }
 
     /// <summary>

@@ -172,7 +172,7 @@ namespace Activity
                 // mandible if the arch is Mand, maxilla otherwise.
                 if (MeasurementCategory.IsUndefined)
                 {
-                    TorneLin.MeasurementDescription.MeasurementType mtype = DentalArch.JawType == JawType.Mand ? TorneLin.MeasurementDescription.MeasurementType.Mandibula : TorneLin.MeasurementDescription.MeasurementType.Maxilla;
+                    TorneLin.MeasurementDescription.MeasurementType mtype = DentalArch.JawType == JawType.LowerJaw ? TorneLin.MeasurementDescription.MeasurementType.Mandibula : TorneLin.MeasurementDescription.MeasurementType.Maxilla;
                     MeasurementCategory = new TorneLin.MeasurementDescription(mtype);
                 }
             }

@@ -30,7 +30,7 @@ namespace Activity
         {
             if (dentalArch != null)
             {
-                bool upperJaw = dentalArch.JawType == JawType.Maxillary;
+                bool upperJaw = dentalArch.JawType == JawType.UpperJaw;
 
                 for (int i = 0; i < 16; i++)
                 {
@@ -50,7 +50,7 @@ namespace Activity
 
         public static void UpdateToothBowPanelForPresentationGroup(ToothBowPanel toothBowPanel, ToothPresentationGroup group)
         {
-            List<ToothButtonLinked> teethArchPanel = group.JawType == JawType.Maxillary
+            List<ToothButtonLinked> teethArchPanel = group.JawType == JawType.UpperJaw
                 ? toothBowPanel.UpperJawTeeth
                 : toothBowPanel.LowerJawTeeth;
 
@@ -71,7 +71,7 @@ namespace Activity
                 toothBowPanel.LowerJawTeeth[i].SetDentDefineControlToBeHookedOn(null);
             }
 
-            var upperJaw = dentalArch.JawType == JawType.Maxillary;
+            var upperJaw = dentalArch.JawType == JawType.UpperJaw;
             for (var i = 0; i < teeth.Count; i++)
             {
                 var toothNumber = teeth[i];
@@ -96,8 +96,8 @@ namespace Activity
         public static void UpdateToothBowPanelFromDentalDefinition(ToothBowPanel toothBowPanel, DentalDefinition def)
         {
             if (def == null) { return; }
-            UpdateToothBowPanelJawFromDentalDefinition(toothBowPanel, def, JawType.Maxillary, true);
-            UpdateToothBowPanelJawFromDentalDefinition(toothBowPanel, def, JawType.Mandibular, true);
+            UpdateToothBowPanelJawFromDentalDefinition(toothBowPanel, def, JawType.UpperJaw, true);
+            UpdateToothBowPanelJawFromDentalDefinition(toothBowPanel, def, JawType.LowerJaw, true);
             
         }
 

@@ -309,8 +309,8 @@ namespace Activity
 
             if (jawDrawRestriction == JawType.Both)
             {
-                FlatGUIActivityInterfacer.UpdateToothBowPanelJawFromDentalDefinition(ToothbowPanel, m_projectModel.DentalDefinition, JawType.Upper, true);
-                FlatGUIActivityInterfacer.UpdateToothBowPanelJawFromDentalDefinition(ToothbowPanel, m_projectModel.DentalDefinition, JawType.Lower, true);
+                FlatGUIActivityInterfacer.UpdateToothBowPanelJawFromDentalDefinition(ToothbowPanel, m_projectModel.DentalDefinition, JawType.UpperJaw, true);
+                FlatGUIActivityInterfacer.UpdateToothBowPanelJawFromDentalDefinition(ToothbowPanel, m_projectModel.DentalDefinition, JawType.LowerJaw, true);
             }
             else
             {

@@ -190,7 +190,7 @@ namespace Activity
             ourGuiIsToBeFrozen = true;
             m_tabListVm.CleanUp();
             ourGuiIsToBeFrozen = false;
-            myJaw = new DentalArch(JawType.JT_Upper);
+            myJaw = new DentalArch(JawType.UpperJaw);
 
             Viewer3D.ClearData();
             Viewer3D.Enable();

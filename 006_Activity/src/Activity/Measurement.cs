@@ -111,7 +111,7 @@ namespace Activity
             }
             else
             {
-                DentalArch = new DentalArch(JawType.ECO_JAW_TYPE_UPPER_JAW);
+                DentalArch = new DentalArch(JawType.UpperJaw);
             }
 
             ReferenceMeasurement = referenceMeasurement;

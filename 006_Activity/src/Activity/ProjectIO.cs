@@ -104,7 +104,7 @@ namespace Activity
                   if (measurement.MeasurementCategory.IsUndefined && measurement.DentalArch != null && vestibularTab == null)
                   {
                     xmlWriter.WriteStartElement(
-                      (measurement.DentalArch.JawType == JawType.Upper ? new MeasurementDescription(MeasurementDescription.MeasurementType.UpperJaw) : measurement.DentalArch.JawType == JawType.Lower ? new MeasurementDescription(MeasurementDescription.MeasurementType.LowerJaw) : measurement.MeasurementCategory).Type.ToString());
+                      (measurement.DentalArch.JawType == JawType.UpperJaw ? new MeasurementDescription(MeasurementDescription.MeasurementType.UpperJaw) : measurement.DentalArch.JawType == JawType.LowerJaw ? new MeasurementDescription(MeasurementDescription.MeasurementType.LowerJaw) : measurement.MeasurementCategory).Type.ToString());
                   }
                   else
                   {

@@ -203,9 +203,9 @@ namespace FlatGUIFramework
         {
             switch (jaw)
             {
-                case DentInfoModul.JawType.maxillary:
+                case DentInfoModul.JawType.UpperJaw:
                     return UpperJawTeeth;
-                case DentInfoModul.JawType.mandibular:
+                case DentInfoModul.JawType.LowerJaw:
                     return LowerJawTeeth;
                 default:
                     break;
@@ -261,7 +261,7 @@ namespace FlatGUIFramework
         {
             for (int toothindex = 0; toothindex < 16; toothindex++)
             {
-                if (UpperJawTeeth[toothindex].ToothInformation.Preparation != DentInfoModul.PreparationType.NONE)
+                if (UpperJawTeeth[toothindex].ToothInformation.Preparation != DentInfoModul.PreparationType.Void)
                 {
                     return false;
                 }
@@ -273,7 +273,7 @@ namespace FlatGUIFramework
         {
             for (int toothindex = 0; toothindex < 16; toothindex++)
             {
-                if (LowerJawTeeth[toothindex].ToothInformation.Preparation != DentInfoModul.PreparationType.NONE)
+                if (LowerJawTeeth[toothindex].ToothInformation.Preparation != DentInfoModul.PreparationType.Void)
                 {
                     return false;
                 }

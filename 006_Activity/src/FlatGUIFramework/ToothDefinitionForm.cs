@@ -508,7 +508,7 @@ namespace FlatGUIFramework
             }
             else
             {
-                return PreparationType.None;
+                return PreparationType.Void;
             }
         }
 

@@ -187,7 +187,7 @@ namespace Activity.Workflow
         oppositJawMushBite.GetSingleTooth(i).Type = oppositJaw.GetSingleTooth(15 - i).Type;
         if (oppositJawMushBite.GetSingleTooth(i).Type != eMType.WaxUpNone)
         {
-          oppositJawMushBite.GetSingleTooth(i).Type = eMType.Antagonist;
+          oppositJawMushBite.GetSingleTooth(i).Type = eMType.emt_ANTAGONIST;
         }
 
         oppositJawMushBite.GetSingleTooth(i).ReconstructionType = oppositJaw.GetSingleTooth(15 - i).ReconstructionType;
@@ -200,7 +200,7 @@ namespace Activity.Workflow
       // short jaw name.
       var masterMeasurement = existingMeasurements.GetFirstOfType(type);
       var title = masterMeasurement == null
-          ? (oppositJawMushBite.JawType == JawType.Upper ? s_resources.UpperJawShort : s_resources.LowerJawShort) + "-" + s_resources.Mushbite
+          ? (oppositJawMushBite.JawType == JawType.UpperJaw ? s_resources.UpperJawShort : s_resources.LowerJawShort) + "-" + s_resources.Mushbite
           : masterMeasurement.Title + "-" + s_resources.Mushbite;
 
       var measurement = new DentDefineMeasurement(
@@ -559,10 +559,10 @@ namespace Activity.Workflow
       {
         switch (dentalArch.JawType)
         {
-          case JawType.Lower:
+          case JawType.LowerJaw:
             name = s_resources.LowerJaw;
             break;
-          case JawType.Upper:
+          case JawType.UpperJaw:
             name = s_resources.UpperJaw;
             break;
         }

@@ -118,7 +118,7 @@ namespace Activity.Workflow
                 // The aesthetic template will always be matched to a jaw measurement.
                 reference = existingMeasurements.GetFirstOfType(MeasurementDescription.MeasurementType.MANDI);
             }
-            else if (measurement.DentalArch.JawType == JawType.Upper)
+            else if (measurement.DentalArch.JawType == JawType.UpperJaw)
             {
                 reference = existingMeasurements.GetFirstOfType(MeasurementDescription.MeasurementType.MAXI);
             }

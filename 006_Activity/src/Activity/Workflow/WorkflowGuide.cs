@@ -219,7 +219,7 @@ namespace Activity.Workflow
                 // the new types.
                 for (int i = 0; i < 16; i++)
                 {
-                    if (dentalArches.Upper.GetSingleTooth(i).Type == eMType.ANTAGONIST)
+                    if (dentalArches.Upper.GetSingleTooth(i).Type == eMType.emt_ANTAGONIST)
                     {
                         dentalArches.Upper.GetSingleTooth(i).Type = eMType.AESTHETICPLATE;
                     }
@@ -230,7 +230,7 @@ namespace Activity.Workflow
             {
                 for (int i = 0; i < 16; i++)
                 {
-                    if (dentalArches.Lower.GetSingleTooth(i).Type == eMType.ANTAGONIST)
+                    if (dentalArches.Lower.GetSingleTooth(i).Type == eMType.emt_ANTAGONIST)
                     {
                         dentalArches.Lower.GetSingleTooth(i).Type = eMType.AESTHETICPLATE;
                     }
