@@ -24,13 +24,16 @@ namespace AlneVik
         private bool myJobsStarted;
         private int myInputVersion;
 
+        private static readonly string ourChainFolder = Path.Combine(Path.GetTempPath(), "SO_Processing3d");
+
         /// <summary>
-        /// The chain's files lie in the temporary folder, named after the chain.
+        /// The chain's files lie in a folder of the temporary folder, named after the chain.
         /// </summary>
         public ProcessingChain(string name, ImportMethod importMethod)
-            : this(name, importMethod, new FilePath(Path.Combine(Path.GetTempPath(), "SO_Processing3d", name + ".pcd")),
-                  new FilePath(Path.Combine(Path.GetTempPath(), "SO_Processing3d", name + "_progress.pcd")))
+            : this(name, importMethod, new FilePath(Path.Combine(ourChainFolder, name + ".pcd")),
+                  new FilePath(Path.Combine(ourChainFolder, name + "_progress.pcd")))
         {
+            Directory.CreateDirectory(ourChainFolder);
         }
 
         private ProcessingChain(string name, ImportMethod importMethod, FilePath pathToInputFile, FilePath pathToOutputFile)
