@@ -21,6 +21,7 @@ using SO.Resources;
 using SO.ScannerInfo;
 using SO.SensorInfo;
 using SO.SocketCommunication;
+using JalviRa;
 using SO.Version;
 using BelvoVex;
 using RaltaTor;
@@ -40,7 +41,6 @@ using Automation;
 using TorneLin;
 using System.ComponentModel;
 using Activity.ViewModels.Osw;
-using SO_Logging;
 using SO_CardControl;
 using System.Timers;
 using System.Net;
@@ -56,7 +56,6 @@ using StreamReader = System.IO.StreamReader;
 using Color = System.Drawing.Color;
 using Bitmap = System.Drawing.Bitmap;
 using File = System.IO.File;
-using SO_Logging.Loggers;
 
 namespace Activity
 {
@@ -516,23 +515,23 @@ namespace Activity
             {
                 switch (CliCommandDeterminator.recognizeCommandFromCommandLineArguments(commandLineArgs))
                 {
-                    case CliCommand.SelnoTiaProject:
+                    case CliCommand.ExecuteSelnoTiaProject:
                         SendSelnoTiaProject(commandLineArgs);
                         isToTerminate = true;
                         break;
-                    case CliCommand.DentalProject:
+                    case CliCommand.ExecuteDentalProject:
                         SendDentalProject(commandLineArgs);
                         isToTerminate = true;
                         break;
-                    case CliCommand.ProjectFolderProject:
+                    case CliCommand.ExecuteFolderBasedProject:
                         SendProjectFolderProject(commandLineArgs);
                         isToTerminate = true;
                         break;
-                    case CliCommand.NorviZaProject:
+                    case CliCommand.ExecuteNorviZaProject:
                         SendNorviZaProject(commandLineArgs);
                         isToTerminate = true;
                         break;
-                    case CliCommand.Standby:
+                    case CliCommand.PerformStandby:
                         myIsBeginningInStandbyMode = true;
                         break;
                 }
