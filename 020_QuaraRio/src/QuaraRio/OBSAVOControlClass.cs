@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
+using SO_3DVCONTROLLib;
 
 namespace QuaraRio
 {
@@ -611,5 +612,40 @@ namespace QuaraRio
 		[DispId(-552)]
 		[MethodImpl(MethodImplOptions.InternalCall | MethodImplOptions.PreserveSig)]
 		public virtual extern void AboutBox();
+
+		[DispId(1)]
+		public virtual extern short DrawMode
+		{
+			[MethodImpl(MethodImplOptions.InternalCall | MethodImplOptions.PreserveSig)]
+			get;
+			[MethodImpl(MethodImplOptions.InternalCall | MethodImplOptions.PreserveSig)]
+			set;
+		}
+
+		public virtual extern event _DSO_3DVControlEvents_ReadyStateChangeEventHandler ReadyStateChange;
+
+		public virtual extern event _DSO_3DVControlEvents_SelectViewDirectionEventHandler SelectViewDirection;
+
+		public virtual extern event _DSO_3DVControlEvents_SelectObjCoordsEventHandler SelectObjCoords;
+
+		public virtual extern event _DSO_3DVControlEvents_SegmentationDoneEventHandler SegmentationDone;
+
+		public virtual extern event _DSO_3DVControlEvents_ViewDirectionChangedEventHandler ViewDirectionChanged;
+
+		public virtual extern event _DSO_3DVControlEvents_AlignmentDoneEventHandler AlignmentDone;
+
+		public virtual extern event _DSO_3DVControlEvents_NeedleCreatedEventHandler NeedleCreated;
+
+		public virtual extern event _DSO_3DVControlEvents_NeedleSelectedEventHandler NeedleSelected;
+
+		public virtual extern event _DSO_3DVControlEvents_NeedleDeletedEventHandler NeedleDeleted;
+
+		public virtual extern event _DSO_3DVControlEvents_NeedleDeselectedEventHandler NeedleDeselected;
+
+		public virtual extern event _DSO_3DVControlEvents_CustomKeyDownEventHandler CustomKeyDown;
+
+		public virtual extern event _DSO_3DVControlEvents_PickPointCountChangedEventHandler PickPointCountChanged;
+
+		public virtual extern event _DSO_3DVControlEvents_CutMaskAppliedEventHandler CutMaskApplied;
 	}
 }

@@ -797,5 +797,17 @@ namespace SO_3DVCONTROLLib
       /// </summary>
       [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall | global::System.Runtime.CompilerServices.MethodImplOptions.PreserveSig), global::System.Runtime.InteropServices.DispId(-552)]
       void AboutBox();
+
+      /// <summary>
+      /// The draw mode of the view as a 16-bit code; reading returns the code last set.
+      /// </summary>
+      [global::System.Runtime.InteropServices.DispId(1)]
+      short DrawMode
+      {
+         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall | global::System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
+         get;
+         [global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall | global::System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
+         set;
+      }
    }
 }

@@ -4,6 +4,7 @@ using System.Runtime.InteropServices;
 using System.Runtime.InteropServices.ComTypes;
 using System.Threading;
 using System.Collections;
+using QuaraRio;
 namespace SO_3DVCONTROLLib
 {
 	internal sealed partial class _DSO_3DVControlEvents_EventProvider : _DSO_3DVControlEvents_Event, IDisposable
@@ -886,8 +887,41 @@ namespace SO_3DVCONTROLLib
 		{
 			// This runs the finalizer cleanup now, and suppressing finalization afterwards keeps
 			// the GC from running it a second time.
-			Finalize();
+			Cleanup();
 			GC.SuppressFinalize(this);
+		}
+
+		~_DSO_3DVControlEvents_EventProvider()
+		{
+			Cleanup();
+		}
+
+		/// <summary>
+		/// Unadvises every sink helper and releases the connection point.
+		/// </summary>
+		private void Cleanup()
+		{
+			try
+			{
+				Monitor.Enter(this);
+				if (m_ConnectionPoint != null)
+				{
+					foreach (_DSO_3DVControlEvents_SinkHelper sinkHelper in m_aEventSinkHelpers)
+					{
+						m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+					}
+					Marshal.ReleaseComObject(m_ConnectionPoint);
+					m_ConnectionPoint = null;
+					m_aEventSinkHelpers = null;
+				}
+			}
+			catch (Exception)
+			{
+			}
+			finally
+			{
+				Monitor.Exit(this);
+			}
 		}
 	}
 }
