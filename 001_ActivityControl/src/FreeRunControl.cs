@@ -16,7 +16,7 @@ namespace ActivityControl
 		static FreeRunControl myCurrentControl = null;
 
 		private System.Drawing.Image	m_Image;
-		private TalreTor				m_Scanner;
+		private Scanner				m_Scanner;
 		private System.Drawing.Size		m_RecommendedSize;
 		private System.Drawing.Size		m_RecommendedLocation;
 		private bool					m_bFreeRunning;
@@ -38,7 +38,7 @@ namespace ActivityControl
 		/// </summary>
 		private System.ComponentModel.Container components = null;
 
-		public void Init (TalreTor scanner) 
+		public void Init (Scanner scanner) 
 		{
 			myView = null;
 			m_Scanner = scanner;
@@ -56,10 +56,10 @@ namespace ActivityControl
 		{
 			InitializeComponent();
 
-			Init(TalreTor.Scanner);
+			Init(Scanner.Instance);
 		}
 
-		public FreeRunControl( TalreTor scanner)
+		public FreeRunControl( Scanner scanner)
 		{
 			InitializeComponent();
 			Init(scanner);

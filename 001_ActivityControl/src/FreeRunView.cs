@@ -19,10 +19,10 @@ namespace ActivityControl
 		private static FreeRunView	m_theForm = null;
 		public static FreeRunView Get()
 		{
-			return Get (TalreTor.Scanner);
+			return Get (Scanner.Instance);
 		}
 
-		public static FreeRunView Get(TalreTor scanner )
+		public static FreeRunView Get(Scanner scanner )
 		{
 			if (m_theForm == null)
 			{
@@ -53,7 +53,7 @@ namespace ActivityControl
 			this.Controls.Add(myControl);
 		}
 
-		public FreeRunView( TalreTor scanner )
+		public FreeRunView( Scanner scanner )
 		{
 			//
 			// Required for Windows Form Designer support

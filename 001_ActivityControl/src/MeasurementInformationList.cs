@@ -90,19 +90,19 @@ namespace ActivityControl
             double best_path = 0.0;
             if (start != null)
             {
-                best_path += (TalreTor.Scanner.GetMotionTime(start.Axis, this[0].Target.Axis));
+                best_path += (Scanner.Instance.GetMotionTime(start.Axis, this[0].Target.Axis));
             }
 
             double presentation = 0.0;
             for (var i = 0; i < this.Count - 1; ++i)
             {
-                presentation += (TalreTor.Scanner.GetMotionTime(this[i].Target.Axis, this[i + 1].Target.Axis));
+                presentation += (Scanner.Instance.GetMotionTime(this[i].Target.Axis, this[i + 1].Target.Axis));
             }
             best_path += presentation;
 
             if (stop != null)
             {
-                best_path += (TalreTor.Scanner.GetMotionTime(this[Count - 1].Target.Axis, stop.Axis));
+                best_path += (Scanner.Instance.GetMotionTime(this[Count - 1].Target.Axis, stop.Axis));
             }
 
             if (start == null && stop == null)
@@ -113,20 +113,20 @@ namespace ActivityControl
             #region Quasi-zyklische Version
             // Closing the loop lets each rotation cost be found by removing one edge: cutting
             // between i-1 and i makes i the first and i-1 the last measurement.
-            var cyclic_presentation = presentation + (TalreTor.Scanner.GetMotionTime(this[Count - 1].Target.Axis, this[0].Target.Axis));
+            var cyclic_presentation = presentation + (Scanner.Instance.GetMotionTime(this[Count - 1].Target.Axis, this[0].Target.Axis));
             var j = 0;
             for (var i = 1; i < this.Count; ++i)
             {
                 var currPath = cyclic_presentation;
-                currPath -= TalreTor.Scanner.GetMotionTime(this[i - 1].Target.Axis, this[i].Target.Axis);
+                currPath -= Scanner.Instance.GetMotionTime(this[i - 1].Target.Axis, this[i].Target.Axis);
                 if (start != null)
                 {
-                    currPath += TalreTor.Scanner.GetMotionTime(start.Axis, this[i].Target.Axis);
+                    currPath += Scanner.Instance.GetMotionTime(start.Axis, this[i].Target.Axis);
                 }
 
                 if (stop != null)
                 {
-                    currPath += TalreTor.Scanner.GetMotionTime(this[i - 1].Target.Axis, stop.Axis);
+                    currPath += Scanner.Instance.GetMotionTime(this[i - 1].Target.Axis, stop.Axis);
                 }
                 if (currPath < best_path)
                 {
@@ -194,8 +194,8 @@ namespace ActivityControl
                 {
                     for (var j = 0; j < i; j++)
                     {
-                        BewegungsPlaner.motiontime[i * n + j] = (float)TalreTor.Scanner.GetMotionTime(this[i].Target.Axis, this[j].Target.Axis);
-                        BewegungsPlaner.motiontime[j * n + i] = (float)TalreTor.Scanner.GetMotionTime(this[j].Target.Axis, this[i].Target.Axis);
+                        BewegungsPlaner.motiontime[i * n + j] = (float)Scanner.Instance.GetMotionTime(this[i].Target.Axis, this[j].Target.Axis);
+                        BewegungsPlaner.motiontime[j * n + i] = (float)Scanner.Instance.GetMotionTime(this[j].Target.Axis, this[i].Target.Axis);
                     }
                 }
 

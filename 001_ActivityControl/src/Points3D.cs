@@ -642,7 +642,7 @@ namespace ActivityControl
         /// </summary>
         public Ball GetBall(float cx, float cy, float cz, CalibrationData cd)
         {
-            TalreTor.logdata.Debug("BallCalculation: ( {0}, {1}, {2} )", cx, cy, cz);
+            Scanner.logdata.Debug("BallCalculation: ( {0}, {1}, {2} )", cx, cy, cz);
             // very similar to CalcHeight, except that center distortion wouldn't appear
 
             var iConf = new float[size];
@@ -680,7 +680,7 @@ namespace ActivityControl
                 int maxColor = 199;
                 while (pointsPerColor[maxColor] == 0) maxColor--;
 
-                for (int i = j; i <= maxColor; i++) TalreTor.logdata.Debug("Level: {0}:{1}, ", i - 100, pointsPerColor[i]);
+                for (int i = j; i <= maxColor; i++) Scanner.logdata.Debug("Level: {0}:{1}, ", i - 100, pointsPerColor[i]);
                 int ptscol = 0;
                 int k = maxColor;
                 while ((k >= 0) && (ptscol < 100))
@@ -690,7 +690,7 @@ namespace ActivityControl
                 // Example: k = 105 gives ufl = 5000, and points below 4000 µm are dropped.
                 float ufl = (k - 100) * 1000;
 
-                TalreTor.logdata.Debug("Level: {0}", ufl);
+                Scanner.logdata.Debug("Level: {0}", ufl);
                 for (int i = 0; i < size; i++)
                 {
                     if (iConf[i] > 0 && xyz[3 * i + 2] < ufl - 1000)
@@ -710,8 +710,8 @@ namespace ActivityControl
                     }
                 }
                 xcm /= nk; ycm /= nk; zcm /= nk;
-                TalreTor.logdata.Debug("Use: {0} values for center calculation", nk);
-                TalreTor.logdata.Debug("Preliminary center Object: ( {0}, {1}, {2} )", xcm, ycm, zcm);
+                Scanner.logdata.Debug("Use: {0} values for center calculation", nk);
+                Scanner.logdata.Debug("Preliminary center Object: ( {0}, {1}, {2} )", xcm, ycm, zcm);
 
                 // Resets the mask so the floor ring can use points that the top-level cut removed.
                 for (int i = 0; i < size; i++)
@@ -735,7 +735,7 @@ namespace ActivityControl
                     }
                 }
 
-                TalreTor.logdata.Debug("Floor Ring Fit: (a={0}um, b={1}), count:{2} ",
+                Scanner.logdata.Debug("Floor Ring Fit: (a={0}um, b={1}), count:{2} ",
                     8000.0f, 10000.0f, cebene.m_numPoints);
 
                 float fax, fay, faz, fd;
@@ -744,9 +744,9 @@ namespace ActivityControl
                     cebene.CalcEbenenfitValues2();
 
                     // report floor area size
-                    TalreTor.logdata.Debug("n = ( {0}, {1}, {2} )", cebene.m_coeff[0], cebene.m_coeff[1], cebene.m_coeff[2]);
-                    TalreTor.logdata.Debug("d:{0}, err:{1}", cebene.m_d, cebene.m_res);
-                    TalreTor.logdata.Debug("resmin:{0} resmax:{1}", cebene.m_resmin, cebene.m_resmax);
+                    Scanner.logdata.Debug("n = ( {0}, {1}, {2} )", cebene.m_coeff[0], cebene.m_coeff[1], cebene.m_coeff[2]);
+                    Scanner.logdata.Debug("d:{0}, err:{1}", cebene.m_d, cebene.m_res);
+                    Scanner.logdata.Debug("resmin:{0} resmax:{1}", cebene.m_resmin, cebene.m_resmax);
 
                 }
                 // The coefficients are read even when the point count is 30 or fewer and the fit
@@ -778,7 +778,7 @@ namespace ActivityControl
                     }
                 }
                 var points = Filter(iConf);
-                TalreTor.logdata.Debug("Ball points: {0}", points != null ? points.size : 0);
+                Scanner.logdata.Debug("Ball points: {0}", points != null ? points.size : 0);
 
                 iConf = null;
                 iConf = null;
@@ -789,7 +789,7 @@ namespace ActivityControl
                     // here.
                     ball.SetPoints(points, true);
                     ball.Fit();
-                    TalreTor.logdata.Debug("Ball fit done!");
+                    Scanner.logdata.Debug("Ball fit done!");
 
                     if (cd != null)
                     {
@@ -803,7 +803,7 @@ namespace ActivityControl
             catch (Exception e)
             {
                 iConf = null;
-                TalreTor.logdata.Error(e, "GetBall exception");
+                Scanner.logdata.Error(e, "GetBall exception");
             }
             return null;
         }

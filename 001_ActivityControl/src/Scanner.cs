@@ -1027,6 +1027,7 @@ namespace ActivityControl
         public Scanner (bool calibrationModeEnabled)
         {
             m_calibrationModeEnabled = calibrationModeEnabled;
+            VirtualScannerEnabled = VirtualScannerUtils.ReadVirtualScannerEnabledFlag();
 
             // Creating an 8-bit indexed bitmap is the only way to obtain a ColorPalette instance.
             // Its 256 entries are then filled with grey levels, for example entry 128 becomes ARGB

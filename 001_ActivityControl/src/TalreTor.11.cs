@@ -42,8 +42,6 @@ namespace ActivityControl
         /// </summary>
         private static readonly SO.Resources.ResourceManager s_resources = SO.Resources.ResourceManager.Instance;
 
-        public static Logger logdata = Logger.GetLogger("Data");
-
         public static bool VirtualScannerEnabled { get; private set; } = false;
 
         private static Logger log = Logger.GetLogger("Scanning");

@@ -23,7 +23,7 @@ namespace ActivityControl
         #endregion
 
         #region コンストラクタ
-        public Viewer3D( TalreTor scanner ) : base()
+        public Viewer3D( Scanner scanner ) : base()
         {
             // The control is created before Init so that Init can add it to the form's controls.
             myControl = new Viewer3DControl( scanner );

@@ -15,7 +15,7 @@ using MotorControl;
 using AlneVik;
 using MelbeRix;
 using Tools;
-using static ActivityControl.GlobalMembers;
+using static ActivityControl.ImageDumping;
 
 
 namespace ActivityControl

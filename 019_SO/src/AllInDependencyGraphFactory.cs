@@ -61,7 +61,7 @@ namespace SO
             // User Interface Vestibular Scan
             var uiVesti = new ViewUI(s_resources.Vestibular,
                 s_resources.VESTIBULAR_SHORT,
-                ActivityControl.TalreTor.CreateInterrupt3DScanDialogArgs(),
+                ActivityControl.Scanner.CreateInterrupt3DScanDialogArgs(),
                 string.Format(s_resources.StartOverQuestion, s_resources.ALLIN_INSERT_VESTIBULAR_TITLE),
                 MeasurementType.AllInVestibular,
                 DentInfoModul.JawType.BOTH,
@@ -122,7 +122,7 @@ namespace SO
                 dentalProjectModel.DentalDefinition.CameraMode,
                 Settings.getStandardScanQuality,
                 false,
-                ListUtils.createList<VectorMath.BoundingVolume>(multiScan.vestibularBoundingVolume), 0);
+                ListUtils.createList<VectorMath.BoundingVolume>(multiScan.VestibularBoundingVolume), 0);
 
             // User Input Vestibular Scan
             var userInputVesti = new ScanUserInteractionOperation(
@@ -142,7 +142,7 @@ namespace SO
 
             var uiUniversalPlate = new ViewUI(s_resources.ALLIN_SCAN_UNIVERSALPLATE,
                 s_resources.ALLIN_SCAN_UNIVERSALPLATE_SHORT,
-                ActivityControl.TalreTor.CreateInterrupt3DScanDialogArgs(),
+                ActivityControl.Scanner.CreateInterrupt3DScanDialogArgs(),
                 string.Format(s_resources.StartOverQuestion, s_resources.ALLIN_INSERT_UNIVERSALPLATE_TITLE),
                 MeasurementType.AllInUniversal,
                 DentInfoModul.JawType.BOTH,
@@ -168,7 +168,7 @@ namespace SO
             // Two slots are subtracted in addition to the presented teeth of both arches. For
             // example, 20 slots with 7 upper and 6 lower teeth give 20 - 2 - 7 - 6 = 5 empty
             // slots.
-            int numberOfEmptySlots = multiScan.allInBoundingVolumesList.Count - 2 - testei.Upper.CountTeethToBePresentedForAllIn() - testei.Lower.CountTeethToBePresentedForAllIn();
+            int numberOfEmptySlots = multiScan.AllInBoundingVolumesList.Count - 2 - testei.Upper.CountTeethToBePresentedForAllIn() - testei.Lower.CountTeethToBePresentedForAllIn();
             // A negative count means more teeth were defined than the plate can hold, so graph
             // creation stops with an exception.
             if(numberOfEmptySlots < 0)
@@ -194,7 +194,7 @@ namespace SO
                 dentalProjectModel.DentalDefinition.CameraMode,
                 Settings.getStandardScanQuality,
                 false,
-                multiScan.allInBoundingVolumesList,
+                multiScan.AllInBoundingVolumesList,
                 numberOfEmptySlots);
             // The plate scan gets its own shared settings and is not pinned to fixed modes, even
             // on reseller AG builds.
@@ -264,7 +264,7 @@ namespace SO
                 OperationFactory.CreateMultipleMultiplexListOperations<PointcloudMaybeMeshed>(
                     uiRegistration,
                     userInputPlateScan,
-                    multiScan.segmentNames);
+                    multiScan.SegmentNames);
             foreach (var item in dependencyGraphItemsAllInPlate)
             {
                 uiRegistration.AddDependencyGraphItemForStartOver(item);
@@ -287,8 +287,8 @@ namespace SO
                     uiRegistration,
                     vestibularMeshingTask,
                     clonedplatemeshes,
-                    multiScan.segmentNames,
-                    multiScan.segmentFlipFlags,
+                    multiScan.SegmentNames,
+                    multiScan.SegmentFlipFlags,
                     mvrView
                 );
 
@@ -297,7 +297,7 @@ namespace SO
             var allInRegistrationOutput = OperationFactory.CreateMultipleMultiplexListOperations<List<SimpleTrafo>>(
                     uiRegistration,
                     allInRegistration,
-                    multiScan.segmentNames);
+                    multiScan.SegmentNames);
 
             // Per segment: apply the transform, refine it by matching, then mesh. Index i links
             // each clone to its own transform.

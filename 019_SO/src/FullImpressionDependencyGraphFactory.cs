@@ -3,7 +3,6 @@ using ActivityControl.Actions;
 using DentInfoModul;
 using SO_Data3D;
 using TorneLin;
-using SO_HardwareDb.Generated;
 using BelvoVex;
 using MelbeRix;
 using MelbeRix.Progress;
@@ -40,7 +39,7 @@ namespace SO {
             var upperJawView = new ViewUI(
                 upperJawName, 
                 upperJawShortName, 
-                TalreTor.CreateInterrupt3DScanDialogArgs(), 
+                Scanner.CreateInterrupt3DScanDialogArgs(), 
                 string.Format(s_resources.StartOverQuestion, upperJawName),
                 upperJawMeasurement, 
                 JawType.UpperJaw,
@@ -123,7 +122,7 @@ namespace SO {
             var lowerJawView = new ViewUI(
                 lowerJawName,
                 lowerJawShortName,
-                TalreTor.CreateInterrupt3DScanDialogArgs(),
+                Scanner.CreateInterrupt3DScanDialogArgs(),
                 string.Format(s_resources.StartOverQuestion, lowerJawName),
                 lowerJawMeasurement,
                 JawType.LowerJaw,
@@ -190,7 +189,7 @@ namespace SO {
                 biteRegisterView = new ViewUI(
                     vestibularName,
                     vestShortName,
-                    TalreTor.CreateInterrupt3DScanDialogArgs(),
+                    Scanner.CreateInterrupt3DScanDialogArgs(),
                     string.Format(s_resources.StartOverQuestion, vestibularName),
                     vestMeasurement,
                     JawType.Frontview,

@@ -44,7 +44,7 @@ namespace SO {
             var view = new ViewUI(
                 jawName,
                 shortName,
-                TalreTor.CreateInterrupt3DScanDialogArgs(),
+                Scanner.CreateInterrupt3DScanDialogArgs(),
                 string.Format(s_resources.StartOverQuestion, jawName),
                 measurement,
                 jawType,

@@ -373,7 +373,7 @@ namespace SO
         public void ConsumeRescan(string filename, int rescanGroup)
         {
             // SIP quality maps to LIP, and every other quality maps to PIP.
-            eSKIPVALUE skipvalue = ActivityControl.TalreTor.SkipValueFromScanQuality(m_getScanQuality()) == eSKIPVALUE.SIP ? eSKIPVALUE.LIP : eSKIPVALUE.PIP;
+            eSKIPVALUE skipvalue = ActivityControl.Scanner.SkipValueFromScanQuality(m_getScanQuality()) == eSKIPVALUE.SIP ? eSKIPVALUE.LIP : eSKIPVALUE.PIP;
 
             Measurement measurement = ScannerControl.CreateMeasurementFromFilename(filename, skipvalue, true, rescanGroup);
             // The transform must be applied before it is saved to the file and before the

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Remoting.Messaging;
 using ActivityControl.Actions;
+using Action = System.Action;
 using DentInfoModul;
 using TorneLin;
 using SO_Data3D;

@@ -34,20 +34,20 @@ namespace SO
       // Init list of view UIs ======================================
       var views = new List<ViewUI>();
 
-      var strategySuffix = holderType.scanStrategySuffix;
+      var strategySuffix = holderType.ScanStrategySuffix;
 
       // upper jaw ui definitions ==========================================
       
       var viewUpper = new ViewUI(
         s_resources.UpperJaw,
         s_resources.UpperJawShort,
-        TalreTor.CreateInterrupt3DScanDialogArgs(),
+        Scanner.CreateInterrupt3DScanDialogArgs(),
         String.Format(s_resources.StartOverQuestion, s_resources.UpperJaw),
         balticDenture ? MeasurementType.BalticCrownUpper : MeasurementType.TripleTrayUpper,
         JawType.Upper,
         new Camera(),
         new CompositeProgress(new Progress(), "", WaitMessageMode.Progress, s_resources.TutorAdvice_3DScanComplete, s_resources.NextStep_Generic, s_resources.TutorAdvice_HintRescans, false));
-      if (holderType.autoFlip) 
+      if (holderType.AutoFlip) 
       {
         viewUpper.ApprovesAutomatically = true;
       }
@@ -89,11 +89,11 @@ namespace SO
         dentalProjectModel.DentalDefinition.CameraMode,
         () => Settings.getImpressionScanQuality(),
         false,
-        ListUtils.createList<BoundingVolume>(holderType.boundingVolume),0);
+        ListUtils.createList<BoundingVolume>(holderType.BoundingVolume),0);
       var scanUJUserInput = new ScanUserInteractionOperation("UJ User Input", viewUpper, scanUpper);
 
       viewUpper.AddDependencyGraphItemForStartOver(scanUpper);
-      if (holderType.autoFlip)
+      if (holderType.AutoFlip)
       {
         viewUpper.RescanEnabled = true;
       }
@@ -105,13 +105,13 @@ namespace SO
       var viewLower = new ViewUI(
         s_resources.LowerJaw,
         s_resources.LowerJawShort,
-        TalreTor.CreateInterrupt3DScanDialogArgs(),
+        Scanner.CreateInterrupt3DScanDialogArgs(),
         String.Format(s_resources.StartOverQuestion, s_resources.LowerJaw),
         balticDenture ? MeasurementType.BalticCrownLower : MeasurementType.TripleTrayLower,
         JawType.Lower,
         new Camera(),
         new CompositeProgress(new Progress(), "", WaitMessageMode.Progress, s_resources.TutorAdvice_3DScanComplete, s_resources.NextStep_Generic, s_resources.TutorAdvice_HintRescans, false));
-      if (holderType.autoFlip) 
+      if (holderType.AutoFlip) 
       { 
         // inverted scanning
         viewLower.ApprovesAutomatically = true;
@@ -135,13 +135,13 @@ namespace SO
         dentalProjectModel.DentalDefinition.CameraMode,
         () => Settings.getImpressionScanQuality(),
         false,
-        ListUtils.createList<BoundingVolume>(holderType.boundingVolume),0);
+        ListUtils.createList<BoundingVolume>(holderType.BoundingVolume),0);
 
       var scanLJUserInput = new ScanUserInteractionOperation("LJ User Input", viewLower, scanLower);
       
       // With auto flip, the lower side is scanned right after the upper one without user start.
       // Starting the lower jaw over therefore also restarts the upper scan.
-      if (holderType.autoFlip)
+      if (holderType.AutoFlip)
       {
         viewLower.AddDependencyGraphItemForStartOver(scanLower);
         viewLower.AddDependencyGraphItemForStartOver(scanUpper);
@@ -174,7 +174,7 @@ namespace SO
       var waitMessage = s_resources.TRIPLE_TRAY_REGISTERING;
       WaitMessageMode waitMessageMode = WaitMessageMode.Ticking;
       var tutoAdvice = s_resources.TutorAdvice_HintRescans;
-      if (holderType.autoFlip)
+      if (holderType.AutoFlip)
       {
         tutoAdvice = "";
       }
@@ -192,7 +192,7 @@ namespace SO
       viewRegistration.AddViewUiDependency(viewUpper);
       viewRegistration.AddViewUiDependency(viewLower);
 
-      if (holderType.autoFlip)
+      if (holderType.AutoFlip)
       { // inverted scanning
         viewRegistration.AddDependencyGraphItemForStartOver(scanUpper);
         viewRegistration.AddDependencyGraphItemForStartOver(scanLower);
@@ -215,15 +215,15 @@ namespace SO
       // registration view.
       clonedLowerJawScanCropping.DoNotShowGeometries();
 
-      var holderFlipAxisPosition = new Vector3D(holderType.holderFlipAxisPositionInMicroMeters);
+      var holderFlipAxisPosition = new Vector3D(holderType.HolderFlipAxisPositionInMicroMeters);
       var translateOrigin = SimpleTrafo.getIdentityTransformationMatrix().translate(holderFlipAxisPosition.GetInverse());
       var translateBack = SimpleTrafo.getIdentityTransformationMatrix().translate(holderFlipAxisPosition);
-      var rotate = new SimpleTrafo(holderType.holderFlipAxis.X, holderType.holderFlipAxis.Y, holderType.holderFlipAxis.Z,
-        (float)holderType.holderFlipAngleInDegrees);
+      var rotate = new SimpleTrafo(holderType.HolderFlipAxis.X, holderType.HolderFlipAxis.Y, holderType.HolderFlipAxis.Z,
+        (float)holderType.HolderFlipAngleInDegrees);
       logger.Debug("TripleTrayHolder FlipAxis position (x/y/z) = " + 
-        (holderType.holderFlipAxisPositionInMicroMeters.X / 1000.0f).ToString() + "mm/" +
-        (holderType.holderFlipAxisPositionInMicroMeters.Y / 1000.0f).ToString() + "mm/" +
-        (holderType.holderFlipAxisPositionInMicroMeters.Z / 1000.0f).ToString() + "mm");
+        (holderType.HolderFlipAxisPositionInMicroMeters.X / 1000.0f).ToString() + "mm/" +
+        (holderType.HolderFlipAxisPositionInMicroMeters.Y / 1000.0f).ToString() + "mm/" +
+        (holderType.HolderFlipAxisPositionInMicroMeters.Z / 1000.0f).ToString() + "mm");
       // Rotates about the holder's flip axis rather than the world origin. The points are moved so
       // the axis position sits at the origin, rotated, then moved back. Swapping the order of
       // these steps would rotate about the origin and offset the lower scan. For example, with the

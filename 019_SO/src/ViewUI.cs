@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ActivityControl.Actions;
+using Action = System.Action;
 using DentInfoModul;
 using MelbeRix.Progress;
 

@@ -1,0 +1,726 @@
+using ActivityCommon;
+using SO_3DVViewer;
+using MotorControl;
+using SO_CardControl;
+using SO_CameraWrapper;
+using System;
+using System.Windows.Forms;
+using MCUnitsNet;
+using SO.UnitsNetExtensions;
+using UnitsNet;
+using UnitsNet.Units;
+using Tools;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Diagnostics;
+using System.Diagnostics.Contracts;
+using DentInfoModul;
+using MelbeRix;
+using TorneLin;
+using RenmeTix;
+using AlneVik;
+using BelvoVex;
+using TallaRel;
+using IxbeLix;
+using static MotorControl.MotorControllerCard;
+using System.Timers;
+using SO_DeviceControl;
+using SO_Text;
+using SO_Text.TextHandling;
+using static SO_CameraWrapper.Camera;
+using System.Runtime.InteropServices;
+using SO_AppIntegration;
+using SO_StereoSensorFacade;
+using MultiViewRegistration;
+using SO_ProjectorApiFacade;
+using System.Threading;
+using SO_ProjectorApiFacade.Pinch;
+using SO.Resources;
+
+namespace ActivityControl
+{
+    public sealed partial class Scanner
+    {
+        public static Logger logdata = Logger.GetLogger("Data");
+
+        /// <summary>
+        /// Funcion que se encarga de actualizar el progreso del viewer 
+        /// </summary>
+        public void OnViewerProgress(int inx)
+        {
+            if (Viewer3DControl != null)
+            {
+                Viewer3DControl.OnProgress(inx);
+            }
+        }
+
+        /// <summary>
+        /// Failed shutter, resolution, mode or trigger settings are only logged, and the caller is
+        /// not told. Gain gets one retry after 200 ms.
+        /// </summary>
+        public void SetCameraSettings(Camera camera, int width, int height, float shutterTimeMs, float gain, Camera.Mode mode, TriggerMode triggerMode)
+        {
+            if (!camera.SetShutter(shutterTimeMs))
+                s_cameraLogger.Error("Couldn't set camera shutter.");
+            if (!camera.SetUsedCameraResolution(width, height))
+                s_cameraLogger.Error("Couldn't set camera resolution.");
+            if (!camera.SetMode(mode))
+                s_cameraLogger.Error("Couldn't switch camera into triggered mode.");
+            if (!camera.SetTriggerMode(triggerMode))
+                s_cameraLogger.Error("Couldn't set interleaved trigger mode.");
+            if (!camera.SetGain(gain))
+            {
+                s_scanningLogger.Debug("Calling setGain({0}). Trying again...", gain);
+                System.Threading.Thread.Sleep(200);
+                if (!camera.SetGain(gain))
+                    s_scanningLogger.Debug("Calling setGain({0}). Trying again...", gain);
+            }
+        }
+
+        /// <summary>
+        /// Execute acquisition for a certain amount of images with the cameras in the given array.
+        /// </summary>
+        /// <param name="cameras">Array with cameras used for capturing.</param>
+        /// <param name="numImages">Array with corresponding number of images for each camera.</param>
+        /// <param name="triggerCommand">Action that performs the actual acquisition. If it fails it should return false, otherwise true.</param>
+        /// <param name="logContext">Addition message for debug logging</param>
+        /// <returns>List of sequences of camera images of corresponding camera. If the acquisition fails, the function returns null.</returns>
+        public ActivityCommon.FlatImage[] acquireTriggeredImages(Camera[] cameras, int[] numImages, Func<bool> triggerCommand, string logContext)
+        {
+            // Cameras and image counts are paired by index, so both arrays must have the same
+            // length.
+            Trace.Assert(cameras != null && numImages != null && cameras.Length == numImages.Length && triggerCommand != null);
+
+            bool allStartStopOkay = true;
+            // Only cameras whose Start succeeded are stopped in the finally block. Stop is called
+            // on each of them, even after a failure.
+            var startedCameras = new List<Camera>(); // for later `Stop`, whenever `Start` fails
+            try
+            {
+                // invoke start, which enables camera to capture images when command fire-method is invoked
+                s_cameraLogger.Info("Starting all cameras for {0}", logContext);
+                for (int i = 0; i < cameras.Length; ++i)
+                {
+                    Camera cam = cameras[i];
+                    var camIndex = Array.IndexOf(m_cameras, cam);
+                    if (!cam.Start(numImages[i]))
+                    {
+                        s_cameraLogger.Error("Couldn't start image capture of {0} images for camera {1} during {2}", numImages[i], camIndex, logContext);
+                        allStartStopOkay = false;
+                    }
+                    else { startedCameras.Add(cam); }
+                }
+
+                // issue some command for resulting image acquisition
+                if (allStartStopOkay)
+                {
+                    s_cameraLogger.Info("Calling trigger command for {0}", logContext);
+                    allStartStopOkay = triggerCommand();
+                    if (!allStartStopOkay)
+                        s_cameraLogger.Error("Trigger command failed during {0}", logContext);
+                }
+            }
+            finally // we call stop() in any case, although start() (or the trigger command) might have failed
+            {
+                s_cameraLogger.Info("Stopping all cameras for {0}", logContext);
+                foreach (Camera cam in startedCameras)
+                    if (!cam.Stop())
+                    {
+                        var camIndex = Array.IndexOf(m_cameras, cam);
+                        s_cameraLogger.Error("Error stopping image capture for camera {0} during {1}", camIndex, logContext);
+                        allStartStopOkay = false;
+                        // no 'break', because we really want to call cam.Stop() for each capturing camera in 'startedCameras'
+                    }
+            }
+
+            // Any start, trigger or stop failure discards the whole acquisition. Images are read
+            // only after all cameras have stopped.
+            if (!allStartStopOkay)
+                return null;
+
+            // retrieve images from cameras
+            var bufferImages = new FlatImage[cameras.Length];
+            for (int i = 0; i < cameras.Length; ++i)
+            {
+                var camIndex = Array.IndexOf(m_cameras, cameras[i]);
+                var imageParameterOrNull = cameras[i].ImageParameter;
+                if (!imageParameterOrNull.HasValue)
+                {
+                    s_cameraLogger.Error("Couldn't get image parameters from camera {0} during {1}", camIndex, logContext);
+                    return null;
+                }
+                var imageParameter = imageParameterOrNull.Value;
+                var imageData = cameras[i].GetImages((uint)numImages[i]);
+                if (imageData == null)
+                {
+                    s_cameraLogger.Error("Couldn't get images from camera {0} during {1}", camIndex, logContext);
+                    return null;
+                }
+                // the call GetImages() above internally switches camera back to "non-triggered mode" to get the images.
+                bufferImages[i] = new FlatImage(imageParameter, (uint)numImages[i], imageData);
+            }
+
+            s_cameraLogger.Info("Successfully captured images for {0}", logContext);
+            return bufferImages;
+        }
+
+        /// <summary>
+        /// Acquire all images from a array of cameras
+        /// </summary>
+        /// <param name="cameras">Cameras</param>
+        public FlatImage[] AcquireFringeImages(Camera[] cameras)
+        {
+            // we try multiple times to get a set of fringe images, since e.g. camera driver has
+            // sometimes show-and-tell (randomly fails with 1 frame black image) and we have to trigger the card
+            // again for getting new images
+            int retryCount = 5;
+            bool isValid = false;
+
+            // setup cameras, switch to triggered mode for following external image captures
+            var shutterTimeMs = (float)Tools.DeviceInfo.Current.getTriggerShutter();
+            var gain = (float)Tools.DeviceInfo.Current.getFastScanGain();
+            var gainOffset = (float)Tools.SensorInfo.Current.getAdditionalGain();
+            var targetWidth = Tools.SensorInfo.Current.getWidth();
+            var targetHeight = Tools.SensorInfo.Current.getHeight();
+            foreach (var camera in cameras)
+                SetCameraSettings(camera, targetWidth, targetHeight, shutterTimeMs, gain + gainOffset, Camera.Mode.triggered, TriggerMode.interleaved);
+
+            // allocate memory for captured images
+            var bufferImages = new FlatImage[cameras.Length];
+            do
+            {
+                isValid = true;
+
+                if (!VirtualScannerEnabled)
+                {
+                    // Each camera captures as many frames as its PMT needs. The PMT is found by
+                    // the camera's position in m_cameras.
+                    int[] imageCounts = cameras.Select(cam =>
+                    {
+                        var index = Array.IndexOf(m_cameras, cam);
+                        return m_pmts[index].RequiredImagesCount;
+                    }).ToArray();
+                    bufferImages = acquireTriggeredImages(cameras, imageCounts, () => m_motorControllerCard.Measurement((SO_CardControl.SO_Card.ESOC_MESTYPE)1), "fringe image acquisition");
+                    isValid = (bufferImages != null);
+                }
+                else
+                {
+                    for (var i = 0; i < cameras.Length; i++)
+                    {
+                        var imageParameterOrNull = cameras[i].ImageParameter;
+                        if (!imageParameterOrNull.HasValue)
+                        {
+                            s_cameraLogger.Error("Couldn't get image parameters");
+                            isValid = false;
+                            break;
+                        }
+                        var camIndex = Array.IndexOf(m_cameras, cameras[i]);
+                        bufferImages[i] = VirtualScannerUtils.FindVirtualScannerPreExistingFringeImages(camIndex,
+                            (uint)m_pmts[camIndex].RequiredImagesCount,
+                            VirtualScannerUtils.s_acquireFringeImages_VirtualCameraLoadedFringeImageSetCounter,
+                            imageParameterOrNull.Value
+                            );
+                    }
+                    // The virtual counter advances on every attempt, so a retry loads the next
+                    // stored fringe set.
+                    VirtualScannerUtils.s_acquireFringeImages_VirtualCameraLoadedFringeImageSetCounter++;
+                }
+
+                // check all the images for validity. If any is invalid, do the capture loop again
+                if (isValid)
+                {
+                    for (int i = 0; i < bufferImages.Length; ++i)
+                    {
+                        // Virtual images are validated only when that is enabled. One invalid
+                        // camera fails the whole set, so the remaining cameras are not checked.
+                        if ((!VirtualScannerEnabled || VirtualScannerUtils.VirtualScannerValidateFringeImagesEnabled()) && !validateFringeImages(bufferImages[i]))
+                        {
+                            var camIndex = Array.IndexOf(m_cameras, cameras[i]);
+                            if (ActivityRegKey.sScannerMode.ToUpperInvariant().Contains("DUMP_FRINGE_IMAGES") || Tools.Settings.SaveDebugDataForCurrentSession) // in order to enable dumping go to %PROGRAMMDATA%/SelnoTia/custom.cfg and insert "<add key="ScannerMode" value="DUMP_FRINGE_IMAGES"/>"
+                            {
+                                ImageDumping.DumpFringeImageSet(bufferImages[i], Tools.ActivityRegKey.sServiceDir, camIndex, m_acquireFringeImages_dumpInvalidFringeImagesCounter, "_invalid");
+                                s_cameraLogger.Info("Saved invalid fringe images of camera {0} with counter {1}", camIndex, m_acquireFringeImages_dumpInvalidFringeImagesCounter);
+                                m_acquireFringeImages_dumpInvalidFringeImagesCounter++;
+                            }
+
+                            s_cameraLogger.Error("Fringe images of camera {0} failed validation.", camIndex);
+                            isValid = false;
+                            bufferImages[i] = null;
+                            break; // sequence is not repeated, so we can break here
+                        }
+                    }
+                }
+
+                if (!isValid)
+                {
+                    retryCount--;
+
+                    // At least on 6th gen sensors we sometimes get corrupt images.
+                    // we assume this has something to do with camera configuration 
+                    foreach (var camera in cameras)
+                    {
+                        // reset camera
+                        // Example error output:  brcm isp: invalid embedded data line
+                        camera.SetMode(Camera.Mode.free);
+                        Thread.Sleep(500);
+                        camera.SetMode(Camera.Mode.triggered);
+                        SetCameraSettings(camera, targetWidth, targetHeight, shutterTimeMs, gain + gainOffset, Camera.Mode.triggered, TriggerMode.interleaved);
+                    }
+
+                    // the light must be switched off in cases of extended contrast to prevent deep yellow light bleeding
+                    m_motorControllerCard.Licht((SO_CardControl.SO_Card.ESOC_LICHT)1);
+
+                    // let it cool off in order to prevent rapid on/off switches (effectively extending contrast as well)
+                    Thread.Sleep(500);
+                }
+            } // ==image transmission error/black frame belirtisi check==
+            while (!isValid && retryCount >= 0);
+            if (retryCount < 0)
+                return null;
+
+            if (ActivityRegKey.sScannerMode.ToUpperInvariant().Contains("DUMP_FRINGE_IMAGES") || Tools.Settings.SaveDebugDataForCurrentSession) // in order to enable dumping go to %PROGRAMMDATA%/SelnoTia/custom.cfg and insert "<add key="ScannerMode" value="DUMP_FRINGE_IMAGES"/>"
+            {
+                for (int i = 0; i < bufferImages.Length; ++i)
+                {
+                    var camIndex = Array.IndexOf(m_cameras, cameras[i]);
+                    ImageDumping.DumpFringeImageSet(bufferImages[i], Tools.ActivityRegKey.sServiceDir, camIndex, m_acquireFringeImages_dumpFringeImagesCounter, "");
+                    s_cameraLogger.Info("Saved fringe images of camera {0} with counter {1}", camIndex, m_acquireFringeImages_dumpFringeImagesCounter);
+                }
+                // One counter value is shared by all cameras of a set, so dumps of the same
+                // capture carry the same number.
+                m_acquireFringeImages_dumpFringeImagesCounter++;
+            }
+
+            return bufferImages;
+        }
+
+        /// <summary>
+        /// This function takes pics with the actual camera gain without triggering light for filtering out constant noise patterns, such as from Rasberry 6th gen sensor.
+        /// </summary>
+        private FlatImage AcquireDarkFrame(Camera camera)
+        {
+            // Takes one frame with the current gain and shutter while the projector is not
+            // triggered, for subtraction from colour images.
+            var imageParameterOrNull = camera.ImageParameter;
+            if (!imageParameterOrNull.HasValue)
+            {
+                s_cameraLogger.Error("Couldn't get image parameters for dark frame acquisition");
+                return null;
+            }
+
+            if (VirtualScannerEnabled)
+            {
+                var imageParameter = imageParameterOrNull.Value;
+                // With the virtual scanner, the frame is built from the camera parameters alone,
+                // with a count of 1, and no capture is made.
+                return new FlatImage(imageParameter.Item1, imageParameter.Item2, imageParameter.Item3, imageParameter.Item4, imageParameter.Item5, imageParameter.Item6, 1);
+            }
+            if (camera.SupportsSoftwareTrigger)
+            {
+                var fimages = acquireTriggeredImages(new[] { camera }, new[] { 1 }, () => camera.FireSoftwareTrigger(), "AcquireDarkFrame()");
+                if (fimages == null)
+                    return null;
+                return fimages[0];
+            }
+            // we want a default camera state after returning
+            try
+            {
+                var camIndex = Array.IndexOf(m_cameras, camera);
+                camera.SetMode(Camera.Mode.free);
+                // Start(1) followed by Stop completes one capture before GetImages reads it.
+                if (!camera.Start(1) || !camera.Stop())
+                {
+                    s_cameraLogger.Error("Getting in AcquireDarkFrame() failed for camera {0}.", camIndex);
+                    return null;
+                }
+                var data = camera.GetImages(1);
+                if (data == null)
+                {
+                    s_cameraLogger.Error("Call of getImages() in AcquireDarkFrame() failed for camera {0}.", camIndex);
+                    return null;
+                }
+                return new FlatImage(imageParameterOrNull.Value, 1, data);
+            }
+            finally
+            {
+                camera.SetMode(Camera.Mode.triggered);
+            }
+        }
+
+        /// <summary>
+        /// Acquire RGB images for captured 3d object (high resolution, for texture usage)
+        /// </summary>
+        /// <param name="cameras">Full resolution cameras</param>
+        public FlatImage[] AcquireRGBTextureImages(Camera[] cameras)
+        {
+            var captureSettings = Tools.SensorInfo.Current.GetRgbImageCaptureSettings();
+
+            // prepare the camera settings for making this breathtaking colored selfie pics
+            foreach (var camera in cameras)
+            {
+                if (!camera.SetGain((float)captureSettings.CameraGain))
+                    s_scanningLogger.Error($"Setting gain to {captureSettings.CameraGain} failed");
+                if (!camera.SetShutter((float)captureSettings.CameraExposure))
+                    s_scanningLogger.Error($"Setting exposure time to {captureSettings.CameraExposure} failed");
+            }
+            // Waits for the trigger shutter time after changing gain and exposure, before the RGB
+            // capture starts.
+            Thread.Sleep((int)Tools.DeviceInfo.Current.getTriggerShutter());
+
+            // Three frames per camera. Below they are read as consecutive red, green and blue
+            // planes of pixelCount values each.
+            var numImages = Enumerable.Repeat(3, cameras.Length).ToArray();
+
+            FlatImage[] capturedImages = null;
+            if (!VirtualScannerEnabled)
+            {
+                capturedImages = acquireTriggeredImages(cameras, numImages, () => m_motorControllerCard.triggeredRGBLED(captureSettings.TimePerLed), "acquireRGBTextureImages()");
+            }
+            else
+            {
+                var imageList = new List<FlatImage>();
+                foreach (var camera in cameras)
+                {
+                    var imageParameter = camera.ImageParameter;
+                    if (!imageParameter.HasValue)
+                    {
+                        s_cameraLogger.Error("Error getting image parameters of camera {0}", Array.IndexOf(m_cameras, camera));
+                        return null;
+                    }
+                    imageList.Add(VirtualScannerUtils.FindVirtualScannerPreExistingColorImages
+                        (Array.IndexOf(m_cameras, camera), imageParameter.Value));
+                }
+                capturedImages = imageList.ToArray();
+            }
+            if (capturedImages == null)
+                return null;
+
+            for (int i = 0; i < cameras.Length; ++i)
+            {
+                var camera = cameras[i];
+                // A new dark frame is taken per camera after the colour capture. Any failure
+                // returns null for the whole set.
+                var darkFrame = AcquireDarkFrame(camera);
+                if (darkFrame == null)
+                    return null;
+                var image = capturedImages[i];
+                int pixelCount = (int)(image.m_realWidth * image.m_realHeight);
+
+                // subtracting the dark frame from the captured images
+                for (int j = 0; j < pixelCount; ++j)
+                {
+                    short darkFrameValue = darkFrame.m_imageDataPtr[j];
+                    short redValue = image.m_imageDataPtr[j];
+                    short greenValue = image.m_imageDataPtr[j + pixelCount];
+                    short blueValue = image.m_imageDataPtr[j + pixelCount * 2];
+                    redValue -= darkFrameValue;
+                    greenValue -= darkFrameValue;
+                    blueValue -= darkFrameValue;
+
+                    // clip negative values and values > 255 to 0 and 255 toregain the least amount of 8bit data back out of the 12 bit values
+                    redValue = (redValue >= 0) ? ((redValue > 255) ? (short)255 : redValue) : (short)0;
+                    greenValue = (greenValue >= 0) ? ((greenValue > 255) ? (short)255 : greenValue) : (short)0;
+                    blueValue = (blueValue >= 0) ? ((blueValue > 255) ? (short)255 : blueValue) : (short)0;
+
+
+                    image.m_imageDataPtr[j] = (byte)redValue;
+                    image.m_imageDataPtr[j + pixelCount] = (byte)greenValue;
+                    image.m_imageDataPtr[j + pixelCount * 2] = (byte)blueValue;
+                }
+                darkFrame = null;
+                capturedImages[i] = image;
+                if (ActivityRegKey.sScannerMode.ToUpperInvariant().Contains("DUMP_RGB_IMAGES") || Tools.Settings.SaveDebugDataForCurrentSession) // in order to enable dumping go to %PROGRAMMDATA%/SelnoTia/custom.cfg and insert "<add key="ScannerMode" value="DUMP_RGB_IMAGES"/>"
+                {
+                    var camIndex = Array.IndexOf(m_cameras, camera);
+                    ImageDumping.DumpColorImageSet(capturedImages[i], ActivityRegKey.sServiceDir, camIndex, m_countOfAcquiredRGBTextureImages, "");
+                    // The counter advances per dumped camera, not per set, so each camera's dump
+                    // has its own number.
+                    m_countOfAcquiredRGBTextureImages++;
+                }
+            }
+            return capturedImages;
+        }
+        public void LoadDDDScan(string filename, ActivityCommon.GenericFloatMap xyz, ActivityCommon.GenericFloatMap conf )
+        {
+            s_scanningLogger.Debug("LoadDDDScan [{0}]", filename);
+
+            PCMInterface.MeasurementInterface mi = new PCMInterface.MeasurementInterface();
+
+            // Failure to load is reported by exception, not by return value.
+            if (!mi.Load(filename))
+                throw new System.Exception(String.Format("Couldn't load file '{0}'", filename));
+
+            // The caller's maps are filled in place; nothing is returned.
+            mi.CopyXYZTo(xyz);
+            mi.CopyConfidenceTo(conf);
+
+            s_scanningLogger.Info("File loaded [{0}]", filename);
+        }
+
+        /// <summary>
+        /// Performs a rescan
+        /// </summary>
+        /// <remarks>
+        /// If fixedNames is null, name of the resulting file will be based on current "relative" position. (See buildUpFileNameForNextMeasurement)
+        /// </remarks>
+        /// <returns>the name of the file that has been rescanned into, or null, if rescanning has failed or has been interrupted by user</returns>
+        public string[] DoRescan(ScanInfo scanInfo, int[] cameraIndices, AnalyzeFringeImagePostProcessingSettings postProcessing, string baseName, string[] fixedNames, AxesModul.sMotorAngle axesPosition, int rescanGroup, Action<float> progress, bool loadIntoViewer, bool isCalibrating)
+        {
+            // Runs inside an idle-state guard so the status change is scoped to this rescan.
+            using (new IdleStateGuard())
+            {
+                setStatus("DSP_STATUS_RESCAN");
+
+                // 2D-Helligkeit einstellen
+                m_motorControllerCard.Set2DHelligkeits(Tools.ActivityRegKey.iHelligkeit2D);
+
+                OnMeasurementStatus(ActivityStatusEvent.Status.MeasurementInProgress);
+
+                if ( progress != null )
+                    progress(0f);
+
+                s_scanningLogger.Debug("Scanner::DoRescan() at current position");
+
+                // Turn light on to get better quality of images for rescanning
+                m_motorControllerCard.Licht(SO_CardControl.SO_Card.ESOC_LICHT.reScanAnfang);
+
+                if (progress != null)
+                    progress(0.35f);
+
+				// If view is rotated, tell rotation to cameras
+				float[] camerasRotationAngles = m_fun.Rotation(axesPosition, scanInfo.ScanZPosition);
+
+                // One output file per camera index, in the same order as cameraIndices.
+                string[] outputFileNames = new string[cameraIndices.Length];
+
+                for (int i=0; i < outputFileNames.Length; i++)
+                {
+					outputFileNames[i] = fixedNames != null ? fixedNames[i] : buildUpFileNameForNextMeasurement(baseName, axesPosition, "", true, cameraIndices[i]);
+                }
+
+				SetBinning(scanInfo.BinningMode.GetHBinning(), scanInfo.BinningMode.GetVBinning());
+				
+				bool measurementSuccessful = false;	
+				ActivityCommon.FlatImage[] imagesFringes = null;
+				
+				bool doPreScanCheck = false;
+				bool passedCoverAndRegKeyCheck = false;
+
+				// Repeats until a full acquisition completes with the cover closed both before and
+				// after; every opening shows a dialog and restarts, with no retry limit.
+				do
+				{						
+				    doPreScanCheck = CheckIfCoverIsOpenByCommand();
+
+				    if (doPreScanCheck)
+				    {
+					    s_scanningLogger.Debug("Reached into scanner or opened door during measurement. Restarting measurement.");
+					    showReachedIntoScannerOrDoorOpenedDuringMeasurementDialog();
+				    }
+				    else
+				    {
+						imagesFringes = acquireFringeImages(GetCamerasByIndices(cameraIndices));
+						measurementSuccessful = imagesFringes != null;
+
+						// Check if cover opened during measurement
+						if (CheckIfCoverIsOpenByCommand())
+						{
+							s_scanningLogger.Debug("Reached into scanner or opened door during measurement. Restarting measurement.");
+							showReachedIntoScannerOrDoorOpenedDuringMeasurementDialog();
+						}
+						else
+						{
+							m_motorControllerCard.Licht(SO_CardControl.SO_Card.ESOC_LICHT.sermonPhaseSpaeter);
+							passedCoverAndRegKeyCheck = true;
+						}
+				    }
+				} while (!passedCoverAndRegKeyCheck);
+
+				if (progress != null)
+					progress(0.4f);
+
+
+				// Every camera starts with an empty texture, used when colour texture is
+				// unsupported, not requested or not acquired.
+				var texturePerCamera = new ActivityCommon.FlatImage[cameraIndices.Length];
+                for (int i=0; i < texturePerCamera.Length; i++)
+                {
+                    texturePerCamera[i] = new ActivityCommon.FlatImage();
+                }
+
+                if( measurementSuccessful && DeviceInfo.Current.isColorTextureSupported() )
+                {
+                    if ( scanInfo.TextureMode == TextureScanMode.RGB_TEXTURE )
+                    {
+                        ActivityCommon.FlatImage[] rgbTextures = ourScanner.acquireRGBTextureImages(GetCamerasByIndices(cameraIndices));
+                        if ( rgbTextures != null )
+                            texturePerCamera = rgbTextures;
+                    }
+                }
+
+
+				if (progress != null)
+					progress(0.55f);
+
+                if (measurementSuccessful)
+                {
+                    AnalyzeFringeImagesResult[] xyzArraysSink = new AnalyzeFringeImagesResult[texturePerCamera.Length];
+                    var confidencePerCamera = new List<ActivityCommon.GenericFloatMap>();
+
+                    // -------- Image processing
+                    for (int i = 0; i < imagesFringes.Length; i++  )
+                    {
+                        ActivityCommon.FlatImage imageFringes = imagesFringes[i];
+                            
+                        var result = this.analyzeFringeImages(cameraIndices[i], imageFringes, postProcessing);
+                        measurementSuccessful = result != null;
+                        if(!measurementSuccessful)
+                            break;
+
+                        if (progress != null)
+                            progress(0.7f);
+
+                        xyzArraysSink[i] = result;
+
+                        confidencePerCamera.Add( CalculateConfidence(cameraIndices[i], imageFringes, result.XyzData) );
+                    }
+
+                    // Merging requires exactly two sensors, is skipped during calibration, and is
+                    // switched on by a registry setting.
+                    bool dualSensorAvailable = imagesFringes.Length == 2;
+                    if (m_sensorMerger != null && !isCalibrating && dualSensorAvailable && (Tools.ActivityRegKey.UseDualSensorMerging))
+                    {
+						using ( var merge_trace = Tools.EtwTraceHelper.TraceBlock("SO_Merge") )
+						{
+							bool dump_merge = Tools.ActivityRegKey.sScannerMode.ToUpperInvariant().Contains("SENSOR_MERGE_DEBUG"); 
+							string merge_out_dir = string.Empty;
+							if ( dump_merge )
+							{
+								Logger merge_logger = Logger.GetLogger("SO_Merge");
+								
+								merge_out_dir = Path.Combine(Tools.ActivityRegKey.ServiceDir.ToString(), "SO_Merge");
+								try{
+									Directory.CreateDirectory(merge_out_dir);
+								}
+								catch(Exception e){
+									merge_logger.Debug("Failed to create debug output directory {0}. Debug dumping deactivated. \nFull message: {1}", merge_out_dir, e.Message);
+									dump_merge = false;
+								}
+							}
+
+							// Targeting the 2nd sensor by reducing the data it measured
+							var source = xyzArraysSink[0].XyzData;
+							var source_conf = confidencePerCamera[0];
+							var target = xyzArraysSink[1].XyzData;
+							var target_conf = confidencePerCamera[1];
+
+							var survivor_mask = m_sensorMerger.ReduceSecondary( dump_merge, m_pmts[0], source, source_conf, target, target_conf );
+
+							ActivityCommon.MapAuxiliaries.invalidateConfidence(target, target_conf, survivor_mask, 1);
+						}
+                    }
+
+                    
+                    if (measurementSuccessful)
+                    {
+                        var finalColorOverrideMode = global::ColorOverrideModeExt.FromScannerMode(Tools.ActivityRegKey.sScannerMode);
+                        for (int i = 0; i < imagesFringes.Length; i++)
+                        {
+                            var imageFringes = imagesFringes[i];
+                            var textureSink = texturePerCamera[i];
+                            var confidenceSink = confidencePerCamera[i];
+
+                            var storeCallback = processRawMeasurementData(
+								cameraIndices[i],
+                                new PcmFilePath(outputFileNames[i]),
+                                this.IsScanInterupted && this.m_presentationScanPlan != null ? this.m_presentationScanPlan.CurrentGroup : null,
+                                ref xyzArraysSink[i].XyzData, 
+                                confidenceSink,
+                                camerasRotationAngles,
+                                imageFringes,
+                                textureSink, 
+                                xyzArraysSink[i].PmtErrorCodes,
+                                m_dentalArch, 
+                                ourScanObject,
+                                ScanModeling.MeasurementContext.Rescanning,
+                                scanInfo.TextureMode,
+                                scanInfo.PresentationMode,
+                                rescanGroup,
+                                loadIntoViewer,
+                                finalColorOverrideMode);
+
+                            if( storeCallback!=null )
+                                storeCallback();
+                        }
+                    }
+                }
+
+			   
+                // Null tells the caller the rescan failed; file names are returned only on
+                // success.
+                if ( !measurementSuccessful )
+                    outputFileNames = null;
+
+				if (progress != null)
+					progress(1f);
+				
+				SetProperties();
+
+
+				OnMeasurementStatus(ActivityStatusEvent.Status.MeasurementFinished);
+                setStatus("DSP_STATUS_READY");
+
+                s_scanningLogger.Debug("Scanner::DoRescan() DONE");
+                return outputFileNames;
+            }
+        }		
+
+		/// <summary>
+		/// Counts the all the measurements that are to be taken for all positions for this strategy. (cannot pass
+		/// a strategy object, as wippes are what is checked out of safearray in computeSingleMeasurement)
+		/// </summary>
+		/// <param name="strategyName">Name of strategy file</param>
+		/// <returns>total number of measurements to be taken</returns>
+		public int CountMeasurements(string strategyName )
+		{
+			Strategy currentStrategy = m_strategyList.GetStrategy(strategyName);
+			if (currentStrategy == null)
+				return 0;
+
+			int measurementCount = 0;
+			// Sums the positions of every rocker entry; an unknown strategy name yields 0.
+			for (int wippeCount = 0; currentStrategy != null && wippeCount < currentStrategy.WippeList.Count; wippeCount++)
+			{
+				measurementCount += ((Position4Wippe)currentStrategy.WippeList[wippeCount]).Count;
+			}
+			return measurementCount;
+
+		}
+
+        public void SetStrategyInformation( StrategyInformation si, SO_ScanPlanning.ToothPresentationGroup teethToBeScanned )
+		{
+			// Replaces, not extends, the set of teeth to scan.
+			if (si == null)
+				throw new Exception("No strategy information");
+
+			m_scanStrategyName = si.Name;
+			m_teethToBeScanned.clear();
+			m_teethToBeScanned.mergeWith( teethToBeScanned );
+		}
+
+        /// <summary>
+        /// Moves the axes to setting which corresponds to the null position checked by the light barriers.
+        /// </summary>
+        /// <returns>True, if successfully moved, otherwise false</returns>
+        public bool MoveRelativeToLightBarriers(double carrier, double excenter, double spin, double wedge )
+        {
+            if (m_motorControllerCard == null)
+                return false;
+
+            // The order carrier, excenter, spin, wedge must match what the card expects.
+            double[] arg = { carrier, excenter, spin, wedge };
+            return m_motorControllerCard.moveTo(arg);
+        }
+    }
+}
