@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using MotorControlModul;
-using CallbackWithBreakHelpers = Tools.CallbackWithBreakHelpers;
 
 namespace ActivityControl
 {

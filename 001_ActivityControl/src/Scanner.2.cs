@@ -39,7 +39,6 @@ using SO.StereoSensorFacade;
 using SO.Text;
 using SO.Utils;
 using SO.Utils.Extensions;
-using SmartScanner;
 using Tools;
 using UnitsNet;
 using SO;

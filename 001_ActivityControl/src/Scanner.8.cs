@@ -64,7 +64,6 @@ using ActivityControl.PMD_Interface;
 using SO.Sensor.DLP;
 using SO_ProjectorApiFacade;
 using System.Collections.Concurrent;
-using TwinCATAdsClient;
 
 namespace ActivityControl
 {
