@@ -1,12 +1,9 @@
 using ActivityCommon;
-using SO_3DVViewer;
 using MotorControl;
 using SO_CardControl;
 using SO_CameraWrapper;
 using System;
 using System.Windows.Forms;
-using MCUnitsNet;
-using SO.UnitsNetExtensions;
 using UnitsNet;
 using UnitsNet.Units;
 using Tools;
@@ -25,17 +22,13 @@ using TallaRel;
 using IxbeLix;
 using static MotorControl.MotorControllerCard;
 using System.Timers;
-using SO_DeviceControl;
 using SO_Text;
-using SO_Text.TextHandling;
 using static SO_CameraWrapper.Camera;
 using System.Runtime.InteropServices;
-using SO_AppIntegration;
 using SO_StereoSensorFacade;
 using MultiViewRegistration;
 using SO_ProjectorApiFacade;
 using System.Threading;
-using SO_ProjectorApiFacade.Pinch;
 using SO.Resources;
 
 namespace ActivityControl
@@ -470,7 +463,7 @@ namespace ActivityControl
             // Runs inside an idle-state guard so the status change is scoped to this rescan.
             using (new IdleStateGuard())
             {
-                setStatus("DSP_STATUS_RESCAN");
+                SetStatus("DSP_STATUS_RESCAN");
 
                 // 2D-Helligkeit einstellen
                 m_motorControllerCard.Set2DHelligkeits(Tools.ActivityRegKey.iHelligkeit2D);
@@ -489,14 +482,14 @@ namespace ActivityControl
                     progress(0.35f);
 
 				// If view is rotated, tell rotation to cameras
-				float[] camerasRotationAngles = m_fun.Rotation(axesPosition, scanInfo.ScanZPosition);
+				float[] camerasRotationAngles = Axes.Rotation(axesPosition, scanInfo.ScanZPosition);
 
                 // One output file per camera index, in the same order as cameraIndices.
                 string[] outputFileNames = new string[cameraIndices.Length];
 
                 for (int i=0; i < outputFileNames.Length; i++)
                 {
-					outputFileNames[i] = fixedNames != null ? fixedNames[i] : buildUpFileNameForNextMeasurement(baseName, axesPosition, "", true, cameraIndices[i]);
+					outputFileNames[i] = fixedNames != null ? fixedNames[i] : BuildUpFileNameForNextMeasurement(baseName, axesPosition, "", true, cameraIndices[i]);
                 }
 
 				SetBinning(scanInfo.BinningMode.GetHBinning(), scanInfo.BinningMode.GetVBinning());
@@ -553,7 +546,7 @@ namespace ActivityControl
                 {
                     if ( scanInfo.TextureMode == TextureScanMode.RGB_TEXTURE )
                     {
-                        ActivityCommon.FlatImage[] rgbTextures = ourScanner.acquireRGBTextureImages(GetCamerasByIndices(cameraIndices));
+                        ActivityCommon.FlatImage[] rgbTextures = AcquireRGBTextureImages(GetCamerasByIndices(cameraIndices));
                         if ( rgbTextures != null )
                             texturePerCamera = rgbTextures;
                     }
@@ -669,7 +662,7 @@ namespace ActivityControl
 
 
 				OnMeasurementStatus(ActivityStatusEvent.Status.MeasurementFinished);
-                setStatus("DSP_STATUS_READY");
+                SetStatus("DSP_STATUS_READY");
 
                 s_scanningLogger.Debug("Scanner::DoRescan() DONE");
                 return outputFileNames;
