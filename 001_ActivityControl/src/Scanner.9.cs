@@ -37,6 +37,19 @@ namespace ActivityControl
     {
         public static Logger logdata = Logger.GetLogger("Data");
 
+        public MeasurementStatus MeasurementStatus { get; private set; }
+
+        internal void OnMeasurementStatus(MeasurementStatus status)
+        {
+            MeasurementStatus = status;
+            MeasurementStatusUpdated?.Invoke(this, EventArgs.Empty);
+        }
+
+        public void MoveElevatorToPosition(double elevatorHeightInMM)
+        {
+            m_motorController.MoveElevatorToPosition(elevatorHeightInMM);
+        }
+
         /// <summary>
         /// Funcion que se encarga de actualizar el progreso del viewer 
         /// </summary>
@@ -468,7 +481,7 @@ namespace ActivityControl
                 // 2D-Helligkeit einstellen
                 m_motorControllerCard.Set2DHelligkeits(Tools.ActivityRegKey.iHelligkeit2D);
 
-                OnMeasurementStatus(ActivityStatusEvent.Status.MeasurementInProgress);
+                OnMeasurementStatus(MeasurementStatus.Active);
 
                 if ( progress != null )
                     progress(0f);
@@ -661,7 +674,7 @@ namespace ActivityControl
 				SetProperties();
 
 
-				OnMeasurementStatus(ActivityStatusEvent.Status.MeasurementFinished);
+				OnMeasurementStatus(MeasurementStatus.Inactive);
                 SetStatus("DSP_STATUS_READY");
 
                 s_scanningLogger.Debug("Scanner::DoRescan() DONE");

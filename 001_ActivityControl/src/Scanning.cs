@@ -281,7 +281,7 @@ namespace ActivityControl
 
 				this.m_scanner.FireMove2ServicePosition();
 
-				this.m_scanner.SetStatus(OperationMode.ScanReady);
+				this.m_scanner.SetStatus("DSP_STATUS_READY", true);
 			}
 			catch (Exception exception)
 			{
