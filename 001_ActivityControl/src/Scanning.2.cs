@@ -13,7 +13,7 @@ namespace ActivityControl
 		/// </summary>
 		private void PerformPureScan(ScanObject scanObject, ScanInfo scanInfo, Progress progress)
 		{
-			this.PrepareScannerState(null);
+			this.PrepareScannerState(this.m_scanner.GetDentalArch());
 
 			try
 			{
