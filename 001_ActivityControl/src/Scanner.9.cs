@@ -190,7 +190,7 @@ namespace ActivityControl
             var targetWidth = Tools.SensorInfo.Current.getWidth();
             var targetHeight = Tools.SensorInfo.Current.getHeight();
             foreach (var camera in cameras)
-                SetCameraSettings(camera, targetWidth, targetHeight, shutterTimeMs, gain + gainOffset, Camera.Mode.triggered, TriggerMode.interleaved);
+                SetCameraSettings(camera, targetWidth, targetHeight, shutterTimeMs, gain + gainOffset, Camera.Mode.Triggered, TriggerMode.Interleaved);
 
             // allocate memory for captured images
             var bufferImages = new FlatImage[cameras.Length];
@@ -268,10 +268,10 @@ namespace ActivityControl
                     {
                         // reset camera
                         // Example error output:  brcm isp: invalid embedded data line
-                        camera.SetMode(Camera.Mode.free);
+                        camera.SetMode(Camera.Mode.Freerun);
                         Thread.Sleep(500);
-                        camera.SetMode(Camera.Mode.triggered);
-                        SetCameraSettings(camera, targetWidth, targetHeight, shutterTimeMs, gain + gainOffset, Camera.Mode.triggered, TriggerMode.interleaved);
+                        camera.SetMode(Camera.Mode.Triggered);
+                        SetCameraSettings(camera, targetWidth, targetHeight, shutterTimeMs, gain + gainOffset, Camera.Mode.Triggered, TriggerMode.Interleaved);
                     }
 
                     // the light must be switched off in cases of extended contrast to prevent deep yellow light bleeding
@@ -333,7 +333,7 @@ namespace ActivityControl
             try
             {
                 var camIndex = Array.IndexOf(m_cameras, camera);
-                camera.SetMode(Camera.Mode.free);
+                camera.SetMode(Camera.Mode.Freerun);
                 // Start(1) followed by Stop completes one capture before GetImages reads it.
                 if (!camera.Start(1) || !camera.Stop())
                 {
@@ -350,7 +350,7 @@ namespace ActivityControl
             }
             finally
             {
-                camera.SetMode(Camera.Mode.triggered);
+                camera.SetMode(Camera.Mode.Triggered);
             }
         }
 
