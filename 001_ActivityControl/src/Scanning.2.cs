@@ -9,7 +9,8 @@ namespace ActivityControl
 	{
 		/// <summary>
 		/// Scans the scan object with its own strategy (new format) on the scan thread, then
-		/// returns to service position; the progress is complete when the scan has ended.
+		/// returns to service position; the progress is complete when the scan has ended. A dummy
+		/// scan object (the scan workflow's) names the files by its base file name.
 		/// </summary>
 		private void PerformPureScan(ScanObject scanObject, ScanInfo scanInfo, Progress progress)
 		{
@@ -17,7 +18,7 @@ namespace ActivityControl
 
 			try
 			{
-				this.PerformScanObject3DScan(scanObject.Identifier, scanInfo, scanObject, true);
+				this.PerformScanObject3DScan((scanObject as DummyScanObject)?.BaseFileName ?? scanObject.Identifier, scanInfo, scanObject, true);
 				this.m_scanner.SetStatus("DSP_STATUS_READY", true);
 			}
 			catch (Exception exception)
