@@ -261,7 +261,7 @@ namespace ActivityControl
         /// Ruft die Strategie der Messungs-Werte ab.
         /// </summary>
         /// <returns>Die gewünschte Strategie.</returns>
-        internal MeasurementInformationList GetMeasurementListForScanStrategy(string strategyName, bool bOptimizeOrder)
+        internal MeasurementInformationList GetMeasurementListForScanStrategy(string strategyName, bool bOptimizeOrder = false)
         {
             s_scanningLogger.Debug("getMeasurementListForScanStrategy() strategy: [{0}] optimize order: [{1}]", strategyName, bOptimizeOrder ? "yes" : "no");
 
@@ -318,8 +318,8 @@ namespace ActivityControl
             {
                 foreach (MeasurementInstruction measurementInstruction in measurementInstructionList)
                 {
-                    int wedgeAngle = measurementInstruction.WedgeAngle;
-                    int spinAngle = measurementInstruction.SpinAngle;
+                    int wedgeAngle = measurementInstruction.wedgeAngle;
+                    int spinAngle = measurementInstruction.spinAngle;
 
                     // Same +90 spin offset as the old format, so both formats yield the same axis
                     // positions for the same angles.
