@@ -104,7 +104,9 @@ namespace ActivityGUIElements.FlatGUI
         /// </summary>
         GlowOnMouseOver = 65536,
         DarkenIconOnDisabled = 131072,
-        InvertIconColors = 262144
+        InvertIconColors = 262144,
+        AddForegroundColor = 524288,
+        AddMouseOverColor = 1048576
     }
 
     /// <summary>

@@ -3,8 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Text;
 using System.Windows.Forms;
-using ActivityGUIElements.FlatGUI.Win32_Needs.BorderRelevantCollectors;
-using ActivityGUIElements.FlatGUI.Win32_Needs.BorderRenderUtils;
 
 namespace ActivityGUIElements.FlatGUI
 {

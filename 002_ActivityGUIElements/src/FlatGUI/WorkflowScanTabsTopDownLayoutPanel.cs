@@ -314,11 +314,10 @@ namespace ActivityGUIElements.FlatGUI
         // Returns:
         //     The System.Drawing.Rectangle in pixels, relative to the parent control,
         //     of the size and location of the control including its non-client elements.
-        void IControl.set_Bounds(System.Drawing.Rectangle value)
+        System.Drawing.Rectangle IControl.Bounds
         {
-            // IControl declares the Bounds setter as a plain method, so this method is implemented
-            // by that name, and only the setter is exposed.
-            Bounds = value;
+            // Only the setter is exposed.
+            set => Bounds = value;
         }
         //
         // Summary:

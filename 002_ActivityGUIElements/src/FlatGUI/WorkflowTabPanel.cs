@@ -5,8 +5,7 @@ using System.Drawing;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
-using ActivityGUIElements.Properties;
-using Workflow.Main;
+using JetBrains.Annotations;
 
 namespace ActivityGUIElements.FlatGUI
 {

@@ -1,6 +1,5 @@
 using System.Drawing;
 using ScanModeling.Objects;
-using SO_Shapes.Iterator;
 using RaltaTor;
 using SO_Shapes;
 namespace SO_DentalControls

@@ -1,0 +1,151 @@
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace ActivityGUIElements.FlatGUI
+{
+    /// <summary>
+    /// Which corner of the opening control a popup menu's offset counts from.
+    /// </summary>
+    public enum LocationOffsetTypes
+    {
+        Absolute,
+        RelativeToAnchor
+    }
+
+    /// <summary>
+    /// A flat popup menu of buttons: it shows beside the control that opens it and, unless
+    /// ExplicitHide is set, closes when one of its items is clicked. It tells through
+    /// MenuAvailable whether it has items to offer.
+    /// </summary>
+    public class FlatToolMenu : FlatPanel, IPopupMenu
+    {
+        internal readonly MenuChildStateTracker<FlatToolMenu> m_childTracker;
+
+        public FlatToolMenu()
+        {
+            Visible = false;
+            AutoSize = true;
+            AutoSizeMode = AutoSizeMode.GrowAndShrink;
+            m_childTracker = new MenuChildStateTracker<FlatToolMenu>(this);
+        }
+
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public Point LocationOffset { get; set; }
+
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public PopupLocationAnchor LocationAnchor { get; set; }
+
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public LocationOffsetTypes LocationOffsetType { get; set; }
+
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public bool ExplicitHide { get; set; }
+
+        /// <summary>
+        /// Whether the menu has enough enabled items to be offered (see MenuChildStateTracker).
+        /// </summary>
+        public bool MenuAvailable => m_childTracker.MenuAvailable;
+
+        public event EventHandler<bool> MenuAvailableChanged;
+
+        public void SignalMenuAvailableChanged(bool available)
+        {
+            MenuAvailableChanged?.Invoke(this, available);
+        }
+
+        /// <summary>
+        /// Shows the menu beside the control, placed by LocationAnchor and LocationOffset, in the
+        /// control's form.
+        /// </summary>
+        public void ShowMenu(Control opener)
+        {
+            var form = opener.FindForm();
+            if (form == null)
+            {
+                return;
+            }
+            if (Parent != form)
+            {
+                form.Controls.Add(this);
+            }
+            var openerBounds = form.RectangleToClient(opener.RectangleToScreen(opener.ClientRectangle));
+            Point anchor;
+            switch (LocationAnchor)
+            {
+                case PopupLocationAnchor.TopLeft: anchor = new Point(openerBounds.Left, openerBounds.Top - Height); break;
+                case PopupLocationAnchor.TopRight: anchor = new Point(openerBounds.Right - Width, openerBounds.Top - Height); break;
+                case PopupLocationAnchor.BottomRight: anchor = new Point(openerBounds.Right - Width, openerBounds.Bottom); break;
+                default: anchor = new Point(openerBounds.Left, openerBounds.Bottom); break;
+            }
+            Location = LocationOffsetType == LocationOffsetTypes.Absolute && LocationOffset != Point.Empty
+                ? LocationOffset
+                : new Point(anchor.X + LocationOffset.X, anchor.Y + LocationOffset.Y);
+            Visible = true;
+            BringToFront();
+        }
+
+        public void HideMenu()
+        {
+            Visible = false;
+        }
+
+        protected void AddClickCloseHandler(Control control)
+        {
+            control.Click += CloseOnClick;
+        }
+
+        protected void RemoveClickCloseHandler(Control control)
+        {
+            control.Click -= CloseOnClick;
+        }
+
+        private void CloseOnClick(object sender, EventArgs e)
+        {
+            if (!ExplicitHide)
+            {
+                HideMenu();
+            }
+        }
+    }
+
+    /// <summary>
+    /// The drop-down list of a FlatComboBox: its entries are buttons, one of which is selected.
+    /// </summary>
+    public class FlatComboBoxMenu : FlatToolMenu
+    {
+        public FlatComboBoxMenu()
+        {
+            LayoutClassName = "FixedDirectionFlowLayout";
+            FixedFlowDirection = Layout.FixedDirectionFlowLayout.LayoutDirection.Vertical;
+        }
+
+        public FlatImageButton SelectedEntry { get; private set; }
+
+        public event EventHandler<FlatImageButton> EntrySelected;
+
+        public void Add(FlatImageButton entry)
+        {
+            Controls.Add(entry);
+            AddClickCloseHandler(entry);
+            entry.Click += (sender, e) => SelectEntry(entry);
+        }
+
+        /// <summary>
+        /// Marks the entry as the chosen one (toggled), the others not.
+        /// </summary>
+        public void SelectEntry(FlatImageButton entry)
+        {
+            foreach (Control control in Controls)
+            {
+                if (control is FlatImageButton button)
+                {
+                    button.Toggled = button == entry;
+                }
+            }
+            SelectedEntry = entry;
+            EntrySelected?.Invoke(this, entry);
+        }
+    }
+}
