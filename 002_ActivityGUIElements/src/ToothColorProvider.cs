@@ -53,12 +53,12 @@ public static class ToothColorProvider
 
     /// <summary>
     /// Reconstruction colour is looked up as if on dental stone, then the colour for
-    /// eMType.Unknown, then the preparation colour, which itself falls back to FallBackColor, so a
+    /// eMType.emt_EMPTY, then the preparation colour, which itself falls back to FallBackColor, so a
     /// colour is always returned.
     /// </summary>
     public static Color GetToothColor(ReconstructionType reconstruction, PreparationType preparation) =>
         GetColorByReconstructionType(ScanLayerType.DentalStone, reconstruction) ??
-        GetColorByType(eMType.Unknown) ??
+        GetColorByType(eMType.emt_EMPTY) ??
         GetColorByPreparationType(preparation);
     /// <summary>
     /// Layer and reconstruction take precedence over the eMType colour; FallBackColor is used only

@@ -39,6 +39,7 @@ namespace ActivityGUIElements.FlatGUI
     [FlagsAttribute]
     public enum Effects
     {
+        None = 0,
         /// <summary>
         /// NoEffects is bit 1 rather than 0, so it can be combined with other effects and must be
         /// checked like any other flag.

@@ -710,28 +710,28 @@ namespace ActivityGUIElements.FlatGUI
 
         if(Effects.HasFlag(Effects.InvertIconColors))
         {
-          scaledImage = scaledImage.InvertRgb();
+          scaledImage = Image2D.InvertRgb(scaledImage);
         }
 
         if (IconRecoloring)
         {
           if (Effects.HasFlag(Effects.MultiplicativeRecoloring))
           {
-            scaledImage = scaledImage.ColorMultiply(ForeColor);
+            scaledImage = Image2D.ColorMultiply(scaledImage, ForeColor);
           } else
           {
-            scaledImage = scaledImage.ReplaceOneColor(IconColorToBeReplaced, IconRecoloringTolerance, true, ForeColor, true);
+            scaledImage = Image2D.ReplaceOneColor(scaledImage, IconColorToBeReplaced, IconRecoloringTolerance, true, ForeColor, true);
           }
         }
 
         if(IsMouseOver && Effects.HasFlag(Effects.GlowOnMouseOver))
         {
-          scaledImage = scaledImage.AddColor(ForeColor);
+          scaledImage = Image2D.AddColor(scaledImage, ForeColor);
         }
 
         if (!Enabled && Effects.HasFlag(Effects.DarkenIconOnDisabled))
         {
-          scaledImage = scaledImage.MultiplyAlphaChannel(0.2);
+          scaledImage = Image2D.MultiplyAlphaChannel(scaledImage, 0.2);
         }
 
         // Position is computed from the processed image's size, so the centering matches what is

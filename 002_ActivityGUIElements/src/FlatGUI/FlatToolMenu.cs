@@ -118,7 +118,7 @@ namespace ActivityGUIElements.FlatGUI
         public FlatComboBoxMenu()
         {
             LayoutClassName = "FixedDirectionFlowLayout";
-            FixedFlowDirection = Layout.FixedDirectionFlowLayout.LayoutDirection.Vertical;
+            FixedFlowDirection = ActivityGUIElements.FlatGUI.Layout.FixedDirectionFlowLayout.LayoutDirection.Vertical;
         }
 
         public FlatImageButton SelectedEntry { get; private set; }

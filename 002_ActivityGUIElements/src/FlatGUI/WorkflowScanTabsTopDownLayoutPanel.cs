@@ -69,7 +69,7 @@ namespace ActivityGUIElements.FlatGUI
                 }
                 // The lambda captures this tab, so a selection scrolls the panel to the tab that
                 // was selected. A change to unselected does nothing.
-                selectable.SelectedChanged += (object o, bool selected) => { if (selected) { this.ScrollTo(selectable); } };
+                selectable.SelectedChanged += selected => { if (selected) { this.ScrollTo(selectable); } };
             }
         }
 
