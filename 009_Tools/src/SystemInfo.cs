@@ -8,7 +8,7 @@ namespace Tools
 	/// </summary>
 	public static class SystemInfo
 	{
-		private static readonly Logger log = Logger.GetLogger("SystemInfo");
+		private static readonly SO.Logging.Logger log = SO.Logging.Logger.GetLogger("SystemInfo");
 
 		public static string getMemoryInfoString()
 		{
