@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using BelvoVex;
 using System.Windows.Media.Media3D;
 
 namespace Tools

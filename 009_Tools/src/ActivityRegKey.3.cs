@@ -820,13 +820,13 @@ namespace Tools
       // Load all the Sensor Info values
       System.Text.RegularExpressions.Regex re = new System.Text.RegularExpressions.Regex(@"SO-(\d{5})\.\d\d\-\d\d\-\d{3,4}$");
       // If the name does not match, Groups[1].Value is an empty string rather than null.
-      // SensorInfo.Current.Load then receives an empty serial, and this method raises no error of
+      // SO.SensorInfo.SensorProperties.Current.Load then receives an empty serial, and this method raises no error of
       // its own.
       String sn = re.Match(FolderPath.RemoveDirectorySeparatorAtEnd(sCalDir)).Groups[1].Value;
-      SensorInfo.Current.Load(sCalDir, sn);
+      SO.SensorInfo.SensorProperties.Current.Load(sCalDir, sn);
 
       // cache some values 
-      bMirrorSensor = SensorInfo.Current.IsMirrorSensor();
+      bMirrorSensor = SO.SensorInfo.SensorProperties.Current.IsMirrorSensor();
 
       return true;
     }

@@ -1,9 +1,5 @@
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
-using SmartObjects;
-using SmartObjects.VectorMath;
-using SmartObjects.Windows;
-using TCtrl.WPF.UIElementDetail;
 using Tools;
 
 

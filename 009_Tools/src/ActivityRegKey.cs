@@ -4,8 +4,8 @@ using System.Globalization;
 using System.IO;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
-using System.Xml.Schema;
 using CommonWin32.API;
+using System.Xml.Schema;
 using SO.Resources;
 using SO_Reflection;
 using BelvoVex;
@@ -13,7 +13,7 @@ using SO_Text;
 
 namespace Tools
 {
-    public class ActivityRegKey : ResourceDirectories
+    public partial class ActivityRegKey : ResourceDirectories
     {
         protected static Logger log;
 

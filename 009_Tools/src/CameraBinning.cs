@@ -86,7 +86,7 @@ namespace Tools
             );
         }
 
-        public static CameraBinning Deserialize(XmlNode binningNode, SensorInfo sensor)
+        public static CameraBinning Deserialize(XmlNode binningNode, SO.SensorInfo.SensorProperties sensor)
         {
             if (null == binningNode)
             {

@@ -2312,8 +2312,8 @@ namespace Tools
 
             this.panelTextureScan.Visible= true;
 
-            this.groupBoxResolution.Visible = SensorInfo.Current.isBinningAvailable();
-            this.checkBoxHDScan.Visible = SensorInfo.Current.isBinningAvailable();
+            this.groupBoxResolution.Visible = SO.SensorInfo.SensorProperties.Current.isBinningAvailable();
+            this.checkBoxHDScan.Visible = SO.SensorInfo.SensorProperties.Current.isBinningAvailable();
 
 
             this.labelThinningStandard.Visible = flag;

@@ -114,9 +114,9 @@ namespace Tools
       // setting. Nothing is saved here.
       var imageSettings = new (ImageType Type, Action<FileInfo> SetSetting)[]
       {
-        (ImageType.InteriorProjectorCompanyLogo, fi => Settings.Default.CustomInteriorProjectorLogoPath = fi),
-        (ImageType.ComplexTouchscreenBackground, fi => Settings.Default.TouchscreenBackgroundImagePath = fi),
-        (ImageType.ComplexTouchscreenLogo,fi => Settings.Default.TouchscreenLogoPath = fi),
+        (ImageType.InteriorProjectorCompanyLogo, fi => SO.ApplicationSettings.Properties.Settings.Default.CustomInteriorProjectorLogoPath = fi),
+        (ImageType.ComplexTouchscreenBackground, fi => SO.ApplicationSettings.Properties.Settings.Default.TouchscreenBackgroundImagePath = fi),
+        (ImageType.ComplexTouchscreenLogo,fi => SO.ApplicationSettings.Properties.Settings.Default.TouchscreenLogoPath = fi),
       };
       foreach (var (type, setSetting) in imageSettings)
       {
@@ -144,9 +144,9 @@ namespace Tools
       var customerSelectableImages = new CustomerSelectableImagesContainer();
       var possibleCustomPaths = new[]
       {
-        (ImageType.InteriorProjectorCompanyLogo, Settings.Default.CustomInteriorProjectorLogoPath),
-        (ImageType.ComplexTouchscreenBackground, Settings.Default.TouchscreenBackgroundImagePath),
-        (ImageType.ComplexTouchscreenLogo, Settings.Default.TouchscreenLogoPath),
+        (ImageType.InteriorProjectorCompanyLogo, SO.ApplicationSettings.Properties.Settings.Default.CustomInteriorProjectorLogoPath),
+        (ImageType.ComplexTouchscreenBackground, SO.ApplicationSettings.Properties.Settings.Default.TouchscreenBackgroundImagePath),
+        (ImageType.ComplexTouchscreenLogo, SO.ApplicationSettings.Properties.Settings.Default.TouchscreenLogoPath),
       };
       // Saved paths whose file no longer exists are dropped, so those types fall back to the
       // default.

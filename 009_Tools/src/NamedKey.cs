@@ -134,7 +134,7 @@ namespace Tools
 		}
 		/// <summary>
 		/// Opens or creates ParentKey\SOFTWARE\KeyName with write access. Each registry failure
-		/// becomes an soException whose text names the key path.
+		/// becomes an SO.Logging.soException whose text names the key path.
 		/// </summary>
 		public static RegistryKey OpenSubKey ( string KeyName, RegistryKey ParentKey )
 		{
@@ -182,7 +182,7 @@ namespace Tools
 				msg=s_resources.RegInvalidOperation;
 			}			
 			errorMessageTemplate=string.Format(msg,((ParentKey!=null)?(ParentKey.Name+"/"):"")+userName);
-			throw new soException(InfoText.EInfoTextType.ITT_ERR, errorMessageTemplate);
+			throw new SO.Logging.soException(SO.Logging.LogLevel.Error, errorMessageTemplate);
 		  
 		}
 		        
@@ -272,6 +272,14 @@ namespace Tools
             myCanMiss = canmiss;
 			
 			Init( k );
+		}
+
+		/// <summary>
+		/// A key without a registry key of its own, as SystemSettings declares them.
+		/// </summary>
+		public NamedKey( Type t, string path, string name, object def, bool canmiss )
+			: this( (int)t, path, null, name, def, canmiss )
+		{
 		}
 
 		public NamedKey( string name, object def ) 
@@ -481,7 +489,7 @@ namespace Tools
             {
                 var sEr = string.Format("NoXmlElement: {0}",myPathToXmlDescendentSearch+myName);
                 Logger.GetLogger("Activity").Error(sEr);
-                throw new soException(InfoText.EInfoTextType.ITT_ERR, sEr);
+                throw new SO.Logging.soException(SO.Logging.LogLevel.Error, sEr);
             }
 			return false;
 		}
@@ -524,7 +532,7 @@ namespace Tools
 
 			string s = string.Format("NoXmlElement: {0}", myPathToXmlDescendentSearch + myName);
 			Logger.GetLogger("Activity").Error(s);
-			throw new soException(InfoText.EInfoTextType.ITT_ERR, s);
+			throw new SO.Logging.soException(SO.Logging.LogLevel.Error, s);
 		}
 		
 		/// <summary>
@@ -581,7 +589,7 @@ namespace Tools
 				}
 				
 				if ( (errorMessageTemplate!=null) && (errorMessageTemplate.Length >0 ))
-					throw new soException( InfoText.EInfoTextType.ITT_ERR, string.Format(errorMessageTemplate,this.myName));
+					throw new SO.Logging.soException( SO.Logging.LogLevel.Error, string.Format(errorMessageTemplate,this.myName));
 
 			}
 			else if ( ( myType & Type.ReadXml ) != Type.None )
@@ -636,7 +644,7 @@ namespace Tools
 					errorMessageTemplate = s_resources.RegInvalidOperation;
 				}
 				if ( (errorMessageTemplate!=null) && (errorMessageTemplate.Length >0 ))
-					throw new soException (InfoText.EInfoTextType.ITT_ERR, string.Format(errorMessageTemplate,this.myName));
+					throw new SO.Logging.soException (SO.Logging.LogLevel.Error, string.Format(errorMessageTemplate,this.myName));
 			}
 			if ( ( myType & Type.WriteXml ) != 0 )
 			{

@@ -10,7 +10,7 @@ namespace Tools
         //gets the expected text representation of the OutputFormat
         public abstract string getText(); 
 
-        public abstract OutputFormatType getType();
+        public abstract SO.ApplicationSettings.Enumerations.OutputFormatTypes getType();
 
         public abstract string getFilter();
 
@@ -38,9 +38,9 @@ namespace Tools
     {
         public StlOutputFormat(){}
 
-        public override OutputFormatType getType()
+        public override SO.ApplicationSettings.Enumerations.OutputFormatTypes getType()
         {
-            return OutputFormatType.stl;
+            return SO.ApplicationSettings.Enumerations.OutputFormatTypes.STL;
         }
 
         public override String getText()
@@ -69,9 +69,9 @@ namespace Tools
     {
         public PlyOutputFormat(){}
         
-        public override OutputFormatType getType()
+        public override SO.ApplicationSettings.Enumerations.OutputFormatTypes getType()
         {
-            return OutputFormatType.ply;   
+            return SO.ApplicationSettings.Enumerations.OutputFormatTypes.PLY;   
         }
         
         public override String getText()

@@ -36,5 +36,46 @@ namespace Tools
         public static FolderPath ProjectionsResourcesDir { get { return new FolderPath(ImageResourcesDir.Path + @"Projections\"); } }
 
         public static FolderPath FontsResourcesDir { get { return new FolderPath(ResourcesDir.Path + @"Fonts\"); } }
+
+        /// <summary>
+        /// The image folders below the resources folder.
+        /// </summary>
+        public enum ImageSourceDirectory
+        {
+            Images,
+            Projections,
+            Icons,
+            ActivityTaskPanel,
+            FrameworkResource,
+            OemResource,
+            Touchscreen,
+            UserSelectable,
+            Themed,
+            Themes,
+        }
+
+        /// <summary>
+        /// The folder of the images of that kind, relative to the resources folder, without a
+        /// separator at its end.
+        /// </summary>
+        public static string GetResourcesSubFolder(ImageSourceDirectory directory)
+        {
+            switch (directory)
+            {
+                case ImageSourceDirectory.Images: return "Images";
+                case ImageSourceDirectory.Themed:
+                case ImageSourceDirectory.Themes: return "Themes";
+                default: return @"Images\" + directory;
+            }
+        }
+
+        /// <summary>
+        /// User-selectable images are kept with the user's resources, the others with the program.
+        /// </summary>
+        public static FolderPath GetPath(ImageSourceDirectory directory)
+        {
+            FolderPath root = directory == ImageSourceDirectory.UserSelectable ? UserResourcesDir : ResourcesDir;
+            return new FolderPath(System.IO.Path.Combine(root.Path, GetResourcesSubFolder(directory)));
+        }
     }
 }

@@ -1,3 +1,4 @@
+using SO.ScannerInfo;
 using MelbeRix;
 namespace Tools
 {

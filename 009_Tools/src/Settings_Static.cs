@@ -9,6 +9,7 @@ using System.Windows.Forms;
 using BelvoVex;
 using SO_Text;
 using SO_Reflection;
+using SO.ScannerInfo;
 
 namespace Tools {
 	public partial class Settings : ActivityRegKey
@@ -110,7 +111,7 @@ namespace Tools {
 
         public static CultureInfo NumericalCulture { get { return NumericalSerializer.Culture; } }
 
-        private DentalJobType m_defaultProjectMode = DentalJobType.PatientBased;
+        private SO.ApplicationSettings.Enumerations.DentalJobTypes m_defaultProjectMode = SO.ApplicationSettings.Enumerations.DentalJobTypes.PatientBased;
         private string m_versionNumber = null;
         private BelvoVex.FolderPath m_pathToDeviceCharacteristics = null;
         private BelvoVex.FolderPath m_pathToProjectRepository = DefaultPathToProjectRepository;

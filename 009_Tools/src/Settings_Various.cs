@@ -30,7 +30,7 @@ namespace Tools {
 			set { SO.Resources.ResourceManager.Instance.Settings.Culture = value; }
 		}
 
-		public static DentalJobType DefaultProjectMode
+		public static SO.ApplicationSettings.Enumerations.DentalJobTypes DefaultProjectMode
 		{
 			get { return getInstance().m_defaultProjectMode; }
 			set { getInstance().m_defaultProjectMode = value; }
@@ -324,7 +324,7 @@ namespace Tools {
         {
             get
             {
-                if (!SensorInfo.Current.isBinningAvailable())
+                if (!SO.SensorInfo.SensorProperties.Current.isBinningAvailable())
                     return new HighResCameraMode();
 
                 return getInstance().m_cameraBinning;
@@ -1435,15 +1435,15 @@ namespace Tools {
 			}
 		}
 
-        private DentalJobType readProjectModeSetting(XmlNode parentNode)
+        private SO.ApplicationSettings.Enumerations.DentalJobTypes readProjectModeSetting(XmlNode parentNode)
         {
-            DentalJobType pmType = DentalJobType.PatientBased;
+            SO.ApplicationSettings.Enumerations.DentalJobTypes pmType = SO.ApplicationSettings.Enumerations.DentalJobTypes.PatientBased;
             XmlNode nodeProjectMode = SO_XML.SearchChildren(parentNode, "DefaultProjectMode");
             if (nodeProjectMode != null)
             {
                 try
                 {
-                    pmType = (DentalJobType)Enum.Parse(typeof(DentalJobType), nodeProjectMode.InnerText, true);
+                    pmType = (SO.ApplicationSettings.Enumerations.DentalJobTypes)Enum.Parse(typeof(SO.ApplicationSettings.Enumerations.DentalJobTypes), nodeProjectMode.InnerText, true);
                 }
                 catch 
                 {

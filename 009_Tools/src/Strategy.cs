@@ -5,7 +5,6 @@ using System.Xml;
 using BelvoVex;
 using SO.Resources;
 using MelbeRix;
-using InfoText;
 
 namespace Tools {
   /// <summary>
@@ -26,8 +25,8 @@ namespace Tools {
         else value = Convert.ToInt16(str.Substring(pos));
         pos = p;
         } 
-      	catch(FormatException)           { throw new soException(EInfoTextType.ITT_ERR, "FormatException"); }
-      	catch(OverflowException)         { throw new soException(EInfoTextType.ITT_ERR, "OverflowException"); }
+      	catch(FormatException)           { throw new SO.Logging.soException(SO.Logging.LogLevel.Error, "FormatException"); }
+      	catch(OverflowException)         { throw new SO.Logging.soException(SO.Logging.LogLevel.Error, "OverflowException"); }
       return value;
     }
     //Konstruktor(Initialisieren)
@@ -272,7 +271,7 @@ namespace Tools {
         return Strategy;
       } 
       catch(Exception e) {
-        throw new soException(EInfoTextType.ITT_ERR, e, String.Format(s_resources.FILE_OPEN_ERROR, m_ConfFile.Path));
+        throw new SO.Logging.soException(SO.Logging.LogLevel.Error, e, String.Format(s_resources.FILE_OPEN_ERROR, m_ConfFile.Path));
       }
     }
 

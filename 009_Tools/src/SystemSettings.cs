@@ -35,15 +35,15 @@ namespace Tools {
 		private SystemSettings() {
             // Set the base directory before any other step, because later steps read from the
             // session directory.
-            InfoTextDat.BaseDirectory = SO.ApplicationSettings.Runtime.RuntimeSettings.Instance.SessionDirectory;
+            SO.Logging.InfoTextDat.BaseDirectory = SO.ApplicationSettings.Runtime.RuntimeSettings.Instance.SessionDirectory;
             // The log level must be set before the first log call below. Otherwise the LogLevel
             // line and the trace that follows would be filtered at the logger's previous level.
             // The developer flag takes precedence over the level stored in the settings file.
-            Logger.LogLevel = DeveloperFlag.IsSet 
-                ? DeveloperFlag.LogLevel 
-                : Logger.ReadLogLevelFromSystemSettingsFile(ResourceDirectories.PathToSettingsFile.Path);
+            SO.Logging.Logger.LogLevel = SO.ApplicationSettings.DeveloperFlag.IsSet 
+                ? SO.ApplicationSettings.DeveloperFlag.LogLevel 
+                : SO.Logging.Logger.ReadLogLevelFromSystemSettingsFile(ResourceDirectories.PathToSettingsFile.Path);
 
-            s_logger.Info(string.Format("LogLevel: {0}", Logger.LogLevel));
+            s_logger.Info(string.Format("LogLevel: {0}", SO.Logging.Logger.LogLevel));
 
 			s_logger.Trace(MethodBase.GetCurrentMethod().Name);
 			const string decimalValue = "de-DE";
@@ -725,7 +725,7 @@ namespace Tools {
 				MessageBox.Show(string.Format(oldScanner 
 						? s_resources.ScannerCharacteristicsChanged 
 						: s_resources.ScannerCharacteristicsCopied, calibrationFolderSource.Path, calibrationFolderTarget.Path, 
-							oldScanner ? Settings.Default.UserConfigFile.Name : backupMessage), 
+							oldScanner ? SO.ApplicationSettings.Properties.Settings.Default.UserConfigFile.Name : backupMessage), 
 						oldScanner 
 						? s_resources.ScannerCharacteristicsChangedTitle 
 						: s_resources.ScannerCharacteristicsCopiedTitle,
@@ -1342,11 +1342,11 @@ namespace Tools {
         private static FolderPath GetFormerInstallationPathFor() {
 
             FolderPath formerInstallationPath;
-            switch (Settings.Default.OEM) {
-                case OemTypes.General:
+            switch (SO.ApplicationSettings.Properties.Settings.Default.OEM) {
+                case OemTypes.Default:
                     formerInstallationPath = new FolderPath(Environment.ExpandEnvironmentVariables(@"%ProgramFiles%\x0003D-Scanner\Activity\"));
                     break;
-                case OemTypes.Ceramill:
+                case OemTypes.TelviRen:
                     // Uses the 32-bit Program Files variable, unlike the General case, which uses
                     // %ProgramFiles%.
                     formerInstallationPath = new FolderPath(Environment.ExpandEnvironmentVariables(@"%ProgramFiles(x86)%\x0003D-Scanner\CeramillMap\"));

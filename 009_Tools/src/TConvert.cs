@@ -2,8 +2,6 @@ using System;
 using System.Drawing;
 using System.Collections;
 using Tools;
-using SO.LibPipeline;
-using SO.Drawing;
 
 namespace Tools	
 {

@@ -4,6 +4,7 @@ using System.Globalization;
 using RaltaTor;
 using Tools;
 using SO.Logging;
+using Logger = SO.Logging.Logger;
 using SO.ScannerInfo;
 using System.Collections.Generic;
 using SO_Text;

@@ -531,8 +531,8 @@ namespace SO.SensorInfo
                 // difference. For example, 57 ms per LED with 15 ms exposure gives 42 ms.
                 m_rgbImageCaptureSettings = new RgbImageCaptureSettings(
                     cameraGain: double.Parse(curNode.SelectSingleNode("CameraGain").Attributes["Value"].Value, c),
-                    timePerRedLed: exposure,
-                    timePerGreenAndBlueLed: timePerLed - exposure
+                    cameraExposure: exposure,
+                    estimatedTransferTime: timePerLed - exposure
                 );
             }
             else if (((m_GainRED != 1) && (m_GainGRN != 1) && (m_GainBLU != 1)) || ((m_BalancedGainRED != null) && (m_BalancedGainGRN != null) && (m_BalancedGainBLU != null)))
@@ -555,8 +555,8 @@ namespace SO.SensorInfo
 
                     m_rgbImageCaptureSettings = new RgbImageCaptureSettings(
                         cameraGain: 0,
-                        timePerRedLed: exposure,
-                        timePerGreenAndBlueLed: timePerLed
+                        cameraExposure: exposure,
+                        estimatedTransferTime: timePerLed
                     );
                 }
             }

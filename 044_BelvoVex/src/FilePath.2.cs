@@ -55,7 +55,7 @@ namespace BelvoVex
             return ourPathStemMacros;
         }
 
-        private static System.Collections.Generic.Dictionary<string, string> GetExpansionOnlyMacros ()
+        public static System.Collections.Generic.Dictionary<string, string> GetExpansionOnlyMacros ()
         {
             if (ourExpansionOnlyMacros != null)
                 return ourExpansionOnlyMacros;
@@ -141,7 +141,7 @@ namespace BelvoVex
         /// search. Dictionary order decides which of several aliases is used, and a stem at an
         /// earlier position in the table wins over a longer later one.
         /// </summary>
-        private static string GeneralizePathText (string orgPathText)
+        public static string GeneralizePathText (string orgPathText)
         {
             if (orgPathText == null)
                 return (string)null;

@@ -176,7 +176,7 @@ namespace MelbeRix
       return Convert.ToString(wert);
     }
 
-    public static double ToDoubleCheck(string str)
+    public static double ToDoubleCheck(this string str)
     {
       string pt = ",";
       // A comma anywhere selects comma as decimal separator, otherwise point; "1,5" and "1.5" both

@@ -68,7 +68,7 @@ namespace SO.ApplicationSettings.Runtime
         #region | Properties | Windows Only |
 
         public float ThinningTolerance { get; }
-        public OutputFormat InternalMeshFormat { get; } = OutputFormat.OutputFormatStl;
+        public OutputFormat InternalMeshFormat { get; } = new StlOutputFormat();
             #region | Paths |
         public FolderPath DeviceCharacteristicsPath { get; }
             #endregion

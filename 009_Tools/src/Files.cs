@@ -1,0 +1,47 @@
+using System;
+using System.ComponentModel;
+using System.Runtime.InteropServices;
+
+namespace Tools
+{
+    /// <summary>
+    /// File helpers.
+    /// </summary>
+    public static class Files
+    {
+        [DllImport("kernel32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
+        private static extern IntPtr LoadLibrary(string fileName);
+
+        [DllImport("kernel32.dll", CharSet = CharSet.Ansi, SetLastError = true)]
+        private static extern IntPtr GetProcAddress(IntPtr module, string procName);
+
+        [DllImport("kernel32.dll")]
+        private static extern bool FreeLibrary(IntPtr module);
+
+        private delegate int DllRegisterServerFunction();
+
+        /// <summary>
+        /// Registers the COM server in the given DLL or OCX by calling its DllRegisterServer, as
+        /// regsvr32 does. Throws when the file cannot be loaded or the registration fails.
+        /// </summary>
+        public static void DllRegisterServer(string path)
+        {
+            IntPtr module = LoadLibrary(path);
+            if (module == IntPtr.Zero)
+                throw new Win32Exception(Marshal.GetLastWin32Error(), "Cannot load " + path);
+            try
+            {
+                IntPtr function = GetProcAddress(module, "DllRegisterServer");
+                if (function == IntPtr.Zero)
+                    throw new Win32Exception(Marshal.GetLastWin32Error(), path + " has no DllRegisterServer");
+                int result = Marshal.GetDelegateForFunctionPointer<DllRegisterServerFunction>(function)();
+                if (result != 0)
+                    Marshal.ThrowExceptionForHR(result);
+            }
+            finally
+            {
+                FreeLibrary(module);
+            }
+        }
+    }
+}
