@@ -26,7 +26,7 @@ using SO_ApplicationSettings;
 using CalviDex;
 using SO_CardControl;
 using TorneLin;
-using SO_Logging;
+using SO.Logging;
 using SO_MVR_GUIElements;
 using SO_Resources;
 using SO_ScanPlanning;
@@ -814,7 +814,7 @@ namespace Activity
             }
             // Cancel is always added last, after any optional actions.
             actionEventArgs.Actions.Add(new Action(s_resources.CancelButton, ActionType.Cancel, false, true));
-            actionEventArgs.ScanTarget = (dentalArch.JawType == JawType.Maxilla) ? Target.Upper : Target.Lower;
+            actionEventArgs.ScanTarget = (dentalArch.JawType == JawType.UpperJaw) ? Target.Upper : Target.Lower;
             actionEventArgs.ScanZPosition = scanInfo.ScanZPosition;
             actionEventArgs.ShowPresentationModeSelection = false;
             actionEventArgs.ShowTextureScanMode = false;
