@@ -6,6 +6,7 @@ namespace DentInfoModul
   using System.Xml;
   using System.Xml.Schema;
   using SO.Logging;
+  using Logger = SO.Logging.Logger;
   using SO.Resources;
   using Tools;
 

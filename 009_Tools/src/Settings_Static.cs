@@ -226,13 +226,13 @@ namespace Tools {
             if (strMode != null && strMode.ToLower().Equals("singletooth"))
                 return PresentationType.EveryTooth;
 
-            if (strMode != null && strMode.ToLower().Equals("secondtooth") && DeviceInfo.Current.Is2ndStumpAvailable)
+            if (strMode != null && strMode.ToLower().Equals("secondtooth") && DeviceInfo.Current.ActivatedFeatures.SecondDieFeature)
                 return PresentationType.Every2ndTooth;
 
-            if (strMode != null && strMode.ToLower().Equals("multidie") && DeviceInfo.Current.HasMultiDiePresentationFeature)
+            if (strMode != null && strMode.ToLower().Equals("multidie") && DeviceInfo.Current.ActivatedFeatures.MultiDiePresentationFeature)
                 return PresentationType.MultiDie;
 
-            if (strMode != null && strMode.ToLower().Equals("multidieplus") && DeviceInfo.Current.HasMultiDiePresentationFeature)
+            if (strMode != null && strMode.ToLower().Equals("multidieplus") && DeviceInfo.Current.ActivatedFeatures.MultiDiePresentationFeature)
                 return PresentationType.MultiDiePlus;
 
             if (strMode != null && strMode.ToLower().Equals("completejaw"))

@@ -13,6 +13,7 @@ using BelvoVex;
 using RalsaVia;
 using SO_Reflection;
 using SO.Resources;
+using SO.ScannerInfo;
 
 namespace Tools {
 	/// <summary>

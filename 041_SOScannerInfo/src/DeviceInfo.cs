@@ -2485,7 +2485,7 @@ namespace SO.ScannerInfo
                 configFilePath = calibrationFolder + "\\" + "MotorConfig.txt";
                 if (File.Exists(configFilePath))
                 {
-                    MotorParameterSet.ReadCustomSets(new FilePath(new FolderPath(calibrationFolder), "MotorConfig.txt").Path);
+                    MotorParameterSet.ReadCustomSets(new FilePath(new FolderPath(calibrationFolder), "MotorConfig.txt"));
                     myMotorParameterSet = MotorParameterSet.FromName(nameOfMotorParameterSet);
                 }
             }
