@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Collections;
 using System.Threading;
 using System.Diagnostics;
-using SO.Reflection;
 using SO.Resources;
 using Tools;
 

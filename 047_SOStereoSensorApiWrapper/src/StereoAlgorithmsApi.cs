@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace SO.StereoSensorApiWrapper
 {
-  public static class StereoAlgorithmsApi
+  public static partial class StereoAlgorithmsApi
   {
     public static unsafe Result StartRegionMonitoring(ApiHandle handle, int regionId)
     {

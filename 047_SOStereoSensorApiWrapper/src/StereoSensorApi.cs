@@ -9,7 +9,7 @@ namespace SO.StereoSensorApiWrapper
   /// Static facade over the native library; every call forwards the raw handle inside ApiHandle and
   /// wraps the native return code in a Result.
   /// </summary>
-  public static class StereoSensorApi
+  public static partial class StereoSensorApi
   {
     public static unsafe Result EnableAutoExposure(ApiHandle handle)
     {
