@@ -5,6 +5,8 @@ using System.Threading;
 using System.Diagnostics;
 using SO.Resources;
 using Tools;
+using SO_CardControl;
+using soSOCCError = SO.Logging.soSOCCError;
 
 
 namespace MotorControl
@@ -281,13 +283,13 @@ namespace MotorControl
 			// Wenn die Position bisher nicht bestimmt wurde, dann muß Referenzpunkt angefahren werden
 			if (InvalidPosition == myAxisPos[achsnr]
 			    || AxesPosition.InitialAxisPosition == myAxisPos[achsnr]
-			    || SO_CardControl.SO_Card.MotorPowerState.LowPower == this.GetMotorPowerState())
+			    || SO_CardControl.SO_Card.MotorPowerState.LoweredPower == this.GetMotorPowerState())
 			{
 				set_error = AxisReference(achsnr);
 				if (0 != set_error) return (int)(set_error);
 			}
 
-			ESOC_Command scancomm = ESOC_Command.SOC_CMD_FAHRE_WINKEL;
+			ESOC_Command scancomm = ESOC_Command.SOCC_POS;
 			ArrayList args = new ArrayList();
 
 			if(3 == achsnr) log.Debug("MoveSingleAxis() wedge angle: {0}", pos);
@@ -344,7 +346,7 @@ namespace MotorControl
 				return true;
 			}
 
-			this.PerformMotorPowerAction(SO_CardControl.SO_Card.MotorPowerAction.FullPower);
+			this.PerformMotorPowerAction(SO_CardControl.SO_Card.MotorPowerAction.BlockPowerLoweringForNextPositioningCommand);
 			// The axes stands still at the moment -> Steps = {differnece since last set-pos}
 
 			this.MoveSingleAxis((byte)2, this.myAxisPos[2]);
@@ -493,7 +495,7 @@ namespace MotorControl
 
 		private DalroTec.SO_ByteArray sendCheckMoveOkayCommand()
 		{
-			ESOC_Command scancomm = ESOC_Command.SOC_CMD_PROGRAMM_READY;
+			ESOC_Command scancomm = ESOC_Command.SOCC_DONE;
 			byte resultCode = this.myPort.SendCommand((byte)scancomm, 6, AxisMoveTimeout);
 			if (0 != resultCode) return null;
 
@@ -590,7 +592,7 @@ namespace MotorControl
 					// Error 130 (ERROR_MOVE_FAILED) triggers a full device reference and then the
 					// same move again. This recursion has no depth limit if the error keeps
 					// recurring.
-					if(130 == ((soSOCCError)ex).m_errorcode)
+					if(130 == ((soSOCCError)ex).Code)
 					{
 						// Fahrfehler. -> Evtl. war die Schutzklappe nicht richtig zu -> Rf fahren, nochmal probieren
 						this.Move2DeviceReferencePosition();
@@ -619,7 +621,7 @@ namespace MotorControl
 			byte axisReferenceResult = 0;
 			try
 			{
-				axisReferenceResult = this.RunCommand(SO_Card.ESOC_Command.SOC_CMD_REFERENZ_FAHREN, axis, AxisReferenceTimeout);
+				axisReferenceResult = this.RunCommand(SO_Card.ESOC_Command.SOCC_REF, axis, AxisReferenceTimeout);
 				if (axisReferenceResult != 0)
 				{
 					 log.Error("Reference axis {0} failed", axis);
@@ -702,7 +704,7 @@ namespace MotorControl
 			}
 			catch(soSOCCError ex)
 			{
-				if(ex.m_errorcode == ERROR_COVER_OPEN)
+				if(ex.Code == ERROR_COVER_OPEN)
 				{
 					if(Tools.Settings.IsGuiEnabled)
 					{
@@ -735,7 +737,7 @@ namespace MotorControl
 			// open.
 			do
 			{
-				set_error = this.RunCommand(SO_Card.ESOC_Command.SOC_CMD_REFERENZ_FAHREN, axis, AxisReferenceTimeout);
+				set_error = this.RunCommand(SO_Card.ESOC_Command.SOCC_REF, axis, AxisReferenceTimeout);
 
 				if(ERROR_COVER_OPEN == set_error)
 				{
@@ -854,7 +856,7 @@ namespace MotorControl
 		/// </summary>
 		public byte sendAxisMoveCommand(byte axisNo, double position)
 		{
-			ESOC_Command command = ESOC_Command.SOC_CMD_FAHRE_WINKEL;
+			ESOC_Command command = ESOC_Command.SOCC_POS;
 			ArrayList arguments = new ArrayList();
 
 			// gibt die Anzahl zurückzulegender Schritte zurück
@@ -1239,7 +1241,7 @@ namespace MotorControl
 
 			bool result = false;
 
-			SO_CardControl.SO_Card.ESOC_Command command = ESOC_Command.SOC_CMD_SET_AXIS_TMC_RAMPPARAMETER;
+			SO_CardControl.SO_Card.ESOC_Command command = ESOC_Command.SOCC_SEND_RAMPEN_MOTPAR;
 			ArrayList arguments = new ArrayList();
 
 			arguments.Add((byte)(motorParams.AXIS_NUMBER & 0xFF));
@@ -1324,7 +1326,7 @@ namespace MotorControl
 
 			bool result = false;
 
-			SO_CardControl.SO_Card.ESOC_Command command = ESOC_Command.SOC_CMD_SET_AXIS_MOTOR_PARA1;
+			SO_CardControl.SO_Card.ESOC_Command command = ESOC_Command.SOCC_SEND_MOTPAR_1;
 			ArrayList arguments = new ArrayList();
 
 			arguments.Add((byte)(achsnr & 0xFF));
@@ -1381,7 +1383,7 @@ namespace MotorControl
 
 			bool result = false;
 
-			SO_CardControl.SO_Card.ESOC_Command command = ESOC_Command.SOC_CMD_SET_AXIS_MOTOR_PARA2;
+			SO_CardControl.SO_Card.ESOC_Command command = ESOC_Command.SOCC_SEND_MOTPAR_2;
 			ArrayList arguments = new ArrayList();
 
 			arguments.Add((byte)(achsnr & 0xFF));
