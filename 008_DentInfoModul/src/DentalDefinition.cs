@@ -76,7 +76,7 @@ namespace DentInfoModul
         /// <summary>
         /// entry into orthodontics mode
         /// </summary>
-        public bool IsOrthodonticsMode { get { return ProjectType == DentalJobType.Orthodontics; } }
+        public bool IsOrthodonticsMode { get { return ProjectType == DentalJobType.Orthodontic; } }
         /// <summary>
         /// returns whether scan mode is all in
         /// </summary>

@@ -401,7 +401,7 @@ namespace DentInfoModul
             // otherwise it falls to the general Welnodor category branch.
             bool isDigitalImpression = (sourceDefinition.WelnodorCategory == WelnodorScanModeCategory.DigitalImpression) && DentalExpert.FulfillsBalticDentureRequirements(sourceDefinition);
             bool welnodorCategoryExists = sourceDefinition.WelnodorCategory.HasValue;
-            bool isOrthodonticsMode = sourceDefinition.ProjectType == DentalJobType.Orthodontics;
+            bool isOrthodonticsMode = sourceDefinition.ProjectType == DentalJobType.Orthodontic;
             bool isStandardOcclusion = sourceDefinition.Jaws.Upper.HasPreparationOrReconstruction && sourceDefinition.Jaws.Lower.HasPreparationOrReconstruction;
             // XOR: exactly one jaw carries a preparation or reconstruction.
             bool isOneJawIndication = sourceDefinition.Jaws.Upper.HasPreparationOrReconstruction ^ sourceDefinition.Jaws.Lower.HasPreparationOrReconstruction;

@@ -75,7 +75,7 @@ namespace TorneLin
                 {
                     definition.Holder.GetSlot(toothInfo.Index).IsToBeScanned = true;
                     definition.Holder.GetSlot(toothInfo.Index).RelatedPatientName = toothInfo.Description;
-                    definition.ProjectType = DentalJobType.Multicase;
+                    definition.ProjectType = DentalJobType.MultiCase;
                 }
                 else if (toothInfo.IsUpperTooth())
                 {
@@ -396,7 +396,7 @@ namespace TorneLin
                 {
                     // The presence of a Holder node alone makes the job Multicase. A ProjectType
                     // child that comes later in the document overrides this.
-                    dentalDefinition.ProjectType = DentalJobType.Multicase;
+                    dentalDefinition.ProjectType = DentalJobType.MultiCase;
                     var selectedNodes = projectNode.ChildNodes.Item(i).SelectSingleNode("SelectedSlots");
                     dentalDefinition.Holder.SelectSlots(selectedNodes);
                 }
@@ -590,7 +590,7 @@ namespace TorneLin
                     dentalProject.AppendChild(toothNode);
                 }
 
-                if (DentalDefinition.ProjectType == DentalJobType.Multicase)
+                if (DentalDefinition.ProjectType == DentalJobType.MultiCase)
                 {
                     // The holder is written only for Multicase jobs. The reader treats any Holder
                     // node as Multicase.
