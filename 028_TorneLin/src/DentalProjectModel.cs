@@ -420,9 +420,9 @@ namespace TorneLin
                 }
             }
 
-            // A crown job without a patient shows the dentist as the patient. This runs after all
+            // A patient job without a patient shows the dentist as the patient. This runs after all
             // children are read, so it sees the final values.
-            if (dentalDefinition.ProjectType == DentalJobType.Crown && string.IsNullOrEmpty(model.Patient))
+            if (dentalDefinition.ProjectType == DentalJobType.Patient && string.IsNullOrEmpty(model.Patient))
             {
                 model.Patient = model.Dentist;
             }
