@@ -27,21 +27,23 @@ namespace AlneVik
         private static readonly string ourChainFolder = Path.Combine(Path.GetTempPath(), "SO_Processing3d");
 
         /// <summary>
-        /// The chain's files lie in a folder of the temporary folder, named after the chain.
+        /// The chain's file lies in a folder of the temporary folder, named after the chain.
         /// </summary>
         public ProcessingChain(string name, ImportMethod importMethod)
-            : this(name, importMethod, new FilePath(Path.Combine(ourChainFolder, name + ".pcd")),
-                  new FilePath(Path.Combine(ourChainFolder, name + "_progress.pcd")))
+            : this(name, importMethod, new FilePath(Path.Combine(ourChainFolder, name + ".pcd")))
         {
             Directory.CreateDirectory(ourChainFolder);
         }
 
-        private ProcessingChain(string name, ImportMethod importMethod, FilePath pathToInputFile, FilePath pathToOutputFile)
+        /// <summary>
+        /// The progress goes to "&lt;name&gt;_progress.pcd" beside the chain's file.
+        /// </summary>
+        private ProcessingChain(string name, ImportMethod importMethod, FilePath pathToInputFile)
         {
             myName = name;
             myImportMethod = importMethod;
             myPathToInputFile = pathToInputFile;
-            myPathToOutputFile = pathToOutputFile;
+            myPathToOutputFile = new FilePath(Path.Combine(Path.GetDirectoryName(Path.GetFullPath(pathToInputFile.Path)), name + "_progress.pcd"));
             myProgressEvent = new ProcessingProgressEvent(name, pathToInputFile);
             myProgressEvent.ChainImportMethod = importMethod;
         }
@@ -155,7 +157,6 @@ namespace AlneVik
             XmlNode root = doc.CreateElement("ProcessingChain");
             append(doc, root, "Name", myName);
             append(doc, root, "ImportMethod", myImportMethod.ToString());
-            append(doc, root, "OutputFile", myPathToOutputFile.Path);
             append(doc, root, "StartJobs", myJobsStarted.ToString());
             XmlNode dataNode = doc.CreateElement("Data3DList");
             lock (my3DData)
@@ -207,8 +208,7 @@ namespace AlneVik
             try
             {
                 ImportMethod importMethod = (ImportMethod)Enum.Parse(typeof(ImportMethod), root["ImportMethod"].InnerText);
-                FilePath output = root["OutputFile"] != null ? new FilePath(root["OutputFile"].InnerText) : pathToFile;
-                ProcessingChain chain = new ProcessingChain(root["Name"].InnerText, importMethod, pathToFile, output);
+                ProcessingChain chain = new ProcessingChain(root["Name"].InnerText, importMethod, pathToFile);
                 chain.myJobsStarted = root["StartJobs"] != null && bool.Parse(root["StartJobs"].InnerText);
                 if (root["Data3DList"] != null)
                     foreach (XmlNode node in root["Data3DList"].ChildNodes)

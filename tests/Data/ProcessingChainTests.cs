@@ -50,7 +50,7 @@ namespace Activity.Tests.Data
             Assert.Equal("DataTestChain", loaded.getName());
             Assert.Equal(ImportMethod.FileImport, loaded.getImportMethod());
             Assert.True(loaded.isJobsStarted());
-            Assert.Equal(chain.getPathToOutputFile().Path, loaded.getPathToOutputFile().Path);
+            Assert.Equal(InFolder("DataTestChain_progress.pcd"), loaded.getPathToOutputFile().Path);
             Assert.Equal(1, loaded.count3DData());
             Assert.Equal(InFolder("in.stl"), loaded.get3DData(0).getFilePath().Path);
             Assert.Equal(SO_3DData.Classification.Initial, loaded.get3DData(0).getClassification());
@@ -110,7 +110,7 @@ namespace Activity.Tests.Data
             var chain = ProcessingChain.fromXmlFile(new FilePath(file));
             executer.executeProcessingChain(chain);
 
-            ProcessingChain written = ProcessingChain.fromXmlFile(chain.getPathToOutputFile());
+            ProcessingChain written = ProcessingChain.fromXmlFile(new FilePath(InFolder("DataTestChain_progress.pcd")));
             Assert.Equal(ProcessingState.Finished, written.getProgressEvent().ChainState);
             Assert.Equal(100, written.getProgressEvent().ChainProgress);
             Assert.Equal(0, written.count3DData());
