@@ -9,8 +9,6 @@ using System.Windows.Forms;
 using AxSO_3DVCONTROLLib;
 using SO.Logging;
 using SO_Registration;
-using SO.VectorMath;
-using SO.Utilities;
 
 namespace MultiViewRegistration
 {

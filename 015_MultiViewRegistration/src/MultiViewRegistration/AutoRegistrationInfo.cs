@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using System.Windows.Threading;
 //--------------------------------------------------------------------
 using SO.Logging;
-using SO.VectorMath;
 using SO_Registration;
 
 namespace MultiViewRegistration

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Windows.Threading;
 //--------------------------------------------------------------------
 using SO.Logging;
-using SO.VectorMath;
 using SO_Registration;
 
 namespace MultiViewRegistration

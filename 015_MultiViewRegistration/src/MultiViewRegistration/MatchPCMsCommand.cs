@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using MelbeRix.SoApi;
 namespace MultiViewRegistration
 {
   internal partial class MatchPCMsCommand : BackgroundThreadControl.RegularCommand

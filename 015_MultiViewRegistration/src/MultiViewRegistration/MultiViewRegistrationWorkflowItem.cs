@@ -1,9 +1,6 @@
 using System;
 using System.Drawing;
 using System.Collections.Generic;
-using SO.GraphView;
-using SO.Utilities;
-using SO.VectorMath;
 using SO.Logging;
 
 namespace MultiViewRegistration

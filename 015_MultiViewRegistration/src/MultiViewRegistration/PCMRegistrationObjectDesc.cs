@@ -1,5 +1,3 @@
-using StandardLibrary;
-using RENVORA;
 using SO_Registration;
 using MelbeRix;
 using System;
@@ -11,7 +9,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using AxSO_3DVCONTROLLib;
-using MelbeRix.ArrayExtend;
 using System.Drawing;
 using System.Threading;
 using System.Threading.Tasks;

@@ -1,8 +1,4 @@
-using SO_3DLib;
-using SO_Toolbox;
 using MelbeRix;
-using MelbeRix.Math;
-using MelbeRix.Threading;
 using MelbeRix.UI.Dialogs;
 
 namespace MultiViewRegistration

@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Windows.Forms;
-using SO.Utils;
-using SO.SVC;
-using SO.Mesh3D;
 using AxSO_3DVCONTROLLib;
 
 namespace MultiViewRegistration

@@ -5,7 +5,6 @@ using System.Threading;
 using System.Windows.Threading;
 
 using SO.Logging;
-using SO.Utils;
 
 namespace MultiViewRegistration
 {

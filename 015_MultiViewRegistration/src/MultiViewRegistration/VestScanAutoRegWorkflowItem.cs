@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 //--------------------------------------------------------------------
 using SO.Logging;
-using SO.VectorMath;
 using SO_Registration;
 
 namespace MultiViewRegistration

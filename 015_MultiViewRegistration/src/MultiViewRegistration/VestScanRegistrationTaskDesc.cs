@@ -5,7 +5,6 @@ using System.Runtime.InteropServices;
 //--------------------------------------------------------------------
 using SO.Logging;
 using SO_Registration;
-using SO.VectorMath;
 
 namespace MultiViewRegistration
 {

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using SO.Utils;
 using SO.Logging;
-using SO.SVC;
-using SO.Mesh3D;
 using AxSO_3DVCONTROLLib;
 
 namespace MultiViewRegistration
