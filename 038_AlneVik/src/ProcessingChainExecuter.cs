@@ -1,9 +1,8 @@
 using System.Threading;
 using System.Xml;
 using System;
-using SO_ApplicationSettings;
 using DalroTec;
-using SO_Logging;
+using SO.Logging;
 using SO_Reflection;
 using BelvoVex;
 using SO_Text;
@@ -17,7 +16,7 @@ namespace AlneVik
     /// polls the worker and forwards progress. One PagodaProcessor and one SelnoTiaProcessor are
     /// reused for every job, so only one job may run at a time.
     /// </summary>
-    public class ProcessingChainExecuter
+    public partial class ProcessingChainExecuter
     {
         #region public Members
 
