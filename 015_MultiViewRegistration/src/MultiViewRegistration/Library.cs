@@ -8,5 +8,23 @@ namespace MultiViewRegistration
 		public Library()
 		{
 		}
+
+		/// <summary>
+		/// Starts the registration engine. The programs call it once before any registration task.
+		/// </summary>
+		public static void InitializeLibrary()
+		{
+			ManagedGlobals.logger.Info("Initializing the multi view registration library.");
+			SO_Registration.Engine.SO_Reg_Initialize();
+		}
+
+		/// <summary>
+		/// Frees what the registration engine still holds. The programs call it once on exit.
+		/// </summary>
+		public static void FinalizeLibrary()
+		{
+			ManagedGlobals.logger.Info("Finalizing the multi view registration library.");
+			SO_Registration.Engine.SO_Reg_Finalize();
+		}
 	}
 }
