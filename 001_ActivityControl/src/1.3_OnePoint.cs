@@ -1,6 +1,7 @@
 using System;
 using ActivityControl;
 using Tools;
+using Logger = SO.Logging.Logger;
 
 namespace ActivityControl
 {

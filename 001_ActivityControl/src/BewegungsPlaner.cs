@@ -248,7 +248,7 @@ namespace ActivityControl
         }
 
         #region Private Members
-        private static Tools.Logger log = Tools.Logger.GetLogger("Logic");
+        private static SO.Logging.Logger log = SO.Logging.Logger.GetLogger("Logic");
         #endregion // Private Members
     }
 }

@@ -49,8 +49,8 @@ namespace ActivityControl
 
     public class ManagedGlobals
     {
-        private static Tools.Logger l = Tools.Logger.GetLogger("Data");
-        public static Tools.Logger logger
+        private static SO.Logging.Logger l = SO.Logging.Logger.GetLogger("Data");
+        public static SO.Logging.Logger logger
         {
             get { return l; }
         }

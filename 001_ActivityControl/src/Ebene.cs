@@ -9,7 +9,7 @@ namespace ActivityControl
     /// </summary>
     public class Ebene : IDisposable
     {
-        protected Tools.Logger log = Tools.Logger.GetLogger("Data");
+        protected SO.Logging.Logger log = SO.Logging.Logger.GetLogger("Data");
         public Double[] m_coeff;
         public double m_r2;
         public double m_res;

@@ -252,7 +252,7 @@ namespace ActivityControl
 			}
 			else {
 				EventImg = null;
-				Tools.Logger
+				SO.Logging.Logger
 					.GetLogger("FreeRun")
 					.Error("in OnNewImage: image is null -> leaving function");
 				EventImgInUse = false;

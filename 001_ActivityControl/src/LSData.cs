@@ -1,5 +1,6 @@
 using System;
 using Tools;
+using Logger = SO.Logging.Logger;
 
 namespace ActivityControl
 {

@@ -2,6 +2,7 @@ using System;
 using MotorControl;
 using SO_ScanPlanning;
 using Tools;
+using Logger = SO.Logging.Logger;
 
 namespace ActivityControl
 {

@@ -14,7 +14,7 @@ namespace ActivityControl
 
         private List<MeasurementInformation> list = null;
 
-        private Tools.Logger log = Tools.Logger.GetLogger("Measurement");
+        private SO.Logging.Logger log = SO.Logging.Logger.GetLogger("Measurement");
 
         private bool bDoOptimizeOrderOfMeasurement;
 

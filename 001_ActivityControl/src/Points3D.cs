@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Tools;
 using UnitsNet.Units;
+using Logger = SO.Logging.Logger;
 
 namespace ActivityControl
 {

@@ -7,6 +7,7 @@ using Tools;
 using BelvoVex;
 using System.IO;
 using ToothPresentationGroup = SO_ScanPlanning.ToothPresentationGroup;
+using Logger = SO.Logging.Logger;
 
 namespace ActivityControl
 {

@@ -8,6 +8,7 @@ namespace ActivityControl
 	using SO.Logging;
 	using BelvoVex;
 	using Tools;
+	using Logger = SO.Logging.Logger;
 
 	public static class ScanStrategyReader
 	{

@@ -30,6 +30,7 @@ using MultiViewRegistration;
 using SO_ProjectorApiFacade;
 using System.Threading;
 using SO.Resources;
+using Logger = SO.Logging.Logger;
 
 namespace ActivityControl
 {

@@ -8,6 +8,7 @@ using RaltaTor;
 using System;
 using System.Collections.Generic;
 using Tools;
+using Logger = SO.Logging.Logger;
 
 namespace ActivityControl
 {

@@ -16,6 +16,7 @@ using AlneVik;
 using MelbeRix;
 using Tools;
 using static ActivityControl.ImageDumping;
+using Logger = SO.Logging.Logger;
 
 
 namespace ActivityControl

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Tools;
-using Logger = Tools.Logger;
+using Logger = SO.Logging.Logger;
 using DentalProjectModel = TorneLin.DentalProjectModel;
 using VectorMath = RaltaTor;
 using Vector3D = RaltaTor.Vector3D;

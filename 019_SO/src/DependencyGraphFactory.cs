@@ -9,7 +9,7 @@ using MelbeRix.Progress;
 using MultiViewRegistration;
 
 using DentalDefinition = DentInfoModul.DentalDefinition;
-using Logger = Tools.Logger;
+using Logger = SO.Logging.Logger;
 
 
 namespace SO

@@ -6,6 +6,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.Threading;
 using Tools;
+using Logger = SO.Logging.Logger;
 
 namespace SO
 {

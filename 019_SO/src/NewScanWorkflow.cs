@@ -19,7 +19,7 @@ namespace SO
         public NewScanWorkflow(ProjectModel projectModel, ViewControlProvider mvrViewControlProvider)
         {
             m_dependencyGraphOfGeometryTasks = null;
-            var logger = Tools.Logger.GetLogger(workflowLoggerName);
+            var logger = SO.Logging.Logger.GetLogger(workflowLoggerName);
             logger.Debug("NewScanWorkflow.NewScanWorkflow()");
 
             // Processing is initialised and its logging is pointed at the project folder before
@@ -38,7 +38,7 @@ namespace SO
                 UserInteractionUserInterfaces = startResult.Item2;
                 DialogUserInterfaces = startResult.Item3;
 
-                var graphLogger = Tools.Logger.GetLogger(workflowGraphLoggerName);
+                var graphLogger = SO.Logging.Logger.GetLogger(workflowGraphLoggerName);
                 graphLogger.Trace(m_dependencyGraphOfGeometryTasks.Print());
                 LogDependencyAsciiGraph();
             }
@@ -84,13 +84,13 @@ namespace SO
 
         public void LogDependencyAsciiGraph()
         {
-            var graphLogger = Tools.Logger.GetLogger(workflowGraphLoggerName);
+            var graphLogger = SO.Logging.Logger.GetLogger(workflowGraphLoggerName);
             graphLogger.Trace("\r\n" + m_dependencyGraphOfGeometryTasks.CreateAsciiGraph());
         }
 
         public void Start()
         {
-            var logger = Tools.Logger.GetLogger(workflowLoggerName);
+            var logger = SO.Logging.Logger.GetLogger(workflowLoggerName);
             logger.Debug("Start new scan workflow: NewScanWorkflow.Start()");
 
             m_dependencyGraphOfGeometryTasks.ExecutionFinished += FireNewScanWorkflowFinished;

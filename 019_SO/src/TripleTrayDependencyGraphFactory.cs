@@ -15,6 +15,7 @@ namespace SO
   using BelvoVex;
   using RaltaTor;
   using MelbeRix.Progress;
+  using Logger = SO.Logging.Logger;
 
   public class TripleTrayDependencyGraphFactory
   {
