@@ -1,0 +1,61 @@
+using System.Threading;
+using ActivityControl;
+using SO;
+using Xunit;
+
+namespace Activity.Tests.Scanner
+{
+    public class ScannerTests
+    {
+        [Fact]
+        public void MovePlanningVisitsAllPositionsOnTheShortestOpenPath()
+        {
+            // Four positions on a line at 0, 3, 1 and 2; moving costs the distance.
+            double[] position = { 0, 3, 1, 2 };
+            BewegungsPlaner.motiontime = new float[16];
+            for (int i = 0; i < 4; i++)
+                for (int j = 0; j < 4; j++)
+                    BewegungsPlaner.motiontime[i * 4 + j] = (float)System.Math.Abs(position[i] - position[j]);
+            var order = new sbyte[4];
+
+            Assert.Equal(0, BewegungsPlaner.find_best_permutation(4, ref order));
+            Assert.Equal(new sbyte[] { 0, 2, 3, 1 }, order);
+            Assert.Null(BewegungsPlaner.motiontime);
+        }
+
+        private sealed class Operation : DependencyGraphItem
+        {
+            public int Order;
+            private static int s_counter;
+
+            public Operation(string name, params DependencyGraphItem[] dependencies) : base(name, name)
+            {
+                foreach (var dependency in dependencies)
+                    AddDependency(dependency);
+                OperationFinished += item => { };
+            }
+
+            protected override void TriggerWork()
+            {
+                Order = Interlocked.Increment(ref s_counter);
+                FinishedWork();
+            }
+        }
+
+        [Fact]
+        public void ScanWorkflowGraphRunsTheScansBeforeTheOperationsOnThem()
+        {
+            var scan = new Operation("scan");
+            var mesh = new Operation("mesh", scan);
+            var finalize = new Operation("finalize", mesh);
+            var graph = new DependencyGraph(finalize, new System.Collections.Generic.List<DependencyGraphItem> { scan });
+            var finished = new ManualResetEventSlim();
+            graph.ExecutionFinished += finished.Set;
+
+            graph.StartExecution();
+
+            Assert.True(finished.Wait(5000));
+            Assert.True(scan.Order < mesh.Order && mesh.Order < finalize.Order);
+        }
+    }
+}
