@@ -26,7 +26,7 @@ namespace ActivityControl
         public Viewer3D( Scanner scanner ) : base()
         {
             // The control is created before Init so that Init can add it to the form's controls.
-            myControl = new Viewer3DControl( scanner );
+            myControl = new Viewer3DControl();
             Init();
         }
         #endregion
