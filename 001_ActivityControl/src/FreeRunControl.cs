@@ -244,7 +244,7 @@ namespace ActivityControl
 				return;
 
 			EventImgInUse = true;
-			Image img = ((ImgEventArgs)e).img;
+			Image img = ((ImageEventArgs)e).Image;
 			if (img != null)
 			{
 				// Copies the frame so the overlay and display never touch the camera's image.

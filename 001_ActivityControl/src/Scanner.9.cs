@@ -52,6 +52,59 @@ namespace ActivityControl
         }
 
         /// <summary>
+        /// Takes one frame with the camera's current settings, without trigger; null if the
+        /// camera delivers none.
+        /// </summary>
+        private FlatImage MakeOneBufferShot(Camera camera)
+        {
+            var imageParameter = camera.ImageParameter;
+            if (!imageParameter.HasValue || !camera.Start(1) || !camera.Stop())
+            {
+                return null;
+            }
+            var data = camera.GetImages(1);
+            return data == null ? null : new FlatImage(imageParameter.Value, 1, data);
+        }
+
+        /// <summary>
+        /// Live view of the first camera: while captureImages stays true, each frame is handed on
+        /// as an 8-bit grey bitmap (onNewImage). onFailedImage gets 1 (no camera), 2 (the camera
+        /// can't run freely) or 3 (no picture) and ends the live view.
+        /// </summary>
+        public void gatherFreerunImages(ref bool captureImages, EventHandler onNewImage, EventHandler onFailedImage)
+        {
+            var camera = m_cameras?.FirstOrDefault();
+            if (camera == null)
+            {
+                onFailedImage(this, new IntEventArgs(1));
+                return;
+            }
+            if (!camera.SetMode(Camera.Mode.Freerun))
+            {
+                onFailedImage(this, new IntEventArgs(2));
+                return;
+            }
+            while (captureImages)
+            {
+                var frame = MakeOneBufferShot(camera);
+                if (frame == null)
+                {
+                    onFailedImage(this, new IntEventArgs(3));
+                    return;
+                }
+                var bitmap = new System.Drawing.Bitmap((int)frame.m_width, (int)frame.m_height, System.Drawing.Imaging.PixelFormat.Format8bppIndexed);
+                bitmap.Palette = m_colorPalette;
+                var bits = bitmap.LockBits(new System.Drawing.Rectangle(0, 0, bitmap.Width, bitmap.Height), System.Drawing.Imaging.ImageLockMode.WriteOnly, bitmap.PixelFormat);
+                for (int row = 0; row < bitmap.Height; row++)
+                {
+                    Marshal.Copy(frame.m_imageDataPtr, row * bitmap.Width, bits.Scan0 + row * bits.Stride, bitmap.Width);
+                }
+                bitmap.UnlockBits(bits);
+                onNewImage(this, new ImageEventArgs(bitmap));
+            }
+        }
+
+        /// <summary>
         /// Funcion que se encarga de actualizar el progreso del viewer 
         /// </summary>
         public void OnViewerProgress(int inx)
