@@ -66,6 +66,23 @@ namespace ActivityControl
             BitmapUtils.SaveIndexedBitmapAsPNG(fileNames[1], greenData, textureImages.DataWidth, textureImages.DataHeight, textureImages.ImageDataPointer, numberOfPixels);
             BitmapUtils.SaveIndexedBitmapAsPNG(fileNames[2], blueData, textureImages.DataWidth, textureImages.DataHeight, textureImages.ImageDataPointer, 2 * numberOfPixels);
         }
+
+        /// <summary>
+        /// Writes a height map as a 16-bit binary PGM (most significant byte first).
+        /// </summary>
+        public static void WriteDebugDepthMap(string fileName, int width, int height, ushort[] depthMap)
+        {
+            using (var stream = new System.IO.FileStream(fileName, System.IO.FileMode.Create))
+            {
+                var header = System.Text.Encoding.ASCII.GetBytes($"P5\n{width} {height}\n65535\n");
+                stream.Write(header, 0, header.Length);
+                for (int i = 0; i < width * height; i++)
+                {
+                    stream.WriteByte((byte)(depthMap[i] >> 8));
+                    stream.WriteByte((byte)depthMap[i]);
+                }
+            }
+        }
     }
 
     sealed class Plane

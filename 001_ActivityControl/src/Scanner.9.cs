@@ -46,6 +46,180 @@ namespace ActivityControl
             MeasurementStatusUpdated?.Invoke(this, EventArgs.Empty);
         }
 
+        /// <summary>
+        /// Turns one camera's fringe images into a height map, then into xyz points. It also fills
+        /// one error code per pixel: 1 means valid, and other values are the codes mapped below.
+        /// Returns false if either native step fails.
+        /// </summary>
+        private bool ExecutePMT(int cameraIndex, GenericFloatMap xyzBuffer, GenericUCharMap errorcodes,
+            FlatImage imageBuffer, bool usePencilSharpening)
+        {
+            // Outside calibration mode, a missing main activity feature ends the process after the
+            // message.
+            if (!m_calibrationModeEnabled && !AvailableSoftwareFeatures.MainActivitySoftwareAccessFeature)
+            {
+                MessageBox.Show(s_resources.SecurityNoActivationCodesProvidedSimple, s_resources.SecurityAccessDeniedTitle, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                System.Environment.Exit(0);
+            }
+
+            Contract.Requires(cameraIndex >= 0 && cameraIndex < m_pmts.Length);
+            PmtBaseControl pmt = m_pmts[cameraIndex];
+            Contract.Requires(imageBuffer != null && imageBuffer.m_imageDataPtr != null, "imageBuffer");
+            Contract.Requires(xyzBuffer != null && xyzBuffer.m_mapPtr != null, "xyzBuffer");
+            Contract.Requires(errorcodes != null && errorcodes.m_mapPtr != null, "errorcodes");
+
+            var mirror_y = ActivityRegKey.bMirrorSensor;
+            s_scanningLogger.Debug("Calling 'PMT->CalcHeight' with mirror_y = {0}", mirror_y ? "TRUE" : "FALSE");
+            var useSharpen = usePencilSharpening && Tools.Settings.PencilScanModeEnabled;
+            var filterKernelWidth = useSharpen ? ActivityRegKey.iHeightMapGaussBlurKernelSize : 0;
+            var filterStandardDeviation = useSharpen ? ActivityRegKey.iHeightMapGaussBlurKernelSize : 0;
+            var winnerTakesItAll = pmt.CalcHeight(imageBuffer.m_imageDataPtr, (int)imageBuffer.m_realWidth, (int)imageBuffer.m_realHeight, (int)imageBuffer.m_horizontalBinning, (int)imageBuffer.m_verticalBinning, 0, mirror_y, filterKernelWidth, filterStandardDeviation);
+            if (winnerTakesItAll.pmtError.IsFailed)
+            {
+                s_scanningLogger.Debug("Call of 'pmt->CalcHeight' failed with error: " + winnerTakesItAll.pmtError.Description);
+                return false;
+            }
+            ushort[] depth_map_buffer = winnerTakesItAll.heightMap;
+
+            // Debug dump of the height map. Values of 0xE000 and above are per-pixel error codes,
+            // so they are written as 0. The two-digit counter keeps successive dumps apart, for
+            // example 00_dmap.pgm, 01_dmap.pgm.
+            if (ActivityRegKey.sScannerMode.ToUpperInvariant().Contains("SAVE_ALL_DEPTH_MAPS"))
+            {
+                ushort[] depth_map_buffer_copy = new ushort[imageBuffer.m_realWidth * imageBuffer.m_realHeight];
+                var depthmapWidth = pmt.SizeX;
+                var depthmapHeight = pmt.SizeY;
+                for (int row = 0; row < depthmapHeight; row++)
+                {
+                    for (int column = 0; column < depthmapWidth; column++)
+                    {
+                        long depth_map_index = (column * imageBuffer.m_horizontalBinning) + depthmapWidth * row * imageBuffer.m_verticalBinning;
+                        ushort depth = depth_map_buffer[depth_map_index] < 0xe000 ? depth_map_buffer[depth_map_index] : (ushort)0;
+                        depth_map_buffer_copy[(row * depthmapWidth) + column] = (ushort)(depth);
+                    }
+                }
+                string pmtPrefix = m_pmtCounter.ToString("00");
+                ImageDumping.WriteDebugDepthMap(Path.Combine(ActivityRegKey.sServiceDir, pmtPrefix) + "_dmap" + ".pgm", (int)imageBuffer.m_realWidth, (int)imageBuffer.m_realHeight, depth_map_buffer_copy);
+                m_pmtCounter++;
+            }
+            
+            s_scanningLogger.Debug("Calling 'pmt->MakeXdt()'");
+            // convert xdt_map to xyz (-1 in case of pmtError::PmtError::XdtEmpty or PmtError::XdtW)
+            var winnerTakesItAllXdt = pmt.MakeXdt(depth_map_buffer, (int)imageBuffer.m_realWidth, (int)imageBuffer.m_realHeight, (int)imageBuffer.m_horizontalBinning, (int)imageBuffer.m_verticalBinning, mirror_y);
+            if (winnerTakesItAllXdt.pmtError.IsFailed)
+            {
+                s_scanningLogger.Debug("Call of 'pmt->MakeXdt' failed with error: " + winnerTakesItAllXdt.pmtError.Description);
+                return false;
+            }
+            float[] xdt_xyz_points = winnerTakesItAllXdt.xdt;
+            // Points are stored as three floats per pixel. MakeXdt marks undefined points with x =
+            // -1, and that is what the loop below tests.
+            xyzBuffer.update(xyzBuffer.m_width, xyzBuffer.m_height, xyzBuffer.m_dimensions, float.NaN, xdt_xyz_points, true);
+            s_scanningLogger.Debug("MakeXdt done.");
+            
+            var depthmapWidth_copy = pmt.SizeX;
+            for (uint height = 0; height < errorcodes.m_height; height++)
+            {
+                for (uint width = 0; width < errorcodes.m_width; width++)
+                {
+                    // The error map is indexed with its own width, while the height map and the
+                    // xyz buffer use the PMT width SizeX. The xyz x value sits at three times the
+                    // pixel index.
+                    var errorcode_index = width + (uint)(height * errorcodes.m_width);
+                    var depthmap_index = width + (uint)(height * depthmapWidth_copy);
+
+                    ushort depth_value = depth_map_buffer[depthmap_index];
+
+                    float x = xyzBuffer.m_mapPtr[depthmap_index * 3];
+                    var xyzIsDefined = (x != -1);
+                    var errorcodeLowerBound = (ushort)0xE000;
+                    // A pixel is valid only if its height is below the error range and its point
+                    // is defined.
+                    var noError = ((depth_value < errorcodeLowerBound) && xyzIsDefined);
+                    if (noError)
+                    {
+                        errorcodes.m_mapPtr[errorcode_index] = 1;
+                        continue;
+                    }
+                    // Heights from 0xE000 upward encode an error number, for example 0xE002 gives
+                    // 2. Only 0 to 7 are known, and anything else becomes 255. A pixel with a
+                    // valid height but an undefined point gives a negative number and lands here
+                    // too.
+                    var error_code_index = (int)(depth_value - errorcodeLowerBound);
+                    if (error_code_index < 0 || error_code_index > 7)
+                    {
+                        errorcodes.m_mapPtr[errorcode_index] = 255;
+                        continue;
+                    }
+
+                    PmtBaseControl.ErrorValues error_code = (PmtBaseControl.ErrorValues)error_code_index;
+                    if (error_code == PmtBaseControl.ErrorValues.XYZW_W_EMPTY)
+                        errorcodes.m_mapPtr[errorcode_index] = 252;
+                    else if (error_code == PmtBaseControl.ErrorValues.XDT_EMPTY)
+                        errorcodes.m_mapPtr[errorcode_index] = 248;
+                    else if (error_code == PmtBaseControl.ErrorValues.XDT_W)
+                        errorcodes.m_mapPtr[errorcode_index] = 249;
+
+                    else if (error_code == PmtBaseControl.ErrorValues.XYZT_EMPTY)
+                        errorcodes.m_mapPtr[errorcode_index] = 243;
+                    else if (error_code == PmtBaseControl.ErrorValues.XYZP_EMPTY)
+                        errorcodes.m_mapPtr[errorcode_index] = 245;
+                    else if (error_code == PmtBaseControl.ErrorValues.XYZ_EMPTY)
+                        errorcodes.m_mapPtr[errorcode_index] = 242;
+                    else if (error_code == PmtBaseControl.ErrorValues.W_EMPTY)
+                        errorcodes.m_mapPtr[errorcode_index] = 240;
+                    else if (error_code == PmtBaseControl.ErrorValues.TPOS_EMPTY)
+                        errorcodes.m_mapPtr[errorcode_index] = 246;
+
+                    // If the error number matched none of the codes above and the entry still
+                    // holds 0, the undefined point is marked with 251.
+                    if (!xyzIsDefined && errorcodes.m_mapPtr[errorcode_index] == 0)
+                    {
+                        errorcodes.m_mapPtr[errorcode_index] = 251;
+                    }
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Ends the scan with a UserAbortException when the user has asked to abort it.
+        /// </summary>
+        private void ThrowIfUserWantsToAbort()
+        {
+            if (Is3dScanningToBeAborted)
+            {
+                throw new ActivityControl.Exceptions.UserAbortException("3D scan aborted by the user");
+            }
+        }
+
+        /// <summary>
+        /// Moves the axes to the target position of the measurement.
+        /// </summary>
+        private void Move2Position(MeasurementInformation measInfo)
+        {
+            m_motorController.MoveToPositionCESW(measInfo.Target.Axis[0], measInfo.Target.Axis[1], measInfo.Target.Axis[2], measInfo.Target.Axis[3]);
+        }
+
+        /// <summary>
+        /// The factor that brings the mean of the covered (non-zero) pixels to the target
+        /// intensity; 1 when no pixel is covered.
+        /// </summary>
+        private static float ComputeIntensityCorrectionFactor(byte[] image, int width, int height, float targetIntensity)
+        {
+            long sum = 0;
+            int count = 0;
+            for (int i = 0; i < width * height; i++)
+            {
+                if (image[i] != 0)
+                {
+                    sum += image[i];
+                    count++;
+                }
+            }
+            return count == 0 || sum == 0 ? 1f : targetIntensity * count / sum;
+        }
+
         public void MoveElevatorToPosition(double elevatorHeightInMM)
         {
             m_motorController.MoveElevatorToPosition(elevatorHeightInMM);
@@ -576,7 +750,7 @@ namespace ActivityControl
 				    if (doPreScanCheck)
 				    {
 					    s_scanningLogger.Debug("Reached into scanner or opened door during measurement. Restarting measurement.");
-					    showReachedIntoScannerOrDoorOpenedDuringMeasurementDialog();
+					    ShowReachedIntoScannerOrDoorOpenedDuringMeasurementDialog();
 				    }
 				    else
 				    {
@@ -587,7 +761,7 @@ namespace ActivityControl
 						if (CheckIfCoverIsOpenByCommand())
 						{
 							s_scanningLogger.Debug("Reached into scanner or opened door during measurement. Restarting measurement.");
-							showReachedIntoScannerOrDoorOpenedDuringMeasurementDialog();
+							ShowReachedIntoScannerOrDoorOpenedDuringMeasurementDialog();
 						}
 						else
 						{
