@@ -368,13 +368,13 @@ namespace ActivityControl
             switch (scanQualityType)
             {
                 case ScanQualityTypes.HighQuality:
-                    return eSKIPVALUE.SKIP_NONE;
+                    return eSKIPVALUE.OFF;
                 case ScanQualityTypes.FastMeasurement:
-                    return eSKIPVALUE.SKIP_2;
+                    return eSKIPVALUE.LOW;
                 case ScanQualityTypes.VeryFastMeasurement:
-                    return eSKIPVALUE.SKIP_4;
+                    return eSKIPVALUE.MIDDLE;
                 case ScanQualityTypes.UltraFastMeasurement:
-                    return eSKIPVALUE.SKIP_STRIP;
+                    return eSKIPVALUE.STRONG;
                 default:
                     return (eSKIPVALUE) (-1);
             }

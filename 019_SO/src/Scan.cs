@@ -372,8 +372,8 @@ namespace SO
 
         public void ConsumeRescan(string filename, int rescanGroup)
         {
-            // SIP quality maps to LIP, and every other quality maps to PIP.
-            eSKIPVALUE skipvalue = ActivityControl.Scanner.SkipValueFromScanQuality(m_getScanQuality()) == eSKIPVALUE.SIP ? eSKIPVALUE.LIP : eSKIPVALUE.PIP;
+            // The strongest thinning maps to the middle one for rescans, every other to the low one.
+            eSKIPVALUE skipvalue = ActivityControl.Scanner.SkipValueFromScanQuality(m_getScanQuality()) == eSKIPVALUE.STRONG ? eSKIPVALUE.MIDDLE : eSKIPVALUE.LOW;
 
             Measurement measurement = ScannerControl.CreateMeasurementFromFilename(filename, skipvalue, true, rescanGroup);
             // The transform must be applied before it is saved to the file and before the
