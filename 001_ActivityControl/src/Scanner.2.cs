@@ -24,14 +24,10 @@ using ScanModeling;
 using SO.ApplicationSettings.Enumerations;
 using SO.ApplicationSettings.Properties;
 using SO.ApplicationSettings.Runtime;
-using SO.Axes;
 using SO.CardControl;
 using SO.Licensing;
 using SO.Logging;
-using SO.Logging.Util;
-using SO.Processing3d;
 using SO.ProjectorApiFacade;
-using SO.Recording3dDataToDisk;
 using SO.Resources;
 using SO.ScannerInfo;
 using SO.SensorInfo;
@@ -42,14 +38,11 @@ using SO.Utils.Extensions;
 using Tools;
 using UnitsNet;
 using SO;
-using SO.Processing3d.Recording;
-using SO.ScanDataProcessing;
 using SO_CameraWrapper;
 using SO_CardControl;
 using DalroTec;
 using TallaRel;
 
-using BigOne.Databuffer;
 
 #endregion
 

@@ -17,7 +17,6 @@ using SO.Serialization;
 using AlneVik;
 using Q3DException = AlneVik.Q3DException;
 using TallaRel;
-using SO_Touchscreen;
 using Tools;
 using UnitsNet;
 using System;

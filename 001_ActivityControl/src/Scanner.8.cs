@@ -16,13 +16,10 @@ using DentInfoModul;
 using FlexeraFacade;
 
 using ScanDataProcessing;
-using ScanDataProcessing.MovementDetectionAndGrouping;
-using ScanDataProcessing.MultiViewRegistration3D;
 
 using SO;
 using SO.ApplicationSettings;
 using SO.ApplicationSettings.Properties;
-using ActivityControl.UserInterfaceDevices.ScanTunnel;
 using SO.CardControl;
 using SO.Logging;
 using AlneVik;
@@ -37,15 +34,12 @@ using RaltaTor;
 
 using Tools;
 
-using static MotorControl.StepperMotorAPI;
 using static SO_CameraWrapper.Camera;
 using static System.Math;
 using static PCMInterface.MeasurementInterface;
 using static SO_CameraWrapper.Camera;
 using static System.Math;
 using static System.Runtime.InteropServices.Marshal;
-using static ActivityControl.ActivityCommon;
-using static ActivityControl.ExceptionHandler;
 using static ActivityControl.Scanner.Settings;
 using static AxesMovement;
 using static AxesMovement.AxesControl;
@@ -54,13 +48,10 @@ using Size = System.Drawing.Size;
 using ActivityControl.UserInterfaceDevices;
 using ActivityControl.UserInterfaceDevices.ComplexTouchscreen;
 using SO.DentalAppModel;
-using ScanModeling.Sensor;
 using SO.Licensing;
-using ScanModeling.PostprocessingProcedures;
 using System.Diagnostics;
 using SO.Sensor.Sensors;
 using MotorControl;
-using ActivityControl.PMD_Interface;
 using SO.Sensor.DLP;
 using SO_ProjectorApiFacade;
 using System.Collections.Concurrent;

@@ -3,7 +3,6 @@ using DalroTec;
 using AlneVik;
 using RenmeTix;
 using BelvoVex;
-using MelbeRix.Math;
 using RaltaTor;
 using System;
 using System.Collections.Generic;
