@@ -116,14 +116,14 @@ namespace ActivityControl
                 var dllUnlockResult = PagodaLibWrapper.PAGDLL_UnlockDLL(Environment.TickCount ^ 26052007);
                 // The processing library must be unlocked successfully before logging or thread
                 // settings are applied; any other return value aborts initialization.
-                if (dllUnlockResult != PagodaLibWrapper.PAGRetVal.PAGRET_OK)
+                if (dllUnlockResult != PagodaLibWrapper.PAGRetVal.PAG_OK)
                     throw new soException(LogLevel.Error, GetPagodaReturnValueString(dllUnlockResult));
                 // -------------------------------------------
 
                 var logFilename = Path.Combine(SO.ApplicationSettings.Runtime.RuntimeSettings.Instance.SessionDirectory, "SO_ScanProcessing.log");
 
                 dllUnlockResult = (PagodaLibWrapper.PAGRetVal)AlneVik.ScanProcessor.enableLogging(SystemSettings.Instance.EnableLogging ? 1 : 0, new FilePath(logFilename));
-                if (dllUnlockResult != PagodaLibWrapper.PAGRetVal.PAGRET_OK)
+                if (dllUnlockResult != PagodaLibWrapper.PAGRetVal.PAG_OK)
                     throw new soException(LogLevel.Error, GetPagodaReturnValueString(dllUnlockResult));
 
                 // A negative NumThreads leaves the library's own thread count unchanged.

@@ -19,7 +19,7 @@ using Fiss3DModell;
 using FlexeraFacade;
 using MotorControl;
 using MultiViewRegistration;
-using PagodaLibWrapper;
+using static ActivityControl.PagodaLibWrapper;
 using PCMInterface;
 using ScanDataProcessing;
 using ScanModeling.Objects;
