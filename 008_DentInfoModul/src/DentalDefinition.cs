@@ -3,11 +3,6 @@ using SO.ApplicationSettings;
 using SO.ApplicationSettings.Enumerations;
 using SO.Logging;
 using SO.ScannerInfo;
-using SO.Serialization;
-using SO.Serialization.CustomTypes;
-using SO.Serialization.FileFormats;
-using SO.Serialization.Interfaces;
-using SO.Serialization.StreamingPrimitives;
 using SO.SensorInfo;
 using Tools;
 using System;
@@ -76,7 +71,7 @@ namespace DentInfoModul
         /// <summary>
         /// entry into orthodontics mode
         /// </summary>
-        public bool IsOrthodonticsMode { get { return ProjectType == DentalJobType.Orthodontics; } }
+        public bool IsOrthodonticsMode { get { return ProjectType == DentalJobType.Orthodontic; } }
         /// <summary>
         /// returns whether scan mode is all in
         /// </summary>
