@@ -54,6 +54,7 @@ namespace SO.ApplicationSettings.Properties
         }
 
         [UserScopedSetting]
+        [SettingsSerializeAs(SettingsSerializeAs.String)]
         public FileInfo CustomInteriorProjectorLogoPath
         {
             get { return (FileInfo)this[nameof(CustomInteriorProjectorLogoPath)]; }
@@ -325,6 +326,7 @@ namespace SO.ApplicationSettings.Properties
         }
 
         [UserScopedSetting]
+        [SettingsSerializeAs(SettingsSerializeAs.String)]
         public DirectoryInfo FileCachePath
         {
             get { return (DirectoryInfo)this[nameof(FileCachePath)]; }
@@ -364,6 +366,7 @@ namespace SO.ApplicationSettings.Properties
         }
 
         [UserScopedSetting]
+        [SettingsSerializeAs(SettingsSerializeAs.String)]
         public DirectoryInfo LastProjectPath
         {
             get { return (DirectoryInfo)this[nameof(LastProjectPath)]; }
@@ -379,6 +382,7 @@ namespace SO.ApplicationSettings.Properties
         }
 
         [UserScopedSetting]
+        [SettingsSerializeAs(SettingsSerializeAs.String)]
         [DefaultSettingValue("XYZ,False,False,False")]
         public MeshTransformation MeshTransformation
         {
@@ -419,6 +423,7 @@ namespace SO.ApplicationSettings.Properties
         }
 
         [UserScopedSetting]
+        [SettingsSerializeAs(SettingsSerializeAs.String)]
         public DirectoryInfo ProjectRepositoryExtendedPath
         {
             get { return (DirectoryInfo)this[nameof(ProjectRepositoryExtendedPath)]; }
@@ -489,6 +494,7 @@ namespace SO.ApplicationSettings.Properties
         }
 
         [UserScopedSetting]
+        [SettingsSerializeAs(SettingsSerializeAs.String)]
         public FileInfo TouchscreenBackgroundImagePath
         {
             get { return (FileInfo)this[nameof(TouchscreenBackgroundImagePath)]; }
@@ -496,6 +502,7 @@ namespace SO.ApplicationSettings.Properties
         }
 
         [UserScopedSetting]
+        [SettingsSerializeAs(SettingsSerializeAs.String)]
         public FileInfo TouchscreenLogoPath
         {
             get { return (FileInfo)this[nameof(TouchscreenLogoPath)]; }

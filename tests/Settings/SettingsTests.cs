@@ -1,0 +1,90 @@
+using System.IO;
+using BelvoVex;
+using SO.ScannerInfo;
+using SO.SensorInfo;
+using Tools;
+using Xunit;
+using UserSettings = SO.ApplicationSettings.Properties.Settings;
+
+namespace Activity.Tests.Settings
+{
+    public class SettingsTests
+    {
+        private static string TempFolder()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "SettingsTests_" + Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            return folder;
+        }
+
+        private static void LoadSystemSettings(string xml)
+        {
+            string file = Path.Combine(TempFolder(), "SystemSettings.xml");
+            File.WriteAllText(file, xml);
+            NamedKey.LoadXmlDocument(new FilePath(file));
+        }
+
+        [Fact]
+        public void NamedKeyReadsTheSettingsFileAndWritesItsValueBack()
+        {
+            LoadSystemSettings("<Settings><Activity><WaxUp><WaxUpMaxFillSize Value=\"15\"/></WaxUp></Activity></Settings>");
+            var key = new NamedKey(NamedKey.Type.Xml, "Activity/WaxUp/", "WaxUpMaxFillSize", "12", false);
+
+            Assert.Equal(15.0, key.ToDouble());
+            key.Value = "20";
+            Assert.Equal("20", NamedKey.XmlDoc.SelectSingleNode("//WaxUp/WaxUpMaxFillSize/@Value").Value);
+        }
+
+        [Fact]
+        public void NamedKeyMissingFromTheFileIsAddedWithItsDefaultUnlessItMayBeMissing()
+        {
+            LoadSystemSettings("<Settings><Activity/></Settings>");
+
+            Assert.Equal("3", new NamedKey(NamedKey.Type.Xml, "Activity/", "NotThere", "3", false).Value);
+            Assert.Equal("3", NamedKey.XmlDoc.SelectSingleNode("//Activity/NotThere/@Value").Value);
+            Assert.Equal("3", new NamedKey(NamedKey.Type.Xml, "Activity/", "MayBeMissing", "3", true).Value);
+            Assert.Null(NamedKey.XmlDoc.SelectSingleNode("//Activity/MayBeMissing"));
+        }
+
+        [Fact]
+        public void ChangedUserSettingIsSavedAndReadBack()
+        {
+            string folder = TempFolder();
+            UserSettings.Default.TimerArticulatorScan = 9;
+            UserSettings.Default.ProjectRepositoryExtendedPath = new DirectoryInfo(folder);
+            UserSettings.Default.Save();
+
+            var reloaded = new UserSettings();
+            Assert.Equal((ushort)9, reloaded.TimerArticulatorScan);
+            Assert.Equal(new DirectoryInfo(folder).FullName.TrimEnd('/'), reloaded.ProjectRepositoryExtendedPath.FullName.TrimEnd('/'));
+        }
+
+        [Fact]
+        public void SensorIdComesFromTheCalibrationFolderNameAndPacksIntoThreeBytes()
+        {
+            var id = new SensorID(Path.Combine("calibration", "Sensors", "2023302100451"));
+
+            Assert.Equal("2023302100451", id.ToString());
+            Assert.Equal(new SensorID(20233, 2, 10, 451), id);
+            Assert.Equal(id, new SensorID(id.ToBytes()));
+            // The compact form keeps 10 bits of the production number.
+            Assert.Equal(1500u % 1024, new SensorID(new SensorID(20233, 4, 10, 1500).ToBytes()).ProductionNumber);
+        }
+
+        [Fact]
+        public void DeviceInfoReadsScannerXmlOfTheCalibrationFolder()
+        {
+            string calibration = TempFolder();
+            Directory.CreateDirectory(Path.Combine(calibration, "output"));
+            File.WriteAllText(Path.Combine(calibration, "output", "sensor.xml"), "<Sensor/>");
+            File.WriteAllText(Path.Combine(calibration, "Scanner.xml"),
+                "<Scanner><DelayAfterMove Value=\"40\"/><Correction SensorIndex=\"0\"><SensorXY Value=\"1.02\"/></Correction></Scanner>");
+            SensorProperties.Current.Load(calibration, "20233");
+
+            DeviceInfo.CreateInstance(calibration);
+
+            Assert.Equal(40, DeviceInfo.Current.getDelayAfterMove());
+            Assert.Equal(1.02, DeviceInfo.Current.Correction.Sensors[0].ScaleFactorX, 6);
+        }
+    }
+}
