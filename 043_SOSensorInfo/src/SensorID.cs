@@ -6,13 +6,14 @@ namespace SO.SensorInfo {
   /// <summary>
   /// The identity of a sensor: model number (20200 and up), revision, production year and
   /// production number. Its text form is the 13 digits MMMMMRRYYPPPP, which is also the name of
-  /// the sensor's calibration folder; its compact form (licences) packs the four fields into 3
+  /// the sensor's calibration folder after "SO-" (SO-MMMMMRRYYPPPP); its compact form (licences) packs the four fields into 3
   /// bytes: 6 bits model - 20200, 2 bits revision, 6 bits year, 10 bits production number.
   /// </summary>
   public class SensorID {
     public const uint ModelNumberBase = 20200;
     public const int ByteCount = 3;
-    public static readonly Regex Regex = new Regex(@"\d{13}");
+    public static readonly Regex Regex = new Regex(@"SO-\d{13}");
+    private static readonly Regex Digits = new Regex(@"\d{13}");
 
     public uint ModelNumber { get; }
     public uint Revision { get; }
@@ -38,7 +39,7 @@ namespace SO.SensorInfo {
 
     /// <summary>
     /// Takes the last 13-digit group of the text, so a calibration folder path gives the ID of its
-    /// folder name. Throws ArgumentException when the text holds none.
+    /// folder name, with or without the "SO-" in front. Throws ArgumentException when the text holds none.
     /// </summary>
     public SensorID(string text)
       : this(ParseDigits(text)) {
@@ -50,7 +51,7 @@ namespace SO.SensorInfo {
     }
 
     private static ulong ParseDigits(string text) {
-      MatchCollection matches = Regex.Matches(text ?? string.Empty);
+      MatchCollection matches = Digits.Matches(text ?? string.Empty);
       if (matches.Count == 0)
         throw new ArgumentException("No sensor ID in \"" + text + "\".", nameof(text));
       return ulong.Parse(matches[matches.Count - 1].Value);
@@ -81,7 +82,7 @@ namespace SO.SensorInfo {
     }
 
     public override string ToString() {
-      return string.Format("{0:D5}{1:D2}{2:D2}{3:D4}", ModelNumber, Revision, Year, ProductionNumber);
+      return string.Format("SO-{0:D5}{1:D2}{2:D2}{3:D4}", ModelNumber, Revision, Year, ProductionNumber);
     }
 
     public override bool Equals(object obj) {

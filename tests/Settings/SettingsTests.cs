@@ -1,4 +1,6 @@
 using System.IO;
+using System.Xml.Linq;
+using System.Xml.Schema;
 using BelvoVex;
 using SO.ScannerInfo;
 using SO.SensorInfo;
@@ -62,9 +64,9 @@ namespace Activity.Tests.Settings
         [Fact]
         public void SensorIdComesFromTheCalibrationFolderNameAndPacksIntoThreeBytes()
         {
-            var id = new SensorID(Path.Combine("calibration", "Sensors", "2023302100451"));
+            var id = new SensorID(Path.Combine("calibration", "Sensors", "SO-2023302100451"));
 
-            Assert.Equal("2023302100451", id.ToString());
+            Assert.Equal("SO-2023302100451", id.ToString());
             Assert.Equal(new SensorID(20233, 2, 10, 451), id);
             Assert.Equal(id, new SensorID(id.ToBytes()));
             // The compact form keeps 10 bits of the production number.
@@ -85,6 +87,22 @@ namespace Activity.Tests.Settings
 
             Assert.Equal(40, DeviceInfo.Current.getDelayAfterMove());
             Assert.Equal(1.02, DeviceInfo.Current.Correction.Sensors[0].ScaleFactorX, 6);
+        }
+
+        [Fact]
+        public void VirtualScannerSchemaNeedsTheEnabledFlag()
+        {
+            var schemas = new XmlSchemaSet();
+            schemas.Add(XmlSchema.Read(new StringReader(ActivityControl.Properties.Resources.VirtualScannerSchema), null));
+            bool Valid(string xml)
+            {
+                bool valid = true;
+                XDocument.Parse(xml).Validate(schemas, (o, e) => valid = false);
+                return valid;
+            }
+
+            Assert.True(Valid("<VirtualScanner><Enabled>true</Enabled><ImageSets><FringeImages><Subfolder>f</Subfolder></FringeImages></ImageSets></VirtualScanner>"));
+            Assert.False(Valid("<VirtualScanner><ScanBaseDirectory>x</ScanBaseDirectory></VirtualScanner>"));
         }
     }
 }

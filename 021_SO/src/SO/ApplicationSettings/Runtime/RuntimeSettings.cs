@@ -70,7 +70,7 @@ namespace SO.ApplicationSettings.Runtime
         public float ThinningTolerance { get; }
         public OutputFormat InternalMeshFormat { get; } = new StlOutputFormat();
             #region | Paths |
-        public FolderPath DeviceCharacteristicsPath { get; }
+        public FolderPath DeviceCharacteristicsPath => global::Tools.Settings.PathToDeviceCharacteristics;
             #endregion
             #region | Flags |
         public bool UseFlexeraLicensing { get; }
