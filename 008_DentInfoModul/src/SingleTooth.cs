@@ -4,6 +4,7 @@ namespace DentInfoModul
   using SO.ApplicationSettings;
   using SO.Logging;
   using Tools;
+  using Logger = SO.Logging.Logger;
 
   public sealed class SingleTooth
   {
