@@ -6,6 +6,7 @@ using System.Xml;
 using SO.Logging;
 using BelvoVex;
 using MelbeRix;
+using TConvert = MelbeRix.TConvert;
 using Segment = DentInfoModul.Segment;
 using Tools;
 using ScanModeling.Objects;

@@ -401,7 +401,7 @@ namespace DentInfoModul
       {
         case eMType.emt_TITANBASE:
           // Titanium bases count only when the OEM setting is active.
-          return ApplicationSettings.Oem.OemSettings.IsAG;
+          return SO.ApplicationSettings.Oem.OemSettings.IsAG;
 
         case eMType.emt_INLAY:
         case eMType.emt_WAXUP:

@@ -10,6 +10,7 @@ using SO.ScannerInfo;
 using SO.SensorInfo;
 using BelvoVex;
 using Tools;
+using Settings = SO.ApplicationSettings.Properties.Settings;
 
 namespace TorneLin
 {

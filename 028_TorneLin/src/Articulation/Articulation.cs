@@ -5,6 +5,7 @@ using SO.ApplicationSettings.Properties;
 using BelvoVex;
 using RaltaTor;
 using Tools;
+using Settings = SO.ApplicationSettings.Properties.Settings;
 
 namespace TorneLin.Articulation
 {
