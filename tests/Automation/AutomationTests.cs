@@ -1,0 +1,61 @@
+using System;
+using System.ComponentModel;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using Automation;
+using BelvoVex;
+using JalviRa;
+using Xunit;
+
+namespace Activity.Tests.Automation
+{
+	public class AutomationTests
+	{
+		/// <summary>Records what the communicator hands on, like the main window does.</summary>
+		private sealed class Client : IAutomationClient, SO.SocketCommunication.ISocketCommunicationClient
+		{
+			public readonly ManualResetEventSlim Received = new ManualResetEventSlim(false);
+			public FilePath DentalProject;
+			public string Errors = "";
+
+			public bool IsProjectDefined => false;
+			public string ProjectName => null;
+			public FolderPath PathToProject => null;
+			public void PerformDentalProject(FilePath pathToDentalProject, string multiDiePluginName) { DentalProject = pathToDentalProject; Received.Set(); }
+			public void PerformNorviZaProject(NorviZaProjectAssignment projectToPerform) { }
+			public void PerformSelnoTiaProject(SelnoTiaProjectAssignment projectToPerform) { }
+			public void PerformProjectFolderProject(ProjectFolderProjectAssignment projectToPerform) { }
+			public void LogMessage(string messageToLog) { }
+			public void LogError(string errorMessageToLog, Exception e) { Errors += errorMessageToLog; }
+			public bool AreScannerAxesCalibrated() => true;
+			public bool RestoreFromStandBy() => true;
+		}
+
+		[Theory]
+		[InlineData(new[] { "Activity.exe" }, CliCommand.None)]
+		[InlineData(new[] { "Activity.exe", "-beginstandby" }, CliCommand.PerformStandby)]
+		[InlineData(new[] { "Activity.exe", "/tmp/case.dentalProject" }, CliCommand.ExecuteDentalProject)]
+		[InlineData(new[] { "Activity.exe", "/tmp/case.sop" }, CliCommand.ExecuteSelnoTiaProject)]
+		[InlineData(new[] { "Activity.exe", "--project-dir", "/tmp/case", "--patient-name", "Doe" }, CliCommand.ExecuteFolderBasedProject)]
+		[InlineData(new[] { "Activity.exe", "/tmp/case/", "42 - Doe" }, CliCommand.ExecuteNorviZaProject)]
+		[InlineData(new[] { "Activity.exe", "nonsense" }, CliCommand.Unknown)]
+		public void CommandLineFormsAreRecognized(string[] args, CliCommand expected)
+		{
+			Assert.Equal(expected, CliCommandDeterminator.recognizeCommandFromCommandLineArguments(args));
+		}
+
+		[Fact]
+		public void AssignmentFailingItsSchemaIsRefused()
+		{
+			var client = new Client();
+			var communicator = new ProjectCommunicator("127.0.0.1", 1, client);
+			var executor = new DentalProjectExecutor(communicator, client);
+
+			Assert.Throws<Exception>(() => executor.FulfillAssignment("<DentalProjectAssignment><Unexpected/></DentalProjectAssignment>", null, new HandledEventArgs(false)));
+			Assert.False(client.Received.IsSet);
+		}
+	}
+}
