@@ -10,8 +10,8 @@ namespace IxbeLix
 	////////////////////////////////////////////////////////////////////////////////
 	//
 	// * Summary: A scanner's sensor ID: model number, revision, year and production
-	//            number, written "SO-MMMMM.RR-YY-PPPP" (calibration folder names) or as
-	//            the 13 digits MMMMMRRYYPPPP (EEPROM).
+	//            number, written "SO-MMMMMRRYYPPPP" (calibration folder names, as
+	//            SO.SensorInfo.SensorID) or as the 13 digits MMMMMRRYYPPPP (EEPROM).
 	//
 
 	public class SO_SensorID
@@ -55,12 +55,12 @@ namespace IxbeLix
 
 		public static Regex regex()
 		{
-			return new Regex(@"SO-\d{5}\.\d\d-\d\d-\d{3,4}");
+			return new Regex(@"SO-\d{13}");
 		}
 
 		/// <summary>
 		/// Reads the 13 digits MMMMMRRYYPPPP; with withSeparators the written form is read too
-		/// (its "SO-", "." and "-" dropped). Throws ArgumentException for any other text.
+		/// (its "SO-" dropped). Throws ArgumentException for any other text.
 		/// </summary>
 		protected void initializeFromDigitString(string digits, bool withSeparators)
 		{
@@ -68,8 +68,7 @@ namespace IxbeLix
 			Match match = regex().Match(value);
 			if(withSeparators && match.Success)
 			{
-				string[] parts = match.Value.Substring(3).Split('.', '-');
-				value = parts[0] + parts[1] + parts[2] + parts[3].PadLeft(4, '0');
+				value = match.Value.Substring(3);
 			}
 			if(ourDigitCount != value.Length || !ulong.TryParse(value, NumberStyles.None, CultureInfo.InvariantCulture, out _))
 			{
@@ -92,7 +91,7 @@ namespace IxbeLix
 
 		public override string ToString()
 		{
-			return string.Format(CultureInfo.InvariantCulture, "SO-{0:D5}.{1:D2}-{2:D2}-{3:D4}", myModelNum, myRevision, myYear, myProductionNum);
+			return string.Format(CultureInfo.InvariantCulture, "SO-{0:D5}{1:D2}{2:D2}{3:D4}", myModelNum, myRevision, myYear, myProductionNum);
 		}
 
 		public override bool Equals(object obj)

@@ -20,7 +20,7 @@ namespace Activity.Tests.Licensing
         public void FlexeraCheckGrantsNoFeature()
         {
             string licenseDirectory = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-            var result = Facade.performLicensingCheck("http://127.0.0.1/flexnet/deviceservices", "SO-20233.04-10-0451::id", "id", licenseDirectory,
+            var result = Facade.performLicensingCheck("http://127.0.0.1/flexnet/deviceservices", "SO-2023302100451::id", "id", licenseDirectory,
                 new[] { LicensingMode.Standalone, LicensingMode.NodeLocked });
 
             Assert.Equal(FlexeraFacade.FeatureStatus.Disabled, result.Item1);
