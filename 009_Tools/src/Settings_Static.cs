@@ -9,6 +9,7 @@ using System.Windows.Forms;
 using BelvoVex;
 using SO_Text;
 using SO_Reflection;
+using SO.ScannerInfo;
 
 namespace Tools {
 	public partial class Settings : ActivityRegKey
@@ -110,7 +111,7 @@ namespace Tools {
 
         public static CultureInfo NumericalCulture { get { return NumericalSerializer.Culture; } }
 
-        private DentalJobType m_defaultProjectMode = DentalJobType.PatientBased;
+        private SO.ApplicationSettings.Enumerations.DentalJobTypes m_defaultProjectMode = SO.ApplicationSettings.Enumerations.DentalJobTypes.PatientBased;
         private string m_versionNumber = null;
         private BelvoVex.FolderPath m_pathToDeviceCharacteristics = null;
         private BelvoVex.FolderPath m_pathToProjectRepository = DefaultPathToProjectRepository;
@@ -225,13 +226,13 @@ namespace Tools {
             if (strMode != null && strMode.ToLower().Equals("singletooth"))
                 return PresentationType.EveryTooth;
 
-            if (strMode != null && strMode.ToLower().Equals("secondtooth") && DeviceInfo.Current.Is2ndStumpAvailable)
+            if (strMode != null && strMode.ToLower().Equals("secondtooth") && DeviceInfo.Current.ActivatedFeatures.SecondDieFeature)
                 return PresentationType.Every2ndTooth;
 
-            if (strMode != null && strMode.ToLower().Equals("multidie") && DeviceInfo.Current.HasMultiDiePresentationFeature)
+            if (strMode != null && strMode.ToLower().Equals("multidie") && DeviceInfo.Current.ActivatedFeatures.MultiDiePresentationFeature)
                 return PresentationType.MultiDie;
 
-            if (strMode != null && strMode.ToLower().Equals("multidieplus") && DeviceInfo.Current.HasMultiDiePresentationFeature)
+            if (strMode != null && strMode.ToLower().Equals("multidieplus") && DeviceInfo.Current.ActivatedFeatures.MultiDiePresentationFeature)
                 return PresentationType.MultiDiePlus;
 
             if (strMode != null && strMode.ToLower().Equals("completejaw"))
