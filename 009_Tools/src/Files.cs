@@ -43,5 +43,19 @@ namespace Tools
                 FreeLibrary(module);
             }
         }
+
+        /// <summary>
+        /// The lines of a text file, or null when the file does not exist.
+        /// </summary>
+        public static string[] GetTextFileArray(string path)
+        {
+            return System.IO.File.Exists(path) ? System.IO.File.ReadAllLines(path) : null;
+        }
+
+        public static void RemoveReadOnlyAttribute(string path)
+        {
+            var attributes = System.IO.File.GetAttributes(path);
+            System.IO.File.SetAttributes(path, attributes & ~System.IO.FileAttributes.ReadOnly);
+        }
     }
 }

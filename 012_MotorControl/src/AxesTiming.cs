@@ -89,7 +89,7 @@ namespace MotorControl
     /// </summary>
     private static AxesTiming getCurrent()
     {
-      string sMotorParameterName = Tools.DeviceInfo.Current.propMotorParameterSet.BaseType;
+      string sMotorParameterName = SO.ScannerInfo.DeviceInfo.Current.propMotorParameterSet.BaseType;
       if (ourInstance == null || (!ourInstance.NameOfCorrespondingMotorParameterSet.ToUpperInvariant().Equals(sMotorParameterName.ToUpperInvariant())))
       {
         ourInstance = new AxesTiming(sMotorParameterName);
@@ -152,7 +152,7 @@ namespace MotorControl
     }
     public AxesTiming()
     {
-      initialize(Tools.DeviceInfo.Current.propMotorParameterSet.BaseType);
+      initialize(SO.ScannerInfo.DeviceInfo.Current.propMotorParameterSet.BaseType);
     }
     /// <summary>
     /// The order of tests matters for the substring matches: the first one that contains the name
@@ -262,7 +262,7 @@ namespace MotorControl
       {
         // Loops over To.Length, so From must be at least as long. Timing has four entries, so more
         // than four axes would index past the end for any motorised axis beyond 3.
-        if (Tools.DeviceInfo.Current.isMotorizedAxis(i))
+        if (SO.ScannerInfo.DeviceInfo.Current.isMotorizedAxis(i))
         {
           double te = Timing[i].GetMoveTime(From[i], To[i]);
           if (te < 0)

@@ -34,7 +34,7 @@ namespace MotorControl
 		/// </summary>
 		public void SetPositionTEH(double wt, double we, double wh)
 		{
-			we = Tools.DeviceInfo.Current.getFixedExcenterAngle();
+			we = SO.ScannerInfo.DeviceInfo.Current.getFixedExcenterAngle();
                         
 			// Two links of equal length m_SE: the first starts at the zero position and turns by
 			// wh, the second turns by 180 - we + wh from the end of the first.
@@ -64,15 +64,15 @@ namespace MotorControl
 		public void SetPositionDH()
 		{
 
-            if (Tools.DeviceInfo.Current.getNumberOfMotorizedAxes() == 2)
+            if (SO.ScannerInfo.DeviceInfo.Current.getNumberOfMotorizedAxes() == 2)
             {
 				WE = 0;
 				WT = 0;
 				WH = 0;
             }
-            else if (Tools.DeviceInfo.Current.getNumberOfMotorizedAxes() == 3)
+            else if (SO.ScannerInfo.DeviceInfo.Current.getNumberOfMotorizedAxes() == 3)
             {
-                WE = Tools.DeviceInfo.Current.getFixedExcenterAngle();
+                WE = SO.ScannerInfo.DeviceInfo.Current.getFixedExcenterAngle();
                 WT = 90.0;
                 // Example: with WE = 60 and WT = 90, WH = 30.
                 WH = 2 * WE - WT;
@@ -98,7 +98,7 @@ namespace MotorControl
 			dX = VX - m_X0;
 			dY = VY - m_Y0;
 			dR = Math.Sqrt(Math.Pow(dX, 2.0) + Math.Pow(dY, 2.0));
-			WE = Tools.DeviceInfo.Current.getFixedExcenterAngle();
+			WE = SO.ScannerInfo.DeviceInfo.Current.getFixedExcenterAngle();
 			// Acos only covers 0..180°, so targets below the zero point are mirrored to 180..360°.
 			// If the target equals the zero point, dR = 0 and the result is NaN.
 			tmp = ((dY < 0) ? (360.0 - gAcos(dX / dR)) : gAcos(dX / dR));

@@ -1,7 +1,7 @@
 using System;
 
 namespace MotorControl {
-    using static Tools.DeviceInfo;
+    using static SO.ScannerInfo.DeviceInfo;
     /// <summary>
     /// Holds the logical target of the four axes in m_MotorInfo's current position and converts it
     /// to hardware targets for the control card. Axis indices are carrier 0, excenter 1, spin 2 and
@@ -433,28 +433,28 @@ namespace MotorControl {
 
             double[] nullKorrPos = new double[] { 0, 0, 0, 0 };
 
-            maxTarget[0] = Tools.DeviceInfo.Current.getMaxCarrierAngleWithRespectToLightBarrier();
-            minTarget[0] = Tools.DeviceInfo.Current.getMinCarrierAngleWithRespectToLightBarrier();
-            maxAxisValue[0] = Tools.DeviceInfo.Current.getMaxCarrierAngleWithRespectToNullPos();
-            minAxisValue[0] = Tools.DeviceInfo.Current.getMinCarrierAngleWithRespectToNullPos();
+            maxTarget[0] = SO.ScannerInfo.DeviceInfo.Current.getMaxCarrierAngleWithRespectToLightBarrier();
+            minTarget[0] = SO.ScannerInfo.DeviceInfo.Current.getMinCarrierAngleWithRespectToLightBarrier();
+            maxAxisValue[0] = SO.ScannerInfo.DeviceInfo.Current.getMaxCarrierAngleWithRespectToNullPos();
+            minAxisValue[0] = SO.ScannerInfo.DeviceInfo.Current.getMinCarrierAngleWithRespectToNullPos();
             nullKorrPos[0] = GetPos0_WT();
 
-            maxTarget[1] = Tools.DeviceInfo.Current.getMaxExcenterAngleWithRespectToLightBarrier();
-            minTarget[1] = Tools.DeviceInfo.Current.getMinExcenterAngleWithRespectToLightBarrier();
-            maxAxisValue[1] = Tools.DeviceInfo.Current.getMaxExcenterAngleWithRespectToNullPos();
-            minAxisValue[1] = Tools.DeviceInfo.Current.getMinExcenterAngleWithRespectToNullPos();
+            maxTarget[1] = SO.ScannerInfo.DeviceInfo.Current.getMaxExcenterAngleWithRespectToLightBarrier();
+            minTarget[1] = SO.ScannerInfo.DeviceInfo.Current.getMinExcenterAngleWithRespectToLightBarrier();
+            maxAxisValue[1] = SO.ScannerInfo.DeviceInfo.Current.getMaxExcenterAngleWithRespectToNullPos();
+            minAxisValue[1] = SO.ScannerInfo.DeviceInfo.Current.getMinExcenterAngleWithRespectToNullPos();
             nullKorrPos[1] = GetPos0_WE();
 
-            maxTarget[2] = Tools.DeviceInfo.Current.getMaxSpinAngleWithRespectToLightBarrier();
-            minTarget[2] = Tools.DeviceInfo.Current.getMinSpinAngleWithRespectToLightBarrier();
-            maxAxisValue[2] = Tools.DeviceInfo.Current.getMaxSpinAngleWithRespectToNullPos();
-            minAxisValue[2] = Tools.DeviceInfo.Current.getMinSpinAngleWithRespectToNullPos();
+            maxTarget[2] = SO.ScannerInfo.DeviceInfo.Current.getMaxSpinAngleWithRespectToLightBarrier();
+            minTarget[2] = SO.ScannerInfo.DeviceInfo.Current.getMinSpinAngleWithRespectToLightBarrier();
+            maxAxisValue[2] = SO.ScannerInfo.DeviceInfo.Current.getMaxSpinAngleWithRespectToNullPos();
+            minAxisValue[2] = SO.ScannerInfo.DeviceInfo.Current.getMinSpinAngleWithRespectToNullPos();
             nullKorrPos[2] = GetPos0_WH();
 
-            maxTarget[3] = Tools.DeviceInfo.Current.getMaxWedgeAngleWithRespectToLightBarrier();
-            minTarget[3] = Tools.DeviceInfo.Current.getMinWedgeAngleWithRespectToLightBarrier();
-            maxAxisValue[3] = Tools.DeviceInfo.Current.getMaxWedgeAngleWithRespectToNullPos();
-            minAxisValue[3] = Tools.DeviceInfo.Current.getMinWedgeAngleWithRespectToNullPos();
+            maxTarget[3] = SO.ScannerInfo.DeviceInfo.Current.getMaxWedgeAngleWithRespectToLightBarrier();
+            minTarget[3] = SO.ScannerInfo.DeviceInfo.Current.getMinWedgeAngleWithRespectToLightBarrier();
+            maxAxisValue[3] = SO.ScannerInfo.DeviceInfo.Current.getMaxWedgeAngleWithRespectToNullPos();
+            minAxisValue[3] = SO.ScannerInfo.DeviceInfo.Current.getMinWedgeAngleWithRespectToNullPos();
             nullKorrPos[3] = GetPos0_WW();
 
             (double, double)[] result = new (double, double)[4];
@@ -463,7 +463,7 @@ namespace MotorControl {
             // light-barrier value if it is >= 0, shifted into logical coordinates by the null
             // offset. Otherwise it comes from the null-position value.
             for (int axisIndex = 0; axisIndex < 4; axisIndex ++) {
-                if (true == Tools.DeviceInfo.Current.isMotorizedAxis(axisIndex) ) {
+                if (true == SO.ScannerInfo.DeviceInfo.Current.isMotorizedAxis(axisIndex) ) {
                     double minTargVal = maxAxisValue[axisIndex];
                     double maxTargVal = minAxisValue[axisIndex];
 
@@ -529,7 +529,7 @@ namespace MotorControl {
             // The lower bound is applied before the upper bound. If the limits cross (Item1 >
             // Item2), the result is Item2.
             for (int axisIndex = 0; axisIndex < 4; axisIndex ++) {
-                if (Tools.DeviceInfo.Current.isMotorizedAxis(axisIndex)) {
+                if (SO.ScannerInfo.DeviceInfo.Current.isMotorizedAxis(axisIndex)) {
                     var targetAxialPos = axisCoordinates[axisIndex];
                     // Normalize ensures it is >= minimum
                     axisCoordinates[axisIndex] = Math.Max(

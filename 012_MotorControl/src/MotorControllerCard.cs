@@ -6,6 +6,7 @@ using System.Diagnostics;
 using SO.Resources;
 using Tools;
 using SO_CardControl;
+using SO.ScannerInfo;
 using soSOCCError = SO.Logging.soSOCCError;
 
 
@@ -164,7 +165,7 @@ namespace MotorControl
 			string description;
 			System.Windows.Forms.MessageBoxIcon icon;
 
-			if(Tools.DeviceInfo.Current.IsScanBox)
+			if(SO.ScannerInfo.DeviceInfo.Current.IsScanBox)
 			{
 				headline = s_resources.WARNING_INJURY_DANGER;
 				description = s_resources.DONT_REACH_INTO_SCANNER_DURING_AXIS_MOVEMENT;
@@ -235,7 +236,7 @@ namespace MotorControl
 				return (-1); // no elevator
 			}
 
-			if (Tools.DeviceInfo.Current.hasMotorizedElevator())
+			if (SO.ScannerInfo.DeviceInfo.Current.hasMotorizedElevator())
 			{
 				double elevatorPos = myAxisPos[4];
 
@@ -264,7 +265,7 @@ namespace MotorControl
 		private int MoveSingleAxis(byte achsnr, double pos)
 		{
 			// Non-motorized axes are recorded at 0.0 and report success without any command.
-			if (!Tools.DeviceInfo.Current.isMotorizedAxis(achsnr))
+			if (!SO.ScannerInfo.DeviceInfo.Current.isMotorizedAxis(achsnr))
 			{
 				this.myAxisPos[achsnr] = 0.0;
 				return 0;
@@ -341,7 +342,7 @@ namespace MotorControl
 
 		public bool SetFullPowerToMotors()
 		{
-			if(!Tools.DeviceInfo.Current.getCanDoMotorCurrentReduction())
+			if(!SO.ScannerInfo.DeviceInfo.Current.getCanDoMotorCurrentReduction())
 			{
 				return true;
 			}
@@ -411,7 +412,7 @@ namespace MotorControl
 		{
 			if(null == myPort)
 			{
-				if(Tools.DeviceInfo.Current.isMotorizedAxis(axis))
+				if(SO.ScannerInfo.DeviceInfo.Current.isMotorizedAxis(axis))
 				{
 					this.myAxisPos[axis] = pos;
 				}
@@ -446,9 +447,9 @@ namespace MotorControl
 			bool isMoveError = false;
 			for (int i = 0; i < 4; i++)
 			{
-				if (Tools.DeviceInfo.Current.isMotorizedAxis(i))
+				if (SO.ScannerInfo.DeviceInfo.Current.isMotorizedAxis(i))
 				{
-					int errorCodeIndex = Tools.DeviceInfo.Current.getAxisErrorCodesIndex(i);
+					int errorCodeIndex = SO.ScannerInfo.DeviceInfo.Current.getAxisErrorCodesIndex(i);
 					byte errorCode = barr.GetAt(errorCodeIndex);
 
 					// Axis 3 gets no busy/power-stage retry. Its first error code is final.
@@ -526,7 +527,7 @@ namespace MotorControl
 				// positions.
 				for(int axisNumber = 2; axisNumber < To.Length; axisNumber++)
 				{
-					if( Tools.DeviceInfo.Current.isMotorizedAxis(axisNumber) &&
+					if( SO.ScannerInfo.DeviceInfo.Current.isMotorizedAxis(axisNumber) &&
 						To[axisNumber] != MotorControllerCard.InvalidPosition)
 					{
 						this.myAxisPos[axisNumber] = To[axisNumber];
@@ -536,8 +537,8 @@ namespace MotorControl
 			}
 			
 			bool res = true;
-			bool isInAxesParallelMode = ActivityRegKey.bAxesParallel || Tools.DeviceInfo.Current.areAxesParallel();
-			double secWedgeAngleInDeg = Tools.DeviceInfo.Current.getSecureWedgeAngleForAxesParallelMode();
+			bool isInAxesParallelMode = ActivityRegKey.bAxesParallel || SO.ScannerInfo.DeviceInfo.Current.areAxesParallel();
+			double secWedgeAngleInDeg = SO.ScannerInfo.DeviceInfo.Current.getSecureWedgeAngleForAxesParallelMode();
 
 			// Winkel unterhalb des für axes-parallel-movement gültigen Winkels -> kann immer im AxesParallel ausgeführt werden
 			if(From[3] < secWedgeAngleInDeg && To[3] < secWedgeAngleInDeg)
@@ -569,10 +570,10 @@ namespace MotorControl
 							log.Debug("moving axes in sequence");
 						// In sequential mode only axis 2 moves, then axis 3, each checked by its
 						// own Move/IsMoveOK. Axes 0, 1 and 4 in To are ignored on this path.
-						if(res && Tools.DeviceInfo.Current.isMotorizedAxis(2))
+						if(res && SO.ScannerInfo.DeviceInfo.Current.isMotorizedAxis(2))
 							res = Move(new double[] { InvalidPosition, InvalidPosition, To[2], InvalidPosition });
 
-						if(res && Tools.DeviceInfo.Current.isMotorizedAxis(3))
+						if(res && SO.ScannerInfo.DeviceInfo.Current.isMotorizedAxis(3))
 							res = Move(new double[] { InvalidPosition, InvalidPosition, InvalidPosition, To[3] });
 					}
 				}
@@ -582,7 +583,7 @@ namespace MotorControl
 					if(!res)
 						log.Error("Warning: Movement Error occured");
 
-					Thread.Sleep(Tools.DeviceInfo.Current.getDelayAfterMove());
+					Thread.Sleep(SO.ScannerInfo.DeviceInfo.Current.getDelayAfterMove());
 				}
 			}
 			catch(System.Exception ex)
@@ -660,7 +661,7 @@ namespace MotorControl
 			{
 				result = 0;
 				// For example camera does not need a reference
-				if(Tools.DeviceInfo.Current.isMotorizedAxis(axis))
+				if(SO.ScannerInfo.DeviceInfo.Current.isMotorizedAxis(axis))
 					result = AxisReference(axis);
 			}
 			catch(System.Exception ex)
@@ -689,15 +690,15 @@ namespace MotorControl
 				// The order here is elevator (4), then wedge (3), then axis 2. A cover-open error
 				// shows the warning or waits 500 ms, then restarts the whole sequence recursively
 				// with no limit. Other card errors are rethrown, and result is always 0.
-				if(Tools.DeviceInfo.Current.isMotorizedAxis(4))
+				if(SO.ScannerInfo.DeviceInfo.Current.isMotorizedAxis(4))
 				{
 					this.ThrowAxisReference(4);
 				}
-				if(Tools.DeviceInfo.Current.isMotorizedAxis(3))
+				if(SO.ScannerInfo.DeviceInfo.Current.isMotorizedAxis(3))
 				{
 					this.ThrowAxisReference(3);
 				}
-				if(Tools.DeviceInfo.Current.isMotorizedAxis(2))
+				if(SO.ScannerInfo.DeviceInfo.Current.isMotorizedAxis(2))
 				{
 					this.ThrowAxisReference(2);
 				}
@@ -763,7 +764,7 @@ namespace MotorControl
 
 		public bool SendMotorParameter()
 		{
-			if(null == Tools.DeviceInfo.Current.propMotorParameterSet)
+			if(null == SO.ScannerInfo.DeviceInfo.Current.propMotorParameterSet)
 			{
 				string error = "A motor parameter set could not be send. Either no motor parameter set was indicated in the file \"scanner.xml\" or the motor parameter set could not be found in the file \"motorconfig.txt\"";
 				log.Error(error);
@@ -771,7 +772,7 @@ namespace MotorControl
 			}
 
 			bool ok = false;
-			switch (Tools.DeviceInfo.Current.propMotorParameterSet)
+			switch (SO.ScannerInfo.DeviceInfo.Current.propMotorParameterSet)
 			{
 				case TMC5130MotorParameterSet set:
 					ok = this.SendTMCParameterSet(set, "Standard");
@@ -780,14 +781,14 @@ namespace MotorControl
 					ok = this.SendTMCParameterSet(set, "Standard");
 					break;
 				default:
-					ok = this.SendMotorParameterSet(Tools.DeviceInfo.Current.propMotorParameterSet);
+					ok = this.SendMotorParameterSet(SO.ScannerInfo.DeviceInfo.Current.propMotorParameterSet);
 					break;
 			}
 
 			if (ok) return true;
 
 			throw new System.Exception(string.Format("The motor parameter set \"{0}\" failed to be sent to the motor controller",
-				Tools.DeviceInfo.Current.propMotorParameterSet.Name));
+				SO.ScannerInfo.DeviceInfo.Current.propMotorParameterSet.Name));
 		}
 
 		public bool SendRampParameterForArticulatorScan()
@@ -877,7 +878,7 @@ namespace MotorControl
 		/// </summary>
 		private bool SendTMCRampParameterSet(string rampID)
 		{
-			if(null == Tools.DeviceInfo.Current.propMotorParameterSet)
+			if(null == SO.ScannerInfo.DeviceInfo.Current.propMotorParameterSet)
 			{
 				string error = "A motor parameter set could not be send. Either no motor parameter set was indicated in the file \"scanner.xml\" or the motor parameter set could not be found in the file \"motorconfig.txt\"";
 				log.Error(error);
@@ -886,7 +887,7 @@ namespace MotorControl
 
 			// This cast throws when the current parameter set is not a TMCMotorParameterSet.
 			log.Debug("Using ramp parameters \"{0}\" of motor parameter set \"{1}\"",
-				rampID, ((TMCMotorParameterSet)Tools.DeviceInfo.Current.propMotorParameterSet).NAME);
+				rampID, ((TMCMotorParameterSet)SO.ScannerInfo.DeviceInfo.Current.propMotorParameterSet).NAME);
 
 			bool ok = false;
 
@@ -894,7 +895,7 @@ namespace MotorControl
 			// types, ok stays false, so the method returns false.
 			for(int axis = 2; axis <= 4; axis++)
 			{
-				switch (Tools.DeviceInfo.Current.propMotorParameterSet)
+				switch (SO.ScannerInfo.DeviceInfo.Current.propMotorParameterSet)
 				{
 					case TMC5130MotorParameterSet set:
 						ok = this.SendTMCRampParameter(set.AXES[axis], rampID);
@@ -915,13 +916,13 @@ namespace MotorControl
 		private int determineStepsToRun(byte axisNo, double position_in)
 		{
 			double position = 0.0;
-			switch(Tools.DeviceInfo.Current.getAxisType(axisNo))
+			switch(SO.ScannerInfo.DeviceInfo.Current.getAxisType(axisNo))
 			{
-				case DeviceInfo.AxisType.MOTOR_360:
+				case DeviceInfo.AxisType.Rotational:
 					position = position_in;
 					break;
 
-				case DeviceInfo.AxisType.MOTOR_20:
+				case DeviceInfo.AxisType.Lateral:
 					// A MOTOR_20 position is divided by the gear ratio twice and scaled by 360
 					// before the common formula. For any other axis type, position stays 0.0 and
 					// the method returns 0 steps.
@@ -949,7 +950,7 @@ namespace MotorControl
 			// The legacy path configures axes 0..3 only, and skips axes that are not motorized.
 			for(int axis = 0; axis < 4; axis++)
 			{
-				if(Tools.DeviceInfo.Current.isMotorizedAxis(axis))
+				if(SO.ScannerInfo.DeviceInfo.Current.isMotorizedAxis(axis))
 				{
 					int[] isA = new int[8] {1,2,3,4,5,6,7,0};
 					int[] isAgTa = new int[8] {1,2,3,4,5,6,7,0};
@@ -1423,7 +1424,7 @@ namespace MotorControl
 
 			try
 			{
-				if(Tools.DeviceInfo.Current.isMotorizedAxis(achse) && 0 != this.AxisReference(achse))
+				if(SO.ScannerInfo.DeviceInfo.Current.isMotorizedAxis(achse) && 0 != this.AxisReference(achse))
 				{
 					return false;
 				}

@@ -4,6 +4,8 @@ using System.Collections;
 using System.Text;
 using SO.Resources;
 using Tools;
+using SO.ScannerInfo;
+using SO.SensorInfo;
 using IxbeLix;
 
 namespace SO_CardControl
@@ -273,7 +275,7 @@ namespace SO_CardControl
                 return false;
             }
 
-            if (!DeviceInfo.Current.setScannerPropertiesAccordingToFirmware(VersionString()))
+            if (!DeviceInfo.Current.setScannerPropertiesAccordingToFirmware(VersionString(), ActivityRegKey.sScannerMode))
             {
                 return false;
             }
@@ -287,7 +289,7 @@ namespace SO_CardControl
                 ArrayList alBuf = new ArrayList();
                 alBuf.Add(1);
                 alBuf.Add(2);
-                alBuf.Add(((byte)SensorInfo.Current.FastScanNumDlpFrames));
+                alBuf.Add(((byte)SensorProperties.Current.FastScanNumDlpFrames));
 
                 myPort.SendCommand((byte)SO_Card.ESOC_Command.SOCC_FASTSCANMODE, alBuf, 2, 100);
             }
@@ -295,7 +297,7 @@ namespace SO_CardControl
             // Its error code is not checked, so a failure here does not stop initialization.
             SendCommand(ESOC_Command.SOCC_PICEXECUTE, 400);
 
-            if (SensorInfo.Current.getBackwardFringePattern())
+            if (SensorProperties.Current.getBackwardFringePattern())
             {
                 // Mirroring failure is only logged and initialization continues.
                 int iCommErr = this.useBackwardFringePatternBecauseOfMirroredSensor();
@@ -905,7 +907,7 @@ namespace SO_CardControl
         {
             if (myPort == null)
                 return true;
-            if (!DeviceInfo.Current.hasTouchscreenDisplay())
+            if (!DeviceInfo.Current.HasSimpleTouchscreenDisplay)
                 return true;
             SO_Card.ESOC_Command cmd = SO_Card.ESOC_Command.SOCC_SET_IMG_TO_DISPLAY;
             ArrayList buf = new ArrayList();
@@ -924,7 +926,7 @@ namespace SO_CardControl
         {
             if (myPort == null)
                 return true;
-            if (!DeviceInfo.Current.hasTouchscreenDisplay())
+            if (!DeviceInfo.Current.HasSimpleTouchscreenDisplay)
                 return true;
             SO_Card.ESOC_Command cmd = SO_Card.ESOC_Command.SOCC_SET_OK_BUT_TO_DISPLAY;
             SendCommand(cmd, myPort.StdTimeout);
@@ -940,7 +942,7 @@ namespace SO_CardControl
         {
             if (myPort == null)
                 return true;
-            if (!DeviceInfo.Current.hasTouchscreenDisplay())
+            if (!DeviceInfo.Current.HasSimpleTouchscreenDisplay)
                 return true;
             buttonWasPressed = false;
             SO_Card.ESOC_Command cmd = SO_Card.ESOC_Command.SOCC_GET_BUTTON_STATE;
@@ -972,7 +974,7 @@ namespace SO_CardControl
         {
             if (myPort == null)
                 return true;
-            if (!DeviceInfo.Current.hasTouchscreenDisplay())
+            if (!DeviceInfo.Current.HasSimpleTouchscreenDisplay)
                 return true;
             SO_Card.ESOC_Command cmd = SO_Card.ESOC_Command.SOCC_RESET_BUTTONSTATE;
             this.SendCommand(cmd, myPort.StdTimeout);
