@@ -1,0 +1,109 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using DalroTec;
+using MotorControl;
+using SO_CardControl;
+using Xunit;
+
+namespace Activity.Tests.Devices
+{
+    public class MotorControlTests
+    {
+        [Fact]
+        public void NamedPositionIsReadFromTheMotorFile()
+        {
+            var file = Path.GetTempFileName();
+            File.WriteAllText(file, "<Activity><MotorControl><Configuration TX=\"0\" TY=\"0\" LE=\"100\"/>" +
+                                    "<Position Name=\"Front\" TX=\"12,5\" TY=\"3\" WH=\"45\"/></MotorControl></Activity>");
+            var info = new MotorInfoDat(file);
+            double x = 0, y = 0, w = 0;
+            Assert.True(info.GetPosition("Front", ref x, ref y, ref w));
+            Assert.Equal((12.5, 3.0, 45.0), (x, y, w));
+            Assert.False(info.GetPosition("Back", ref x, ref y, ref w));
+            File.Delete(file);
+        }
+
+        [Fact]
+        public void MoveTimeInterpolatesTheTableAndExtendsItsLastStep()
+        {
+            var timing = AxisTiming.FromString("TEST;0;10;100;20;150");
+            Assert.Equal(125, timing.GetMoveTime(0.0, 15.0), 6);
+            Assert.Equal(200, timing.GetMoveTime(0.0, 30.0), 6);
+            // Angles are taken modulo 360 and the move does not wrap: -10 to 10 is 340 degrees.
+            Assert.Equal(1750, timing.GetMoveTime(-10.0, 10.0), 6);
+        }
+
+        [Fact]
+        public void MoveTimeWithoutTableIsUnknown()
+        {
+            Assert.Equal(-1, new AxisTiming().GetMoveTime(15.0));
+        }
+    }
+
+    public class ControllerCardTests
+    {
+        /// <summary>A port that records each frame and answers it as the card does: command echo, status 0.</summary>
+        private sealed class RecordingPort : SerialCOMInterface
+        {
+            public readonly List<byte[]> Frames = new List<byte[]>();
+            public byte[] Reply;
+
+            public override void Init(byte comport) { }
+            public override byte vf_SetBaudRate(uint bps) => 0;
+            public override byte vf_Close() => 0;
+            public override byte vf_Put_byte(byte wert) => 0;
+            public override byte vf_SendArray(ArrayList buf, int count, int time) => 0;
+            public override byte vf_Wait_reply(int count, int time) => 0;
+            public override byte vf_SendCommand(byte command, int count, int time) => vf_SendCommand(command, new ArrayList(), count, time);
+
+            public override byte vf_SendCommand(byte command, ArrayList param, int count, int time)
+            {
+                var frame = new List<byte> { command };
+                foreach (var p in param)
+                    frame.Add(System.Convert.ToByte(p));
+                Frames.Add(frame.ToArray());
+                var reply = Reply ?? new byte[] { command, 0 };
+                PrtDat.errorcode = 0;
+                PrtDat.length = (byte)reply.Length;
+                for (int i = 0; i < reply.Length; i++)
+                    PrtDat.set_portin(i, reply[i]);
+                return 0;
+            }
+        }
+
+        [Fact]
+        public void GammaGoesOutAsTwoRegisterWritesMsbFirst()
+        {
+            var port = new RecordingPort();
+            Assert.Equal(0, new SO_Card(port).SendGamma(1, 0x1234));
+            Assert.Equal(new[] { new byte[] { 0x51, 8, 0x12 }, new byte[] { 0x51, 9, 0x34 } }, port.Frames);
+        }
+
+        [Fact]
+        public void VersionIsTheTextAfterTheTwoReplyHeaderBytes()
+        {
+            var port = new RecordingPort { Reply = new byte[] { 0x00, 0x00, (byte)'7', (byte)'5', (byte)'0', (byte)'1', (byte)'0', (byte)'2' } };
+            var card = new SO_Card(port);
+            Assert.True(card.getVersion());
+            Assert.Equal("750102", card.VersionString());
+            Assert.Equal(new byte[] { 0x00 }, port.Frames[0]);
+        }
+
+        [Fact]
+        public void FakeCardRefusesEepromReads()
+        {
+            var card = new MotorControllerCard();
+            Assert.Throws<System.Exception>(() => new ScanCountOperation(card).ReadBytesInRange());
+        }
+
+        [Fact]
+        public void EepromWriteOfTheWrongLengthIsRejectedBeforeTheCard()
+        {
+            var port = new RecordingPort();
+            var operation = new ScanCountOperation(new SO_Card(port));
+            Assert.Throws<System.ArgumentOutOfRangeException>(() => operation.WriteBytesInRange(new SO_ByteArray(new byte[3])));
+            Assert.Empty(port.Frames);
+        }
+    }
+}
