@@ -188,6 +188,52 @@ namespace MultiViewRegistration
             vz = newZ;
         }
 
+        /// <summary>
+        /// The inverse of this matrix (Gauss-Jordan with partial pivoting); a singular matrix
+        /// throws.
+        /// </summary>
+        public Matrix4f Inverse()
+        {
+            double[,] a = new double[4, 8];
+            for (int r = 0; r < 4; r++)
+            {
+                for (int c = 0; c < 4; c++)
+                    a[r, c] = this.m_elements[4 * r + c];
+                a[r, 4 + r] = 1.0;
+            }
+            for (int c = 0; c < 4; c++)
+            {
+                int pivot = c;
+                for (int r = c + 1; r < 4; r++)
+                    if (Math.Abs(a[r, c]) > Math.Abs(a[pivot, c]))
+                        pivot = r;
+                if (Math.Abs(a[pivot, c]) < 1e-12)
+                    throw new InvalidOperationException("Matrix4f is singular.");
+                for (int k = 0; k < 8; k++)
+                {
+                    double t = a[c, k];
+                    a[c, k] = a[pivot, k];
+                    a[pivot, k] = t;
+                }
+                double d = a[c, c];
+                for (int k = 0; k < 8; k++)
+                    a[c, k] /= d;
+                for (int r = 0; r < 4; r++)
+                {
+                    if (r == c)
+                        continue;
+                    double f = a[r, c];
+                    for (int k = 0; k < 8; k++)
+                        a[r, k] -= f * a[c, k];
+                }
+            }
+            float[] inv = new float[16];
+            for (int r = 0; r < 4; r++)
+                for (int c = 0; c < 4; c++)
+                    inv[4 * r + c] = (float)a[r, 4 + c];
+            return new Matrix4f(inv);
+        }
+
         public override string ToString() => 
             $"{this.m_elements[0]}, {this.m_elements[1]}, {this.m_elements[2]}, {this.m_elements[3]}\n{this.m_elements[4]}, {this.m_elements[5]}, {this.m_elements[6]}, {this.m_elements[7]}\n{this.m_elements[8]}, {this.m_elements[9]}, {this.m_elements[10]}, {this.m_elements[11]}\n{this.m_elements[12]}, {this.m_elements[13]}, {this.m_elements[14]}, {this.m_elements[15]}";
 

@@ -191,10 +191,10 @@ namespace MultiViewRegistration
 
             try
             {
-                PcmStorage.PcmBuffer* pcm = lockedCacheEntry.Load();
+                PcmStorage.PCM* pcm = lockedCacheEntry.Load();
 
-                int yres = PcmNative.GetPcmHeight(pcm);
-                int xres = PcmNative.GetPcmWidth(pcm);
+                int yres = NativeModule.pcmStorageHeight(pcm);
+                int xres = NativeModule.pcmStorageWidth(pcm);
 
                 Size size = new Size(xres, yres);
                 // Keeps this object reachable until the size is read from the native buffer.

@@ -573,7 +573,7 @@ namespace MultiViewRegistration
             {
                 // A nonzero return from the engine counts as failure. It is logged and never
                 // thrown.
-                if (Module1.PAGDLL_DeleteObject(scan_id) != 0)
+                if (AlneVik.Module1.PAGDLL_DeleteObject(scan_id) != 0)
                 {
                     ManagedGlobals.logger.Warn(
                         "Failed to delete scanID " +

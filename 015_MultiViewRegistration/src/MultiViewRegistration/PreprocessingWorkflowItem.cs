@@ -4,8 +4,6 @@ using SO.Logging;
 
 namespace MultiViewRegistration
 {
-    using AbstractUserInterface = PagodaRuntime.Framework.AbstractUserInterface;
-
     /// <summary>
     /// Simplified version of Preprocessing command from PAGODA
     /// </summary>

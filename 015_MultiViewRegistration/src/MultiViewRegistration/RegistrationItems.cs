@@ -1,5 +1,4 @@
 using MelbeRix;
-using MelbeRix.UI.Dialogs;
 
 namespace MultiViewRegistration
 {

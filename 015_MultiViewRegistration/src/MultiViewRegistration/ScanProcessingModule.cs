@@ -9,5 +9,10 @@ namespace MultiViewRegistration
         /// The private constructor means no instance can be created from outside this class.
         /// </summary>
         private ScanProcessingModule() { }
+
+        /// <summary>
+        /// The engine module that creates the point clouds; the registration engine stand-in needs none.
+        /// </summary>
+        internal static unsafe EmPointer* ModuleHandle = null;
 	}
 }

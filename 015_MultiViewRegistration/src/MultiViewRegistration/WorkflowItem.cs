@@ -43,8 +43,11 @@ namespace MultiViewRegistration
         /// <summary>
         /// -1 means the step has no draw-mode preference.
         /// </summary>
-        public virtual short PreferredDrawMode =>
-            -1;
+        public virtual short PreferredDrawMode
+        {
+            get => -1;
+            set { }
+        }
 
         public virtual bool UserCanSkipMe
         {
