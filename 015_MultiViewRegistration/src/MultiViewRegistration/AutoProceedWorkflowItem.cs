@@ -12,6 +12,16 @@ namespace MultiViewRegistration
         private EventHandler<int> eventProgressChanged;
         private bool m_resetProgressbar;
 
+        public AutoProceedWorkflowItem(int nextIndex, RegistrationTask owner) : base(nextIndex, owner) { }
+
+        /// <summary>
+        /// Tells the ProgressChanged listeners the progress in percent.
+        /// </summary>
+        protected void raise_ProgressChanged(object sender, int progress)
+        {
+            this.eventProgressChanged?.Invoke(sender, progress);
+        }
+
         public event EventHandler<int> ProgressChanged
         {
             [MethodImpl(MethodImplOptions.Synchronized)]

@@ -16,6 +16,8 @@ namespace MultiViewRegistration
 		{
 			ManagedGlobals.logger.Info("Initializing the multi view registration library.");
 			SO_Registration.Engine.SO_Reg_Initialize();
+			PagodaResourceTable.Initialize();
+			RegistrationTask.InitializeScene();
 		}
 
 		/// <summary>
@@ -24,6 +26,9 @@ namespace MultiViewRegistration
 		public static void FinalizeLibrary()
 		{
 			ManagedGlobals.logger.Info("Finalizing the multi view registration library.");
+			ResourcePool.Instance().Reset();
+			RegistrationTask.FinalizeScene();
+			PagodaResourceTable.CleanUp();
 			SO_Registration.Engine.SO_Reg_Finalize();
 		}
 	}

@@ -60,5 +60,35 @@ namespace MultiViewRegistration
                     inLayer++;
             return inLayer >= minShare * n;
         }
+
+        /// <summary>
+        /// Uploads the points of this object to the scan-processing engine as one scan and keeps
+        /// its engine id in the object's entry of the PagodaResourceTable.
+        /// </summary>
+        internal unsafe void UploadToPagoda()
+        {
+            EmPointer* cloud = CreatePointCloud(ScanProcessingModule.ModuleHandle, 0.0f);
+            float[] p = (float[])NativeBlock.Get(cloud);
+            NativeBlock.Delete(cloud);
+            int id;
+            AlneVik.Module1.PAGDLL_AddCloudData(p.Length / 3, p, null, null, null, 0.0f, out id);
+            lock (PagodaResourceTable.LockObject())
+            {
+                PagodaResourceTable.ObjectInfo info = PagodaResourceTable.Instance().NeedObjectInfo(ObjectName);
+                info.Alloc(1);
+                info.set_ScanID(0, id);
+            }
+        }
+
+        /// <summary>
+        /// Adds the points of this object to the registration scene; returns its index there.
+        /// </summary>
+        internal unsafe int AddToScene(IScene* scene)
+        {
+            EmPointer* cloud = CreatePointCloud(ScanProcessingModule.ModuleHandle, 0.0f);
+            IPointCloud* pc = Engine.SO_Reg_CreatePointCloud((float[])NativeBlock.Get(cloud));
+            NativeBlock.Delete(cloud);
+            return Engine.SO_Reg_AddToScene(scene, pc);
+        }
     }
 }

@@ -11,7 +11,7 @@ namespace MultiViewRegistration
 	/// <summary>
 	/// Abstract base class for registration tasks.
 	/// </summary>
-	public abstract class RegistrationTask
+	public abstract partial class RegistrationTask
 	{
 		#region Delegate-Types
 
@@ -978,7 +978,7 @@ namespace MultiViewRegistration
 							FireErrorOccured();
 						}
 
-						if (GetWorkflowItemByIndex(m_currentItemIndex).BusyStatusHint != WorkflowItem.BusyStatusHintEnum.NoChange)
+						if (GetWorkflowItemByIndex(m_currentItemIndex).BusyStatusHint != WorkflowItem.BusyStatusHintEnum.Unknown)
 						{
 							m_ui.IsBusy = GetWorkflowItemByIndex(m_currentItemIndex).BusyStatusHint == WorkflowItem.BusyStatusHintEnum.IsBusy;
 						}
