@@ -98,7 +98,7 @@ namespace Multi3DViewerRegistrationAdapter
             m_upperViewer.Enabled = true;
             m_upperViewer.Location = new System.Drawing.Point(0, 0);
             m_upperViewer.Name = "upperViewer";
-            ((AxHost)(m_upperViewer)).OcxState = ((AxHost.State)(resources.GetObject("upperViewer.OcxState")));
+            m_upperViewer.OcxState = ((AxHost.State)(resources.GetObject("upperViewer.OcxState")));
             m_upperViewer.Size = new System.Drawing.Size(1263, 500);
             m_upperViewer.TabIndex = 0;
             m_upperViewer.Visible = false;
@@ -109,7 +109,7 @@ namespace Multi3DViewerRegistrationAdapter
             m_lowerViewer.Enabled = true;
             m_lowerViewer.Location = new System.Drawing.Point(0, 0);
             m_lowerViewer.Name = "lowerViewer";
-            ((AxHost)(m_lowerViewer)).OcxState = ((AxHost.State)(resources.GetObject("lowerViewer.OcxState")));
+            m_lowerViewer.OcxState = ((AxHost.State)(resources.GetObject("lowerViewer.OcxState")));
             m_lowerViewer.Size = new System.Drawing.Size(1263, 496);
             m_lowerViewer.TabIndex = 0;
             m_lowerViewer.Visible = false;

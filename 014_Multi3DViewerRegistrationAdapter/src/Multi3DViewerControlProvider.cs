@@ -342,12 +342,14 @@ namespace Multi3DViewerRegistrationAdapter
         /// </summary>
         /// <param name="index">Index of the viewer.</param>
         /// <returns>Returns the 3D viewer.</returns>
-        public override AxSO_3DVControl get_ViewControl(int index)
+        public override AxSO_3DVControl this[int index] => GetViewControl(index);
+
+        public AxSO_3DVControl GetViewControl(int index)
         {
             log.Trace("get viewer control [{0}]", index);
             if (m_parent.InvokeRequired)
             {
-                return (AxSO_3DVControl)m_parent.Invoke(new Func<int, AxSO_3DVControl>(get_ViewControl), index);
+                return (AxSO_3DVControl)m_parent.Invoke(new Func<int, AxSO_3DVControl>(GetViewControl), index);
             }
             // Returns null for a viewer that exists but is not currently acquired.
             if (m_refCounts[index] > 0)

@@ -151,7 +151,7 @@ namespace Multi3DViewerRegistrationAdapter
             // string.
             if (msg.StartsWith("MVR_VERIFY_RESULT"))
             {
-                OnStatusChanged(MessageType.Waiting, "");
+                OnStatusChanged(MessageType.Wait, "");
             }
             // The raw tag event fires before the mapped-text events, so subscribers to both see
             // the tag first.
@@ -291,12 +291,12 @@ namespace Multi3DViewerRegistrationAdapter
             // Message types other than these four raise no event.
             switch (type)
             {
-                case MessageType.Waiting:
+                case MessageType.Wait:
                 {
                     WaitStatusChanged?.Invoke(this, message);
                     break;
                 }
-                case MessageType.ManualHint:
+                case MessageType.Hint:
                 {
                     HintStatusChanged?.Invoke(this, message);
                     break;
@@ -325,12 +325,12 @@ namespace Multi3DViewerRegistrationAdapter
             // Uses the same type mapping as OnStatusChanged, but targets the MessageThrown events.
             switch (type)
             {
-                case MessageType.Waiting:
+                case MessageType.Wait:
                 {
                     WaitMessageThrown?.Invoke(this, message);
                     break;
                 }
-                case MessageType.ManualHint:
+                case MessageType.Hint:
                 {
                     HintMessageThrown?.Invoke(this, message);
                     break;

@@ -57,7 +57,7 @@ namespace Multi3DViewerRegistrationAdapter
             viewer.Enabled = true;
             viewer.Location = new System.Drawing.Point(0, 0);
             viewer.Name = "viewer";
-            ((AxHost)viewer).OcxState = ((AxHost.State)(resources.GetObject("viewer.OcxState")));
+            viewer.OcxState = ((AxHost.State)(resources.GetObject("viewer.OcxState")));
             viewer.Size = new System.Drawing.Size(1263, 1000);
             viewer.TabIndex = 0;
             viewer.Visible = false;
