@@ -244,7 +244,7 @@ namespace ActivityControl
 				return;
 
 			EventImgInUse = true;
-			Image img = ((ImgEventArgs)e).img;
+			Image img = ((ImageEventArgs)e).Image;
 			if (img != null)
 			{
 				// Copies the frame so the overlay and display never touch the camera's image.
@@ -252,7 +252,7 @@ namespace ActivityControl
 			}
 			else {
 				EventImg = null;
-				Tools.Logger
+				SO.Logging.Logger
 					.GetLogger("FreeRun")
 					.Error("in OnNewImage: image is null -> leaving function");
 				EventImgInUse = false;

@@ -3,11 +3,11 @@ using DalroTec;
 using AlneVik;
 using RenmeTix;
 using BelvoVex;
-using MelbeRix.Math;
 using RaltaTor;
 using System;
 using System.Collections.Generic;
 using Tools;
+using Logger = SO.Logging.Logger;
 
 namespace ActivityControl
 {

@@ -39,6 +39,7 @@ namespace ActivityGUIElements.FlatGUI
     [FlagsAttribute]
     public enum Effects
     {
+        None = 0,
         /// <summary>
         /// NoEffects is bit 1 rather than 0, so it can be combined with other effects and must be
         /// checked like any other flag.
@@ -104,7 +105,9 @@ namespace ActivityGUIElements.FlatGUI
         /// </summary>
         GlowOnMouseOver = 65536,
         DarkenIconOnDisabled = 131072,
-        InvertIconColors = 262144
+        InvertIconColors = 262144,
+        AddForegroundColor = 524288,
+        AddMouseOverColor = 1048576
     }
 
     /// <summary>
