@@ -31,12 +31,12 @@ namespace ActivityControl
                 colors[c * 4 + 3] = 255;
             }
             // Create one file per image
-            List<string> fileNames = Enumerable.ToList(DumpFringeImageSetNames(path, cameraIndex, globalCounter, imageBuffer.NumberOfImages, suffix));
-            uint numberOfPixels = imageBuffer.DataWidth * imageBuffer.DataHeight;
-            for (uint image = 0; image < imageBuffer.NumberOfImages; image++)
+            List<string> fileNames = Enumerable.ToList(DumpFringeImageSetNames(path, cameraIndex, globalCounter, imageBuffer.m_numberOfImages, suffix));
+            uint numberOfPixels = imageBuffer.m_width * imageBuffer.m_height;
+            for (uint image = 0; image < imageBuffer.m_numberOfImages; image++)
             {
                 // Image number i starts at offset i * width * height in the shared buffer.
-                BitmapUtils.SaveIndexedBitmapAsPNG(fileNames[(int)image], colors, imageBuffer.DataWidth, imageBuffer.DataHeight, imageBuffer.ImageDataPointer, image * numberOfPixels);
+                BitmapUtils.SaveIndexedBitmapAsPNG(fileNames[(int)image], colors, imageBuffer.m_width, imageBuffer.m_height, imageBuffer.m_imageDataPtr, image * numberOfPixels);
             }
         }
 
@@ -58,13 +58,13 @@ namespace ActivityControl
                 blueData[i * 4 + 3] = 255;
             }
 
-            uint numberOfPixels = textureImages.DataWidth * textureImages.DataHeight;
+            uint numberOfPixels = textureImages.m_width * textureImages.m_height;
             string[] fileNames = Enumerable.ToArray(DumpColorImageSetNames(path, cameraIndex, globalCounter, suffix));
             Trace.Assert(fileNames.Length == 3);
             // The planes are saved in buffer order 0, 1, 2 and named r, g, b to match.
-            BitmapUtils.SaveIndexedBitmapAsPNG(fileNames[0], redData, textureImages.DataWidth, textureImages.DataHeight, textureImages.ImageDataPointer, 0);
-            BitmapUtils.SaveIndexedBitmapAsPNG(fileNames[1], greenData, textureImages.DataWidth, textureImages.DataHeight, textureImages.ImageDataPointer, numberOfPixels);
-            BitmapUtils.SaveIndexedBitmapAsPNG(fileNames[2], blueData, textureImages.DataWidth, textureImages.DataHeight, textureImages.ImageDataPointer, 2 * numberOfPixels);
+            BitmapUtils.SaveIndexedBitmapAsPNG(fileNames[0], redData, textureImages.m_width, textureImages.m_height, textureImages.m_imageDataPtr, 0);
+            BitmapUtils.SaveIndexedBitmapAsPNG(fileNames[1], greenData, textureImages.m_width, textureImages.m_height, textureImages.m_imageDataPtr, numberOfPixels);
+            BitmapUtils.SaveIndexedBitmapAsPNG(fileNames[2], blueData, textureImages.m_width, textureImages.m_height, textureImages.m_imageDataPtr, 2 * numberOfPixels);
         }
 
         /// <summary>

@@ -33,8 +33,8 @@ namespace ActivityControl
         private static ActivityCommon.GenericUIntMap MonochromeFromFringeImages(ActivityCommon.GenericFloatMap xyzData,
                                                                                 ActivityCommon.FlatImage frameBuffer)
         {
-            int width = (int)frameBuffer.DataWidth;
-            int height = (int)frameBuffer.DataHeight;
+            int width = (int)frameBuffer.m_width;
+            int height = (int)frameBuffer.m_height;
 
             // Confidence is computed on a worker task while the grey values are summed. The task
             // result is awaited only when the stream is packed.
@@ -43,9 +43,9 @@ namespace ActivityControl
             Pixel[] texturePixels = new Pixel[width * height];
 
             // combine all fringe projections for each point:
-            for (int image = 0; image < frameBuffer.NumberOfImages; image++)
+            for (int image = 0; image < frameBuffer.m_numberOfImages; image++)
                 for (int pi = 0; pi < width * height; pi++)
-                    texturePixels[pi].R += frameBuffer.ImageDataPointer[width * height * image + pi];
+                    texturePixels[pi].R += frameBuffer.m_imageDataPtr[width * height * image + pi];
             for (int pi = 0; pi < width * height; pi++)
             {
                 // Divides the sum of the fringe images by 765 (3 * 255). For example, three images
@@ -98,14 +98,14 @@ namespace ActivityControl
         /// </summary>
         private static unsafe ActivityCommon.GenericUIntMap ColorDataFromColorImages(ActivityCommon.GenericFloatMap xyzData, ActivityCommon.FlatImage textureBuffer, SensorProperties sensorProperties)
         {
-            int length = (int)(textureBuffer.DataWidth*textureBuffer.DataHeight);
+            int length = (int)(textureBuffer.m_width*textureBuffer.m_height);
 
             Task<ActivityCommon.GenericUCharMap> textureConfidenceTask = Task.Run(() =>
             {
 
-                Span<byte> chan1Span = new Span<byte>(textureBuffer.ImageDataPointer, 0, length);
-                Span<byte> chan2Span = new Span<byte>(textureBuffer.ImageDataPointer, length, length);
-                Span<byte> chan3Span = new Span<byte>(textureBuffer.ImageDataPointer, length * 2, length);
+                Span<byte> chan1Span = new Span<byte>(textureBuffer.m_imageDataPtr, 0, length);
+                Span<byte> chan2Span = new Span<byte>(textureBuffer.m_imageDataPtr, length, length);
+                Span<byte> chan3Span = new Span<byte>(textureBuffer.m_imageDataPtr, length * 2, length);
                 float[] lumina = new float[length];
                 for (int index = 0; index < length; index++)
                 {
@@ -147,9 +147,9 @@ namespace ActivityControl
             ActivityCommon.GenericUIntMap colorStream = new ActivityCommon.GenericUIntMap(xyzData.Width, xyzData.Height, 1);
 
             
-            Span<byte> chan1Span = new Span<byte>(textureBuffer.ImageDataPointer, 0, length);
-            Span<byte> chan2Span = new Span<byte>(textureBuffer.ImageDataPointer, length, length);
-            Span<byte> chan3Span = new Span<byte>(textureBuffer.ImageDataPointer, length * 2, length);
+            Span<byte> chan1Span = new Span<byte>(textureBuffer.m_imageDataPtr, 0, length);
+            Span<byte> chan2Span = new Span<byte>(textureBuffer.m_imageDataPtr, length, length);
+            Span<byte> chan3Span = new Span<byte>(textureBuffer.m_imageDataPtr, length * 2, length);
 
             fixed(byte* channel1 = chan1Span, channel2 = chan2Span, channel3 = chan3Span)
             {

@@ -25,8 +25,8 @@ namespace ActivityControl
             using var measurementTrace = EtwTraceHelper.TraceBlock("Analyze fringes", cameraIndex.ToString());
 
             // Initialize memory to result buffers
-            var w = imageBuffer.DataWidth;
-            var h = imageBuffer.DataHeight;
+            var w = imageBuffer.m_width;
+            var h = imageBuffer.m_height;
             // Three float channels per pixel; the correction below transforms this map as 3D
             // points.
             var imageChannels = 3u;

@@ -129,7 +129,7 @@ namespace ActivityControl
                         }
                         BitmapUtils.SaveIndexedBitmapAsPNG( System.IO.Path.Combine(RuntimeSettings.Instance.ServiceDirectory,
                             String.Format("2D_scan_{0}_{1}.png", m_countOfTaken2DScanImages.ToString("00"), i)),
-                            colorMap, flatImage.DataWidth, flatImage.DataHeight, flatImage.ImageDataPointer, 0);
+                            colorMap, flatImage.m_width, flatImage.m_height, flatImage.m_imageDataPtr, 0);
                         // The counter only advances when debug images are written, so file numbers
                         // count saved pairs only.
                         ++m_countOfTaken2DScanImages;
@@ -265,7 +265,7 @@ namespace ActivityControl
                         angleIndex = bitCodeIndex;
 
                         byte bitcode = (byte)bitCodeField.getBitCode(egoCentricX, egoCentricY);
-                        byte value = flatImage.ImageDataPointer[y * sensorWidth + x];
+                        byte value = flatImage.m_imageDataPtr[y * sensorWidth + x];
 
                         // direct match
                         if (bitCodeForCurrentTransformation == bitcode)
@@ -281,8 +281,8 @@ namespace ActivityControl
                             // count less.
                             if ((bitCodeForCurrentTransformation & bitcode) != 0 && visited[angleIndex] == 0)
                             {
-                                int camShotWidth = (int)flatImage.DataWidth;
-                                int camShotHeight = (int)flatImage.DataHeight;
+                                int camShotWidth = (int)flatImage.m_width;
+                                int camShotHeight = (int)flatImage.m_height;
                                 // This is the distance to the nearer of the two horizontal edges.
                                 // With a width of 100, x=10 gives 10 and x=90 gives 9. A pixel on
                                 // the border gets weight 0 and adds nothing.

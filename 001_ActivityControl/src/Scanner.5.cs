@@ -235,14 +235,14 @@ namespace ActivityControl
                 // Lateral resolution grows with binning, and the smaller of the two binning
                 // factors is used. A negative value means no resolution is available, and null is
                 // returned.
-                float resolution = SensorProperties.Current.getLateralResolution() * Math.Min(images.AppliedHorizontalBinning, images.AppliedVerticalBinning);
+                float resolution = SensorProperties.Current.getLateralResolution() * Math.Min(images.m_horizontalBinning, images.m_verticalBinning);
                 if (resolution < 0)
                 {
                     return null;
                 }
                 const float smoothSigma = 1.0F;
                 float[] confidenceData = m_pmts[cameraIndex].CalcConfidenceMap(
-                    images.ImageDataPointer,
+                    images.m_imageDataPtr,
                     dataXYZ.Map,
                     (int)dataXYZ.Width,
                     (int)dataXYZ.Height,
@@ -253,7 +253,7 @@ namespace ActivityControl
                 );
 
                 // The map has one channel, with NaN as the invalid value.
-                return new GenericFloatMap(images.DataWidth, images.DataHeight, 1u, float.NaN, confidenceData, true);
+                return new GenericFloatMap(images.m_width, images.m_height, 1u, float.NaN, confidenceData, true);
             }
         }
 
