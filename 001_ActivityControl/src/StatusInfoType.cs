@@ -1,7 +1,6 @@
 using SO_CameraWrapper;
 using DalroTec;
 using AlneVik;
-using RenmeTix;
 using BelvoVex;
 using RaltaTor;
 using System;
