@@ -486,14 +486,6 @@ namespace ActivityGUIElements.FlatGUI
     }
 
     /// <summary>
-    /// A progress bar that takes its value in percent.
-    /// </summary>
-    public interface IFlatProgressBar
-    {
-        void UpdateProgress(int valueInPercent);
-    }
-
-    /// <summary>
     /// A flat progress bar: the done part filled in ProgressColor, the Text written over it.
     /// </summary>
     public class FlatProgressBar : Control, IBordered, IFlatProgressBar
