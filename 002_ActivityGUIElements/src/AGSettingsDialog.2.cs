@@ -2,19 +2,15 @@ using SO;
 using SO.ApplicationSettings;
 using SO.ApplicationSettings.Enumerations;
 using SO.ApplicationSettings.Properties;
-using SO.Drawing;
 using BelvoVex;
 
 using System;
 
 using SO_Reflection;
 
-using SO.Utils.Text;
 using ActivityGUIElements.FlatGUI;
 using System.Collections.Generic;
 using Microsoft.WindowsAPICodePack.Dialogs;
-using SO.Controls.Buttons;
-using SO.Math;
 using System.IO;
 
 namespace ActivityGUIElements
@@ -28,10 +24,10 @@ namespace ActivityGUIElements
             var newCancelButton = new FlatGUI.FlatImageButton { AutoSize = false };
 
             FlatGUI.Customization.Apply(
-                designID: nameof(Settings.Default.SettingsDialogButtonCancel),
-                qualificationObject: newCancelButton,
-                caption: s_resources.CancelButton,
-                toolTip: string.Empty);
+                "SettingsDialogButtonCancel",
+                newCancelButton,
+                s_resources.CancelButton,
+                string.Empty);
 
             // Cancel as DialogResult closes the dialog without running the folder checks.
             newCancelButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
@@ -47,10 +43,10 @@ namespace ActivityGUIElements
             var newBrowseButton = new FlatGUI.FlatImageButton { AutoSize = false};
 
             FlatGUI.Customization.Apply(
-                designID: nameof(Settings.Default.BrowseButtonTemplate),
-                qualificationObject: newBrowseButton,
-                caption: string.Empty,
-                toolTip: string.Empty);
+                nameof(Settings.Default.BrowseButtonTemplate),
+                newBrowseButton,
+                string.Empty,
+                string.Empty);
 
             newBrowseButton.Text = string.Empty;
             newBrowseButton.Location = this.buttonBrowseWorkFolder.Location;

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using ActivityGUIElements.FlatGUI;
 using DentInfoModul;
-using SO_ApplicationSettings;
 using RalsaVia;
 using SO_Resources;
 

@@ -2,7 +2,6 @@ using ActivityGUIElements.FlatGUI;
 using SO.ApplicationSettings.Oem;
 using SO.Logging;
 using SO.Resources;
-using SO.Serialization;
 using System.Windows.Forms;
 
 namespace ActivityGUIElements

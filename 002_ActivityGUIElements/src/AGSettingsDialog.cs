@@ -6,7 +6,6 @@ using SO.Resources;
 using SO.ScannerInfo;
 using ActivityGUIElements.FlatGUI;
 
-using SO.Serialization;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
@@ -322,13 +321,13 @@ namespace ActivityGUIElements
                 Tools.PresentationTypeExtension.GetDefaultPresentationModeActivated();
 
             radioButtonPresentationModeSingleTooth.Toggled =
-                  presentationType == Tools.PresentationType.SingleTooth;
+                  presentationType == Tools.PresentationType.EveryTooth;
 
             radioButtonPresentationModeSecondDie.Toggled =
-                presentationType == Tools.PresentationType.AntagonistTooth;
+                presentationType == Tools.PresentationType.Every2ndTooth;
 
             radioButtonPresentationModeMultiDie.Toggled =
-               presentationType == Tools.PresentationType.MultiTooths;
+               presentationType == Tools.PresentationType.MultiDie;
 
 
             // The MapFX checks are nested. Without the Pro upgrade only the multi-die mode is
@@ -354,7 +353,7 @@ namespace ActivityGUIElements
                 Settings.Default.PlasterType == PlasterTypes.Bright;
 
             radioButtonPlasterMedium.Toggled =
-                Settings.Default.PlasterType == PlasterTypes.Medium;
+                Settings.Default.PlasterType == PlasterTypes.Standard;
 
             radioButtonPlasterDark.Toggled =
                 Settings.Default.PlasterType == PlasterTypes.Dark;
@@ -433,15 +432,15 @@ namespace ActivityGUIElements
                
                 radioButtonUseManualScanSelectionForDigitalImpressionProjects.Toggled =
                     Settings.Default.DefaultFullImpressionScanType ==
-                    DefaultFullImpressionScanTypes.MANUAL_VIEW_SELECTION;
+                    DefaultFullImpressionScanTypes.Disabled;
 
                 radioButtonUseVestibularForDigitalImpressionsProjects.Toggled =
                     Settings.Default.DefaultFullImpressionScanType ==
-                    DefaultFullImpressionScanTypes.VESTIBULAR_AND_ALL;
+                    DefaultFullImpressionScanTypes.FullImpressionInOcclusion;
 
                 radioButtonUseNormalInDigitalImpressionProjects.Toggled =
                     Settings.Default.DefaultFullImpressionScanType ==
-                    DefaultFullImpressionScanTypes.NORMAL_AND_ALL;
+                    DefaultFullImpressionScanTypes.FullImpression;
                 
                
             }
@@ -451,12 +450,12 @@ namespace ActivityGUIElements
             // below then adjust or hide them.
             radioButtonUseManualSelectionForModelScanProjects.Toggled =
                 Settings.Default.DefaultPlasterModelScanType ==
-                DefaultPlasterModelScanTypes.MANUAL_VIEW_SELECTION;
+                DefaultPlasterModelScanTypes.Disabled;
 
 
             radioButtonUseCompleteJawForModelScansProjects.Toggled =
                 Settings.Default.DefaultPlasterModelScanType ==
-                DefaultPlasterModelScanTypes.SINGLE_ROW;
+                DefaultPlasterModelScanTypes.TwoJawsInOcclusion;
 
 
             // MapFX never offers the COMPLETE scan type. If COMPLETE is stored, no model scan
@@ -470,7 +469,7 @@ namespace ActivityGUIElements
             {
                  radioButtonUseAllInForModelScanProjects.Toggled =
                 Settings.Default.DefaultPlasterModelScanType ==
-                DefaultPlasterModelScanTypes.COMPLETE;
+                DefaultPlasterModelScanTypes.AllIn;
             }
 
             // On a Map200 both scan type panels are hidden. The rescan checkbox moves into the
@@ -586,7 +585,7 @@ namespace ActivityGUIElements
             else
             {
                 checkBoxAlsoSaveMeshesAsStl.Checked = 
-                    Settings.Default.OutputFormatType == OutputFormatTypes.Stl;
+                    Settings.Default.OutputFormatType == OutputFormatTypes.STL;
 
                 
             }

@@ -48,11 +48,11 @@ namespace ActivityGUIElements
 
             // The chain is checked in order, and when no presentation button is toggled it falls
             // back to SecondDieToOccusor, the same value as the SecondDie button.
-            Settings.Default.DefaultPresentationType = radioButtonPresentationModeSingleTooth.Toggled ? DefaultPresentationTypes.EachSingleTooth : radioButtonPresentationModeSecondDie.Toggled ? DefaultPresentationTypes.SecondDieToOccusor : radioButtonPresentationModeMultiDie.Toggled ? DefaultPresentationTypes.MultiDie : DefaultPresentationTypes.SecondDieToOccusor;
+            Settings.Default.DefaultPresentationType = radioButtonPresentationModeSingleTooth.Toggled ? DefaultPresentationTypes.EveryTooth : radioButtonPresentationModeSecondDie.Toggled ? DefaultPresentationTypes.Every2ndTooth : radioButtonPresentationModeMultiDie.Toggled ? DefaultPresentationTypes.MultiDie : DefaultPresentationTypes.Every2ndTooth;
 
             // When no plaster button is toggled the result is Medium, the same as picking the
             // Medium button.
-            Settings.Default.PlasterType = radioButtonPlasterBright.Toggled ? PlasterTypes.Bright : radioButtonPlasterMedium.Toggled ? PlasterTypes.Medium : radioButtonPlasterDark.Toggled ? PlasterTypes.Dark : PlasterTypes.Medium;
+            Settings.Default.PlasterType = radioButtonPlasterBright.Toggled ? PlasterTypes.Bright : radioButtonPlasterMedium.Toggled ? PlasterTypes.Standard : radioButtonPlasterDark.Toggled ? PlasterTypes.Dark : PlasterTypes.Standard;
             // Every texture choice except Disabled turns scanning texture on, including when none
             // of the three is toggled.
             Settings.Default.EnableScanTexture = !radioButtonTextureModeDisabled.Toggled;
@@ -65,15 +65,15 @@ namespace ActivityGUIElements
             Settings.Default.EnableVerificationAfterScan = checkBoxAlwaysEnterRescanMode.Checked;
 
             // Ticking high resolution selects binning x1, and leaving it unticked selects x4.
-            Settings.Default.CameraBinningType = checkBoxHighResolutionScanning.Checked ? CameraBinningTypes.x1 : CameraBinningTypes.x4;
+            Settings.Default.CameraBinningType = checkBoxHighResolutionScanning.Checked ? CameraBinningTypes.HighResolution : CameraBinningTypes.LowResolution;
 
             // Manual selection is checked before vestibular focus; the "normal" button, or no
             // toggled button at all, maps to UseAllIn.
-            Settings.Default.DefaultFullImpressionScanType = radioButtonUseManualScanSelectionForDigitalImpressionProjects.Toggled ? DefaultFullImpressionScanTypes.ManualSelection : radioButtonUseVestibularForDigitalImpressionsProjects.Toggled ? DefaultFullImpressionScanTypes.VestibularFocus : DefaultFullImpressionScanTypes.UseAllIn;
+            Settings.Default.DefaultFullImpressionScanType = radioButtonUseManualScanSelectionForDigitalImpressionProjects.Toggled ? DefaultFullImpressionScanTypes.Disabled : radioButtonUseVestibularForDigitalImpressionsProjects.Toggled ? DefaultFullImpressionScanTypes.FullImpressionInOcclusion : DefaultFullImpressionScanTypes.FullImpression;
 
             // Manual selection is checked before complete jaw; the all-in button, or no toggled
             // button at all, maps to UseAllIn.
-            Settings.Default.DefaultPlasterModelScanType = radioButtonUseManualSelectionForModelScanProjects.Toggled ? DefaultPlasterModelScanTypes.ManualSelection : radioButtonUseCompleteJawForModelScansProjects.Toggled ? DefaultPlasterModelScanTypes.CompleteJaw : DefaultPlasterModelScanTypes.UseAllIn;
+            Settings.Default.DefaultPlasterModelScanType = radioButtonUseManualSelectionForModelScanProjects.Toggled ? DefaultPlasterModelScanTypes.Disabled : radioButtonUseCompleteJawForModelScansProjects.Toggled ? DefaultPlasterModelScanTypes.TwoJawsInOcclusion : DefaultPlasterModelScanTypes.AllIn;
 
             Settings.Default.EnableClipPlane = checkBoxUseCuttingPlane.Checked;
             Settings.Default.EnableCutOutMultiDieAdapter = checkBoxCutoutMultiDieAdapterAutomatically.Checked;
@@ -90,7 +90,7 @@ namespace ActivityGUIElements
             // throws even when the cache checkbox is unticked.
             Settings.Default.FileCachePath = new System.IO.DirectoryInfo(textBoxCacheFolder.Text);
 
-            Settings.Default.OutputFormatType = checkBoxAlsoSaveMeshesAsStl.Checked ? OutputFormatTypes.Stl : OutputFormatTypes.NoStl;
+            Settings.Default.OutputFormatType = checkBoxAlsoSaveMeshesAsStl.Checked ? OutputFormatTypes.STL : OutputFormatTypes.PLY;
             Settings.Default.EnableCreateRegisteredVestibularMesh = checkBoxCreateAdditionalVestibularMesh.Checked;
 
             // These two values go to runtime settings and the logging helper, not to

@@ -1,8 +1,5 @@
-using ActivityGUIElements.Languages;
 using CommonWin32;
 using ScanModeling;
-using SO_ApplicationSettings;
-using RalsaVia.Languages;
 using TorneLin;
 using SO_Drawing;
 using SO.Logging;

@@ -1,21 +1,13 @@
 using ActivityGUIElements.FlatGUI;
-using ActivityGUIElements.Helpers;
-using ActivityUXModule;
 using DentInfoModul;
-using SciColorMaps.Portable;
 using SO.ApplicationSettings;
 using SO.ApplicationSettings.Enumerations;
-using SO.Drawing;
 using SO.Resources;
 using SO.ScannerInfo;
-using SO.Serialization;
-using SO.Utils.ExtensionMethods;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using Tools;
-using ScanSettings = SO.ApplicationSettings.ScanSettings;
-using RenderingSettings = SO.ApplicationSettings.RenderingSettings;
 
 namespace ActivityGUIElements
 {

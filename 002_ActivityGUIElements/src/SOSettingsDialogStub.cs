@@ -11,8 +11,6 @@ namespace ActivityGUIElements;
 
 public partial class SOSettingsDialog : Form, ISettingsDialog
 {
-    private static readonly ResourceManager s_resources = ResourceManager.Instance;
-
     /// <summary>
     /// The ToString override makes list controls show DisplayName instead of the record's generated
     /// member listing, while the selected item still carries the ScanQualityType.

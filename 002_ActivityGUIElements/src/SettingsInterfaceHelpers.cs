@@ -8,6 +8,8 @@ using SO.Logging;
 using SO_Text;
 using Tools;
 using DomainUpDown = System.Windows.Forms.DomainUpDown;
+using Logger = SO.Logging.Logger;
+using Settings = SO.ApplicationSettings.Properties.Settings;
 
 namespace ActivityGUIElements
 {
@@ -98,7 +100,7 @@ namespace ActivityGUIElements
 			{
 				// Reference equality with selectedCult, so exactly one item is marked selected
 				// even when two cultures compare equal.
-				yield return (supportedCult.NativeName.FirstLetterToUpper(), supportedCult == selectedCult);
+				yield return (TextUtilities.FirstLetterToUpper(supportedCult.NativeName), supportedCult == selectedCult);
 			}
 		}
 	}

@@ -5,6 +5,25 @@ namespace Tools
     public static class PresentationTypeExtension
     {
         static readonly SO.Resources.ResourceManager s_resources = SO.Resources.ResourceManager.Instance;
+
+        /// <summary>
+        /// The presentation mode that new jaws get: the user's default presentation setting, whose
+        /// values carry the names of presentation modes.
+        /// </summary>
+        public static PresentationType GetDefaultPresentationModeActivated()
+        {
+            switch (SO.ApplicationSettings.Properties.Settings.Default.DefaultPresentationType)
+            {
+                case SO.ApplicationSettings.Enumerations.DefaultPresentationTypes.Every2ndTooth:
+                    return PresentationType.Every2ndTooth;
+                case SO.ApplicationSettings.Enumerations.DefaultPresentationTypes.MultiDie:
+                    return PresentationType.MultiDie;
+                case SO.ApplicationSettings.Enumerations.DefaultPresentationTypes.MultiDiePlus:
+                    return PresentationType.MultiDiePlus;
+                default:
+                    return PresentationType.EveryTooth;
+            }
+        }
         /// <summary>
         /// Localized text for each presentation mode. Undefined, and any value not listed, returns
         /// null.

@@ -499,6 +499,26 @@ namespace ActivityGUIElements.FlatGUI
             checkBoxButton.ForeColor = GetColorOrDefault(name, "ForeColor", checkBoxButton.ForeColor);
         }
         
+        /// <summary>
+        /// Applies a template to a button that shows only a caption.
+        /// </summary>
+        public static void Apply(String name, FlatImageButton button, string text)
+        {
+            Apply(name, button, text, string.Empty);
+        }
+        public static void Apply(String name, FlatRadioButton radioButton, string text)
+        {
+            Apply(name, radioButton, text, string.Empty);
+        }
+        public static void Apply(String name, FlatCheckBox checkBox, string text)
+        {
+            Apply(name, checkBox, text, string.Empty);
+        }
+        public static void Apply(String name, FlatComboBox comboBox, string text)
+        {
+            Apply(name, comboBox, text, string.Empty);
+        }
+
         public static void Apply(FlatGUI.FlatRadioButton radioButton, string unselectedToolTipText, string selectedToolTipText)
         {
             Apply(radioButton.Name, radioButton, unselectedToolTipText, selectedToolTipText);

@@ -55,12 +55,12 @@ namespace ActivityGUIElements.FlatGUI
                 {
                     myToggled = value;
                     UpdateColors();
-                    ToggledChanged?.Invoke(this, EventArgs.Empty);
+                    ToggledChanged?.Invoke(this, value);
                 }
             }
         }
 
-        public event EventHandler ToggledChanged;
+        public event EventHandler<bool> ToggledChanged;
 
         protected bool IsMouseOver { get; private set; }
 

@@ -26,7 +26,7 @@ namespace ActivityGUIElements.FlatGUI
     /// </summary>
     public class FlatRadioButton : FlatImageButton
     {
-        private ICollection<FlatRadioButton> myGroup;
+        private List<FlatRadioButton> myGroup;
 
         public FlatRadioButton()
         {
@@ -49,13 +49,13 @@ namespace ActivityGUIElements.FlatGUI
         /// <summary>
         /// A new, empty group for RadioButtonsGroup.
         /// </summary>
-        public static ICollection<FlatRadioButton> CreateGroup() => new Collection<FlatRadioButton>();
+        public static List<FlatRadioButton> CreateGroup() => new List<FlatRadioButton>();
 
         /// <summary>
         /// The buttons of which at most one is toggled; null for a button on its own.
         /// </summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public ICollection<FlatRadioButton> RadioButtonsGroup
+        public List<FlatRadioButton> RadioButtonsGroup
         {
             get => myGroup;
             set
@@ -368,14 +368,14 @@ namespace ActivityGUIElements.FlatGUI
         {
             SetStyle(ControlStyles.OptimizedDoubleBuffer | ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint
                      | ControlStyles.SupportsTransparentBackColor, true);
-            HandleSize = 12;
+            HandleSize = 12f;
             HandleColor = Color.Gray;
             HandleColorMouseOver = Color.DarkGray;
             BarColor = Color.LightGray;
             LargeChange = 5;
         }
 
-        public int HandleSize { get; set; }
+        public float HandleSize { get; set; }
         public Color HandleColor { get; set; }
         public Color HandleColorMouseOver { get; set; }
         public Color BarColor { get; set; }
@@ -413,7 +413,7 @@ namespace ActivityGUIElements.FlatGUI
 
         public event EventHandler ValueChanged;
 
-        private int Travel => Math.Max(1, Width - HandleSize);
+        private int Travel => Math.Max(1, Width - (int)HandleSize);
 
         private int HandleLeft => Maximum == Minimum ? 0 : (int)((long)(Value - Minimum) * Travel / (Maximum - Minimum));
 
@@ -424,14 +424,14 @@ namespace ActivityGUIElements.FlatGUI
             using (var bar = new SolidBrush(BarColor))
             using (var handle = new SolidBrush(myMouseOver || myDragging ? HandleColorMouseOver : HandleColor))
             {
-                e.Graphics.FillRectangle(bar, HandleSize / 2, Height / 2 - 1, Travel, 3);
+                e.Graphics.FillRectangle(bar, HandleSize / 2, Height / 2f - 1, Travel, 3);
                 e.Graphics.FillEllipse(handle, HandleLeft, (Height - HandleSize) / 2, HandleSize, HandleSize);
             }
         }
 
         private void MoveTo(int x)
         {
-            int position = Math.Max(0, Math.Min(Travel, x - HandleSize / 2));
+            int position = Math.Max(0, Math.Min(Travel, x - (int)(HandleSize / 2)));
             Value = Minimum + (int)Math.Round((double)position * (Maximum - Minimum) / Travel);
         }
 
@@ -442,7 +442,7 @@ namespace ActivityGUIElements.FlatGUI
             {
                 return;
             }
-            if (e.X >= HandleLeft && e.X <= HandleLeft + HandleSize)
+            if (e.X >= HandleLeft && e.X <= HandleLeft + (int)HandleSize)
             {
                 myDragging = true;
             }
