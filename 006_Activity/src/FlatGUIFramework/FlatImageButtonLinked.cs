@@ -36,14 +36,14 @@ namespace FlatGUIFramework
             {
                 myMasterControl.VisibleChanged += OnMasterVisibleChanged;
 
-                // DisabledWhenInvisible keeps the button shown and greys it out when the master is
+                // DisableInsteadOfHide keeps the button shown and greys it out when the master is
                 // hidden or disabled.
-                if ((Behavior & VisibilityBehavior.DisabledWhenInvisible) != 0)
+                if ((Behavior & ActivityGUIElements.FlatGUI.Behavior.DisableInsteadOfHide) != 0)
                 {
                     Enabled = myMasterControl.Enabled && myMasterControl.Visible;
                     Visible = true;
                 }
-                else if ((Behavior & VisibilityBehavior.InvisibleWhenDisabled) != 0)
+                else if ((Behavior & ActivityGUIElements.FlatGUI.Behavior.HideInsteadOfDisable) != 0)
                 {
                     Visible = myMasterControl.Enabled;
                 }
@@ -81,11 +81,11 @@ namespace FlatGUIFramework
         /// </summary>
         private void OnMasterEnabledChanged(object sender, EventArgs e)
         {
-            if ((Behavior & VisibilityBehavior.DisabledWhenInvisible) != 0)
+            if ((Behavior & ActivityGUIElements.FlatGUI.Behavior.DisableInsteadOfHide) != 0)
             {
                 Enabled = myMasterControl.Enabled && myMasterControl.Visible;
             }
-            else if ((Behavior & VisibilityBehavior.InvisibleWhenDisabled) != 0)
+            else if ((Behavior & ActivityGUIElements.FlatGUI.Behavior.HideInsteadOfDisable) != 0)
             {
                 Visible = myMasterControl.Enabled;
             }
@@ -96,12 +96,12 @@ namespace FlatGUIFramework
         }
 
         /// <summary>
-        /// InvisibleWhenDisabled has no branch of its own here, so a visibility change copies the
+        /// HideInsteadOfDisable has no branch of its own here, so a visibility change copies the
         /// master's Visible even in that mode.
         /// </summary>
         private void OnMasterVisibleChanged(object sender, EventArgs e)
         {
-            if ((Behavior & VisibilityBehavior.DisabledWhenInvisible) != 0)
+            if ((Behavior & ActivityGUIElements.FlatGUI.Behavior.DisableInsteadOfHide) != 0)
             {
                 Enabled = myMasterControl.Enabled && myMasterControl.Visible;
             }

@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 
-using Activity.Utilities;
 
 using ActivityGUIElements.FlatGUI;
 
