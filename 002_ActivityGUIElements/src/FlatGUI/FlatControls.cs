@@ -356,7 +356,7 @@ namespace ActivityGUIElements.FlatGUI
     /// <summary>
     /// A flat track bar: a thin bar with a round handle that the mouse drags between Minimum and Maximum.
     /// </summary>
-    public class FlatTrackBar : Control
+    public class FlatTrackBar : Control, ISupportInitialize
     {
         private int myMinimum;
         private int myMaximum = 10;
@@ -412,6 +412,18 @@ namespace ActivityGUIElements.FlatGUI
         }
 
         public event EventHandler ValueChanged;
+
+        /// <summary>
+        /// The designer sets Minimum, Maximum and Value between these two calls; nothing waits for them here.
+        /// </summary>
+        public void BeginInit()
+        {
+        }
+
+        public void EndInit()
+        {
+            Invalidate();
+        }
 
         private int Travel => Math.Max(1, Width - (int)HandleSize);
 
@@ -483,6 +495,15 @@ namespace ActivityGUIElements.FlatGUI
             myMouseOver = false;
             Invalidate();
         }
+    }
+
+    /// <summary>
+    /// A progress bar that the long operations (registration, correction scan, mesh combination)
+    /// report their overall progress to, in percent.
+    /// </summary>
+    public interface IFlatProgressBar
+    {
+        void UpdateProgress(int valueInPercent);
     }
 
     /// <summary>

@@ -115,11 +115,13 @@ namespace ActivityGUIElements.FlatGUI
     /// </summary>
     public class FlatComboBoxMenu : FlatToolMenu
     {
-        public FlatComboBoxMenu()
-        {
-            LayoutClassName = "FixedDirectionFlowLayout";
-            FixedFlowDirection = ActivityGUIElements.FlatGUI.Layout.FixedDirectionFlowLayout.LayoutDirection.Vertical;
-        }
+        private readonly System.Windows.Forms.Layout.LayoutEngine myLayoutEngine =
+            new ActivityGUIElements.FlatGUI.Layout.FixedDirectionFlowLayout(ActivityGUIElements.FlatGUI.Layout.FixedDirectionFlowLayout.LayoutDirection.Vertical);
+
+        /// <summary>
+        /// The entries stand one below the other.
+        /// </summary>
+        public override System.Windows.Forms.Layout.LayoutEngine LayoutEngine => myLayoutEngine;
 
         public FlatImageButton SelectedEntry { get; private set; }
 
