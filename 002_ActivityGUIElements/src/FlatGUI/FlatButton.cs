@@ -32,6 +32,7 @@ namespace ActivityGUIElements.FlatGUI
             BackColorDisabled = BackColor;
             TextColorNormal = TextColorMouseOver = TextColorMouseDown = TextColorToggled = TextColorDisabled = ForeColor;
             DrawingsColorNormal = DrawingsColorMouseOver = DrawingsColorMouseDown = DrawingsColorToggled = DrawingsColorDisabled = ForeColor;
+            TextColor = DrawingsColor = ForeColor;
             TextPadding = Padding.Empty;
         }
 

@@ -1,0 +1,52 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using ActivityGUIElements;
+using ActivityGUIElements.FlatGUI;
+using BelvoVex;
+using SO.ApplicationSettings.Enumerations;
+using Xunit;
+using UserSettings = SO.ApplicationSettings.Properties.Settings;
+
+namespace Activity.Tests.Gui
+{
+    public class SettingsDialogTests
+    {
+        private static T Field<T>(object owner, string name) =>
+            (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+
+        private static Button OkButton(Control root) =>
+            root.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(c.Controls.Cast<Control>()))
+                .OfType<Button>().First(b => b.DialogResult == DialogResult.OK);
+
+        [Fact]
+        public void SettingsDialogClosedWithOkWritesTheChangedSetting()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "SettingsDialogTests_" + Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            Customization.LoadCustomGuiSettings(new FolderPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources")), "Default");
+            SO.ScannerInfo.DeviceInfo.CreateInstance(folder);
+            UserSettings.Default.ProjectRepositoryExtendedPath = new DirectoryInfo(folder);
+            UserSettings.Default.FileCachePath = new DirectoryInfo(folder);
+            UserSettings.Default.DentalNotationType = DentalNotationTypes.FDI;
+
+            using (var dialog = new AGSettingsDialog())
+            {
+                var timer = new Timer { Interval = 200 };
+                timer.Tick += (s, e) =>
+                {
+                    timer.Stop();
+                    Field<FlatRadioButton>(dialog, "radioButtonDentalNotationUNS").PerformClick();
+                    OkButton(dialog).PerformClick();
+                };
+                dialog.Shown += (s, e) => timer.Start();
+
+                Assert.Equal(DialogResult.OK, dialog.ShowDialog());
+            }
+
+            Assert.Equal(DentalNotationTypes.UNS, UserSettings.Default.DentalNotationType);
+        }
+    }
+}
