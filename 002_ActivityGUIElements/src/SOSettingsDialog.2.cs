@@ -16,6 +16,7 @@ using DialogResult = System.Windows.Forms.DialogResult;
 using SO.ScannerInfo;
 using Size = System.Drawing.Size;
 using Tools;
+using Settings = SO.ApplicationSettings.Properties.Settings;
 
 
 namespace ActivityGUIElements
@@ -31,13 +32,13 @@ namespace ActivityGUIElements
                 => domainUpDown.SelectedItem = domainUpDown.Items.Cast<MatchingQualityItem>().FirstOrDefault(item => item.ScanQualityType == scanQualityType);
 
             // If the stored project type is none of these four, no project mode radio is toggled.
-            radioButtonProjectModePatient.Toggled = Settings.Default.DefaultProjectType == DentalJobTypes.General;
-            radioButtonProjectModeMultiCase.Toggled = Settings.Default.DefaultProjectType == DentalJobTypes.Implant;
+            radioButtonProjectModePatient.Toggled = Settings.Default.DefaultProjectType == DentalJobTypes.PatientBased;
+            radioButtonProjectModeMultiCase.Toggled = Settings.Default.DefaultProjectType == DentalJobTypes.Multicase;
             radioButtonProjectModeOrthodontics.Toggled = Settings.Default.DefaultProjectType == DentalJobTypes.Orthodontic;
             radioButtonProjectModeUniversal.Toggled = Settings.Default.DefaultProjectType == DentalJobTypes.Universal;
 
-            radioButtonDentalNotationUNS.Toggled = Settings.Default.DentalNotationType == DentalNotationTypes.Uns;
-            radioButtonDentalNotationFDI.Toggled = Settings.Default.DentalNotationType == DentalNotationTypes.Fdi;
+            radioButtonDentalNotationUNS.Toggled = Settings.Default.DentalNotationType == DentalNotationTypes.UNS;
+            radioButtonDentalNotationFDI.Toggled = Settings.Default.DentalNotationType == DentalNotationTypes.FDI;
 
             checkBoxEnableStandBy.Checked = Settings.Default.EnableStandby;
             checkBoxMoveToToothPresantionPosition.Checked = Settings.Default.EnableToothPresentationPosition;
@@ -68,7 +69,7 @@ namespace ActivityGUIElements
             radioButtonPresentationModeMultiDiePlus.Toggled = defaultPresentationModeActivated == PresentationType.QuadModel;
 
             radioButtonPlasterBright.Toggled = Settings.Default.PlasterType == PlasterTypes.Bright;
-            radioButtonPlasterMedium.Toggled = Settings.Default.PlasterType == PlasterTypes.Medium;
+            radioButtonPlasterMedium.Toggled = Settings.Default.PlasterType == PlasterTypes.Standard;
             radioButtonPlasterDark.Toggled = Settings.Default.PlasterType == PlasterTypes.Dark;
 
             // The three texture radios are exclusive: texture off, on without color, or on with
@@ -85,12 +86,12 @@ namespace ActivityGUIElements
             checkBoxTextureScanWithPencilMarks.Enabled = !radioButtonTextureModeDisabled.Toggled;
 
             checkBoxShowVerificationStepAfterEachScan.Checked = DeviceInfo.VerificationAfterScan;
-            checkBoxAlwaysUseSecondaryCamera.Checked = SO.ApplicationSettings.Properties.Settings.Default.DefaultCameraScanType == DefaultCameraScanTypes.Color;
+            checkBoxAlwaysUseSecondaryCamera.Checked = SO.ApplicationSettings.Properties.Settings.Default.DefaultCameraScanType == DefaultCameraScanTypes.AllAvailable;
             // The secondary camera option only makes sense with more than one camera.
             checkBoxAlwaysUseSecondaryCamera.Visible = SensorProperties.Current.getCameraInfo().Length > 1;
             // High resolution means binning is disabled. It is shown checked only when the sensor
             // supports binning at all.
-            checkBoxHighResolutionScanning.Checked = SensorProperties.Current.isBinningAvailable() && Settings.Default.CameraBinningType== CameraBinningTypes.Disabled;
+            checkBoxHighResolutionScanning.Checked = SensorProperties.Current.isBinningAvailable() && Settings.Default.CameraBinningType== CameraBinningTypes.HighResolution;
             checkBoxHighResolutionScanning.Visible = SensorProperties.Current.isBinningAvailable();
             labelResolution.Visible = SensorProperties.Current.isBinningAvailable();
 
@@ -129,32 +130,32 @@ namespace ActivityGUIElements
             comboBoxProjectZAxisOnto.Enabled = checkBoxUseAxisProjectionSettings.Checked;
             // The X, Y and Z combos share one index layout: 0/1 is X, 2/3 is Y, 4/5 is Z, and the
             // odd index is the negative direction. The index is 2 * target axis + (negative ? 1 :
-            // 0). For example, XisZandYisX with IsNegativeX selects 5 (-Z).
+            // 0). For example, ZXY with IsNegativeX selects 5 (-Z).
             comboBoxProjectXAxisOnto.SelectedIndex = Settings.Default.MeshTransformation.XyzTransformationType switch
             {
-                XyzTransformationTypes.XisYandYisX or XyzTransformationTypes.XisYandYisZ => Settings.Default.MeshTransformation.IsNegativeX ? 3 : 2,
-                XyzTransformationTypes.XisZandYisX or XyzTransformationTypes.XisZandYisY => Settings.Default.MeshTransformation.IsNegativeX ? 5 : 4,
+                XyzTransformationTypes.YXZ or XyzTransformationTypes.YZX => Settings.Default.MeshTransformation.IsNegativeX ? 3 : 2,
+                XyzTransformationTypes.ZXY or XyzTransformationTypes.ZYX => Settings.Default.MeshTransformation.IsNegativeX ? 5 : 4,
                 _ => Settings.Default.MeshTransformation.IsNegativeX ? 1 : 0
             };
             // For Y the target comes from the second half of the type name. YisX gives 0/1 and
             // YisZ gives 4/5. Every other type, including YisY, falls to 2/3.
             comboBoxProjectYAxisOnto.SelectedIndex = Settings.Default.MeshTransformation.XyzTransformationType switch
             {
-                XyzTransformationTypes.XisYandYisX or XyzTransformationTypes.XisZandYisX => Settings.Default.MeshTransformation.IsNegativeY ? 1 : 0,
-                XyzTransformationTypes.XisXandYisZ or XyzTransformationTypes.XisYandYisZ => Settings.Default.MeshTransformation.IsNegativeY ? 5 : 4,
+                XyzTransformationTypes.YXZ or XyzTransformationTypes.ZXY => Settings.Default.MeshTransformation.IsNegativeY ? 1 : 0,
+                XyzTransformationTypes.XZY or XyzTransformationTypes.YZX => Settings.Default.MeshTransformation.IsNegativeY ? 5 : 4,
                 _ => Settings.Default.MeshTransformation.IsNegativeY ? 3 : 2
             };
-            // Z takes the one axis that X and Y do not use. For XisYandYisZ the free axis is X, so
-            // 0/1; for XisXandYisZ it is Y, so 2/3. The default case, Z to Z, covers the identity
+            // Z takes the one axis that X and Y do not use. For YZX the free axis is X, so
+            // 0/1; for XZY it is Y, so 2/3. The default case, Z to Z, covers the identity
             // types.
             comboBoxProjectZAxisOnto.SelectedIndex = Settings.Default.MeshTransformation.XyzTransformationType switch
             {
-                XyzTransformationTypes.XisYandYisZ or XyzTransformationTypes.XisZandYisY => Settings.Default.MeshTransformation.IsNegativeZ ? 1 : 0,
-                XyzTransformationTypes.XisXandYisZ or XyzTransformationTypes.XisZandYisX => Settings.Default.MeshTransformation.IsNegativeZ ? 3 : 2,
+                XyzTransformationTypes.YZX or XyzTransformationTypes.ZYX => Settings.Default.MeshTransformation.IsNegativeZ ? 1 : 0,
+                XyzTransformationTypes.XZY or XyzTransformationTypes.ZXY => Settings.Default.MeshTransformation.IsNegativeZ ? 3 : 2,
                 _ => Settings.Default.MeshTransformation.IsNegativeZ ? 5 : 4
             };
 
-            checkBoxAlsoSaveMeshesAsStl.Checked = Settings.Default.OutputFormatType == OutputFormatTypes.Stl;
+            checkBoxAlsoSaveMeshesAsStl.Checked = Settings.Default.OutputFormatType == OutputFormatTypes.STL;
             checkBoxCreateAdditionalVestibularMesh.Checked = Settings.Default.EnableCreateRegisteredVestibularMesh;
             checkBoxIncludePatientNameInProjectPath.Checked = Settings.Default.EnableNameInProjectPath;
             checkBoxSaveDebugData.Checked = RuntimeSettings.Instance.SaveDebugData;

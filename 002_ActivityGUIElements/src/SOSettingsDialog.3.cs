@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Tools;
+using Properties = SO.ApplicationSettings.Properties;
 
 
 namespace ActivityGUIElements
@@ -24,19 +25,19 @@ namespace ActivityGUIElements
 
             // ProjectMode
             Properties.Settings.Default.DefaultProjectType = radioButtonProjectModePatient.Toggled
-                ? DentalJobTypes.DentalJobType_ToothJob
+                ? DentalJobTypes.PatientBased
                 : radioButtonProjectModeMultiCase.Toggled
-                    ? DentalJobTypes.DentalJobType_MultiToothJob
+                    ? DentalJobTypes.Multicase
                     : radioButtonProjectModeOrthodontics.Toggled
-                        ? DentalJobTypes.DentalJobType_OrthoJob
+                        ? DentalJobTypes.Orthodontic
                         : radioButtonProjectModeUniversal.Toggled
-                            ? DentalJobTypes.DentalJobType_GeneralJob
-                            : DentalJobTypes.DentalJobType_ToothJob;
+                            ? DentalJobTypes.Universal
+                            : DentalJobTypes.PatientBased;
 
             // Notation
             Properties.Settings.Default.DentalNotationType = radioButtonDentalNotationUNS.Toggled
-                ? DentalNotationTypes.Universal
-                : DentalNotationTypes.Fdi;
+                ? DentalNotationTypes.UNS
+                : DentalNotationTypes.FDI;
 
             // Matches the combo text against each supported culture's NativeName, ignoring case.
             // If no culture matches, FirstOrDefault stores null as the language.
@@ -46,7 +47,7 @@ namespace ActivityGUIElements
             // Any item that is not a MatchingQualityItem, including no selection at all, is stored
             // as Average quality.
             static ScanQualityTypes GetSelection(System.Windows.Forms.DomainUpDown domainUpDown)
-                => domainUpDown.SelectedItem is MatchingQualityItem matchingQualityItem ? matchingQualityItem.ScanQualityType : ScanQualityTypes.Average;
+                => domainUpDown.SelectedItem is MatchingQualityItem matchingQualityItem ? matchingQualityItem.ScanQualityType : ScanQualityTypes.Normal;
 
             Properties.Settings.Default.EnableStandby = checkBoxEnableStandBy.Checked;
 
@@ -103,23 +104,23 @@ namespace ActivityGUIElements
             Properties.Settings.Default.ViewerObjectReflectionShiningFactor = trackBarReflectivity.Value / 100.0;
 
             Properties.Settings.Default.DefaultPresentationType = radioButtonPresentationModeSingleTooth.Toggled
-                ? DefaultPresentationTypes.SingleToothPresentation
+                ? DefaultPresentationTypes.EveryTooth
                 : radioButtonPresentationModeSecondDie.Toggled
-                    ? DefaultPresentationTypes.SecondDiePresentation
+                    ? DefaultPresentationTypes.Every2ndTooth
                     : radioButtonPresentationModeMultiDie.Toggled
-                        ? DefaultPresentationTypes.MultiDiePresentation
+                        ? DefaultPresentationTypes.MultiDie
                         : radioButtonPresentationModeMultiDiePlus.Toggled
-                            ? DefaultPresentationTypes.MultiDiePlusPresentation
-                            : DefaultPresentationTypes.SecondDiePresentation;
+                            ? DefaultPresentationTypes.MultiDiePlus
+                            : DefaultPresentationTypes.Every2ndTooth;
 
             // With none of the three plaster buttons toggled, Medium is stored.
             Properties.Settings.Default.PlasterType = radioButtonPlasterBright.Toggled
                 ? PlasterTypes.Bright
                 : radioButtonPlasterMedium.Toggled
-                    ? PlasterTypes.Medium
+                    ? PlasterTypes.Standard
                     : radioButtonPlasterDark.Toggled
                         ? PlasterTypes.Dark
-                        : PlasterTypes.Medium;
+                        : PlasterTypes.Standard;
 
             // Texture has three modes. Disabled clears both flags, monochrome sets only
             // EnableScanTexture, and any other mode sets both.
@@ -133,12 +134,12 @@ namespace ActivityGUIElements
             Properties.Settings.Default.EnableVerificationAfterScan = checkBoxShowVerificationStepAfterEachScan.Checked;
 
             Properties.Settings.Default.DefaultCameraScanType = checkBoxAlwaysUseSecondaryCamera.Checked
-                ? DefaultCameraScanTypes.SecondCamera
-                : DefaultCameraScanTypes.FirstCamera;
+                ? DefaultCameraScanTypes.AllAvailable
+                : DefaultCameraScanTypes.PrimaryOnly;
 
             Properties.Settings.Default.CameraBinningType = checkBoxHighResolutionScanning.Checked
-                ? CameraBinningTypes.High
-                : CameraBinningTypes.Low;
+                ? CameraBinningTypes.HighResolution
+                : CameraBinningTypes.LowResolution;
 
             // The cast to ushort keeps only the low 16 bits, so the track bar range has to stay
             // within 0..65535.
@@ -180,8 +181,8 @@ namespace ActivityGUIElements
             // The checked state maps to Stl and the unchecked state to Soa, so only one output
             // format type is stored.
             Properties.Settings.Default.OutputFormatType = checkBoxAlsoSaveMeshesAsStl.Checked
-                ? OutputFormatTypes.Stl
-                : OutputFormatTypes.Soa;
+                ? OutputFormatTypes.STL
+                : OutputFormatTypes.PLY;
 
             Properties.Settings.Default.EnableCreateRegisteredVestibularMesh = checkBoxCreateAdditionalVestibularMesh.Checked;
 
@@ -195,7 +196,7 @@ namespace ActivityGUIElements
             SettingsInterfaceHelpers.setTraceAllForLogging(checkBoxExtendedLogging.Checked);
 
             // THEME
-            Properties.Settings.Default.ThemeType = radioButtonDefaultTheme.Toggled ? ThemeTypes.ModernDark : ThemeTypes.ClassicLight;
+            Properties.Settings.Default.ThemeType = radioButtonDefaultTheme.Toggled ? ThemeTypes.Dark : ThemeTypes.Light;
 
             // TOUCHSCREEN customization
             foreach (var entry in m_touchscreenChangedCustomImages)

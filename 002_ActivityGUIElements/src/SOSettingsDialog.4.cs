@@ -157,7 +157,7 @@ namespace ActivityGUIElements
             FlatGUI.Customization.Apply("SettingsDialogsFlatCheckBoxTemplate", checkBoxAlwaysDeletePcmFiles, "", "");
             // After the template is applied, mouse-over highlighting is cleared for this one check
             // box; this has to follow Apply, which would otherwise set the effects again.
-            checkBoxAlwaysDeletePcmFiles.Effects &= ~Effects.MouseOverHighlight;
+            checkBoxAlwaysDeletePcmFiles.Effects &= ~Effects.GlowOnMouseOver;
             FlatGUI.Customization.Apply("SettingsDialogsFlatCheckBoxTemplate", checkBoxDisplayPointcloudWhileMoving, "", "");
             FlatGUI.Customization.Apply("SettingsDialogsFlatCheckBoxTemplate", checkBoxShowMeasurementInHighResolution, "", "");
             FlatGUI.Customization.Apply("SettingsDialogsFlatCheckBoxTemplate", checkBoxShowShadowInRescanMode, "", "");
@@ -218,7 +218,7 @@ namespace ActivityGUIElements
 
         void UpdateLogoForInteriorProjector()
         {
-            FilePath path = CustomerSelectableImagesContainer.Instance.ImagePath(CustomerSelectableImagesContainer.ImageType.CompanyLogo);
+            FilePath path = CustomerSelectableImagesContainer.Instance.ImagePath(CustomerSelectableImagesContainer.ImageType.InteriorProjectorCompanyLogo);
             if (path != null)
             {
                 ImageRenderer renderer = ImageRendererFactory.RendererForFullPath(path);

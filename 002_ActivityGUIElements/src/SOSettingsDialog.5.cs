@@ -13,6 +13,7 @@ using SO.ApplicationSettings.Properties;
 using SO_Reflection;
 using BelvoVex;
 using Tools;
+using Settings = SO.ApplicationSettings.Properties.Settings;
 using Microsoft.WindowsAPICodePack.Dialogs;
 using SO.ScannerInfo;
 
@@ -150,7 +151,7 @@ namespace ActivityGUIElements
 
 				// The current logo already lives at the destination, so deleting it before the
 				// copy would destroy the source.
-				if (String.Equals(ofd.FileNames[0], CustomerSelectableImagesContainer.Instance.ImagePath(CustomerSelectableImagesContainer.ImageType.InteriorProjectorLogo).Path, StringComparison.InvariantCultureIgnoreCase))
+				if (String.Equals(ofd.FileNames[0], CustomerSelectableImagesContainer.Instance.ImagePath(CustomerSelectableImagesContainer.ImageType.InteriorProjectorCompanyLogo).Path, StringComparison.InvariantCultureIgnoreCase))
 				{
 					return;
 				}
@@ -170,14 +171,14 @@ namespace ActivityGUIElements
 				}
 				File.Copy( logoPath.Path, destPath, true );
 
-				CustomerSelectableImagesContainer.Instance.SetCustomImagePath(CustomerSelectableImagesContainer.ImageType.InteriorProjectorLogo, new FilePath(destPath));
+				CustomerSelectableImagesContainer.Instance.SetCustomImagePath(CustomerSelectableImagesContainer.ImageType.InteriorProjectorCompanyLogo, new FilePath(destPath));
 				UpdateLogoForInteriorProjector();
 			}
 		}
 
 		private void buttonResetCompanyLogo_Click( object sender, EventArgs e )
 		{
-			CustomerSelectableImagesContainer.Instance.SetCustomImagePath(CustomerSelectableImagesContainer.ImageType.InteriorProjectorLogo, null);
+			CustomerSelectableImagesContainer.Instance.SetCustomImagePath(CustomerSelectableImagesContainer.ImageType.InteriorProjectorCompanyLogo, null);
 			UpdateLogoForInteriorProjector();
 		}
 
@@ -228,8 +229,8 @@ namespace ActivityGUIElements
 
 		private CustomerSelectableImagesContainer.ImageType GetSelectedTouchscreenImageType()
 		{
-			if ( rbTouchscreenBackground.Toggled ) return CustomerSelectableImagesContainer.ImageType.InteriorProjectorBackground;
-			if ( rbTouchscreenIdleScreen.Toggled ) return CustomerSelectableImagesContainer.ImageType.InteriorProjectorIdle;
+			if ( rbTouchscreenBackground.Toggled ) return CustomerSelectableImagesContainer.ImageType.ComplexTouchscreenBackground;
+			if ( rbTouchscreenIdleScreen.Toggled ) return CustomerSelectableImagesContainer.ImageType.ComplexTouchscreenLogo;
 
 			// Thrown when neither radio button is toggled.
 			throw new ArgumentException( "One of the touchscreen image radio buttons must be toggled!" );
@@ -288,7 +289,7 @@ namespace ActivityGUIElements
 			String touchscreenImgDir = Path.Combine( ResourceDirectories.UserResourcesDir.Path, "Touchscreen" );
 			// The copy takes the default image's file name, so each image type keeps exactly one
 			// custom file, which is overwritten on the next change.
-			String newFilePath = Path.Combine( touchscreenImgDir, Path.GetFileName( ResourceDirectories.GetPath( CustomerSelectableImagesContainer.Instance.DefaultImagePath( type ).Value ).Path ) );
+			String newFilePath = Path.Combine( touchscreenImgDir, Path.GetFileName( CustomerSelectableImagesContainer.Instance.DefaultImagePath( type ).Value.Item2 ) );
 			// The path is registered before the equality check, so picking the file that is
 			// already in place still marks it as the custom image.
 			CustomerSelectableImagesContainer.Instance.SetCustomImagePath( type, new FilePath( newFilePath ) );
@@ -297,7 +298,7 @@ namespace ActivityGUIElements
 			// re-rendered onto itself.
 			if ( String.Equals( path, newFilePath, StringComparison.InvariantCultureIgnoreCase ) ) return;
 
-			IImageRenderer imgRenderer = ImageRendererFactory.RendererForFullPath( new FilePath( path ) );
+			ImageRenderer imgRenderer = ImageRendererFactory.RendererForFullPath( new FilePath( path ) );
 
 			// The image is rendered at the touchscreen resolution, so vector images are rasterised
 			// before they are stored.
