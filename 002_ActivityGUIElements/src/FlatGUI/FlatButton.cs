@@ -32,6 +32,7 @@ namespace ActivityGUIElements.FlatGUI
             BackColorDisabled = BackColor;
             TextColorNormal = TextColorMouseOver = TextColorMouseDown = TextColorToggled = TextColorDisabled = ForeColor;
             DrawingsColorNormal = DrawingsColorMouseOver = DrawingsColorMouseDown = DrawingsColorToggled = DrawingsColorDisabled = ForeColor;
+            TextColor = DrawingsColor = ForeColor;
             TextPadding = Padding.Empty;
         }
 
@@ -55,12 +56,12 @@ namespace ActivityGUIElements.FlatGUI
                 {
                     myToggled = value;
                     UpdateColors();
-                    ToggledChanged?.Invoke(this, EventArgs.Empty);
+                    ToggledChanged?.Invoke(this, value);
                 }
             }
         }
 
-        public event EventHandler ToggledChanged;
+        public event EventHandler<bool> ToggledChanged;
 
         protected bool IsMouseOver { get; private set; }
 
