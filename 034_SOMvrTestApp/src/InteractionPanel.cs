@@ -10,6 +10,7 @@ namespace SO.MvrTestApp
         public InteractionPanel()
         {
             InitializeComponent();
+            FormClosing += InfoPanel_FormClosing;
         }
 
         public event EventHandler RestartClicked;

@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Windows.Forms;
 using MultiViewRegistration;
-using Point3 = Serialization.MatrixXnet.Point3;
 
 namespace SO.MvrTestApp
 {

@@ -153,7 +153,9 @@ namespace SO.MvrTestApp
         /// Returns a view only while someone holds it. An index outside the current view count
         /// throws from the array access.
         /// </summary>
-        public override AxSO_3DVControl get_ViewControl(int index)
+        public override AxSO_3DVControl this[int index] => GetViewControl(index);
+
+        public AxSO_3DVControl GetViewControl(int index)
         {
             if (m_refCounts[index] > 0)
                 return GetViewByIndex(index);

@@ -1,0 +1,90 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using AxSO_3DVCONTROLLib;
+
+namespace MultiViewRegistration
+{
+    /// <summary>
+    /// A registration object given as one mesh in a PLY file.
+    /// </summary>
+    public class PLYRegistrationObjectDesc : RegistrationObjectDesc
+    {
+        public PLYRegistrationObjectDesc(string objName)
+            : base(objName)
+        {
+        }
+
+        /// <summary>
+        /// The PLY file of the mesh.
+        /// </summary>
+        public string FileName { get; set; }
+
+        public override bool IsEmpty => string.IsNullOrEmpty(FileName);
+
+        public override int NumberOfScanIDs => 1;
+
+        public override void AddFileNamesToList(List<string> l)
+        {
+            l.Add(FileName);
+        }
+
+        public override float PickPointSphereRadius()
+        {
+            return 1.0f;
+        }
+
+        /// <summary>
+        /// The centre of the mesh's vertices.
+        /// </summary>
+        public override void CalcCenter(ref float out_cx, ref float out_cy, ref float out_cz)
+        {
+            List<float[]> pts = AxSO_3DVControl.ReadPoints(FileName);
+            if (pts.Count == 0)
+                return;
+            double x = 0, y = 0, z = 0;
+            foreach (float[] p in pts)
+            {
+                x += p[0];
+                y += p[1];
+                z += p[2];
+            }
+            out_cx = (float)(x / pts.Count);
+            out_cy = (float)(y / pts.Count);
+            out_cz = (float)(z / pts.Count);
+        }
+
+        /// <summary>
+        /// The mesh's vertices; a mesh has no confidences, so minConf is not used.
+        /// </summary>
+        protected override unsafe EmPointer* CreatePointCloud(EmPointer* module, float minConf)
+        {
+            var xyz = new List<float>();
+            foreach (float[] p in AxSO_3DVControl.ReadPoints(FileName))
+                xyz.AddRange(p);
+            return NativeBlock.New<EmPointer>(xyz.ToArray());
+        }
+
+        /// <summary>
+        /// Imports the mesh into the view, moved so that the object centre lies at the origin.
+        /// </summary>
+        public override ViewerObject AddObjectToViewCtrl(AxSO_3DVControl view)
+        {
+            int id = view.GetNumObjects();
+            view.ImportMesh(FileName);
+            Matrix4f trafo = new Matrix4f();
+            trafo.SetIdentity();
+            trafo.SetTranslation(-CenterX, -CenterY, -CenterZ);
+            ViewerObject.MultScanTrafo(view, id, trafo);
+            ViewerObject vco = new ViewerObject(view, new List<int> { id }, ObjectName);
+            vco.Color = NormalColor;
+            return vco;
+        }
+
+        public override void DeleteDataFromDisk()
+        {
+            if (File.Exists(FileName))
+                File.Delete(FileName);
+        }
+    }
+}
