@@ -441,16 +441,16 @@ namespace ActivityControl
 
             switch (Settings.Default.OEM)
             {
-                case OemTypes.AG:
+                case OemTypes.TelviRen:
                     reseller = new TelviRen();
                     break;
-                case OemTypes.SO:
+                case OemTypes.Default:
                     reseller = new SelnoTia();
                     break;
                 case OemTypes.Zenvirio:
                     reseller = new Zenvirio();
                     break;
-                case OemTypes.DCS:
+                case OemTypes.LandeNex:
                     reseller = new NorbeLor();
                     break;
                 default:

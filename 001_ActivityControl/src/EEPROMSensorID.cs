@@ -111,8 +111,8 @@ namespace ActivityControl
 		{
 			// The sensor ID is written first and the timestamp second, both with the same
 			// password.
-			new SensorIdOperation(eepromCardToWriteTo).WriteSensorID(this, password);
-			new SensorIdTimestampOperation(eepromCardToWriteTo).WriteTimestamp(SO_Time.Now, password);
+			new EfficientSensorIdOperation(eepromCardToWriteTo).WriteSensorID(this, password);
+			new EfficientSensorIdTimestampOperation(eepromCardToWriteTo).WriteTimestamp(SO_Time.Now, password);
 
 		}
 

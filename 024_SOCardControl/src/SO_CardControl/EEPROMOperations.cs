@@ -207,6 +207,8 @@ namespace SO_CardControl
     {
     }
 
+    public const Int16 VERIFICATIONFLAG = 0x5a3c;
+
     public MonthTimestamp GetLastUsageDate()
     {
       SO_ByteArray timestampBytes = ReadBytesInRange();
