@@ -13,7 +13,6 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
-using ActivityControl.Configuration;
 using ActivityControl.Properties;
 using ActivityControl.UserInterfaceDevices;
 using ActivityControlNative;
@@ -27,14 +26,11 @@ using SO.ApplicationSettings.Runtime;
 using SO.CardControl;
 using SO.Licensing;
 using SO.Logging;
-using SO.ProjectorApiFacade;
 using SO.Resources;
 using SO.ScannerInfo;
 using SO.SensorInfo;
 using SO.StereoSensorFacade;
-using SO.Text;
 using SO.Utils;
-using SO.Utils.Extensions;
 using Tools;
 using UnitsNet;
 using SO;
@@ -42,6 +38,7 @@ using SO_CameraWrapper;
 using SO_CardControl;
 using DalroTec;
 using TallaRel;
+using Logger = SO.Logging.Logger;
 
 
 #endregion

@@ -31,6 +31,7 @@ using ActivityControl.UserInterfaceDevices;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Text.RegularExpressions;
+using Logger = SO.Logging.Logger;
 
 #endregion
 

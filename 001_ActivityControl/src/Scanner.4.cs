@@ -39,6 +39,7 @@ using SO.Utils;
 using System.Numerics;
 
 using System.Xml.Linq;
+using Logger = SO.Logging.Logger;
 
 namespace ActivityControl
 {

@@ -1,12 +1,10 @@
 using ActivityCommon;
-using Common;
 using DentInfoModul;
 using FlexeraFacade;
 using static FlexeraHelpers;
 using MotorControl;
 using ScanModeling;
 using SO.ApplicationSettings.Runtime;
-using SO.DentalAppModel;
 using SO.Licensing;
 using SO.Logging;
 using SO.Resources;
@@ -38,6 +36,7 @@ using ActivityControl.Exceptions;
 using ActivityControlNative;
 using ScanDataProcessing;
 using SO_StereoSensorFacade;
+using Logger = SO.Logging.Logger;
 
 namespace ActivityControl
 {

@@ -46,6 +46,7 @@ using RaltaTor;
 using Tools;
 
 using static SO.SeriousErrorHandler;
+using Logger = SO.Logging.Logger;
 
 namespace ActivityControl
 {

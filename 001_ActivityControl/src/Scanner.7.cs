@@ -19,6 +19,7 @@ using AlneVik;
 using BelvoVex;
 using RaltaTor;
 using SO_CardControl;
+using Logger = SO.Logging.Logger;
 namespace ActivityControl
 {
     public sealed partial class Scanner : IDisposable

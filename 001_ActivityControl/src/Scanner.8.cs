@@ -25,10 +25,8 @@ using SO.Logging;
 using AlneVik;
 using SO.Resources;
 using SO.ScannerInfo;
-using SO.Sensor.Digital;
 using BelvoVex;
 using SO.StereoSensorFacade;
-using SO.Text;
 using SO.Utils;
 using RaltaTor;
 
@@ -47,14 +45,12 @@ using static AxesMovement.AxesControl;
 using Size = System.Drawing.Size;
 using ActivityControl.UserInterfaceDevices;
 using ActivityControl.UserInterfaceDevices.ComplexTouchscreen;
-using SO.DentalAppModel;
 using SO.Licensing;
 using System.Diagnostics;
-using SO.Sensor.Sensors;
 using MotorControl;
-using SO.Sensor.DLP;
 using SO_ProjectorApiFacade;
 using System.Collections.Concurrent;
+using Logger = SO.Logging.Logger;
 
 namespace ActivityControl
 {

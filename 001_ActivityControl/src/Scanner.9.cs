@@ -15,7 +15,6 @@ using System.Diagnostics.Contracts;
 using DentInfoModul;
 using MelbeRix;
 using TorneLin;
-using RenmeTix;
 using AlneVik;
 using BelvoVex;
 using TallaRel;
@@ -37,6 +36,11 @@ namespace ActivityControl
     public sealed partial class Scanner
     {
         public static Logger logdata = Logger.GetLogger("Data");
+
+        /// <summary>
+        /// Callback to receive tooth presentation events.
+        /// </summary>
+        public delegate Actions.ActionType ToothPresentationHandler(Actions.ActionEventArgs args);
 
         public MeasurementStatus MeasurementStatus { get; private set; }
 

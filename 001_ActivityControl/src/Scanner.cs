@@ -11,11 +11,9 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using ActivityControl.Actions;
-using ActivityControl.Messages;
 using ActivityControl.UserInterfaceDevices;
 using AxesModul;
 using DentInfoModul;
-using Fiss3DModell;
 using FlexeraFacade;
 using MotorControl;
 using MultiViewRegistration;
@@ -30,7 +28,6 @@ using SO.ApplicationSettings.Oem;
 using SO.ApplicationSettings.Runtime;
 using SO.Licensing;
 using SO.Logging;
-using SO.MeasurementResults.ReferenceObjects.XmlHelper;
 using SO.ScannerInfo;
 using SO.SensorInfo;
 using SO.StereoSensorFacade;
@@ -42,6 +39,7 @@ using SO_ProjectorApiFacade;
 using Tools;
 using Action = ActivityControl.Actions.Action;
 using ToothPresentationGroup=SO_ScanPlanning.ToothPresentationGroup;
+using Logger = SO.Logging.Logger;
 
 namespace ActivityControl
 {

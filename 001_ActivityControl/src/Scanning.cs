@@ -15,6 +15,7 @@ namespace ActivityControl
 	using SO_ScanPlanning;
 	using MelbeRix.Progress;
 	using Tools;
+	using Logger = SO.Logging.Logger;
 
 	public sealed partial class Scanning
 	{

@@ -640,10 +640,6 @@ namespace ActivityControl
         public static double dLastMeasuredZMeshDistance = 0; //Needed to determine if the scan went to the table by distance
         public static double dLastMeasuredBallDistance = 0; //Distance to the ball in mm.
 
-        /// <summary>
-        /// Callback to receive tooth presentation events.
-        /// </summary>
-        public delegate Actions.ActionType ToothPresentationHandler(Actions.ActionEventArgs args);
 
         private static int m_ConnectionStatus = 0;
         private static bool m_scannerConnected = false;

@@ -13,6 +13,7 @@ using SO.Touchscreen;
 using MelbeRix;
 using Tools;
 using static Tools.ResourceDirectories;
+using Logger = SO.Logging.Logger;
 
 namespace ActivityControl.UserInterfaceDevices.ComplexTouchscreen
 {

@@ -1,4 +1,4 @@
-namespace ActivityControl.Messages
+namespace ActivityControl
 {
     /// <summary>
     /// The scanner's current status code (e.g. "DSP_STATUS_READY") and how it is shown on the front
