@@ -47,6 +47,8 @@ using Tools;
 
 using static SO.SeriousErrorHandler;
 using Logger = SO.Logging.Logger;
+using AxesPosition = Tools.AxesPosition;
+using ReferenceObject = SO.ScannerInfo.ReferenceObject;
 
 namespace ActivityControl
 {

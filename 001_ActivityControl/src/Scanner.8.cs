@@ -38,7 +38,6 @@ using static PCMInterface.MeasurementInterface;
 using static SO_CameraWrapper.Camera;
 using static System.Math;
 using static System.Runtime.InteropServices.Marshal;
-using static ActivityControl.Scanner.Settings;
 using static AxesMovement;
 using static AxesMovement.AxesControl;
 

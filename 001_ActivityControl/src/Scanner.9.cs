@@ -703,7 +703,7 @@ namespace ActivityControl
         /// If fixedNames is null, name of the resulting file will be based on current "relative" position. (See buildUpFileNameForNextMeasurement)
         /// </remarks>
         /// <returns>the name of the file that has been rescanned into, or null, if rescanning has failed or has been interrupted by user</returns>
-        public string[] DoRescan(ScanInfo scanInfo, int[] cameraIndices, AnalyzeFringeImagePostProcessingSettings postProcessing, string baseName, string[] fixedNames, AxesModul.sMotorAngle axesPosition, int rescanGroup, Action<float> progress, bool loadIntoViewer, bool isCalibrating)
+        internal string[] DoRescan(ScanInfo scanInfo, int[] cameraIndices, AnalyzeFringeImagePostProcessingSettings postProcessing, string baseName, string[] fixedNames, AxesModul.sMotorAngle axesPosition, int rescanGroup, Action<float> progress, bool loadIntoViewer, bool isCalibrating)
         {
             // Runs inside an idle-state guard so the status change is scoped to this rescan.
             using (new IdleStateGuard())

@@ -17,7 +17,7 @@ using DentInfoModul;
 using FlexeraFacade;
 using MotorControl;
 using MultiViewRegistration;
-using static ActivityControl.PagodaLibWrapper;
+using PAGRetVal = ActivityControl.PagodaLibWrapper.PAGRetVal;
 using PCMInterface;
 using ScanDataProcessing;
 using ScanModeling.Objects;
@@ -40,6 +40,7 @@ using Tools;
 using Action = ActivityControl.Actions.Action;
 using ToothPresentationGroup=SO_ScanPlanning.ToothPresentationGroup;
 using Logger = SO.Logging.Logger;
+using AxesPosition = Tools.AxesPosition;
 
 namespace ActivityControl
 {
