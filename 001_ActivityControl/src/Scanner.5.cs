@@ -35,7 +35,7 @@ using Rectangle = System.Drawing.Rectangle;
 using ActivityControl.Exceptions;
 using ActivityControlNative;
 using ScanDataProcessing;
-using SO_StereoSensorFacade;
+using SO.StereoSensorFacade;
 using Logger = SO.Logging.Logger;
 
 namespace ActivityControl

@@ -23,6 +23,7 @@ using SO.ApplicationSettings.Properties;
 using SO.CardControl;
 using SO.Logging;
 using AlneVik;
+using ActivityCommon;
 using SO.Resources;
 using SO.ScannerInfo;
 using BelvoVex;

@@ -24,7 +24,7 @@ using System.Timers;
 using SO_Text;
 using static SO_CameraWrapper.Camera;
 using System.Runtime.InteropServices;
-using SO_StereoSensorFacade;
+using SO.StereoSensorFacade;
 using MultiViewRegistration;
 using SO_ProjectorApiFacade;
 using System.Threading;

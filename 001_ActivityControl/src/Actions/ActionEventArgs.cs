@@ -5,6 +5,7 @@ using MelbeRix;
 using RaltaTor;
 using ScanModeling;
 using Tools;
+using SO.ScannerInfo;
 
 namespace ActivityControl.Actions
 {
