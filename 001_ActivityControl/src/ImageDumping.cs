@@ -164,7 +164,7 @@ namespace ActivityControl
                 atb[i] = atbSum;
             }
 
-            if (Data3D.CalculateDeterminant(ata, 3, atb, 1) == 0)
+            if (Data3D.RCalc(ata, 3, atb, 1) == 0)
             {
                 Coefficients = null!;
                 return null;

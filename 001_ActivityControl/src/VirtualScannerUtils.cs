@@ -10,6 +10,7 @@ using System.Xml.Linq;
 using System.Xml.Schema;
 using ActivityCommon;
 using ActivityControl.Properties;
+using SO.ScannerInfo;
 using FlexeraFacade;
 using MotorControl;
 using AlneVik;
@@ -223,7 +224,7 @@ namespace ActivityControl
 			var firmwareVersion = GetVirtualScannerNodeValue("VirtualScanner/FirmwareVersionNumber");
 			// Scanner properties are set from the configured firmware number before the card
 			// object exists.
-			DeviceInfo.Current.setScannerPropertiesAccordingToFirmware(firmwareVersion);
+			DeviceInfo.Current.setScannerPropertiesAccordingToFirmware(firmwareVersion, ActivityRegKey.sScannerMode);
 
 			return new MotorControllerCard();
 		}

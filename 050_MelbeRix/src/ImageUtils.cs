@@ -41,5 +41,28 @@ namespace MelbeRix
             });
             return new MemoryStream(Encoding.UTF8.GetBytes(text));
         }
+
+        /// <summary>
+        /// The pixel bytes of an 8-bit bitmap, row after row; withStride keeps the padding at the
+        /// end of each row, otherwise each row is exactly as wide as the image.
+        /// </summary>
+        public static byte[] BitmapToByteBuffer(Bitmap bitmap, bool withStride)
+        {
+            var bits = bitmap.LockBits(new Rectangle(0, 0, bitmap.Width, bitmap.Height), System.Drawing.Imaging.ImageLockMode.ReadOnly, bitmap.PixelFormat);
+            try
+            {
+                int rowLength = withStride ? bits.Stride : bitmap.Width;
+                var buffer = new byte[rowLength * bitmap.Height];
+                for (int row = 0; row < bitmap.Height; row++)
+                {
+                    System.Runtime.InteropServices.Marshal.Copy(bits.Scan0 + row * bits.Stride, buffer, row * rowLength, rowLength);
+                }
+                return buffer;
+            }
+            finally
+            {
+                bitmap.UnlockBits(bits);
+            }
+        }
     }
 }
