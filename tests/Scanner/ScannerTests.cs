@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Threading;
 using ActivityControl;
 using SO;
@@ -56,6 +58,39 @@ namespace Activity.Tests.Scanner
 
             Assert.True(finished.Wait(5000));
             Assert.True(scan.Order < mesh.Order && mesh.Order < finalize.Order);
+        }
+
+        // The flag file lies at LocalApplicationData/3D-Scanner/VirtualScanner.xml; Mono takes
+        // LocalApplicationData from XDG_DATA_HOME, here a folder of the test.
+        private static readonly string s_dataHome = Path.Combine(Path.GetTempPath(), "scanner-tests-" + Guid.NewGuid().ToString("N"));
+        private static readonly string s_virtualScannerXml = Path.Combine(s_dataHome, "3D-Scanner", "VirtualScanner.xml");
+
+        static ScannerTests()
+        {
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", s_dataHome);
+            Directory.CreateDirectory(Path.GetDirectoryName(s_virtualScannerXml));
+        }
+
+        private static bool ReadFlag(string virtualScannerXml)
+        {
+            if (virtualScannerXml == null)
+                File.Delete(s_virtualScannerXml);
+            else
+                File.WriteAllText(s_virtualScannerXml, virtualScannerXml);
+            return VirtualScannerUtils.ReadVirtualScannerEnabledFlag();
+        }
+
+        [Fact]
+        public void VirtualScannerIsEnabledByAValidVirtualScannerXml()
+        {
+            Assert.True(ReadFlag("<VirtualScanner><Enabled>true</Enabled><ScanBaseDirectory>/tmp</ScanBaseDirectory></VirtualScanner>"));
+        }
+
+        [Fact]
+        public void VirtualScannerStaysOffWhenTheFileBreaksTheSchemaOrIsMissing()
+        {
+            Assert.False(ReadFlag("<VirtualScanner><Enabled>true</Enabled><Camera>0</Camera></VirtualScanner>"));
+            Assert.False(ReadFlag(null));
         }
     }
 }
