@@ -18,9 +18,8 @@ using DentInfoModul;
 using Fiss3DModell;
 using FlexeraFacade;
 using MotorControl;
-using MotorControlModul;
 using MultiViewRegistration;
-using PagodaLibWrapper;
+using static ActivityControl.PagodaLibWrapper;
 using PCMInterface;
 using ScanDataProcessing;
 using ScanModeling.Objects;
@@ -32,16 +31,11 @@ using SO.ApplicationSettings.Runtime;
 using SO.Licensing;
 using SO.Logging;
 using SO.MeasurementResults.ReferenceObjects.XmlHelper;
-using SO.ScanPlanning;
 using SO.ScannerInfo;
-using SO.ScannerInfo.Eeprom;
 using SO.SensorInfo;
 using SO.StereoSensorFacade;
-using SO_3DVControl;
-using SO_Action;
 using SO_CameraWrapper;
 using SO_CardControl;
-using SO_Light;
 using TallaRel;
 using AlneVik;
 using SO_ProjectorApiFacade;
@@ -368,13 +362,13 @@ namespace ActivityControl
             switch (scanQualityType)
             {
                 case ScanQualityTypes.HighQuality:
-                    return eSKIPVALUE.SKIP_NONE;
+                    return eSKIPVALUE.OFF;
                 case ScanQualityTypes.FastMeasurement:
-                    return eSKIPVALUE.SKIP_2;
+                    return eSKIPVALUE.LOW;
                 case ScanQualityTypes.VeryFastMeasurement:
-                    return eSKIPVALUE.SKIP_4;
+                    return eSKIPVALUE.MIDDLE;
                 case ScanQualityTypes.UltraFastMeasurement:
-                    return eSKIPVALUE.SKIP_STRIP;
+                    return eSKIPVALUE.STRONG;
                 default:
                     return (eSKIPVALUE) (-1);
             }

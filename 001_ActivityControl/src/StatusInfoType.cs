@@ -1,13 +1,12 @@
 using SO_CameraWrapper;
 using DalroTec;
 using AlneVik;
-using RenmeTix;
 using BelvoVex;
-using MelbeRix.Math;
 using RaltaTor;
 using System;
 using System.Collections.Generic;
 using Tools;
+using Logger = SO.Logging.Logger;
 
 namespace ActivityControl
 {

@@ -3,9 +3,11 @@ using System.Windows.Forms;
 using System.Collections;
 using System.Threading;
 using System.Diagnostics;
-using SO.Reflection;
 using SO.Resources;
 using Tools;
+using SO_CardControl;
+using SO.ScannerInfo;
+using soSOCCError = SO.Logging.soSOCCError;
 
 
 namespace MotorControl
@@ -163,7 +165,7 @@ namespace MotorControl
 			string description;
 			System.Windows.Forms.MessageBoxIcon icon;
 
-			if(Tools.DeviceInfo.Current.IsScanBox)
+			if(SO.ScannerInfo.DeviceInfo.Current.IsScanBox)
 			{
 				headline = s_resources.WARNING_INJURY_DANGER;
 				description = s_resources.DONT_REACH_INTO_SCANNER_DURING_AXIS_MOVEMENT;
@@ -234,7 +236,7 @@ namespace MotorControl
 				return (-1); // no elevator
 			}
 
-			if (Tools.DeviceInfo.Current.hasMotorizedElevator())
+			if (SO.ScannerInfo.DeviceInfo.Current.hasMotorizedElevator())
 			{
 				double elevatorPos = myAxisPos[4];
 
@@ -263,7 +265,7 @@ namespace MotorControl
 		private int MoveSingleAxis(byte achsnr, double pos)
 		{
 			// Non-motorized axes are recorded at 0.0 and report success without any command.
-			if (!Tools.DeviceInfo.Current.isMotorizedAxis(achsnr))
+			if (!SO.ScannerInfo.DeviceInfo.Current.isMotorizedAxis(achsnr))
 			{
 				this.myAxisPos[achsnr] = 0.0;
 				return 0;
@@ -282,13 +284,13 @@ namespace MotorControl
 			// Wenn die Position bisher nicht bestimmt wurde, dann muß Referenzpunkt angefahren werden
 			if (InvalidPosition == myAxisPos[achsnr]
 			    || AxesPosition.InitialAxisPosition == myAxisPos[achsnr]
-			    || SO_CardControl.SO_Card.MotorPowerState.LowPower == this.GetMotorPowerState())
+			    || SO_CardControl.SO_Card.MotorPowerState.LoweredPower == this.GetMotorPowerState())
 			{
 				set_error = AxisReference(achsnr);
 				if (0 != set_error) return (int)(set_error);
 			}
 
-			ESOC_Command scancomm = ESOC_Command.SOC_CMD_FAHRE_WINKEL;
+			ESOC_Command scancomm = ESOC_Command.SOCC_POS;
 			ArrayList args = new ArrayList();
 
 			if(3 == achsnr) log.Debug("MoveSingleAxis() wedge angle: {0}", pos);
@@ -340,12 +342,12 @@ namespace MotorControl
 
 		public bool SetFullPowerToMotors()
 		{
-			if(!Tools.DeviceInfo.Current.getCanDoMotorCurrentReduction())
+			if(!SO.ScannerInfo.DeviceInfo.Current.getCanDoMotorCurrentReduction())
 			{
 				return true;
 			}
 
-			this.PerformMotorPowerAction(SO_CardControl.SO_Card.MotorPowerAction.FullPower);
+			this.PerformMotorPowerAction(SO_CardControl.SO_Card.MotorPowerAction.BlockPowerLoweringForNextPositioningCommand);
 			// The axes stands still at the moment -> Steps = {differnece since last set-pos}
 
 			this.MoveSingleAxis((byte)2, this.myAxisPos[2]);
@@ -410,7 +412,7 @@ namespace MotorControl
 		{
 			if(null == myPort)
 			{
-				if(Tools.DeviceInfo.Current.isMotorizedAxis(axis))
+				if(SO.ScannerInfo.DeviceInfo.Current.isMotorizedAxis(axis))
 				{
 					this.myAxisPos[axis] = pos;
 				}
@@ -445,9 +447,9 @@ namespace MotorControl
 			bool isMoveError = false;
 			for (int i = 0; i < 4; i++)
 			{
-				if (Tools.DeviceInfo.Current.isMotorizedAxis(i))
+				if (SO.ScannerInfo.DeviceInfo.Current.isMotorizedAxis(i))
 				{
-					int errorCodeIndex = Tools.DeviceInfo.Current.getAxisErrorCodesIndex(i);
+					int errorCodeIndex = SO.ScannerInfo.DeviceInfo.Current.getAxisErrorCodesIndex(i);
 					byte errorCode = barr.GetAt(errorCodeIndex);
 
 					// Axis 3 gets no busy/power-stage retry. Its first error code is final.
@@ -494,7 +496,7 @@ namespace MotorControl
 
 		private DalroTec.SO_ByteArray sendCheckMoveOkayCommand()
 		{
-			ESOC_Command scancomm = ESOC_Command.SOC_CMD_PROGRAMM_READY;
+			ESOC_Command scancomm = ESOC_Command.SOCC_DONE;
 			byte resultCode = this.myPort.SendCommand((byte)scancomm, 6, AxisMoveTimeout);
 			if (0 != resultCode) return null;
 
@@ -525,7 +527,7 @@ namespace MotorControl
 				// positions.
 				for(int axisNumber = 2; axisNumber < To.Length; axisNumber++)
 				{
-					if( Tools.DeviceInfo.Current.isMotorizedAxis(axisNumber) &&
+					if( SO.ScannerInfo.DeviceInfo.Current.isMotorizedAxis(axisNumber) &&
 						To[axisNumber] != MotorControllerCard.InvalidPosition)
 					{
 						this.myAxisPos[axisNumber] = To[axisNumber];
@@ -535,8 +537,8 @@ namespace MotorControl
 			}
 			
 			bool res = true;
-			bool isInAxesParallelMode = ActivityRegKey.bAxesParallel || Tools.DeviceInfo.Current.areAxesParallel();
-			double secWedgeAngleInDeg = Tools.DeviceInfo.Current.getSecureWedgeAngleForAxesParallelMode();
+			bool isInAxesParallelMode = ActivityRegKey.bAxesParallel || SO.ScannerInfo.DeviceInfo.Current.areAxesParallel();
+			double secWedgeAngleInDeg = SO.ScannerInfo.DeviceInfo.Current.getSecureWedgeAngleForAxesParallelMode();
 
 			// Winkel unterhalb des für axes-parallel-movement gültigen Winkels -> kann immer im AxesParallel ausgeführt werden
 			if(From[3] < secWedgeAngleInDeg && To[3] < secWedgeAngleInDeg)
@@ -568,10 +570,10 @@ namespace MotorControl
 							log.Debug("moving axes in sequence");
 						// In sequential mode only axis 2 moves, then axis 3, each checked by its
 						// own Move/IsMoveOK. Axes 0, 1 and 4 in To are ignored on this path.
-						if(res && Tools.DeviceInfo.Current.isMotorizedAxis(2))
+						if(res && SO.ScannerInfo.DeviceInfo.Current.isMotorizedAxis(2))
 							res = Move(new double[] { InvalidPosition, InvalidPosition, To[2], InvalidPosition });
 
-						if(res && Tools.DeviceInfo.Current.isMotorizedAxis(3))
+						if(res && SO.ScannerInfo.DeviceInfo.Current.isMotorizedAxis(3))
 							res = Move(new double[] { InvalidPosition, InvalidPosition, InvalidPosition, To[3] });
 					}
 				}
@@ -581,7 +583,7 @@ namespace MotorControl
 					if(!res)
 						log.Error("Warning: Movement Error occured");
 
-					Thread.Sleep(Tools.DeviceInfo.Current.getDelayAfterMove());
+					Thread.Sleep(SO.ScannerInfo.DeviceInfo.Current.getDelayAfterMove());
 				}
 			}
 			catch(System.Exception ex)
@@ -591,7 +593,7 @@ namespace MotorControl
 					// Error 130 (ERROR_MOVE_FAILED) triggers a full device reference and then the
 					// same move again. This recursion has no depth limit if the error keeps
 					// recurring.
-					if(130 == ((soSOCCError)ex).m_errorcode)
+					if(130 == ((soSOCCError)ex).Code)
 					{
 						// Fahrfehler. -> Evtl. war die Schutzklappe nicht richtig zu -> Rf fahren, nochmal probieren
 						this.Move2DeviceReferencePosition();
@@ -620,7 +622,7 @@ namespace MotorControl
 			byte axisReferenceResult = 0;
 			try
 			{
-				axisReferenceResult = this.RunCommand(SO_Card.ESOC_Command.SOC_CMD_REFERENZ_FAHREN, axis, AxisReferenceTimeout);
+				axisReferenceResult = this.RunCommand(SO_Card.ESOC_Command.SOCC_REF, axis, AxisReferenceTimeout);
 				if (axisReferenceResult != 0)
 				{
 					 log.Error("Reference axis {0} failed", axis);
@@ -659,7 +661,7 @@ namespace MotorControl
 			{
 				result = 0;
 				// For example camera does not need a reference
-				if(Tools.DeviceInfo.Current.isMotorizedAxis(axis))
+				if(SO.ScannerInfo.DeviceInfo.Current.isMotorizedAxis(axis))
 					result = AxisReference(axis);
 			}
 			catch(System.Exception ex)
@@ -688,22 +690,22 @@ namespace MotorControl
 				// The order here is elevator (4), then wedge (3), then axis 2. A cover-open error
 				// shows the warning or waits 500 ms, then restarts the whole sequence recursively
 				// with no limit. Other card errors are rethrown, and result is always 0.
-				if(Tools.DeviceInfo.Current.isMotorizedAxis(4))
+				if(SO.ScannerInfo.DeviceInfo.Current.isMotorizedAxis(4))
 				{
 					this.ThrowAxisReference(4);
 				}
-				if(Tools.DeviceInfo.Current.isMotorizedAxis(3))
+				if(SO.ScannerInfo.DeviceInfo.Current.isMotorizedAxis(3))
 				{
 					this.ThrowAxisReference(3);
 				}
-				if(Tools.DeviceInfo.Current.isMotorizedAxis(2))
+				if(SO.ScannerInfo.DeviceInfo.Current.isMotorizedAxis(2))
 				{
 					this.ThrowAxisReference(2);
 				}
 			}
 			catch(soSOCCError ex)
 			{
-				if(ex.m_errorcode == ERROR_COVER_OPEN)
+				if(ex.Code == ERROR_COVER_OPEN)
 				{
 					if(Tools.Settings.IsGuiEnabled)
 					{
@@ -736,7 +738,7 @@ namespace MotorControl
 			// open.
 			do
 			{
-				set_error = this.RunCommand(SO_Card.ESOC_Command.SOC_CMD_REFERENZ_FAHREN, axis, AxisReferenceTimeout);
+				set_error = this.RunCommand(SO_Card.ESOC_Command.SOCC_REF, axis, AxisReferenceTimeout);
 
 				if(ERROR_COVER_OPEN == set_error)
 				{
@@ -762,7 +764,7 @@ namespace MotorControl
 
 		public bool SendMotorParameter()
 		{
-			if(null == Tools.DeviceInfo.Current.propMotorParameterSet)
+			if(null == SO.ScannerInfo.DeviceInfo.Current.propMotorParameterSet)
 			{
 				string error = "A motor parameter set could not be send. Either no motor parameter set was indicated in the file \"scanner.xml\" or the motor parameter set could not be found in the file \"motorconfig.txt\"";
 				log.Error(error);
@@ -770,7 +772,7 @@ namespace MotorControl
 			}
 
 			bool ok = false;
-			switch (Tools.DeviceInfo.Current.propMotorParameterSet)
+			switch (SO.ScannerInfo.DeviceInfo.Current.propMotorParameterSet)
 			{
 				case TMC5130MotorParameterSet set:
 					ok = this.SendTMCParameterSet(set, "Standard");
@@ -779,14 +781,14 @@ namespace MotorControl
 					ok = this.SendTMCParameterSet(set, "Standard");
 					break;
 				default:
-					ok = this.SendMotorParameterSet(Tools.DeviceInfo.Current.propMotorParameterSet);
+					ok = this.SendMotorParameterSet(SO.ScannerInfo.DeviceInfo.Current.propMotorParameterSet);
 					break;
 			}
 
 			if (ok) return true;
 
 			throw new System.Exception(string.Format("The motor parameter set \"{0}\" failed to be sent to the motor controller",
-				Tools.DeviceInfo.Current.propMotorParameterSet.Name));
+				SO.ScannerInfo.DeviceInfo.Current.propMotorParameterSet.Name));
 		}
 
 		public bool SendRampParameterForArticulatorScan()
@@ -855,7 +857,7 @@ namespace MotorControl
 		/// </summary>
 		public byte sendAxisMoveCommand(byte axisNo, double position)
 		{
-			ESOC_Command command = ESOC_Command.SOC_CMD_FAHRE_WINKEL;
+			ESOC_Command command = ESOC_Command.SOCC_POS;
 			ArrayList arguments = new ArrayList();
 
 			// gibt die Anzahl zurückzulegender Schritte zurück
@@ -876,7 +878,7 @@ namespace MotorControl
 		/// </summary>
 		private bool SendTMCRampParameterSet(string rampID)
 		{
-			if(null == Tools.DeviceInfo.Current.propMotorParameterSet)
+			if(null == SO.ScannerInfo.DeviceInfo.Current.propMotorParameterSet)
 			{
 				string error = "A motor parameter set could not be send. Either no motor parameter set was indicated in the file \"scanner.xml\" or the motor parameter set could not be found in the file \"motorconfig.txt\"";
 				log.Error(error);
@@ -885,7 +887,7 @@ namespace MotorControl
 
 			// This cast throws when the current parameter set is not a TMCMotorParameterSet.
 			log.Debug("Using ramp parameters \"{0}\" of motor parameter set \"{1}\"",
-				rampID, ((TMCMotorParameterSet)Tools.DeviceInfo.Current.propMotorParameterSet).NAME);
+				rampID, ((TMCMotorParameterSet)SO.ScannerInfo.DeviceInfo.Current.propMotorParameterSet).NAME);
 
 			bool ok = false;
 
@@ -893,7 +895,7 @@ namespace MotorControl
 			// types, ok stays false, so the method returns false.
 			for(int axis = 2; axis <= 4; axis++)
 			{
-				switch (Tools.DeviceInfo.Current.propMotorParameterSet)
+				switch (SO.ScannerInfo.DeviceInfo.Current.propMotorParameterSet)
 				{
 					case TMC5130MotorParameterSet set:
 						ok = this.SendTMCRampParameter(set.AXES[axis], rampID);
@@ -914,13 +916,13 @@ namespace MotorControl
 		private int determineStepsToRun(byte axisNo, double position_in)
 		{
 			double position = 0.0;
-			switch(Tools.DeviceInfo.Current.getAxisType(axisNo))
+			switch(SO.ScannerInfo.DeviceInfo.Current.getAxisType(axisNo))
 			{
-				case DeviceInfo.AxisType.MOTOR_360:
+				case DeviceInfo.AxisType.Rotational:
 					position = position_in;
 					break;
 
-				case DeviceInfo.AxisType.MOTOR_20:
+				case DeviceInfo.AxisType.Lateral:
 					// A MOTOR_20 position is divided by the gear ratio twice and scaled by 360
 					// before the common formula. For any other axis type, position stays 0.0 and
 					// the method returns 0 steps.
@@ -948,7 +950,7 @@ namespace MotorControl
 			// The legacy path configures axes 0..3 only, and skips axes that are not motorized.
 			for(int axis = 0; axis < 4; axis++)
 			{
-				if(Tools.DeviceInfo.Current.isMotorizedAxis(axis))
+				if(SO.ScannerInfo.DeviceInfo.Current.isMotorizedAxis(axis))
 				{
 					int[] isA = new int[8] {1,2,3,4,5,6,7,0};
 					int[] isAgTa = new int[8] {1,2,3,4,5,6,7,0};
@@ -1240,7 +1242,7 @@ namespace MotorControl
 
 			bool result = false;
 
-			SO_CardControl.SO_Card.ESOC_Command command = ESOC_Command.SOC_CMD_SET_AXIS_TMC_RAMPPARAMETER;
+			SO_CardControl.SO_Card.ESOC_Command command = ESOC_Command.SOCC_SEND_RAMPEN_MOTPAR;
 			ArrayList arguments = new ArrayList();
 
 			arguments.Add((byte)(motorParams.AXIS_NUMBER & 0xFF));
@@ -1325,7 +1327,7 @@ namespace MotorControl
 
 			bool result = false;
 
-			SO_CardControl.SO_Card.ESOC_Command command = ESOC_Command.SOC_CMD_SET_AXIS_MOTOR_PARA1;
+			SO_CardControl.SO_Card.ESOC_Command command = ESOC_Command.SOCC_SEND_MOTPAR_1;
 			ArrayList arguments = new ArrayList();
 
 			arguments.Add((byte)(achsnr & 0xFF));
@@ -1382,7 +1384,7 @@ namespace MotorControl
 
 			bool result = false;
 
-			SO_CardControl.SO_Card.ESOC_Command command = ESOC_Command.SOC_CMD_SET_AXIS_MOTOR_PARA2;
+			SO_CardControl.SO_Card.ESOC_Command command = ESOC_Command.SOCC_SEND_MOTPAR_2;
 			ArrayList arguments = new ArrayList();
 
 			arguments.Add((byte)(achsnr & 0xFF));
@@ -1422,7 +1424,7 @@ namespace MotorControl
 
 			try
 			{
-				if(Tools.DeviceInfo.Current.isMotorizedAxis(achse) && 0 != this.AxisReference(achse))
+				if(SO.ScannerInfo.DeviceInfo.Current.isMotorizedAxis(achse) && 0 != this.AxisReference(achse))
 				{
 					return false;
 				}

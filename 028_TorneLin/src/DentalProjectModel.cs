@@ -10,6 +10,7 @@ using SO.ScannerInfo;
 using SO.SensorInfo;
 using BelvoVex;
 using Tools;
+using Settings = SO.ApplicationSettings.Properties.Settings;
 
 namespace TorneLin
 {
@@ -75,7 +76,7 @@ namespace TorneLin
                 {
                     definition.Holder.GetSlot(toothInfo.Index).IsToBeScanned = true;
                     definition.Holder.GetSlot(toothInfo.Index).RelatedPatientName = toothInfo.Description;
-                    definition.ProjectType = DentalJobType.Multicase;
+                    definition.ProjectType = DentalJobType.MultiCase;
                 }
                 else if (toothInfo.IsUpperTooth())
                 {
@@ -396,7 +397,7 @@ namespace TorneLin
                 {
                     // The presence of a Holder node alone makes the job Multicase. A ProjectType
                     // child that comes later in the document overrides this.
-                    dentalDefinition.ProjectType = DentalJobType.Multicase;
+                    dentalDefinition.ProjectType = DentalJobType.MultiCase;
                     var selectedNodes = projectNode.ChildNodes.Item(i).SelectSingleNode("SelectedSlots");
                     dentalDefinition.Holder.SelectSlots(selectedNodes);
                 }
@@ -420,9 +421,9 @@ namespace TorneLin
                 }
             }
 
-            // A crown job without a patient shows the dentist as the patient. This runs after all
+            // A patient job without a patient shows the dentist as the patient. This runs after all
             // children are read, so it sees the final values.
-            if (dentalDefinition.ProjectType == DentalJobType.Crown && string.IsNullOrEmpty(model.Patient))
+            if (dentalDefinition.ProjectType == DentalJobType.Patient && string.IsNullOrEmpty(model.Patient))
             {
                 model.Patient = model.Dentist;
             }
@@ -590,7 +591,7 @@ namespace TorneLin
                     dentalProject.AppendChild(toothNode);
                 }
 
-                if (DentalDefinition.ProjectType == DentalJobType.Multicase)
+                if (DentalDefinition.ProjectType == DentalJobType.MultiCase)
                 {
                     // The holder is written only for Multicase jobs. The reader treats any Holder
                     // node as Multicase.

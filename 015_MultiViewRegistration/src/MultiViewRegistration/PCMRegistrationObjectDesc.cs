@@ -1,5 +1,3 @@
-using StandardLibrary;
-using RENVORA;
 using SO_Registration;
 using MelbeRix;
 using System;
@@ -11,7 +9,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using AxSO_3DVCONTROLLib;
-using MelbeRix.ArrayExtend;
 using System.Drawing;
 using System.Threading;
 using System.Threading.Tasks;
@@ -194,10 +191,10 @@ namespace MultiViewRegistration
 
             try
             {
-                PcmStorage.PcmBuffer* pcm = lockedCacheEntry.Load();
+                PcmStorage.PCM* pcm = lockedCacheEntry.Load();
 
-                int yres = PcmNative.GetPcmHeight(pcm);
-                int xres = PcmNative.GetPcmWidth(pcm);
+                int yres = NativeModule.pcmStorageHeight(pcm);
+                int xres = NativeModule.pcmStorageWidth(pcm);
 
                 Size size = new Size(xres, yres);
                 // Keeps this object reachable until the size is read from the native buffer.
