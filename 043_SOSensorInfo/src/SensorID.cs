@@ -5,9 +5,9 @@ using DalroTec;
 namespace SO.SensorInfo {
   /// <summary>
   /// The identity of a sensor: model number (20200 and up), revision, production year and
-  /// production number. Its text form is the 13 digits MMMMMRRYYPPPP, which is also the name of
-  /// the sensor's calibration folder after "SO-" (SO-MMMMMRRYYPPPP); its compact form (licences) packs the four fields into 3
-  /// bytes: 6 bits model - 20200, 2 bits revision, 6 bits year, 10 bits production number.
+  /// production number. Its text form SO-MMMMMRRYYPPPP is also the name of the sensor's
+  /// calibration folder; its compact form (licences) packs the four fields into 3 bytes:
+  /// 6 bits model - 20200, 2 bits revision, 6 bits year, 10 bits production number.
   /// </summary>
   public class SensorID {
     public const uint ModelNumberBase = 20200;
@@ -39,7 +39,8 @@ namespace SO.SensorInfo {
 
     /// <summary>
     /// Takes the last 13-digit group of the text, so a calibration folder path gives the ID of its
-    /// folder name, with or without the "SO-" in front. Throws ArgumentException when the text holds none.
+    /// folder name, with or without the "SO-" in front. Throws ArgumentException when the text
+    /// holds none.
     /// </summary>
     public SensorID(string text)
       : this(ParseDigits(text)) {
