@@ -23,12 +23,11 @@ using SO.ApplicationSettings.Properties;
 using SO.CardControl;
 using SO.Logging;
 using AlneVik;
+using ActivityCommon;
 using SO.Resources;
 using SO.ScannerInfo;
-using SO.Sensor.Digital;
 using BelvoVex;
 using SO.StereoSensorFacade;
-using SO.Text;
 using SO.Utils;
 using RaltaTor;
 
@@ -40,21 +39,18 @@ using static PCMInterface.MeasurementInterface;
 using static SO_CameraWrapper.Camera;
 using static System.Math;
 using static System.Runtime.InteropServices.Marshal;
-using static ActivityControl.Scanner.Settings;
 using static AxesMovement;
 using static AxesMovement.AxesControl;
 
 using Size = System.Drawing.Size;
 using ActivityControl.UserInterfaceDevices;
 using ActivityControl.UserInterfaceDevices.ComplexTouchscreen;
-using SO.DentalAppModel;
 using SO.Licensing;
 using System.Diagnostics;
-using SO.Sensor.Sensors;
 using MotorControl;
-using SO.Sensor.DLP;
 using SO_ProjectorApiFacade;
 using System.Collections.Concurrent;
+using Logger = SO.Logging.Logger;
 
 namespace ActivityControl
 {
