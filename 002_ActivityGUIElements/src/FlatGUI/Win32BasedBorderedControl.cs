@@ -23,6 +23,9 @@ namespace ActivityGUIElements.FlatGUI
         /// </summary>
         public void TriggerNonClientAreaSizeUpdate()
         {
+            // A window that does not exist yet gets its frame computed when it is created; reading
+            // Handle here would create it before the control has its parent.
+            if (!renderableControl.IsHandleCreated) return;
             User32.SetWindowPos(renderableControl.Handle, IntPtr.Zero, 0, 0, 0, 0,
                 SetWindowPosOptions.IgnoreResize | SetWindowPosOptions.IgnoreMove
                                          | SetWindowPosOptions.IgnoreZOrder | SetWindowPosOptions.FrameChanged
@@ -31,6 +34,7 @@ namespace ActivityGUIElements.FlatGUI
 
         public void TriggerNonClientAreaRepaint()
         {
+            if (!renderableControl.IsHandleCreated) return;
             // A wParam of 1 means the whole window region, which PaintNonClientArea answers with a
             // full window DC rather than a clipped one.
             User32.SendMessage(renderableControl.Handle, (uint) WindowMessage.NC_PAINT, (IntPtr) 1, IntPtr.Zero);
