@@ -5,6 +5,7 @@ using System.IO;
 using System.Xml;
 
 using UnitsNet;
+using BelvoVex;
 
 namespace Tools
 {

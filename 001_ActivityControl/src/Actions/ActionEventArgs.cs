@@ -4,6 +4,7 @@ using ActivityControl.Actions;
 using MelbeRix;
 using RaltaTor;
 using ScanModeling;
+using SO.ScannerInfo;
 using Tools;
 
 namespace ActivityControl.Actions

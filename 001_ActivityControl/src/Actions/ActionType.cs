@@ -29,6 +29,7 @@ namespace ActivityControl.Actions
     FullImpressionInOcclusion,
     IntercuspArticulation,
     StartVestibularScan,
-    StartFreeMode
+    StartFreeMode,
+    Ignore
   }
 }

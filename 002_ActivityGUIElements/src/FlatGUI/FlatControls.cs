@@ -294,39 +294,24 @@ namespace ActivityGUIElements.FlatGUI
     }
 
     /// <summary>
-    /// A text box with flat borders: one border set while it has no focus, another while it has.
+    /// A text box with flat borders: a flat panel around a borderless text box, with one border set
+    /// while the text box has no focus and another while it has.
     /// </summary>
-    public class FlatTextInputBox : TextBox, IRoundRenderable
+    public class FlatTextInputBox : FlatPanel
     {
-        private Borders myBorders = Borders.None;
-        private BorderSizes myBorderSizes = BorderSizes.AllZero;
-        private Color myBorderColor = Color.Black;
+        private readonly TextBox myTextBox = new TextBox { BorderStyle = BorderStyle.None, Dock = DockStyle.Fill };
 
         public FlatTextInputBox()
         {
-            BorderStyle = BorderStyle.None;
             NormalBorderSizes = BorderSizes.AllZero;
             FocusedBorderSizes = BorderSizes.AllZero;
             NormalBorderColor = Color.Black;
             FocusedBorderColor = Color.Black;
-        }
-
-        public Borders Borders
-        {
-            get => myBorders;
-            set { myBorders = value; Parent?.Invalidate(Bounds); }
-        }
-
-        public BorderSizes BorderSizes
-        {
-            get => myBorderSizes;
-            set { myBorderSizes = value; Parent?.Invalidate(Bounds); }
-        }
-
-        public Color BorderColor
-        {
-            get => myBorderColor;
-            set { myBorderColor = value; Parent?.Invalidate(Bounds); }
+            Controls.Add(myTextBox);
+            myTextBox.GotFocus += (sender, e) => { BorderSizes = FocusedBorderSizes; BorderColor = FocusedBorderColor; UpdatePadding(); };
+            myTextBox.LostFocus += (sender, e) => { BorderSizes = NormalBorderSizes; BorderColor = NormalBorderColor; UpdatePadding(); };
+            myTextBox.TextChanged += (sender, e) => OnTextChanged(e);
+            myTextBox.KeyPress += (sender, e) => OnKeyPress(e);
         }
 
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
@@ -338,18 +323,76 @@ namespace ActivityGUIElements.FlatGUI
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public Color FocusedBorderColor { get; set; }
 
-        protected override void OnGotFocus(EventArgs e)
+        [Browsable(true), DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
+        public override string Text
         {
-            base.OnGotFocus(e);
-            BorderSizes = FocusedBorderSizes;
-            BorderColor = FocusedBorderColor;
+            get => myTextBox.Text;
+            set => myTextBox.Text = value;
         }
 
-        protected override void OnLostFocus(EventArgs e)
+        public override Font Font
         {
-            base.OnLostFocus(e);
-            BorderSizes = NormalBorderSizes;
-            BorderColor = NormalBorderColor;
+            get => base.Font;
+            set { base.Font = value; myTextBox.Font = value; }
+        }
+
+        public override Color BackColor
+        {
+            get => base.BackColor;
+            set { base.BackColor = value; myTextBox.BackColor = value; }
+        }
+
+        public new BorderStyle BorderStyle
+        {
+            get => myTextBox.BorderStyle;
+            set => myTextBox.BorderStyle = value;
+        }
+
+        public bool Multiline
+        {
+            get => myTextBox.Multiline;
+            set => myTextBox.Multiline = value;
+        }
+
+        public bool ReadOnly
+        {
+            get => myTextBox.ReadOnly;
+            set => myTextBox.ReadOnly = value;
+        }
+
+        public ScrollBars ScrollBars
+        {
+            get => myTextBox.ScrollBars;
+            set => myTextBox.ScrollBars = value;
+        }
+
+        public HorizontalAlignment TextAlign
+        {
+            get => myTextBox.TextAlign;
+            set => myTextBox.TextAlign = value;
+        }
+
+        public bool ShortcutsEnabled
+        {
+            get => myTextBox.ShortcutsEnabled;
+            set => myTextBox.ShortcutsEnabled = value;
+        }
+
+        public void AppendText(string text) => myTextBox.AppendText(text);
+
+        /// <summary>
+        /// Keeps the text box inside the borders.
+        /// </summary>
+        private void UpdatePadding()
+        {
+            var sizes = BorderSizes ?? BorderSizes.AllZero;
+            Padding = new Padding(sizes.Left, sizes.Top, sizes.Right, sizes.Bottom);
+        }
+
+        protected override void OnLayout(LayoutEventArgs levent)
+        {
+            UpdatePadding();
+            base.OnLayout(levent);
         }
     }
 

@@ -26,7 +26,7 @@ namespace SO_DentalControls
             for (int index = 0; index < slotcount; index++)
             {
                 MultiDieSlot slot = holder.GetSlot(index);
-                Point2D slotMidpoint = new Point2D(slot.LocationCopy.X, slot.LocationCopy.Y);
+                Point2D slotMidpoint = new Point2D(slot.Location.X, slot.Location.Y);
                
                 slotLocationSummation += new Vector2D(slotMidpoint.X, slotMidpoint.Y);
             }
@@ -38,7 +38,7 @@ namespace SO_DentalControls
             for (int index = 0; index < slotcount; index++)
             {
                 MultiDieSlot slot = holder.GetSlot(index);
-                Point2D slotMidpoint = new Point2D(slot.LocationCopy.X, slot.LocationCopy.Y);
+                Point2D slotMidpoint = new Point2D(slot.Location.X, slot.Location.Y);
                 // Slot centres are shifted by the mean, so the circles sit around the origin
                 // rather than at holder coordinates.
                 this.SlotCircles[index] = new Circle(slotMidpoint-new Vector2D(Midpoint.X,Midpoint.Y), slot.PhysicalRadius);

@@ -14,7 +14,7 @@ namespace FlatGUIFramework
         public AGAboutDialog()
         {
             this.SetTitle(s_resources.About);
-            this.SetActions(new List<Action>(1) {new Action(s_resources.OK_Button, ActionType.Ok, true)});
+            this.SetActions(new List<Action>(1) {new Action(s_resources.OK_Button, ActionType.Ok, true, false)});
             this.ConstructLayout();
         }
 

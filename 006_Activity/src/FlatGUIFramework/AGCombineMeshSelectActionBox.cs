@@ -22,8 +22,8 @@ namespace FlatGUIFramework
             this.SetMessage(message);
             this.SetActions(new List<Action>(2)
             {
-                new Action(ResourceManager.Instance.OK_Button, ActionType.Ok,     true),
-                new Action(ResourceManager.Instance.CancelButton,  ActionType.Escape, false, true)
+                new Action(ResourceManager.Instance.OK_Button, ActionType.Ok,     true, false),
+                new Action(ResourceManager.Instance.CancelButton,  ActionType.Cancel, false, true)
             });
             // AutoSize is turned off so the layout code sets the size.
             base.AutoSize = false;

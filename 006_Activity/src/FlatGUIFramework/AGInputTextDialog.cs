@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using ActivityControl.Actions;
 using ActivityGUIElements.FlatGUI;
+using Action = ActivityControl.Actions.Action;
 using SO.Resources;
 
 namespace FlatGUIFramework
@@ -19,8 +20,8 @@ namespace FlatGUIFramework
         {
             this.SetActions(new List<Action>(2)
             {
-                new Action(s_resources.OK_Button, ActionType.Ok, true),
-                new Action(s_resources.CancelButton, ActionType.Escape, false, true)
+                new Action(s_resources.OK_Button, ActionType.Ok, true, false),
+                new Action(s_resources.CancelButton, ActionType.Cancel, false, true)
             });
             // AutoSize is turned off so the layout code sets the size.
             base.AutoSize = false;
@@ -48,7 +49,7 @@ namespace FlatGUIFramework
             string controlNamePrefix = typeof(SOSelectActionBox).Name;
             Customization.Apply(controlNamePrefix + this.TitleLabel.GetType().Name, this.TitleLabel);
             Customization.Apply(controlNamePrefix + this.MessageLabel.GetType().Name, this.MessageLabel);
-            Customization.Apply(controlNamePrefix + this.SettingsButton.GetType().Name, this.SettingsButton);
+            Customization.Apply(controlNamePrefix + this.SettingsButton.GetType().Name, (System.Windows.Forms.Control)this.SettingsButton);
             this.Controls.Add(this.TitleLabel);
             this.Controls.Add(this.MessageLabelPanel);
             this.Controls.Add(this.SettingsButton);

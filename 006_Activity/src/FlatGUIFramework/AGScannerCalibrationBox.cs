@@ -2,7 +2,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using ActivityControl.Actions;
 using ActivityGUIElements;
-using SO_ApplicationSettings;
 using SO_Resources;
 
 namespace FlatGUIFramework

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using ActivityControl.Actions;
-using SO_ApplicationSettings;
 using SO_Resources;
 
 namespace FlatGUIFramework

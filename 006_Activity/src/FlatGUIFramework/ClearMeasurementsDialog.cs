@@ -1,5 +1,5 @@
 using ActivityControl.Actions;
-using SO.Serialization;
+using BelvoVex;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -26,7 +26,7 @@ namespace FlatGUIFramework
             {
                 var actions = new List<Action>
                 {
-                    new Action(s_resources.OK_Button, ActionType.OK, isDefault: true)
+                    new Action(s_resources.OK_Button, ActionType.Ok, true, false)
                 };
                 var infoBox = GUIFactory.CreateSelectionBox(s_resources.ClearIntermediateScanDataDialogTitle,
                     string.Format(s_resources.NoIntermediateScanDataFoundInfo, numDays), actions);
@@ -38,8 +38,8 @@ namespace FlatGUIFramework
             var dialog = GUIFactory.CreateSelectionBox(s_resources.ClearIntermediateScanDataDialogTitle,
                 string.Format(s_resources.IntermediateScanDataFilesDeleteConfirmation, filesToDelete.Count, numDays), new List<Action>
                 {
-                    new Action(s_resources.Yes, ActionType.Yes, isDefault: true),
-                    new Action(s_resources.NoButton, ActionType.Abort, isCancel: true)
+                    new Action(s_resources.Yes, ActionType.Yes, true, false),
+                    new Action(s_resources.NoButton, ActionType.Abort, false, true)
                 });
             dialog.ShowModal(owner);
 

@@ -1,6 +1,5 @@
 using Activity.ViewModels.Osw;
 using ActivityControl.Actions;
-using Faq;
 using SO.ApplicationSettings.Oem;
 using SO.Resources;
 using System;
@@ -25,7 +24,7 @@ namespace FlatGUIFramework
         {
             var actions = new List<Action>
             {
-                new Action(s_resources.OK_Button, ActionType.OK, (byte)(ActionTag.CloseForm | ActionTag.Default))
+                new Action(s_resources.OK_Button, ActionType.Ok, (byte)(ActionTag.CloseForm | ActionTag.Default))
             };
 
             return CreateSelectionBox(title, message, actions);
@@ -101,16 +100,16 @@ namespace FlatGUIFramework
             switch (buttons)
             {
                 case MessageBoxButtons.OK:
-                    actions.Add(new Action(s_resources.OK_Button, ActionType.OK));
-                    results.Add(ActionType.OK, DialogResult.OK);
+                    actions.Add(new Action(s_resources.OK_Button, ActionType.Ok));
+                    results.Add(ActionType.Ok, DialogResult.OK);
                     break;
 
                 // The Cancel button is backed by ActionType.Abort, so it maps to
                 // DialogResult.Cancel here.
                 case MessageBoxButtons.OKCancel:
-                    actions.Add(new Action(s_resources.OK_Button, ActionType.OK));
+                    actions.Add(new Action(s_resources.OK_Button, ActionType.Ok));
                     actions.Add(new Action(s_resources.CancelButton, ActionType.Abort));
-                    results.Add(ActionType.OK, DialogResult.OK);
+                    results.Add(ActionType.Ok, DialogResult.OK);
                     results.Add(ActionType.Abort, DialogResult.Cancel);
                     break;
 

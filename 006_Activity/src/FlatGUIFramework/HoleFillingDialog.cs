@@ -1,5 +1,4 @@
 using ActivityControl.Actions;
-using Faq;
 using SO.Resources;
 using SO_Text;
 using System;

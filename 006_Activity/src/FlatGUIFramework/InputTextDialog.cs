@@ -1,6 +1,5 @@
 using ActivityControl.Actions;
 using ActivityGUIElements.FlatGUI;
-using SO.Utils.Input;
 using System;
 using System.Drawing;
 using System.Windows.Forms;

@@ -17,7 +17,6 @@ using SO.ApplicationSettings.Properties;
 using SO.Logging;
 using SO.Resources;
 using SO.ScannerInfo;
-using SO.Utils.Extension;
 using SO_DentalControls;
 using SO_DentalInterface;
 using SO_Drawing;

@@ -4,11 +4,7 @@ using System.Windows.Forms;
 using ActivityControl.Actions;
 using ActivityGUIElements.FlatGUI;
 using ActivityGUIElements.FlatGUI.Layout;
-using ActivityGUIElements.FlatGUI.Layout.FlexBox;
 using ActivityGUIElements.FlatGUI.Layout.Utils;
-using DentalApp.Misc;
-using DentalApp.Properties;
-using DentalApp.Scan.FlatGui;
 using FlatGUIFramework;
 using Action = ActivityControl.Actions.Action;
 
@@ -31,7 +27,7 @@ namespace FlatGUIFramework
             ConstructLayout();
             SetActions(new List<Action>(1)
             {
-                new Action(s_resources.OK_Button, ActionType.OK, true, false)
+                new Action(s_resources.OK_Button, ActionType.Ok, true, false)
             });
         }
 

@@ -7,10 +7,6 @@ using Activity.ViewModels.Osw;
 using ActivityControl.Actions;
 using ActivityGUIElements.FlatGUI;
 using ActivityGUIElements.FlatGUI.Layout;
-using DentalApp.Misc;
-using DentalApp.Properties;
-using DentalApp.Scan.FlatGui;
-using DentalApp.Scan.FlatGUI;
 using Action = ActivityControl.Actions.Action;
 
 namespace FlatGUIFramework
@@ -32,7 +28,7 @@ namespace FlatGUIFramework
 			SetMessage(message);
 
 			var actions = new List<Action> {
-				new Action(s_resources.OK_Button, ActionType.OK),
+				new Action(s_resources.OK_Button, ActionType.Ok),
 				new Action(s_resources.CancelButton, ActionType.Cancel)
 			};
 

@@ -23,13 +23,14 @@ namespace FlatGUIFramework
             SetActions(actions: new List<Action>()
             {
                 new Action(
-                    label: s_resources.CancelButton,
-                    type: ActionType.Cancel,
-                    isDefault: false),
+                    s_resources.CancelButton,
+                    ActionType.Cancel,
+                    false,
+                    false),
                 new Action(
-                    label: s_resources.OK_Button,
-                    type: ActionType.Resume,
-                    isDefault: true,
+                    s_resources.OK_Button,
+                    ActionType.Continue,
+                    true,
                     false)
             });
         }
@@ -65,7 +66,7 @@ namespace FlatGUIFramework
 
             Customization.Apply(s_layout_customization_class + TitleLabel.GetType().Name, TitleLabel);
             Customization.Apply(s_layout_customization_class + MessageLabel.GetType().Name, MessageLabel);
-            Customization.Apply(s_layout_customization_class + SettingsButton.GetType().Name, SettingsButton);
+            Customization.Apply(s_layout_customization_class + SettingsButton.GetType().Name, (System.Windows.Forms.Control)SettingsButton);
 
             // The text box is placed inside the message panel, so it appears in the center area
             // below or beside the message rather than in its own row.

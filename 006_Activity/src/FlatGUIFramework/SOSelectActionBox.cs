@@ -106,7 +106,7 @@ namespace FlatGUIFramework
 
 			Customization.Apply(s_layout_customization_class + TitleLabel.GetType().Name, TitleLabel);
 			Customization.Apply(s_layout_customization_class + MessageLabel.GetType().Name, MessageLabel);
-			Customization.Apply(s_layout_customization_class + SettingsButton.GetType().Name, SettingsButton);
+			Customization.Apply(s_layout_customization_class + SettingsButton.GetType().Name, (Control)SettingsButton);
 
 			m_innerLayout.TitleArea.Controls.Add(TitleLabel);
 			m_innerLayout.CenterArea.Controls.Add(MessageLabelPanel);

@@ -41,7 +41,7 @@ namespace FlatGUIFramework
         /// </summary>
         public void SetStartLayout()
         {
-            FlatProgress.State = FlatGUI.FlatProgressBarStateful.States.Invalid;
+            FlatProgress.State = FlatGUI.FlatProgressBarStateful.States.Failure;
 
             if (SelectedActionButton != null)
             {
@@ -71,7 +71,7 @@ namespace FlatGUIFramework
             ButtonOk.Visible = true;
             ButtonStart.Visible = false;
             ButtonAbort.Visible = false;
-            FlatProgress.State = FlatGUI.FlatProgressBarStateful.States.Completed;
+            FlatProgress.State = FlatGUI.FlatProgressBarStateful.States.Success;
             FlatProgress.Text = s_resources.ThreeDCalibrationCompletedSuccessfully;
             State = States.Finished;
             // Layout is resumed and pending messages are processed so the result is drawn at once,
@@ -172,11 +172,11 @@ namespace FlatGUIFramework
             // The first argument of CreateActionButton is the button's position among the action
             // buttons; start and OK share a place and are never both visible.
             ButtonStart = CreateActionButton(2, s_resources.Dialog_Action_Start);
-            ButtonStart.Effects |= FlatGUI.Effects.Highlight;
+            ButtonStart.Effects |= FlatGUI.Effects.GlowOnMouseOver;
 
             ButtonOk = CreateActionButton(1, s_resources.OK_Button);
             ButtonAbort = CreateActionButton(0, s_resources.CancelButton);
-            ButtonAbort.Effects |= FlatGUI.Effects.Highlight;
+            ButtonAbort.Effects |= FlatGUI.Effects.GlowOnMouseOver;
 
             // Escape handling in the base class is routed to the abort button.
             EscapeActionButton = ButtonAbort;
@@ -191,7 +191,7 @@ namespace FlatGUIFramework
                 Name = "FlatProgressBarStateful",
             };
             FlatGUI.Customization.Apply(FlatProgress);
-            FlatProgress.State = FlatGUI.FlatProgressBarStateful.States.Invalid;
+            FlatProgress.State = FlatGUI.FlatProgressBarStateful.States.Failure;
             FlatProgress.Reset();
             FlatProgress.BorderSizes = new FlatGUI.BorderSizes(1);
             FlatProgress.Font = new Font(Font.FontFamily,10.0f,FontStyle.Regular);

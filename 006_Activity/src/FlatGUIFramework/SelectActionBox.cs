@@ -7,10 +7,7 @@ using System.Drawing;
 using ActivityControl.Actions;
 using ActivityGUIElements.FlatGUI;
 using ActivityGUIElements.FlatGUI.Layout;
-using ActivityGUIElements.FlatGUI.Layout.FlexBox;
 using ActivityGUIElements.FlatGUI.Layout.Utils;
-using DentalApp.Misc;
-using DentalApp.Properties;
 using Action = ActivityControl.Actions.Action;
 
 namespace FlatGUIFramework
@@ -229,7 +226,7 @@ namespace FlatGUIFramework
 					Customization.Apply("ActionButtonCancel", actionButton, buttonText, string.Empty);
 					break;
 
-				case ActionType.OK:
+				case ActionType.Ok:
 					Customization.Apply("ActionButtonOKTemplate", actionButton, buttonText, string.Empty);
 					Customization.Apply("ActionButtonOK", actionButton, buttonText, string.Empty);
 					break;
@@ -239,17 +236,17 @@ namespace FlatGUIFramework
 					Customization.Apply("ActionButtonYes", actionButton, buttonText, string.Empty);
 					break;
 
-				case ActionType.OkayButton:
+				case ActionType.Continue:
 					Customization.Apply("ActionButtonOKTemplate", actionButton, buttonText, string.Empty);
 					Customization.Apply("ActionButtonContinue", actionButton, buttonText, string.Empty);
 					break;
 
-				case ActionType.OkayButtonScan2D:
+				case ActionType.Scan2D:
 					Customization.Apply("ActionButtonOKTemplate", actionButton, buttonText, string.Empty);
 					Customization.Apply("ActionButtonScan2D", actionButton, buttonText, string.Empty);
 					break;
 
-				case ActionType.OkayButtonScan3D:
+				case ActionType.Scan3D:
 					Customization.Apply("ActionButtonOKTemplate", actionButton, buttonText, string.Empty);
 					Customization.Apply("ActionButtonScan3D", actionButton, buttonText, string.Empty);
 					break;
@@ -273,7 +270,7 @@ namespace FlatGUIFramework
 					Customization.Apply("ActionButtonStartOver", actionButton, buttonText, string.Empty);
 					break;
 
-				case ActionType.OkayButtonStartVestibularScan:
+				case ActionType.StartVestibularScan:
 					Customization.Apply("ActionButtonOKTemplate", actionButton, buttonText, string.Empty);
 					Customization.Apply("ActionButtonStartVestibularScan", actionButton, buttonText, string.Empty);
 					break;
@@ -307,7 +304,7 @@ namespace FlatGUIFramework
 					Customization.Apply("ActionButtonStandardScan", actionButton, buttonText, string.Empty);
 					break;
 
-				case ActionType.AlternativeScan:
+				case ActionType.AllInScan:
 					Customization.Apply("ActionButtonAllInScan", actionButton, buttonText, string.Empty);
 					break;
 
@@ -315,7 +312,7 @@ namespace FlatGUIFramework
 					Customization.Apply("ActionButtonFullImpression", actionButton, buttonText, string.Empty);
 					break;
 
-				case ActionType.OcclusionState:
+				case ActionType.FullImpressionInOcclusion:
 					Customization.Apply("ActionButtonFullImpressionInOcclusion", actionButton, buttonText, string.Empty);
 					break;
 

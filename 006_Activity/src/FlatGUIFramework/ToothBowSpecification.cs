@@ -1,4 +1,3 @@
-using SO.Utils.Xml;
 using System.Drawing;
 
 namespace FlatGUIFramework

@@ -9,6 +9,7 @@ using RaltaTor;
 using AlneVik;
 using Tools;
 using BelvoVex;
+using SO.ScannerInfo;
 
 namespace ScanModeling.Objects
 {
