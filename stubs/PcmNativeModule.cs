@@ -34,7 +34,12 @@ public static unsafe class NativeModule
 
 	public static PCM* newPcm(PcmFile data)
 	{
-		PCM* pcm = (PCM*)Marshal.AllocHGlobal(sizeof(PCM));
+		return construct((PCM*)Marshal.AllocHGlobal(sizeof(PCM)), data);
+	}
+
+	/// <summary>Makes the store at the given memory name a new measurement.</summary>
+	public static PCM* construct(PCM* pcm, PcmFile data)
+	{
 		var entry = new Entry { Data = data, Trafo = (float*)Marshal.AllocHGlobal(16 * sizeof(float)) };
 		lock (s_store)
 		{
@@ -62,6 +67,13 @@ public static unsafe class NativeModule
 
 	public static void delete(PCM* pcm)
 	{
+		destruct(pcm);
+		Marshal.FreeHGlobal((IntPtr)pcm);
+	}
+
+	/// <summary>Drops the measurement of a store; the store's own memory stays.</summary>
+	public static void destruct(PCM* pcm)
+	{
 		Entry entry;
 		lock (s_store)
 		{
@@ -69,7 +81,12 @@ public static unsafe class NativeModule
 			s_store.Remove(pcm->Handle);
 		}
 		Marshal.FreeHGlobal((IntPtr)entry.Trafo);
-		Marshal.FreeHGlobal((IntPtr)pcm);
+	}
+
+	/// <summary>Replaces the measurement behind a store.</summary>
+	public static void setPcmStorageData(PCM* pcm, PcmFile data)
+	{
+		lock (s_store) s_store[pcm->Handle].Data = data;
 	}
 
 	public static int pcmStorageWidth(PCM* pcm) { return pcmStorageData(pcm).Width; }
@@ -109,5 +126,38 @@ public static unsafe class NativeModule
 			if (data.IsValid(i))
 				result = pick(result, data.Xyz[3 * i + axis]);
 		return result;
+	}
+}
+
+namespace AlneVik
+{
+	/// <summary>
+	/// The PCM functions of the native module that 027 SO_Data3D calls as Module1.*: raw memory and
+	/// construction, copying and destruction of a PCM store.
+	/// </summary>
+	public static unsafe partial class Module1
+	{
+		public static void* @new(ulong size) { return (void*)Marshal.AllocHGlobal((IntPtr)(long)size); }
+		public static void delete(void* ptr, ulong size) { Marshal.FreeHGlobal((IntPtr)ptr); }
+
+		public static PCM* PCM_construct(PCM* at) { return NativeModule.construct(at, new PcmFile(0, 0)); }
+
+		public static PCM* PCM_clone(PCM* other)
+		{
+			PcmFile source = NativeModule.pcmStorageData(other);
+			var copy = new PcmFile(source.Width, source.Height)
+			{
+				Trafo = (float[])source.Trafo.Clone(),
+				Xyz = (float[])source.Xyz.Clone(),
+				Confidence = (float[])source.Confidence.Clone(),
+				Classification = (byte[])source.Classification.Clone(),
+				Color = (uint[])source.Color?.Clone()
+			};
+			return NativeModule.newPcm(copy);
+		}
+
+		public static void PCM_destruct(PCM* pcm) { NativeModule.destruct(pcm); }
+
+		public static float* get_trafo_const(PCM* pcm) { return NativeModule.pcmStorageTrafo(pcm); }
 	}
 }

@@ -8,7 +8,7 @@ using System.Linq;
 
 namespace AlneVik
 {
-	public static class Module1
+	public static partial class Module1
 	{
 		const int OK = 0, INVALID_PARAMS = 3, INVALID_RESULT = 4, ADD_DATA_FAILED = 5, INVALID_CONDITION = 12;
 

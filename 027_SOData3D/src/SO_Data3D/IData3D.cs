@@ -1,5 +1,4 @@
 using System;
-using SO_ApplicationSettings;
 using RaltaTor;
 
 namespace SO_Data3D

@@ -11,6 +11,8 @@ using RaltaTor;
 
 namespace SO_Data3D
 {
+    using Module1 = AlneVik.Module1;
+
     public partial class Measurement : IData3D, IDisposable
     {
         private static Logger log = Logger.GetLogger("SO_Data3D");
@@ -102,7 +104,7 @@ namespace SO_Data3D
         [return: MarshalAs(UnmanagedType.U1)]
         public bool isVisibleToUser()
         {
-            bool visibleToUser = this.m_instruction.VisibleToUser;
+            bool visibleToUser = this.m_instruction.visibleToUser;
             GC.KeepAlive((object)this);
             return visibleToUser;
         }

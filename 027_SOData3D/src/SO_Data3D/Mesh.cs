@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
-using SO.Data3D.PlySerialization;
 using SO.Logging;
 using AlneVik;
 using BelvoVex;
@@ -12,6 +11,8 @@ using RaltaTor;
 
 namespace SO_Data3D
 {
+    using Module1 = AlneVik.Module1;
+
     public partial class Mesh : IData3D, IDisposable
     {
         private static Logger log = Logger.GetLogger("SO_Data3D");
@@ -120,7 +121,7 @@ namespace SO_Data3D
             try
             {
                 MeshCli data = this.m_data;
-                PlySerialization.SavePlyMesh(fileNamePath.Path, data, whiteIfNoColor);
+                new PlyMeshFile(data).save(fileNamePath);
                 bool flag = File.Exists(fileNamePath.Path);
                 GC.KeepAlive((object)this);
                 return flag;

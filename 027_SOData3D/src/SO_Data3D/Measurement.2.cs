@@ -1,0 +1,164 @@
+using System;
+using System.IO;
+using System.Threading;
+using ActivityControl;
+using ActivityControlNative;
+using AlneVik;
+using PcmStorage;
+using RaltaTor;
+
+namespace SO_Data3D
+{
+    public partial class Measurement
+    {
+        // Pixel class of a point that a cut removed (PCM_PC.NOTASSIGNED1).
+        private const byte CutAway = 250;
+
+        private unsafe void loadPCM(PcmStorage.PCM* pcm, PcmFilePath fileNamePath)
+        {
+            NativeModule.setPcmStorageData(pcm, PcmFile.Read(fileNamePath.Path));
+        }
+
+        private unsafe PcmFile data()
+        {
+            return NativeModule.pcmStorageData(this.m_data);
+        }
+
+        private int calculateNumberOfValidMeasurementPoints()
+        {
+            return this.data().CountValid();
+        }
+
+        /// <summary>
+        /// Marks every valid point for which cuts(x, y, z) holds, the point placed by the
+        /// measurement's transformation, as cut away; returns how many were.
+        /// </summary>
+        private int cutPoints(Func<float, float, float, bool> cuts)
+        {
+            PcmFile pcm = this.data();
+            SimpleTrafo trafo = new SimpleTrafo(pcm.Trafo);
+            float x = 0, y = 0, z = 0;
+            int removed = 0;
+            for (int i = 0; i < pcm.Classification.Length; i++)
+            {
+                if (!pcm.IsValid(i))
+                    continue;
+                trafo.getTransformedVector(pcm.Xyz[3 * i], pcm.Xyz[3 * i + 1], pcm.Xyz[3 * i + 2], ref x, ref y, ref z);
+                if (cuts(x, y, z))
+                {
+                    pcm.Classification[i] = CutAway;
+                    removed++;
+                }
+            }
+            return removed;
+        }
+
+        private int cutToBoundingVolumeCalculation(BoundingVolume boundingVolume)
+        {
+            return this.cutPoints((x, y, z) => !boundingVolume.isInside(x, y, z));
+        }
+
+        /// <summary>
+        /// Cuts the points under any of the masks and, with a clip plane, the points behind it
+        /// (on the side its normal points away from).
+        /// </summary>
+        private int CutDataImpl(ViewerCutMask[] cutMasks, ClipPlaneDef clipPlane)
+        {
+            return this.cutPoints((x, y, z) =>
+            {
+                foreach (ViewerCutMask mask in cutMasks)
+                    if (mask.Cuts(x, y, z))
+                        return true;
+                return clipPlane != null && (x - clipPlane.center.X) * clipPlane.normal.X + (y - clipPlane.center.Y) * clipPlane.normal.Y + (z - clipPlane.center.Z) * clipPlane.normal.Z < 0;
+            });
+        }
+
+        /// <summary>
+        /// The valid points for the viewer, in the measurement's own coordinates with its
+        /// transformation beside them; null if no point is left.
+        /// </summary>
+        public virtual ViewerMesh createViewerMesh()
+        {
+            Monitor.Enter((object)this);
+            try
+            {
+                PcmFile pcm = this.data();
+                int count = pcm.CountValid();
+                if (count == 0)
+                    return null;
+                float[] points = new float[3 * count];
+                uint[] colors = pcm.Color == null ? null : new uint[count];
+                int n = 0;
+                for (int i = 0; i < pcm.Classification.Length; i++)
+                {
+                    if (!pcm.IsValid(i))
+                        continue;
+                    Array.Copy(pcm.Xyz, 3 * i, points, 3 * n, 3);
+                    if (colors != null)
+                        colors[n] = pcm.Color[i];
+                    n++;
+                }
+                return new ViewerMesh(points, new int[0], colors, (float[])pcm.Trafo.Clone());
+            }
+            finally
+            {
+                Monitor.Exit((object)this);
+            }
+        }
+
+        /// <summary>
+        /// Valid points placed by the transformation (x, y, z each), their confidences and colors
+        /// (null without colors).
+        /// </summary>
+        internal void getTransformedValidPoints(out float[] points, out float[] confidences, out uint[] colors)
+        {
+            Monitor.Enter((object)this);
+            try
+            {
+                PcmFile pcm = this.data();
+                int count = pcm.CountValid();
+                points = new float[3 * count];
+                confidences = new float[count];
+                colors = pcm.Color == null ? null : new uint[count];
+                int n = 0;
+                for (int i = 0; i < pcm.Classification.Length; i++)
+                {
+                    if (!pcm.IsValid(i))
+                        continue;
+                    Array.Copy(pcm.Xyz, 3 * i, points, 3 * n, 3);
+                    confidences[n] = pcm.Confidence[i];
+                    if (colors != null)
+                        colors[n] = pcm.Color[i];
+                    n++;
+                }
+                new SimpleTrafo(pcm.Trafo).transformInPlace(points);
+            }
+            finally
+            {
+                Monitor.Exit((object)this);
+            }
+        }
+
+        public void savePCM(PcmFilePath fileNamePath)
+        {
+            Monitor.Enter((object)this);
+            this.data().Write(fileNamePath.Path);
+            Monitor.Exit((object)this);
+        }
+
+        public void saveTrafoToExistingPcmFile(PcmFilePath fileNamePath)
+        {
+            PcmFile.WriteTrafo(fileNamePath.Path, this.getTrafo());
+        }
+
+        public void transform(SimpleTrafo trafoToApply)
+        {
+            Monitor.Enter((object)this);
+            PcmFile pcm = this.data();
+            SimpleTrafo trafo = new SimpleTrafo(pcm.Trafo).getTransformed(trafoToApply);
+            pcm.Trafo = trafo.ToFloatArray();
+            Monitor.Exit((object)this);
+            this.OnTrafoChanged(trafo);
+        }
+    }
+}

@@ -1,0 +1,92 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using RaltaTor;
+
+namespace SO_Data3D
+{
+	/// <summary>
+	/// The measurements of one scanned object, in the order they were added.
+	/// </summary>
+	public class Pointcloud
+	{
+		protected readonly List<Measurement> m_measurements = new List<Measurement>();
+
+		public Pointcloud()
+		{
+		}
+
+		/// <summary>
+		/// Copies the measurements of the other cloud, so this one owns its own geometry.
+		/// </summary>
+		public Pointcloud(Pointcloud other)
+		{
+			foreach (Measurement measurement in other.m_measurements)
+				m_measurements.Add(new Measurement(measurement));
+		}
+
+		public List<Measurement> getMeasurements()
+		{
+			return m_measurements;
+		}
+
+		public void addMeasurement(Measurement measurement)
+		{
+			lock (m_measurements)
+				m_measurements.Add(measurement);
+		}
+
+		public void removeAllMeasurements()
+		{
+			lock (m_measurements)
+				m_measurements.Clear();
+		}
+
+		/// <summary>
+		/// Removes the measurements of the newest rescan group.
+		/// </summary>
+		public void removeLastRescanGroup()
+		{
+			lock (m_measurements)
+			{
+				Measurement lastRescan = m_measurements.LastOrDefault(m => m.isRescan());
+				if (lastRescan != null)
+					m_measurements.RemoveAll(m => m.isRescan() && m.rescanGroup() == lastRescan.rescanGroup());
+			}
+		}
+
+		public void transform(SimpleTrafo trafo)
+		{
+			foreach (Measurement measurement in m_measurements)
+				measurement.transform(trafo);
+		}
+
+		/// <summary>
+		/// Moves each measurement by its own transformation, trafos[i] the i-th measurement.
+		/// </summary>
+		public void transform(List<SimpleTrafo> trafos)
+		{
+			for (int i = 0; i < m_measurements.Count; i++)
+				m_measurements[i].transform(trafos[i]);
+		}
+
+		/// <summary>
+		/// Lowest and highest corner of the valid points of all measurements.
+		/// </summary>
+		public Tuple<Point3D, Point3D> calculateBoundingBox()
+		{
+			float[] min = { float.MaxValue, float.MaxValue, float.MaxValue };
+			float[] max = { float.MinValue, float.MinValue, float.MinValue };
+			foreach (Measurement measurement in m_measurements)
+			{
+				measurement.getTransformedValidPoints(out float[] points, out float[] confidences, out uint[] colors);
+				for (int i = 0; i < points.Length; i++)
+				{
+					min[i % 3] = Math.Min(min[i % 3], points[i]);
+					max[i % 3] = Math.Max(max[i % 3], points[i]);
+				}
+			}
+			return Tuple.Create(new Point3D(min[0], min[1], min[2]), new Point3D(max[0], max[1], max[2]));
+		}
+	}
+}
