@@ -48,7 +48,7 @@ namespace DentInfoModul
         /// defines whether or not to use binning mode or not. In binning mode we have a smaller amount of pixels
         /// but this scales the speed of measurement. jobs require binning.
         /// </summary>
-        public CameraBinningTypes CameraBinningMode { get; set; } = SensorProperties.Current.isBinningAvailable() ? SO.ApplicationSettings.Properties.Settings.Default.CameraBinningType : CameraBinningTypes.NoBinning; // it is only supported and asked for, if the sensor is ok
+        public CameraBinning CameraBinningMode { get; set; } = SensorProperties.Current.isBinningAvailable() ? CameraBinning.GetTypes()[(int)SO.ApplicationSettings.Properties.Settings.Default.CameraBinningType].Clone() : new HighResCameraMode(); // it is only supported and asked for, if the sensor is ok
 
         /// <summary>
         /// contains special camera settings like doing scans on an iPad

@@ -561,7 +561,7 @@ namespace TorneLin
                 textureMode.InnerText = DentalDefinition.TextureMode.ToString("G");
                 dentalProject.AppendChild(textureMode);
 
-                CameraBinning.Serialize(DentalDefinition.CameraBinningMode, ref doc, ref dentalProject);
+                DentalDefinition.CameraBinningMode.Serialize(ref doc, ref dentalProject);
 
                 var cameraMode = doc.CreateElement("CameraScanMode");
                 cameraMode.InnerText = DentalDefinition.CameraMode.ToString("G");
