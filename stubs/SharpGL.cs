@@ -199,4 +199,34 @@ namespace SharpGL.VertexBuffers
 		public void Unbind(OpenGL gl) { }
 		public void Delete(OpenGL gl) { VertexBufferArrayObject = 0; }
 	}
+
+	/// <summary>A buffer of vertex attributes; the data set is kept as given.</summary>
+	public class VertexBuffer
+	{
+		public uint VertexBufferObject { get; private set; }
+		public uint AttributeIndex { get; private set; }
+		public float[] Data { get; private set; }
+		public int Stride { get; private set; }
+
+		public void Create(OpenGL gl) { VertexBufferObject = gl.NewName(); }
+		public void Bind(OpenGL gl) { }
+
+		public void SetData(OpenGL gl, uint attributeIndex, float[] rawData, bool isNormalised, int stride)
+		{
+			AttributeIndex = attributeIndex;
+			Data = rawData;
+			Stride = stride;
+		}
+	}
+
+	/// <summary>A buffer of 16-bit element indices; the data set is kept as given.</summary>
+	public class IndexBuffer
+	{
+		public uint IndexBufferObject { get; private set; }
+		public ushort[] Data { get; private set; }
+
+		public void Create(OpenGL gl) { IndexBufferObject = gl.NewName(); }
+		public void Bind(OpenGL gl) { }
+		public void SetData(OpenGL gl, ushort[] rawData) { Data = rawData; }
+	}
 }

@@ -14,6 +14,7 @@ using ScannerInfo = SO.ScannerInfo;
 using CalviDex.RegionMonitoring;
 using RaltaTor;
 using Tools;
+using Logger = SO.Logging.Logger;
 
 
 namespace CalviDex

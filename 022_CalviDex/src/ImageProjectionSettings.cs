@@ -4,7 +4,7 @@ using System.Drawing;
 using UnitsNet;
 using UnitsNet.Units;
 
-using SO.ApplicationSettings;
+using Enumerations = SO.ApplicationSettings.Enumerations;
 
 namespace CalviDex
 {
@@ -92,7 +92,7 @@ namespace CalviDex
                 return UnalignedAngle;
             // Right alignment mirrors the angle: 30 degrees becomes -30 degrees. Every other
             // alignment keeps the sign.
-            return alignment == Enumerations.ProjectedButtonAlignmentTypes.right ? -UnalignedAngle : UnalignedAngle;
+            return alignment == Enumerations.ProjectedButtonAlignmentTypes.Right ? -UnalignedAngle : UnalignedAngle;
         }
     }
 }

@@ -62,5 +62,80 @@ namespace CalviDex
 
             return indexCount;
         }
+
+        /// <summary>
+        /// Positions of a grid of xNumVertices by yNumVertices, row by row from the bottom: x spans
+        /// -aspectRatio*scale..aspectRatio*scale and y -scale..scale at z = 0, so aspect 1 and
+        /// scale 1 fill the whole viewport.
+        /// </summary>
+        private void CreateVertexBuffer(OpenGL gl, uint vertexAttributeLocation, int xNumVertices, int yNumVertices, float aspectRatio, float scale)
+        {
+            var vertices = new float[xNumVertices * yNumVertices * 3];
+            int k = 0;
+            for (int y = 0; y < yNumVertices; ++y)
+            {
+                for (int x = 0; x < xNumVertices; ++x)
+                {
+                    vertices[k++] = (2f * x / (xNumVertices - 1) - 1f) * aspectRatio * scale;
+                    vertices[k++] = (2f * y / (yNumVertices - 1) - 1f) * scale;
+                    vertices[k++] = 0f;
+                }
+            }
+            var buffer = new VertexBuffer();
+            buffer.Create(gl);
+            buffer.Bind(gl);
+            buffer.SetData(gl, vertexAttributeLocation, vertices, false, 3);
+        }
+
+        /// <summary>
+        /// Texture coordinates of the same grid: u runs 0..1 left to right and v 0..1 bottom to top.
+        /// </summary>
+        private void CreateTextureCoordinateBuffer(OpenGL gl, uint textureCoordinateAttributeLocation, int xNumVertices, int yNumVertices)
+        {
+            var texCoords = new float[xNumVertices * yNumVertices * 2];
+            int k = 0;
+            for (int y = 0; y < yNumVertices; ++y)
+            {
+                for (int x = 0; x < xNumVertices; ++x)
+                {
+                    texCoords[k++] = (float)x / (xNumVertices - 1);
+                    texCoords[k++] = (float)y / (yNumVertices - 1);
+                }
+            }
+            var buffer = new VertexBuffer();
+            buffer.Create(gl);
+            buffer.Bind(gl);
+            buffer.SetData(gl, textureCoordinateAttributeLocation, texCoords, false, 2);
+        }
+
+        /// <summary>
+        /// Two counter-clockwise triangles per grid cell; returns the number of indices.
+        /// </summary>
+        private int CreateIndexBuffer(OpenGL gl, int xNumVertices, int yNumVertices)
+        {
+            var indices = new ushort[(xNumVertices - 1) * (yNumVertices - 1) * 6];
+            int k = 0;
+            for (int y = 0; y < yNumVertices - 1; ++y)
+            {
+                for (int x = 0; x < xNumVertices - 1; ++x)
+                {
+                    var bottomLeft = (ushort)(y * xNumVertices + x);
+                    var bottomRight = (ushort)(bottomLeft + 1);
+                    var topLeft = (ushort)(bottomLeft + xNumVertices);
+                    var topRight = (ushort)(topLeft + 1);
+                    indices[k++] = bottomLeft;
+                    indices[k++] = bottomRight;
+                    indices[k++] = topLeft;
+                    indices[k++] = bottomRight;
+                    indices[k++] = topRight;
+                    indices[k++] = topLeft;
+                }
+            }
+            var buffer = new IndexBuffer();
+            buffer.Create(gl);
+            buffer.Bind(gl);
+            buffer.SetData(gl, indices);
+            return indices.Length;
+        }
     }
 }

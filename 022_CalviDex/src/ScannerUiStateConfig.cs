@@ -1,7 +1,5 @@
 using SO.ApplicationSettings.Enumerations;
-using CalviDex.Interfaces;
 using BelvoVex;
-using MelbeRix.CoordinateSystems;
 using RaltaTor;
 using System.Collections.Generic;
 using System.Drawing;

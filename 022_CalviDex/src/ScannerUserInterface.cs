@@ -1,7 +1,7 @@
 using CalviDex.ProjectedElements;
-using TALLABEX.ApplicationSettings.Enumerations;
-using TALLABEX.Logging;
-using TALLABEX.ScannerInfo;
+using SO.ApplicationSettings.Enumerations;
+using SO.Logging;
+using SO.ScannerInfo;
 using CalviDex.OpenGLScene;
 using CalviDex.ProjectedElements.Renderables;
 using CalviDex.RegionMonitoring;
@@ -292,7 +292,7 @@ namespace CalviDex
 
         #region Implementation
 
-        private readonly TALLABEX.Logging.Logger log = TALLABEX.Logging.Logger.GetLogger(
+        private readonly SO.Logging.Logger log = SO.Logging.Logger.GetLogger(
             "ScannerUserInterface");
 
         /// <summary>
@@ -1358,7 +1358,7 @@ namespace CalviDex
                     // The mark's position relative to the mounting plate is converted to the polar
                     // angle and offset used by the projection settings.
                     var (angle, offset) =
-                        TALLABEX.ScannerInfo.DeviceInfo.Current.MountingPlateRelativeToPolar(
+                        SO.ScannerInfo.DeviceInfo.Current.MountingPlateRelativeToPolar(
                             distanceFromCenter, offsetFromRail);
                     string key = KeyFromPositionMarkName(displayName);
                     m_simpleProjectedElements[key] =

@@ -47,6 +47,50 @@ namespace CalviDex.RegionMonitoring
             Reset();
         }
 
+        public override ActivityReport Update(float coverage, Length averageZShift, Length averageZ)
+        {
+            // A frame is stable when enough of the region is covered, the coverage barely changed
+            // since the last frame and the covered surface did not move in depth.
+            var somethingDetected = coverage > m_minCoverage;
+            var stable = somethingDetected
+                         && System.Math.Abs(coverage - m_previousFrameCoverage) <= m_maxCoverageChangeBetweenFrames
+                         && System.Math.Abs(averageZShift.Micrometers) <= m_maxAverageZShift.Micrometers;
+            m_previousFrameCoverage = coverage;
+
+            m_successiveStableFrames = stable ? System.Math.Min(m_successiveStableFrames + 1, MaxActivation) : 0;
+            m_latestStableActiveFrameAge = stable ? 0 : System.Math.Min(m_latestStableActiveFrameAge + 1, MaxActivation + 1);
+
+            if (stable && m_successiveStableFrames >= m_stableFramesToBeginActivation)
+            {
+                // An inactive region that starts building up again from a partly decayed count
+                // starts from zero when so configured.
+                if (m_resetToZeroAfterActivatingFromDecay && !IsActive && m_successiveStableFrames == m_stableFramesToBeginActivation)
+                {
+                    m_integratedActiveFrames = 0;
+                }
+                m_integratedActiveFrames = System.Math.Min(m_integratedActiveFrames + 1, MaxActivation);
+            }
+            else if (!stable)
+            {
+                m_integratedActiveFrames = System.Math.Max(m_integratedActiveFrames - m_decayPerInactiveFrame, 0);
+            }
+
+            // Hysteresis: the region turns active when the count reaches MaxActivation and stays
+            // active until the count has decayed to zero.
+            var active = IsActive ? m_integratedActiveFrames > 0 : m_integratedActiveFrames >= MaxActivation;
+            var t = OnActivationUpdate(this, active);
+
+            log.Trace($"'{DebugName}': coverage: {coverage}({m_minCoverage}), averageZShift: {averageZShift.Millimeters}, averageZ: {averageZ.Millimeters}"
+                      + $", stable: {stable}, SuccessiveStableFrames: {m_successiveStableFrames}, IntegratedActiveFrames: {m_integratedActiveFrames}, active: {active}");
+
+            var report = new ActivityReport(
+                active, t, m_successiveStableFrames, m_latestStableActiveFrameAge,
+                (int)m_integratedActiveFrames, MaxActivation, somethingDetected
+            );
+            OnRegionUpdate(this, report);
+            return report;
+        }
+
         public override void Reset()
         {
             log.Trace($"{DebugName}': Reset() called");

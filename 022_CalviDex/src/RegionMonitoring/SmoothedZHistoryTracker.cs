@@ -51,6 +51,62 @@ namespace CalviDex.RegionMonitoring
             Reset();
         }
 
+        public override ActivityReport Update(float coverage, UnitsNet.Length averageZShift, UnitsNet.Length averageZ)
+        {
+            var somethingDetected = coverage > m_minCoverage;
+            var stable = somethingDetected
+                         && System.Math.Abs(coverage - m_previousFrameCoverage) <= m_maxCoverageChangeBetweenFrames
+                         && System.Math.Abs(averageZShift.Micrometers) <= m_maxAverageZShiftBetweenFrames.Micrometers;
+            m_previousFrameCoverage = coverage;
+
+            if (m_smoothedAverageZHistory == null)
+            {
+                // Started active: the object was already lying still, so the whole history is
+                // taken to have held the current depth.
+                m_smoothedAverageZ = averageZ;
+                m_smoothedAverageZHistory = Enumerable.Repeat<UnitsNet.Length?>(stable ? averageZ : (UnitsNet.Length?)null, MaxActivation).ToArray();
+            }
+
+            if (stable)
+            {
+                // Running mean over about the last m_smoothingWindowLength frames.
+                m_smoothedAverageZ = m_smoothedAverageZ == null
+                    ? averageZ
+                    : m_smoothedAverageZ.Value + (averageZ - m_smoothedAverageZ.Value) / m_smoothingWindowLength;
+                m_smoothedAverageZHistory[m_currentZHistoryIdx] = m_smoothedAverageZ;
+                m_currentZHistoryIdx = (m_currentZHistoryIdx + 1) % MaxActivation;
+            }
+            else
+            {
+                // Anything that moved starts the history again.
+                m_smoothedAverageZ = null;
+                for (int i = 0; i < m_smoothedAverageZHistory.Length; i++)
+                {
+                    m_smoothedAverageZHistory[i] = null;
+                }
+                m_currentZHistoryIdx = 0;
+            }
+
+            // Active once the whole history holds stable frames whose smoothed depth stayed within
+            // the allowed change.
+            var filled = m_smoothedAverageZHistory.Count(z => z != null);
+            var active = filled == MaxActivation
+                         && (m_smoothedAverageZHistory.Max(z => z.Value.Micrometers) - m_smoothedAverageZHistory.Min(z => z.Value.Micrometers)) <= m_maxChangeOfSmoothedAverageZ.Micrometers;
+            m_latestStableActiveFrameAge = active ? 0 : System.Math.Min(m_latestStableActiveFrameAge + 1, MaxActivation + 1);
+
+            var t = OnActivationUpdate(this, active);
+
+            log.Trace($"'{DebugName}': coverage: {coverage}({m_minCoverage}), averageZShift: {averageZShift.Millimeters}, averageZ: {averageZ.Millimeters}"
+                      + $", stable: {stable}, filled history: {filled}, active: {active}");
+
+            var report = new ActivityReport(
+                active, t, filled, m_latestStableActiveFrameAge,
+                filled, MaxActivation, somethingDetected
+            );
+            OnRegionUpdate(this, report);
+            return report;
+        }
+
         public override void Reset()
         {
             log.Trace($"{DebugName}': Reset() called");
