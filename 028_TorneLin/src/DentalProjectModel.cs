@@ -10,6 +10,7 @@ using SO.ScannerInfo;
 using SO.SensorInfo;
 using BelvoVex;
 using Tools;
+using Settings = SO.ApplicationSettings.Properties.Settings;
 
 namespace TorneLin
 {
@@ -560,7 +561,7 @@ namespace TorneLin
                 textureMode.InnerText = DentalDefinition.TextureMode.ToString("G");
                 dentalProject.AppendChild(textureMode);
 
-                CameraBinning.Serialize(DentalDefinition.CameraBinningMode, ref doc, ref dentalProject);
+                DentalDefinition.CameraBinningMode.Serialize(ref doc, ref dentalProject);
 
                 var cameraMode = doc.CreateElement("CameraScanMode");
                 cameraMode.InnerText = DentalDefinition.CameraMode.ToString("G");
