@@ -3,16 +3,13 @@ using System.Collections.Generic;
 using System.Windows;
 using BelvoVex;
 using AlneVik;
-using MelbeRix.Plugin;
 using RaltaTor;
 using ScanModeling;
 using SO.Resources;
-using SO.Scan2D;
 using Tools;
 using SO.Resources.DummyTranslations;
 using SO_Data3D;
 using MultiViewRegistration;
-using RaltaTor.Operations;
 
 namespace SO
 {

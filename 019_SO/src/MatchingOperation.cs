@@ -1,7 +1,6 @@
 using System;
 using SO_Data3D;
 using SO.Resources;
-using Tools.JSONData;
 using RaltaTor;
 
 namespace SO

@@ -2,7 +2,6 @@ using System;
 using SO_Data3D;
 using Tools;
 using SO.Resources;
-using Tools.JSONData;
 
 namespace SO
 {

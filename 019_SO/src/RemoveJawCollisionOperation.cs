@@ -1,12 +1,10 @@
 using System;
 using SO_Data3D;
 using AlneVik;
-using MelbeRix.Plugin;
 using RaltaTor;
 using SO.Resources;
 using SO.Resources.DummyTranslations;
 using Tools;
-using RaltaTor.Impl;
 
 namespace SO
 {

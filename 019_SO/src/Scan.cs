@@ -177,7 +177,7 @@ namespace SO
         /// <summary>
         /// A declined dialog leaves the state unchanged, so the start offer stays open.
         /// </summary>
-        public override void OnUserDecision(bool startScan)
+        public void OnUserDecision(bool startScan)
         {
             if (startScan)
             {

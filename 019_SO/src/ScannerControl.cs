@@ -9,6 +9,7 @@ using MelbeRix.Progress;
 using ScanModeling.Objects;
 using SO_Data3D;
 using Tools;
+using SO.ScannerInfo;
 
 namespace SO
 {

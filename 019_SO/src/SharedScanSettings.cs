@@ -1,5 +1,6 @@
 using MelbeRix;
 using Tools;
+using SO.ScannerInfo;
 
 namespace SO
 {

@@ -6,8 +6,6 @@ using System;
 using ScanModeling;
 using System.Collections.Generic;
 using Tools;
-using RaltaTor.Impl;
-using RaltaTor.Operations;
 using SO.Resources;
 
 namespace SO

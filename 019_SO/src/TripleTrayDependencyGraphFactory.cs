@@ -6,7 +6,6 @@ namespace SO
   using DentInfoModul;
   using MelbeRix;
   using Tools;
-  using MeasurementType = ActivityControl.MeasurementType;
 
   using ActivityControl;
   using ActivityControl.Actions;
@@ -44,7 +43,7 @@ namespace SO
         s_resources.UpperJawShort,
         Scanner.CreateInterrupt3DScanDialogArgs(),
         String.Format(s_resources.StartOverQuestion, s_resources.UpperJaw),
-        balticDenture ? MeasurementType.BalticCrownUpper : MeasurementType.TripleTrayUpper,
+        balticDenture ? MeasurementType.BalticDentureUpper : MeasurementType.TripleTrayUpper,
         JawType.Upper,
         new Camera(),
         new CompositeProgress(new Progress(), "", WaitMessageMode.Progress, s_resources.TutorAdvice_3DScanComplete, s_resources.NextStep_Generic, s_resources.TutorAdvice_HintRescans, false));
@@ -108,7 +107,7 @@ namespace SO
         s_resources.LowerJawShort,
         Scanner.CreateInterrupt3DScanDialogArgs(),
         String.Format(s_resources.StartOverQuestion, s_resources.LowerJaw),
-        balticDenture ? MeasurementType.BalticCrownLower : MeasurementType.TripleTrayLower,
+        balticDenture ? MeasurementType.BalticDentureLower : MeasurementType.TripleTrayLower,
         JawType.Lower,
         new Camera(),
         new CompositeProgress(new Progress(), "", WaitMessageMode.Progress, s_resources.TutorAdvice_3DScanComplete, s_resources.NextStep_Generic, s_resources.TutorAdvice_HintRescans, false));
@@ -185,7 +184,7 @@ namespace SO
         s_resources.TRIPLE_TRAY_REGISTRATION_SHORT,
         null,
         String.Format(s_resources.StartOverQuestion, startOverJaw),
-        balticDenture ? MeasurementType.BalticCrownMatching : MeasurementType.TripleTrayMatching,
+        balticDenture ? MeasurementType.BalticDentureRegistration : MeasurementType.TripleTrayRegistration,
         JawType.Bite,
         new Camera(),
         new CompositeProgress(new Progress(), waitMessage, waitMessageMode, s_resources.TRIPLE_TRAY_REGISTRATION_FINISHED, s_resources.PressFinishProject, tutoAdvice, true));
