@@ -44,8 +44,7 @@ namespace ActivityControl
         public delegate int PAGProgressCallbackProc(int iProgress, IntPtr userData);
         // This section contains the wrapper functions
 
-        [DllImport("SO_ScanProcessingV7.dll", CharSet = CharSet.Ansi)]
-        public static extern PAGRetVal PAGDLL_AddScan(
+        public static PAGRetVal PAGDLL_AddScan(
             int iSizeX,
             int iSizeY,
             [MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 0, ArraySubType = UnmanagedType.R4)] float[] fCoords,
@@ -63,7 +62,14 @@ namespace ActivityControl
             int iDoClippingPlane,
             float fConfFilter,
             int iBorderFilter,
-            out int iID);
+            out int iID)
+        {
+            // The engine takes the scan as a cloud of points placed by the scan's transformation.
+            float[] points = (float[])fCoords.Clone();
+            if (fTrafo != null)
+                new RaltaTor.SimpleTrafo(fTrafo).transformInPlace(points);
+            return (PAGRetVal)AlneVik.Module1.PAGDLL_AddCloudData(iSizeX * iSizeY, points, null, fConfs, iColor, fConfFilter, out iID);
+        }
 
         /// <summary>
         /// Overwrites the data of an already added scan, keeping its ID; the arguments follow the
@@ -132,27 +138,25 @@ namespace ActivityControl
         /// Point and index arrays are sized only by iNumPts and iNumTris, so a short array lets
         /// native code read past its end; the new object's ID comes back in iID.
         /// </summary>
-        [DllImport("SO_ScanProcessingV7.dll", CharSet = CharSet.Ansi)]
-        public static extern PAGRetVal PAGDLL_AddMeshData(
+        public static PAGRetVal PAGDLL_AddMeshData(
             int iNumPts,
             int iNumTris,
             [MarshalAs(UnmanagedType.LPArray, SizeConst = 0, ArraySubType = UnmanagedType.R4)] float[] fPtsCoord,
             [MarshalAs(UnmanagedType.LPArray, SizeConst = 0, ArraySubType = UnmanagedType.I4)] int[] iTriPtIdx,
             [MarshalAs(UnmanagedType.LPArray, SizeConst = 0, ArraySubType = UnmanagedType.U4)] uint[] iColor,
-            out int iID);
+            out int iID) => (PAGRetVal)AlneVik.Module1.PAGDLL_AddMeshData(iNumPts, iNumTris, fPtsCoord, iTriPtIdx, iColor, out iID);
 
         /// <summary>
         /// Same argument layout as PAGDLL_AddMeshData; each array is passed without a length and
         /// must match iNumPts and iNumTris.
         /// </summary>
-        [DllImport("SO_ScanProcessingV7.dll", CharSet = CharSet.Ansi)]
-        public static extern PAGRetVal PAGDLL_SetTriMeshData(
+        public static PAGRetVal PAGDLL_SetTriMeshData(
             int iNumPts,
             int iNumTris,
             [MarshalAs(UnmanagedType.LPArray, SizeConst = 0, ArraySubType = UnmanagedType.R4)] float[] fPtsCoord,
             [MarshalAs(UnmanagedType.LPArray, SizeConst = 0, ArraySubType = UnmanagedType.I4)] int[] iTriPtIdx,
             [MarshalAs(UnmanagedType.LPArray, SizeConst = 0, ArraySubType = UnmanagedType.U4)] uint[] iColor,
-            out int iID);
+            out int iID) => (PAGRetVal)AlneVik.Module1.PAGDLL_AddMeshData(iNumPts, iNumTris, fPtsCoord, iTriPtIdx, iColor, out iID);
 
         /// <summary>
         /// The file name is marshalled as an ANSI string, so characters outside the system code
@@ -167,39 +171,35 @@ namespace ActivityControl
         /// Returns the point and triangle counts that the caller needs to allocate the arrays for
         /// PAGDLL_GetTriMeshData.
         /// </summary>
-        [DllImport("SO_ScanProcessingV7.dll", CharSet = CharSet.Ansi)]
-        public static extern PAGRetVal PAGDLL_GetTriMeshInfo(
+        public static PAGRetVal PAGDLL_GetTriMeshInfo(
             int iID,
             out int iNumPts,
-            out int iNumTris);
+            out int iNumTris) => (PAGRetVal)AlneVik.Module1.PAGDLL_GetTriMeshInfo(iID, out iNumPts, out iNumTris);
 
         /// <summary>
         /// Every array is written by native code without a length, so each must be allocated from
         /// the counts returned by PAGDLL_GetTriMeshInfo beforehand.
         /// </summary>
-        [DllImport("SO_ScanProcessingV7.dll", CharSet = CharSet.Ansi)]
-        public static extern PAGRetVal PAGDLL_GetTriMeshData(
+        public static PAGRetVal PAGDLL_GetTriMeshData(
             int iID,
             [MarshalAs(UnmanagedType.LPArray, SizeConst = 0, ArraySubType = UnmanagedType.R4)] float[] fPtsCoord,
             [MarshalAs(UnmanagedType.LPArray, SizeConst = 0, ArraySubType = UnmanagedType.R4)] float[] fPtsNrv,
             [MarshalAs(UnmanagedType.LPArray, SizeConst = 0, ArraySubType = UnmanagedType.R4)] float[] fTriNrv,
             [MarshalAs(UnmanagedType.LPArray, SizeConst = 0, ArraySubType = UnmanagedType.I4)] int[] iTriPtIdx,
-            [MarshalAs(UnmanagedType.LPArray, SizeConst = 0, ArraySubType = UnmanagedType.U4)] uint[] iColor);
+            [MarshalAs(UnmanagedType.LPArray, SizeConst = 0, ArraySubType = UnmanagedType.U4)] uint[] iColor) => (PAGRetVal)AlneVik.Module1.PAGDLL_GetTriMeshData(iID, fPtsCoord, iTriPtIdx, iColor);
 
         /// <summary>
         /// The file name is marshalled as an ANSI string.
         /// </summary>
-        [DllImport("SO_ScanProcessingV7.dll", CharSet = CharSet.Ansi)]
-        public static extern PAGRetVal PAGDLL_WriteResultMesh(
+        public static PAGRetVal PAGDLL_WriteResultMesh(
             int iID,
-            [MarshalAs(UnmanagedType.LPStr)] string strFileName);
+            [MarshalAs(UnmanagedType.LPStr)] string strFileName) => (PAGRetVal)AlneVik.ScanProcessor.writeResultMesh(iID, new BelvoVex.FilePath(strFileName));
 
         /// <summary>
         /// Releases the native object with this ID; the ID must not be used in any further call
         /// afterwards.
         /// </summary>
-        [DllImport("SO_ScanProcessingV7.dll", CharSet = CharSet.Ansi)]
-        public static extern PAGRetVal PAGDLL_DeleteObject(int iID);
+        public static PAGRetVal PAGDLL_DeleteObject(int iID) => (PAGRetVal)AlneVik.Module1.PAGDLL_DeleteObject(iID);
 
         /// <summary>
         /// Removes every object held by the native library, so all IDs handed out before become
@@ -212,8 +212,7 @@ namespace ActivityControl
         /// The library reports PAG_DLL_LOCKED and PAG_INVALID_KEY among its return codes; this call
         /// takes the key that unlocks it.
         /// </summary>
-        [DllImport("SO_ScanProcessingV7.dll", CharSet = CharSet.Ansi)]
-        public static extern PAGRetVal PAGDLL_UnlockDLL(int iKey);
+        public static PAGRetVal PAGDLL_UnlockDLL(int iKey) => (PAGRetVal)AlneVik.Module1.PAGDLL_UnlockDLL(iKey);
 
         /// <summary>
         /// iOn is passed as an int flag; the log file name is marshalled as an ANSI string.
@@ -226,8 +225,7 @@ namespace ActivityControl
         /// <summary>
         /// Sets how many threads the native library may use for processing.
         /// </summary>
-        [DllImport("SO_ScanProcessingV7.dll", CharSet = CharSet.Ansi)]
-        public static extern PAGRetVal PAGDLL_SetNumThreads(int iNumThreads);
+        public static PAGRetVal PAGDLL_SetNumThreads(int iNumThreads) => (PAGRetVal)AlneVik.Module1.PAGDLL_SetNumThreads(iNumThreads);
 
         /// <summary>
         /// fTrafo is In/Out: it carries exactly 16 floats in and receives the resulting transform.
@@ -374,13 +372,12 @@ namespace ActivityControl
         /// <summary>
         /// Takes area and border point limits, which set the size of holes the call considers.
         /// </summary>
-        [DllImport("SO_ScanProcessingV7.dll", CharSet = CharSet.Ansi)]
-        public static extern PAGRetVal PAGDLL_FillHoles(
+        public static PAGRetVal PAGDLL_FillHoles(
             int iID,
             float fMaxArea,
             int iMaxHoleBorderPoints,
             PAGProgressCallbackProc pProgressProc,
-            IntPtr userData);
+            IntPtr userData) => (PAGRetVal)AlneVik.Module1.PAGDLL_FillHoles(fMaxArea, iMaxHoleBorderPoints);
 
 
         /// <summary>
@@ -450,8 +447,7 @@ namespace ActivityControl
         /// <summary>
         /// Produces a new object whose ID comes back in iResID.
         /// </summary>
-        [DllImport("SO_ScanProcessingV7.dll", CharSet = CharSet.Ansi)]
-        public static extern PAGRetVal PAGDLL_SubtractMesh(int iStumpID, int iWaxUpID, float fMaxDiff, float fNrvMaxDiff, int iMinSize, out int iResID);
+        public static PAGRetVal PAGDLL_SubtractMesh(int iStumpID, int iWaxUpID, float fMaxDiff, float fNrvMaxDiff, int iMinSize, out int iResID) => (PAGRetVal)AlneVik.Module1.PAGDLL_SubtractMesh(iStumpID, iWaxUpID, fMaxDiff, fNrvMaxDiff, iMinSize, out iResID);
 
 
         /// <summary>
