@@ -2,12 +2,12 @@ using System;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
 
-namespace Tools
+namespace BelvoVex
 {
     /// <summary>
     /// File helpers.
     /// </summary>
-    public static class Files
+    public static partial class Files
     {
         [DllImport("kernel32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
         private static extern IntPtr LoadLibrary(string fileName);

@@ -45,7 +45,7 @@ namespace MotorControl
         // read from speccific motor param name
         string filename = MotorParameterName + ".txt";
 
-        string[] sarr = Tools.Files.GetTextFileArray(SO_Reflection.SO_App.AppDirectory.Path + filename);
+        string[] sarr = BelvoVex.Files.GetTextFileArray(SO_Reflection.SO_App.AppDirectory.Path + filename);
         if (sarr == null)
         {
           return null;

@@ -116,7 +116,7 @@ namespace AxesModul
             }
             try
             {
-                string[] lines = Tools.Files.GetTextFileArray(name);
+                string[] lines = BelvoVex.Files.GetTextFileArray(name);
                 if ((lines != null))
                 {
                     int n = 0;
@@ -159,7 +159,7 @@ namespace AxesModul
                     String line3 = string.Format(nfi, "alpha = {0,11:0.000000};   beta = {1,11:0.000000};  gamma = {2,11:0.000000}; ", par1);
                     String line4 = string.Format(nfi, "xshift = {0,15:0.000000}; yshift = {1,15:0.000000}; zshift = {2,15:0.000000}; ", par2);
                     lines[n] = line1 + line3 + line4 + line2;
-                    Tools.Files.RemoveReadOnlyAttribute(name);
+                    BelvoVex.Files.RemoveReadOnlyAttribute(name);
                     // FileMode.Create truncates the file, so every line is written back, including
                     // the unchanged ones.
                     TextWriter envWriter = new StreamWriter(File.Open(name, FileMode.Create));
