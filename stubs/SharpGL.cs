@@ -137,6 +137,9 @@ namespace SharpGL
 		public int GetUniformLocation(uint program, string name) => -1;
 		public void Uniform1(int location, int v0) { }
 		public void Uniform2(int location, float v0, float v1) { }
+		public void Uniform1(int location, float v0) { }
+		public void Uniform4(int location, float v0, float v1, float v2, float v3) { }
+		public void UniformMatrix4(int location, int count, bool transpose, float[] value) { }
 	}
 }
 

@@ -77,5 +77,14 @@ namespace Tools
             FolderPath root = directory == ImageSourceDirectory.UserSelectable ? UserResourcesDir : ResourcesDir;
             return new FolderPath(System.IO.Path.Combine(root.Path, GetResourcesSubFolder(directory)));
         }
+
+        /// <summary>
+        /// The image file named relative to the folder of its kind, e.g. (FrameworkResource,
+        /// "TabIcons/UpperJaw.png").
+        /// </summary>
+        public static FilePath GetPath((ImageSourceDirectory directory, string relativePath) image)
+        {
+            return new FilePath(System.IO.Path.Combine(GetPath(image.directory).Path, image.relativePath));
+        }
     }
 }

@@ -12,7 +12,6 @@ using SO.Utils;
 using RaltaTor;
 using ActivityControl;
 using CalviDex.RegionMonitoring;
-using Button = ActivityGUIElements.Button;
 
 
 namespace CalviDex

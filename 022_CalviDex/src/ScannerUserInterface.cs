@@ -336,14 +336,14 @@ namespace CalviDex
                     config.ObjectDetection = false;
                     config.ObjectAlreadyDetected = false;
                     config.TouchscreenState = TouchscreenState.Logo;
-                    config.StatusLEDState = StatusLED.GreenOn;
+                    config.StatusLEDState = StatusLED.Idle;
                     config.ProjectedStartButton = false;
                     config.TabIconPath = null;
                     config.ProjectColoredPoints = null;
                     config.ProgressValue = null;
                     break;
                 case State.DetectObject:
-                    config.StatusLEDState = StatusLED.GreenOn;
+                    config.StatusLEDState = StatusLED.Idle;
                     config.ProjectedStartButton = false;
                     config.ScrollableScanTabButtons = null;
                     config.CompanyLogo = null;
@@ -353,7 +353,7 @@ namespace CalviDex
                     config.ObjectDetection = false;
                     config.ObjectAlreadyDetected = false;
                     config.TouchscreenState = TouchscreenState.StartScanButtonPolling;
-                    config.StatusLEDState = StatusLED.GreenOn;
+                    config.StatusLEDState = StatusLED.Idle;
                     config.ProjectedStartButton = false;
                     config.ScrollableScanTabButtons = null;
                     config.TabIconPath = null;
@@ -364,7 +364,7 @@ namespace CalviDex
                 case State.AutoHeightCentering:
                     config.ObjectDetection = false;
                     config.TouchscreenState = TouchscreenState.Busy;
-                    config.StatusLEDState = StatusLED.BlueFlashing;
+                    config.StatusLEDState = StatusLED.Waiting;
                     config.ProjectedStartButton = false;
                     config.ScrollableScanTabButtons = null;
                     config.ProjectColoredPoints = null;
@@ -374,7 +374,7 @@ namespace CalviDex
                     config.ProgressValue = null;
                     break;
                 case State.Start:
-                    config.StatusLEDState = StatusLED.GreenOn;
+                    config.StatusLEDState = StatusLED.Idle;
                     config.ScrollableScanTabButtons = null;
                     config.CompanyLogo = null;
                     config.ProgressValue = null;
@@ -384,7 +384,7 @@ namespace CalviDex
                     // This state reports an object as already present, so the cabin monitor starts
                     // with its detection state seeded as detected.
                     config.ObjectAlreadyDetected = true;
-                    config.StatusLEDState = StatusLED.GreenOn;
+                    config.StatusLEDState = StatusLED.Idle;
                     config.ScrollableScanTabButtons = null;
                     config.CompanyLogo = null;
                     config.ProgressValue = null;
@@ -392,7 +392,7 @@ namespace CalviDex
                 case State.ProgressBar:
                     config.ObjectDetection = false;
                     config.ObjectAlreadyDetected = false;
-                    config.StatusLEDState = StatusLED.GreenOn;
+                    config.StatusLEDState = StatusLED.Idle;
                     config.ProjectedStartButton = false;
                     config.ScrollableScanTabButtons = null;
                     config.TabIconPath = null;
@@ -402,7 +402,7 @@ namespace CalviDex
                 case State.ProjectBusyAnimation:
                     config.ObjectDetection = false;
                     config.ObjectAlreadyDetected = false;
-                    config.StatusLEDState = StatusLED.GreenOn;
+                    config.StatusLEDState = StatusLED.Idle;
                     config.ProjectedStartButton = false;
                     config.ScrollableScanTabButtons = null;
                     config.TabIconPath = null;
@@ -414,7 +414,7 @@ namespace CalviDex
                     config.ObjectDetection = false;
                     config.ObjectAlreadyDetected = false;
                     config.TouchscreenState = TouchscreenState.Busy;
-                    config.StatusLEDState = StatusLED.BlueOn;
+                    config.StatusLEDState = StatusLED.Busy;
                     config.ProjectedStartButton = false;
                     config.ScrollableScanTabButtons = null;
                     config.TabIconPath = null;
@@ -834,6 +834,28 @@ namespace CalviDex
 
         }
 
+        /// <summary>
+        /// A touchscreen without tab or continue-button screens shows the logo or the busy image;
+        /// the button-polling states wait for its OK button.
+        /// </summary>
+        private void ConfigureSimpleTouchscreen(TouchscreenState state)
+        {
+            m_scanner.Touchscreen.stopPolling();
+            var display = m_scanner.Touchscreen as ActivityControl.UserInterfaceDevices.ITouchscreenNonInteractiveDisplay;
+            switch (state)
+            {
+                case TouchscreenState.Logo:
+                    display?.ShowLogo();
+                    break;
+                case TouchscreenState.Busy:
+                    display?.ShowBusy();
+                    break;
+                default:
+                    (m_scanner.Touchscreen as ScannerPollingThread)?.startPolling();
+                    break;
+            }
+        }
+
         private static ContinueStateContinueButton MapToComplexTouchscreenStartButton(
             TouchscreenState state)
         {
@@ -845,11 +867,11 @@ namespace CalviDex
             switch (state)
             {
                 case TouchscreenState.GenericContinueButtonPolling:
-                    return ContinueStateContinueButton.GenericContinue;
+                    return ContinueStateContinueButton.GenericContinueButton;
                 case TouchscreenState.StartScanButtonPolling:
-                    return ContinueStateContinueButton.StartScan;
+                    return ContinueStateContinueButton.StartScanButton;
                 case TouchscreenState.MatchingButtonPolling:
-                    return ContinueStateContinueButton.Matching;
+                    return ContinueStateContinueButton.MatchingButton;
                 default:
                     throw new ArgumentException($"Wrong touchscreen state {state}", nameof(state));
             }
@@ -894,7 +916,9 @@ namespace CalviDex
                                                                            IntegratedActivityTracker(
                                                                                "Button_Start"
                                                                                , .1f
-                                                                               , .2f)),
+                                                                               , .2f
+                                                                               , Length.FromMillimeters(3)
+                                                                               , 15)),
                     m_scanner, cabinMonitor);
                 startButton.ActivationUpdate +=
                     HandleProjectedStartButtonActivationUpdate;
@@ -1142,7 +1166,7 @@ namespace CalviDex
         }
 
         private ImageProjectionSettings m_projectedProgressBarSettings = new ImageProjectionSettings(
-            Length.FromCentimeters(10), Angle.Zero, Angle.FromDegrees(0), .6f, false, autoRotate: false);
+            Length.FromCentimeters(10), Angle.Zero, Angle.FromDegrees(0), .6f, false, subjectToAlignmentSettings: false);
 
         private Dictionary<ProjectedProgressBar.CachedImageType, Bitmap>
             EnsureProgressBarImagesCached()
@@ -1167,7 +1191,7 @@ namespace CalviDex
         }
 
         private ImageProjectionSettings m_projectedBusyAnimationSettings = new ImageProjectionSettings(
-            Length.FromCentimeters(3), Angle.Zero, Angle.FromDegrees(0), .67f, false, autoRotate: false);
+            Length.FromCentimeters(3), Angle.Zero, Angle.FromDegrees(0), .67f, false, subjectToAlignmentSettings: false);
         /// <summary>
         /// The image is loaded on first use and reused by every busy animation created later.
         /// </summary>
@@ -1255,7 +1279,7 @@ namespace CalviDex
                                             new System.Drawing.Bitmap(RendererForFullPath(config.CompanyLogo).DrawImage()),
                                         new ImageProjectionSettings(
                                             Length.FromCentimeters(6), Angle.Zero,
-                                            Angle.Zero, .65f, false, autoRotate: false));
+                                            Angle.Zero, .65f, false, subjectToAlignmentSettings: false));
                 }
             }
 

@@ -598,46 +598,35 @@ namespace CalviDex.ProjectedElements
                 CabinMonitor backgroundMonitor = null;
                 (int PixelMinimum, int PixelMaximum)? pixelThreshold = null;
                 // Current buttons use the cabin interior monitor as background. Arrows have no
-                // background monitor, use a shorter alternation buffer and a pixel dominancy
-                // threshold of (4, 8).
+                // background monitor.
                 switch (type)
                 {
                     case SelectionButtonType.Current0:
                     case SelectionButtonType.Current1:
                     case SelectionButtonType.Current2:
                         tracker = new IntegratedActivityTracker(monitorName,
-                            minPartialActivation: 0.10f,
-                            maxPartialActivation: 0.20f,
-                            foreGroundMargin: Length.FromMillimeters(3),
-                            maxHistory: 15,
-                            minTrendSlope: 1.0,
-                            alternateFrames: false,
-                            alternationBuffer: 5,
-                            setInactiveOnErrorPixel: false);
+                            minCoverage: 0.10f,
+                            maxCoverageChangeBetweenFrames: 0.20f,
+                            maxAverageZShift: Length.FromMillimeters(3),
+                            integratedMax: 15);
                         backgroundMonitor = cabinInteriorMonitor;
                         break;
                     case SelectionButtonType.Left:
                     case SelectionButtonType.Right:
                         zOffsetLeftRight = -0.1;
                         tracker = new IntegratedActivityTracker(monitorName,
-                            minPartialActivation: 0.10f,
-                            maxPartialActivation: 0.20f,
-                            foreGroundMargin: Length.FromMillimeters(3),
-                            maxHistory: 15,
-                            minTrendSlope: 1.0,
-                            alternateFrames: false,
-                            alternationBuffer: 2,
-                            setInactiveOnErrorPixel: false);
+                            minCoverage: 0.10f,
+                            maxCoverageChangeBetweenFrames: 0.20f,
+                            maxAverageZShift: Length.FromMillimeters(3),
+                            integratedMax: 15);
                         pixelThreshold = (4, 8);
                         break;
                 }
                 var regionSettings = ProjectedButtonMonitor.MonitoredRegionSettings.RegionFromRoundProjectedButton(ProjectedButtonInitialPositions[type], Scanner, axesPosition, zOffsetLeftRight);
                 ProjectedButtonMonitor monitor = new ProjectedButtonMonitor(monitorName,
-                    new ProjectedButtonMonitor.MonitoredRegionSettings(regionSettings.Region, regionSettings.ProjectedPlane, tracker),
+                    new ProjectedButtonMonitor.MonitoredRegionSettings(regionSettings.region, regionSettings.farPlane, tracker),
                     Scanner,
-                    backgroundMonitorParam: backgroundMonitor,
-                    detectionPixelDominancyThrehold: pixelThreshold,
-                    sideBufferPixels: 3
+                    backgroundMonitor
                 );
 
                 // Animation of icons only
@@ -680,7 +669,7 @@ namespace CalviDex.ProjectedElements
 
             if (!Enabled)
             {
-                buttonMonitor.Reset(clearHistory: true);
+                buttonMonitor.Reset();
                 return;
             }
 
@@ -689,7 +678,7 @@ namespace CalviDex.ProjectedElements
             var outsideUpdate = CabinInteriorMonitor.OutsideRegion.LastUpdate;
             if (outsideUpdate.HasValue && outsideUpdate.Value.Item2 < TimeSpan.FromMilliseconds(500) && outsideUpdate.Value.Item1.Coverage > MaxOutsideCoverage)
             {
-                buttonMonitor.Reset(clearHistory: true);
+                buttonMonitor.Reset();
                 return;
             }
 
@@ -701,7 +690,7 @@ namespace CalviDex.ProjectedElements
                 {
                     // The projected element belongs to a a modal interaction that is currently about to be confirmed.
                     // Ignore input on any other buttons.
-                    buttonMonitor.Reset(clearHistory: true);
+                    buttonMonitor.Reset();
                     return;
                 }
             }
@@ -727,7 +716,7 @@ namespace CalviDex.ProjectedElements
 
             if (!Enabled)
             {
-                buttonMonitor.Reset(clearHistory: true);
+                buttonMonitor.Reset();
                 return;
             }
 
@@ -737,7 +726,7 @@ namespace CalviDex.ProjectedElements
                 {
                     // The projected element belongs to a a modal interaction that is currently about to be confirmed.
                     // Ignore input on any other buttons.
-                    buttonMonitor.Reset(clearHistory: true);
+                    buttonMonitor.Reset();
                     return;
                 }
             }
@@ -799,7 +788,7 @@ namespace CalviDex.ProjectedElements
 
             if (!Enabled)
             {
-                buttonMonitor.Reset(clearHistory: true);
+                buttonMonitor.Reset();
                 return;
             }
 
@@ -818,7 +807,7 @@ namespace CalviDex.ProjectedElements
                     {
                         // The projected element belongs to a a modal interaction that is currently about to be confirmed.
                         // Ignore input on any other buttons.
-                        buttonMonitor.Reset(clearHistory: true);
+                        buttonMonitor.Reset();
                         return;
                     }
                 }
@@ -829,7 +818,7 @@ namespace CalviDex.ProjectedElements
                 var outsideUpdate = CabinInteriorMonitor.OutsideRegion.LastUpdate;
                 if (outsideUpdate.HasValue && outsideUpdate.Value.Item2 < TimeSpan.FromMilliseconds(500) && outsideUpdate.Value.Item1.Coverage > MaxOutsideCoverage)
                 {
-                    buttonMonitor.Reset(clearHistory: true);
+                    buttonMonitor.Reset();
                     return;
                 }
             }
@@ -839,7 +828,7 @@ namespace CalviDex.ProjectedElements
                 if (m_animation != null && m_animation.DirectionButton != newButtonType)
                 {
                     // A button is still animating
-                    buttonMonitor.Reset(clearHistory: true);
+                    buttonMonitor.Reset();
                     return;
                 }
 
@@ -860,7 +849,7 @@ namespace CalviDex.ProjectedElements
                     {
                         if (m_lastButtonPressedAt.Monitor != null && m_lastButtonPressedAt.Monitor != buttonMonitor && m_lastButtonPressedAt.SinceLastPress.Elapsed < TimeSpan.FromMilliseconds(100))
                         {
-                            buttonMonitor.Reset(clearHistory: true);
+                            buttonMonitor.Reset();
                             return;
                         }
 
@@ -888,7 +877,7 @@ namespace CalviDex.ProjectedElements
 
             if (!Enabled)
             {
-                buttonMonitor.Reset(clearHistory: true);
+                buttonMonitor.Reset();
                 return;
             }
 
@@ -898,7 +887,7 @@ namespace CalviDex.ProjectedElements
             {
                 if (m_selectionButtonAboutToBeClicked != null && m_selectionButtonAboutToBeClicked.Value != newButtonType)
                 {
-                    buttonMonitor.Reset(clearHistory: true);
+                    buttonMonitor.Reset();
                     return;
                 }
                 m_selectionButtonAboutToBeClicked = newButtonType;
@@ -926,7 +915,7 @@ namespace CalviDex.ProjectedElements
 
             if (!Enabled)
             {
-                buttonMonitor.Reset(clearHistory: true);
+                buttonMonitor.Reset();
                 return;
             }
 
@@ -936,7 +925,7 @@ namespace CalviDex.ProjectedElements
             {
                 if (m_selectionButtonAboutToBeClicked != null && m_selectionButtonAboutToBeClicked.Value != newButtonType)
                 {
-                    buttonMonitor.Reset(clearHistory: true);
+                    buttonMonitor.Reset();
                     return;
                 }
             }
