@@ -46,6 +46,9 @@ using RaltaTor;
 using Tools;
 
 using static SO.SeriousErrorHandler;
+using Logger = SO.Logging.Logger;
+using AxesPosition = Tools.AxesPosition;
+using ReferenceObject = SO.ScannerInfo.ReferenceObject;
 
 namespace ActivityControl
 {

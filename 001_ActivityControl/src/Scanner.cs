@@ -11,15 +11,13 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using ActivityControl.Actions;
-using ActivityControl.Messages;
 using ActivityControl.UserInterfaceDevices;
 using AxesModul;
 using DentInfoModul;
-using Fiss3DModell;
 using FlexeraFacade;
 using MotorControl;
 using MultiViewRegistration;
-using static ActivityControl.PagodaLibWrapper;
+using PAGRetVal = ActivityControl.PagodaLibWrapper.PAGRetVal;
 using PCMInterface;
 using ScanDataProcessing;
 using ScanModeling.Objects;
@@ -30,7 +28,6 @@ using SO.ApplicationSettings.Oem;
 using SO.ApplicationSettings.Runtime;
 using SO.Licensing;
 using SO.Logging;
-using SO.MeasurementResults.ReferenceObjects.XmlHelper;
 using SO.ScannerInfo;
 using SO.SensorInfo;
 using SO.StereoSensorFacade;
@@ -42,6 +39,8 @@ using SO_ProjectorApiFacade;
 using Tools;
 using Action = ActivityControl.Actions.Action;
 using ToothPresentationGroup=SO_ScanPlanning.ToothPresentationGroup;
+using Logger = SO.Logging.Logger;
+using AxesPosition = Tools.AxesPosition;
 
 namespace ActivityControl
 {
