@@ -239,18 +239,19 @@ namespace AlneVik
                 jobThread.Start();
 
 
-                //wait until the thread is running
+                //wait until the thread is running (a job that has already ended counts as started)
                 if (!jobThread.IsAlive)
                 {
                     do
                     {
                         Thread.Sleep(myJobExecutionTickIntervalInMilliSeconds);
                     }
-                    while (!jobThread.IsAlive);
+                    while ((jobThread.ThreadState & ThreadState.Unstarted) != 0);
                 }
 
                 // Polls until the worker exits or an abort is requested. Progress is only
                 // forwarded while the processor reports Working.
+                myProcessorInformation = newProcessor.getInformation();
                 if (jobThread.IsAlive)
                 {
                     while (!bAbortCurrentComputaion)

@@ -56,7 +56,8 @@ namespace Activity.Tests.Settings
             UserSettings.Default.ProjectRepositoryExtendedPath = new DirectoryInfo(folder);
             UserSettings.Default.Save();
 
-            var reloaded = new UserSettings();
+            var reloaded = UserSettings.Default;
+            reloaded.Reload();
             Assert.Equal((ushort)9, reloaded.TimerArticulatorScan);
             Assert.Equal(new DirectoryInfo(folder).FullName.TrimEnd('/'), reloaded.ProjectRepositoryExtendedPath.FullName.TrimEnd('/'));
         }
