@@ -1,0 +1,92 @@
+using System;
+using System.IO;
+using System.Xml;
+using BelvoVex;
+using DentInfoModul;
+using Tools;
+using TorneLin;
+using Xunit;
+
+namespace Activity.Tests.Data
+{
+    public class ProjectTests : IDisposable
+    {
+        private readonly string m_folder = Path.Combine(Path.GetTempPath(), "DataProjectTests_" + Guid.NewGuid().ToString("N"));
+
+        public ProjectTests()
+        {
+            Directory.CreateDirectory(m_folder);
+            // The program starts its session and reads the scanner's description before it opens a project.
+            if (SO_Reflection.SO_App.Current == null)
+                SO_Reflection.SO_App.Current = new SO_Reflection.SO_ActivityApp((FolderPath)null);
+            SO.ScannerInfo.DeviceInfo.CreateInstance(m_folder);
+        }
+        public void Dispose() { Directory.Delete(m_folder, true); }
+
+        private string InFolder(string name) { return Path.Combine(m_folder, name); }
+
+        private static DentalDefinition DefinitionWithCrownOn(int isoNumber)
+        {
+            var definition = new DentalDefinition { ScanMode = ScanModeTypes.TwoJaws };
+            var tooth = new ToothInfo { IsoNumber = isoNumber, Preparation = PreparationType.Stump, Reconstruction = ReconstructionType.AnatomicCrown };
+            definition.Jaws.Upper.Teeth[tooth.Index] = tooth;
+            return definition;
+        }
+
+        [Fact]
+        public void SopProjectSavedAndLoadedAgainKeepsItsDefinition()
+        {
+            var model = new DentalProjectModel("Case 7", "notes", new FolderPath(m_folder), DefinitionWithCrownOn(14), DentalProjectProvider.SelnoTia) { Patient = "Doe, Jane" };
+            // The project file as ProjectIO writes it: the model's DentalProject inside ActivityProject.
+            var doc = new XmlDocument();
+            doc.AppendChild(doc.CreateElement("ActivityProject")).AppendChild(doc.ImportNode(model.SerializeToXml().DocumentElement, true));
+            doc.Save(InFolder("Case 7.sop"));
+
+            DentalProjectModel loaded = DentalProjectModel.CreateDentalProjectModelFromSelnoTiaProjectFormat(new SopFilePath(InFolder("Case 7.sop")));
+
+            Assert.Equal("Case 7", loaded.ProjectName);
+            Assert.Equal("Doe, Jane", loaded.Patient);
+            Assert.Equal(ScanModeTypes.TwoJaws, loaded.DentalDefinition.ScanMode);
+            ToothInfo tooth = loaded.DentalDefinition.Jaws.Upper.Teeth[new ToothInfo { IsoNumber = 14 }.Index];
+            Assert.Equal(PreparationType.Stump, tooth.Preparation);
+            Assert.Equal(ReconstructionType.AnatomicCrown, tooth.Reconstruction);
+        }
+
+        [Fact]
+        public void SopWithoutDentalProjectIsRefused()
+        {
+            File.WriteAllText(InFolder("empty.sop"), "<ActivityProject><ProjectName Value=\"x\" /></ActivityProject>");
+
+            Assert.Throws<ArgumentException>(() => DentalProjectModel.CreateDentalProjectModelFromSelnoTiaProjectFormat(new SopFilePath(InFolder("empty.sop"))));
+        }
+
+        [Fact]
+        public void DentalProjectFileIsLoadedIntoTheModel()
+        {
+            File.WriteAllText(InFolder("Case 8.dentalProject"),
+                "<Treatment><Patient><PatientFirstName>Jane</PatientFirstName><PatientName>Doe</PatientName></Patient>" +
+                "<Teeth><Tooth><Number>36</Number><PreparationType>Stump</PreparationType><ReconstructionType>AnatomicCrown</ReconstructionType></Tooth></Teeth></Treatment>");
+
+            DentalProjectModel loaded = DentalProjectModel.CreateDentalProjectModelFromWelnodorProjectFormat(new DentalProjectFilePath(InFolder("Case 8.dentalProject")));
+
+            Assert.Equal("Case 8", loaded.ProjectName);
+            Assert.Equal("Doe, Jane", loaded.Patient);
+            Assert.Equal(ReconstructionType.AnatomicCrown, loaded.DentalDefinition.Jaws.Lower.Teeth[new ToothInfo { IsoNumber = 36 }.Index].Reconstruction);
+        }
+
+        [Fact]
+        public void DentalArchSavedAndLoadedAgainKeepsItsTeeth()
+        {
+            DentalArch upper = DentalArch.CreateDentalArchesFrom(DefinitionWithCrownOn(14)).Upper;
+            int index = new ToothInfo { IsoNumber = 14 }.Index;
+            upper.Save(m_folder, "upper");
+
+            var loaded = new DentalArch(JawType.LowerJaw);
+            loaded.Load(new FilePath(InFolder("upper.xml")));
+
+            Assert.Equal(JawType.UpperJaw, loaded.JawType);
+            Assert.Equal(eMType.emt_SIMPLECOPING, loaded.GetSingleTooth(index).Type);
+            Assert.Equal(eMType.emt_EMPTY, loaded.GetSingleTooth(index + 1).Type);
+        }
+    }
+}
