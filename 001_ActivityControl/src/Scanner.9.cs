@@ -15,7 +15,6 @@ using System.Diagnostics.Contracts;
 using DentInfoModul;
 using MelbeRix;
 using TorneLin;
-using RenmeTix;
 using AlneVik;
 using BelvoVex;
 using TallaRel;
@@ -25,7 +24,7 @@ using System.Timers;
 using SO_Text;
 using static SO_CameraWrapper.Camera;
 using System.Runtime.InteropServices;
-using SO_StereoSensorFacade;
+using SO.StereoSensorFacade;
 using MultiViewRegistration;
 using SO_ProjectorApiFacade;
 using System.Threading;
@@ -37,6 +36,11 @@ namespace ActivityControl
     public sealed partial class Scanner
     {
         public static Logger logdata = Logger.GetLogger("Data");
+
+        /// <summary>
+        /// Callback to receive tooth presentation events.
+        /// </summary>
+        public delegate Actions.ActionType ToothPresentationHandler(Actions.ActionEventArgs args);
 
         public MeasurementStatus MeasurementStatus { get; private set; }
 
@@ -699,7 +703,7 @@ namespace ActivityControl
         /// If fixedNames is null, name of the resulting file will be based on current "relative" position. (See buildUpFileNameForNextMeasurement)
         /// </remarks>
         /// <returns>the name of the file that has been rescanned into, or null, if rescanning has failed or has been interrupted by user</returns>
-        public string[] DoRescan(ScanInfo scanInfo, int[] cameraIndices, AnalyzeFringeImagePostProcessingSettings postProcessing, string baseName, string[] fixedNames, AxesModul.sMotorAngle axesPosition, int rescanGroup, Action<float> progress, bool loadIntoViewer, bool isCalibrating)
+        internal string[] DoRescan(ScanInfo scanInfo, int[] cameraIndices, AnalyzeFringeImagePostProcessingSettings postProcessing, string baseName, string[] fixedNames, AxesModul.sMotorAngle axesPosition, int rescanGroup, Action<float> progress, bool loadIntoViewer, bool isCalibrating)
         {
             // Runs inside an idle-state guard so the status change is scoped to this rescan.
             using (new IdleStateGuard())

@@ -4,7 +4,9 @@ using ActivityControl.Actions;
 using MelbeRix;
 using RaltaTor;
 using ScanModeling;
+using SO.ScannerInfo;
 using Tools;
+using SO.ScannerInfo;
 
 namespace ActivityControl.Actions
 {
