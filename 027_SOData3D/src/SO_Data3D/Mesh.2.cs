@@ -106,6 +106,19 @@ namespace SO_Data3D
         }
 
         /// <summary>
+        /// Has the processing engine close the holes of this mesh up to the given area.
+        /// </summary>
+        public void fillHoles(float maxArea, Progress progress)
+        {
+            if (this.m_data != null)
+            {
+                int result = Module1.PAGDLL_FillHoles(maxArea, 0);
+                Mesh.log.Debug("fillHoles: result {0}", new object[] { result });
+            }
+            progress.completeProgress();
+        }
+
+        /// <summary>
         /// Has the processing engine measure how far the upper jaw reaches into the lower one.
         /// </summary>
         public static void removeJawCollision(Mesh lowerJaw, Mesh upperJaw, Progress progress)

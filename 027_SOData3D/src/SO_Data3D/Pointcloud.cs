@@ -12,6 +12,11 @@ namespace SO_Data3D
 	{
 		protected readonly List<Measurement> m_measurements = new List<Measurement>();
 
+		/// <summary>
+		/// Raised after measurements were added or removed, e.g. for the viewer to follow.
+		/// </summary>
+		public event Action<Pointcloud> MeasurementsChanged;
+
 		public Pointcloud()
 		{
 		}
@@ -34,12 +39,14 @@ namespace SO_Data3D
 		{
 			lock (m_measurements)
 				m_measurements.Add(measurement);
+			MeasurementsChanged?.Invoke(this);
 		}
 
 		public void removeAllMeasurements()
 		{
 			lock (m_measurements)
 				m_measurements.Clear();
+			MeasurementsChanged?.Invoke(this);
 		}
 
 		/// <summary>
@@ -53,6 +60,7 @@ namespace SO_Data3D
 				if (lastRescan != null)
 					m_measurements.RemoveAll(m => m.isRescan() && m.rescanGroup() == lastRescan.rescanGroup());
 			}
+			MeasurementsChanged?.Invoke(this);
 		}
 
 		public void transform(SimpleTrafo trafo)
