@@ -61,6 +61,14 @@ namespace Activity.Tests.Data
         }
 
         [Fact]
+        public void SopOfAProjectWithoutWorkflowGivesNoDentalModel()
+        {
+            File.WriteAllText(InFolder("old.sop"), "<ActivityProject><Workflow Value=\"false\" /><DentalProject /></ActivityProject>");
+
+            Assert.Null(DentalProjectModel.CreateDentalProjectModelFromSelnoTiaProjectFormat(new SopFilePath(InFolder("old.sop"))));
+        }
+
+        [Fact]
         public void DentalProjectFileIsLoadedIntoTheModel()
         {
             File.WriteAllText(InFolder("Case 8.dentalProject"),
