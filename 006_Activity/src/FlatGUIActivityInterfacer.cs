@@ -5,7 +5,6 @@ using System.Windows;
 
 using Tools;
 using FlatGUIFramework;
-using SO.ViewUI;
 using TorneLin;
 using ActivityGUIElements;
 

@@ -6,8 +6,6 @@ using DentInfoModul;
 using MultiViewRegistration;
 using ScanModeling.Objects;
 using TorneLin;
-using TorneLin.Resources;
-using TorneLin.Validation;
 using Tools;
 using static Activity.Workflow.ScanHeights;
 

@@ -1,5 +1,4 @@
 using DentInfoModul;
-using FarsiLibrary.Win;
 using TorneLin;
 using System;
 using System.Collections.Generic;

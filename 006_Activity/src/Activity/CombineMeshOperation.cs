@@ -3,13 +3,10 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 
-using Activity.Properties;
-using Activity.UseCaseControllers.OSW;
 using Activity.ViewModels.Osw;
 using Activity.Workflow;
 
 using ActivityControl;
-using ActivityControl.Scanning;
 
 using ActivityGUIElements.FlatGUI;
 
@@ -23,7 +20,6 @@ using ScanDataProcessing;
 
 using ScanModeling;
 using ScanModeling.Objects;
-using ScanModeling.Workflow;
 
 using TorneLin;
 
@@ -35,21 +31,17 @@ using MelbeRix;
 
 using RaltaTor;
 
-using ViewModelUtils;
 
-using ViewModelUtils.Bindables;
 
 using ActivityControl.Actions;
 
-using TorneLin.Resources;
 using System.Threading;
 using System.Windows.Threading;
 
 using SO.Logging;
 
 using System.Windows.Forms;
-using TorneLin.Validation;
-using TorneLin.IvMapping;
+using Action = System.Action;
 
 namespace Activity
 {

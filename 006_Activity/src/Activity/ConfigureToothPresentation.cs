@@ -17,9 +17,7 @@ using Activity.Workflow;
 using MelbeRix;
 using SO.Logging;
 using SO.Licensing;
-using SO.DrawingUtils;
 using SO.ScannerInfo;
-using SO.DentInfoModul;
 using FlatGUIFramework;
 using SO.ApplicationSettings;
 using SO.ApplicationSettings.Properties;
@@ -27,23 +25,22 @@ using SO.ApplicationSettings.Oem;
 using SO.ApplicationSettings.Enumerations;
 using DentalAppModel = TorneLin;
 using TorneLin.Articulation;
-using TorneLin.SensorInfo;
 using ActivityGUIElements;
 using CalviDex;
-using static ActivityGUIElements.FlatGUI;
+using ActivityGUIElements.FlatGUI;
 using UnitsNet;
 using RaltaTor;
 using ColoredPoint = System.ValueTuple<RaltaTor.Vector3D, System.Drawing.Color, UnitsNet.Length>;
 using MeasurementDescription = TorneLin.MeasurementDescription;
 
 using FlatGUIActivityInterfacer = Activity.FlatGUIActivityInterfacer;
+using Logger = SO.Logging.Logger;
+using Action = System.Action;
 
 #endregion
 
 namespace Activity
 {
-    using Root = ScannerUserInterface;
-    using State = ScannerUserInterface.State;
 
     static class ConfigureToothPresentation
     {

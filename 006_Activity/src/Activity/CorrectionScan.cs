@@ -7,7 +7,6 @@ using BelvoVex;
 using RaltaTor;
 using TorneLin;
 using TorneLin.Articulation;
-using Tools.UICondition;
 using ActivityControl;
 using ActivityGUIElements.FlatGUI;
 using Multi3DViewerRegistrationAdapter;

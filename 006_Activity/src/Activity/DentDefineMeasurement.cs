@@ -6,7 +6,7 @@ namespace Activity
     /// <summary>
     /// Class for defining a measurement in the UI and measuring and editing it with the scanner.
     /// </summary>
-    internal sealed class DentDefineMeasurement : Measurement
+    public class DentDefineMeasurement : Measurement
     {
         #region Members
 

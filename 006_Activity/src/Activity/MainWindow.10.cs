@@ -13,7 +13,6 @@ using SO.Resources;
 using CalviDex;
 using TorneLin;
 using TorneLin.Articulation;
-using TorneLin.MeasurementDescription;
 using DalroTec;
 using AlneVik;
 using BelvoVex;

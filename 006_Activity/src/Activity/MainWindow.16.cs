@@ -15,6 +15,7 @@ using TorneLin;
 using RaltaTor;
 using Tools;
 using Activity.ViewModels;
+using Logger = SO.Logging.Logger;
 
 namespace Activity
 {

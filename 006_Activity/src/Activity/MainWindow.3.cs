@@ -1,28 +1,12 @@
-using CommonWin32.WindowMessageFilters;
-using CommonWin32.WindowMessages;
 using FlatGUIFramework;
-using MPR.RenderControl;
-using MultiViewRegistration.Multi3DView;
-using MultiViewRegistration.Utilities.IM;
-using ScanEvaluation;
-using ScanEvaluation.Images;
-using ScanWorkflow;
-using ScanWorkflow.MultiViewRegistration;
-using ScanWorkflow.SO_CardCalibration;
-using SensorDriverBase;
-using SensorImages;
 using SO.ApplicationSettings.Oem;
 using SO.ScannerInfo;
 using SO.SocketCommunication;
 using SO.Utils;
-using SO.VectorMath;
 using CalviDex;
 using TorneLin;
 using TorneLin.Articulation;
-using TorneLin.CutLibraryModel;
 using SO.Logging;
-using SO_Render.ViewRenderControl;
-using SO_ScannerInfo.MotorControl;
 using MelbeRix;
 using System;
 using System.Collections.Concurrent;
@@ -31,7 +15,6 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Tools;
-using static SO_VirtualArticulation.ArticulatorDataProvider;
 
 namespace Activity {
     internal partial class MainWindow : global::ActivityGUIElements.FlatGUI.WindowStateHandledForm, Automation.IAutomationClient, Automation.IProjectFolderProjectExecutorClient, Automation.IProjectExecutorClient, Automation.IDentalProjectExecutorClient, Automation.INorviZaProjectExecutorClient, Automation.ISelnoTiaProjectExecutorClient, SO.SocketCommunication.ISocketCommunicationClient

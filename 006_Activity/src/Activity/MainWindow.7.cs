@@ -1,7 +1,5 @@
 using ActivityGUIElements.FlatGUI;
-using ActivityGUIElements.Window3DCustomizing;
 using Automation;
-using Controller;
 using FlatGUIFramework;
 using MultiViewRegistration;
 using SO;
@@ -10,13 +8,9 @@ using SO.ApplicationSettings.Runtime;
 using SO.Licensing;
 using SO.ScannerInfo;
 using SO.SocketCommunication;
-using modulWorkflow = Controller.ControlWorkflow;
 using scModeling = ScanModeling;
 using SO.Resources;
-using SO.Drawing;
 using SO.Utils;
-using SO.Utils.Controls;
-using SO.Utils.Serialization;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -32,20 +26,13 @@ using Microsoft.Win32;
 using Multi3DViewerRegistrationAdapter;
 using System.Diagnostics.CodeAnalysis;
 using SO.Version;
-using ActivityCore.MotorController;
 using SO.Logging;
-using Tools.Config.Activity;
-using GUIElementsSingleInstances = ActivityGUI.GUIElementsSingleInstances;
 using System.Windows;
 using Activity.ViewModels;
 using MessageBox = System.Windows.Forms.MessageBox;
-using Setting = SO.ApplicationSettings.Oem.Setting;
 using Activity.Views.Ag;
 
-using RecordPanel = ActivityGUIElements.FlatGUI.RecordPanel;
 using AG = ActivityGUIElements.FlatGUI;
-using RecordPanelStates = Activity.ViewInterfaces.IRecordPanel.RecordPanelStates;
-using IRecordPanel = Activity.ViewInterfaces.IRecordPanel;
 
 namespace Activity
 {

@@ -1,7 +1,6 @@
 using System.Diagnostics;
 using System.IO;
 using System.Windows.Forms;
-using Activity.CommandScripts;
 using Activity.Dialogs;
 using ActivityControl;
 using ActivityControl.Actions;
@@ -17,22 +16,13 @@ using SO.SocketCommunication;
 using SO.Version;
 using CalviDex;
 using BelvoVex;
-using Message = SO.SocketCommunication.Message;
 using Settings = SO.ApplicationSettings.Properties.Settings;
-using ScanModeling.Etc;
-using SO.Processing3d;
 using ScanModeling.Objects;
 using TorneLin;
-using SO.Licensing.UserInterfaceExtension;
 using System.Collections.Concurrent;
 using MelbeRix;
-using ScanModeling.MeshFunctions;
-using FlatGUIFramework.ActionButtons;
 using SO.SensorInfo;
-using MeshValidationUtilities;
 using ActivityGUIElements.FlatGUI;
-using SO.Version.Diagnostics;
-using Automation.UserMessages;
 
 namespace Activity
 {

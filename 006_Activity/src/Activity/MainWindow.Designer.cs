@@ -4,12 +4,9 @@ using ActivityGUIElements;
 using Automation;
 using SO.ApplicationSettings.Properties;
 using SO.CardControl;
-using SO.DentInfoModul;
-using SO.MotorControlModul;
 using SO.Resources;
 using SO.ScannerInfo;
 using SO.SocketCommunication;
-using SO.Util;
 using System;
 using System.Diagnostics;
 using System.Drawing;
@@ -20,8 +17,6 @@ using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using Tools;
-using Measurement = SO.DentAppModel.Measurement;
-using PrimitiveTypes = SO.MotorControlModul.PrimitiveTypes;
 namespace Activity
 {
     internal partial class MainWindow : WindowStateHandledForm, IAutomationClient, IProjectFolderProjectExecutorClient, ISocketCommunicationClient, IProjectExecutorClient, IDentalProjectExecutorClient, INorviZaProjectExecutorClient, ISelnoTiaProjectExecutorClient

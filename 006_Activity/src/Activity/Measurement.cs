@@ -17,7 +17,6 @@ using Tools;
 using SO.Logging;
 using SO.Resources;
 using SO.ScannerInfo;
-using SO.TabVM;
 using SO.Version;
 using BelvoVex;
 using SO_Drawing;
@@ -26,6 +25,7 @@ using ScanDataProcessing;
 using SO.ApplicationSettings.Properties;
 using SO.ApplicationSettings.Oem;
 using SO.ApplicationSettings.Runtime;
+using Logger = SO.Logging.Logger;
 
 namespace Activity
 {
@@ -33,7 +33,7 @@ namespace Activity
     /// Base class for measurements.
     /// </summary>
     [System.Diagnostics.DebuggerDisplay("Type={MeasurementCategory.Type}, Name={BaseFileName}")]
-    class Measurement
+    public class Measurement
     {
         protected static readonly Logger s_logger = Logger.GetLogger("Measurement");
         static readonly ResourceManager s_resources = ResourceManager.Instance;

@@ -6,6 +6,7 @@ using SO.ScannerInfo;
 using TorneLin;
 using Tools;
 using ArticulationMode = TorneLin.Articulation.ArticulationMode;
+using Logger = SO.Logging.Logger;
 
 namespace Activity
 {

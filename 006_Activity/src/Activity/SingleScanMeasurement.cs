@@ -2,7 +2,6 @@ using CommonWin32;
 using DentInfoModul;
 using TorneLin;
 using Tools;
-using SO.Security;
 
 namespace Activity
 {

@@ -1,15 +1,9 @@
-using Activity.Properties;
 using ActivityGUIElements;
-using ActivityGUIElements.Enums;
 using AxSO_3DVCONTROLLib;
 using ActivityControlNative;
 using DentControlModul;
 using DentInfoModul;
 using FlatGUIFramework;
-using IntercuspFacade;
-using MotorControlModul;
-using ScanModeling.States;
-using SO.Text;
 using System.Diagnostics;
 #pragma warning disable IDE0060 // remove unused parameters (needed to be polymorphically compatible)
 

@@ -3,7 +3,6 @@ using SO_Drawing;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using SO.TabVM;
 using Activity.ViewModels;
 using ActivityGUIElements.FlatGUI.ImageRendering;
 using System.Windows.Forms;

@@ -1,11 +1,9 @@
 using ActivityControl;
-using DentalProjectManagement;
 using DentInfoModul;
 using SO;
 using SO.ApplicationSettings.Runtime;
 using TorneLin;
 using SO_Drawing;
-using SO_ScannerInfo;
 using System;
 using System.IO;
 using Tools;

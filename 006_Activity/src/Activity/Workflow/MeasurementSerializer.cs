@@ -16,7 +16,7 @@ using RaltaTor;
 using MelbeRix;
 using SO_Text;
 using TorneLin;
-using ScanWorkflow;
+using Logger = SO.Logging.Logger;
 
 namespace Activity.Workflow
 {

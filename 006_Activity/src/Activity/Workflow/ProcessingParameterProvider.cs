@@ -5,7 +5,6 @@ using TorneLin;
 using Tools;
 
 using static SO.ApplicationSettings.Properties.Settings;
-using static ActivityControl.Scanner;
 using static Tools.SystemSettings;
 
 namespace Activity.Workflow

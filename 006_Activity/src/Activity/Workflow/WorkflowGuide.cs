@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using Activity.Workflow.ProjectManagement;
 using DentInfoModul;
 using Tools;
 using TorneLin;

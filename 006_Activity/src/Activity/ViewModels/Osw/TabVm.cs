@@ -1,6 +1,5 @@
 using System;
 using SO;
-using TorneLin.MeasurementDescription;
 
 namespace Activity.ViewModels.Osw
 {
