@@ -19,6 +19,31 @@ namespace ActivityControl
         public event EventHandler rescanStarted;
         public event Action rescanModeLeft;
 
+        /// <summary>
+        /// The fixed view directions and presets the window's view buttons and the measurements
+        /// ask for. The six direction buttons use the viewer's direction codes (front 0 ... bottom 5);
+        /// Front, Top and Bottom are the older names of the same directions.
+        /// </summary>
+        public enum ViewModePreset
+        {
+            ViewPresetFront = 0,
+            ViewPresetBack = 1,
+            ViewPresetLeft = 2,
+            ViewPresetRight = 3,
+            ViewPresetTop = 4,
+            ViewPresetBottom = 5,
+            Front = ViewPresetFront,
+            Top = ViewPresetTop,
+            Bottom = ViewPresetBottom,
+            Initial = 8,
+            Occlusal,
+            Root,
+            GlobalMode,
+            VIEW_MODE_PRESET_STL,
+            VIEW_MODE_PRESET_ARTICULATED_UPPER_JAW,
+            VIEW_MODE_PRESET_ARTICULATED_LOWER_JAW
+        }
+
         public Viewer3DControl()
         {
             m_viewer.Dock = DockStyle.Fill;

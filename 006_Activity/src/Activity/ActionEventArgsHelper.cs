@@ -103,21 +103,21 @@ namespace Activity
         /// <summary>
         /// Configures the dialog for an additional scan
         /// </summary>
-        public static void ConfigureArgsForAdditionalScan(Measurement measurement, Tools.DentalJobType jobType, ActionEventArgs actionArgs)
+        public static void ConfigureArgsForAdditionalScan(Measurement measurement, DentInfoModul.DentalJobType jobType, ActionEventArgs actionArgs)
         {
             actionArgs.Title = measurement.BaseFileName;
             actionArgs.Message = s_resources.AdditionalScan_Universal;
 
             // Job types other than these three leave the scan target as the caller set it.
-            if (jobType == Tools.DentalJobType.INTERMEDIATELY_JAW_CASE)
+            if (jobType == DentInfoModul.DentalJobType.INTERMEDIATELY_JAW_CASE)
             {
                 actionArgs.ScanTarget = Target.IntermediateLower;
             }
-            else if (jobType == Tools.DentalJobType.REGISTRATION_CASE)
+            else if (jobType == DentInfoModul.DentalJobType.REGISTRATION_CASE)
             {
                 actionArgs.ScanTarget = Target.Registration;
             }
-            else if (jobType == Tools.DentalJobType.MULTI_DIE_CASE)
+            else if (jobType == DentInfoModul.DentalJobType.MULTI_DIE_CASE)
             {
                 actionArgs.ScanTarget = Target.MultiDieHolder;
             }

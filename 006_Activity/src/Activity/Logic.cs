@@ -3,6 +3,8 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using Tools;
+using BelvoVex;
+using RaltaTor;
 
 namespace Activity
 {
@@ -469,6 +471,9 @@ namespace Activity
         }
     }
 
+    // The tab states below belong to the older scan tab (Activity/Tab.cs), which stays out of
+    // the build; the tabs in use have theirs in ViewModels/Nsw/States.cs.
+#if OLDER_SCAN_TABS
     public class TabStateMachine : StateMachine
     {
         public TabStateMachine() { }
@@ -627,4 +632,5 @@ namespace Activity
             return null == other as TabStateMeshInteraction;
         }
     }
+#endif
 }

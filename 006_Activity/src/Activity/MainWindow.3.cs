@@ -393,7 +393,7 @@ namespace Activity {
             // The step is 360 divided by the configured angle count, so a count of 8 gives 45 and
             // the result is cut to exactly 8 values. A count of zero gives a float step of
             // infinity, not an exception, and Take then yields an empty array.
-            var presentationAngles = System.Linq.Enumerable.ToArray(fz(-180, 360.0f / SystemSettings.Instance.Viewer3DRescan360DegreeNumberOfAngles).Take(SystemSettings.Instance.Viewer3DRescan360DegreeNumberOfAngles));
+            var presentationAngles = System.Linq.Enumerable.ToArray(EndlessSteps(-180, 360.0f / SystemSettings.Instance.Viewer3DRescan360DegreeNumberOfAngles).Take(SystemSettings.Instance.Viewer3DRescan360DegreeNumberOfAngles));
             if (m_newScanWorkflow != null)
             {
                 PeformRescanClicked(false, presentationAngles);

@@ -11,6 +11,7 @@ using System.Reflection;
 using System.Security.Principal;
 using System.Threading;
 using System.Windows.Forms;
+using Automation;
 using ActivityControl;
 using ActivityControl.Actions;
 using ActivityControlNative;

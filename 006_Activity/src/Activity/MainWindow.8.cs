@@ -423,11 +423,11 @@ namespace Activity
 
                 if (dpFile != null)
                 {
-                    RestartDpFileProject(dpFile, deleteAllProjectSopFiles: false);
+                    RestartDpFileProject(dpFile, userWasAskedAndWantsToRestartProject: false);
                 }
                 else if (sopFile != null)
                 {
-                    RestartSopFileProject(sopFile, deleteAllProjectSopFiles: false);
+                    RestartSopFileProject(sopFile, userWasAskedAndWantsToRestartProject: false);
                 }
             }
             else

@@ -221,7 +221,7 @@ namespace Activity
             if (null != myProjectCommunicator)
             {
                 logprj.Debug("Project communicator found -> OnProjectCompleted()");
-                myProjectCommunicator.OnProjectCompleted(wasSaved: true);
+                myProjectCommunicator.OnProjectCompleted(wasSuccessful: true);
             }
             else
             {
@@ -302,11 +302,11 @@ namespace Activity
 
                         if (dpFile != null)
                         {
-                            RestartDpFileProject(dpFile, deleteAllProjectSopFiles: true);
+                            RestartDpFileProject(dpFile, userWasAskedAndWantsToRestartProject: true);
                         }
                         else
                         {
-                            RestartSopFileProject(sopProjectFile, deleteAllProjectSopFiles: true);
+                            RestartSopFileProject(sopProjectFile, userWasAskedAndWantsToRestartProject: true);
                         }
                     }
                     else

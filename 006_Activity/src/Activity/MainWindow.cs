@@ -495,7 +495,7 @@ namespace Activity
             this.ShowInTaskbar = false;
         }
 
-        private void InterpretCommandLineArguments(ref bool isToTerminate)
+        internal static void InterpretCommandLineArguments(ref bool isToTerminate)
         {
             log.Info("MainWindow::InterpretCommandLineArguments() [{0}] isToTerminate: [{1}]",
                      System.Environment.CommandLine, isToTerminate ? "yes" : "no");
@@ -587,10 +587,9 @@ namespace Activity
                                             assignment.PatientName, assignment.PatientID)));
         }
 
-        private bool SendSelnoTiaProject(string[] cmdLineArgs)
+        private static bool SendSelnoTiaProject(string[] cmdLineArgs)
         {
-            // The parsed assignment is also kept in a field, unlike the other Send methods, which
-            // is why this one is an instance method.
+            // The parsed assignment is also kept in a field, unlike the other Send methods.
             myStartupSelnoTiaProjectAssignment = SelnoTiaProjectAssignment.FromCommandLineArguments(cmdLineArgs);
             if (myStartupSelnoTiaProjectAssignment == null)
                 return false;
@@ -776,7 +775,7 @@ namespace Activity
             return match.Value.Equals(folderName) && sensorIdFromEEPROM.Equals(sensorIdFromCalibration);
         }
 
-        private static bool RestoreMaybeRunningOtherActivity()
+        internal static bool RestoreMaybeRunningOtherActivity()
         {
             if (IsActivityAlreadyRunning())
             {

@@ -1,5 +1,6 @@
 using SO.Resources;
 using Tools;
+using DentInfoModul;
 using static TorneLin.MeasurementDescription;
 namespace Activity
 {

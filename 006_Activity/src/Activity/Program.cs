@@ -1,0 +1,62 @@
+using System;
+using System.Windows.Forms;
+using ActivityGUIElements.FlatGUI;
+using SO.ApplicationSettings.Runtime;
+using SO.Logging;
+using SO.ScannerInfo;
+using SO_Reflection;
+using Tools;
+
+namespace Activity
+{
+    /// <summary>
+    /// Entry point of the scanner program. The log folder and level are set before any logging;
+    /// only one copy runs: a second start hands its command line to the running copy and ends.
+    /// </summary>
+    static class Program
+    {
+        [STAThread]
+        static void Main()
+        {
+            Application.EnableVisualStyles();
+            Application.SetCompatibleTextRenderingDefault(false);
+
+            SO_App.Current = new SO_ActivityApp(null);
+            InfoTextDat.BaseDirectory = RuntimeSettings.Instance.SessionDirectory;
+            Logger.LogLevel = Logger.ReadLogLevelFromSystemSettingsFile(ResourceDirectories.PathToSettingsFile.Path);
+
+            if (!SingleInstance.tryAcquire())
+            {
+                // A project on the command line goes to the running copy; without one, the
+                // running copy is only brought back from standby.
+                bool isToTerminate = false;
+                MainWindow.InterpretCommandLineArguments(ref isToTerminate);
+                if (!isToTerminate)
+                    MainWindow.RestoreMaybeRunningOtherActivity();
+                return;
+            }
+
+            try
+            {
+                DeviceInfo.CreateInstance(SystemSettings.Instance.CalibrationDirectory);
+                Customization.LoadCustomGuiSettings(ResourceDirectories.ResourcesDir, Settings.Theme);
+
+                using (var splashScreen = new SplashScreenThread())
+                {
+                    splashScreen.Start();
+                    MultiViewRegistration.Library.InitializeLibrary();
+                    new MainWindow();
+                    splashScreen.TerminateSafely();
+                }
+
+                Application.Run(MainWindow.get());
+
+                MultiViewRegistration.Library.FinalizeLibrary();
+            }
+            finally
+            {
+                SingleInstance.m_mutex.ReleaseMutex();
+            }
+        }
+    }
+}
