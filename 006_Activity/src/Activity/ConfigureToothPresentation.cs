@@ -36,6 +36,7 @@ using MeasurementDescription = TorneLin.MeasurementDescription;
 using FlatGUIActivityInterfacer = Activity.FlatGUIActivityInterfacer;
 using Logger = SO.Logging.Logger;
 using Action = System.Action;
+using DentInfoModul;
 
 #endregion
 
@@ -130,8 +131,8 @@ namespace Activity
 
             if (isLowerJawInOcc)
             {
-                if ((Settings.Default.EnableIlluminateTeethToKeep && args.KeepAt.Count > 0)
-                    || (Settings.Default.EnableIlluminateTeethToRemove && args.RemoveAt.Count > 0))
+                if ((SO.ApplicationSettings.Properties.Settings.Default.EnableIlluminateTeethToKeep && args.KeepAt.Count > 0)
+                    || (SO.ApplicationSettings.Properties.Settings.Default.EnableIlluminateTeethToRemove && args.RemoveAt.Count > 0))
                 {
                     // The list is created only when at least one of the two additions below will
                     // run, so an empty highlight list is never projected.
@@ -139,26 +140,26 @@ namespace Activity
                         = new List<ColoredPoint>();
                 }
 
-                if (Settings.Default.EnableIlluminateTeethToKeep && args.KeepAt.Count > 0)
+                if (SO.ApplicationSettings.Properties.Settings.Default.EnableIlluminateTeethToKeep && args.KeepAt.Count > 0)
                 {
                     // Add teeth that should be kept and their color
                     scannerUiConfigs[State.TS_MEAS_START].ProjectColoredPoints.AddRange(
                         args.KeepAt.Select(
                             a => new ColoredPoint(a.Item2,
-                                                  Settings.Default.TeethToKeepColor,
+                                                  SO.ApplicationSettings.Properties.Settings.Default.TeethToKeepColor,
                                                   Length.FromMillimeters(a.Item3)
                                                  )
                         )
                     );
                 }
 
-                if (Settings.Default.EnableIlluminateTeethToRemove && args.RemoveAt.Count > 0)
+                if (SO.ApplicationSettings.Properties.Settings.Default.EnableIlluminateTeethToRemove && args.RemoveAt.Count > 0)
                 {
                     // Add teeth that should be removed and their color
                     scannerUiConfigs[State.TS_MEAS_START].ProjectColoredPoints.AddRange(
                         args.RemoveAt.Select(
                             a => new ColoredPoint(a.Item2, 
-                                                  Settings.Default.TeethToRemoveColor, 
+                                                  SO.ApplicationSettings.Properties.Settings.Default.TeethToRemoveColor, 
                                                   Length.FromMillimeters(a.Item3)
                                                  )
                          )
@@ -956,7 +957,7 @@ namespace Activity
                             (double) args.ScanZPosition.Value,
                             isMsScanStrategy: true
                         );
-                } else if (Settings.Default.EnableToothPresentationPosition 
+                } else if (SO.ApplicationSettings.Properties.Settings.Default.EnableToothPresentationPosition 
                     && Context.CCS_SCAN == args.ActionContext 
                     && args.Teeth.Count >= 1
                     && ProjectInfo.CurrentScan.PresentationMode == PresentationType.BaseLine

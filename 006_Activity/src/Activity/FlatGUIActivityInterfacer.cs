@@ -216,7 +216,7 @@ namespace Activity
                     {
                         fValue = 1d - fValue;
                     }
-                    colors[i] = MelbeRix.ColorUtils.fixedVariation(Settings.Default.ViewerSegmentationColor, 0.04f, 0.2f, 0.2f, fValue);
+                    colors[i] = MelbeRix.ColorUtils.fixedVariation(SO.ApplicationSettings.Properties.Settings.Default.ViewerSegmentationColor, 0.04f, 0.2f, 0.2f, fValue);
                 }
                 else
                 {

@@ -11,7 +11,7 @@ namespace Activity {
 		/// <summary>
 		/// Control for displaying livestream images.
 		/// </summary>
-		public class LivestreamView : UserControl, FlatGUI.ILivestreamView, IDisposable {
+		public class LivestreamView : UserControl, ActivityGUIElements.FlatGUI.ILivestreamView, IDisposable {
 
 				public virtual Control ImageBox { get { return m_pictureBox; } }
 				

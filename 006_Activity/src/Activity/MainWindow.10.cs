@@ -26,6 +26,8 @@ using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using StlOutputFormat = Tools.StlOutputFormat;
+using TConvert = Tools.TConvert;
 
 namespace Activity
 {

@@ -97,7 +97,7 @@ namespace Activity
             // This runs after the MD+ replacement, so that tag can get the suffix too. Example:
             // "MVR_VERIFY_RESULT" becomes "MVR_VERIFY_RESULT_MDPLUS", then
             // "MVR_VERIFY_RESULT_MDPLUS_DBLCLICK".
-            if (!Settings.Default.EnableViewerIgdMouseRotationMode)
+            if (!SO.ApplicationSettings.Properties.Settings.Default.EnableViewerIgdMouseRotationMode)
             {
                 // Exact matches only, so a tag that already ends in _DBLCLICK is not extended
                 // again, and other tags pass through unchanged.
@@ -453,8 +453,8 @@ namespace Activity
                 Viewer3DControl.GetPagodaColor(Viewer3DTopRightColor),
                 Viewer3DControl.GetPagodaColor(Viewer3DBottomLeftColor),
                 Viewer3DControl.GetPagodaColor(Viewer3DBottomRightColor), Viewer3D.GetDrawMode(),
-                (float)Settings.Default.ViewerObjectReflectionBrightness, (float)Settings.Default.ViewerObjectReflectionShiningFactor,
-                Settings.Default.EnableViewerIgdMouseRotationMode, Settings.Default.EnableViewerIgdMouseRotationMode, Settings.Default.EnableReduceDetailsRotating, 2,
+                (float)SO.ApplicationSettings.Properties.Settings.Default.ViewerObjectReflectionBrightness, (float)SO.ApplicationSettings.Properties.Settings.Default.ViewerObjectReflectionShiningFactor,
+                SO.ApplicationSettings.Properties.Settings.Default.EnableViewerIgdMouseRotationMode, SO.ApplicationSettings.Properties.Settings.Default.EnableViewerIgdMouseRotationMode, SO.ApplicationSettings.Properties.Settings.Default.EnableReduceDetailsRotating, 2,
                 Viewer3D.GetConfidenceFilter());
         }
 
@@ -732,7 +732,7 @@ namespace Activity
                 // The running animation is entered only when it is enabled, supported and not yet
                 // active. Otherwise, including when it is already running, the plain meshing
                 // animation state is entered.
-                if (Settings.Default.EnableMeshingAnimation &&
+                if (SO.ApplicationSettings.Properties.Settings.Default.EnableMeshingAnimation &&
                     m_scannerUserInterface.SupportsState(ScannerUserInterface.State.MeshingAnimationRunning) &&
                     m_scannerUserInterface.CurrentState != ScannerUserInterface.State.MeshingAnimationRunning)
                 {

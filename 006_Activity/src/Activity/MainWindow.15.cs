@@ -10,6 +10,7 @@ using SO.ScannerInfo;
 using TorneLin;
 using MelbeRix;
 using Tools;
+using Articulation = TorneLin.Articulation;
 
 
 namespace Activity

@@ -16,6 +16,7 @@ using RaltaTor;
 using Tools;
 using Activity.ViewModels;
 using Logger = SO.Logging.Logger;
+using Articulation = TorneLin.Articulation;
 
 namespace Activity
 {

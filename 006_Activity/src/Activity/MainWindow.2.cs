@@ -25,6 +25,7 @@ using System.Threading;
 using System.Windows.Forms;
 using Tools;
 using UnitsNet;
+using DentInfoModul;
 
 namespace Activity
 {
@@ -401,9 +402,9 @@ namespace Activity
 			}
 
 			// Settings are persisted before the dependent components read them back.
-			Settings.Default.Save();
+			SO.ApplicationSettings.Properties.Settings.Default.Save();
 			DentInfoModul.ToothNames.SetSystem(DentalNotationSystem.GetSettings());
-			m_scanner.AdjustBrightness(Settings.Default.PlasterType);
+			m_scanner.AdjustBrightness(SO.ApplicationSettings.Properties.Settings.Default.PlasterType);
 			ActivityControl.Scanner.CreateServiceAndProjectRepositoryDirectories();
 			m_scanner.Set2DBrightness(Tools.SystemSettings.Instance.Brightness2D);
 
@@ -449,7 +450,7 @@ namespace Activity
 
 				string hint = string.Empty;
 				if (!IsProjectFinished() ||
-						Settings.Default.OutputFormatType == SO.ApplicationSettings.Enumerations.OutputFormatTypes.None)
+						SO.ApplicationSettings.Properties.Settings.Default.OutputFormatType == SO.ApplicationSettings.Enumerations.OutputFormatTypes.None)
 				{
 					hint = s_resources.ScanDataNotFinishedHint;
 					if (m_projectModel != null && m_projectModel.IsNewScanWorkflow())

@@ -42,6 +42,7 @@ using SO_Resources;
 using MelbeRix;
 using Tools;
 using Activity.ViewModels.Nsw;
+using ReferenceObject = SO.ScannerInfo.ReferenceObject;
 
 namespace Activity
 {
@@ -266,7 +267,7 @@ namespace Activity
             // visible. A pressed mouse button only suppresses the hover case. While the panel is
             // visible, hovering over the panel keeps it open; while hidden, only the trigger strip
             // opens it.
-            ActionsPanel.Visible = !Settings.Default.EnableAutoHideToolbar   // Always show
+            ActionsPanel.Visible = !SO.ApplicationSettings.Properties.Settings.Default.EnableAutoHideToolbar   // Always show
                                  | anyActionToggled                           // Any button is in on-state
                                  | isInFinalization                           // We are in finalization mode, do not hide panel
                                  | (shouldShowToolbarFromMousePosition && anyActionEnabled && !windowIsActive && !pressedButton);   // Normal behavior - visible on hover, make sure panel is not obscured by dialog
@@ -478,7 +479,7 @@ namespace Activity
             // touchscreen start button is enabled unless matching is running.
             if (m_scannerUserInterface.SupportsState(ScannerUserInterface.State.SHOW_TOOTH_LAYOUT))
             {
-                if (Settings.Default.EnableIlluminateTeethToKeep || Settings.Default.EnableIlluminateTeethToRemove)
+                if (SO.ApplicationSettings.Properties.Settings.Default.EnableIlluminateTeethToKeep || SO.ApplicationSettings.Properties.Settings.Default.EnableIlluminateTeethToRemove)
                 {
                     if (m_scannerUserInterface.CurrentState != ScannerUserInterface.State.SHOW_TOOTH_LAYOUT)
                     {

@@ -550,7 +550,7 @@ namespace Activity
             m_newScanWorkflowFinished = true;
             // The software closes itself only when that setting is on and standby is disabled;
             // otherwise only the project is closed.
-            if (SystemSettings.Instance.CloseSoftwareAfterFinishingAction && !Settings.Default.EnableStandby)
+            if (SystemSettings.Instance.CloseSoftwareAfterFinishingAction && !SO.ApplicationSettings.Properties.Settings.Default.EnableStandby)
             {
                 // The closing confirmation is turned off before Close, so the form closes without
                 // asking the user.
@@ -649,35 +649,35 @@ namespace Activity
 
                 if (newFeature is ComfortModeFeature)
                 {
-                    Settings.Default.EnableClipPlane = true;
-                    Settings.Default.EnableVerificationAfterScan = true;
+                    SO.ApplicationSettings.Properties.Settings.Default.EnableClipPlane = true;
+                    SO.ApplicationSettings.Properties.Settings.Default.EnableVerificationAfterScan = true;
                     needsSettingsSave = true;
                 }
 
                 if (newFeature is MapFxImpressionUpgrade || newFeature is MapFxProUpgrade)
                 {
-                    Settings.Default.DefaultFullImpressionScanType = SO.ApplicationSettings.Enumerations.DefaultFullImpressionScanTypes.InterCusp;
-                    Settings.Default.DefaultPresentationType = SO.ApplicationSettings.Enumerations.DefaultPresentationTypes.Teeth;
+                    SO.ApplicationSettings.Properties.Settings.Default.DefaultFullImpressionScanType = SO.ApplicationSettings.Enumerations.DefaultFullImpressionScanTypes.InterCusp;
+                    SO.ApplicationSettings.Properties.Settings.Default.DefaultPresentationType = SO.ApplicationSettings.Enumerations.DefaultPresentationTypes.Teeth;
                     needsSettingsSave = true;
                 }
 
                 if (newFeature is MapFxProUpgrade)
                 {
-                    Settings.Default.EnableClipPlane = true;
-                    Settings.Default.EnableCutOutMultiDieAdapter = true;
-                    Settings.Default.EnableMatchingDuringScanning = true;
+                    SO.ApplicationSettings.Properties.Settings.Default.EnableClipPlane = true;
+                    SO.ApplicationSettings.Properties.Settings.Default.EnableCutOutMultiDieAdapter = true;
+                    SO.ApplicationSettings.Properties.Settings.Default.EnableMatchingDuringScanning = true;
                     needsSettingsSave = true;
                 }
 
                 if (newFeature is MultiCaseFeature || newFeature is MultiDiePresentationFeature)
                 {
-                    Settings.Default.EnableCutOutMultiDieAdapter = true;
+                    SO.ApplicationSettings.Properties.Settings.Default.EnableCutOutMultiDieAdapter = true;
                     needsSettingsSave = true;
                 }
 
                 if (needsSettingsSave)
                 {
-                    Settings.Default.Save();
+                    SO.ApplicationSettings.Properties.Settings.Default.Save();
                 }
             }
             catch (Exception ex)

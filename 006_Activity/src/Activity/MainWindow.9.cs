@@ -28,6 +28,7 @@ using TorneLin;
 using BelvoVex;
 using RaltaTor;
 using Tools;
+using InfoTextDat = SO.Logging.InfoTextDat;
 
 namespace Activity
 {

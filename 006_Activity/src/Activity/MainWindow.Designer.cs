@@ -17,6 +17,7 @@ using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using Tools;
+using DentInfoModul;
 namespace Activity
 {
     internal partial class MainWindow : WindowStateHandledForm, IAutomationClient, IProjectFolderProjectExecutorClient, ISocketCommunicationClient, IProjectExecutorClient, IDentalProjectExecutorClient, INorviZaProjectExecutorClient, ISelnoTiaProjectExecutorClient
@@ -219,7 +220,7 @@ namespace Activity
                 return Viewer3DControl.GetPagodaColor(ColorTranslator.FromHtml("#BEBEBE"));
             }
 
-            return Viewer3DControl.GetPagodaColor(Settings.Default.ViewerObjectColor);
+            return Viewer3DControl.GetPagodaColor(SO.ApplicationSettings.Properties.Settings.Default.ViewerObjectColor);
         }
         private void OnShowResultsVisibleChanged(object sender, EventArgs e)
         {

@@ -16,8 +16,8 @@ using BelvoVex;
 using DentInfoModul;
 using FlatGUIFramework;
 using Multi3DViewerRegistrationAdapter;
-using SO.ApplicationSettings.Properties;
 using SO.ScannerInfo;
+using TorneLin;
 using Tools;
 using AG = ActivityGUIElements.FlatGUI;
 
@@ -61,7 +61,6 @@ namespace Activity
         private FlatLabel ScanPanelHeaderLabel;
         private AG.FlatPanel MultiCaseContainerPanel;
         private AG.FlatImageButton ScanPanelImageOverlay;
-        private AG.FlatImageButton ButtonTrashBin;
         private FlatToggleImageButton ButtonToggleShowHideScanTabs;
         private ToothBowPanel ToothbowPanel;
         private Control MulticaseProjectControl;
@@ -344,7 +343,7 @@ namespace Activity
         /// </summary>
         private void OnLoad(object sender, EventArgs e)
         {
-            if (Settings.Default.EnableStandby)
+            if (SO.ApplicationSettings.Properties.Settings.Default.EnableStandby)
             {
                 myProjectCommunicator = new ProjectCommunicator(Tools.Settings.StandbyIP_Address, (int)Tools.Settings.StandbyPort, this);
                 myProjectCommunicator.Start();
@@ -464,7 +463,7 @@ namespace Activity
             using (var dialog = new OpenFileDialog
             {
                 Filter = "Project (*.dentalProject;*.sop)|*.dentalProject;*.sop",
-                InitialDirectory = Settings.Default.LastProjectPath?.FullName
+                InitialDirectory = SO.ApplicationSettings.Properties.Settings.Default.LastProjectPath?.FullName
             })
             {
                 if (dialog.ShowDialog(this) != DialogResult.OK)
@@ -542,7 +541,7 @@ namespace Activity
         {
             HideAllContextMenus();
             var projectFolders = new List<FolderPath>();
-            var projectsRoot = Settings.Default.LastProjectPath?.Parent;
+            var projectsRoot = SO.ApplicationSettings.Properties.Settings.Default.LastProjectPath?.Parent;
             if (projectsRoot != null && projectsRoot.Exists)
             {
                 projectFolders.AddRange(projectsRoot.GetDirectories().Select(d => new FolderPath(d.FullName)));
@@ -598,7 +597,7 @@ namespace Activity
 
         private bool IsStandByAvailable()
         {
-            return Settings.Default.EnableStandby && myProjectCommunicator != null && !ScannerOrSoftwareIsWorking();
+            return SO.ApplicationSettings.Properties.Settings.Default.EnableStandby && myProjectCommunicator != null && !ScannerOrSoftwareIsWorking();
         }
 
         /// <summary>
@@ -606,7 +605,7 @@ namespace Activity
         /// </summary>
         private void StandBy(bool isToHide)
         {
-            if (!isToHide || !Settings.Default.EnableStandby || myProjectCommunicator == null)
+            if (!isToHide || !SO.ApplicationSettings.Properties.Settings.Default.EnableStandby || myProjectCommunicator == null)
             {
                 return;
             }
@@ -632,6 +631,21 @@ namespace Activity
         private bool IsSpinAxisConnected()
         {
             return !DeviceInfo.Current.HasDetachableSpinAxis || (m_scanner.Connected && m_scanner.Axes != null);
+        }
+
+        private ScanModeTypes GetCurrentProjectScanMode()
+        {
+            return m_projectModel.DentalDefinition.ScanMode;
+        }
+
+        private DentalJobType GetCurrentProjectJobType()
+        {
+            return m_projectModel.DentalDefinition.ProjectType;
+        }
+
+        private int GetNumberOfMeasurements(MeasurementDescription.MeasurementType type)
+        {
+            return m_tabListVm.Measurements.Count(measurement => measurement.MeasurementCategory.Type == type);
         }
 
         private void InitializeWorkflow()

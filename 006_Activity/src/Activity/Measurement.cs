@@ -26,6 +26,7 @@ using SO.ApplicationSettings.Properties;
 using SO.ApplicationSettings.Oem;
 using SO.ApplicationSettings.Runtime;
 using Logger = SO.Logging.Logger;
+using Articulation = TorneLin.Articulation;
 
 namespace Activity
 {
@@ -345,8 +346,8 @@ namespace Activity
                 {
                     if (ScanInfo.PresentationMode != PresentationType.ScanPresentationTypeDisabled)
                     {
-                        if (Settings.Default.EnableIlluminateTeethToKeep ||
-                            Settings.Default.EnableIlluminateTeethToRemove)
+                        if (SO.ApplicationSettings.Properties.Settings.Default.EnableIlluminateTeethToKeep ||
+                            SO.ApplicationSettings.Properties.Settings.Default.EnableIlluminateTeethToRemove)
                         {
                             if (ScanInfo.PresentationMode == PresentationType.ScanPresentationTypeInterior
                                 && DeviceInfo.Current.HasInteriorProjector
@@ -447,7 +448,7 @@ namespace Activity
                 activateClipPlane = false;
             }
 
-            if (Settings.Default.EnableClipPlane && !ClipPlaneUsageSuspended && activateClipPlane)
+            if (SO.ApplicationSettings.Properties.Settings.Default.EnableClipPlane && !ClipPlaneUsageSuspended && activateClipPlane)
             {
                 // Default plane through the origin with normal +Z; it is used only if no other
                 // measurement provides one.
@@ -1582,7 +1583,7 @@ namespace Activity
                     return false;
                 }
             }
-            else if (Settings.Default.EnableClipPlane)
+            else if (SO.ApplicationSettings.Properties.Settings.Default.EnableClipPlane)
             {
                 if (UsesClipPlaneClipping || MeasurementCategory.UsesClipPlaneOfReferenceMeasurement)
                 {
@@ -1600,7 +1601,7 @@ namespace Activity
                 // All categories clip with the plane except those in this list; multi-case is
                 // excluded only when adapter cut-out is enabled.
                 if (!(MeasurementCategory.IsVestibular || MeasurementCategory.IsAdditionalVestibular
-                    || MeasurementCategory.IsToothless || MeasurementCategory.IsHybrid || (MeasurementCategory.IsMultiCase && Settings.Default.EnableCutOutMultiDieAdapter)
+                    || MeasurementCategory.IsToothless || MeasurementCategory.IsHybrid || (MeasurementCategory.IsMultiCase && SO.ApplicationSettings.Properties.Settings.Default.EnableCutOutMultiDieAdapter)
                     || MeasurementCategory.IsImpression || IsFullDentureMainJaw))
                 {
                     return true;

@@ -195,7 +195,7 @@ namespace Activity
                 {
                     foreach (string item in rawMultiCaseMeasurementFiles)
                     {
-                        StatusInfo.Objects.Add(new ListType(item, Viewer3DControl.GetPagodaColor(Settings.Default.ViewerObjectColor)));
+                        StatusInfo.Objects.Add(new ListType(item, Viewer3DControl.GetPagodaColor(SO.ApplicationSettings.Properties.Settings.Default.ViewerObjectColor)));
                     }
                 }
                 else

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using ActivityGUIElements.FlatGUI;
 using SO.ApplicationSettings.Runtime;
-using SO.Logging;
 using SO.ScannerInfo;
 using SO_Reflection;
 using Tools;
@@ -22,8 +21,8 @@ namespace Activity
             Application.SetCompatibleTextRenderingDefault(false);
 
             SO_App.Current = new SO_ActivityApp(null);
-            InfoTextDat.BaseDirectory = RuntimeSettings.Instance.SessionDirectory;
-            Logger.LogLevel = Logger.ReadLogLevelFromSystemSettingsFile(ResourceDirectories.PathToSettingsFile.Path);
+            SO.Logging.InfoTextDat.BaseDirectory = RuntimeSettings.Instance.SessionDirectory;
+            SO.Logging.Logger.LogLevel = SO.Logging.Logger.ReadLogLevelFromSystemSettingsFile(ResourceDirectories.PathToSettingsFile.Path);
 
             if (!SingleInstance.tryAcquire())
             {

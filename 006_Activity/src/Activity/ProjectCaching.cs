@@ -17,7 +17,7 @@ namespace Activity
     /// completed file cache editing.
     /// 
     /// </summary>
-    public class ProjectCaching
+    internal class ProjectCaching
     {
         private static readonly SO.Resources.ResourceManager s_resources = SO.Resources.ResourceManager.Instance;
 

@@ -11,6 +11,7 @@ using SO.ScannerInfo;
 using BelvoVex;
 using TorneLin;
 using Tools;
+using Articulation = TorneLin.Articulation;
 
 namespace Activity
 {
@@ -151,7 +152,7 @@ namespace Activity
         {
             // The setting's FullImpressionInOcclusion maps to FullImpression and its
             // FullImpression maps to PostbuiltFullImpression.
-            switch (Settings.Default.DefaultFullImpressionScanType)
+            switch (SO.ApplicationSettings.Properties.Settings.Default.DefaultFullImpressionScanType)
             {
                 case DefaultFullImpressionScanTypes.FullImpressionInOcclusion:
                     return ScanModeTypes.FullImpression;
@@ -171,7 +172,7 @@ namespace Activity
         /// </summary>
         public static ScanModeTypes ResolveAmbiguousAllInOrRegisteredJaws(Form owner, ScanModeTypes currentScanMode)
         {
-            switch (Settings.Default.DefaultPlasterModelScanType)
+            switch (SO.ApplicationSettings.Properties.Settings.Default.DefaultPlasterModelScanType)
             {
                 case DefaultPlasterModelScanTypes.AlwaysAsk:
                     // The current mode is passed so the dialog can start from it.

@@ -21,6 +21,7 @@ using MelbeRix;
 using RaltaTor;
 using Tools;
 using WorkflowMeasurement = Activity.Measurement;
+using TConvert = Tools.TConvert;
 
 #endregion UsingDirectives
 
@@ -221,7 +222,7 @@ namespace Activity
           xmlWriter.WriteAttributeString("Patch", VersionProvider.GetPatchNumber().ToString());
           xmlWriter.WriteEndElement(); // end InternalVersion
           xmlWriter.WriteStartElement("OEM");
-          xmlWriter.WriteAttributeString("Name", OemSettings.GetCompanyMode(Settings.Default.OEM));
+          xmlWriter.WriteAttributeString("Name", OemSettings.GetCompanyMode(SO.ApplicationSettings.Properties.Settings.Default.OEM));
           xmlWriter.WriteAttributeString("Version", string.IsNullOrEmpty(SystemSettings.Instance.OemProductVersion) ? VersionProvider.GetVersionNumberString() : SystemSettings.Instance.OemProductVersion);
           xmlWriter.WriteEndElement(); // end OEM
           xmlWriter.WriteEndElement(); // end Version
@@ -480,7 +481,7 @@ namespace Activity
       }
       catch (Exception exe)
       {
-        Logger.GetLogger("Project").Error(exe, "Exception in SaveProject()");
+        SO.Logging.Logger.GetLogger("Project").Error(exe, "Exception in SaveProject()");
         MessageBox.Show(
           string.Format(s_resources.ProjectSaveError, ("\n\n" + exe.Message + "\n\n" + exe.StackTrace)),
           s_resources.ProjectSaveErrorTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -713,13 +714,13 @@ namespace Activity
 
       if (File.Exists(sopPath))
       {
-        Logger.GetLogger("Project").Debug("Deleting SOP file: [{0}]", sopPath);
+        SO.Logging.Logger.GetLogger("Project").Debug("Deleting SOP file: [{0}]", sopPath);
         File.Delete(sopPath);
       }
 
       if (Directory.GetFiles(pathToProjectFile.Directory.Path, "*.sop").Length != 0)
       {
-        Logger.GetLogger("Project").Warn(
+        SO.Logging.Logger.GetLogger("Project").Warn(
           "After deletion of the project's SOP file there is at least one other SOP! This will distort the next steps. Suggestions: check the origin of SOP, maybe you can delete it; use another (empty) project folder.");
       }
     }
@@ -739,19 +740,19 @@ namespace Activity
       }
       catch (Exception exe)
       {
-        Logger.GetLogger("Startup").Error(exe, "Backup of '{0}' to '{1}' failed", projectdir.FullName, backupdir);
+        SO.Logging.Logger.GetLogger("Startup").Error(exe, "Backup of '{0}' to '{1}' failed", projectdir.FullName, backupdir);
       }
 
       try
       {
-        backupdir = new FolderPath(Path.Combine(Settings.Default.ProjectRepositoryExtendedPath.FullName, projectBackupName));
+        backupdir = new FolderPath(Path.Combine(SO.ApplicationSettings.Properties.Settings.Default.ProjectRepositoryExtendedPath.FullName, projectBackupName));
 
         SO_Folder.CopyDirectory(new FolderPath(projectdir), backupdir);
         return true;
       }
       catch (Exception exe)
       {
-        Logger.GetLogger("Startup").Error(exe, "Backup of '{0}' to Project Repository '{1}'", projectdir.FullName, backupdir);
+        SO.Logging.Logger.GetLogger("Startup").Error(exe, "Backup of '{0}' to Project Repository '{1}'", projectdir.FullName, backupdir);
       }
 
       return false;

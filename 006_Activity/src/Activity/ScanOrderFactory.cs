@@ -64,7 +64,7 @@ namespace Activity
                 VestibularLowerArticMiddle
             };
 
-            if (Settings.Default.EnableScanAestheticPlateFirst)
+            if (SO.ApplicationSettings.Properties.Settings.Default.EnableScanAestheticPlateFirst)
             {
                 scanOrder.Add(AestheticPlateUpper);
             }
@@ -78,7 +78,7 @@ namespace Activity
                 scanOrder.Add(AesthetikAntagonistUpper);
             }
 
-            if (Settings.Default.EnableScanWaxUpFirst)
+            if (SO.ApplicationSettings.Properties.Settings.Default.EnableScanWaxUpFirst)
             {
                 scanOrder.Add(WaxUpAntagonistUpper);
             }
@@ -90,7 +90,7 @@ namespace Activity
             scanOrder.Add(VestibularUpperBiteStart);
             scanOrder.Add(VestibularUpperArticStart);
 
-            if (!Settings.Default.EnableScanWaxUpFirst)
+            if (!SO.ApplicationSettings.Properties.Settings.Default.EnableScanWaxUpFirst)
             {
                 scanOrder.Add(WaxUpAntagonistUpper);
             }
@@ -109,7 +109,7 @@ namespace Activity
                 scanOrder.Add(AesthetikAntagonistLower);
             }
 
-            if (Settings.Default.EnableScanWaxUpFirst)
+            if (SO.ApplicationSettings.Properties.Settings.Default.EnableScanWaxUpFirst)
             {
                 scanOrder.Add(WaxUpAntagonistLower);
             }
@@ -121,7 +121,7 @@ namespace Activity
             scanOrder.Add(VestibularLowerBiteStop);
             scanOrder.Add(VestibularLowerArticStart);
 
-            if (!Settings.Default.EnableScanWaxUpFirst)
+            if (!SO.ApplicationSettings.Properties.Settings.Default.EnableScanWaxUpFirst)
             {
                 scanOrder.Add(WaxUpAntagonistLower);
             }
@@ -153,7 +153,7 @@ namespace Activity
                 VestibularLowerArticMiddle
             };
 
-            if (Settings.Default.EnableScanAestheticPlateFirst)
+            if (SO.ApplicationSettings.Properties.Settings.Default.EnableScanAestheticPlateFirst)
             {
                 scanOrder.Add(AestheticPlateUpper);
             }
@@ -163,7 +163,7 @@ namespace Activity
                 scanOrder.Add(AesthetikAntagonistUpper);
             }
 
-            if (Settings.Default.EnableScanWaxUpFirst)
+            if (SO.ApplicationSettings.Properties.Settings.Default.EnableScanWaxUpFirst)
             {
                 scanOrder.Add(WaxUpAntagonistUpper);
             }
@@ -178,7 +178,7 @@ namespace Activity
             scanOrder.Add(AllCasesBiteLower);
             scanOrder.Add(BiteUpperGum);
 
-            if (!Settings.Default.EnableScanWaxUpFirst)
+            if (!SO.ApplicationSettings.Properties.Settings.Default.EnableScanWaxUpFirst)
             {
                 scanOrder.Add(WaxUpAntagonistUpper);
             }
@@ -195,7 +195,7 @@ namespace Activity
                 scanOrder.Add(AesthetikAntagonistLower);
             }
 
-            if (Settings.Default.EnableScanWaxUpFirst)
+            if (SO.ApplicationSettings.Properties.Settings.Default.EnableScanWaxUpFirst)
             {
                 scanOrder.Add(WaxUpAntagonistLower);
             }
@@ -209,7 +209,7 @@ namespace Activity
             scanOrder.Add(AllCasesBiteUpper);
             scanOrder.Add(BiteLowerGum);
 
-            if (!Settings.Default.EnableScanWaxUpFirst)
+            if (!SO.ApplicationSettings.Properties.Settings.Default.EnableScanWaxUpFirst)
             {
                 scanOrder.Add(WaxUpAntagonistLower);
             }
@@ -238,7 +238,7 @@ namespace Activity
 
             // With EnableScanAestheticPlateFirst the three plate scans precede the antagonist
             // scans; otherwise they follow them, so each is added once either way.
-            if (Settings.Default.EnableScanAestheticPlateFirst)
+            if (SO.ApplicationSettings.Properties.Settings.Default.EnableScanAestheticPlateFirst)
             {
                 scanOrder.Add(AestheticPlateUpper);
                 scanOrder.Add(AestheticPlateUpperVestibular);
@@ -248,7 +248,7 @@ namespace Activity
             scanOrder.Add(AesthetikAntagonistUpper);
             scanOrder.Add(AesthetikAntagonistLower);
 
-            if (!Settings.Default.EnableScanAestheticPlateFirst)
+            if (!SO.ApplicationSettings.Properties.Settings.Default.EnableScanAestheticPlateFirst)
             {
                 scanOrder.Add(AestheticPlateUpper);
                 scanOrder.Add(AestheticPlateUpperVestibular);
@@ -258,7 +258,7 @@ namespace Activity
             scanOrder.Add(AllCasesBiteUpperGum);
             scanOrder.Add(AllCasesBiteLowerGum);
 
-            if (Settings.Default.EnableScanWaxUpFirst)
+            if (SO.ApplicationSettings.Properties.Settings.Default.EnableScanWaxUpFirst)
             {
                 scanOrder.Add(WaxUpAntagonistUpper);
             }
@@ -266,21 +266,21 @@ namespace Activity
             scanOrder.Add(MovementMarker);
             scanOrder.Add(BiteUpperGum);
 
-            if (!Settings.Default.EnableScanWaxUpFirst)
+            if (!SO.ApplicationSettings.Properties.Settings.Default.EnableScanWaxUpFirst)
             {
                 scanOrder.Add(WaxUpAntagonistUpper);
             }
 
             scanOrder.Add(AbutmentUpper);
 
-            if (Settings.Default.EnableScanWaxUpFirst)
+            if (SO.ApplicationSettings.Properties.Settings.Default.EnableScanWaxUpFirst)
             {
                 scanOrder.Add(WaxUpAntagonistLower);
             }
 
             scanOrder.Add(BiteLowerGum);
 
-            if (!Settings.Default.EnableScanWaxUpFirst)
+            if (!SO.ApplicationSettings.Properties.Settings.Default.EnableScanWaxUpFirst)
             {
                 scanOrder.Add(WaxUpAntagonistLower);
             }

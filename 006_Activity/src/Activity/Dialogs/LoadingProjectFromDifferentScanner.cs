@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using ActivityControl.Actions;
 using FlatGUIFramework;
 using SO.Resources;
+using Action = ActivityControl.Actions.Action;
 
 namespace Activity.Dialogs
 {

@@ -9,6 +9,7 @@ using ScanModeling.Objects;
 using Tools;
 using static DentInfoModul.eMType;
 using static TorneLin.MeasurementDescription;
+using Articulation = TorneLin.Articulation;
 
 namespace Activity.Workflow
 {

@@ -17,6 +17,7 @@ using MelbeRix;
 using SO_Text;
 using TorneLin;
 using Logger = SO.Logging.Logger;
+using TConvert = Tools.TConvert;
 
 namespace Activity.Workflow
 {

@@ -26,7 +26,7 @@ namespace Activity.Workflow
         {
             // The global setting overrides everything: with clipping disabled no measurement ever
             // needs clipping.
-            if (!Settings.Default.EnableClipPlane)
+            if (!SO.ApplicationSettings.Properties.Settings.Default.EnableClipPlane)
             {
                 return false;
             }

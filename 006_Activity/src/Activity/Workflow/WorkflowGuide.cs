@@ -8,6 +8,7 @@ using TorneLin;
 using SO;
 
 using static SO.ApplicationSettings.Properties.Settings;
+using Articulation = TorneLin.Articulation;
 
 namespace Activity.Workflow
 {
