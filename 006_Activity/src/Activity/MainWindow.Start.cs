@@ -15,6 +15,7 @@ using Automation;
 using BelvoVex;
 using DentInfoModul;
 using FlatGUIFramework;
+using MelbeRix;
 using Multi3DViewerRegistrationAdapter;
 using SO.ScannerInfo;
 using TorneLin;
@@ -87,6 +88,10 @@ namespace Activity
         private AG.FlatImageButton ButtonOpenAddScanMenu = new FlatImageButtonLinked();
         private IWorkflowSelectionControl NewScanTabPanel;
         private NewInfoPanel InfoPanel;
+        // The menu of the tray icon that stands for the window while it is in standby.
+        private ToolStripMenuItem serviceTrayNotifyIconContextMenuStripOpen = new ToolStripMenuItem();
+        private ToolStripMenuItem serviceTrayNotifyIconContextMenuStripExit = new ToolStripMenuItem();
+        private bool[] m_pushedInfoButtonVisibility;
 
         private AG.FlatImageButton ButtonApplicationOptions;
         private AG.FlatImageButton ButtonProjectOptions;
@@ -220,7 +225,10 @@ namespace Activity
         private bool m_closeApplication;
         private DialogResult m_finsihProjectResult;
         private bool m_bWindowsShutdownRequested;
-        private bool m_doStatusUpdateIsToBePerformed;
+        // Status updates run while this is at least 1 (SuspendDoStatusUpdate/ResumeDoStatusUpdate).
+        private int m_doStatusUpdateIsToBePerformed = 1;
+        private ScannerStatusType _scannerStatus;
+        private string myTitleSuffix;
         private bool m_scannerCalibrationRunning;
         private bool m_skipHandlePrepareNewScan;
         private bool m_trashBinVirtuallyEnabled;
@@ -646,6 +654,71 @@ namespace Activity
         private int GetNumberOfMeasurements(MeasurementDescription.MeasurementType type)
         {
             return m_tabListVm.Measurements.Count(measurement => measurement.MeasurementCategory.Type == type);
+        }
+
+        private AG.FlatImageButton[] InfoButtons => new[] { InfoButtonTaskFinished, InfoButtonHints, InfoButtonNextStep, InfoButtonWait };
+
+        private void PushInfoButtonVisibilty()
+        {
+            m_pushedInfoButtonVisibility = InfoButtons.Select(button => button.Visible).ToArray();
+        }
+
+        private void PopInfoButtonVisibility()
+        {
+            var buttons = InfoButtons;
+            for (int i = 0; i < buttons.Length; i++)
+            {
+                buttons[i].Visible = m_pushedInfoButtonVisibility[i];
+            }
+        }
+
+        private void HideAllInfoButtons()
+        {
+            foreach (var button in InfoButtons)
+            {
+                button.Visible = false;
+            }
+        }
+
+        // The MVR adapter's status texts: each one replaces all four status messages.
+        private void DisplayOnlyWaitStatusMessage(object sender, string message)
+        {
+            SetAllStatusMessages(waitStatusMessage: message);
+        }
+
+        private void DisplayOnlyHintStatusMessage(object sender, string message)
+        {
+            SetAllStatusMessages(hintStatusMessage: message);
+        }
+
+        private void DisplayOnlyNextStepStatusMessage(object sender, string message)
+        {
+            SetAllStatusMessages(nextStepStatusMessage: message);
+        }
+
+        private void DisplayOnlyTaskFinishedStatusMessage(object sender, string message)
+        {
+            SetAllStatusMessages(taskFinishedStatus: message);
+        }
+
+        // The MVR adapter's button states and progress bar.
+        private void MVRButtonContinueChangeEnabled(object sender, bool enabled)
+        {
+            ButtonContinue.Enabled = enabled;
+        }
+
+        private void OnButtonAbortChangeEnabled(object sender, bool enabled)
+        {
+            ButtonAbortWithDynamicVisibility.Enabled = enabled;
+            if (ButtonAbort != null)
+            {
+                ButtonAbort.Enabled = enabled;
+            }
+        }
+
+        private void OnProgressBarVisibilityChanged(object sender, bool visible)
+        {
+            FlatProgress.Visible = visible;
         }
 
         private void InitializeWorkflow()
