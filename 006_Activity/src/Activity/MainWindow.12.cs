@@ -409,7 +409,7 @@ namespace Activity
 
         private void SwitchMeasurement(Measurement targetMeasurement)
         {
-            if (InvokeOnlyIfRequired(this, SwitchMeasurement, targetMeasurement))
+            if (MelbeRix.EventHandling.InvokeOnlyIfRequired(this, SwitchMeasurement, targetMeasurement))
             {
                 return;
             }
@@ -432,7 +432,7 @@ namespace Activity
         {
             // BeginInvoke does not wait. When called off the UI thread, this returns before the
             // measurement has been removed.
-            if (BeginInvokeOnlyIfRequired(this, DeleteMeasurement, measurement, selectAdjacentMeasurement))
+            if (MelbeRix.EventHandling.BeginInvokeOnlyIfRequired(this, DeleteMeasurement, measurement, selectAdjacentMeasurement))
             {
                 return;
             }
@@ -703,7 +703,7 @@ namespace Activity
 
         public void OnMVRStateChanged(object sender, MVREventArgs args)
         {
-            if (InvokeOnlyIfRequired(this, OnMVRStateChanged, sender, args))
+            if (MelbeRix.EventHandling.InvokeOnlyIfRequired(this, OnMVRStateChanged, sender, args))
             {
                 return;
             }
@@ -722,7 +722,7 @@ namespace Activity
         }
         public void OnMVRBusyChanged(object sender, bool isBusy)
         {
-            if (InvokeOnlyIfRequired(this, OnMVRBusyChanged, sender, isBusy))
+            if (MelbeRix.EventHandling.InvokeOnlyIfRequired(this, OnMVRBusyChanged, sender, isBusy))
             {
                 return;
             }

@@ -721,6 +721,19 @@ namespace Activity
             FlatProgress.Visible = visible;
         }
 
+        internal SO.NewScanWorkflow getNewScanWorkflow()
+        {
+            return m_newScanWorkflow;
+        }
+
+        /// <summary>
+        /// Rescans in the new scan workflow go to the shown tab, which runs them on its measurement.
+        /// </summary>
+        private void PeformRescanClicked(bool doReferenceMove, float[] spinAngleOffsets)
+        {
+            m_tabDispatcher?.CurrentTab?.PerformRescanAction.trigger(doReferenceMove, spinAngleOffsets);
+        }
+
         private void InitializeWorkflow()
         {
             WorkflowGuide = new WorkflowGuide(m_dentalArches, m_projectModel);
