@@ -17,6 +17,7 @@ using DentInfoModul;
 using FlatGUIFramework;
 using MelbeRix;
 using Multi3DViewerRegistrationAdapter;
+using SO.ApplicationSettings.Oem;
 using SO.ScannerInfo;
 using TorneLin;
 using Tools;
@@ -732,6 +733,27 @@ namespace Activity
         private void PeformRescanClicked(bool doReferenceMove, float[] spinAngleOffsets)
         {
             m_tabDispatcher?.CurrentTab?.PerformRescanAction.trigger(doReferenceMove, spinAngleOffsets);
+        }
+
+        /// <summary>
+        /// The three rescan buttons of the viewer toolbar.
+        /// </summary>
+        public void EnableRescanButtons(bool enable)
+        {
+            ButtonMeasurement.Enabled = enable;
+            ButtonPerformRescanSequence.Enabled = enable;
+            ButtonPerform360DegreeRescan.Enabled = enable;
+        }
+
+        /// <summary>
+        /// The Ag layout shows either continue or the abort button, not both.
+        /// </summary>
+        private void HideAbortIfContinueVisibleAG()
+        {
+            if (OemSettings.IsAG && ButtonContinue.Visible)
+            {
+                ButtonAbortWithDynamicVisibility.Visible = false;
+            }
         }
 
         private void InitializeWorkflow()
