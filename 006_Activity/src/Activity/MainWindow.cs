@@ -54,7 +54,7 @@ using StreamReader = System.IO.StreamReader;
 using Color = System.Drawing.Color;
 using Bitmap = System.Drawing.Bitmap;
 using File = System.IO.File;
-using SocketSender = SO.SocketCommunication.SocketSender;
+using SocketSender = JalviRa.SocketSender;
 
 namespace Activity
 {
