@@ -9,32 +9,18 @@ using System.Windows.Forms;
 using TorneLin;
 using System.Windows;
 
-using DExCSCommon;
 using log4net;
-using PvUserRoles;
 using SO;
-using SO.Common;
 using SO.ApplicationSettings.Oem;
 using SO.ApplicationSettings.Properties;
-using SO.BackendFacade;
 using SO.ScannerInfo;
-using SO.Serialization;
-using SO.Text;
 using Tools;
-using SO_SocketCommunication;
 using PCMInterface;
 using System.Diagnostics.CodeAnalysis;
-using SO.AuditTrail;
-using SO.SensorInfo._27x;
 using SO.SensorInfo;
 using SO.Licensing;
 using SO.Version;
-using SO.SensorInfo.Inner;
 using ActivityControl;
-using SO.Logger;
-using SO.SystemInfo;
-using CredentialReader;
-using ScannerUIHandler;
 using System.Linq.Expressions;
 using System.Xml.Linq;
 using ScanDataProcessing;
@@ -42,112 +28,34 @@ using SO.Utils;
 using SO.Logging;
 using System.Xml.Serialization;
 using ActivityGUIElements.FlatGUI;
-using DentalAppModel;
-using AutomationCore;
-using Activity.JobReceptionInboxService;
 using Automation;
-using Activity.ScanModeStatistics;
-using SO.Processing3d;
-using SO.Utils.Initialization;
-using Activity.DocumentContextHierarchy;
-using Activity.Authentication;
 using SO.SocketCommunication;
-using SO.Drawing;
 using ActivityGUIElements;
-using SO.AppProjectService;
 using System.Windows.Threading;
-using SO.Utils.CallTracking;
 using Viewer3DControl = ActivityControl.Viewer3DControl;
-using Activity.SoftKey;
-using Activity.SensorJawDisplay;
-using Activity.SelnoTiaProjectExecutor;
-using Activity.OnlineCaseExecutor;
-using Activity.ProjectSettings;
-using Activity.ProjectSettings.DentalProjectSettings;
-using Activity.PrescorMeshExport;
-using Activity.PLYFileIO;
 using System.Security.Policy;
 using System.Windows.Interop;
-using Activity.Preferences;
-using DExCSCommon.FilenameHandling;
-using Activity.DentInfo.XmlFileIO;
-using Activity.Ssc;
 using System.Runtime.InteropServices;
 using Multi3DViewerRegistrationAdapter;
 using SharpGL;
 using System.Runtime.CompilerServices;
-using SO_MoveToService;
-using ActivityGUIElements.FlatPopup;
-using SO.Common.Logging;
-using SO.Common.Event;
 using System.Management;
-using Activity.SensorSwitch;
-using Activity.WasteMeasurementDetection;
-using Activity.IntercuspBite;
 using AxesModul;
-using SO_ViewModelUtils;
-using SO.Text.VersionInfo;
-using SO.Common.Helper;
 using System.Windows.Media.Effects;
-using SO.VectorMath;
-using Activity.DentalProjections;
-using Activity.DialogHelpers;
-using Activity.Common;
-using Activity.ProjectManager;
-using SO.Text.VersionInfo.Legacy;
-using SO.Common.Localization;
-using Delegates = SO.Common.Event.Delegates;
 using EventArgs = System.EventArgs;
-using ProgressEventArgs = SO.BackendFacade.ProgressEventArgs;
-using SO.BackendFacade.ScannerUserInterface;
-using SO.BackendFacade.Common;
 using ActivityControl.Actions;
 using System.Runtime.ExceptionServices;
 using SO.FlexeraFacade;
 using SO.FlexeraFacade.Core;
-using SO.FlexeraFacade.Vector_96;
-using ActivityControl.FlatGUI;
-using ActivityGUIElements.FlatPopups;
-using Card;
-using SO.CardControl.Abstractions;
 using Application = System.Windows.Forms.Application;
-using Automation.Monitoring;
-using SO.AppSettings;
 using System.Security.Cryptography;
-using SO.SensorInfo._27y;
-using ActivityControl.BitePage;
-using SO.Common.Extensions;
-using ScanWorkflow;
-using SO.Drawing.UI;
-using ActivityControl.Common;
 using MultiViewRegistration;
 using System.IO.Compression;
 using System.Runtime;
-using SO.ScannerInfo._300dx;
-using SO.ViewModelUtils.Application;
-using ActivityControl.Abstractions;
-using SO.Utils.Initialization.ReportConsumers;
-using Activity.JobReceptionInboxService.Dto;
-using Activity.JobReceptionInboxService.Constants;
-using SO.ApplicationSettings.SensorOptions;
-using SO.AppSettings.SensorSettings;
-using XSensorCalibration2021;
-using SO.ApplicationSettings.Settings.AppSettings.SensorSettings;
-using Activity.Settings;
-using SO.Common.EventStoreLog;
-using SO.Common.EventStoreLog.Events;
-using SO.SensorInfo._26x.Converter;
 using System.Runtime.Serialization.Formatters.Binary;
-using IntercuspFacade;
 using ScanModeling;
-using VirtualArticulation;
-using FormResult = ActivityGUIElements.FormResult;
 using SO_Drawing;
-using Activity.About;
-using System.Text.Json;
-using SO.Text.VersionInfo.Projection;
 using CalviDex;
-using static MelbeRix.EventHandling;
 #endregion
 
 namespace Activity
@@ -189,7 +97,7 @@ namespace Activity
             // This runs after the MD+ replacement, so that tag can get the suffix too. Example:
             // "MVR_VERIFY_RESULT" becomes "MVR_VERIFY_RESULT_MDPLUS", then
             // "MVR_VERIFY_RESULT_MDPLUS_DBLCLICK".
-            if (!Settings.Default.EnableViewerIgdMouseRotationMode)
+            if (!SO.ApplicationSettings.Properties.Settings.Default.EnableViewerIgdMouseRotationMode)
             {
                 // Exact matches only, so a tag that already ends in _DBLCLICK is not extended
                 // again, and other tags pass through unchanged.
@@ -501,7 +409,7 @@ namespace Activity
 
         private void SwitchMeasurement(Measurement targetMeasurement)
         {
-            if (InvokeOnlyIfRequired(this, SwitchMeasurement, targetMeasurement))
+            if (MelbeRix.EventHandling.InvokeOnlyIfRequired(this, SwitchMeasurement, targetMeasurement))
             {
                 return;
             }
@@ -524,7 +432,7 @@ namespace Activity
         {
             // BeginInvoke does not wait. When called off the UI thread, this returns before the
             // measurement has been removed.
-            if (BeginInvokeOnlyIfRequired(this, DeleteMeasurement, measurement, selectAdjacentMeasurement))
+            if (MelbeRix.EventHandling.BeginInvokeOnlyIfRequired(this, DeleteMeasurement, measurement, selectAdjacentMeasurement))
             {
                 return;
             }
@@ -545,8 +453,8 @@ namespace Activity
                 Viewer3DControl.GetPagodaColor(Viewer3DTopRightColor),
                 Viewer3DControl.GetPagodaColor(Viewer3DBottomLeftColor),
                 Viewer3DControl.GetPagodaColor(Viewer3DBottomRightColor), Viewer3D.GetDrawMode(),
-                (float)Settings.Default.ViewerObjectReflectionBrightness, (float)Settings.Default.ViewerObjectReflectionShiningFactor,
-                Settings.Default.EnableViewerIgdMouseRotationMode, Settings.Default.EnableViewerIgdMouseRotationMode, Settings.Default.EnableReduceDetailsRotating, 2,
+                (float)SO.ApplicationSettings.Properties.Settings.Default.ViewerObjectReflectionBrightness, (float)SO.ApplicationSettings.Properties.Settings.Default.ViewerObjectReflectionShiningFactor,
+                SO.ApplicationSettings.Properties.Settings.Default.EnableViewerIgdMouseRotationMode, SO.ApplicationSettings.Properties.Settings.Default.EnableViewerIgdMouseRotationMode, SO.ApplicationSettings.Properties.Settings.Default.EnableReduceDetailsRotating, 2,
                 Viewer3D.GetConfidenceFilter());
         }
 
@@ -795,7 +703,7 @@ namespace Activity
 
         public void OnMVRStateChanged(object sender, MVREventArgs args)
         {
-            if (InvokeOnlyIfRequired(this, OnMVRStateChanged, sender, args))
+            if (MelbeRix.EventHandling.InvokeOnlyIfRequired(this, OnMVRStateChanged, sender, args))
             {
                 return;
             }
@@ -814,7 +722,7 @@ namespace Activity
         }
         public void OnMVRBusyChanged(object sender, bool isBusy)
         {
-            if (InvokeOnlyIfRequired(this, OnMVRBusyChanged, sender, isBusy))
+            if (MelbeRix.EventHandling.InvokeOnlyIfRequired(this, OnMVRBusyChanged, sender, isBusy))
             {
                 return;
             }
@@ -824,7 +732,7 @@ namespace Activity
                 // The running animation is entered only when it is enabled, supported and not yet
                 // active. Otherwise, including when it is already running, the plain meshing
                 // animation state is entered.
-                if (Settings.Default.EnableMeshingAnimation &&
+                if (SO.ApplicationSettings.Properties.Settings.Default.EnableMeshingAnimation &&
                     m_scannerUserInterface.SupportsState(ScannerUserInterface.State.MeshingAnimationRunning) &&
                     m_scannerUserInterface.CurrentState != ScannerUserInterface.State.MeshingAnimationRunning)
                 {

@@ -10,7 +10,6 @@ using MultiViewRegistration;
 using MelbeRix;
 using ScanDataProcessing;
 using ScanModeling;
-using ScanWorkflow;
 using SO.ApplicationSettings;
 using SO.ApplicationSettings.Enumerations;
 using SO.ApplicationSettings.Oem;
@@ -48,7 +47,6 @@ using System.Net.Sockets;
 using UnitsNet;
 using System.IO.Compression;
 using AlneVik;
-using MelbeRix.SOCommunicationProtocol;
 using Application = System.Windows.Application;
 using Image = System.Drawing.Image;
 using Point = System.Drawing.Point;
@@ -56,6 +54,7 @@ using StreamReader = System.IO.StreamReader;
 using Color = System.Drawing.Color;
 using Bitmap = System.Drawing.Bitmap;
 using File = System.IO.File;
+using SocketSender = JalviRa.SocketSender;
 
 namespace Activity
 {
@@ -497,7 +496,7 @@ namespace Activity
             this.ShowInTaskbar = false;
         }
 
-        private void InterpretCommandLineArguments(ref bool isToTerminate)
+        internal static void InterpretCommandLineArguments(ref bool isToTerminate)
         {
             log.Info("MainWindow::InterpretCommandLineArguments() [{0}] isToTerminate: [{1}]",
                      System.Environment.CommandLine, isToTerminate ? "yes" : "no");
@@ -589,10 +588,9 @@ namespace Activity
                                             assignment.PatientName, assignment.PatientID)));
         }
 
-        private bool SendSelnoTiaProject(string[] cmdLineArgs)
+        private static bool SendSelnoTiaProject(string[] cmdLineArgs)
         {
-            // The parsed assignment is also kept in a field, unlike the other Send methods, which
-            // is why this one is an instance method.
+            // The parsed assignment is also kept in a field, unlike the other Send methods.
             myStartupSelnoTiaProjectAssignment = SelnoTiaProjectAssignment.FromCommandLineArguments(cmdLineArgs);
             if (myStartupSelnoTiaProjectAssignment == null)
                 return false;
@@ -778,7 +776,7 @@ namespace Activity
             return match.Value.Equals(folderName) && sensorIdFromEEPROM.Equals(sensorIdFromCalibration);
         }
 
-        private static bool RestoreMaybeRunningOtherActivity()
+        internal static bool RestoreMaybeRunningOtherActivity()
         {
             if (IsActivityAlreadyRunning())
             {

@@ -16,7 +16,8 @@ using RaltaTor;
 using MelbeRix;
 using SO_Text;
 using TorneLin;
-using ScanWorkflow;
+using Logger = SO.Logging.Logger;
+using TConvert = Tools.TConvert;
 
 namespace Activity.Workflow
 {
