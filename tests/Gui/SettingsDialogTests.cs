@@ -12,6 +12,16 @@ using UserSettings = SO.ApplicationSettings.Properties.Settings;
 
 namespace Activity.Tests.Gui
 {
+    /// <summary>
+    /// The program's settings (Settings.Default, DeviceInfo.Current) are one per process, so the
+    /// dialog test runs apart from the tests that set them too.
+    /// </summary>
+    [CollectionDefinition(nameof(ProgramSettingsCollection), DisableParallelization = true)]
+    public class ProgramSettingsCollection
+    {
+    }
+
+    [Collection(nameof(ProgramSettingsCollection))]
     public class SettingsDialogTests
     {
         private static T Field<T>(object owner, string name) =>
