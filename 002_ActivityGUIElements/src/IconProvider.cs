@@ -1,8 +1,7 @@
 using ActivityControl.Actions;
 using SO.ApplicationSettings.Oem;
-using TorneLin.MeasurementDescription;
-using Tools.ResourceDirectories;
-using static Tools.ResourceDirectories.EnumAssets;
+using static TorneLin.MeasurementDescription;
+using static Tools.ResourceDirectories;
 
 namespace ActivityGUIElements
 {
