@@ -42,6 +42,17 @@ namespace Activity.Tests.Devices
         }
 
         [Fact]
+        public void ObjectDetectedBeforeARestartStaysDetected()
+        {
+            var tracker = new SmoothedZHistoryTracker("Object", .1f, .2f, Length.FromMillimeters(1), Length.FromMillimeters(1), 4, 2, startsActive: true);
+            var changes = 0;
+            tracker.ActivationChanged += (s, e) => changes++;
+
+            Assert.True(tracker.Update(.6f, Length.Zero, Length.FromMillimeters(50)).IsActive);
+            Assert.Equal(0, changes);
+        }
+
+        [Fact]
         public void OffScreenRendererLoadsItsShadersAndRendersAFrame()
         {
             using (var renderer = new OffScreenRenderer(new Size(8, 4)))

@@ -61,10 +61,9 @@ namespace CalviDex.RegionMonitoring
 
             if (m_smoothedAverageZHistory == null)
             {
-                // Started active: the object was already lying still, so the whole history is
-                // taken to have held the current depth.
-                m_smoothedAverageZ = averageZ;
-                m_smoothedAverageZHistory = Enumerable.Repeat<UnitsNet.Length?>(stable ? averageZ : (UnitsNet.Length?)null, MaxActivation).ToArray();
+                // Started active: the history begins with this frame, and the object stays active
+                // meanwhile as long as it is seen lying still (see below).
+                m_smoothedAverageZHistory = Enumerable.Repeat<UnitsNet.Length?>(null, MaxActivation).ToArray();
             }
 
             if (stable)
@@ -88,10 +87,12 @@ namespace CalviDex.RegionMonitoring
             }
 
             // Active once the whole history holds stable frames whose smoothed depth stayed within
-            // the allowed change.
+            // the allowed change; an active object stays active while it is seen and does not
+            // move, even when its coverage flickers.
             var filled = m_smoothedAverageZHistory.Count(z => z != null);
-            var active = filled == MaxActivation
-                         && (m_smoothedAverageZHistory.Max(z => z.Value.Micrometers) - m_smoothedAverageZHistory.Min(z => z.Value.Micrometers)) <= m_maxChangeOfSmoothedAverageZ.Micrometers;
+            var active = (filled == MaxActivation
+                          && (m_smoothedAverageZHistory.Max(z => z.Value.Micrometers) - m_smoothedAverageZHistory.Min(z => z.Value.Micrometers)) <= m_maxChangeOfSmoothedAverageZ.Micrometers)
+                         || (IsActive && somethingDetected && System.Math.Abs(averageZShift.Micrometers) <= m_maxAverageZShiftBetweenFrames.Micrometers);
             m_latestStableActiveFrameAge = active ? 0 : System.Math.Min(m_latestStableActiveFrameAge + 1, MaxActivation + 1);
 
             var t = OnActivationUpdate(this, active);
