@@ -131,7 +131,11 @@ namespace SO_Registration
 		/// </summary>
 		public static float SO_Reg_ICP(IPointCloud* fixedCloud, IPointCloud* moving, float searchRadius, int maxIterations, float[] trafo)
 		{
-			float[] f = SO_Reg_GetPoints(fixedCloud), m = SO_Reg_GetPoints(moving);
+			return Icp(SO_Reg_GetPoints(fixedCloud), SO_Reg_GetPoints(moving), searchRadius, maxIterations, trafo);
+		}
+
+		static float Icp(float[] f, float[] m, float searchRadius, int maxIterations, float[] trafo)
+		{
 			var grid = new Grid(f, searchRadius);
 			float rms = -1;
 			for (int it = 0; it < maxIterations; it++)
@@ -163,6 +167,36 @@ namespace SO_Registration
 		}
 
 		/// <summary>
+		/// Auto-registration of the scene's cloud at index obj onto the one at index master: the
+		/// centroids are put on each other, then ICP within searchRadius refines it. trafo (row-major
+		/// 4x4) receives the motion; returns the RMS distance, or -1 when the clouds did not match.
+		/// </summary>
+		public static float SO_Reg_AutoRegister(IScene* scene, int master, int obj, float searchRadius, float[] trafo)
+		{
+			float[] f, m;
+			lock (s_clouds)
+			{
+				List<int> l = s_scenes[scene->Handle];
+				if (master >= l.Count || obj >= l.Count)
+					return -1;
+				f = s_clouds[l[master]];
+				m = s_clouds[l[obj]];
+			}
+			double[] cf = Centroid(f), cm = Centroid(m);
+			for (int k = 0; k < 16; k++) trafo[k] = k % 5 == 0 ? 1 : 0;
+			for (int k = 0; k < 3; k++) trafo[4 * k + 3] = (float)(cf[k] - cm[k]);
+			return Icp(f, m, searchRadius, 50, trafo);
+		}
+
+		static double[] Centroid(float[] p)
+		{
+			var c = new double[3];
+			int n = p.Length / 3;
+			for (int i = 0; i < 3 * n; i++) c[i % 3] += p[i] / (double)n;
+			return c;
+		}
+
+		/// <summary>
 		/// Marks in keep the points of minuend that lie farther than tolerance from every point of
 		/// the subtrahends; returns the number kept.
 		/// </summary>
@@ -183,6 +217,27 @@ namespace SO_Registration
 				if (keep[i]) kept++;
 			}
 			return kept;
+		}
+
+		/// <summary>
+		/// Fills dist with the distance of each point of cloud to the closest point of the others,
+		/// or with +infinity where none lies within radius.
+		/// </summary>
+		public static void SO_Reg_ClosestDistances(IPointCloud* cloud, IPointCloud*[] others, float radius, float[] dist)
+		{
+			float[] p = SO_Reg_GetPoints(cloud);
+			var grids = new List<Grid>();
+			foreach (IPointCloud* o in others)
+				grids.Add(new Grid(SO_Reg_GetPoints(o), radius));
+			for (int i = 0; 3 * i + 2 < p.Length; i++)
+			{
+				var q = new double[] { p[3 * i], p[3 * i + 1], p[3 * i + 2] };
+				double best = double.PositiveInfinity;
+				foreach (Grid g in grids)
+					if (g.Nearest(q, out double d2) >= 0)
+						best = Math.Min(best, d2);
+				dist[i] = (float)Math.Sqrt(best);
+			}
 		}
 
 		/// <summary>

@@ -27,6 +27,95 @@ namespace MultiViewRegistration
 			m_taskDesc = desc;
 		}
 
+		/// <summary>
+		/// Hands the objects of the task to a worker thread that registers each of them to the
+		/// master object; the results come back as events on the UI thread.
+		/// </summary>
+		public override unsafe void Enter()
+		{
+			base.Enter();
+			m_aboutToCancel = false;
+			m_hasCompleted = false;
+			m_regInfo.Reset();
+			m_regInfo.Scene = m_scene;
+			m_regInfo.SceneLockObject = RegistrationTask.SceneLockObject;
+			m_regInfo.RegType = m_taskDesc.GetRegistrationType();
+			m_regInfo.DispObject = UserInterface.UiThreadDispatcher;
+			for (int i = 0; i < m_taskDesc.GetNumberOfRegistrationObjects(); i++)
+			{
+				RegistrationObjectDesc desc = m_taskDesc.GetRegistrationObject(i);
+				m_regInfo.AddObject(desc.ObjectName, i == m_taskDesc.GetMasterObjectIndex(), desc.AutoRegICPSearchRadFac, null);
+			}
+			PrepareRegistrationInfo(m_regInfo);
+			m_regInfo.ThreadSucceeded = OnThreadSucceeded;
+			m_regInfo.ThreadFailed = OnThreadFailed;
+			m_regInfo.ThreadCanceled = OnThreadCanceled;
+			m_regInfo.ObjectRegistered = OnObjectRegistered;
+			m_regInfo.ScanICPed = OnScanICPed;
+			m_regInfo.VestScanICPed = OnVestScanICPed;
+			m_regInfo.AsyncUpdateProgress = OnAsyncProgressChanged;
+			UserInterface.ShowProgressBar = true;
+			m_autoRegThread = new Thread(RunAutoRegistration) { IsBackground = true, Name = "MVR auto registration" };
+			m_autoRegThread.Start(m_regInfo);
+		}
+
+		/// <summary>
+		/// The worker: registers every object to the master in the registration engine's scene
+		/// and moves it there in the PagodaResourceTable.
+		/// </summary>
+		private static unsafe void RunAutoRegistration(object param)
+		{
+			AutoRegistrationInfo info = (AutoRegistrationInfo)param;
+			Dispatcher ui = info.DispObject;
+			try
+			{
+				int n = info.NumberOfRegObjects;
+				for (int i = 0; i < n; i++)
+				{
+					if (info.WasCanceled)
+					{
+						ui.BeginInvoke(info.ThreadCanceled);
+						return;
+					}
+					string name = info.get_RegObjectName(i);
+					Matrix4f rbt = new Matrix4f();
+					rbt.SetIdentity();
+					bool succeeded = true;
+					if (i != info.MasterIndex)
+					{
+						float[] trafo = new float[16];
+						lock (info.SceneLockObject)
+							succeeded = Engine.SO_Reg_AutoRegister(info.Scene, info.MasterIndex, i, info.get_RegObjectSearchRadFac(i), trafo) >= 0;
+						rbt = new Matrix4f(trafo);
+					}
+					MTMonitor.Enter(PagodaResourceTable.LockObject(), "MultiViewRegistration::AutoRegistrationWorkflowItem::RunAutoRegistration");
+					try
+					{
+						PagodaResourceTable.ObjectInfo objInfo = PagodaResourceTable.Instance().NeedObjectInfo(name);
+						if (succeeded)
+							objInfo.TransformObject(rbt);
+						objInfo.HasRegFailed = !succeeded;
+						objInfo.IsRoughTrafoValid = succeeded;
+						objInfo.IsFineTrafoValid = succeeded;
+						objInfo.IsExtraJawTrafoValid = succeeded && info.IsVestScan;
+					}
+					finally
+					{
+						Monitor.Exit(PagodaResourceTable.LockObject());
+					}
+					if (i != info.MasterIndex)
+						ui.BeginInvoke(info.ObjectRegistered, name, succeeded, rbt);
+					info.AsyncUpdateProgress((i + 1) * 100 / n);
+				}
+				ui.BeginInvoke(info.ThreadSucceeded);
+			}
+			catch (Exception e)
+			{
+				ManagedGlobals.logger.Error("Auto registration failed: {0}", e);
+				ui.BeginInvoke(info.ThreadFailed);
+			}
+		}
+
 		public RegistrationTaskDesc TaskDesc
 		{
 			get { return m_taskDesc; }

@@ -220,6 +220,74 @@ namespace MultiViewRegistration
         }
 
         /// <summary>
+        /// The valid points of all PCMs (their transformations applied), every skipPixels+1-th
+        /// pixel in x and y.
+        /// </summary>
+        internal unsafe float[] GetPoints(int skipPixels)
+        {
+            var points = new List<float>();
+            WorkOnPcms((entries, pcms, userParams) =>
+            {
+                foreach (PcmFile pcm in (List<PcmFile>)NativeBlock.Get(pcms))
+                    points.AddRange(PcmPoints(pcm, skipPixels, skipPixels, 0.0f, null));
+            }, null);
+            return points.ToArray();
+        }
+
+        /// <summary>
+        /// Lowers the confidence of the points that lie closer than updateRadius to a point of the
+        /// other objects: a point at distance d keeps the share 1 - exp(-d²/2sigma²) of it. The
+        /// PCMs are written to destFileNames (one per PCM), or over their own files when null.
+        /// Progress is reported in [0, 1].
+        /// </summary>
+        public unsafe void ReduceConfsByDistance(List<PCMRegistrationObjectDesc> objs, float sigma, float updateRadius,
+            List<string> destFileNames, ManualResetEventSlim abortFlag, ReductionProgressEventHandler progressHandler, object userParams)
+        {
+            if (destFileNames == null)
+            {
+                destFileNames = new List<string>();
+                AddFileNamesToList(destFileNames);
+            }
+            var others = new IPointCloud*[objs.Count];
+            for (int i = 0; i < objs.Count; i++)
+                others[i] = Engine.SO_Reg_CreatePointCloud(objs[i].GetPoints(0));
+            try
+            {
+                WorkOnPcms((entries, pcms, unused) =>
+                {
+                    List<PcmFile> data = (List<PcmFile>)NativeBlock.Get(pcms);
+                    for (int k = 0; k < data.Count; k++)
+                    {
+                        if (abortFlag != null && abortFlag.IsSet)
+                            return;
+                        var pixels = new List<int>();
+                        IPointCloud* cloud = Engine.SO_Reg_CreatePointCloud(PcmPoints(data[k], 0, 0, 0.0f, pixels).ToArray());
+                        float[] dist = new float[pixels.Count];
+                        try
+                        {
+                            Engine.SO_Reg_ClosestDistances(cloud, others, updateRadius, dist);
+                        }
+                        finally
+                        {
+                            Engine.SO_Reg_DeletePointCloud(cloud);
+                        }
+                        PcmFile result = PcmFile.Read(entries[k].FileName);
+                        for (int i = 0; i < pixels.Count; i++)
+                            if (dist[i] <= updateRadius)
+                                result.Confidence[pixels[i]] *= (float)(1.0 - Math.Exp(-dist[i] * dist[i] / (2.0 * sigma * sigma)));
+                        result.Write(destFileNames[k]);
+                        progressHandler?.Invoke((k + 1) / (float)data.Count, userParams);
+                    }
+                }, null);
+            }
+            finally
+            {
+                foreach (IPointCloud* o in others)
+                    Engine.SO_Reg_DeletePointCloud(o);
+            }
+        }
+
+        /// <summary>
         /// The centre of the valid points of all PCMs.
         /// </summary>
         public override unsafe void CalcCenter(ref float out_cx, ref float out_cy, ref float out_cz)

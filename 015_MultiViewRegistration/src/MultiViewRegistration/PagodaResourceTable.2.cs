@@ -5,6 +5,15 @@ namespace MultiViewRegistration
         public partial class ObjectInfo
         {
             /// <summary>
+            /// Keeps m as the stored transformation of the scan: the part that CalcTransformation
+            /// applies first.
+            /// </summary>
+            public void SaveTransformation(int index, Matrix4f m)
+            {
+                m_storedTrafos[index] = m;
+            }
+
+            /// <summary>
             /// Moves an object of the scan-processing engine by m: its points are read, transformed
             /// and written back. An object the engine does not know is left alone.
             /// </summary>

@@ -18,6 +18,70 @@ namespace MultiViewRegistration {
 		private float m_lastProgress;
 
 		/// <summary>
+		/// Patch radius: points of the model scan closer than this to the impression scan give way
+		/// to it.
+		/// </summary>
+		private const float PATCH_RADIUS = 0.3f;
+
+		/// <param name="modelScan"> The model scan to patch. </param>
+		/// <param name="impressionScan"> The impression scan the patches come from. </param>
+		/// <param name="modelScanTrafos"> The registration of the model scan (first scan's). </param>
+		/// <param name="impScanTrafos"> The registration of the impression scan (first scan's). </param>
+		/// <param name="asyncProgressHandler"> Receives the progress in [0, 1]; returns false to stop. </param>
+		/// <param name="userParams"> Handed to asyncProgressHandler. </param>
+		public PatchModelScanCommand(PCMRegistrationObjectDesc modelScan, PCMRegistrationObjectDesc impressionScan,
+			List<Matrix4f> modelScanTrafos, List<Matrix4f> impScanTrafos,
+			PCMRegistrationObjectDesc.HybridScanAsyncProgressEventHandler asyncProgressHandler, object userParams)
+		{
+			m_modelScan = modelScan;
+			m_impressionScan = impressionScan;
+			m_modelScanTrafos = modelScanTrafos;
+			m_impScanTrafos = impScanTrafos;
+			m_asyncProgressHandler = asyncProgressHandler;
+			m_userParams = userParams;
+			m_lastProgress = 0.0f;
+		}
+
+		/// <summary>
+		/// Moves both scans' PCMs (in the cache) by their registration, then removes from the
+		/// model scan's PCMs the points that the impression scan covers, so that its patches take
+		/// their place. The model scan's PCM files are overwritten.
+		/// </summary>
+		public override unsafe void Execute(ManualResetEventSlim abortFlag)
+		{
+			ApplyTrafo(m_modelScan, m_modelScanTrafos[0]);
+			ApplyTrafo(m_impressionScan, m_impScanTrafos[0]);
+			if (!m_asyncProgressHandler(0.4f, m_userParams))
+				return;
+			List<string> modelFiles = new List<string>();
+			m_modelScan.AddFileNamesToList(modelFiles);
+			m_modelScan.Subtract(new List<PCMRegistrationObjectDesc> { m_impressionScan }, PATCH_RADIUS, modelFiles, abortFlag,
+				(p, userParams) => OnHybridScanMergeProgressEvent(p / 100.0f, abortFlag), null);
+			// The model scan is read again from its patched files.
+			m_modelScan.RemoveFilesFromCache();
+			GC.KeepAlive(this);
+		}
+
+		private static unsafe void ApplyTrafo(PCMRegistrationObjectDesc desc, Matrix4f trafo)
+		{
+			desc.LoadFilesIntoCache();
+			List<string> fileNames = new List<string>();
+			desc.AddFileNamesToList(fileNames);
+			foreach (string fileName in fileNames)
+			{
+				PCMCache.CacheEntry entry = PCMCache.Instance().ReadWriteLock(fileName);
+				try
+				{
+					MatchPCMsCommand.updateScanTrafoInPcm(entry.Load(), trafo);
+				}
+				finally
+				{
+					PCMCache.Instance().ReadWriteUnlock(fileName);
+				}
+			}
+		}
+
+		/// <summary>
 		/// Callback for progress event invokation.
 		/// </summary>
 		/// <param name="p"> Percentage </param>

@@ -16,6 +16,30 @@ namespace MultiViewRegistration
 		/// <param name="userParams"> User parameter </param>
 		public delegate void ProgressEventHandler(int progress, object userParams);
 
+		/// <param name="mainObj"> The object whose confidences are reduced. </param>
+		/// <param name="objs"> The objects near which they are reduced. </param>
+		/// <param name="updateRadius"> Only points closer than this to objs are changed. </param>
+		/// <param name="sigma"> Width of the fall-off of the reduction. </param>
+		/// <param name="suffix"> Suffix of the written PCMs (see Execute). </param>
+		/// <param name="minProgress"> Progress reported when starting. </param>
+		/// <param name="maxProgress"> Progress reported when done. </param>
+		/// <param name="progressHandler"> Receives the progress; may be null. </param>
+		/// <param name="cbUserParams"> Handed to progressHandler. </param>
+		public ReduceConfsCommand(PCMRegistrationObjectDesc mainObj, List<PCMRegistrationObjectDesc> objs,
+			float updateRadius, float sigma, string suffix, int minProgress, int maxProgress,
+			ProgressEventHandler progressHandler, object cbUserParams)
+		{
+			m_mainObj = mainObj;
+			m_objs = objs;
+			m_updateRadius = updateRadius;
+			m_sigma = sigma;
+			m_suffix = suffix;
+			m_minProgress = minProgress;
+			m_maxProgress = maxProgress;
+			m_progressHandler = progressHandler;
+			m_cbUserParams = cbUserParams;
+		}
+
 		/// <summary>
 		/// Executes this command in the thread of the background thread implicitly.
 		/// </summary>

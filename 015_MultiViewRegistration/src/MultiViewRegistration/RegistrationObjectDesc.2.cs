@@ -1,6 +1,7 @@
 namespace MultiViewRegistration
 {
     using System;
+    using System.Collections.Generic;
     using SO_Registration;
 
     public abstract partial class RegistrationObjectDesc
@@ -77,6 +78,11 @@ namespace MultiViewRegistration
                 PagodaResourceTable.ObjectInfo info = PagodaResourceTable.Instance().NeedObjectInfo(ObjectName);
                 info.Alloc(1);
                 info.set_ScanID(0, id);
+                // The one scan stands for the object's PCM file where it has only one.
+                List<string> fileNames = new List<string>();
+                AddFileNamesToList(fileNames);
+                if (this is PCMRegistrationObjectDesc && fileNames.Count == 1)
+                    info.set_PcmFileName(0, fileNames[0]);
             }
         }
 

@@ -228,11 +228,11 @@ namespace MultiViewRegistration {
 				// if we start workflow with ICP on, then do it now
 				if (desc.StartWithICP) {
 					if (desc.LJRoughAlignment != null) {
-						m_viewBasedRegItem.DoICP(desc.VestScan, desc.LowerJaw, GetViewerObject(ViewerObjectIndex.VS), GetViewerObject(ViewerObjectIndex.LJ));
+						m_viewBasedRegItem.DoICP(desc.VestScan, desc.LowerJaw, GetViewerObject((int)ViewerObjectIndex.VestScan), GetViewerObject((int)ViewerObjectIndex.LJ));
 					}
 
 					if (desc.UJRoughAlignment != null) {
-						m_viewBasedRegItem.DoICP(desc.VestScan, desc.UpperJaw, GetViewerObject(ViewerObjectIndex.VS), GetViewerObject(ViewerObjectIndex.UJ));
+						m_viewBasedRegItem.DoICP(desc.VestScan, desc.UpperJaw, GetViewerObject((int)ViewerObjectIndex.VestScan), GetViewerObject((int)ViewerObjectIndex.UJ));
 					}
 
 					// Extra jaw ICP runs here only in modes other than Disable and WhenFinished;

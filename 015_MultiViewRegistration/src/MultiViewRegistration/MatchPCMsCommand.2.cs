@@ -1,0 +1,110 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using PcmStorage;
+using SO_Registration;
+
+namespace MultiViewRegistration
+{
+  internal partial class MatchPCMsCommand
+  {
+    /// <param name="objects">The first object is the reference; the others are matched to it by ICP.</param>
+    /// <param name="matchTwice">Match every object a second time, starting from the first result.</param>
+    /// <param name="minProgress">Progress reported when starting.</param>
+    /// <param name="maxProgress">Progress reported when done.</param>
+    /// <param name="removeFromCache">Drop the PCMs from the cache when done.</param>
+    /// <param name="skipPixels">Pixels skipped between two points taken from a PCM.</param>
+    public MatchPCMsCommand(List<PCMRegistrationObjectDesc> objects, bool matchTwice, int minProgress, int maxProgress,
+      bool removeFromCache, int skipPixels)
+    {
+      m_objects = objects;
+      m_matchTwice = matchTwice;
+      m_minProgress = minProgress;
+      m_maxProgress = maxProgress;
+      m_removeFromCache = removeFromCache;
+      m_skipPixels = skipPixels;
+    }
+
+    /// <summary>
+    /// Matches each object to the first one by ICP on their PCMs' points. The correction goes
+    /// into the object's fine transformation and, where the object stands for one PCM file, into
+    /// that PCM's transformation.
+    /// </summary>
+    public override unsafe void Execute(ManualResetEventSlim abortFlag)
+    {
+      int passes = m_matchTwice ? 2 : 1;
+      int steps = passes * (m_objects.Count - 1);
+      int step = 0;
+      emitProgressEvent(m_minProgress);
+      for (int pass = 0; pass < passes; ++pass)
+      {
+        for (int k = 1; k < m_objects.Count; ++k)
+        {
+          if (abortFlag.IsSet)
+            return;
+          Matrix4f delta = new Matrix4f();
+          delta.SetIdentity();
+          IPointCloud* fixedCloud = Engine.SO_Reg_CreatePointCloud(m_objects[0].GetPoints(m_skipPixels));
+          IPointCloud* moving = Engine.SO_Reg_CreatePointCloud(m_objects[k].GetPoints(m_skipPixels));
+          bool ok;
+          try
+          {
+            ok = Engine.SO_Reg_ICP(fixedCloud, moving, m_objects[k].ManualRegICPSearchRadFac, 50, delta.Data()) >= 0;
+          }
+          finally
+          {
+            Engine.SO_Reg_DeletePointCloud(fixedCloud);
+            Engine.SO_Reg_DeletePointCloud(moving);
+          }
+          if (ok)
+          {
+            MTMonitor.Enter(PagodaResourceTable.LockObject(), "MultiViewRegistration::MatchPCMsCommand::Execute");
+            try
+            {
+              PagodaResourceTable.ObjectInfo objInfo = PagodaResourceTable.Instance().NeedObjectInfo(m_objects[k].ObjectName);
+              for (int index = 0; index < objInfo.Count; ++index)
+              {
+                objInfo.get_FineTrafo(index).Assign(Matrix4f.Multiply(delta, objInfo.get_FineTrafo(index)));
+                objInfo.TransformScan(index, delta);
+                if (objInfo.get_PcmFileName(index) != null)
+                  updateScanTrafoInPcmFile(objInfo, index, delta);
+              }
+              objInfo.IsFineTrafoValid = true;
+            }
+            finally
+            {
+              Monitor.Exit(PagodaResourceTable.LockObject());
+            }
+          }
+          ++step;
+          emitProgressEvent(m_minProgress + (m_maxProgress - m_minProgress) * step / steps);
+        }
+      }
+      if (m_removeFromCache)
+      {
+        foreach (PCMRegistrationObjectDesc obj in m_objects)
+          obj.RemoveFilesFromCache();
+      }
+      GC.KeepAlive(this);
+    }
+
+    /// <summary>
+    /// Moves the scan of a PCM by trafo (trafo applied after the PCM's own transformation).
+    /// </summary>
+    internal static unsafe void updateScanTrafoInPcm(PCM* pcm, Matrix4f trafo)
+    {
+      PcmFile data = NativeModule.pcmStorageData(pcm);
+      data.Trafo = Matrix4f.Multiply(trafo, new Matrix4f(data.Trafo)).Data();
+    }
+
+    /// <summary>
+    /// Moves the scan of a PCM file by trafo and writes it back.
+    /// </summary>
+    private static void updateScanTrafoInPcmFile(string pcmFileName, Matrix4f trafo)
+    {
+      PcmFile data = PcmFile.Read(pcmFileName);
+      data.Trafo = Matrix4f.Multiply(trafo, new Matrix4f(data.Trafo)).Data();
+      data.Write(pcmFileName);
+    }
+  }
+}
