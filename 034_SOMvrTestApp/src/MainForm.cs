@@ -740,7 +740,7 @@ namespace SO.MvrTestApp
             e.Cancel = false;
             if (m_regTask != null)
             {
-                m_ui.ShowStatus(AbstractUserInterface.MessageType.Warning, "About to quit...");
+                m_ui.ShowStatus(AbstractUserInterface.MessageType.Hint, "About to quit...");
                 m_regTask.Cleanup(false);
             }
         }
@@ -796,7 +796,7 @@ namespace SO.MvrTestApp
             rod.RemoveFilesFromCache();
             for (int i = 0; i < rod.Count; i++)
             {
-                rod.set_AllowResampling(i, false);
+                rod[i] = false;
             }
 
             rod.LoadFilesIntoCache();
