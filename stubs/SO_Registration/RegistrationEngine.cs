@@ -167,9 +167,10 @@ namespace SO_Registration
 		}
 
 		/// <summary>
-		/// Auto-registration of the scene's cloud at index obj onto the one at index master: the
-		/// centroids are put on each other, then ICP within searchRadius refines it. trafo (row-major
-		/// 4x4) receives the motion; returns the RMS distance, or -1 when the clouds did not match.
+		/// Auto-registration of the scene's cloud at index obj onto the one at index master: ICP
+		/// within searchRadius, started once where the cloud lies and once with the centroids put on
+		/// each other; the start with the smaller RMS distance wins. trafo (row-major 4x4) receives
+		/// the motion; returns the RMS distance, or -1 when the clouds did not match.
 		/// </summary>
 		public static float SO_Reg_AutoRegister(IScene* scene, int master, int obj, float searchRadius, float[] trafo)
 		{
@@ -183,9 +184,17 @@ namespace SO_Registration
 				m = s_clouds[l[obj]];
 			}
 			double[] cf = Centroid(f), cm = Centroid(m);
-			for (int k = 0; k < 16; k++) trafo[k] = k % 5 == 0 ? 1 : 0;
+			var inPlace = new float[16];
+			for (int k = 0; k < 16; k++) inPlace[k] = trafo[k] = k % 5 == 0 ? 1 : 0;
 			for (int k = 0; k < 3; k++) trafo[4 * k + 3] = (float)(cf[k] - cm[k]);
-			return Icp(f, m, searchRadius, 50, trafo);
+			float rms = Icp(f, m, searchRadius, 50, trafo);
+			float rmsInPlace = Icp(f, m, searchRadius, 50, inPlace);
+			if (rmsInPlace >= 0 && (rms < 0 || rmsInPlace <= rms))
+			{
+				Array.Copy(inPlace, trafo, 16);
+				return rmsInPlace;
+			}
+			return rms;
 		}
 
 		static double[] Centroid(float[] p)

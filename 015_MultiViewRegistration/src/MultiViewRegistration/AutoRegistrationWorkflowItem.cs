@@ -74,7 +74,7 @@ namespace MultiViewRegistration
 				{
 					if (info.WasCanceled)
 					{
-						ui.BeginInvoke(info.ThreadCanceled);
+						ui.BeginInvoke(DispatcherPriority.Normal, info.ThreadCanceled);
 						return;
 					}
 					string name = info.get_RegObjectName(i);
@@ -104,15 +104,15 @@ namespace MultiViewRegistration
 						Monitor.Exit(PagodaResourceTable.LockObject());
 					}
 					if (i != info.MasterIndex)
-						ui.BeginInvoke(info.ObjectRegistered, name, succeeded, rbt);
+						ui.BeginInvoke(DispatcherPriority.Normal, info.ObjectRegistered, name, succeeded, rbt);
 					info.AsyncUpdateProgress((i + 1) * 100 / n);
 				}
-				ui.BeginInvoke(info.ThreadSucceeded);
+				ui.BeginInvoke(DispatcherPriority.Normal, info.ThreadSucceeded);
 			}
 			catch (Exception e)
 			{
 				ManagedGlobals.logger.Error("Auto registration failed: {0}", e);
-				ui.BeginInvoke(info.ThreadFailed);
+				ui.BeginInvoke(DispatcherPriority.Normal, info.ThreadFailed);
 			}
 		}
 
@@ -359,7 +359,7 @@ namespace MultiViewRegistration
 		{
 			// Progress arrives on the worker thread and is posted asynchronously to the UI
 			// dispatcher, so the worker does not wait for the UI.
-			Owner.UserInterface.UiThreadDispatcher.BeginInvoke(new Action<int>(OnProgressChanged), new object[] { p });
+			Owner.UserInterface.UiThreadDispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new Action<int>(OnProgressChanged), p);
 			GC.KeepAlive(this);
 		}
 

@@ -121,10 +121,11 @@ namespace MultiViewRegistration
 				{
 					while (m_queue.Count == 0)
 					{
-						m_abortFlag.Reset();
 						m_idle.Set();
 						Monitor.Wait(m_queue);
 					}
+					// An abort concerns the commands queued or running when it came, not this one.
+					m_abortFlag.Reset();
 					cmd = m_queue.First.Value;
 					m_queue.RemoveFirst();
 				}

@@ -237,7 +237,8 @@ namespace MultiViewRegistration
         /// <summary>
         /// Lowers the confidence of the points that lie closer than updateRadius to a point of the
         /// other objects: a point at distance d keeps the share 1 - exp(-d²/2sigma²) of it. The
-        /// PCMs are written to destFileNames (one per PCM), or over their own files when null.
+        /// cached PCMs are changed and written to destFileNames (one per PCM), or over their own
+        /// files when null.
         /// Progress is reported in [0, 1].
         /// </summary>
         public unsafe void ReduceConfsByDistance(List<PCMRegistrationObjectDesc> objs, float sigma, float updateRadius,
@@ -271,7 +272,7 @@ namespace MultiViewRegistration
                         {
                             Engine.SO_Reg_DeletePointCloud(cloud);
                         }
-                        PcmFile result = PcmFile.Read(entries[k].FileName);
+                        PcmFile result = data[k];
                         for (int i = 0; i < pixels.Count; i++)
                             if (dist[i] <= updateRadius)
                                 result.Confidence[pixels[i]] *= (float)(1.0 - Math.Exp(-dist[i] * dist[i] / (2.0 * sigma * sigma)));

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using AlneVik;
 using AxSO_3DVCONTROLLib;
+using BelvoVex;
 
 namespace MultiViewRegistration
 {
@@ -39,19 +41,28 @@ namespace MultiViewRegistration
         /// </summary>
         public override void CalcCenter(ref float out_cx, ref float out_cy, ref float out_cz)
         {
-            List<float[]> pts = AxSO_3DVControl.ReadPoints(FileName);
-            if (pts.Count == 0)
+            float[] xyz = ReadVertices();
+            int n = xyz.Length / 3;
+            if (n == 0)
                 return;
             double x = 0, y = 0, z = 0;
-            foreach (float[] p in pts)
+            for (int i = 0; i < n; i++)
             {
-                x += p[0];
-                y += p[1];
-                z += p[2];
+                x += xyz[3 * i];
+                y += xyz[3 * i + 1];
+                z += xyz[3 * i + 2];
             }
-            out_cx = (float)(x / pts.Count);
-            out_cy = (float)(y / pts.Count);
-            out_cz = (float)(z / pts.Count);
+            out_cx = (float)(x / n);
+            out_cy = (float)(y / n);
+            out_cz = (float)(z / n);
+        }
+
+        /// <summary>
+        /// The vertices of the mesh, x, y, z one after the other.
+        /// </summary>
+        private float[] ReadVertices()
+        {
+            return new PlyMeshFile(new FilePath(FileName)).getRawData().Item1;
         }
 
         /// <summary>
@@ -59,10 +70,7 @@ namespace MultiViewRegistration
         /// </summary>
         protected override unsafe EmPointer* CreatePointCloud(EmPointer* module, float minConf)
         {
-            var xyz = new List<float>();
-            foreach (float[] p in AxSO_3DVControl.ReadPoints(FileName))
-                xyz.AddRange(p);
-            return NativeBlock.New<EmPointer>(xyz.ToArray());
+            return NativeBlock.New<EmPointer>(ReadVertices());
         }
 
         /// <summary>

@@ -147,7 +147,7 @@ namespace MultiViewRegistration
     {
       // Called on the background thread; the finished flag is set on the UI thread so it is
       // ordered with Enter and Leave.
-      this.Owner.UserInterface.UiThreadDispatcher.BeginInvoke(
+      this.Owner.UserInterface.UiThreadDispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal,
         (Delegate) new Action<int>(this.OnCommandExecuted), (object) finished);
       GC.KeepAlive((object) this);
     }

@@ -123,9 +123,8 @@ namespace MultiViewRegistration
         {
             // Completion is signalled on another thread and marshalled to the UI dispatcher, so
             // the ProgressChanged event is raised on the UI thread.
-            this.Owner.UserInterface.UiThreadDispatcher.BeginInvoke(
-                new Action<int>(this.OnCommandExecuted),
-                new object[] { finished });
+            this.Owner.UserInterface.UiThreadDispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal,
+                new Action<int>(this.OnCommandExecuted), finished);
             GC.KeepAlive(this);
         }
         private IList<int> m_PreprocessingIds;

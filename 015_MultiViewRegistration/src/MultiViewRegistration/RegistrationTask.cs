@@ -402,7 +402,7 @@ namespace MultiViewRegistration
 		{
 			// All Async* methods marshal onto the UI dispatcher, so background jobs may call them
 			// from any thread. The transition runs later on the UI thread.
-			m_ui.UiThreadDispatcher.BeginInvoke(new Action(GotoNextWorkflowItem));
+			m_ui.UiThreadDispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(GotoNextWorkflowItem));
 			GC.KeepAlive(this);
 		}
 		
@@ -412,10 +412,9 @@ namespace MultiViewRegistration
 		/// </summary>
 		public void AsyncGotoNextWorkflowItem(Reason r)
 		{
-			// BeginInvoke takes its arguments as an object array matching the delegate's
-			// parameters, here one Reason.
-			object[] workaround = { r };
-			m_ui.UiThreadDispatcher.BeginInvoke(new Action<Reason>(GotoNextWorkflowItem), workaround);
+			// BeginInvoke takes the arguments matching the delegate's parameters, here one Reason
+			// (in the priority-first form, the one Mono's dispatcher implements).
+			m_ui.UiThreadDispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new Action<Reason>(GotoNextWorkflowItem), r);
 			GC.KeepAlive(this);
 		}
 
@@ -424,8 +423,7 @@ namespace MultiViewRegistration
 		/// </summary>
 		public void AsyncGotoWorkflowItem(int index)
 		{
-			object[] workaround = { index };
-			m_ui.UiThreadDispatcher.BeginInvoke(new Action<int>(SetWorkflowItemIndex), workaround);
+			m_ui.UiThreadDispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new Action<int>(SetWorkflowItemIndex), index);
 			GC.KeepAlive(this);
 		}
 
@@ -434,8 +432,7 @@ namespace MultiViewRegistration
 		/// </summary>
 		public void AsyncGotoWorkflowItem(int index, Reason r)
 		{
-			object[] workaround = { index, r };
-			m_ui.UiThreadDispatcher.BeginInvoke(new Action<int, Reason>(SetWorkflowItemIndex), workaround);
+			m_ui.UiThreadDispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new Action<int, Reason>(SetWorkflowItemIndex), index, r);
 			GC.KeepAlive(this);
 		}
 
@@ -445,8 +442,7 @@ namespace MultiViewRegistration
 		/// <param name="errorDesc">Error description</param>
 		public void AsyncGotoErrorState(ErrorState.Description errorDesc)
 		{
-			object[] workaround = { errorDesc };
-			m_ui.UiThreadDispatcher.BeginInvoke(new Action<ErrorState.Description>(GotoErrorState), workaround);
+			m_ui.UiThreadDispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new Action<ErrorState.Description>(GotoErrorState), errorDesc);
 			GC.KeepAlive(this);
 		}
 		/// <summary>
@@ -454,7 +450,7 @@ namespace MultiViewRegistration
 		/// </summary>
 		public void AsyncGotoCompletedState()
 		{
-			m_ui.UiThreadDispatcher.BeginInvoke(new Action(GotoCompletedState));
+			m_ui.UiThreadDispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(GotoCompletedState));
 			GC.KeepAlive(this);
 		}
 
@@ -467,8 +463,7 @@ namespace MultiViewRegistration
 		/// <param name="show">Set to true to show progress bar. Otherwise false hides it.</param>
 		public void AsyncShowProgressBar(bool show)
 		{
-			object[] workaround = { show };
-			m_ui.UiThreadDispatcher.BeginInvoke(new Action<bool>(SetShowProgressBarWrapper), workaround);
+			m_ui.UiThreadDispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new Action<bool>(SetShowProgressBarWrapper), show);
 			GC.KeepAlive(this);
 		}
 
@@ -478,9 +473,8 @@ namespace MultiViewRegistration
 		/// <param name="p">Progress in % [0-100]</param>
 		public void AsyncSetProgress(int p)
 		{
-			object[] workaround = { p };
 			// Render priority lets progress updates be drawn ahead of normal-priority queued work.
-			m_ui.UiThreadDispatcher.BeginInvoke(new Action<int>(SetProgressWrapper), System.Windows.Threading.DispatcherPriority.Render, workaround);
+			m_ui.UiThreadDispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Render, new Action<int>(SetProgressWrapper), p);
 			GC.KeepAlive(this);
 		}
 

@@ -5,25 +5,26 @@ using System.Threading;
 namespace MultiViewRegistration
 {
 	/// <summary>
-	/// Reads objects' PCMs into the cache on the background thread, and hands them on to the
-	/// registration scene and the scan-processing engine.
+	/// Reads objects' PCMs into the cache on the background thread (PCMs already there, possibly
+	/// changed by the commands before, stay as they are), and hands them on to the
+	/// scan-processing engine and the registration scene.
 	/// </summary>
 	internal class ReloadPCMsCommand : BackgroundThreadControl.RegularCommand
 	{
 		private readonly List<PCMRegistrationObjectDesc> m_objs;
-		private readonly bool m_addToScene;
-		private readonly bool m_uploadToPagoda;
 		private readonly bool m_rereadFiles;
+		private readonly bool m_uploadToPagoda;
+		private readonly bool m_addToScene;
 
-		/// <param name="addToScene"> Add the objects to the registration scene. </param>
+		/// <param name="rereadFiles"> Drop the PCMs from the cache first, so that they are read from their files. </param>
 		/// <param name="uploadToPagoda"> Upload the objects to the scan-processing engine anew. </param>
-		/// <param name="rereadFiles"> Drop the PCMs from the cache first, so that files written since are read. </param>
-		public ReloadPCMsCommand(List<PCMRegistrationObjectDesc> objs, bool addToScene, bool uploadToPagoda, bool rereadFiles)
+		/// <param name="addToScene"> Add the objects to the registration scene. </param>
+		public ReloadPCMsCommand(List<PCMRegistrationObjectDesc> objs, bool rereadFiles, bool uploadToPagoda, bool addToScene)
 		{
 			m_objs = objs;
-			m_addToScene = addToScene;
-			m_uploadToPagoda = uploadToPagoda;
 			m_rereadFiles = rereadFiles;
+			m_uploadToPagoda = uploadToPagoda;
+			m_addToScene = addToScene;
 		}
 
 		public override unsafe void Execute(ManualResetEventSlim abortFlag)

@@ -57,6 +57,23 @@ namespace MultiViewRegistration
 						Path.GetFileNameWithoutExtension(destFileNames[i]) + m_suffix + ".PCM");
 			}
 			m_mainObj.SubtractByDistance(m_objs, m_radius, destFileNames, abortFlag, ReportProgress, m_cbUserParams);
+			if (abortFlag.IsSet)
+				return;
+			// The subtracted object stays in the cache for the commands after this one.
+			List<string> fileNames = new List<string>();
+			m_mainObj.AddFileNamesToList(fileNames);
+			for (int i = 0; i < fileNames.Count; ++i)
+			{
+				PCMCache.CacheEntry entry = PCMCache.Instance().ReadWriteLock(fileNames[i]);
+				try
+				{
+					entry.Data.Classification = PcmStorage.PcmFile.Read(destFileNames[i]).Classification;
+				}
+				finally
+				{
+					PCMCache.Instance().ReadWriteUnlock(fileNames[i]);
+				}
+			}
 			GC.KeepAlive(this);
 		}
 

@@ -230,10 +230,8 @@ namespace MultiViewRegistration
         {
             // Called from the worker. BeginInvoke queues setProgress on the UI thread without
             // waiting, so the background command is never blocked by the UI.
-            Owner.UserInterface.UiThreadDispatcher.BeginInvoke(
-                new Action<int>(setProgress),
-                new object[] { progress }
-                );
+            Owner.UserInterface.UiThreadDispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal,
+                new Action<int>(setProgress), progress);
 
             GC.KeepAlive(this);
         }
@@ -245,10 +243,8 @@ namespace MultiViewRegistration
         {
             // Same marshalling as the subtraction callback. The ICP commands report through an
             // event rather than a callback, which is why this has a different signature.
-            Owner.UserInterface.UiThreadDispatcher.BeginInvoke(
-                new Action<int>(setProgress),
-                new object[] { progress }
-                );
+            Owner.UserInterface.UiThreadDispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal,
+                new Action<int>(setProgress), progress);
 
             GC.KeepAlive(this);
         }
