@@ -24,6 +24,16 @@ namespace SO.MvrTestApp
             // the UI thread so the library can marshal calls back to it.
             m_uiThreadDisp = Dispatcher.CurrentDispatcher;
             m_isBusy = false;
+            // Mono's Windows Forms message loop does not run the dispatcher's queue, so a timer on
+            // the UI thread runs what the library queued there.
+            var dispatcherPump = new Timer { Interval = 20 };
+            dispatcherPump.Tick += (sender, e) =>
+            {
+                var frame = new DispatcherFrame();
+                m_uiThreadDisp.BeginInvoke(DispatcherPriority.Background, new Action(() => frame.Continue = false));
+                Dispatcher.PushFrame(frame);
+            };
+            dispatcherPump.Start();
             
             panel.RestartClicked += OnRestartClicked;
             panel.NextClicked    += OnNextClicked;
