@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using MotorControl;
+using Tools;
 
 namespace ActivityControl
 {

@@ -1,6 +1,5 @@
 using System;
 using ActivityCommon;
-using ActivityCommon.Acm3DCorrection;
 using MotorControl;
 using System.Diagnostics;
 using Tools;
@@ -19,44 +18,43 @@ namespace ActivityControl
     {
         public Q3D()
         {
-            name = "";
-            frameBuffer = null;
-            textureBuffer = null;
-            trafo = new float[16];
-            for (int i = 0; i < 16; i++) trafo[i] = 0;
-            teethToBeScanned = new ToothPresentationGroup(0);
+            Name = "";
+            FrameBuffer = null;
+            TextureBuffer = null;
+            Trafo = new float[16];
+            for (int i = 0; i < 16; i++) Trafo[i] = 0;
+            TeethToBeScanned = new ToothPresentationGroup(0);
             carrier = -1;
             excenter = -1;
             spin = -1;
             wedge = -1;
-            cameraIndex = -1;
+            CameraIndex = -1;
         }
 
         /// <summary>
-        /// Releases references and disposes the tooth group; the fields are null afterwards.
+        /// Releases the references; the fields are null afterwards.
         /// </summary>
         void IDisposable.Dispose()
         {
             Logger logger = Logger.GetLogger("Data");
-            logger.Debug("Clearing memory for the Q3D object with the name: {0}", Path.GetFileName(name));
+            logger.Debug("Clearing memory for the Q3D object with the name: {0}", Path.GetFileName(Name));
             logger.Debug(SystemInfo.getMemoryInfoString());
-            frameBuffer = null;
-            textureBuffer = null;
-            trafo = null;
-            teethToBeScanned?.Dispose();
-            teethToBeScanned = null;
+            FrameBuffer = null;
+            TextureBuffer = null;
+            Trafo = null;
+            TeethToBeScanned = null;
         }
 
-        public string name;
-        public FlatImage frameBuffer;
-        public FlatImage textureBuffer;
-        public float[] trafo;
-        public ToothPresentationGroup teethToBeScanned;
+        public string Name;
+        public FlatImage FrameBuffer;
+        public FlatImage TextureBuffer;
+        public float[] Trafo;
+        public ToothPresentationGroup TeethToBeScanned;
 
         public double carrier;
         public double excenter;
         public double spin;
         public double wedge;
-        public int    cameraIndex;
+        public int    CameraIndex;
     }
 }

@@ -23,7 +23,6 @@ using BelvoVex;
 using SO.Touchscreen;
 using Tools;
 
-using static SO.SeriousErrorHandler;
 using static ActivityControl.AccessSentinel;
 
 namespace ActivityControl

@@ -35,6 +35,7 @@ using Tools;
 using UnitsNet;
 using SO;
 using SO_CameraWrapper;
+using Camera = SO_CameraWrapper.Camera;
 using SO_CardControl;
 using DalroTec;
 using TallaRel;

@@ -10,8 +10,8 @@ using RaltaTor;
 using Tools;
 
 using UnitsNet;
+using Vec3 = MathNet.Spatial.Euclidean.Vector3D;
 
-using static SO.SeriousErrorHandler;
 
 namespace ActivityControl
 {

@@ -45,7 +45,6 @@ using RaltaTor;
 
 using Tools;
 
-using static SO.SeriousErrorHandler;
 using Logger = SO.Logging.Logger;
 using AxesPosition = Tools.AxesPosition;
 using ReferenceObject = SO.ScannerInfo.ReferenceObject;

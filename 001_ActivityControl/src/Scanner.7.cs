@@ -20,6 +20,7 @@ using BelvoVex;
 using RaltaTor;
 using SO_CardControl;
 using Logger = SO.Logging.Logger;
+using Vec3 = MathNet.Spatial.Euclidean.Vector3D;
 namespace ActivityControl
 {
     public sealed partial class Scanner : IDisposable
@@ -635,8 +636,8 @@ namespace ActivityControl
 
                 float spin = (float)(mi.Target.spin - (90 - korr));
                 s_scanningLogger.Debug("MoveToPosition");
-                m_motorController.MoveToPositionCESW(mi.Target.P0, mi.Target.P1, spin, mi.Target.wedge);
-                AxesPosition axesPosition = m_motorController.CorrectedAxesPositions(mi.Target.P0, mi.Target.P1, spin, mi.Target.wedge);
+                m_motorController.MoveToPositionCESW(mi.Target.p0, mi.Target.p1, spin, mi.Target.wedge);
+                AxesPosition axesPosition = m_motorController.CorrectedAxesPositions(mi.Target.p0, mi.Target.p1, spin, mi.Target.wedge);
                 var resultfns = DoRescan(scanInfo, new int[] { 0 }, new AnalyzeFringeImagePostProcessingSettings(true, true, true,
                     SO.ApplicationSettings.Properties.Settings.Default.EnablePencilScanMode && scanInfo.TextureMode != TextureAcquisitionMode.WangTexture),
                     null,

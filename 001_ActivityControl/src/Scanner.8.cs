@@ -39,8 +39,6 @@ using static PCMInterface.MeasurementInterface;
 using static SO_CameraWrapper.Camera;
 using static System.Math;
 using static System.Runtime.InteropServices.Marshal;
-using static AxesMovement;
-using static AxesMovement.AxesControl;
 
 using Size = System.Drawing.Size;
 using ActivityControl.UserInterfaceDevices;

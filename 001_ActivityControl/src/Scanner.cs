@@ -32,6 +32,7 @@ using SO.ScannerInfo;
 using SO.SensorInfo;
 using SO.StereoSensorFacade;
 using SO_CameraWrapper;
+using Camera = SO_CameraWrapper.Camera;
 using SO_CardControl;
 using TallaRel;
 using AlneVik;

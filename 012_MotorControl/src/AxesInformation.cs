@@ -1,3 +1,5 @@
+using Tools;
+
 namespace MotorControl
 {
   /// <summary>

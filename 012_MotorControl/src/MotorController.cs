@@ -1,4 +1,5 @@
 using System;
+using Tools;
 
 namespace MotorControl {
     using static SO.ScannerInfo.DeviceInfo;
@@ -93,6 +94,13 @@ namespace MotorControl {
             wh = m_MotorInfo.getCurrentPos().WH;
             ww = m_MotorInfo.getCurrentPos().WW;
 		}
+
+        public MotorInfoDat MotorInfo => m_MotorInfo;
+
+        public AxesPosition GetCurrentPosition() {
+            GetCurrentPosition(out double wt, out double we, out double wh, out double ww);
+            return new AxesPosition(wt, we, wh, ww);
+        }
 
         public bool AxesHaveBeenReferenced() {
             // Referencing counts as done only when the card reports a position that is not

@@ -3,6 +3,7 @@
 // types find none; the virtual type is a camera without hardware that serves the virtual scanner's
 // stored image sets (VirtualScanner.xml: ScanBaseDirectory, ImageSets/FringeImages/Subfolder, PNGs
 // named <camera>_<set:00>_fringe_<image:00>.png) and echoes nothing on its serial line.
+// It stands in its own namespace so that it does not hide SO_CameraWrapper.Camera where that is imported.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -10,6 +11,8 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Xml;
+
+namespace SO_CameraNative {
 
 public unsafe struct Camera
 {
@@ -139,11 +142,12 @@ public unsafe struct Camera
 		Marshal.FreeHGlobal((IntPtr)camera);
 	}
 }
+}
 
 public static unsafe partial class Module1
 {
-	public static Camera* CreateNativeCamera(Camera.CAMERA_TYPE cameraType, uint index)
+	public static SO_CameraNative.Camera* CreateNativeCamera(SO_CameraNative.Camera.CAMERA_TYPE cameraType, uint index)
 	{
-		return Camera.Create(cameraType, index);
+		return SO_CameraNative.Camera.Create(cameraType, index);
 	}
 }

@@ -366,6 +366,12 @@ namespace ActivityCommon
          */
         public uint m_dimensions = 1;
 
+        // The scanner reads the same fields under these names.
+        public T[] Map { get => m_mapPtr; set => m_mapPtr = value; }
+        public uint Width { get => m_width; set => m_width = value; }
+        public uint Height { get => m_height; set => m_height = value; }
+        public uint Dimensions { get => m_dimensions; set => m_dimensions = value; }
+
         private void init(uint width, uint height, uint dimensions, T initValue, T[] data, bool deepCopy)
         {
             this.m_width = width;

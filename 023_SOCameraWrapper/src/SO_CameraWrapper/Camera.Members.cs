@@ -45,7 +45,7 @@ namespace SO_CameraWrapper
 		{
 			if (m_camera != null)
 			{
-				global::Camera.Delete(m_camera);
+				SO_CameraNative.Camera.Delete(m_camera);
 				m_camera = null;
 			}
 		}

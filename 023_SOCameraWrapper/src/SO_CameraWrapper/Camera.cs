@@ -10,9 +10,9 @@ namespace SO_CameraWrapper
 {
 	public unsafe partial class Camera : global::System.IDisposable
 	{
-        private unsafe global::Camera* m_camera = null;
+        private unsafe SO_CameraNative.Camera* m_camera = null;
 
-        private unsafe Camera(global::Camera* cameraNative)
+        private unsafe Camera(SO_CameraNative.Camera* cameraNative)
         {
             m_camera = cameraNative;
         }
@@ -23,7 +23,7 @@ namespace SO_CameraWrapper
         /// </summary>
         public static unsafe Camera TryCreate(CameraType cameraType, uint index)
         {
-            global::Camera* cameraNative = Module1.CreateNativeCamera((global::Camera.CAMERA_TYPE)cameraType, index);
+            SO_CameraNative.Camera* cameraNative = Module1.CreateNativeCamera((SO_CameraNative.Camera.CAMERA_TYPE)cameraType, index);
             if (cameraNative == null)
             {
                 return null;
