@@ -3,6 +3,7 @@ using ActivityCommon;
 using MotorControl;
 using System.Diagnostics;
 using Tools;
+using RaltaTor;
 using BelvoVex;
 using System.IO;
 using ToothPresentationGroup = SO_ScanPlanning.ToothPresentationGroup;
@@ -21,8 +22,7 @@ namespace ActivityControl
             Name = "";
             FrameBuffer = null;
             TextureBuffer = null;
-            Trafo = new float[16];
-            for (int i = 0; i < 16; i++) Trafo[i] = 0;
+            Trafo = SimpleTrafo.getAllZeroTransformationMatrix();
             TeethToBeScanned = new ToothPresentationGroup(0);
             carrier = -1;
             excenter = -1;
@@ -48,7 +48,7 @@ namespace ActivityControl
         public string Name;
         public FlatImage FrameBuffer;
         public FlatImage TextureBuffer;
-        public float[] Trafo;
+        public SimpleTrafo Trafo;
         public ToothPresentationGroup TeethToBeScanned;
 
         public double carrier;

@@ -22,7 +22,7 @@ namespace ActivityControl
             ActivityCommon.GenericUIntMap colorStream;
             // Colour images are used only when the device supports colour texture and the mode is
             // not Fringe. Otherwise a grey texture is built from the summed fringe images.
-            if (SO.ScannerInfo.DeviceInfo.Current.isColorTextureSupported() && textureMode != SO.ScannerInfo.TextureScanMode.Fringe)
+            if (SO.ScannerInfo.DeviceInfo.Current.isColorTextureSupported() && textureMode != SO.ScannerInfo.TextureScanMode.Monochrome)
                 colorStream = ColorDataFromColorImages(xyzData, textureBuffer, sensorProperties);
             else
                 colorStream = MonochromeFromFringeImages(xyzData, frameBuffer);

@@ -14,6 +14,7 @@ using AxesModul;
 using MotorControl;
 
 using SO;
+using SO.ScannerInfo;
 using SO.ApplicationSettings.Runtime;
 using SO_CardControl;
 

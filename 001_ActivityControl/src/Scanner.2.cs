@@ -67,7 +67,7 @@ namespace ActivityControl
             if (Check())
             {
                 TurnLightOff();
-                SetStatusLED(Scanner.StatusLED.Off);
+                SetStatusLED(StatusLED.Off);
             }
 
             // Gives the camera, GUI and monitor a moment before threads and hardware are torn
@@ -446,7 +446,7 @@ namespace ActivityControl
             // both directions; e.g. lateral resolution 0.02, factor 1.5 and 2x1 binning give 0.02
             // * 1.5 * 1.5 = 0.045.
             double mergeRadius = lateralResolution * m_thinningSettings.MergeRadiusFactor[(int)skipValue] * (0.5 *
-                                (CameraBinning.HorizontalBinning(binningMode) + CameraBinning.VerticalBinning(binningMode)));
+                                (CameraBinning.GetTypes()[(int)binningMode].GetHBinning() + CameraBinning.GetTypes()[(int)binningMode].GetVBinning()));
             return mergeRadius;
         }
 
@@ -637,10 +637,10 @@ namespace ActivityControl
                 var triggerPolarity = cam.DefaultTriggerPolarity;
                 switch (SensorProperties.Current.getTriggerPolarity())
                 {
-                    case TriggerPolarity.ACTIVE_LOW:
+                    case TriggerPolarity.Falling:
                         triggerPolarity = Camera.TriggerPolarity.Falling;
                         break;
-                    case TriggerPolarity.ACTIVE_HIGH:
+                    case TriggerPolarity.Raising:
                         triggerPolarity = Camera.TriggerPolarity.Raising;
                         break;
                 }

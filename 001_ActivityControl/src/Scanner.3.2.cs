@@ -51,7 +51,7 @@ namespace ActivityControl
                 // The PMT centre is used to build the correction matrix.
                 var center = new Vec3(m_pmts[cameraIndex].Center.Value.Item1, m_pmts[cameraIndex].Center.Value.Item2, m_pmts[cameraIndex].Center.Value.Item3);
 
-                SimpleTrafo alignment = sc.GetCameraAlignmentMatrix();
+                SimpleTrafo alignment = sc.GetCameraAlignmentMatrix(0);
                 var matrix = new double[16];
                 // Both calls build the correction from the same scale factors and Z offset; the
                 // camera alignment is only passed when the sensor has one.

@@ -73,7 +73,7 @@ namespace ActivityControl
                 s_scanningLogger.Debug("argument[{0}] = {1}", i, cmdLineArgs[i]);
             }
 
-            m_dentalArch = new DentalArch(JawType.DentalArch_Both);
+            m_dentalArch = new DentalArch(JawType.MultiCase);
 
             try
             {
@@ -237,7 +237,7 @@ namespace ActivityControl
                     {
                         string directory = Path.GetFileName(FolderPath.RemoveDirectorySeparatorAtEnd(SystemSettings.Instance.CalibrationDirectory));
                         System.Text.RegularExpressions.Match m = SensorID.Regex.Match(directory);
-                        SensorID id = new SensorID(m.Value);
+                        var id = new IxbeLix.SO_SensorID(m.Value);
                         m_eepromSensorId = new EEPROMSensorID(id);
                     }
                     else
@@ -838,22 +838,22 @@ namespace ActivityControl
         {
             if (!DeviceInfo.Current.useRGBLEDSas2DLight())
             {
-                m_motorControllerCard.Licht(SO_CardControl.SO_Card.ESOC_LICHT.BLITZLICHT_AN);
+                m_motorControllerCard.Licht(SO_CardControl.SO_Card.ESOC_LICHT.SOCL_LED2D);
             }
             else
             {
-                m_motorControllerCard.LEDLight(SO_CardControl.SO_Card.ESOC_LICHT.RGB_LED_WHITE);
+                m_motorControllerCard.LEDLight(SO_CardControl.SO_Card.ESOC_LICHT.SOCL_LEDWTH);
             }
         }
         public void TurnLightOff()
         {
             if (!DeviceInfo.Current.isColorTextureSupported())
             {
-                m_motorControllerCard.Licht(SO_CardControl.SO_Card.ESOC_LICHT.BLITZLICHT_AUS);
+                m_motorControllerCard.Licht(SO_CardControl.SO_Card.ESOC_LICHT.SOCL_OFF);
             }
             else
             {
-                m_motorControllerCard.LEDLight(SO_CardControl.SO_Card.ESOC_LICHT.RGB_LED_OFF);
+                m_motorControllerCard.LEDLight(SO_CardControl.SO_Card.ESOC_LICHT.SOCL_OFF);
             }
         }
 
@@ -874,8 +874,8 @@ namespace ActivityControl
         {
             switch (plasterType)
             {
-                case SO.ApplicationSettings.Enumerations.PlasterTypes.GreenBlue: Set3DBrightness(55); break;
-                case SO.ApplicationSettings.Enumerations.PlasterTypes.InteriorProjected: Set3DBrightness(100); break;
+                case SO.ApplicationSettings.Enumerations.PlasterTypes.Bright: Set3DBrightness(55); break;
+                case SO.ApplicationSettings.Enumerations.PlasterTypes.Dark: Set3DBrightness(100); break;
                 default: Set3DBrightness(75); break;
             }
         }
@@ -899,12 +899,12 @@ namespace ActivityControl
         {
             if (Connect() && m_motorControllerCard != null)
             {
-                return m_motorControllerCard.Referenzfahrt((byte)(MotorControllerCard.ESOC_Achsen.WAVE |
-                                                     MotorControllerCard.ESOC_Achsen.ROTAT |
-                                                     MotorControllerCard.ESOC_Achsen.TILT |
-                                                     MotorControllerCard.ESOC_Achsen.X |
-                                                     MotorControllerCard.ESOC_Achsen.Y |
-                                                     MotorControllerCard.ESOC_Achsen.Z));
+                return m_motorControllerCard.Referenzfahrt((byte)(MotorControllerCard.ESOC_Achsen.SOCA_ACHSE_0 |
+                                                     MotorControllerCard.ESOC_Achsen.SOCA_ACHSE_1 |
+                                                     MotorControllerCard.ESOC_Achsen.SOCA_ACHSE_2 |
+                                                     MotorControllerCard.ESOC_Achsen.SOCA_ACHSE_3 |
+                                                     MotorControllerCard.ESOC_Achsen.SOCA_ACHSE_4 |
+                                                     MotorControllerCard.ESOC_Achsen.SOCA_ACHSE_4));
             }
 
             return false;

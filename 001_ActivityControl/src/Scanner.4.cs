@@ -54,7 +54,7 @@ namespace ActivityControl
             var result = new Tuple<ActivityCommon.FlatImage, float[]>[2];
             try
             {
-                if(!m_cameras[0].SetMode(Camera.Mode.MODE_LIVE))
+                if(!m_cameras[0].SetMode(Camera.Mode.Freerun))
                     return null;
                 CameraPrepare2DScan(sensorWidth, sensorHeight, automaticShutterTime);
 
@@ -141,7 +141,7 @@ namespace ActivityControl
             {
                 // The camera goes back to wait mode on every exit path, including the early return
                 // of null when live mode cannot be set.
-                m_cameras[0].SetMode(Camera.Mode.MODE_WAIT);
+                m_cameras[0].SetMode(Camera.Mode.Triggered);
             }
             return result;
         }
@@ -196,7 +196,7 @@ namespace ActivityControl
 
                         int ix = 0, iy = 0;
                         // calculate index for z-Buffer for every transformed input value and test to pass depth-test
-                        if(prescanInfo.get2DPixelCoordinatesFrom3DCoordinates(x, y, ref ix, ref iy))
+                        if(prescanInfo.get2DPixelCoordinatesFrom3DCoordinates(x, y, out ix, out iy))
                         {
                             // evil mirroring!
                             iy = height2DCompletePrescan-1-iy;
@@ -253,7 +253,7 @@ namespace ActivityControl
 
                         
                         // calculate index for z-Buffer for every transformed input value and test to pass depth-test
-                        if (!prescanInfo.get2DPixelCoordinatesFrom3DCoordinates(xInPmt, yInPmt, ref egoCentricX, ref egoCentricY))
+                        if (!prescanInfo.get2DPixelCoordinatesFrom3DCoordinates(xInPmt, yInPmt, out egoCentricX, out egoCentricY))
                             continue;
                         // evil mirroring!
                         egoCentricY = height2DCompletePrescan - 1 - egoCentricY;
@@ -338,7 +338,7 @@ namespace ActivityControl
             {
                 
                 GenericUIntMap colorMap = null;
-                if (textureMode != TextureScanMode.None )
+                if (textureMode != TextureScanMode.Disabled )
                 {
                         colorMap = ColorStreamCreator.CreateColorStream(textureMode, xyzDataBufferMicroMeter, frameBuffer, textureBuffer, SO.SensorInfo.SensorProperties.Current);
                 }
@@ -352,7 +352,7 @@ namespace ActivityControl
                     for (int index = 0; index < 16; index++)
                     {
                         SingleTooth singleTooth = dentalArch.GetSingleTooth(index);
-                        if (singleTooth.Type == eMType.NOTHING)
+                        if (singleTooth.Type == eMType.emt_EMPTY)
                             continue;
 
                         // Every tooth that is present must have a 2D scan position. Otherwise the
@@ -371,7 +371,7 @@ namespace ActivityControl
                         xyzDataBufferMicroMeter = SO_MultiAreaFilter.FilterByBoundingCylinders(xyzDataBufferMicroMeter, trafo.ToFloatArray(), new List<AxisAlignedBoundingCylinder>(boundingCylinders.Values) );
                 }
 
-                Action saveAction = null;
+                Func<string> saveAction = null;
                 if (VirtualScannerEnabled)
                 {
                     var preExisting = VirtualScannerUtils.FindPreExistingPcmFile(pathToFileToBe);
@@ -394,6 +394,16 @@ namespace ActivityControl
                     MeasurementFinished?.Invoke(this, (pathToFileToBe.Path, scanObject.ScanStrategy));
                     return null;
                 }
+
+                Func<string[]> createFiles = () => new[] { saveAction() };
+                string[] createdFiles = null;
+                void ImportPcmFile() => createdFiles = createFiles();
+                void ImportScanItem() => ImportIntoViewer(DataColoring.AddContext(DataColoring.AttachColor(() => createdFiles, Settings.ViewerObjectColor), measurementContext, rescanGroup));
+                bool doCylinderCutting = ActivityRegKey.bUseCylinderCuttingForMultiDie || !(scanObject.ScanStrategy ?? "").ToLower().Contains("multidie");
+                Func<string[]> MultiDieCutting(SimpleTrafo toPlate) => PcmProcessing.MultiDieCutting(saveAction, toPlate, (MultiDieHolder)scanObject, doCylinderCutting, float.NaN);
+                void ImportMultiDiePcm(string path, int camera, SimpleTrafo toPlate, int group, MeasurementContext context) => createdFiles = MultiDieCutting(toPlate)();
+                void ImportMultiDieScanItem(string path, int camera, SimpleTrafo toPlate, int group, MeasurementContext context) =>
+                    ImportIntoViewer(DataColoring.AddContext(DataColoring.MultiDieColoring(MultiDieCutting(toPlate), doCylinderCutting, (MultiDieHolder)scanObject), context, group));
 
                 Action postPMCProcessingLoadViewer = null;
                 if (scanObject is MultiDieHolder)
@@ -418,12 +428,13 @@ namespace ActivityControl
                     var boundingVolumesAndFilenames = CreateSecondDieCuttingBoundingVolumesAndFilenames(teethToBeScanned, dentalArch, boundingCylinders);
                     // Cutting wraps the save action, and OnlyExistingFiles wraps the result. The
                     // cut files are only produced when the returned chain actually runs.
-                    Action cuttingFunction = PcmProcessing.Cutting(saveAction, boundingVolumesAndFilenames.Item1, boundingVolumesAndFilenames.Item2, float.NaN, true);
+                    Func<string[]> cuttingFunction = PcmProcessing.Cutting(saveAction, boundingVolumesAndFilenames.Item1, boundingVolumesAndFilenames.Item2, float.NaN, true);
                     cuttingFunction = PcmProcessing.OnlyExistingFiles(cuttingFunction);
                     if (ProcessingChain != null)
                     {
                         cuttingFunction = PcmProcessing.AddToProcessingChain(cuttingFunction, ProcessingChain);
                     }
+                    createFiles = cuttingFunction;
                     postPMCProcessingLoadViewer = loadIntoViewer && (Viewer3DControl != null)
                         ? (Action)(() =>
                         {
@@ -490,14 +501,14 @@ namespace ActivityControl
 
                         switch (measurementContext)
                         {
-                            case MeasurementContext.REGULAR:
+                            case MeasurementContext.Automated3DScan:
                                 // UseInvokeRequired is only switched on around the import call. An
                                 // exception leaves it set, because the reset is skipped.
                                 Viewer3DControl.UseInvokeRequired = true;
-                                ImportRescanIntoViewerControl(path, typeCastHack: false, color: color, rescanGroup: rescanGroup);
+                                ImportRescanIntoViewerControl(path, bCenterView: false, color: color, rescanGroup: rescanGroup);
                                 Viewer3DControl.UseInvokeRequired = false;
                                 break;
-                            case MeasurementContext.RESCAN:
+                            case MeasurementContext.Rescan:
                                 // Only the last import of the batch clears the viewer, so earlier
                                 // meshes from this batch are replaced by the final one.
                                 bool cleanViewer = (i == imports.Length - 1);

@@ -353,7 +353,7 @@ namespace ActivityControl
                     0, confidenceFilter, borderFilter,
                     out scanFileHandle);
                 // Any non-success code throws, so no handle is wrapped on failure.
-                if (pagRetVal != PagodaLibWrapper.PAGRetVal.PAGDLL_SUCCESS)
+                if (pagRetVal != PagodaLibWrapper.PAGRetVal.PAG_OK)
                 {
                     throw new PagodaException(string.Format("AddScanData failed: {0}", pagRetVal));
 
@@ -592,7 +592,7 @@ namespace ActivityControl
                     analyzeFringesResult.PmtErrorCodes,
                     m_dentalArch,
                     ScanObject,
-                    MeasurementContext.ScanCoarse,
+                    MeasurementContext.Automated3DScan,
                     scanInfo.TextureMode,
                     scanInfo.PresentationMode,
                     -1,
@@ -640,7 +640,7 @@ namespace ActivityControl
                 {
                     using (var rawScanIn = new BlockingCollection<(Q3D, AnalyzeFringeImagesResult, GenericFloatMap)>())
                     {
-                        bool usePencilMode = SO.ApplicationSettings.Properties.Settings.Default.EnablePencilScanMode && (scanInfo.TextureMode != TextureScanMode.White);
+                        bool usePencilMode = SO.ApplicationSettings.Properties.Settings.Default.EnablePencilScanMode && (scanInfo.TextureMode != TextureScanMode.Monochrome);
                         Task sharpenTask = null;
                         if (usePencilMode && SystemSettings.Instance.FringeImageSharpenIterations > 0)
                         {

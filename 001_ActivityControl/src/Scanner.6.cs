@@ -157,7 +157,7 @@ namespace ActivityControl
                             s_scanningLogger.Trace("Function MessenThread: Setting up Q3D->teethToBeScanned");
                             q3DArray[i].TeethToBeScanned = m_teethToBeScanned;
                             q3DArray[i].Trafo = new SimpleTrafo(parameters);
-                            if (scanInfo.HolderType == HolderTypes.SO_mini)
+                            if (scanInfo.HolderType == HolderTypes.ImpressionHolderTilted30DegreeBackwards)
                             {
                                 SO.Logging.Logger.GetClassLogger().Info("SO mini impression scan: adding trafo to undo impression holder tilt");
                                 // Impression holder scans get an extra fixed tilt of -30 applied
@@ -201,9 +201,9 @@ namespace ActivityControl
                                 else
                                 {
                                     bool textureSuccess = true;
-                                    if (fringeImagesSuccess && scanInfo.TextureMode == TextureScanMode.ColorTextureFromFringes && DeviceInfo.Current.isColorTextureSupported())
+                                    if (fringeImagesSuccess && scanInfo.TextureMode == TextureScanMode.Colored && DeviceInfo.Current.isColorTextureSupported())
                                     {
-                                        ((SO_CardControl.SO_Card)m_motorControllerCard).Licht(SO_Card.ESOC_LICHT.Off);
+                                        ((SO_CardControl.SO_Card)m_motorControllerCard).Licht(SO_Card.ESOC_LICHT.SOCL_OFF);
 
                                         // Replaces the pre-filled buffer; null here marks a failed
                                         // texture capture.
@@ -249,7 +249,7 @@ namespace ActivityControl
 
                         // Den Axes-Thread entsperren, ansonsten muss der end-user die 3D-Aufnahme abbrechen.
                         m_imageGrabbingIsFinished.Set();
-                        throw new soException(LogLevel.FatalError, "3DABBORT");
+                        throw new soException(LogLevel.Fatal, "3DABBORT");
                     }
                     catch (Exception ex)
                     {
@@ -295,7 +295,7 @@ namespace ActivityControl
                 {
                     s_scanningLogger.Error($"Exception occurred in MessenThread (final catch handler): {ex.Message}");
                 }
-                ((SO_CardControl.SO_Card)m_motorControllerCard).Licht(SO_Card.ESOC_LICHT.Off);
+                ((SO_CardControl.SO_Card)m_motorControllerCard).Licht(SO_Card.ESOC_LICHT.SOCL_OFF);
                 // Clears the active flag, sets the abort flag and releases the axes thread so the
                 // other threads can leave their loops.
                 m_messenThreadFinished = true;
@@ -580,7 +580,7 @@ namespace ActivityControl
 
             if (Is3dScanningToBeAborted)
             {
-                throw new soException(LogLevel.FatalError, "3DABBORT");
+                throw new soException(LogLevel.Fatal, "3DABBORT");
             }
 
             // The first argument adds the carrier and spin columns; pos2 holds only the wedge.
@@ -759,7 +759,7 @@ namespace ActivityControl
         {
             if (abort)
             {
-                ((SO_CardControl.SO_Card)m_motorControllerCard).Licht(SO_Card.ESOC_LICHT.Off);
+                ((SO_CardControl.SO_Card)m_motorControllerCard).Licht(SO_Card.ESOC_LICHT.SOCL_OFF);
                 // Only while processing handles aborts and no cancellation is pending is the user
                 // asked; if they decline, the method returns early and the abort flag stays
                 // unchanged.
@@ -784,6 +784,12 @@ namespace ActivityControl
 
             // Also runs with abort false, which clears the flag again.
             Is3dScanningToBeAborted = abort;
+        }
+
+        /// <summary>Tilt of the impression holder about the x axis, in degrees.</summary>
+        private static SimpleTrafo GetTrafoToTiltImpressionHolder(float angleInDeg)
+        {
+            return new SimpleTrafo(1f, 0f, 0f, angleInDeg);
         }
     }
     #endregion

@@ -31,7 +31,7 @@ namespace ActivityControl
 
         #region internal methods  
 
-        private static void DetermineSensorCorrectionMatrices(double[] outTrafoRowMajor, bool scale, bool align, bool offset, Vec3 pmtCenter, double scaleX, double scaleY, double scaleZ, double translationZ, SimpleTrafo alignTrafoRowMajor)
+        private static void DetermineSensorCorrectionMatrices(double[] outTrafoRowMajor, bool scale, bool align, bool offset, Vec3 pmtCenter, double scaleX, double scaleY, double scaleZ, double translationZ, SimpleTrafo alignTrafoRowMajor = null)
         {
             SimpleTrafo scaleTrafo = SimpleTrafo.getIdentityTransformationMatrix();
             SimpleTrafo alignTrafo = SimpleTrafo.getIdentityTransformationMatrix();
@@ -195,7 +195,7 @@ namespace ActivityControl
             int numberOfVertices = vertexData.Length / 3;
             int indexCount = triangleIndexData.Length / 3;
             var retVal = PagodaLibWrapper.PAGDLL_SetTriMeshData(numberOfVertices, indexCount, vertexData, triangleIndexData, triangleFlagData, out int meshHandle);
-            if (retVal == PagodaLibWrapper.PAGRetVal.PAG_SUCCESS)
+            if (retVal == PagodaLibWrapper.PAGRetVal.PAG_OK)
             {
                 return new PagodaObject(meshHandle);
             }
@@ -350,8 +350,8 @@ namespace ActivityControl
         {
             using (new Tools.IdleStateGuard())
             {
-                FlatImage[] images = AcquireFringeImages(GetCamerasByIndices(cameraIndices), CameraBinningTypes.CAM_BINNING_1_1);
-                m_motorControllerCard.Licht(SO_Card.ESOC_LICHT.SO_LICHT_OFF);
+                FlatImage[] images = AcquireFringeImages(GetCamerasByIndices(cameraIndices), CameraBinningTypes.HighResolution);
+                m_motorControllerCard.Licht(SO_Card.ESOC_LICHT.SOCL_OFF);
                 if (images == null)
                 {
                     return null;
@@ -535,11 +535,11 @@ namespace ActivityControl
                         if (ScanObject is DummyScanObject)//we only want to do the complete 3dScan if it is the normal workflow (real 3D-Scan) 
                         {
                             SetAbortProcess3DDataThreadSignal();
-                            throw new soException(LogLevel.WARNING, "3DABBORT");
+                            throw new soException(LogLevel.Warning, "3DABBORT");
                         }
                         ThrowIfUserWantsToAbort();
                     }
-                    m_motorControllerCard.Licht(SO_Card.ESOC_LICHT.SO_LICHT_ON);
+                    m_motorControllerCard.Licht(SO_Card.ESOC_LICHT.SOCL_LED3D);
                     MeasurementInformation measInfo = milist[i];
                     SetStrategyInformation(measInfo.StrategyInfo, measInfo.TeethOfInterest);
 
@@ -568,7 +568,7 @@ namespace ActivityControl
                             // for this measurement, so it is turned off before throwing.
                             TurnLightOff();
                             SetAbortProcess3DDataThreadSignal();
-                            throw new soException(LogLevel.WARNING, "3DABBORT");
+                            throw new soException(LogLevel.Warning, "3DABBORT");
                         }
                         ThrowIfUserWantsToAbort();
                     }
@@ -589,7 +589,7 @@ namespace ActivityControl
                     // A null camera array after grabbing is treated as an abort of the scan.
                     if (m_cameras == null)
                     {
-                        throw new soException(LogLevel.WARNING, "3DABBORT");
+                        throw new soException(LogLevel.Warning, "3DABBORT");
                     }
 
                 }

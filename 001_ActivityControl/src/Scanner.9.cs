@@ -789,7 +789,7 @@ namespace ActivityControl
 
                 if( measurementSuccessful && DeviceInfo.Current.isColorTextureSupported() )
                 {
-                    if ( scanInfo.TextureMode == TextureScanMode.RGB_TEXTURE )
+                    if ( scanInfo.TextureMode == TextureScanMode.Colored )
                     {
                         ActivityCommon.FlatImage[] rgbTextures = AcquireRGBTextureImages(GetCamerasByIndices(cameraIndices));
                         if ( rgbTextures != null )
@@ -855,7 +855,7 @@ namespace ActivityControl
 
 							var survivor_mask = m_sensorMerger.ReduceSecondary( dump_merge, m_pmts[0], source, source_conf, target, target_conf );
 
-							ActivityCommon.MapAuxiliaries.invalidateConfidence(target, target_conf, survivor_mask, 1);
+							InvalidateConfidence(target, target_conf, survivor_mask.Map, 1);
 						}
                     }
 
@@ -881,7 +881,7 @@ namespace ActivityControl
                                 xyzArraysSink[i].PmtErrorCodes,
                                 m_dentalArch, 
                                 ourScanObject,
-                                ScanModeling.MeasurementContext.Rescanning,
+                                ScanModeling.MeasurementContext.Rescan,
                                 scanInfo.TextureMode,
                                 scanInfo.PresentationMode,
                                 rescanGroup,

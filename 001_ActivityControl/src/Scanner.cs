@@ -361,13 +361,13 @@ namespace ActivityControl
         {
             switch (scanQualityType)
             {
-                case ScanQualityTypes.HighQuality:
+                case ScanQualityTypes.VeryHigh:
                     return eSKIPVALUE.OFF;
-                case ScanQualityTypes.FastMeasurement:
+                case ScanQualityTypes.High:
                     return eSKIPVALUE.LOW;
-                case ScanQualityTypes.VeryFastMeasurement:
+                case ScanQualityTypes.Normal:
                     return eSKIPVALUE.MIDDLE;
-                case ScanQualityTypes.UltraFastMeasurement:
+                case ScanQualityTypes.Coarse:
                     return eSKIPVALUE.STRONG;
                 default:
                     return (eSKIPVALUE) (-1);
@@ -419,7 +419,7 @@ namespace ActivityControl
         {
             if (m_motorControllerCard == null)
             {
-                throw new soException(LogLevel.RLSE, "ControlCardError");
+                throw new soException(LogLevel.Info, "ControlCardError");
             }
 
             try
@@ -428,7 +428,7 @@ namespace ActivityControl
             }
             catch (Exception)
             {
-                throw new soException(LogLevel.RLSE, "MotorReferenzError");
+                throw new soException(LogLevel.Info, "MotorReferenzError");
             }
         }
 
@@ -447,7 +447,7 @@ namespace ActivityControl
             }
             catch (Exception)
             {
-                throw new soException(LogLevel.RLSE, "MotorReferenzError");
+                throw new soException(LogLevel.Info, "MotorReferenzError");
             }
         }
 
@@ -783,7 +783,7 @@ namespace ActivityControl
                 {
                     // Every failure, including ones from the card read, is reported as a single
                     // MotorServiceError. The original exception is not kept.
-                    throw new soException(LogLevel.RLSE, "MotorServiceError");
+                    throw new soException(LogLevel.Info, "MotorServiceError");
                 }
             }
         }

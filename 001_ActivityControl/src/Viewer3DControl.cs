@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using AxSO_3DVCONTROLLib;
@@ -28,6 +29,15 @@ namespace ActivityControl
         /// <summary>The wrapped viewer control.</summary>
         public AxSO_3DVControl Viewer => m_viewer;
 
+        /// <summary>While set, imports from other threads are handed to the control's own thread.</summary>
+        public bool UseInvokeRequired { get; set; }
+
+        /// <summary>The viewer's colour value (0x00BBGGRR) of a colour.</summary>
+        public int GetPagodaColor(Color color)
+        {
+            return ColorTranslator.ToOle(color);
+        }
+
         /// <summary>The last progress reported, in percent.</summary>
         public int CurrentProgressValue { get; private set; }
 
@@ -37,6 +47,8 @@ namespace ActivityControl
         /// </summary>
         public bool ImportScan(string fileName, int color, bool isMesh, bool centerView)
         {
+            if (UseInvokeRequired && InvokeRequired)
+                return (bool)Invoke(new Func<bool>(() => ImportScan(fileName, color, isMesh, centerView)));
             int before = m_viewer.GetNumObjects();
             if (isMesh)
             {

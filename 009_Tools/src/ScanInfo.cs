@@ -17,9 +17,10 @@ namespace Tools
     public bool SingleShotMode { get; set; }
 		public string ScanStrategy { get; set; }
     /// <summary>
-    /// None means no Z position was chosen.
+    /// Null means no Z position was chosen.
     /// </summary>
-    public Optional<float> ScanZPosition { get; set; } = Optional<float>.None;
+    public float? ScanZPosition { get; set; }
     public PresentationType PresentationMode { get; set; } = PresentationType.Undefined;
+    public HolderTypes HolderType { get; set; }
     }
 }

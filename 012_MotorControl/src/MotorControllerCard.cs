@@ -152,6 +152,18 @@ namespace MotorControl
 			catch (System.Exception) { return null; }
 		}
 
+		/// <summary>
+		/// Per axis: connected while the card has a port, ready once the axis position is known
+		/// (referenced and not invalid).
+		/// </summary>
+		public (bool connected, bool ready)[] GetAxesConnectionStatus()
+		{
+			var status = new (bool connected, bool ready)[myAxisPos.Length];
+			for (int i = 0; i < myAxisPos.Length; i++)
+				status[i] = (null != getPortCommunicator(), InvalidPosition != myAxisPos[i] && AxesPosition.InitialAxisPosition != myAxisPos[i]);
+			return status;
+		}
+
 		public double GetElevatorPosition()
 		{
 			return myAxisPos[4];

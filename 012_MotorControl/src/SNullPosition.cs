@@ -9,7 +9,7 @@ namespace MotorControl
         public double WT;
         public double WE;
         public double WW;
-        public double elevatorInMM;
+        public double ElevatorInMM;
 
 		public void SetWT(string str)
 		{
@@ -28,7 +28,7 @@ namespace MotorControl
 
 		public void SetElevatorInMM(string str)
 		{
-		    elevatorInMM = Tools.TConvert.ToDouble(str, ",");
+		    ElevatorInMM = Tools.TConvert.ToDouble(str, ",");
 		}
 
 		public string GetWT()
@@ -48,7 +48,7 @@ namespace MotorControl
 
 		public string GetElevatorInMM()
 		{
-			return Tools.TConvert.ToString(elevatorInMM);
+			return Tools.TConvert.ToString(ElevatorInMM);
 		}
 	}
 }

@@ -48,7 +48,7 @@ namespace ActivityControl.Actions
 		/// <summary>
 		/// The z position to scan from.
 		/// </summary>
-		public Optional<float> ScanZPosition;
+		public float? ScanZPosition;
 
 		/// <summary>
 		/// If the activityControl should not allow to change the ScanZPosition.
@@ -179,7 +179,7 @@ namespace ActivityControl.Actions
 			ShowTextureScanMode = false;
 			FixedTextureScanMode = false;
 			// None means the workflow supplied no scan height.
-			ScanZPosition = Optional<float>.None;
+			ScanZPosition = null;
 			IgnoreCurrentScanTab = false;
 			RemoveAt = new List<Tuple<int, Vector3D, float>>();
 			KeepAt = new List<Tuple<int, Vector3D, float>>();

@@ -97,6 +97,13 @@ namespace AxesModul
 			dx = s_axisDirections[2][0]; dy = s_axisDirections[2][1]; dz = s_axisDirections[2][2];
 		}
 
+		public static void GetWedgeAxis(out double px, out double py, out double pz, out double dx, out double dy, out double dz)
+		{
+			EnsureModel();
+			px = s_axisPoints[3][0]; py = s_axisPoints[3][1]; pz = s_axisPoints[3][2];
+			dx = s_axisDirections[3][0]; dy = s_axisDirections[3][1]; dz = s_axisDirections[3][2];
+		}
+
 		public static void TransformPoint(float[] trafo, ref float x, ref float y, ref float z)
 		{
 			float tx = trafo[0] * x + trafo[1] * y + trafo[2] * z + trafo[3];

@@ -30,7 +30,7 @@ namespace ActivityControl.UserInterfaceDevices.ComplexTouchscreen
 			var pressed = Touchscreen.GetContinueScreenState();
 			if (pressed.CameraBinning != null)
 			{
-				CameraBinningChanged?.Invoke(this, pressed.CameraBinning == CameraBinning.Binning_11 ? CameraBinningTypes.Binning11 : CameraBinningTypes.Binning22);
+				CameraBinningChanged?.Invoke(this, pressed.CameraBinning == CameraBinning.Binning_11 ? CameraBinningTypes.HighResolution : CameraBinningTypes.LowResolution);
 			}
 			if (pressed.UseEnhancedGlobalScanStrategy != null)
 			{

@@ -122,7 +122,7 @@ namespace ActivityControl.UserInterfaceDevices.ComplexTouchscreen
 				{
 					// Binning11 maps to Binning_11, and every other non-null value maps to
 					// Binning_22.
-					ccs.CameraBinning = cameraBinning == CameraBinningTypes.Binning11 ? CameraBinning.Binning_11 : CameraBinning.Binning_22;
+					ccs.CameraBinning = cameraBinning == CameraBinningTypes.HighResolution ? CameraBinning.Binning_11 : CameraBinning.Binning_22;
 				}
 
 				// Replacing the state clears any pending update left from an earlier screen.
@@ -170,7 +170,7 @@ namespace ActivityControl.UserInterfaceDevices.ComplexTouchscreen
 
 				if (cameraBinning != null)
 				{
-					ccs.CameraBinning = cameraBinning == CameraBinningTypes.Binning11 ? CameraBinning.Binning_11 : CameraBinning.Binning_22;
+					ccs.CameraBinning = cameraBinning == CameraBinningTypes.HighResolution ? CameraBinning.Binning_11 : CameraBinning.Binning_22;
 				}
 
 				lock (m_continueScreenStateLock)
