@@ -220,7 +220,7 @@ namespace ActivityControl
 
             // Logs only when iu is a multiple of 10000, to limit volume; in the rejected case a
             // and b are still zero here.
-            if ((ManagedGlobals.logger.IsLoggingAllowed(ManagedGlobals.logger.GetLogLevel(), InfoText.EInfoTextType.INFOTEXT_DATA)) && (iu % 10000) == 0)
+            if ((ManagedGlobals.logger.IsLoggingAllowed(ManagedGlobals.logger.GetLogLevel(), InfoText.EInfoTextType.ITT_DEBUG)) && (iu % 10000) == 0)
             {   
                 ManagedGlobals.logger.Debug("CalcTriOrthogonal");
 

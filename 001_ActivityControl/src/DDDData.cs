@@ -45,12 +45,19 @@ namespace ActivityControl
             
             bwFile.Close();
         }
+
+        private static void WriteBytes(BinaryWriter writer, float[] data, int byteCount)
+        {
+            var bytes = new byte[byteCount];
+            Buffer.BlockCopy(data, 0, bytes, 0, byteCount);
+            writer.Write(bytes);
+        }
     }
 
     public class ManagedGlobals
     {
-        private static SO.Logging.Logger l = SO.Logging.Logger.GetLogger("Data");
-        public static SO.Logging.Logger logger
+        private static Tools.Logger l = Tools.Logger.GetLogger("Data");
+        public static Tools.Logger logger
         {
             get { return l; }
         }

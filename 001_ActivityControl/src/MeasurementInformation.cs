@@ -31,6 +31,8 @@ namespace ActivityControl
         public StrategyInformation StrategyInfo;
         public ToothPresentationGroup TeethOfInterest;
         public bool AllowStrategyMerging;
+        /// <summary>When set, the axes are not moved to the target; their positions are only set to it.</summary>
+        public bool SimulateAxisMovement;
 
         public MeasurementInformation(AxesInformation _a, StrategyInformation _si, bool allowMerging)
         {

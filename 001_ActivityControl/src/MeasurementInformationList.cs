@@ -179,7 +179,7 @@ namespace ActivityControl
         /// Finds a short visiting order, then keeps it or its reverse, whichever is faster from act
         /// to stop. Sbyte indices limit the list to 127 entries.
         /// </summary>
-        public bool Optimize(AxesPosition act, AxesPosition stop)
+        public bool Optimize(AxesPosition act, AxesPosition stop = null)
         {
             sbyte n = (sbyte)Count;
             var perm = new sbyte[n];

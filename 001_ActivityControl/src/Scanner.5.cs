@@ -170,11 +170,11 @@ namespace ActivityControl
             do
             {
                 string errormessage = m_accessDeterminationException.Message;
-                FlexeraExceptionList flexeraExceptionList = m_accessDeterminationException as FlexeraExceptionList;
+                MultipleFlexeraExceptions flexeraExceptionList = m_accessDeterminationException as MultipleFlexeraExceptions;
                 if (flexeraExceptionList != null)
                 {
                     errormessage = "";
-                    List<Exception> exceptions = flexeraExceptionList.Get();
+                    List<Exception> exceptions = flexeraExceptionList.GetExceptions();
                     for (int d = 0; d < exceptions.Count; ++d)
                     {
                         // Keeps the text after the last ']' in each message. When there is no ']',
@@ -472,7 +472,7 @@ namespace ActivityControl
                 List<GenericFloatMap> confidences = new List<GenericFloatMap>();
                 foreach (Q3D q3d in q3dArray)
                 {
-                    AnalyzeFringeImagesResult analyzeFringeImagesResult = AnalyzeFringeImages(q3d.CameraIndex, q3d.FrameBuffer, new AnalyzeFringeImagePostProcessingSettings(whiteInpaint: true, timestampInpaint: true, enhanceBrightness: false, usePencilSharpening: usePencilSharpening));
+                    AnalyzeFringeImagesResult analyzeFringeImagesResult = AnalyzeFringeImages(q3d.CameraIndex, q3d.FrameBuffer, new AnalyzeFringeImagePostProcessingSettings(applySensorFactors: true, applyCameraAlignment: true, applyZOffset: true, usePencilSharpening: usePencilSharpening));
                     if (analyzeFringeImagesResult != null)
                     {
                         analyzeResults.Add(analyzeFringeImagesResult);

@@ -153,32 +153,32 @@ namespace ActivityControl
             // both loaders fill them.
             int numberOfPoints = (int)(xyzData.Width * xyzData.Height);
 
-            Points3D points3D = new Points3D(numberOfPoints);
+            Points3D points3D = new Points3D(numberOfPoints, true, true, true);
 
             for (int i = 0; i < numberOfPoints; ++i)
             {
-                points3D.XYZs[3 * i] = xyzData.Map[3 * i];
-                points3D.XYZs[3 * i + 1] = xyzData.Map[3 * i + 1];
-                points3D.XYZs[3 * i + 2] = xyzData.Map[3 * i + 2];
-                points3D.Confidences[i] = conf.Map[i];
+                points3D.xyz[3 * i] = xyzData.Map[3 * i];
+                points3D.xyz[3 * i + 1] = xyzData.Map[3 * i + 1];
+                points3D.xyz[3 * i + 2] = xyzData.Map[3 * i + 2];
+                points3D.conf[i] = conf.Map[i];
             }
-            points3D.CalculateHeightMapNormals();
+            points3D.CalcHeightMapNormals();
             return points3D;
         }
 
         private static unsafe Points3D LoadPoints3DFromSTL(string filename)
         {
             var mesh = new AlneVik.StlMeshFile(new FilePath(filename));
-            var data = mesh.getRealPointCloud();
-            var points3D = new Points3D(data.myNumberOfPoints);
+            var data = mesh.getVerticesAsPointCloud();
+            var points3D = new Points3D(data.myNumberOfPoints, true, true, true);
 
             // Scales the STL point cloud by 1000 before copying, to match the units of the other
             // loaders. The spans read exactly the lengths of the Points3D arrays, so the native
             // buffers must be at least that long.
             data.Scale(1000.0f);
-            new ReadOnlySpan<float>((void*)data.myPoints, points3D.XYZs.Length).CopyTo(points3D.XYZs.AsSpan());
-            new ReadOnlySpan<float>((void*)data.myNormals, points3D.Normals.Length).CopyTo(points3D.Normals.AsSpan());
-            new ReadOnlySpan<float>((void*)data.myConfidence, points3D.Confidences.Length).CopyTo(points3D.Confidences.AsSpan());
+            new ReadOnlySpan<float>((void*)data.myPoints, points3D.xyz.Length).CopyTo(points3D.xyz.AsSpan());
+            new ReadOnlySpan<float>((void*)data.myNormals, points3D.nrm.Length).CopyTo(points3D.nrm.AsSpan());
+            new ReadOnlySpan<float>((void*)data.myConfidence, points3D.conf.Length).CopyTo(points3D.conf.AsSpan());
 
             return points3D;
         }
@@ -350,7 +350,7 @@ namespace ActivityControl
         {
             using (new Tools.IdleStateGuard())
             {
-                FlatImage[] images = AcquireFringeImages(GetCamerasByIndices(cameraIndices), CameraBinningTypes.HighResolution);
+                FlatImage[] images = AcquireFringeImages(GetCamerasByIndices(cameraIndices), CameraBinning.GetTypes()[(int)CameraBinningTypes.HighResolution]);
                 m_motorControllerCard.Licht(SO_Card.ESOC_LICHT.SOCL_OFF);
                 if (images == null)
                 {
@@ -500,7 +500,7 @@ namespace ActivityControl
             {
                 // Only triple-tray and Baltic denture strategies switch to the faster ramp. The
                 // choice is made once, from the first measurement, and applies to the whole list.
-                if (milist.Count > 0 && milist[0].StrategyInfo.IsTripleTrayOrBalticDentureStrategy())
+                if (milist.Count > 0 && milist[0].StrategyInfo.isTripleTrayOrBalticDentureStrategy())
                 {
                     this.m_motorControllerCard.TrySendRampParameterTripleTray();
                 }
@@ -639,7 +639,7 @@ namespace ActivityControl
                 m_motorController.MoveToPositionCESW(mi.Target.p0, mi.Target.p1, spin, mi.Target.wedge);
                 AxesPosition axesPosition = m_motorController.CorrectedAxesPositions(mi.Target.p0, mi.Target.p1, spin, mi.Target.wedge);
                 var resultfns = DoRescan(scanInfo, new int[] { 0 }, new AnalyzeFringeImagePostProcessingSettings(true, true, true,
-                    SO.ApplicationSettings.Properties.Settings.Default.EnablePencilScanMode && scanInfo.TextureMode != TextureAcquisitionMode.WangTexture),
+                    SO.ApplicationSettings.Properties.Settings.Default.EnablePencilScanMode && scanInfo.TextureMode != TextureScanMode.Monochrome),
                     null,
                     new string[] { BelvoVex.Files.ExtendFilename(filename, Convert.ToString(i), ".pcm") }, axesPosition, -1, null,
                     false, true);
@@ -794,8 +794,8 @@ namespace ActivityControl
                 if (dentalArch.GetSingleTooth(ToothToBeScanned.Index).Type == eMType.PIER)
                 {
                     bool is_first = false, is_last = false;
-                    int firstToothIndex = dentalArch.GetSingleTooth(ToothToBeScanned.Index).GetIndexOfFirstToothOfConnectedTeeth();
-                    int lastToothIndex = dentalArch.GetSingleTooth(ToothToBeScanned.Index).GetIndexOfLastToothOfConnectedTeeth();
+                    int firstToothIndex = dentalArch.GetSingleTooth(ToothToBeScanned.Index).GetIndexOfFirstToothOfConnectedTeeth(false);
+                    int lastToothIndex = dentalArch.GetSingleTooth(ToothToBeScanned.Index).GetIndexOfLastToothOfConnectedTeeth(false);
                     int numberOfMeasurments_Pontic = lastToothIndex - firstToothIndex + 1;
                     int stepSize = 2;
                     if (ToothToBeScanned.Index == firstToothIndex)

@@ -346,7 +346,7 @@ namespace ActivityControl
             for (int tryNr = 0; tryNr < 2 && 1 == success; tryNr++)
             {
                 pcm3d = Files.IsMeshFilename(filename) ? LoadPoints3DFromSTL(filename) : LoadPoints3D(filename);
-                success = pcm3d.CalculateHeight(cylinderMidPointX, cylinderMidPointY, cylinderMidPointZ, pcd, tryNr, measurementNumber, isPCM);
+                success = pcm3d.CalcHeight(cylinderMidPointX, cylinderMidPointY, cylinderMidPointZ, pcd, tryNr, measurementNumber, isPCM);
             }
 
             if (0 == success)
@@ -356,19 +356,19 @@ namespace ActivityControl
                 s_scanningLogger.Debug("Searching for sphere 1 at: ( {0}, {1}, {2} )", ball1X, ball1Y, ball1Z);
                 s_scanningLogger.Debug("Searching for sphere 2 at: ( {0}, {1}, {2} )", ball2X, ball2Y, ball2Z);
 
-                Ball sphere1 = pcm3d.GetBall((float)ball1X, (float)ball1Y, (float)ball1Z);
-                Ball sphere2 = pcm3d.GetBall((float)ball2X, (float)ball2Y, (float)ball2Z);
+                Ball sphere1 = pcm3d.GetBall((float)ball1X, (float)ball1Y, (float)ball1Z, pcd);
+                Ball sphere2 = pcm3d.GetBall((float)ball2X, (float)ball2Y, (float)ball2Z, pcd);
 
                 // The sphere distance is set only when both fits exist and report Done. Otherwise
                 // it stays -1 while the height is kept.
-                if (sphere1 != null && sphere1.Done && sphere2 != null && sphere2.Done)
+                if (sphere1 != null && sphere1.done && sphere2 != null && sphere2.done)
                 {
                     sphereDistance = sphere1.Distance(sphere2);
 
-                    s_scanningLogger.Debug("Sphere 1 center: ( {0}, {1}, {2} )", sphere1.CenterX, sphere1.CenterY, sphere1.CenterZ);
-                    s_scanningLogger.Debug("Radius: {0}, +-{1}", sphere1.Radius, sphere1.Sigma);
-                    s_scanningLogger.Debug("Sphere 2 center: ( {0}, {1}, {2} )", sphere2.CenterX, sphere2.CenterY, sphere2.CenterZ);
-                    s_scanningLogger.Debug("Radius: {0}, +-{1}", sphere2.Radius, sphere2.Sigma);
+                    s_scanningLogger.Debug("Sphere 1 center: ( {0}, {1}, {2} )", sphere1.xm, sphere1.ym, sphere1.zm);
+                    s_scanningLogger.Debug("Radius: {0}, +-{1}", sphere1.radius, sphere1.sigma);
+                    s_scanningLogger.Debug("Sphere 2 center: ( {0}, {1}, {2} )", sphere2.xm, sphere2.ym, sphere2.zm);
+                    s_scanningLogger.Debug("Radius: {0}, +-{1}", sphere2.radius, sphere2.sigma);
 
                     s_scanningLogger.Debug("Distance between sphere 1 and sphere 2: {0}", sphereDistance);
 

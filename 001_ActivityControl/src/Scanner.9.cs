@@ -18,6 +18,8 @@ using TorneLin;
 using AlneVik;
 using BelvoVex;
 using TallaRel;
+using SO.ScannerInfo;
+using RaltaTor;
 using IxbeLix;
 using static MotorControl.MotorControllerCard;
 using System.Timers;
@@ -157,22 +159,22 @@ namespace ActivityControl
                     }
 
                     PmtBaseControl.ErrorValues error_code = (PmtBaseControl.ErrorValues)error_code_index;
-                    if (error_code == PmtBaseControl.ErrorValues.XYZW_W_EMPTY)
+                    if (error_code == PmtBaseControl.ErrorValues.External)
                         errorcodes.m_mapPtr[errorcode_index] = 252;
-                    else if (error_code == PmtBaseControl.ErrorValues.XDT_EMPTY)
+                    else if (error_code == PmtBaseControl.ErrorValues.TooHigh)
                         errorcodes.m_mapPtr[errorcode_index] = 248;
-                    else if (error_code == PmtBaseControl.ErrorValues.XDT_W)
+                    else if (error_code == PmtBaseControl.ErrorValues.TooLow)
                         errorcodes.m_mapPtr[errorcode_index] = 249;
 
-                    else if (error_code == PmtBaseControl.ErrorValues.XYZT_EMPTY)
+                    else if (error_code == PmtBaseControl.ErrorValues.MmFailure)
                         errorcodes.m_mapPtr[errorcode_index] = 243;
-                    else if (error_code == PmtBaseControl.ErrorValues.XYZP_EMPTY)
+                    else if (error_code == PmtBaseControl.ErrorValues.Shading)
                         errorcodes.m_mapPtr[errorcode_index] = 245;
-                    else if (error_code == PmtBaseControl.ErrorValues.XYZ_EMPTY)
+                    else if (error_code == PmtBaseControl.ErrorValues.LowContrast)
                         errorcodes.m_mapPtr[errorcode_index] = 242;
-                    else if (error_code == PmtBaseControl.ErrorValues.W_EMPTY)
+                    else if (error_code == PmtBaseControl.ErrorValues.Overflow)
                         errorcodes.m_mapPtr[errorcode_index] = 240;
-                    else if (error_code == PmtBaseControl.ErrorValues.TPOS_EMPTY)
+                    else if (error_code == PmtBaseControl.ErrorValues.WrongSecondFilter)
                         errorcodes.m_mapPtr[errorcode_index] = 246;
 
                     // If the error number matched none of the codes above and the entry still
@@ -403,11 +405,58 @@ namespace ActivityControl
             return bufferImages;
         }
 
+        public void SetBinning(int horizontalBinning, int verticalBinning)
+        {
+            var actualResolutionNumber = "unknown resolution";
+
+            // The label falls back to "unknown resolution" when no known type matches. Binning is
+            // applied to every camera anyway.
+            foreach (CameraBinning binning in CameraBinning.getTypes())
+            {
+                if (binning.GetHBinning() == horizontalBinning && binning.GetVBinning() == verticalBinning)
+                {
+                    actualResolutionNumber = binning.Type;
+                    break;
+                }
+            }
+
+            for (int i = 0; i < m_cameras.Length; ++i)
+            {
+                m_cameras[i].SetBinning((uint)horizontalBinning, (uint)verticalBinning);
+
+                var resolution = m_cameras[i].RequestedImageResolution;
+                s_cameraLogger.Info("Binning of camera {0} set to {1} horizontal / {2} vertical. Resolution type: {3}. Resolution: {4}x{5}",
+                    i, horizontalBinning,
+                    verticalBinning, actualResolutionNumber, resolution.Item1, resolution.Item2);
+            }
+        }
+
+        /// <summary>
+        /// A fringe image set is valid when none of its images is black (a camera that failed to
+        /// deliver a frame).
+        /// </summary>
+        private static bool validateFringeImages(FlatImage images)
+        {
+            if (images?.m_imageDataPtr == null)
+                return false;
+            int size = (int)(images.m_width * images.m_height);
+            int count = (int)Math.Max(1, images.m_numberOfImages);
+            for (int image = 0; image < count; image++)
+            {
+                bool lit = false;
+                for (int i = image * size; i < (image + 1) * size && i < images.m_imageDataPtr.Length && !lit; i++)
+                    lit = images.m_imageDataPtr[i] > 0;
+                if (!lit)
+                    return false;
+            }
+            return true;
+        }
+
         /// <summary>
         /// Acquire all images from a array of cameras
         /// </summary>
         /// <param name="cameras">Cameras</param>
-        public FlatImage[] AcquireFringeImages(Camera[] cameras)
+        public FlatImage[] AcquireFringeImages(Camera[] cameras, CameraBinning binning = null)
         {
             // we try multiple times to get a set of fringe images, since e.g. camera driver has
             // sometimes show-and-tell (randomly fails with 1 frame black image) and we have to trigger the card
@@ -416,13 +465,15 @@ namespace ActivityControl
             bool isValid = false;
 
             // setup cameras, switch to triggered mode for following external image captures
-            var shutterTimeMs = (float)Tools.DeviceInfo.Current.getTriggerShutter();
-            var gain = (float)Tools.DeviceInfo.Current.getFastScanGain();
-            var gainOffset = (float)Tools.SensorInfo.Current.getAdditionalGain();
-            var targetWidth = Tools.SensorInfo.Current.getWidth();
-            var targetHeight = Tools.SensorInfo.Current.getHeight();
+            var shutterTimeMs = (float)SO.ScannerInfo.DeviceInfo.Current.getTriggerShutter();
+            var gain = (float)SO.ScannerInfo.DeviceInfo.Current.getFastScanGain();
+            var gainOffset = (float)SO.SensorInfo.SensorProperties.Current.getAdditionalGain();
+            var targetWidth = SO.SensorInfo.SensorProperties.Current.getWidth();
+            var targetHeight = SO.SensorInfo.SensorProperties.Current.getHeight();
             foreach (var camera in cameras)
                 SetCameraSettings(camera, targetWidth, targetHeight, shutterTimeMs, gain + gainOffset, Camera.Mode.Triggered, TriggerMode.Interleaved);
+            if (binning != null)
+                SetBinning(binning.GetHBinning(), binning.GetVBinning());
 
             // allocate memory for captured images
             var bufferImages = new FlatImage[cameras.Length];
@@ -592,19 +643,19 @@ namespace ActivityControl
         /// <param name="cameras">Full resolution cameras</param>
         public FlatImage[] AcquireRGBTextureImages(Camera[] cameras)
         {
-            var captureSettings = Tools.SensorInfo.Current.GetRgbImageCaptureSettings();
+            var captureSettings = SO.SensorInfo.SensorProperties.Current.GetRgbImageCaptureSettings();
 
             // prepare the camera settings for making this breathtaking colored selfie pics
             foreach (var camera in cameras)
             {
                 if (!camera.SetGain((float)captureSettings.CameraGain))
                     s_scanningLogger.Error($"Setting gain to {captureSettings.CameraGain} failed");
-                if (!camera.SetShutter((float)captureSettings.CameraExposure))
+                if (!camera.SetShutter((float)captureSettings.CameraExposure.TotalMilliseconds))
                     s_scanningLogger.Error($"Setting exposure time to {captureSettings.CameraExposure} failed");
             }
             // Waits for the trigger shutter time after changing gain and exposure, before the RGB
             // capture starts.
-            Thread.Sleep((int)Tools.DeviceInfo.Current.getTriggerShutter());
+            Thread.Sleep((int)SO.ScannerInfo.DeviceInfo.Current.getTriggerShutter());
 
             // Three frames per camera. Below they are read as consecutive red, green and blue
             // planes of pixelCount values each.
@@ -613,7 +664,7 @@ namespace ActivityControl
             FlatImage[] capturedImages = null;
             if (!VirtualScannerEnabled)
             {
-                capturedImages = acquireTriggeredImages(cameras, numImages, () => m_motorControllerCard.triggeredRGBLED(captureSettings.TimePerLed), "acquireRGBTextureImages()");
+                capturedImages = acquireTriggeredImages(cameras, numImages, () => m_motorControllerCard.triggeredRGBLED((byte)captureSettings.TimePerLed.TotalMilliseconds), "acquireRGBTextureImages()");
             }
             else
             {
@@ -679,7 +730,15 @@ namespace ActivityControl
             }
             return capturedImages;
         }
-        public void LoadDDDScan(string filename, ActivityCommon.GenericFloatMap xyz, ActivityCommon.GenericFloatMap conf )
+        public void SetProperties()
+        {
+            m_motorControllerCard.Set2DHelligkeits(Tools.ActivityRegKey.iHelligkeit2D);
+            if (m_cameras != null)
+                foreach (var cam in m_cameras)
+                    cam.SetShutter((float)Tools.Settings.CameraShutterDelayInMicroseconds / 1000f);
+        }
+
+        public static void LoadDDDScan(string filename, ActivityCommon.GenericFloatMap xyz, ActivityCommon.GenericFloatMap conf )
         {
             s_scanningLogger.Debug("LoadDDDScan [{0}]", filename);
 
@@ -703,7 +762,7 @@ namespace ActivityControl
         /// If fixedNames is null, name of the resulting file will be based on current "relative" position. (See buildUpFileNameForNextMeasurement)
         /// </remarks>
         /// <returns>the name of the file that has been rescanned into, or null, if rescanning has failed or has been interrupted by user</returns>
-        internal string[] DoRescan(ScanInfo scanInfo, int[] cameraIndices, AnalyzeFringeImagePostProcessingSettings postProcessing, string baseName, string[] fixedNames, AxesModul.sMotorAngle axesPosition, int rescanGroup, Action<float> progress, bool loadIntoViewer, bool isCalibrating)
+        internal string[] DoRescan(ScanInfo scanInfo, int[] cameraIndices, AnalyzeFringeImagePostProcessingSettings postProcessing, string baseName, string[] fixedNames, AxesPosition axesPosition, int rescanGroup, Action<float> progress, bool loadIntoViewer, bool isCalibrating)
         {
             // Runs inside an idle-state guard so the status change is scoped to this rescan.
             using (new IdleStateGuard())
@@ -721,7 +780,7 @@ namespace ActivityControl
                 s_scanningLogger.Debug("Scanner::DoRescan() at current position");
 
                 // Turn light on to get better quality of images for rescanning
-                m_motorControllerCard.Licht(SO_CardControl.SO_Card.ESOC_LICHT.reScanAnfang);
+                m_motorControllerCard.Licht(SO_CardControl.SO_Card.ESOC_LICHT.SOCL_LED3D);
 
                 if (progress != null)
                     progress(0.35f);
@@ -758,7 +817,7 @@ namespace ActivityControl
 				    }
 				    else
 				    {
-						imagesFringes = acquireFringeImages(GetCamerasByIndices(cameraIndices));
+						imagesFringes = AcquireFringeImages(GetCamerasByIndices(cameraIndices));
 						measurementSuccessful = imagesFringes != null;
 
 						// Check if cover opened during measurement
@@ -769,7 +828,7 @@ namespace ActivityControl
 						}
 						else
 						{
-							m_motorControllerCard.Licht(SO_CardControl.SO_Card.ESOC_LICHT.sermonPhaseSpaeter);
+							m_motorControllerCard.Licht(SO_CardControl.SO_Card.ESOC_LICHT.SOCL_OFF);
 							passedCoverAndRegKeyCheck = true;
 						}
 				    }
@@ -811,7 +870,7 @@ namespace ActivityControl
                     {
                         ActivityCommon.FlatImage imageFringes = imagesFringes[i];
                             
-                        var result = this.analyzeFringeImages(cameraIndices[i], imageFringes, postProcessing);
+                        var result = this.AnalyzeFringeImages(cameraIndices[i], imageFringes, postProcessing);
                         measurementSuccessful = result != null;
                         if(!measurementSuccessful)
                             break;
@@ -862,31 +921,29 @@ namespace ActivityControl
                     
                     if (measurementSuccessful)
                     {
-                        var finalColorOverrideMode = global::ColorOverrideModeExt.FromScannerMode(Tools.ActivityRegKey.sScannerMode);
                         for (int i = 0; i < imagesFringes.Length; i++)
                         {
                             var imageFringes = imagesFringes[i];
                             var textureSink = texturePerCamera[i];
                             var confidenceSink = confidencePerCamera[i];
 
-                            var storeCallback = processRawMeasurementData(
+                            var storeCallback = ProcessRawMeasurementData(
 								cameraIndices[i],
                                 new PcmFilePath(outputFileNames[i]),
-                                this.IsScanInterupted && this.m_presentationScanPlan != null ? this.m_presentationScanPlan.CurrentGroup : null,
+                                m_teethToBeScanned,
                                 ref xyzArraysSink[i].XyzData, 
                                 confidenceSink,
-                                camerasRotationAngles,
+                                new SimpleTrafo(camerasRotationAngles),
                                 imageFringes,
                                 textureSink, 
                                 xyzArraysSink[i].PmtErrorCodes,
                                 m_dentalArch, 
-                                ourScanObject,
+                                ScanObject,
                                 ScanModeling.MeasurementContext.Rescan,
                                 scanInfo.TextureMode,
                                 scanInfo.PresentationMode,
                                 rescanGroup,
-                                loadIntoViewer,
-                                finalColorOverrideMode);
+                                loadIntoViewer);
 
                             if( storeCallback!=null )
                                 storeCallback();

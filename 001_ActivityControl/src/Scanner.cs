@@ -22,6 +22,7 @@ using PCMInterface;
 using ScanDataProcessing;
 using ScanModeling.Objects;
 using SO;
+using AxisIds = SO_Resources.AxisIds;
 using SO.ApplicationSettings;
 using SO.ApplicationSettings.Enumerations;
 using SO.ApplicationSettings.Oem;
@@ -457,13 +458,13 @@ namespace ActivityControl
             var servicePosition = GetServicePosition(false);
             var result = new Dictionary<int, float>
             {
-                [(int)AxesIndex.SPIN] = (float)servicePosition.Axis[(int)AxesIndex.SPIN],
-                [(int)AxesIndex.WEDGE] = (float)servicePosition.Axis[(int)AxesIndex.WEDGE]
+                [(int)AxisIds.Spin] = (float)servicePosition.Axis[(int)AxisIds.Spin],
+                [(int)AxisIds.TurningAxis] = (float)servicePosition.Axis[(int)AxisIds.TurningAxis]
             };
 
             if (DeviceInfo.Current.hasMotorizedElevator())
             {
-                result[(int)AxesIndex.ELEVATOR] = (float)elevatorHeightInMM;
+                result[(int)AxisIds.Elevator] = (float)elevatorHeightInMM;
             }
             return result;
         }
@@ -497,7 +498,7 @@ namespace ActivityControl
             float Presentation = presentationAngles[toothIndex2Presentation[toothIndex]];
             double SpinPos = 90.0 + Presentation;
 
-            double WedgePos = GetServicePosition(false).Axis[(int)AxesIndex.WEDGE];
+            double WedgePos = GetServicePosition(false).Axis[(int)AxisIds.TurningAxis];
             // This differs from Move2ToothPresentation, which passes the fixed excenter angle as
             // the second argument and 0 for wedge. Here the second argument is 0 and the service
             // wedge is passed instead.
@@ -518,13 +519,13 @@ namespace ActivityControl
             }
             var result = new Dictionary<int, float>
             {
-                [(int)AxesIndex.SPIN] = (float)SpinPos,
-                [(int)AxesIndex.WEDGE] = (float)WedgePos
+                [(int)AxisIds.Spin] = (float)SpinPos,
+                [(int)AxisIds.TurningAxis] = (float)WedgePos
             };
 
             if (DeviceInfo.Current.hasMotorizedElevator())
             {
-                result[(int)AxesIndex.ELEVATOR] = (float)elevatorHeightInMM;
+                result[(int)AxisIds.Elevator] = (float)elevatorHeightInMM;
             }
             return result;
         }
@@ -568,7 +569,7 @@ namespace ActivityControl
 
                 // The wedge stays at its service angle, so only the spin changes between
                 // presentation positions.
-                double WedgePos = GetServicePosition(false).Axis[(int)AxesIndex.WEDGE];
+                double WedgePos = GetServicePosition(false).Axis[(int)AxisIds.TurningAxis];
                 m_motorController.MoveToPositionHW(SpinPos, WedgePos);
                 return true;
             }
@@ -586,18 +587,18 @@ namespace ActivityControl
             MeasurementInformation firstPosition = GetMeasurementListForScanStrategy(strategy, false)[0];
             var result = new Dictionary<int, float>
             {
-                [(int)AxesIndex.SPIN] = (float)((AxesPosition)firstPosition.Target).Axis[(int)AxesIndex.SPIN],
-                [(int)AxesIndex.WEDGE] = (float)((AxesPosition)firstPosition.Target).Axis[(int)AxesIndex.WEDGE]
+                [(int)AxisIds.Spin] = (float)((AxesPosition)firstPosition.Target).Axis[(int)AxisIds.Spin],
+                [(int)AxisIds.TurningAxis] = (float)((AxesPosition)firstPosition.Target).Axis[(int)AxisIds.TurningAxis]
             };
 
             if (leaveWedgeInServicePosition)
             {
-                result[(int)AxesIndex.WEDGE] = (float)GetServicePosition(false).Axis[(int)AxesIndex.WEDGE];
+                result[(int)AxisIds.TurningAxis] = (float)GetServicePosition(false).Axis[(int)AxisIds.TurningAxis];
             }
 
             if (DeviceInfo.Current.hasMotorizedElevator())
             {
-                result[(int)AxesIndex.ELEVATOR] = (float)elevatorHeightInMM;
+                result[(int)AxisIds.Elevator] = (float)elevatorHeightInMM;
             }
             return result;
         }
@@ -681,7 +682,7 @@ namespace ActivityControl
             AxesPosition Pos = GetServicePosition(false);
             // This loop relies on ELEVATOR being the enum value right after the rotary axes, so it
             // copies every axis index below it.
-            for (int i = 0; i < (int)AxesIndex.ELEVATOR; i++)
+            for (int i = 0; i < (int)AxisIds.Elevator; i++)
             {
                 retVal.Add(i, (float)Pos.Axis[i]);
             }
@@ -690,7 +691,7 @@ namespace ActivityControl
             {
                 // The elevator entry uses SystemSettings.CalibrationZ. The interior sensor variant
                 // uses its own CalibrationZ instead.
-                retVal.Add((int)AxesIndex.ELEVATOR, (float)SystemSettings.Instance.CalibrationZ);
+                retVal.Add((int)AxisIds.Elevator, (float)SystemSettings.Instance.CalibrationZ);
             }
             return retVal;
 
@@ -715,14 +716,14 @@ namespace ActivityControl
         {
             Dictionary<int, float> retVal = new Dictionary<int, float>();
             AxesPosition Pos = GetServicePosition(false);
-            for (int i = 0; i < (int)AxesIndex.ELEVATOR; i++)
+            for (int i = 0; i < (int)AxisIds.Elevator; i++)
             {
                 retVal.Add(i, (float)Pos.Axis[i]);
             }
 
             if (DeviceInfo.Current.hasMotorizedElevator())
             {
-                retVal.Add((int)AxesIndex.ELEVATOR, (float)Interior3DSensorInfo_t.CalibrationZ);
+                retVal.Add((int)AxisIds.Elevator, (float)Interior3DSensorInfo_t.CalibrationZ);
             }
 
             return retVal;
@@ -758,11 +759,11 @@ namespace ActivityControl
                     AxesPosition currentPosition = m_motorControllerCard.GetAxesPosition();
                     // Positions are compared for exact equality, so any difference in the doubles
                     // counts as not being in position and triggers a move.
-                    if (DeviceInfo.Current.isMotorizedAxis(2) && currentPosition.Axis[(int)AxesIndex.SPIN] != positionForService.Axis[(int)AxesIndex.SPIN])
+                    if (DeviceInfo.Current.isMotorizedAxis(2) && currentPosition.Axis[(int)AxisIds.Spin] != positionForService.Axis[(int)AxisIds.Spin])
                     {
                         isServicePosition = false;
                     }
-                    if (DeviceInfo.Current.isMotorizedAxis(3) && currentPosition.Axis[(int)AxesIndex.WEDGE] != positionForService.Axis[(int)AxesIndex.WEDGE])
+                    if (DeviceInfo.Current.isMotorizedAxis(3) && currentPosition.Axis[(int)AxisIds.TurningAxis] != positionForService.Axis[(int)AxisIds.TurningAxis])
                     {
                         isServicePosition = false;
                     }
@@ -920,7 +921,7 @@ namespace ActivityControl
                 Message = s_resources.REMOVE_ARTICULATOR_MESSAGE,
                 Actions = new List<Action>(1)
                 {
-                    new Action(s_resources.OK_Button, ActionType.Ok, isDefault: true, showShortcut: false),
+                    new Action(s_resources.OK_Button, ActionType.Ok, isDefaultAction: true, isEscapeAction: false),
                 },
             };
             return dialog;
@@ -934,7 +935,7 @@ namespace ActivityControl
                 Message = s_resources.Remove_ManualScanObject_Message,
                 Actions = new List<Action>(1)
                 {
-                    new Action(s_resources.OK_Button, ActionType.Ok, isDefault: true, showShortcut: false),
+                    new Action(s_resources.OK_Button, ActionType.Ok, isDefaultAction: true, isEscapeAction: false),
                 },
             };
             return dialog;

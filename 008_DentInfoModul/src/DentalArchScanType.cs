@@ -12,6 +12,8 @@ namespace DentInfoModul
     Antagonist,
     Bite,
     Gingiva,
-    WaxUp
+    WaxUp,
+    TrayScanModel,
+    BalticDenture
   }
 }

@@ -39,6 +39,8 @@ namespace DentInfoModul
     ReducedWaxup,
     SecondaryTelescope,
     Veneer,
-    WaxupPontic
+    WaxupPontic,
+    MultiDieBridge,
+    ComplexGlobal
   }
 }

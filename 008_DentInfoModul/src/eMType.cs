@@ -71,6 +71,7 @@ namespace DentInfoModul
     emt_FASTJAW_F,
     emt_SQUARE,
     emt_TETRAHEDRON,
-    emt_OCTAHEDRON
+    emt_OCTAHEDRON,
+    PIER
   }
 }

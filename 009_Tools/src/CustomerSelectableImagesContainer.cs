@@ -45,7 +45,7 @@ namespace Tools
     #endregion
 
 
-    public (ResourceDirectories.ImageSourceDirectory, string)? DefaultImagePath(ImageType type)
+    public (ResourceDirectories.ImageSourceDirectory directory, string relativePath)? DefaultImagePath(ImageType type)
     {
       if (m_defaultPaths.TryGetValue(type, out (ResourceDirectories.ImageSourceDirectory, string) path))
       {

@@ -256,9 +256,9 @@ namespace MotorControl {
         /// <param name="we"></param>
         /// <param name="wh"></param>
         /// <param name="ww"></param>
-        /// <returns>an array, with corrected positions.Sequence is : wt, we, wh, ww</returns>
+        /// <returns>the corrected positions. Sequence is : wt, we, wh, ww</returns>
         //------------------------------------------------------------------------------
-        public double[] CorrectedAxesPositions( double wt, double we, double wh, double ww ) {
+        public AxesPosition CorrectedAxesPositions( double wt, double we, double wh, double ww ) {
 
             // This is the first wrap, so that the clamp in AchsenwinkelBegrenzen compares angles
             // in [0, 360).
@@ -287,7 +287,7 @@ namespace MotorControl {
             wh -= m_MotorInfo.getNullPos().WH;
             ww -= m_MotorInfo.getNullPos().WW;
 
-            return new double[] { wt, we, wh, ww };
+            return new AxesPosition(wt, we, wh, ww);
         }
 
         //------------------------------------------------------------------------------

@@ -27,6 +27,21 @@ namespace AlneVik
                 myConfidence[i] = 1f;
         }
 
+        /// <summary>Bounds of the points, set by CalculateValues.</summary>
+        public float minX, maxX, minY, maxY, minZ, maxZ;
+
+        public void CalculateValues()
+        {
+            minX = minY = minZ = float.MaxValue;
+            maxX = maxY = maxZ = float.MinValue;
+            for (int i = 0; i < myNumberOfPoints; i++)
+            {
+                minX = Math.Min(minX, myPoints[3 * i]); maxX = Math.Max(maxX, myPoints[3 * i]);
+                minY = Math.Min(minY, myPoints[3 * i + 1]); maxY = Math.Max(maxY, myPoints[3 * i + 1]);
+                minZ = Math.Min(minZ, myPoints[3 * i + 2]); maxZ = Math.Max(maxZ, myPoints[3 * i + 2]);
+            }
+        }
+
         public void Scale(float factor)
         {
             for (int i = 0; i < 3 * myNumberOfPoints; i++)

@@ -12,6 +12,18 @@ namespace BelvoVex
         public static bool IsSTLFilename(string fileName) { return hasExtension(fileName, ".stl"); }
         public static bool IsPLYFilename(string fileName) { return hasExtension(fileName, ".ply"); }
         public static bool IsMSHFilename(string fileName) { return hasExtension(fileName, ".msh"); }
+        public static bool IsXDTFilename(string fileName) { return hasExtension(fileName, ".xdt"); }
+        /// <summary>A mesh file: STL, PLY or MSH.</summary>
+        public static bool IsMeshFilename(string fileName) { return IsSTLFilename(fileName) || IsPLYFilename(fileName) || IsMSHFilename(fileName); }
+
+        /// <summary>
+        /// The file name with the suffix appended to its name and the extension replaced, e.g.
+        /// ("C:\a\scan.pcm", "2", ".pcm") gives "C:\a\scan2.pcm".
+        /// </summary>
+        public static string ExtendFilename(string fileName, string suffix, string extension)
+        {
+            return Path.Combine(Path.GetDirectoryName(fileName) ?? "", Path.GetFileNameWithoutExtension(fileName) + suffix + extension);
+        }
 
         /// <summary>
         /// The first file below the folder (the folder's own files first) that can't be opened

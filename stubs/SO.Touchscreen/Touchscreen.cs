@@ -84,6 +84,11 @@ namespace SO.Touchscreen
         {
         }
 
+        /// <summary>The same with the content encoded in base 64.</summary>
+        public void WriteFile(string path, string base64Content, bool overwrite, string md5Hash = null)
+        {
+        }
+
         public (int errorCode, string output) ExecuteShellCommand(string command, bool throwOnError, TimeSpan timeout)
         {
             return (0, "");

@@ -15,7 +15,7 @@ namespace ActivityControl.UserInterfaceDevices {
 
 
 		public void ShowLogo() {
-			((SO_Card)MotorControllerCard).SetImageToSimpleTouchscreen((byte)TouchscreenImage.Logo);
+			((SO_Card)MotorControllerCard).SetImageToTouchscreen((byte)TouchscreenImage.Logo);
 		}
 
 		/// <summary>
@@ -23,12 +23,12 @@ namespace ActivityControl.UserInterfaceDevices {
 		/// </summary>
 		public bool ShowBusy(float a = -1f) {
 			// ignore float argument... can't handle any values apart from -1
-			return ((SO_Card)MotorControllerCard).SetImageToSimpleTouchscreen((byte)TouchscreenImage.Busy);
+			return ((SO_Card)MotorControllerCard).SetImageToTouchscreen((byte)TouchscreenImage.Busy);
 		}
 
 		protected override void preStartPolling() {
 			((SO_Card)MotorControllerCard).ResetOKButtonState();
-			((SO_Card)MotorControllerCard).SetOKButtonToSimpleTouchscreen();
+			((SO_Card)MotorControllerCard).SetOKButtonToTouchscreen();
 		}
 
 		protected override bool pollAction() {

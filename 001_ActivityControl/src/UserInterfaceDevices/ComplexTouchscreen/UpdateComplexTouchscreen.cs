@@ -154,8 +154,8 @@ namespace ActivityControl.UserInterfaceDevices.ComplexTouchscreen
 			{
 				var imageTypes = new[]
 				{
-					CustomerSelectableImagesContainer.ImageType.Logo,
-					CustomerSelectableImagesContainer.ImageType.Background
+					CustomerSelectableImagesContainer.ImageType.ComplexTouchscreenLogo,
+					CustomerSelectableImagesContainer.ImageType.ComplexTouchscreenBackground
 				};
 
 				foreach (var imageType in imageTypes)
