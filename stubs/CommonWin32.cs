@@ -26,6 +26,11 @@ namespace CommonWin32.API
 
         public static bool GetWindowRect(IntPtr hWnd, ref Rectangles.RECT rect) => false;
 
+        /// <summary>No keyboard state reaches the stand-in: no key counts as pressed.</summary>
+        public static short GetAsyncKeyState(System.Windows.Forms.Keys key) => 0;
+
+        public static IntPtr GetForegroundWindow() => IntPtr.Zero;
+
         [DllImport("user32.dll")]
         public static extern bool SetForegroundWindow(IntPtr hWnd);
     }

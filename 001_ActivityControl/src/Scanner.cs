@@ -858,11 +858,9 @@ namespace ActivityControl
 
         public IntPtr MainWindowHandle { get; set; }
 
-        [DllImport("User32.dll", CharSet = CharSet.Unicode)]
-        private static extern short GetAsyncKeyState(Keys Keys);
+        private static short GetAsyncKeyState(Keys Keys) => CommonWin32.API.User32.GetAsyncKeyState(Keys);
 
-        [DllImport("user32.dll", CharSet = CharSet.Unicode)]
-        private static extern IntPtr GetForegroundWindow();
+        private static IntPtr GetForegroundWindow() => CommonWin32.API.User32.GetForegroundWindow();
 
         /// <summary>
         /// Überwachen der ESC-Taste bei aktivem Scanvorgang
