@@ -11,9 +11,7 @@ using SO.Resources;
 using SO.SensorInfo;
 using SO.ScannerInfo;
 using SO.Utils;
-using SO.Serialization;
 using AlneVik;
-using Q3DException = AlneVik.Q3DException;
 using TallaRel;
 using Tools;
 using UnitsNet;
@@ -172,11 +170,11 @@ namespace ActivityControl
             do
             {
                 string errormessage = m_accessDeterminationException.Message;
-                FlexeraExceptionList flexeraExceptionList = m_accessDeterminationException as FlexeraExceptionList;
+                MultipleFlexeraExceptions flexeraExceptionList = m_accessDeterminationException as MultipleFlexeraExceptions;
                 if (flexeraExceptionList != null)
                 {
                     errormessage = "";
-                    List<Exception> exceptions = flexeraExceptionList.Get();
+                    List<Exception> exceptions = flexeraExceptionList.GetExceptions();
                     for (int d = 0; d < exceptions.Count; ++d)
                     {
                         // Keeps the text after the last ']' in each message. When there is no ']',
@@ -355,7 +353,7 @@ namespace ActivityControl
                     0, confidenceFilter, borderFilter,
                     out scanFileHandle);
                 // Any non-success code throws, so no handle is wrapped on failure.
-                if (pagRetVal != PagodaLibWrapper.PAGRetVal.PAGDLL_SUCCESS)
+                if (pagRetVal != PagodaLibWrapper.PAGRetVal.PAG_OK)
                 {
                     throw new PagodaException(string.Format("AddScanData failed: {0}", pagRetVal));
 
@@ -474,7 +472,7 @@ namespace ActivityControl
                 List<GenericFloatMap> confidences = new List<GenericFloatMap>();
                 foreach (Q3D q3d in q3dArray)
                 {
-                    AnalyzeFringeImagesResult analyzeFringeImagesResult = AnalyzeFringeImages(q3d.CameraIndex, q3d.FrameBuffer, new AnalyzeFringeImagePostProcessingSettings(whiteInpaint: true, timestampInpaint: true, enhanceBrightness: false, usePencilSharpening: usePencilSharpening));
+                    AnalyzeFringeImagesResult analyzeFringeImagesResult = AnalyzeFringeImages(q3d.CameraIndex, q3d.FrameBuffer, new AnalyzeFringeImagePostProcessingSettings(applySensorFactors: true, applyCameraAlignment: true, applyZOffset: true, usePencilSharpening: usePencilSharpening));
                     if (analyzeFringeImagesResult != null)
                     {
                         analyzeResults.Add(analyzeFringeImagesResult);
@@ -594,7 +592,7 @@ namespace ActivityControl
                     analyzeFringesResult.PmtErrorCodes,
                     m_dentalArch,
                     ScanObject,
-                    MeasurementContext.ScanCoarse,
+                    MeasurementContext.Automated3DScan,
                     scanInfo.TextureMode,
                     scanInfo.PresentationMode,
                     -1,
@@ -642,7 +640,7 @@ namespace ActivityControl
                 {
                     using (var rawScanIn = new BlockingCollection<(Q3D, AnalyzeFringeImagesResult, GenericFloatMap)>())
                     {
-                        bool usePencilMode = SO.ApplicationSettings.Properties.Settings.Default.EnablePencilScanMode && (scanInfo.TextureMode != TextureScanMode.White);
+                        bool usePencilMode = SO.ApplicationSettings.Properties.Settings.Default.EnablePencilScanMode && (scanInfo.TextureMode != TextureScanMode.Monochrome);
                         Task sharpenTask = null;
                         if (usePencilMode && SystemSettings.Instance.FringeImageSharpenIterations > 0)
                         {
