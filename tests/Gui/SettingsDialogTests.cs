@@ -42,20 +42,30 @@ namespace Activity.Tests.Gui
             UserSettings.Default.FileCachePath = new DirectoryInfo(folder);
             UserSettings.Default.DentalNotationType = DentalNotationTypes.FDI;
 
-            using (var dialog = new AGSettingsDialog())
+            // The dialog runs on a thread of its own that does not keep the test process alive.
+            DialogResult result = DialogResult.None;
+            var uiThread = new System.Threading.Thread(() =>
             {
-                var timer = new Timer { Interval = 200 };
-                timer.Tick += (s, e) =>
+                using (var dialog = new AGSettingsDialog())
+                using (var timer = new Timer { Interval = 200 })
                 {
-                    timer.Stop();
-                    Field<FlatRadioButton>(dialog, "radioButtonDentalNotationUNS").PerformClick();
-                    OkButton(dialog).PerformClick();
-                };
-                dialog.Shown += (s, e) => timer.Start();
+                    timer.Tick += (s, e) =>
+                    {
+                        timer.Stop();
+                        Field<FlatRadioButton>(dialog, "radioButtonDentalNotationUNS").PerformClick();
+                        OkButton(dialog).PerformClick();
+                    };
+                    dialog.Shown += (s, e) => timer.Start();
 
-                Assert.Equal(DialogResult.OK, dialog.ShowDialog());
-            }
+                    result = dialog.ShowDialog();
+                }
 
+            }) { IsBackground = true };
+            uiThread.SetApartmentState(System.Threading.ApartmentState.STA);
+            uiThread.Start();
+            uiThread.Join();
+
+            Assert.Equal(DialogResult.OK, result);
             Assert.Equal(DentalNotationTypes.UNS, UserSettings.Default.DentalNotationType);
         }
     }
