@@ -48,6 +48,33 @@ namespace Activity.Tests.Automation
 		}
 
 		[Fact]
+		public void DentalProjectSentOverLoopbackReachesTheClient()
+		{
+			var probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+
+			if (SO_Reflection.SO_App.Current == null)
+				new SO_Reflection.SO_ActivityApp(new FolderPath(Path.GetTempPath()));
+			var client = new Client();
+			using (IDisposable communicator = new ProjectCommunicator("127.0.0.1", port, client))
+			{
+				((ProjectCommunicator)communicator).Start();
+				for (int i = 0; i < 100 && !((ProjectCommunicator)communicator).IsListening; i++)
+					Thread.Sleep(20);
+
+				string path = Path.Combine(Path.GetTempPath(), "case.dentalProject");
+				new SocketSender(client).Send(new IPEndPoint(IPAddress.Loopback, port),
+					"<DentalProject><DentalProjectAssignment><PathToProject>" + path + "</PathToProject><MultiDiePluginName>0</MultiDiePluginName></DentalProjectAssignment></DentalProject>",
+					new UTF8Encoding());
+
+				Assert.True(client.Received.Wait(5000), client.Errors);
+				Assert.Equal(path, client.DentalProject.Path);
+			}
+		}
+
+		[Fact]
 		public void AssignmentFailingItsSchemaIsRefused()
 		{
 			var client = new Client();

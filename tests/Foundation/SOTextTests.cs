@@ -24,6 +24,7 @@ namespace Activity.Tests.Foundation
         [Fact]
         public void WritesEightDecimalPlaces()
         {
+            NumericalSerializer.Culture = new System.Globalization.CultureInfo("en-US");
             Assert.Equal("1.50000000", NumericalWriter.DoubleToString(1.5));
         }
     }
