@@ -8,6 +8,13 @@ namespace ActivityControl
         Standard,
         ReScan,
         ShowResults,
-        Disabled
+        Disabled,
+        normal = Standard,
+        rescan = ReScan,
+        result = ShowResults,
+        DraggingUp,
+        Alignment,
+        TwoD,
+        MeasurementMode
     }
 }
