@@ -57,6 +57,24 @@ namespace BelvoVex
             return null;
         }
 
+        /// <summary>
+        /// The time a scan file was last written (UTC ticks), 0 when it doesn't exist: a result
+        /// worked out from scan files is older than a scan file with a later timestamp.
+        /// </summary>
+        public static long GetTimestampOfScanfile(string fileName)
+        {
+            return File.Exists(fileName) ? File.GetLastWriteTimeUtc(fileName).Ticks : 0;
+        }
+
+        /// <summary>The latest timestamp of the scan files, 0 when there is none.</summary>
+        public static long GetLatestTimestampOfScanfiles(System.Collections.Generic.IEnumerable<string> fileNames)
+        {
+            long latest = 0;
+            foreach (string fileName in fileNames)
+                latest = Math.Max(latest, GetTimestampOfScanfile(fileName));
+            return latest;
+        }
+
         private static bool hasExtension(string fileName, string extension)
         {
             return fileName != null && fileName.EndsWith(extension, StringComparison.OrdinalIgnoreCase);
