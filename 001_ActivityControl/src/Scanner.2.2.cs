@@ -14,6 +14,7 @@ using AxesModul;
 using MotorControl;
 
 using SO;
+using SO.ScannerInfo;
 using SO.ApplicationSettings.Runtime;
 using SO_CardControl;
 
@@ -23,7 +24,6 @@ using BelvoVex;
 using SO.Touchscreen;
 using Tools;
 
-using static SO.SeriousErrorHandler;
 using static ActivityControl.AccessSentinel;
 
 namespace ActivityControl

@@ -13,7 +13,6 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
-using ActivityControl.Configuration;
 using ActivityControl.Properties;
 using ActivityControl.UserInterfaceDevices;
 using ActivityControlNative;
@@ -27,21 +26,20 @@ using SO.ApplicationSettings.Runtime;
 using SO.CardControl;
 using SO.Licensing;
 using SO.Logging;
-using SO.ProjectorApiFacade;
 using SO.Resources;
 using SO.ScannerInfo;
 using SO.SensorInfo;
 using SO.StereoSensorFacade;
-using SO.Text;
 using SO.Utils;
-using SO.Utils.Extensions;
 using Tools;
 using UnitsNet;
 using SO;
 using SO_CameraWrapper;
+using Camera = SO_CameraWrapper.Camera;
 using SO_CardControl;
 using DalroTec;
 using TallaRel;
+using Logger = SO.Logging.Logger;
 
 
 #endregion
@@ -69,7 +67,7 @@ namespace ActivityControl
             if (Check())
             {
                 TurnLightOff();
-                SetStatusLED(Scanner.StatusLED.Off);
+                SetStatusLED(StatusLED.Off);
             }
 
             // Gives the camera, GUI and monitor a moment before threads and hardware are torn
@@ -448,7 +446,7 @@ namespace ActivityControl
             // both directions; e.g. lateral resolution 0.02, factor 1.5 and 2x1 binning give 0.02
             // * 1.5 * 1.5 = 0.045.
             double mergeRadius = lateralResolution * m_thinningSettings.MergeRadiusFactor[(int)skipValue] * (0.5 *
-                                (CameraBinning.HorizontalBinning(binningMode) + CameraBinning.VerticalBinning(binningMode)));
+                                (CameraBinning.GetTypes()[(int)binningMode].GetHBinning() + CameraBinning.GetTypes()[(int)binningMode].GetVBinning()));
             return mergeRadius;
         }
 
@@ -639,10 +637,10 @@ namespace ActivityControl
                 var triggerPolarity = cam.DefaultTriggerPolarity;
                 switch (SensorProperties.Current.getTriggerPolarity())
                 {
-                    case TriggerPolarity.ACTIVE_LOW:
+                    case TriggerPolarity.Falling:
                         triggerPolarity = Camera.TriggerPolarity.Falling;
                         break;
-                    case TriggerPolarity.ACTIVE_HIGH:
+                    case TriggerPolarity.Raising:
                         triggerPolarity = Camera.TriggerPolarity.Raising;
                         break;
                 }

@@ -19,6 +19,8 @@ using AlneVik;
 using BelvoVex;
 using RaltaTor;
 using SO_CardControl;
+using Logger = SO.Logging.Logger;
+using Vec3 = MathNet.Spatial.Euclidean.Vector3D;
 namespace ActivityControl
 {
     public sealed partial class Scanner : IDisposable
@@ -29,7 +31,7 @@ namespace ActivityControl
 
         #region internal methods  
 
-        private static void DetermineSensorCorrectionMatrices(double[] outTrafoRowMajor, bool scale, bool align, bool offset, Vec3 pmtCenter, double scaleX, double scaleY, double scaleZ, double translationZ, SimpleTrafo alignTrafoRowMajor)
+        private static void DetermineSensorCorrectionMatrices(double[] outTrafoRowMajor, bool scale, bool align, bool offset, Vec3 pmtCenter, double scaleX, double scaleY, double scaleZ, double translationZ, SimpleTrafo alignTrafoRowMajor = null)
         {
             SimpleTrafo scaleTrafo = SimpleTrafo.getIdentityTransformationMatrix();
             SimpleTrafo alignTrafo = SimpleTrafo.getIdentityTransformationMatrix();
@@ -151,32 +153,32 @@ namespace ActivityControl
             // both loaders fill them.
             int numberOfPoints = (int)(xyzData.Width * xyzData.Height);
 
-            Points3D points3D = new Points3D(numberOfPoints);
+            Points3D points3D = new Points3D(numberOfPoints, true, true, true);
 
             for (int i = 0; i < numberOfPoints; ++i)
             {
-                points3D.XYZs[3 * i] = xyzData.Map[3 * i];
-                points3D.XYZs[3 * i + 1] = xyzData.Map[3 * i + 1];
-                points3D.XYZs[3 * i + 2] = xyzData.Map[3 * i + 2];
-                points3D.Confidences[i] = conf.Map[i];
+                points3D.xyz[3 * i] = xyzData.Map[3 * i];
+                points3D.xyz[3 * i + 1] = xyzData.Map[3 * i + 1];
+                points3D.xyz[3 * i + 2] = xyzData.Map[3 * i + 2];
+                points3D.conf[i] = conf.Map[i];
             }
-            points3D.CalculateHeightMapNormals();
+            points3D.CalcHeightMapNormals();
             return points3D;
         }
 
         private static unsafe Points3D LoadPoints3DFromSTL(string filename)
         {
             var mesh = new AlneVik.StlMeshFile(new FilePath(filename));
-            var data = mesh.getRealPointCloud();
-            var points3D = new Points3D(data.myNumberOfPoints);
+            var data = mesh.getVerticesAsPointCloud();
+            var points3D = new Points3D(data.myNumberOfPoints, true, true, true);
 
             // Scales the STL point cloud by 1000 before copying, to match the units of the other
             // loaders. The spans read exactly the lengths of the Points3D arrays, so the native
             // buffers must be at least that long.
             data.Scale(1000.0f);
-            new ReadOnlySpan<float>((void*)data.myPoints, points3D.XYZs.Length).CopyTo(points3D.XYZs.AsSpan());
-            new ReadOnlySpan<float>((void*)data.myNormals, points3D.Normals.Length).CopyTo(points3D.Normals.AsSpan());
-            new ReadOnlySpan<float>((void*)data.myConfidence, points3D.Confidences.Length).CopyTo(points3D.Confidences.AsSpan());
+            new ReadOnlySpan<float>((void*)data.myPoints, points3D.xyz.Length).CopyTo(points3D.xyz.AsSpan());
+            new ReadOnlySpan<float>((void*)data.myNormals, points3D.nrm.Length).CopyTo(points3D.nrm.AsSpan());
+            new ReadOnlySpan<float>((void*)data.myConfidence, points3D.conf.Length).CopyTo(points3D.conf.AsSpan());
 
             return points3D;
         }
@@ -193,7 +195,7 @@ namespace ActivityControl
             int numberOfVertices = vertexData.Length / 3;
             int indexCount = triangleIndexData.Length / 3;
             var retVal = PagodaLibWrapper.PAGDLL_SetTriMeshData(numberOfVertices, indexCount, vertexData, triangleIndexData, triangleFlagData, out int meshHandle);
-            if (retVal == PagodaLibWrapper.PAGRetVal.PAG_SUCCESS)
+            if (retVal == PagodaLibWrapper.PAGRetVal.PAG_OK)
             {
                 return new PagodaObject(meshHandle);
             }
@@ -348,8 +350,8 @@ namespace ActivityControl
         {
             using (new Tools.IdleStateGuard())
             {
-                FlatImage[] images = AcquireFringeImages(GetCamerasByIndices(cameraIndices), CameraBinningTypes.CAM_BINNING_1_1);
-                m_motorControllerCard.Licht(SO_Card.ESOC_LICHT.SO_LICHT_OFF);
+                FlatImage[] images = AcquireFringeImages(GetCamerasByIndices(cameraIndices), CameraBinning.GetTypes()[(int)CameraBinningTypes.HighResolution]);
+                m_motorControllerCard.Licht(SO_Card.ESOC_LICHT.SOCL_OFF);
                 if (images == null)
                 {
                     return null;
@@ -498,7 +500,7 @@ namespace ActivityControl
             {
                 // Only triple-tray and Baltic denture strategies switch to the faster ramp. The
                 // choice is made once, from the first measurement, and applies to the whole list.
-                if (milist.Count > 0 && milist[0].StrategyInfo.IsTripleTrayOrBalticDentureStrategy())
+                if (milist.Count > 0 && milist[0].StrategyInfo.isTripleTrayOrBalticDentureStrategy())
                 {
                     this.m_motorControllerCard.TrySendRampParameterTripleTray();
                 }
@@ -533,11 +535,11 @@ namespace ActivityControl
                         if (ScanObject is DummyScanObject)//we only want to do the complete 3dScan if it is the normal workflow (real 3D-Scan) 
                         {
                             SetAbortProcess3DDataThreadSignal();
-                            throw new soException(LogLevel.WARNING, "3DABBORT");
+                            throw new soException(LogLevel.Warning, "3DABBORT");
                         }
                         ThrowIfUserWantsToAbort();
                     }
-                    m_motorControllerCard.Licht(SO_Card.ESOC_LICHT.SO_LICHT_ON);
+                    m_motorControllerCard.Licht(SO_Card.ESOC_LICHT.SOCL_LED3D);
                     MeasurementInformation measInfo = milist[i];
                     SetStrategyInformation(measInfo.StrategyInfo, measInfo.TeethOfInterest);
 
@@ -566,7 +568,7 @@ namespace ActivityControl
                             // for this measurement, so it is turned off before throwing.
                             TurnLightOff();
                             SetAbortProcess3DDataThreadSignal();
-                            throw new soException(LogLevel.WARNING, "3DABBORT");
+                            throw new soException(LogLevel.Warning, "3DABBORT");
                         }
                         ThrowIfUserWantsToAbort();
                     }
@@ -587,7 +589,7 @@ namespace ActivityControl
                     // A null camera array after grabbing is treated as an abort of the scan.
                     if (m_cameras == null)
                     {
-                        throw new soException(LogLevel.WARNING, "3DABBORT");
+                        throw new soException(LogLevel.Warning, "3DABBORT");
                     }
 
                 }
@@ -634,10 +636,10 @@ namespace ActivityControl
 
                 float spin = (float)(mi.Target.spin - (90 - korr));
                 s_scanningLogger.Debug("MoveToPosition");
-                m_motorController.MoveToPositionCESW(mi.Target.P0, mi.Target.P1, spin, mi.Target.wedge);
-                AxesPosition axesPosition = m_motorController.CorrectedAxesPositions(mi.Target.P0, mi.Target.P1, spin, mi.Target.wedge);
+                m_motorController.MoveToPositionCESW(mi.Target.p0, mi.Target.p1, spin, mi.Target.wedge);
+                AxesPosition axesPosition = m_motorController.CorrectedAxesPositions(mi.Target.p0, mi.Target.p1, spin, mi.Target.wedge);
                 var resultfns = DoRescan(scanInfo, new int[] { 0 }, new AnalyzeFringeImagePostProcessingSettings(true, true, true,
-                    SO.ApplicationSettings.Properties.Settings.Default.EnablePencilScanMode && scanInfo.TextureMode != TextureAcquisitionMode.WangTexture),
+                    SO.ApplicationSettings.Properties.Settings.Default.EnablePencilScanMode && scanInfo.TextureMode != TextureScanMode.Monochrome),
                     null,
                     new string[] { BelvoVex.Files.ExtendFilename(filename, Convert.ToString(i), ".pcm") }, axesPosition, -1, null,
                     false, true);
@@ -792,8 +794,8 @@ namespace ActivityControl
                 if (dentalArch.GetSingleTooth(ToothToBeScanned.Index).Type == eMType.PIER)
                 {
                     bool is_first = false, is_last = false;
-                    int firstToothIndex = dentalArch.GetSingleTooth(ToothToBeScanned.Index).GetIndexOfFirstToothOfConnectedTeeth();
-                    int lastToothIndex = dentalArch.GetSingleTooth(ToothToBeScanned.Index).GetIndexOfLastToothOfConnectedTeeth();
+                    int firstToothIndex = dentalArch.GetSingleTooth(ToothToBeScanned.Index).GetIndexOfFirstToothOfConnectedTeeth(false);
+                    int lastToothIndex = dentalArch.GetSingleTooth(ToothToBeScanned.Index).GetIndexOfLastToothOfConnectedTeeth(false);
                     int numberOfMeasurments_Pontic = lastToothIndex - firstToothIndex + 1;
                     int stepSize = 2;
                     if (ToothToBeScanned.Index == firstToothIndex)

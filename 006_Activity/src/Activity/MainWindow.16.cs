@@ -15,6 +15,8 @@ using TorneLin;
 using RaltaTor;
 using Tools;
 using Activity.ViewModels;
+using Logger = SO.Logging.Logger;
+using Articulation = TorneLin.Articulation;
 
 namespace Activity
 {

@@ -1,16 +1,12 @@
 using ActivityCommon;
 using ActivityControl;
 using ActivityControl.Actions;
-using ActivityCore;
 using ActivityGUIElements;
 using ActivityGUIElements.FlatGUI;
-using ActivityLanguages;
 using Automation;
 using DentInfoModul;
 using FlatGUIFramework;
 using FlexeraFacade;
-using IntercuspFacade;
-using MotorControlModul;
 using MultiViewRegistration;
 using ScanDataProcessing;
 using SO;
@@ -19,20 +15,13 @@ using SO.ApplicationSettings.Properties;
 using SO.ApplicationSettings.Runtime;
 using SO.Licensing;
 using SO.ScannerInfo;
-using SO.Serialization;
 using SO.SocketCommunication;
-using SO_ApplicationOptionsGUI;
-using SO_ApplicationSettings;
 using CalviDex;
 using SO_CardControl;
 using TorneLin;
 using SO.Logging;
-using SO_MVR_GUIElements;
 using SO_Resources;
 using SO_ScanPlanning;
-using SO_ScannerInfo;
-using SO_SensorInfo;
-using SO_StereoSensorFacade;
 using SO_Text;
 using MelbeRix;
 using RaltaTor;
@@ -561,7 +550,7 @@ namespace Activity
             m_newScanWorkflowFinished = true;
             // The software closes itself only when that setting is on and standby is disabled;
             // otherwise only the project is closed.
-            if (SystemSettings.Instance.CloseSoftwareAfterFinishingAction && !Settings.Default.EnableStandby)
+            if (SystemSettings.Instance.CloseSoftwareAfterFinishingAction && !SO.ApplicationSettings.Properties.Settings.Default.EnableStandby)
             {
                 // The closing confirmation is turned off before Close, so the form closes without
                 // asking the user.
@@ -660,35 +649,35 @@ namespace Activity
 
                 if (newFeature is ComfortModeFeature)
                 {
-                    Settings.Default.EnableClipPlane = true;
-                    Settings.Default.EnableVerificationAfterScan = true;
+                    SO.ApplicationSettings.Properties.Settings.Default.EnableClipPlane = true;
+                    SO.ApplicationSettings.Properties.Settings.Default.EnableVerificationAfterScan = true;
                     needsSettingsSave = true;
                 }
 
                 if (newFeature is MapFxImpressionUpgrade || newFeature is MapFxProUpgrade)
                 {
-                    Settings.Default.DefaultFullImpressionScanType = SO.ApplicationSettings.Enumerations.DefaultFullImpressionScanTypes.InterCusp;
-                    Settings.Default.DefaultPresentationType = SO.ApplicationSettings.Enumerations.DefaultPresentationTypes.Teeth;
+                    SO.ApplicationSettings.Properties.Settings.Default.DefaultFullImpressionScanType = SO.ApplicationSettings.Enumerations.DefaultFullImpressionScanTypes.InterCusp;
+                    SO.ApplicationSettings.Properties.Settings.Default.DefaultPresentationType = SO.ApplicationSettings.Enumerations.DefaultPresentationTypes.Teeth;
                     needsSettingsSave = true;
                 }
 
                 if (newFeature is MapFxProUpgrade)
                 {
-                    Settings.Default.EnableClipPlane = true;
-                    Settings.Default.EnableCutOutMultiDieAdapter = true;
-                    Settings.Default.EnableMatchingDuringScanning = true;
+                    SO.ApplicationSettings.Properties.Settings.Default.EnableClipPlane = true;
+                    SO.ApplicationSettings.Properties.Settings.Default.EnableCutOutMultiDieAdapter = true;
+                    SO.ApplicationSettings.Properties.Settings.Default.EnableMatchingDuringScanning = true;
                     needsSettingsSave = true;
                 }
 
                 if (newFeature is MultiCaseFeature || newFeature is MultiDiePresentationFeature)
                 {
-                    Settings.Default.EnableCutOutMultiDieAdapter = true;
+                    SO.ApplicationSettings.Properties.Settings.Default.EnableCutOutMultiDieAdapter = true;
                     needsSettingsSave = true;
                 }
 
                 if (needsSettingsSave)
                 {
-                    Settings.Default.Save();
+                    SO.ApplicationSettings.Properties.Settings.Default.Save();
                 }
             }
             catch (Exception ex)

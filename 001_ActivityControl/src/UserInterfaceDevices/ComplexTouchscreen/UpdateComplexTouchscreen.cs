@@ -13,6 +13,7 @@ using SO.Touchscreen;
 using MelbeRix;
 using Tools;
 using static Tools.ResourceDirectories;
+using Logger = SO.Logging.Logger;
 
 namespace ActivityControl.UserInterfaceDevices.ComplexTouchscreen
 {
@@ -153,8 +154,8 @@ namespace ActivityControl.UserInterfaceDevices.ComplexTouchscreen
 			{
 				var imageTypes = new[]
 				{
-					CustomerSelectableImagesContainer.ImageType.Logo,
-					CustomerSelectableImagesContainer.ImageType.Background
+					CustomerSelectableImagesContainer.ImageType.ComplexTouchscreenLogo,
+					CustomerSelectableImagesContainer.ImageType.ComplexTouchscreenBackground
 				};
 
 				foreach (var imageType in imageTypes)
