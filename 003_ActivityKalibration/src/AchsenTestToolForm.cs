@@ -13,6 +13,7 @@ using System.Globalization;
 using SO.Logging;
 using System.Linq;
 using System.Text;
+using Logger = SO.Logging.Logger;
 
 namespace ActivityKalibration
 {
@@ -1212,20 +1213,20 @@ namespace ActivityKalibration
 
         private void btReferenz_Click(object sender, System.EventArgs e)
         {
-            ESOC_Achsen achse = ESOC_Achsen.eKein;
-            // Maps m_iAchse to the reference axis. Any other value leaves eKein.
+            ESOC_Achsen achse = default(ESOC_Achsen);
+            // Maps m_iAchse to the reference axis. Any other value leaves no axis (0).
             switch(this.m_iAchse)
             {
                 case 1:
-                    achse = ESOC_Achsen.eTisch;
+                    achse = ESOC_Achsen.SOCA_ACHSE_1;
                     break;
                 
                 case 2:
-					achse = ESOC_Achsen.eEX;
+					achse = ESOC_Achsen.SOCA_ACHSE_2;
 					break;
 
                 case 3:
-					achse = ESOC_Achsen.eScannkopf;
+					achse = ESOC_Achsen.SOCA_ACHSE_3;
 					break;
             }
             this.m_scanner.Referenz(achse);

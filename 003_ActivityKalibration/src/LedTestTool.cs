@@ -27,20 +27,20 @@ namespace ActivityKalibration
         {
             // XOR flips the red bit; this tracks the checkbox only because Checked and Unchecked
             // alternate, starting from all bits clear to match the unchecked boxes.
-            m_state = m_state ^ SO_Card.ESOC_STATUS_LED.STATUS_LED_WEDGE_R;
+            m_state = m_state ^ SO_Card.ESOC_STATUS_LED.SOCSL_RED;
             // The whole combined state is sent, truncated to a byte, not just the changed colour.
             Scanner.SetStatusLEDRaw((byte)m_state);
         }
 
         private void WedgeGreen_CheckedChanged(object sender, RoutedEventArgs e)
         {
-            m_state = m_state ^ SO_Card.ESOC_STATUS_LED.STATUS_LED_WEDGE_G;
+            m_state = m_state ^ SO_Card.ESOC_STATUS_LED.SOCSL_GREEN;
             Scanner.SetStatusLEDRaw((byte)m_state);
         }
 
         private void WedgeBlue_CheckedChanged(object sender, RoutedEventArgs e)
         {
-            m_state = m_state ^ SO_Card.ESOC_STATUS_LED.STATUS_LED_WEDGE_B;
+            m_state = m_state ^ SO_Card.ESOC_STATUS_LED.SOCSL_BLUE;
             Scanner.SetStatusLEDRaw((byte)m_state);
         }
     }

@@ -21,25 +21,25 @@ namespace ActivityKalibration
 
         private void setLight()
         {
-            SO_Card.ESOC_LICHT Lichtschalter = SO_Card.ESOC_LICHT.LichtAus;
+            SO_Card.ESOC_LICHT Lichtschalter = SO_Card.ESOC_LICHT.SOCL_OFF;
             if (Light2D.Checked)
-                Lichtschalter = SO_Card.ESOC_LICHT.LichtEin2D;
+                Lichtschalter = SO_Card.ESOC_LICHT.SOCL_LED2D;
             if (Light3D.Checked)
-                Lichtschalter = SO_Card.ESOC_LICHT.LichtEin3D;
+                Lichtschalter = SO_Card.ESOC_LICHT.SOCL_LED3D;
             // Helligkeit
             Int32 Helligkeit2D = scrollbar2DBrightness.Value;
             Int32 Helligkeit3D = scrollbar3DBrightness.Value;
             m_scanner.UseLED(Lichtschalter);
             switch (Lichtschalter)
             {
-                case SO_Card.ESOC_LICHT.LichtAus:
+                case SO_Card.ESOC_LICHT.SOCL_OFF:
                     scrollbar2DBrightness.Enabled = false;
                     scrollbar3DBrightness.Enabled = false;
                     label2DBrightness.Text = @"2D Helligkeit";
                     label3DBrightness.Text = @"3D Helligkeit";
                     break;
 
-                case SO_Card.ESOC_LICHT.LichtEin2D:
+                case SO_Card.ESOC_LICHT.SOCL_LED2D:
                     m_scanner.Set2DBrightness(Helligkeit2D);
                     scrollbar2DBrightness.Enabled = true;
                     scrollbar3DBrightness.Enabled = false;
@@ -47,7 +47,7 @@ namespace ActivityKalibration
                     label3DBrightness.Text = @"3D Helligkeit";
                     break;
 
-                case SO_Card.ESOC_LICHT.LichtEin3D:
+                case SO_Card.ESOC_LICHT.SOCL_LED3D:
                     m_scanner.Set3DBrightness(Helligkeit3D);
                     scrollbar2DBrightness.Enabled = false;
                     scrollbar3DBrightness.Enabled = true;
@@ -67,7 +67,7 @@ namespace ActivityKalibration
 
         protected override void OnFormClosed(FormClosedEventArgs e)
         {
-            m_scanner.UseLED (SO_Card.ESOC_LICHT.LichtAus);
+            m_scanner.UseLED (SO_Card.ESOC_LICHT.SOCL_OFF);
         }
 
         private void InitializeComponent()

@@ -19,6 +19,9 @@ namespace ActivityKalibration
             Application.SetCompatibleTextRenderingDefault(false);
             try
             {
+                // the program's context first: the log folder and settings are read through it
+                SO_Reflection.SO_App.Current = new SO_Reflection.SO_ActivityApp(null);
+
                 // set InfoText.DataBaseDirectory for Log file
                 SO.Logging.InfoTextDat.BaseDirectory = SO.ApplicationSettings.Runtime.RuntimeSettings.Instance.SessionDirectory;
 
@@ -29,7 +32,9 @@ namespace ActivityKalibration
                 // returns normally.
                 MultiViewRegistration.Library.InitializeLibrary();
 
-                System.Threading.Thread.CurrentThread.SetApartmentState(System.Threading.ApartmentState.STA);
+                // [STAThread] has made it STA already; Mono refuses to set the state of a running thread again
+                if (System.Threading.Thread.CurrentThread.GetApartmentState() != System.Threading.ApartmentState.STA)
+                    System.Threading.Thread.CurrentThread.SetApartmentState(System.Threading.ApartmentState.STA);
                 Application.Run(new MainWindow());
 
                 MultiViewRegistration.Library.FinalizeLibrary();

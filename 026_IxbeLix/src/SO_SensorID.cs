@@ -53,6 +53,17 @@ namespace IxbeLix
 		public uint Year => myYear;
 		public uint ProductionNumber => myProductionNum;
 
+		/// <summary>The same sensor ID as the settings' SO.SensorInfo.SensorID: each converts into the other.</summary>
+		public static implicit operator SO.SensorInfo.SensorID(SO_SensorID id)
+		{
+			return id == null ? null : new SO.SensorInfo.SensorID(id.myModelNum, id.myRevision, id.myYear, id.myProductionNum);
+		}
+
+		public static implicit operator SO_SensorID(SO.SensorInfo.SensorID id)
+		{
+			return id == null ? null : new SO_SensorID(id.ModelNumber, id.Revision, id.Year, id.ProductionNumber);
+		}
+
 		public static Regex regex()
 		{
 			return new Regex(@"SO-\d{13}");

@@ -46,6 +46,11 @@ namespace SO.SensorInfo {
       : this(ParseDigits(text)) {
     }
 
+    /// <summary>The ID a calibration folder is named by.</summary>
+    public SensorID(BelvoVex.FolderPath calibrationFolder)
+      : this(calibrationFolder.Path) {
+    }
+
     /// <summary>The compact 3-byte form, most significant byte first.</summary>
     public SensorID(byte[] compactBytes)
       : this(Unpack(compactBytes)) {
