@@ -13,7 +13,6 @@ using SO.Resources;
 using CalviDex;
 using TorneLin;
 using TorneLin.Articulation;
-using TorneLin.MeasurementDescription;
 using DalroTec;
 using AlneVik;
 using BelvoVex;
@@ -27,6 +26,8 @@ using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using StlOutputFormat = Tools.StlOutputFormat;
+using TConvert = Tools.TConvert;
 
 namespace Activity
 {

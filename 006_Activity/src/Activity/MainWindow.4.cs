@@ -11,69 +11,46 @@ using System.Reflection;
 using System.Security.Principal;
 using System.Threading;
 using System.Windows.Forms;
+using Automation;
 using ActivityControl;
 using ActivityControl.Actions;
-using ActivityControl.CommandInterface;
 using ActivityControlNative;
 using ActivityGUIElements;
 using ActivityGUIElements.FlatGUI;
-using ActivityGUIElements.FlatGUI.ComponentModel;
-using ActivityGUIElements.FlatGUI.TabItems;
-using ActivityGUIElements.GLControl;
-using ActivityGUIElements.Peripheral;
 using Activity.ViewModels.Osw;
 using AxesModul;
 using CommonWin32;
 using FlatGUIFramework;
-using IntercuspFacade;
 using Multi3DViewerRegistrationAdapter;
 using MultiViewRegistration;
-using MultiViewRegistrationGUI;
-using MultiViewRegistrationGUI.Data;
-using MultiViewRegistrationGUI.Data.ViewModels.CombineMeshRegistration;
-using MultiViewRegistrationGUI.Data.ViewModels.OcclusionRegistration;
-using MultiViewRegistrationGUI.Labelling;
-using MVC.Model;
 using PCMInterface;
 using ScanDataProcessing;
 using ScanModeling;
-using ScanWorkflow;
 using SharpGL;
 using SO;
 using SO.ApplicationSettings;
 using SO.ApplicationSettings.Oem;
 using SO.ApplicationSettings.Properties;
 using SO.ApplicationSettings.Runtime;
-using SO.BackendFacade;
 using SO.Logging;
 using SO.Resources;
 using SO.ScannerInfo;
 using SO.SocketCommunication;
 using SO.StereoSensorFacade;
-using SO.StereoSensorFacade.Processing;
-using SO.VersionUtils.Feature;
 using TorneLin;
-using TorneLin.ScanPlan;
-using SO_Geometry;
-using SO_MVCUtils;
 using SO_Resources;
-using SO_ScannerInfo;
 using MelbeRix;
-using MelbeRix.ViewModel;
 using Tools;
 using Activity.ViewModels.Nsw;
+using ReferenceObject = SO.ScannerInfo.ReferenceObject;
 
 namespace Activity
 {
     using rectangle = System.Drawing.Rectangle;
     using DentInfoModul;
     using MessageBox = System.Windows.Forms.MessageBox;
-    using PresetLabel = ActivityGUIElements.FlatGUI.Labels.PresetLabel;
-    using PresetMeasurement = Tools.PresetMeasurement;
-    using SO_SensorInfo;
     using RaltaTor;
     using System.Xml.Linq;
-    using LabelType = BelvoVex.LabelType;
 
     /// <summary>
     ///     main Form of application
@@ -290,7 +267,7 @@ namespace Activity
             // visible. A pressed mouse button only suppresses the hover case. While the panel is
             // visible, hovering over the panel keeps it open; while hidden, only the trigger strip
             // opens it.
-            ActionsPanel.Visible = !Settings.Default.EnableAutoHideToolbar   // Always show
+            ActionsPanel.Visible = !SO.ApplicationSettings.Properties.Settings.Default.EnableAutoHideToolbar   // Always show
                                  | anyActionToggled                           // Any button is in on-state
                                  | isInFinalization                           // We are in finalization mode, do not hide panel
                                  | (shouldShowToolbarFromMousePosition && anyActionEnabled && !windowIsActive && !pressedButton);   // Normal behavior - visible on hover, make sure panel is not obscured by dialog
@@ -502,7 +479,7 @@ namespace Activity
             // touchscreen start button is enabled unless matching is running.
             if (m_scannerUserInterface.SupportsState(ScannerUserInterface.State.SHOW_TOOTH_LAYOUT))
             {
-                if (Settings.Default.EnableIlluminateTeethToKeep || Settings.Default.EnableIlluminateTeethToRemove)
+                if (SO.ApplicationSettings.Properties.Settings.Default.EnableIlluminateTeethToKeep || SO.ApplicationSettings.Properties.Settings.Default.EnableIlluminateTeethToRemove)
                 {
                     if (m_scannerUserInterface.CurrentState != ScannerUserInterface.State.SHOW_TOOTH_LAYOUT)
                     {

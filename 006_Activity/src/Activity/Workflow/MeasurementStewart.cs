@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using ActivityControl;
-using ActivityControl.Utils;
 using ScanModeling.Objects;
-using ScanWorkflow;
 using SO.ApplicationSettings.Properties;
 using Tools;
 using DentInfoModul;
@@ -28,7 +26,7 @@ namespace Activity.Workflow
         {
             // The global setting overrides everything: with clipping disabled no measurement ever
             // needs clipping.
-            if (!Settings.Default.EnableClipPlane)
+            if (!SO.ApplicationSettings.Properties.Settings.Default.EnableClipPlane)
             {
                 return false;
             }

@@ -2,13 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using Activity.Workflow.ProjectManagement;
 using DentInfoModul;
 using Tools;
 using TorneLin;
 using SO;
 
 using static SO.ApplicationSettings.Properties.Settings;
+using Articulation = TorneLin.Articulation;
 
 namespace Activity.Workflow
 {
