@@ -17,7 +17,6 @@ namespace Activity.Tests.Registration
     /// The registration jobs of SOMvrTestApp run through their tasks on small point clouds: a
     /// bumpy 20 x 20 mm surface and copies of it (or of parts of it) moved by a known motion.
     /// </summary>
-    [Collection("Registration")]
     public class RegistrationTaskTests : IDisposable
     {
         private readonly string m_dir = Path.Combine(Path.GetTempPath(), "regtask-tests-" + Guid.NewGuid().ToString("N"));

@@ -7,8 +7,6 @@ using Xunit;
 
 namespace Activity.Tests.Registration
 {
-    // Shares the PCM cache and the resource pool with the task tests, so the two never run at once.
-    [Collection("Registration")]
     public class RegistrationTests : IDisposable
     {
         private readonly string m_dir = Path.Combine(Path.GetTempPath(), "reg-tests-" + Guid.NewGuid().ToString("N"));
