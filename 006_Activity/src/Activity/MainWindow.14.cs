@@ -74,7 +74,7 @@ namespace Activity
                 {
                     dentalArch.GetSingleTooth(i).PresentationMode = currentMeasurement.ScanInfo.PresentationMode;
                     dentalArch.GetSingleTooth(i).ScanLayer = currentMeasurement.ScanInfo.ScanLayer;
-                    if (dentalArch.GetSingleTooth(i).Type > DentalTooth.ToothType.Unknown)
+                    if (dentalArch.GetSingleTooth(i).Type > eMType.emt_EMPTY)
                     {
                         actionArgs.Teeth.Add(i);
                     }

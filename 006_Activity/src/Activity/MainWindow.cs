@@ -227,8 +227,8 @@ namespace Activity
                 // unknown value throws instead of silently picking a mode.
                 ProjectDefinitionDialog.SelectedHDScanMode = project.DentalDefinition.CameraBinningMode switch
                 {
-                    CameraBinningTypes.No2xBinning => HDScanMode.Enabled,
-                    CameraBinningTypes.Binning => HDScanMode.Disabled,
+                    HighResCameraMode => HDScanMode.Enabled,
+                    LowResCameraMode => HDScanMode.Disabled,
                     _ => throw new NotImplementedException("Unknown Camera Binning Mode!")
                 };
             }

@@ -815,7 +815,7 @@ namespace Activity
             {
                 // Cuts are applied in model space to every geometry of the tab, including hidden
                 // ones.
-                g.ApplyVisualCuttingToData(cutMasks, clipPlane, useModelSpace: true);
+                g.ApplyVisualCuttingToData(cutMasks, clipPlane, reloadIntoViewer: true);
             }
 
             // The undo stack and markers are cleared together with the masks, because after

@@ -1561,8 +1561,8 @@ namespace FlatGUIFramework
             dentalDefinition.CameraBinningMode =
                 hdMode switch
                 {
-                    HDScanMode.Disabled => CameraBinningTypes.Binning22,
-                    HDScanMode.Enabled => CameraBinningTypes.None,
+                    HDScanMode.Disabled => new LowResCameraMode(),
+                    HDScanMode.Enabled => new HighResCameraMode(),
                     _ => throw new NotImplementedException("Unknown HDScanMode!")
                 };
         }
