@@ -32,7 +32,7 @@ namespace ActivityControl
         private short m_drawMode;
 
         /// <summary>The name ending of a mesh copy moved into the articulator's space.</summary>
-        public const string customTransformSuffix = "_articulated";
+        public const string customTransformSuffix = "_custom_transform";
 
         public event EventHandler rescanStarted;
         public event Action rescanModeLeft;

@@ -727,7 +727,7 @@ namespace Activity
 			{
 				// if scan had been successful, lock the tab.
 				m_tabListVm.CurrentMeasurement.CanEdit = false;
-				DoProjectStatusUpdate();
+				DoStatusUpdate();
 
 				if (ScanProcedure.UseScanProcedure(m_tabListVm.CurrentMeasurement) && !SO.ScannerInfo.DeviceInfo.VerificationAfterScan)
 				{

@@ -1,0 +1,165 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Activity.ViewModels.Osw;
+using Activity.Workflow;
+using AlneVik;
+using BelvoVex;
+using CalviDex;
+using RaltaTor;
+using SO.ApplicationSettings.Enumerations;
+using SO.ApplicationSettings.Records;
+using TorneLin;
+
+namespace Activity
+{
+    /// <summary>
+    /// The window's helpers that its workflow, project and scanner UI code call.
+    /// </summary>
+    internal partial class MainWindow
+    {
+        /// <summary>Below this the project's drive is too full for a scan project's data.</summary>
+        private const long MinimumFreeDiskSpaceBytes = 2L * 1024 * 1024 * 1024;
+
+        /// <summary>Shows each status text on its info button; a button without text is hidden.</summary>
+        private void UpdateInfoButtons(bool finalizing = false, bool rescanning = false)
+        {
+            string[] texts = { ourTextForTaskFinished, ourTextForHints, ourTextForNextStep, ourTextForWait };
+            var buttons = InfoButtons;
+            for (int i = 0; i < buttons.Length; i++)
+            {
+                buttons[i].Text = texts[i] ?? "";
+                buttons[i].Visible = !string.IsNullOrEmpty(texts[i]);
+            }
+        }
+
+        private void WarnIfNotEnoughFreeDiskSpace(DentalProjectModel projectModel)
+        {
+            var drive = new DriveInfo(Path.GetPathRoot(Path.GetFullPath(projectModel.ProjectDirectory.Path)));
+            if (drive.AvailableFreeSpace < MinimumFreeDiskSpaceBytes)
+            {
+                logprj.Warn("Only {0} MB free on {1} for the project", drive.AvailableFreeSpace / (1024 * 1024), drive.Name);
+            }
+        }
+
+        /// <summary>
+        /// A tab per measurement instruction of the workflow: with the loaded measurement of that
+        /// name, else one that creates its measurement when the tab is first used. Loaded
+        /// measurements that no instruction names (additional scans) get a tab of their own.
+        /// </summary>
+        private List<TabVm> CreateTabVms(List<WorkflowInstruction> instructions, List<Measurement> existingMeasurements)
+        {
+            var existing = existingMeasurements ?? new List<Measurement>();
+            bool hasVestibularReference = instructions.Any(i => i.MeasurementType != null && i.MeasurementType.IsVestibular);
+            var tabs = new List<TabVm>();
+            foreach (WorkflowInstruction instruction in instructions.Where(i => i.Type == WorkflowInstruction.InstructionType.Measurement))
+            {
+                Func<Measurement> creator = () => MeasurementFactory.CreateMeasurement(m_projectModel, m_dentalArches, m_tabListVm.Measurements, instruction, hasVestibularReference);
+                Measurement loaded = existing.Find(m => m.BaseFileName == instruction.MeasurementName);
+                tabs.Add(loaded != null ? new TabVm(loaded, creator) : new TabVm(instruction.MeasurementTitle, creator, instruction.MeasurementType.Type));
+            }
+            tabs.AddRange(existing.Where(m => instructions.All(i => i.MeasurementName != m.BaseFileName)).Select(m => new TabVm(m)));
+            return tabs;
+        }
+
+        /// <summary>Finishes the finished project: output files, then close project or application.</summary>
+        private async void OnProjectFinished(bool closeApplication)
+        {
+            m_closeApplication = closeApplication;
+            m_finsihProjectResult = System.Windows.Forms.DialogResult.Yes;
+            await FinalizeProjectAutomatically();
+        }
+
+        /// <summary>An STL beside each measurement's mesh.</summary>
+        private void CreateStlFiles()
+        {
+            foreach (Measurement measurement in m_tabListVm.Measurements.Where(m => File.Exists(m.MeshFileName)))
+            {
+                var stlFilePath = new FilePath(measurement.MeshFileName) { Extension = new StlOutputFormat().getExtension() };
+                new StlMeshFile(MeshFileFactory.createFromFile(new FilePath(measurement.MeshFileName)).getMesh()).save(stlFilePath);
+            }
+        }
+
+        /// <summary>
+        /// A copy of each mesh (and STL) in the axes the settings ask for, named with the custom
+        /// transform suffix.
+        /// </summary>
+        private void ResavePlyWithCustomTransformation()
+        {
+            SimpleTrafo trafo = new SimpleTrafo(MeshTransformationMatrix(SO.ApplicationSettings.Properties.Settings.Default.MeshTransformation));
+            foreach (Measurement measurement in m_tabListVm.Measurements.Where(m => File.Exists(m.MeshFileName)))
+            {
+                string baseName = Path.Combine(Path.GetDirectoryName(measurement.MeshFileName), Path.GetFileNameWithoutExtension(measurement.MeshFileName) + ActivityControl.Viewer3DControl.customTransformSuffix);
+                MeshFile mesh = MeshFileFactory.createFromFile(new FilePath(measurement.MeshFileName));
+                mesh.transform(trafo);
+                mesh.save(new FilePath(baseName + ".ply"));
+                if (SO.ApplicationSettings.Properties.Settings.Default.OutputFormatType == OutputFormatTypes.STL)
+                {
+                    new StlMeshFile(mesh.getMesh()).save(new FilePath(baseName + new StlOutputFormat().getExtension()));
+                }
+            }
+        }
+
+        /// <summary>Row-major 4x4: output axis i is the input axis the type names at i, negated where asked.</summary>
+        private static float[] MeshTransformationMatrix(MeshTransformation transformation)
+        {
+            string order = transformation.XyzTransformationType.ToString();
+            bool[] negative = { transformation.IsNegativeX, transformation.IsNegativeY, transformation.IsNegativeZ };
+            float[] matrix = new float[16];
+            for (int row = 0; row < 3; row++)
+            {
+                matrix[row * 4 + (order[row] - 'X')] = negative[row] ? -1 : 1;
+            }
+            matrix[15] = 1;
+            return matrix;
+        }
+
+        private bool NoTabDefinedInUniversalMode()
+        {
+            return WorkflowGuide != null && WorkflowGuide.Instructions.Any(i => i.Type == WorkflowInstruction.InstructionType.Universal) && m_tabListVm.Measurements.Count == 0;
+        }
+
+        /// <summary>The scanned measurements whose mesh is still to be made.</summary>
+        private List<Measurement> GetTabsYetToBeTriangulated()
+        {
+            return m_tabListVm.Measurements.Where(m => m.ScanState == ScanState.Finished && !File.Exists(m.MeshFileName) && m.CreateMeshPossible).ToList();
+        }
+
+        /// <summary>The scanner's touchscreen offers continue: its start button continues the workflow.</summary>
+        private void EnableScannerUiContinueButton(TouchscreenState touchscreenState)
+        {
+            EnterScannerUiButtonState(touchscreenState, HandleScannerUiStartButtonClick);
+        }
+
+        private void EnableScannerUiMatchingButton()
+        {
+            EnterScannerUiButtonState(TouchscreenState.MatchingButtonPolling, HandleScannerUiStartMatchingButtonClick);
+        }
+
+        private void EnterScannerUiButtonState(TouchscreenState touchscreenState, EventHandler startHandler)
+        {
+            var config = new ScannerUiStateConfig
+            {
+                ObjectDetection = false,
+                ProjectedStartButton = false,
+                TouchscreenState = touchscreenState
+            };
+            m_scannerUserInterface.StartButtonClick -= startHandler;
+            m_scannerUserInterface.ChangingState -= DisconnectStartButtonOnStateModification;
+            m_scannerUserInterface.EnterState(ScannerUserInterface.State.WaitingInPosition, config);
+            m_scannerUserInterface.StartButtonClick += startHandler;
+            m_scannerUserInterface.ChangingState += DisconnectStartButtonOnStateModification;
+        }
+
+        /// <summary>The scanner's touchscreen offers the tabs yet to be scanned; a pick selects the tab.</summary>
+        private void EnableScannerUiTabSelectionButtons()
+        {
+            m_scannerUserInterface.TabSelected -= HandleScannerUiStartButtonClickInSelectScanTabState;
+            m_scannerUserInterface.ChangingState -= DisconnectEventHandlerOnSelectScanTabLeft;
+            m_scannerUserInterface.EnterState(ScannerUserInterface.State.SelectScanTab);
+            m_scannerUserInterface.TabSelected += HandleScannerUiStartButtonClickInSelectScanTabState;
+            m_scannerUserInterface.ChangingState += DisconnectEventHandlerOnSelectScanTabLeft;
+        }
+    }
+}
