@@ -161,5 +161,42 @@ namespace Activity
             m_scannerUserInterface.TabSelected += HandleScannerUiStartButtonClickInSelectScanTabState;
             m_scannerUserInterface.ChangingState += DisconnectEventHandlerOnSelectScanTabLeft;
         }
+
+        // While the scanner is busy the status texts say what it does; the workflow goes on when it is ready.
+        private void HandleScannerIsScanning2D()
+        {
+            ClearWorkflowMessages();
+            UpdateInfoButtons();
+        }
+
+        private void HandleScannerIsScanning3D()
+        {
+            SetAllStatusMessages(waitStatusMessage: s_resources.TutorAdvice_3DScan);
+        }
+
+        private void HandleScannerIsMatching()
+        {
+            SetAllStatusMessages(waitStatusMessage: s_resources.TutorAdvice_MatchingProcess);
+        }
+
+        private void HandleScannerIsCalculating()
+        {
+            ClearWorkflowMessages();
+            UpdateInfoButtons();
+        }
+
+        /// <summary>A correction scan needs the current measurement scanned (its mesh is made on start).</summary>
+        private bool IsCorrectionScanPossible()
+        {
+            Measurement m = m_tabListVm.CurrentMeasurement;
+            return m != null && m.ScanState == ScanState.Finished && (File.Exists(m.MeshFileName) || m.CreateMeshPossible);
+        }
+
+        /// <summary>Back to the start of the workflow with no project.</summary>
+        private void ResetWorkflowState()
+        {
+            ResetWorkflow();
+            m_currentWorkflowState = WorkflowState.Starting;
+        }
     }
 }
