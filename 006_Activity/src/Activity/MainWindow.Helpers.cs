@@ -198,5 +198,17 @@ namespace Activity
             ResetWorkflow();
             m_currentWorkflowState = WorkflowState.Starting;
         }
+
+        /// <summary>New and open while the scanner and software are idle; close, export and clearing with an open project too.</summary>
+        private void UpdateProjectControlButtons()
+        {
+            bool idle = !ScannerOrSoftwareIsWorking();
+            bool projectOpen = idle && m_projectModel != null;
+            MenuItemNew.Enabled = idle;
+            MenuItemLoad.Enabled = idle;
+            MenuItemClose.Enabled = projectOpen;
+            MenuItemExport.Enabled = projectOpen;
+            MenuItemClearOldMeasurements.Enabled = projectOpen;
+        }
     }
 }
