@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Activity.ViewModels.Osw;
+using ActivityControl.Actions;
 using Activity.Workflow;
 using AlneVik;
 using BelvoVex;
@@ -209,6 +210,31 @@ namespace Activity
             MenuItemClose.Enabled = projectOpen;
             MenuItemExport.Enabled = projectOpen;
             MenuItemClearOldMeasurements.Enabled = projectOpen;
+        }
+
+        /// <summary>Asks the user what the scanner asks (e.g. to remove the articulator); the answer goes into the arguments.</summary>
+        private void OnShowSelectionBox(ActionEventArgs args, bool modal = true)
+        {
+            if (InvokeRequired)
+            {
+                Invoke(new System.Windows.Forms.MethodInvoker(() => OnShowSelectionBox(args, modal)));
+                return;
+            }
+            var box = FlatGUIFramework.GUIFactory.CreateSelectionBox(args);
+            if (!modal)
+            {
+                box.Show(this);
+                return;
+            }
+            box.ShowModal(this);
+            args.SelectedActionType = (ActionType)box.SelectedAction;
+        }
+
+        /// <summary>Selects the tab of the workflow's next measurement, which creates the measurement.</summary>
+        private void CreateNextScanTab()
+        {
+            WorkflowInstruction next = WorkflowGuide.GetNextWorkflowInstruction(m_tabListVm.Measurements);
+            m_tabListVm.TabViewModels.FirstOrDefault(tab => tab.Measurement == null && tab.SelectableName() == next.MeasurementTitle)?.SetSelected(true);
         }
     }
 }
