@@ -1,18 +1,15 @@
 using DentInfoModul;
 using System.Collections.Generic;
 using System.Linq;
-using Multi3DViewers.MultiViewRegistration.Workflow;
 using System.Windows;
 using ActivityGUIElements;
 using SO_Drawing;
 using SO.ApplicationSettings.Properties;
 using SO.ApplicationSettings;
 using Tools;
-using Device_Configuration;
 using SO.Logging;
 using System;
 using FlatGUIFramework;
-using SO_Licensing;
 using SO.Licensing;
 using SO_ScanPlanning;
 using TorneLin;
@@ -219,7 +216,7 @@ namespace Activity
                     {
                         fValue = 1d - fValue;
                     }
-                    colors[i] = MelbeRix.ColorUtils.fixedVariation(Settings.Default.ViewerSegmentationColor, 0.04f, 0.2f, 0.2f, fValue);
+                    colors[i] = MelbeRix.ColorUtils.fixedVariation(SO.ApplicationSettings.Properties.Settings.Default.ViewerSegmentationColor, 0.04f, 0.2f, 0.2f, fValue);
                 }
                 else
                 {

@@ -1,16 +1,11 @@
 using CommonWin32;
 using DentInfoModul;
 using FlatGUIFramework;
-using FlatGUIFramework.Info;
-using MotorControllerDeviceDriver;
 using MultiViewRegistration;
-using ScanMacros;
 using SO.ApplicationSettings.Oem;
 using SO.ApplicationSettings.Properties;
 using SO.ApplicationSettings.Runtime;
-using SO.DentalArchitecture;
 using SO.Licensing;
-using SO.Licensing.UserInterfaceExtension;
 using SO.Logging;
 using SO.SensorInfo;
 using SO.SocketCommunication;
@@ -19,7 +14,6 @@ using SO.Version;
 using CalviDex;
 using TorneLin;
 using AlneVik;
-using SO_ScannerInfo;
 using BelvoVex;
 using System;
 using System.Collections.Generic;
@@ -29,44 +23,17 @@ using System.IO;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using Automation;
-using Activity.CefWebInfoPanel;
-using Activity.CommandScripts;
-using Activity.Wizard.Controls;
 using AxSO_3DVCONTROLLib;
-using MultiViewRegistrationAdapter;
 using MelbeRix;
 using RaltaTor;
-using Activity.Resources;
-using Activity.Wizard;
-using MainController.dialogs;
 using SO_Text;
 using UnitsNet;
-using InformationDialog = Activity.Wizard.Controls.InformationDialog;
-using Message = SO.SocketCommunication.Message;
-using ScanModeling.MeasurePathDataModel;
-using SO.Processing3d.scanning;
-using ScanModeling.MeasurePathLogic;
 using ScanModeling.Objects;
-using ScanModeling.Transformation;
-using ScanModeling.Viewer;
-using ActivityControl.Dialogs.Previews;
 using Activity.Dialogs;
-using ScanModeling.Etc;
-using ScanModeling.MeshFunctions;
-using GraphWpf;
 using ScanModeling;
-using Threading;
 using System.Runtime.CompilerServices;
-using Activity.Messages;
 using ActivityControl.Actions;
-using FlatGUIFramework.ActionButtons;
-using SO.EventSystem;
-using ScanModeling.FileWriters;
-using FlatGUIFramework.PerspectiveButtons;
-using Automation.UserMessages;
-using Activity.ViewModels.Result;
 using Activity.ViewModels;
-using Threading.Jobs;
 using ActivityGUIElements.FlatGUI;
 
 namespace Activity
@@ -456,11 +423,11 @@ namespace Activity
 
                 if (dpFile != null)
                 {
-                    RestartDpFileProject(dpFile, deleteAllProjectSopFiles: false);
+                    RestartDpFileProject(dpFile, userWasAskedAndWantsToRestartProject: false);
                 }
                 else if (sopFile != null)
                 {
-                    RestartSopFileProject(sopFile, deleteAllProjectSopFiles: false);
+                    RestartSopFileProject(sopFile, userWasAskedAndWantsToRestartProject: false);
                 }
             }
             else

@@ -6,6 +6,7 @@ using SO.ScannerInfo;
 using TorneLin;
 using Tools;
 using ArticulationMode = TorneLin.Articulation.ArticulationMode;
+using Logger = SO.Logging.Logger;
 
 namespace Activity
 {
@@ -63,7 +64,7 @@ namespace Activity
                 VestibularLowerArticMiddle
             };
 
-            if (Settings.Default.EnableScanAestheticPlateFirst)
+            if (SO.ApplicationSettings.Properties.Settings.Default.EnableScanAestheticPlateFirst)
             {
                 scanOrder.Add(AestheticPlateUpper);
             }
@@ -77,7 +78,7 @@ namespace Activity
                 scanOrder.Add(AesthetikAntagonistUpper);
             }
 
-            if (Settings.Default.EnableScanWaxUpFirst)
+            if (SO.ApplicationSettings.Properties.Settings.Default.EnableScanWaxUpFirst)
             {
                 scanOrder.Add(WaxUpAntagonistUpper);
             }
@@ -89,7 +90,7 @@ namespace Activity
             scanOrder.Add(VestibularUpperBiteStart);
             scanOrder.Add(VestibularUpperArticStart);
 
-            if (!Settings.Default.EnableScanWaxUpFirst)
+            if (!SO.ApplicationSettings.Properties.Settings.Default.EnableScanWaxUpFirst)
             {
                 scanOrder.Add(WaxUpAntagonistUpper);
             }
@@ -108,7 +109,7 @@ namespace Activity
                 scanOrder.Add(AesthetikAntagonistLower);
             }
 
-            if (Settings.Default.EnableScanWaxUpFirst)
+            if (SO.ApplicationSettings.Properties.Settings.Default.EnableScanWaxUpFirst)
             {
                 scanOrder.Add(WaxUpAntagonistLower);
             }
@@ -120,7 +121,7 @@ namespace Activity
             scanOrder.Add(VestibularLowerBiteStop);
             scanOrder.Add(VestibularLowerArticStart);
 
-            if (!Settings.Default.EnableScanWaxUpFirst)
+            if (!SO.ApplicationSettings.Properties.Settings.Default.EnableScanWaxUpFirst)
             {
                 scanOrder.Add(WaxUpAntagonistLower);
             }
@@ -152,7 +153,7 @@ namespace Activity
                 VestibularLowerArticMiddle
             };
 
-            if (Settings.Default.EnableScanAestheticPlateFirst)
+            if (SO.ApplicationSettings.Properties.Settings.Default.EnableScanAestheticPlateFirst)
             {
                 scanOrder.Add(AestheticPlateUpper);
             }
@@ -162,7 +163,7 @@ namespace Activity
                 scanOrder.Add(AesthetikAntagonistUpper);
             }
 
-            if (Settings.Default.EnableScanWaxUpFirst)
+            if (SO.ApplicationSettings.Properties.Settings.Default.EnableScanWaxUpFirst)
             {
                 scanOrder.Add(WaxUpAntagonistUpper);
             }
@@ -177,7 +178,7 @@ namespace Activity
             scanOrder.Add(AllCasesBiteLower);
             scanOrder.Add(BiteUpperGum);
 
-            if (!Settings.Default.EnableScanWaxUpFirst)
+            if (!SO.ApplicationSettings.Properties.Settings.Default.EnableScanWaxUpFirst)
             {
                 scanOrder.Add(WaxUpAntagonistUpper);
             }
@@ -194,7 +195,7 @@ namespace Activity
                 scanOrder.Add(AesthetikAntagonistLower);
             }
 
-            if (Settings.Default.EnableScanWaxUpFirst)
+            if (SO.ApplicationSettings.Properties.Settings.Default.EnableScanWaxUpFirst)
             {
                 scanOrder.Add(WaxUpAntagonistLower);
             }
@@ -208,7 +209,7 @@ namespace Activity
             scanOrder.Add(AllCasesBiteUpper);
             scanOrder.Add(BiteLowerGum);
 
-            if (!Settings.Default.EnableScanWaxUpFirst)
+            if (!SO.ApplicationSettings.Properties.Settings.Default.EnableScanWaxUpFirst)
             {
                 scanOrder.Add(WaxUpAntagonistLower);
             }
@@ -237,7 +238,7 @@ namespace Activity
 
             // With EnableScanAestheticPlateFirst the three plate scans precede the antagonist
             // scans; otherwise they follow them, so each is added once either way.
-            if (Settings.Default.EnableScanAestheticPlateFirst)
+            if (SO.ApplicationSettings.Properties.Settings.Default.EnableScanAestheticPlateFirst)
             {
                 scanOrder.Add(AestheticPlateUpper);
                 scanOrder.Add(AestheticPlateUpperVestibular);
@@ -247,7 +248,7 @@ namespace Activity
             scanOrder.Add(AesthetikAntagonistUpper);
             scanOrder.Add(AesthetikAntagonistLower);
 
-            if (!Settings.Default.EnableScanAestheticPlateFirst)
+            if (!SO.ApplicationSettings.Properties.Settings.Default.EnableScanAestheticPlateFirst)
             {
                 scanOrder.Add(AestheticPlateUpper);
                 scanOrder.Add(AestheticPlateUpperVestibular);
@@ -257,7 +258,7 @@ namespace Activity
             scanOrder.Add(AllCasesBiteUpperGum);
             scanOrder.Add(AllCasesBiteLowerGum);
 
-            if (Settings.Default.EnableScanWaxUpFirst)
+            if (SO.ApplicationSettings.Properties.Settings.Default.EnableScanWaxUpFirst)
             {
                 scanOrder.Add(WaxUpAntagonistUpper);
             }
@@ -265,21 +266,21 @@ namespace Activity
             scanOrder.Add(MovementMarker);
             scanOrder.Add(BiteUpperGum);
 
-            if (!Settings.Default.EnableScanWaxUpFirst)
+            if (!SO.ApplicationSettings.Properties.Settings.Default.EnableScanWaxUpFirst)
             {
                 scanOrder.Add(WaxUpAntagonistUpper);
             }
 
             scanOrder.Add(AbutmentUpper);
 
-            if (Settings.Default.EnableScanWaxUpFirst)
+            if (SO.ApplicationSettings.Properties.Settings.Default.EnableScanWaxUpFirst)
             {
                 scanOrder.Add(WaxUpAntagonistLower);
             }
 
             scanOrder.Add(BiteLowerGum);
 
-            if (!Settings.Default.EnableScanWaxUpFirst)
+            if (!SO.ApplicationSettings.Properties.Settings.Default.EnableScanWaxUpFirst)
             {
                 scanOrder.Add(WaxUpAntagonistLower);
             }
