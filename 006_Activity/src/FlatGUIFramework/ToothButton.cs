@@ -196,7 +196,7 @@ namespace FlatGUIFramework
             Image mixedDisplayImage = myCombinedResizedImage != null ? (Image)myCombinedResizedImage.Clone() : null;
             if (IsMouseOver && mixedDisplayImage != null)
             {
-                if ((Behavior & ButtonBehavior.AddColorOnOver) != 0)
+                if ((Behavior & Behavior.GlowOnMouseOver) != 0)
                 {
                     mixedDisplayImage = Image2D.AddColor(mixedDisplayImage, Color.FromArgb(255, 25,25,25));            
                 }
@@ -488,9 +488,9 @@ namespace FlatGUIFramework
                 // so we have to convert this
                 SingleTooth toothInfo = dentalArch.GetSingleTooth(m_toothToRepresentIndex);
                 background = toothInfo.GetMedicalName();
-                // Plain teeth keep the fallback colour unless marked as empty space. Every other
+                // Plain teeth keep the fallback colour unless marked as a missing tooth. Every other
                 // type takes its colour from the scan layer, reconstruction type and tooth type.
-                if (toothInfo.Type != ToothType.TOOTH || toothInfo.ReconstructionType == ReconstructionType.EMPTY_SPACE_BRUSH)
+                if (toothInfo.Type != eMType.emt_TOOTH || toothInfo.ReconstructionType == ReconstructionType.MissingTooth)
                 {
                     buttonColor = ToothColorProvider.GetToothColor(toothInfo.ScanLayer, toothInfo.ReconstructionType, toothInfo.Type);
                 }
