@@ -197,7 +197,7 @@ namespace FlatGUIFramework
         }
 
         /// <summary>
-        /// Teeth with a reconstruction are coloured by reconstruction and emtype on the scan data
+        /// Teeth with a reconstruction are coloured by reconstruction (the info carries no eMType) on the scan data
         /// layer; only teeth without one use the preparation colour.
         /// </summary>
         public Color GetToothInfoBackColor (ToothInfo info)
@@ -208,7 +208,7 @@ namespace FlatGUIFramework
             }
             else
             {
-                return ToothColorProvider.GetToothColor (ScanLayerType.ScanData, info.Reconstruction, info.emtype);
+                return ToothColorProvider.GetToothColor (ScanLayerType.ScanData, info.Reconstruction, eMType.emt_EMPTY);
             }
         }
 
@@ -349,7 +349,7 @@ namespace FlatGUIFramework
             // The configured alignment names the side the form extends to from its current
             // Location. For a 200x100 form, TopCenter shifts it by (-100, -100) so it sits centred
             // above that point; BottomRight and unknown values leave it in place.
-            switch (Customization.GetAlignment ("ToothDefinitionForm", "ExtendsTo"))
+            switch (Customization.GetAlignment ("ToothDefinitionForm", "ExtendsTo", ContentAlignment.BottomRight))
             {
                 case ContentAlignment.BottomCenter:
                     location = new Point (-Width / 2, 0);
@@ -435,7 +435,7 @@ namespace FlatGUIFramework
         {
             // The data is reset before listeners are told, so they receive an empty definition for
             // the tooth.
-            InfoToSet.Reset();
+            InfoToSet.CopyIndicationFrom(new ToothInfo());
             Reset();
             ehToothChangeRequested?.Invoke (ToothButtonToBeDefined, InfoToSet);
         }
@@ -520,7 +520,7 @@ namespace FlatGUIFramework
             for (int i = 0; i < borderSize; i++)
             {
                 Rectangle rect = new Rectangle (i, i, Width - 1 - i * 2, Height - 1 - i * 2);
-                e.Graphics.DrawRectangle (new Pen (Customization.GetColorOrDefault ("ToothDefinitionForm", "BorderColor"), 1), rect);
+                e.Graphics.DrawRectangle (new Pen (Customization.GetColorOrDefault ("ToothDefinitionForm", "BorderColor", ForeColor), 1), rect);
             }
         }
         #endregion
