@@ -214,6 +214,30 @@ namespace ActivityGUIElements.FlatGUI
     }
 
     /// <summary>
+    /// The bar of tool buttons beside the 3D viewer: its buttons stand in a row for LeftToRight
+    /// or RightToLeft, else one below the other.
+    /// </summary>
+    public class FlatToolBar : FlatPanel
+    {
+        private readonly LayoutEngine myFlowLayout;
+
+        public FlatToolBar(FlowDirection direction)
+        {
+            myFlowLayout = new FixedDirectionFlowLayout(direction == FlowDirection.LeftToRight || direction == FlowDirection.RightToLeft
+                ? FixedDirectionFlowLayout.LayoutDirection.Horizontal : FixedDirectionFlowLayout.LayoutDirection.Vertical);
+        }
+
+        public override LayoutEngine LayoutEngine => myFlowLayout;
+    }
+
+    /// <summary>
+    /// The info panel of the main window's wizard area (standard layout only).
+    /// </summary>
+    public class NewInfoPanel : FlatPanel
+    {
+    }
+
+    /// <summary>
     /// The panel that holds the slide buttons of the main window.
     /// </summary>
     public class FlatButtonSlidePanel : FlatPanel
