@@ -22,7 +22,7 @@ namespace SO_DentalControls
         /// </summary>
         public Color[] SlotSelectedColors { get; set; } = new Color[0];
 
-        public event EventHandler SlotSelectionChanged;
+        public event Action<MultiDieSlotButton> SlotSelectionChanged;
 
         public void SetSelectable(bool selectable) => mySelectable = selectable;
 
@@ -79,7 +79,7 @@ namespace SO_DentalControls
             {
                 slot.IsSelected = !slot.IsSelected;
                 Invalidate();
-                SlotSelectionChanged?.Invoke(this, EventArgs.Empty);
+                SlotSelectionChanged?.Invoke(slot);
             }
         }
 

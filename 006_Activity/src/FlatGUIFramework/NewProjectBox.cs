@@ -605,7 +605,7 @@ namespace FlatGUIFramework
             FlatComboBoxScanMode.Add(ScanModeTwoJawsInDenar);
 
             // Scanmode 11
-            if (!DeviceInfo.Current.IsSydedorMapFX || DeviceInfo.Current.MapFxImpressionUpgradeAvailable)
+            if (!DeviceInfo.Current.IsCeramillMapFX || DeviceInfo.Current.MapFxImpressionUpgradeAvailable)
             {
                 ScanModeTripleTray = new FlatImageButton();
                 Customization.Apply("ScanModeTripleTray", ScanModeTripleTray, s_resources.TripleTray, String.Empty);
@@ -616,7 +616,7 @@ namespace FlatGUIFramework
             }
 
             // Scanmode 12
-            if (!DeviceInfo.Current.IsSydedorMapFX || DeviceInfo.Current.MapFxImpressionUpgradeAvailable)
+            if (!DeviceInfo.Current.IsCeramillMapFX || DeviceInfo.Current.MapFxImpressionUpgradeAvailable)
             {
                 ScanModeBalticDenture = new FlatImageButton();
                 Customization.Apply("ScanModeBalticDenture", ScanModeBalticDenture, s_resources.BalticDenture, String.Empty);
@@ -626,7 +626,7 @@ namespace FlatGUIFramework
                 FlatComboBoxScanMode.Add(ScanModeBalticDenture);
             }
             // Scanmode 13
-            if (!DeviceInfo.Current.IsSydedorMapFX)
+            if (!DeviceInfo.Current.IsCeramillMapFX)
             {
                 ScanModeAllIn = new FlatImageButton();
                 Customization.Apply("ScanModeAllIn", ScanModeAllIn, s_resources.AllIn, String.Empty);
@@ -637,7 +637,7 @@ namespace FlatGUIFramework
             }
 
             // Scanmode 14 & 16 & 17
-            if (!DeviceInfo.Current.IsSydedorMapFX || DeviceInfo.Current.MapFxProUpgradeAvailable)
+            if (!DeviceInfo.Current.IsCeramillMapFX || DeviceInfo.Current.MapFxProUpgradeAvailable)
             {
                 ScanModeFullImpression = new FlatImageButton();
                 Customization.Apply("ScanModeFullImpression", ScanModeFullImpression, s_resources.ScanModeImpression, String.Empty);
@@ -650,7 +650,7 @@ namespace FlatGUIFramework
             }
 
             // Scanmode 15
-            if (!DeviceInfo.Current.IsSydedorMapFX || DeviceInfo.Current.MapFxProUpgradeAvailable)
+            if (!DeviceInfo.Current.IsCeramillMapFX || DeviceInfo.Current.MapFxProUpgradeAvailable)
             {
                 ScanModeFullImpressionInOcclusion = new FlatImageButton();
                 Customization.Apply("ScanModeFullImpressionInOcclusion", ScanModeFullImpressionInOcclusion, s_resources.ScanMode_ImpressionsInOcclusion, String.Empty);
@@ -708,7 +708,7 @@ namespace FlatGUIFramework
             #region OK/Cancel
 
             // OK button
-            ButtonOk = new FlatImageButton {ActionResult = (int) ActionButtonList.CommandOK};
+            ButtonOk = new FlatImageButton {ActionResult = (int) ActivityControl.Actions.ActionType.Ok};
             Customization.Apply("ProjectDefinitionDialogButtonOk", ButtonOk, s_resources.OK_Button, String.Empty);
 
             // Cancel Button
@@ -756,7 +756,7 @@ namespace FlatGUIFramework
             SelectedTextureScanModeLabel = new FlatLabel { Name = "ProjectDefinitionDialogSelectedTextureScanModeLabel" };
             Customization.Apply(SelectedTextureScanModeLabel, s_resources.SelectedTextureScan);
 
-            ComboSelectedTextureScanMode = new FlatEnumBackedComboBox<TextureScanMode>("ProjectDefinitionDialogComboSelectedTextureScanMode", TextureScanMode.ColorTextureScan, "ProjectDefinitionDialogComboSelected");
+            ComboSelectedTextureScanMode = new FlatEnumBackedComboBox<TextureScanMode>("ProjectDefinitionDialogComboSelectedTextureScanMode", TextureScanMode.Colored, "ProjectDefinitionDialogComboSelected");
             ComboSelectedTextureScanMode.SelectedValueChanged += OnSelectedTextureScanModeChanged;
 
             SelectedHDScanModeLabel = new FlatLabel { Name = "SelectedHDScanModeLabel" };
@@ -893,9 +893,9 @@ namespace FlatGUIFramework
 
             // Set default project type
             DentalJobType defaultJobType;
-            switch (Settings.Default.DefaultProjectType)
+            switch (SO.ApplicationSettings.Properties.Settings.Default.DefaultProjectType)
             {
-                case DentalJobTypes.MultiCase:
+                case DentalJobTypes.Multicase:
                     defaultJobType = DentalJobType.MultiCase;
                     break;
                 case DentalJobTypes.Universal:
@@ -1508,7 +1508,7 @@ namespace FlatGUIFramework
             m_controlVisibilityDictionary.Add(DentalJobType.Orthodontic, Tuple.Create(orthodonticHideList, orthodonticShowList));
 
             // Sanity check: no control may be hidden and shown at the same time
-            Logger logger = Logger.GetClassLogger();
+            SO.Logging.Logger logger = SO.Logging.Logger.GetClassLogger();
             foreach (KeyValuePair<DentalJobType, Tuple<List<Control>, List<Control>>> entry in m_controlVisibilityDictionary)
             {
                 DentalJobType projectType = entry.Key;
@@ -1677,12 +1677,12 @@ namespace FlatGUIFramework
         {
             if (!toggled)
                 return;
-            // Upper and Lower mark one jaw's teeth as Patient preparation and clear the other,
+            // Upper and Lower mark one jaw's teeth as Healthy preparation and clear the other,
             // with the cleared jaw set to DontCare. Vestibular marks both jaws and keeps the
             // current scan mode only if it is already an articulated one.
             ToothInfo patientToothInfo = new ToothInfo
             {
-                Preparation = PreparationType.Patient
+                Preparation = PreparationType.Healthy
             };
             ToothInfo emptyToothInfo = new ToothInfo();
             if (sender == ButtonOrthoProjectUpper)
@@ -1991,7 +1991,7 @@ namespace FlatGUIFramework
             bool isSelected = slotButtonAffected.IsSelected;
             // Slot button indices are one-based while holder slots are zero-based, so slot button
             // 1 maps to GetSlot(0).
-            int slotIndex = slotButtonAffected.Index - 1;
+            int slotIndex = (int) slotButtonAffected.Index - 1;
 
             dentalDefinition.Holder.GetSlot(slotIndex).IsToBeScanned = isSelected;
             UpdateGUI();

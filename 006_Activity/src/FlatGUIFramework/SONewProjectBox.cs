@@ -150,7 +150,7 @@ namespace FlatGUIFramework
 			// The body panel has one column, yet two column styles are inserted; the second uses
 			// the customized project column width.
 			bodyPanel.ColumnStyles.Insert(0, new ColumnStyle(SizeType.AutoSize));
-			float columnWidth = Customization.GetFloat("ProjectDefinitionDialog_BodyPanel", "ProjectColumnWidth");
+			float columnWidth = Customization.GetFloat("ProjectDefinitionDialog_BodyPanel", "ProjectColumnWidth", 200f);
 			bodyPanel.ColumnStyles.Insert(1, new ColumnStyle(SizeType.Absolute, columnWidth));
 
 			var projectTypePanel = new DoubleBufferedTableLayoutPanel();
@@ -205,7 +205,7 @@ namespace FlatGUIFramework
 
 			// The details column is four project type template widths wide; for example a template
 			// width of 100 gives 400 pixels for the table.
-			int detailsPanelWidth = 4 * Customization.GetSize("ProjectDefinitionDialog_ProjectTypeTemplate", "Size").Width;
+			int detailsPanelWidth = 4 * Customization.GetSize("ProjectDefinitionDialog_ProjectTypeTemplate", "Size", new Size(100, 100)).Width;
 			// The second column gets what is left after the project ID value's width and the
 			// larger of the two adjoining margins; with 400, a value width of 150 and margins 3
 			// and 5 that is 245.
