@@ -396,7 +396,7 @@ namespace FlatGUIFramework
                 // The ISO number read here is not used. The label comes from the notation setting
                 // applied to a running index.
                 int isoNumber = teethInfo[index * 3 + 0];
-                var notatio = Tools.DentalNotationSystem.GetSettings();
+                var notatio = Tools.Settings.DentalNotation;
 
                 var b = buttonsList[index];
                 // Upper teeth map to running numbers 0..15 and lower teeth to 16..31, which

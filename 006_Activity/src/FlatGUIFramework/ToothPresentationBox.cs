@@ -19,10 +19,22 @@ using SO_Drawing;
 using Tools;
 using ScannerInfo = SO.ScannerInfo;
 using Timer = System.Windows.Forms.Timer;
+using Logger = SO.Logging.Logger;
+using Action = System.Action;
 using static Activity.FlatGUIActivityInterfacer;
 
 namespace FlatGUIFramework
 {
+	/// <summary>
+	/// The global scan strategy offered in the tooth presentation box: none, basic or enhanced.
+	/// </summary>
+	public enum GlobalScanStrategy
+	{
+		None,
+		basic,
+		enhanced
+	}
+
 	internal abstract class ToothPresentationBox : SelectActionBox
 	{
 		private static readonly Logger s_logger = Logger.GetClassLogger();
