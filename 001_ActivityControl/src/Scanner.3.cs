@@ -580,7 +580,7 @@ namespace ActivityControl
                 // repeated initialization does not leave two of them.
                 this.ProcessingManager?.terminate();
 
-                this.ProcessingManager = new ProcessingManager(new FilePath(new FolderPath(AppDomain.CurrentDomain.BaseDirectory), "SO_Proc.exe"));
+                this.ProcessingManager = new ProcessingManager(new FilePath(new FolderPath(AppDomain.CurrentDomain.BaseDirectory), "Processing3dApp.exe"));
                 ProcessingManager.myProgressEventHandler += OnProcessingChainProgress;
                 ProcessingManager.myChainFinishedEventHandler += OnProcessingChainFinished;
 
