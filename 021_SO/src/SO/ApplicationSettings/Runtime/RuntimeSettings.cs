@@ -36,7 +36,8 @@ namespace SO.ApplicationSettings.Runtime
         public string ServiceDirectory => DeviceCharacteristicsPath.Path + "Service";
         public string SessionDirectory
         {
-            get => m_sessionDirectory;
+            // Until a session directory is set here, the application's session directory is used.
+            get => m_sessionDirectory ?? SO_App.Current?.SessionDirectory?.Path;
             // The folder is created before the value is stored, so if creation throws, the
             // previous session directory stays in place. Null or empty values throw from
             // CreateDirectory.
