@@ -426,7 +426,8 @@ namespace SO.ApplicationSettings.Properties
         [SettingsSerializeAs(SettingsSerializeAs.String)]
         public DirectoryInfo ProjectRepositoryExtendedPath
         {
-            get { return (DirectoryInfo)this[nameof(ProjectRepositoryExtendedPath)]; }
+            // Until the user picks a work folder, it is the project repository of the user settings.
+            get { return (DirectoryInfo)this[nameof(ProjectRepositoryExtendedPath)] ?? new DirectoryInfo(global::Tools.Settings.PathToProjectRepository.Path); }
             set { this[nameof(ProjectRepositoryExtendedPath)] = value; }
         }
 

@@ -36,7 +36,8 @@ namespace SO.ApplicationSettings.Runtime
         public string ServiceDirectory => DeviceCharacteristicsPath.Path + "Service";
         public string SessionDirectory
         {
-            get => m_sessionDirectory;
+            // Until set here, it is the session folder of the running program (SO_App.Current).
+            get => m_sessionDirectory ?? SO_App.Current?.SessionDirectory?.Path;
             // The folder is created before the value is stored, so if creation throws, the
             // previous session directory stays in place. Null or empty values throw from
             // CreateDirectory.
