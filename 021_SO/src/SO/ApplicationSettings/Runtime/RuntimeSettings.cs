@@ -36,7 +36,7 @@ namespace SO.ApplicationSettings.Runtime
         public string ServiceDirectory => DeviceCharacteristicsPath.Path + "Service";
         public string SessionDirectory
         {
-            // Until a session directory is set here, the application's session directory is used.
+            // Until set here, it is the session folder of the running program (SO_App.Current).
             get => m_sessionDirectory ?? SO_App.Current?.SessionDirectory?.Path;
             // The folder is created before the value is stored, so if creation throws, the
             // previous session directory stays in place. Null or empty values throw from
