@@ -87,6 +87,7 @@ namespace SO
 
         public string Name { get; }
         public string ShortName { get; }
+        public object Ui { get; protected set; }
 
         /// <summary>
         /// Recursively print all target items

@@ -43,6 +43,18 @@ namespace SO
 
     private bool m_disposed;
 
+    protected GeometryTaskBase(string name, string shortName, ViewUI viewUi, float progressWeight) : base(name, shortName)
+    {
+      base.Ui = viewUi;
+      Progress = new Progress();
+      ProgressWeight = progressWeight;
+      OperationStarted += OnOperationStarted;
+      OperationAborted += OnOperationAborted;
+      OperationFinished += OnOperationFinished;
+      if (viewUi != null)
+        ConnectWithTabUI(viewUi);
+    }
+
     ~GeometryTaskBase()
     {
       Dispose(false);

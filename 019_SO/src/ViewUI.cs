@@ -190,7 +190,7 @@ namespace SO
 			{
 				// Besides the flag, this hides general messages on the forwarded progress.
 				m_autoApprove = true;
-				m_forwardedProgress.GeneralMessageMode = GeneralMessageMode.HideGeneral;
+				m_forwardedProgress.GeneralMessageMode = GeneralMessageMode.OnlyMessagesOfThisProgress;
 			}
 		}
 

@@ -118,7 +118,10 @@ namespace MultiViewRegistration
             Hint = 2,
             NextStep = 3,
             TaskFinished = 4,
-            Wait = 1
+            Wait = 1,
+            None = 0,
+            NotVisible = 5,
+            Result = 6
         }
 
         public delegate void NotifyEvent(AbstractUserInterface sender);
