@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Tools;
+using SO.ScannerInfo;
 using Logger = SO.Logging.Logger;
 using DentalProjectModel = TorneLin.DentalProjectModel;
 using VectorMath = RaltaTor;

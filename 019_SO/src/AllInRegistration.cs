@@ -74,7 +74,7 @@ namespace SO
                 List<SimpleTrafo> result = new List<SimpleTrafo>();
                 for (int j = 0; j < objectSummary.NumberOfScans; ++j)
                 {
-                    Matrix4f trafo = objectSummary.get_TotalRegistrationTrafo(j);
+                    Matrix4f trafo = objectSummary[j];
                     result.Add(Matrix4f.toSimpleTrafo(trafo));
                 }
                 Result.Add(result);

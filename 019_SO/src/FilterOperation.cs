@@ -12,6 +12,15 @@ namespace SO
         private readonly List<GeometryTask<GeometryType>> m_geometriesToBeFiltered;
         private readonly Func<GeometryType, bool> m_filterFunc;
 
+        public FilterOperation(ViewUI viewUi, List<GeometryTask<GeometryType>> geometriesToBeFiltered, Func<GeometryType, bool> filterFunc) :
+            base("Filtering geometries", "Filter", viewUi)
+        {
+            m_geometriesToBeFiltered = geometriesToBeFiltered;
+            m_filterFunc = filterFunc;
+            foreach (var geometry in m_geometriesToBeFiltered)
+                AddDependency(geometry);
+        }
+
         protected override void TriggerWork()
         {
             Result = new List<GeometryType>();

@@ -8,6 +8,7 @@ using MelbeRix;
 using MelbeRix.Progress;
 using RaltaTor;
 using Tools;
+using SO.ScannerInfo;
 using Resources = SO.Resources.ResourceManager;
 using System;
 using System.Collections.Generic;

@@ -14,6 +14,7 @@ using MelbeRix;
 using MelbeRix.Progress;
 using RaltaTor;
 using Tools;
+using SO.ScannerInfo;
 using BoundingVolume = RaltaTor.BoundingVolume;
 using SColor = System.Drawing.Color;
 

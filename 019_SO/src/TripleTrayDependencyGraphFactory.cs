@@ -6,6 +6,7 @@ namespace SO
   using DentInfoModul;
   using MelbeRix;
   using Tools;
+  using SO.ScannerInfo;
 
   using ActivityControl;
   using ActivityControl.Actions;
@@ -371,7 +372,7 @@ namespace SO
     /// <param name="shortName">short name for UI</param>
     /// <param name="viewUi">associated view</param>
     /// <param name="progressWeight">weight of operation (vs. other operations)</param>
-    public GeometryTask(string name, string shortName, ViewUI viewUi, float progressWeight) :
+    public GeometryTask(string name, string shortName, ViewUI viewUi, float progressWeight = 0.0f) :
       base(name, shortName, viewUi, progressWeight)
     {
     }
