@@ -74,9 +74,9 @@ namespace SO
 
             // PLY is always written. STL goes beside it with the same base name, for example
             // "a.ply" gives "a.stl".
-            mesh.savePLY(filename);
+            mesh.savePLY(filename, false);
 
-            if (Settings.OutputMeshFormat.getType() == OutputFormatType.STL)
+            if (Settings.OutputMeshFormat.getType() == SO.ApplicationSettings.Enumerations.OutputFormatTypes.STL)
             {
                 var stlName = new FilePath(filename.Directory, filename.FilenameWithoutExtension + ".stl");
                 mesh.saveSTL(stlName);

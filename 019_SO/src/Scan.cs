@@ -184,7 +184,7 @@ namespace SO
             {
                 // Reads the dialog arguments built in PrepareStart, so PrepareStart must have run
                 // first.
-                ScannerControl.ScanZPosition = m_actionEventArgs.ScanZPosition;
+                ScannerControl.ScanZPosition = OptionalExtensions.FromNullable(m_actionEventArgs.ScanZPosition);
                 m_sharedScanSettings.FixOrSuggest(this, 
                     m_actionEventArgs.SelectedTextureScanMode, m_actionEventArgs.SelectedBinningMode);
                 // Clears an earlier abort, otherwise the consumer would drop every measurement of
@@ -198,14 +198,14 @@ namespace SO
         {
             m_actionEventArgs = new ActionEventArgs { Title = m_title,
                 Message = m_message,
-                ActionContext = Context.Info,
+                ActionContext = Context.None,
                 Actions = new List<ActivityControl.Actions.Action>
                         {
-                            new ActivityControl.Actions.Action(s_resources.Dialog_Action_Start, ActionType.Confirm, true, false),
+                            new ActivityControl.Actions.Action(s_resources.Dialog_Action_Start, ActionType.Ok, true, false),
                             new ActivityControl.Actions.Action(s_resources.CancelButton, ActionType.Cancel, false, true)
                         },
                 ScanTarget = m_scanTarget,
-                ScanZPosition = m_scanZPosition,
+                ScanZPosition = m_scanZPosition.HasValue ? m_scanZPosition.Value : (float?)null,
                 FixedScanZPosition = m_scanZPositionFixed,
                 ShowTextureScanMode = true,
                 CameraMode = m_cameraMode
@@ -374,7 +374,7 @@ namespace SO
         public void ConsumeRescan(string filename, int rescanGroup)
         {
             // The strongest thinning maps to the middle one for rescans, every other to the low one.
-            eSKIPVALUE skipvalue = ActivityControl.Scanner.SkipValueFromScanQuality(m_getScanQuality()) == eSKIPVALUE.STRONG ? eSKIPVALUE.MIDDLE : eSKIPVALUE.LOW;
+            eSKIPVALUE skipvalue = ActivityControl.Scanner.SkipValueFromScanQuality((SO.ApplicationSettings.Enumerations.ScanQualityTypes)m_getScanQuality().Index) == eSKIPVALUE.STRONG ? eSKIPVALUE.MIDDLE : eSKIPVALUE.LOW;
 
             Measurement measurement = ScannerControl.CreateMeasurementFromFilename(filename, skipvalue, true, rescanGroup);
             // The transform must be applied before it is saved to the file and before the

@@ -50,10 +50,10 @@ namespace SO
                 BinningMode = binningMode,
                 CameraMode = cameraMode,
                 ScanStrategy = scanStrategyName,
-                ScanZPosition = ScanZPosition
+                ScanZPosition = ScanZPosition.HasValue ? ScanZPosition.Value : (float?)null
             };
             var scanObject = new DummyScanObject(Path.Combine(directory.Path, name)) { ScanStrategy = scanStrategyName };
-            var skipValue = Scanner.SkipValueFromScanQuality(scanQuality);
+            var skipValue = Scanner.SkipValueFromScanQuality((SO.ApplicationSettings.Enumerations.ScanQualityTypes)scanQuality.Index);
 
             EventHandler<(string, string)> onMeasurementFinished = (sender, measurement) =>
                 measurements.Add(CreateMeasurementFromFilename(measurement.Item1, skipValue, false, -1));

@@ -63,7 +63,7 @@ namespace SO
             // them.
             Result.Clear();
 
-            if (DependencyGraphItem.m_logger.GetLogLevel() >= Tools.LogLevel.DEBUG)
+            if (SO.Logging.Logger.LogLevel >= SO.Logging.LogLevel.Debug)
             {
                 Tuple<Point3D, Point3D> fixedBBox = m_fixedGeometries[0].Result.calculateBoundingBox();
                 m_logger.Debug("Registration fixed geometry:    (" + fixedBBox.Item1.X + " " + fixedBBox.Item1.Y + " " + fixedBBox.Item1.Z + ") - (" + fixedBBox.Item2.X + " " + fixedBBox.Item2.Y + " " + fixedBBox.Item2.Z + ")");
