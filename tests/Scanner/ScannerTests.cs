@@ -60,14 +60,12 @@ namespace Activity.Tests.Scanner
             Assert.True(scan.Order < mesh.Order && mesh.Order < finalize.Order);
         }
 
-        // The flag file lies at LocalApplicationData/3D-Scanner/VirtualScanner.xml; Mono takes
-        // LocalApplicationData from XDG_DATA_HOME, here a folder of the test.
-        private static readonly string s_dataHome = Path.Combine(Path.GetTempPath(), "scanner-tests-" + Guid.NewGuid().ToString("N"));
-        private static readonly string s_virtualScannerXml = Path.Combine(s_dataHome, "3D-Scanner", "VirtualScanner.xml");
+        // The flag file lies at LocalApplicationData/3D-Scanner/VirtualScanner.xml, a folder of
+        // the test run (see TestAssembly).
+        private static readonly string s_virtualScannerXml = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "3D-Scanner", "VirtualScanner.xml");
 
         static ScannerTests()
         {
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", s_dataHome);
             Directory.CreateDirectory(Path.GetDirectoryName(s_virtualScannerXml));
         }
 
