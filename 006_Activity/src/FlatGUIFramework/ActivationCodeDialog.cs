@@ -28,7 +28,7 @@ namespace FlatGUIFramework
         {
             this.m_dialog.ShowModal(owner);
             // The caller should check that the action is Ok before reading Text.
-            return this.m_dialog.SelectedAction;
+            return (ActionType) this.m_dialog.SelectedAction;
         }
     }
 }
