@@ -4,6 +4,7 @@ using ActivityGUIElements.FlatGUI;
 using SO.Resources;
 using System;
 using System.Collections.Generic;
+using Action = ActivityControl.Actions.Action;
 
 namespace FlatGUIFramework
 {
