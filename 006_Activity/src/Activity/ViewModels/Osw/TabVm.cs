@@ -24,9 +24,9 @@ namespace Activity.ViewModels.Osw
         public event Action UnSelected;
 
         public event Action SelectionDone;
-        public event Action<TabVM.State> StateChanged;
+        public event Action<State> StateChanged;
 
-        public MeasurementType AssociatedMeasurementType { get; private set; }
+        public TorneLin.MeasurementDescription.MeasurementType AssociatedMeasurementType { get; private set; }
         public bool IsSelected { get; private set; }
         public bool IsVisible
         {
@@ -72,18 +72,18 @@ namespace Activity.ViewModels.Osw
 
         public TabVm(string name,
                      Func<Measurement> measurementCreator,
-                     MeasurementType type) : this(type)
+                     TorneLin.MeasurementDescription.MeasurementType type) : this(type)
         {
             m_name = name;
             m_measurementCreator = measurementCreator;
         }
 
-        private TabVm(MeasurementType type)
+        private TabVm(TorneLin.MeasurementDescription.MeasurementType type)
         {
             AssociatedMeasurementType = type;
         }
 
-        private void OnMeasurementStateChanged(TabVM.State state)
+        private void OnMeasurementStateChanged(State state)
         {
             StateChanged?.Invoke(state);
         }
