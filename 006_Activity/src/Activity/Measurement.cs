@@ -484,7 +484,7 @@ namespace Activity
                         string s2 = existingClipPlaneInAnotherMeasurement ? s1 : "NOT YET";
                         string s3 = clipPlaneVisible ? "visible" : "invisible";
 
-                        s_logger.Debug($"Clip plane activated for {Title}. ({s2} defined). Center: {existingClipPlane.Center}, Normal, {existingClipPlane.Normal}, {s3}");
+                        s_logger.Debug($"Clip plane activated for {Title}. ({s2} defined). Center: {existingClipPlane.center}, Normal, {existingClipPlane.normal}, {s3}");
                     }
                 }
             }
@@ -535,9 +535,9 @@ namespace Activity
         {
             if (State == State.PCM || State == State.PCM_MESH)
             {
-                s_logger.Debug($"clipping {Title} with Plane [Center: {ClipPlane.Center}, Normal: {ClipPlane.Normal}]...");
+                s_logger.Debug($"clipping {Title} with Plane [Center: {ClipPlane.center}, Normal: {ClipPlane.normal}]...");
 
-                var clipVolume = new BoundingHalfSpace(new Hyperplane(ClipPlane.Center, ClipPlane.Normal));
+                var clipVolume = new BoundingHalfSpace(new Hyperplane(ClipPlane.center, ClipPlane.normal));
                 // Patches are clipped in parallel; each call writes only its own file.
                 System.Threading.Tasks.Parallel.ForEach(GetAllRelatedPCMFiles(false), pcm =>
                 {
@@ -565,7 +565,7 @@ namespace Activity
                 // directly defined.
                 ClipPlane = cpd;
 
-                s_logger.Debug($"Clip plane stored for {Title}: Center: {cpd.Center}, Normal: {cpd.Normal}");
+                s_logger.Debug($"Clip plane stored for {Title}: Center: {cpd.center}, Normal: {cpd.normal}");
 
                 // A main jaw passes its plane to all measurements of the same jaw side that use
                 // the reference plane.
@@ -1333,11 +1333,11 @@ namespace Activity
             // abortOnError, the data goes straight to meshing without matching.
             if (pcmfilesCounter > 0)
             {
-                newProcessingChain.addProcessingJob(new ProcessingJob_PagodaPureMatching((float)searchRadius));
+                newProcessingChain.addProcessingJob(new ProcessingJob_PagodaPureMatching((float)searchRadius, false));
             }
 
-            newProcessingChain.addProcessingJob(new ProcessingJob_PagodaPureMeshing(meshingParameter, 2.0f, false, 1000, 1));
-            newProcessingChain.addProcessingJob(new ProcessingJob_PagodaHoleFilling(holeFillingValue));
+            newProcessingChain.addProcessingJob(new ProcessingJob_PagodaPureMeshing(meshingParameter, 2.0f, false, 1000, 1, false));
+            newProcessingChain.addProcessingJob(new ProcessingJob_PagodaHoleFilling(holeFillingValue, -1));
             newProcessingChain.addProcessingJob(new ProcessingJob_PagodaStrongArtefactFiltering(65, 2, 1.0f));
             newProcessingChain.addProcessingJob(new ProcessingJob_PagodaThinning(RuntimeSettings.Instance.ThinningTolerance));
 
