@@ -232,6 +232,18 @@ namespace ActivityControl
         }
 
         /// <summary>
+        /// Moves spin (key 2) and wedge (key 3), both required, with carrier and excenter kept at 0;
+        /// key 4, the elevator offset, defaults to 0.
+        /// </summary>
+        public bool MoveTo(IDictionary<int, float> targetPos)
+        {
+            System.Diagnostics.Trace.Assert(targetPos.ContainsKey(2) && targetPos.ContainsKey(3)); // For Spin=2 and Wedge=3
+            bool moved = m_motorController.MoveToPositionCESW(0, 0, targetPos[2], targetPos[3]);
+            m_motorController.MoveElevatorToPosition(targetPos.ContainsKey(4) ? targetPos[4] : 0);
+            return moved;
+        }
+
+        /// <summary>
         /// Takes one frame with the camera's current settings, without trigger; null if the
         /// camera delivers none.
         /// </summary>

@@ -17,6 +17,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using UnitsNet;
 using ActivityControl;
+using ActivityControl.UserInterfaceDevices;
 using ActivityControl.UserInterfaceDevices.ComplexTouchscreen;
 using Tools;
 using static CalviDex.ProjectedElements.ProjectedProgressBar;

@@ -54,7 +54,7 @@ namespace ActivityControl.UserInterfaceDevices
 			return ret;
 		}
 
-		protected void startPolling()
+		public void startPolling()
 		{
 			s_mutex.WaitOne();
 			if (this.m_pollingThread != null)
