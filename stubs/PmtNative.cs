@@ -49,10 +49,10 @@ public unsafe struct PMT_BaseControl
     {
     }
 
-    /// <summary>No calibration is evaluated, so every pixel maps to an undefined point.</summary>
+    /// <summary>No calibration is evaluated, so every pixel maps to the sensor's origin.</summary>
     public void EvaluateXyz(short x, short y, out float px, out float py, out float pz)
     {
-        px = py = pz = float.NaN;
+        px = py = pz = 0f;
     }
 
     public ushort[] CalcHeight()

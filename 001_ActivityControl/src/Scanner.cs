@@ -969,7 +969,7 @@ namespace ActivityControl
         AutoResetEvent m_imageGrabbingIsFinished = new AutoResetEvent(false);
         string m_scanStrategyName = null;
         AutoResetEvent m_unpauseScanSignal = new AutoResetEvent(false);
-        ToothPresentationGroup m_teethToBeScanned = null;
+        ToothPresentationGroup m_teethToBeScanned = new ToothPresentationGroup(0);
         static bool s_messungActive;
 
         AccessDeterminationParameters m_accessDeterminationParams = null;
