@@ -40,3 +40,35 @@ namespace Activity.Tests
         }
     }
 }
+
+namespace Activity.Tests
+{
+    /// <summary>
+    /// The one scanner of the test run, connected as the programs connect it: to the virtual scanner,
+    /// whose files lie in <see cref="BaseDirectory"/>. A process holds one scanner, as a program does.
+    /// </summary>
+    internal static class VirtualScanner
+    {
+        internal static readonly string BaseDirectory = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "virtual-scanner-" + System.Guid.NewGuid().ToString("N"));
+
+        /// <summary>Writes VirtualScanner.xml (other tests write their own): enabled, files in BaseDirectory.</summary>
+        internal static void Enable()
+        {
+            string xml = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData), "3D-Scanner", "VirtualScanner.xml");
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(xml));
+            System.IO.Directory.CreateDirectory(BaseDirectory);
+            System.IO.File.WriteAllText(xml, "<VirtualScanner><Enabled>true</Enabled><ScanBaseDirectory>" + BaseDirectory + "/</ScanBaseDirectory></VirtualScanner>");
+        }
+
+        private static readonly System.Lazy<ActivityControl.Scanner> s_scanner = new System.Lazy<ActivityControl.Scanner>(() =>
+        {
+            Enable();
+            SO.ScannerInfo.DeviceInfo.CreateInstance(Tools.SystemSettings.Instance.CalibrationDirectory);
+            var scanner = new ActivityControl.Scanner(true);
+            Assert.Equal(ActivityControl.InitializationReport.InitializationState.AllInitializationsOkay, scanner.InitializeAll(new string[0]).State);
+            return scanner;
+        });
+
+        internal static ActivityControl.Scanner Scanner => s_scanner.Value;
+    }
+}

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 using ActivityKalibration;
@@ -10,24 +9,16 @@ namespace Activity.Tests.Kalibration
     /// <summary>The service tool's forms on the scanner it connects to: the virtual one, with its fake motor card.</summary>
     public class KalibrationTests
     {
-        private static readonly Lazy<ActivityControl.Scanner> s_scanner = new Lazy<ActivityControl.Scanner>(() =>
-        {
-            string xml = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "3D-Scanner", "VirtualScanner.xml");
-            Directory.CreateDirectory(Path.GetDirectoryName(xml));
-            File.WriteAllText(xml, "<VirtualScanner><Enabled>true</Enabled><ScanBaseDirectory>" + Path.GetTempPath() + "</ScanBaseDirectory></VirtualScanner>");
-            SO.ScannerInfo.DeviceInfo.CreateInstance(Tools.SystemSettings.Instance.CalibrationDirectory);
-            var scanner = new ActivityControl.Scanner(true);
-            Assert.Equal(ActivityControl.InitializationReport.InitializationState.AllInitializationsOkay, scanner.InitializeAll(new string[0]).State);
-            return scanner;
-        });
-
         private static T Field<T>(object owner, string name) =>
             (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
 
         [Fact]
         public void AxisToolMovesToTheTypedPositionWithoutError()
         {
-            var axes = new AchsenTestToolForm(s_scanner.Value);
+            var scanner = VirtualScanner.Scanner;
+            // other tests read other calibration folders: the program's own is current, as at its start
+            SO.ScannerInfo.DeviceInfo.CreateInstance(Tools.SystemSettings.Instance.CalibrationDirectory);
+            var axes = new AchsenTestToolForm(scanner);
             Field<NumericUpDown>(axes, "nsCurrentPos").Value = 45;
 
             axes.GetType().GetMethod("btMovePos_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(axes, new object[] { axes, EventArgs.Empty });
@@ -38,7 +29,7 @@ namespace Activity.Tests.Kalibration
         [Fact]
         public void LightTestEnablesTheBrightnessOfTheChosenLightOnly()
         {
-            var light = new Lightshow(s_scanner.Value);
+            var light = new Lightshow(VirtualScanner.Scanner);
 
             Field<RadioButton>(light, "Light2D").Checked = true;
 

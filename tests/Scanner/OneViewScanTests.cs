@@ -13,17 +13,14 @@ namespace Activity.Tests.Scanner
         [Fact]
         public void OneViewOnTheVirtualScannerEndsInItsPcmFile()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "oneview-scan");
+            var scanner = VirtualScanner.Scanner;
+            VirtualScanner.Enable();
+            SO.ScannerInfo.DeviceInfo.CreateInstance(SystemSettings.Instance.CalibrationDirectory);
+            string dir = VirtualScanner.BaseDirectory;
             Directory.CreateDirectory(Path.Combine(dir, "out"));
             File.WriteAllBytes(Path.Combine(dir, "2026-01-01-120000_view_#A000000000000_OneView__0.PCM"), new byte[] { 1, 2, 3 });
             File.WriteAllText(Path.Combine(ResourceDirectories.ResourcesDir.Path, "Strategy_custom.xml"),
                 "<Strategies><Strategy><Name>OneView</Name><MeasurementInstructions>[{\"spinAngle\":0,\"visibleToUser\":true,\"wedgeAngle\":45}]</MeasurementInstructions></Strategy></Strategies>");
-            string xml = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "3D-Scanner", "VirtualScanner.xml");
-            Directory.CreateDirectory(Path.GetDirectoryName(xml));
-            File.WriteAllText(xml, "<VirtualScanner><Enabled>true</Enabled><ScanBaseDirectory>" + dir + "/</ScanBaseDirectory></VirtualScanner>");
-            SO.ScannerInfo.DeviceInfo.CreateInstance(SystemSettings.Instance.CalibrationDirectory);
-            var scanner = new ActivityControl.Scanner(true);
-            Assert.Equal(InitializationReport.InitializationState.AllInitializationsOkay, scanner.InitializeAll(new string[0]).State);
             string pcm = null;
             scanner.MeasurementFinished += (sender, measurement) => pcm = measurement.Item1;
 
