@@ -63,9 +63,12 @@ namespace Activity.Tests
         private static readonly System.Lazy<ActivityControl.Scanner> s_scanner = new System.Lazy<ActivityControl.Scanner>(() =>
         {
             Enable();
+            // the settings tests load settings files of their own: the program's is the one it reads
+            Tools.NamedKey.LoadXmlDocument(Tools.ResourceDirectories.PathToSettingsFile);
             SO.ScannerInfo.DeviceInfo.CreateInstance(Tools.SystemSettings.Instance.CalibrationDirectory);
             var scanner = new ActivityControl.Scanner(true);
-            Assert.Equal(ActivityControl.InitializationReport.InitializationState.AllInitializationsOkay, scanner.InitializeAll(new string[0]).State);
+            var report = scanner.InitializeAll(new string[0]);
+            Assert.True(report.State == ActivityControl.InitializationReport.InitializationState.AllInitializationsOkay, report.State + " " + report.InnerException);
             return scanner;
         });
 
