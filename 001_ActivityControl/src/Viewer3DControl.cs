@@ -155,15 +155,7 @@ namespace ActivityControl
         /// <summary>Removes a file from the view and deletes it from disk.</summary>
         public void RemoveAndDelete(string fileName)
         {
-            int index = m_files.IndexOf(fileName);
-            if (index >= 0)
-            {
-                m_viewer.DeleteObject((short)index);
-                m_files.RemoveAt(index);
-            }
-            int statusIndex = StatusInfo.IndexOf(fileName);
-            if (statusIndex >= 0)
-                StatusInfo.Objects.RemoveAt(statusIndex);
+            RemoveFile(fileName);
             if (File.Exists(fileName))
                 File.Delete(fileName);
             m_viewer.PerformRefresh();
