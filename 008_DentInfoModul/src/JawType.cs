@@ -8,6 +8,7 @@ namespace DentInfoModul
     None,
     UpperJaw,
     LowerJaw,
-    MultiCase
+    MultiCase,
+    Both
   }
 }

@@ -65,12 +65,12 @@ namespace SO
                 ActivityControl.Scanner.CreateInterrupt3DScanDialogArgs(),
                 string.Format(s_resources.StartOverQuestion, s_resources.ALLIN_INSERT_VESTIBULAR_TITLE),
                 MeasurementType.AllInVestibular,
-                DentInfoModul.JawType.BOTH,
+                DentInfoModul.JawType.Both,
                 cam,
                 new CompositeProgress(
                     new Progress(),
                     "",
-                    WaitMessageMode.Interrupt,
+                    WaitMessageMode.OnlyWaitMessageOfSubProgress,
                     s_resources.TutorAdvice_3DScanComplete,
                     s_resources.ALLIN_NEXTSTEP_VESTIBULAR,
                     ""));
@@ -100,9 +100,9 @@ namespace SO
             if(Settings.isResellerAG)
             {
                 sharedSettings.UseTextureScanModeFixing = true;
-                sharedSettings.SharedTextureScanMode.FixToValue(dentalProjectModel.DentalDefinition.TextureMode);
+                sharedSettings.SharedTextureScanMode.FixToValue(dentalProjectModel.DentalDefinition.TextureMode, null);
                 sharedSettings.UseHDScanModeFixing = true;
-                sharedSettings.SharedHDScanMode.FixToValue(dentalProjectModel.DentalDefinition.CameraBinningMode);
+                sharedSettings.SharedHDScanMode.FixToValue(dentalProjectModel.DentalDefinition.CameraBinningMode, null);
             }
            
             // Only the vestibular bounding volume is passed here, and the expected empty slot
@@ -146,12 +146,12 @@ namespace SO
                 ActivityControl.Scanner.CreateInterrupt3DScanDialogArgs(),
                 string.Format(s_resources.StartOverQuestion, s_resources.ALLIN_INSERT_UNIVERSALPLATE_TITLE),
                 MeasurementType.AllInUniversal,
-                DentInfoModul.JawType.BOTH,
+                DentInfoModul.JawType.Both,
                 new Camera(),
                 new CompositeProgress(
                      new Progress(),
                      "",
-                     WaitMessageMode.Interrupt,
+                     WaitMessageMode.OnlyWaitMessageOfSubProgress,
                      s_resources.TutorAdvice_3DScanComplete,
                      s_resources.ALLIN_NEXTSTEP_UNIVERSALPLATE,
                      s_resources.TutorAdvice_HintRescans));
@@ -186,7 +186,7 @@ namespace SO
                 s_resources.ALLIN_INSERT_UNIVERSALPLATE_TITLE,
                 s_resources.ALLIN_INSERT_UNIVERSALPLATE_MESSAGE,
                 s_resources.ALLIN_SCANNING_UNIVERSALPLATE,
-                ActivityControl.Actions.Target.AllInUniversal,
+                ActivityControl.Actions.Target.UniversalPlate,
                 motorFocusZplateOpt,
                 userFeedback2,
                 new SharedScanSettings(
@@ -224,7 +224,7 @@ namespace SO
                 null,
                 string.Format(s_resources.StartOverQuestion, s_resources.ALLIN_INSERT_REGISTRATION_TITLE),
                 MeasurementType.AllInRegistr,
-                DentInfoModul.JawType.BOTH,
+                DentInfoModul.JawType.Both,
                 new Camera
                 {
                     Right = new Vector3D(1, -1, 0),
@@ -235,7 +235,7 @@ namespace SO
                 new CompositeProgress(
                     new Progress(),
                     "",
-                    WaitMessageMode.Interrupt,
+                    WaitMessageMode.OnlyWaitMessageOfSubProgress,
                     "",
                     s_resources.PressFinishProject,
                     s_resources.ALLIN_REGISTRATION_FINISHED,
@@ -295,7 +295,7 @@ namespace SO
 
             // Splits the registration result into one transform list per segment, in segmentNames
             // order.
-            var allInRegistrationOutput = OperationFactory.CreateMultipleMultiplexListOperations<List<SimpleTrafo>>(
+            var allInRegistrationOutput = OperationFactory.CreateMultipleMultiplexListOperations<List<VectorMath.SimpleTrafo>>(
                     uiRegistration,
                     allInRegistration,
                     multiScan.SegmentNames);
@@ -335,7 +335,7 @@ namespace SO
             Func<Mesh, bool> lambda1 = (Mesh e) => e.isUpsideDown();
             // lambda2 is the inverse of lambda1, so every plate mesh lands in exactly one of the
             // two jaw groups.
-            var lambda2 = EventHandling.invertedBoolFunc(lambda1);
+            var lambda2 = EventHandling.InvertedBoolFunc(lambda1);
 
             // Create the Filter Operations according to the respective function results
             var filter1 = new FilterOperation<Mesh>(uiRegistration, listPlateMeshes, lambda1);            // Filter out the upper jaw

@@ -107,8 +107,8 @@ namespace SO
                 {
                     // The full impression graph is used only when both jaws are relevant;
                     // otherwise the single-jaw graph is built.
-                    if (definition.Jaws.Upper.PresentationMode != DentInfoModul.JawPresentationMode.NotRelevant &&
-                        definition.Jaws.Lower.PresentationMode != DentInfoModul.JawPresentationMode.NotRelevant)
+                    if (definition.Jaws.Upper.PresentationMode != PresentationType.NoScanData &&
+                        definition.Jaws.Lower.PresentationMode != PresentationType.NoScanData)
                     {
                         logger.Debug("Create FullImpression dependency graph");
                         return FullImpressionDependencyGraphFactory.Create(dentalProjectModel, newScanWorkflow, false);

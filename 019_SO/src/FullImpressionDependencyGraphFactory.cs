@@ -35,7 +35,7 @@ namespace SO {
             var upperJawPresentationMode = dentalProjectModel.DentalDefinition.Jaws.Upper.PresentationMode == PresentationType.PRESENTATIONTYPE_MODEL;
 
             var upperJawShortName = s_resources.UpperJawShort;
-            var upperJawMeasurement = upperJawPresentationMode ? MeasurementType.IMPRESSION_3D_SCAN_PALATAL : MeasurementType.SCAN_3D_UPPERJAW_IMPRESSION;
+            var upperJawMeasurement = upperJawPresentationMode ? MeasurementType.ImpressionUpper : MeasurementType.ImpressionUpper;
             var upperJawNextStep = s_resources.NextStep_Generic;
             var upperJawView = new ViewUI(
                 upperJawName, 
@@ -46,7 +46,7 @@ namespace SO {
                 JawType.UpperJaw,
                 new Camera(),
                 new CompositeProgress(new Progress(), "",
-                    WaitMessageMode.DONT_SHOW,
+                    WaitMessageMode.OnlyWaitMessageOfThisProgress,
                     s_resources.TutorAdvice_3DScanComplete,
                     upperJawNextStep,
                     s_resources.TutorAdvice_HintRescans));
@@ -74,9 +74,9 @@ namespace SO {
             // The parking tray target is used only for model presentation on non-AG resellers. AG
             // resellers always scan at the palatal position.
             if (upperJawPresentationMode && !Settings.isResellerAG)
-                target = Target.PARKING_MODEL_TRAY_UPPERJAW;
+                target = Target.ParkingModelTrayUpperJaw;
             else
-                target = Target.UPPER_JAW_PALATAL;
+                target = Target.ImpressionUpperJaw;
 
             // The trailing false is the presentation argument, fixed for this scan. Each scan gets
             // its own SharedScanSettings instance built from the same project texture and binning
@@ -118,7 +118,7 @@ namespace SO {
             var lowerJawShortName = s_resources.LowerJawShort;
             // The lower jaw picks its measurement from its own presentation flag, set
             // independently of the upper jaw.
-            var lowerJawMeasurement = lowerJawPresentationMode ? MeasurementType.SCAN_3D_LOWERJAW_IMPRESSION : MeasurementType.SCAN_3D_LOWERJAW;
+            var lowerJawMeasurement = lowerJawPresentationMode ? MeasurementType.ImpressionLower : MeasurementType.LowerJaw;
             var lowerJawNextStep = s_resources.NextStep_Generic;
             var lowerJawView = new ViewUI(
                 lowerJawName,
@@ -129,7 +129,7 @@ namespace SO {
                 JawType.LowerJaw,
                 new Camera(),
                 new CompositeProgress(new Progress(), "",
-                    WaitMessageMode.DONT_SHOW,
+                    WaitMessageMode.OnlyWaitMessageOfThisProgress,
                     s_resources.TutorAdvice_3DScanComplete,
                     lowerJawNextStep,
                     s_resources.TutorAdvice_HintRescans));
@@ -146,9 +146,9 @@ namespace SO {
             // Same target rule as the upper jaw: parking tray only for model presentation on
             // non-AG resellers.
             if (lowerJawPresentationMode && !Settings.isResellerAG)
-                lowertarget = Target.PARKING_MODEL_TRAY_LOWERJAW;
+                lowertarget = Target.ParkingModelTrayLowerJaw;
             else
-                lowertarget = Target.LOWER_JAW_PALATAL;
+                lowertarget = Target.ImpressionLowerJaw;
 
             var lowerJawScan = new Scan(
                 lowerJawView, lowerMethod, dentalProjectModel.ProjectDirectory,
@@ -193,10 +193,10 @@ namespace SO {
                     Scanner.CreateInterrupt3DScanDialogArgs(),
                     string.Format(s_resources.StartOverQuestion, vestibularName),
                     vestMeasurement,
-                    JawType.Frontview,
+                    JawType.Both,
                     new Camera(),
                     new CompositeProgress(new Progress(), "",
-                        WaitMessageMode.DONT_SHOW,
+                        WaitMessageMode.OnlyWaitMessageOfThisProgress,
                         s_resources.TutorAdvice_3DScanComplete,
                         vestNextStep,
                         s_resources.TutorAdvice_HintRescans));
@@ -208,7 +208,7 @@ namespace SO {
                 // The presentation argument is false for this scan, as with the jaw scans.
                 bool vestPresentationModel = false;
                 // The bite scan always uses the upper vestibular target.
-                Target vestTarget = Target.UPPER_JAW_VESTIBULAR;
+                Target vestTarget = Target.ImpressionVestibular;
                 var invertImpression = ActivityRegKey.bInvertImpressionVestibular;
 
                 biteRegisterScan = new Scan(

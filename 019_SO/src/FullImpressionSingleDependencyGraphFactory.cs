@@ -33,9 +33,9 @@ namespace SO {
 
             // The measurement type depends only on which jaw was chosen.
             if (upperJaw)
-                measurement = MeasurementType.IMPRESSION_3D_SCAN_PALATAL;
+                measurement = MeasurementType.ImpressionUpper;
             else
-                measurement = MeasurementType.SCAN_3D_LOWERJAW_IMPRESSION;
+                measurement = MeasurementType.ImpressionLower;
 
             // This flow has a single step, so the next-step text passed to the progress display is
             // empty.
@@ -51,7 +51,7 @@ namespace SO {
                 jawType,
                 new Camera(),
                 new CompositeProgress(new Progress(), "",
-                    WaitMessageMode.DONT_SHOW,
+                    WaitMessageMode.OnlyWaitMessageOfThisProgress,
                     s_resources.TutorAdvice_3DScanComplete,
                     nextStep,
                     s_resources.TutorAdvice_HintRescans));
@@ -64,10 +64,10 @@ namespace SO {
 
             // The parking tray target is the default. The AG reseller check below overrides it
             // with the palatal target.
-            var target = upperJaw ? Target.PARKING_MODEL_TRAY_UPPERJAW : Target.PARKING_MODEL_TRAY_LOWERJAW;
+            var target = upperJaw ? Target.ParkingModelTrayUpperJaw : Target.ParkingModelTrayLowerJaw;
 
             if (Settings.isResellerAG) {
-                target = upperJaw ? Target.UPPER_JAW_PALATAL : Target.LOWER_JAW_PALATAL;
+                target = upperJaw ? Target.ImpressionUpperJaw : Target.ImpressionLowerJaw;
             }
 
             // The elevation stays None unless the device reports a motorized elevator.

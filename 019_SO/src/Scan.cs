@@ -81,7 +81,7 @@ namespace SO
             Optional<float> scanZPosition, bool scanZPositionFixed, SharedScanSettings sharedScanSettings, CameraScanMode cameraMode,
             Func<ScanQuality> scanQualityGetter, bool isImpression,
             List<BoundingVolume> boundingVolumes,
-            int numberOfVolumesExpectedToBeEmpty) : base(name, shortName, viewUi, 1f)
+            int numberOfVolumesExpectedToBeEmpty = 0) : base(name, shortName, viewUi, 1f)
         {
             m_scanStrategyName = scanStrategyName;
 

@@ -45,9 +45,9 @@ namespace SO
         Scanner.CreateInterrupt3DScanDialogArgs(),
         String.Format(s_resources.StartOverQuestion, s_resources.UpperJaw),
         balticDenture ? MeasurementType.BalticDentureUpper : MeasurementType.TripleTrayUpper,
-        JawType.Upper,
+        JawType.UpperJaw,
         new Camera(),
-        new CompositeProgress(new Progress(), "", WaitMessageMode.Progress, s_resources.TutorAdvice_3DScanComplete, s_resources.NextStep_Generic, s_resources.TutorAdvice_HintRescans, false));
+        new CompositeProgress(new Progress(), "", WaitMessageMode.OnlyWaitMessageOfSubProgress, s_resources.TutorAdvice_3DScanComplete, s_resources.NextStep_Generic, s_resources.TutorAdvice_HintRescans, false));
       if (holderType.AutoFlip) 
       {
         viewUpper.ApprovesAutomatically = true;
@@ -83,7 +83,7 @@ namespace SO
         balticDenture ? s_resources.INSERT_BALTIC_DENTURE_TITLE_UPPER : s_resources.INSERT_TRIPLE_TRAY_TITLE_UPPER,
         helpMessageUpperJaw,
         s_resources.TutorAdvice_3DScan,
-        balticDenture ? Target.Scan_TB1 : Target.Scan_TT,
+        balticDenture ? Target.BalticDentureUpperJaw : Target.TripleTrayUpperJaw,
         LightRingZ,
         balticDenture? IxbenorFlag2 : IxbenorFlag1,
         settingsMapperinitUpper,
@@ -109,9 +109,9 @@ namespace SO
         Scanner.CreateInterrupt3DScanDialogArgs(),
         String.Format(s_resources.StartOverQuestion, s_resources.LowerJaw),
         balticDenture ? MeasurementType.BalticDentureLower : MeasurementType.TripleTrayLower,
-        JawType.Lower,
+        JawType.LowerJaw,
         new Camera(),
-        new CompositeProgress(new Progress(), "", WaitMessageMode.Progress, s_resources.TutorAdvice_3DScanComplete, s_resources.NextStep_Generic, s_resources.TutorAdvice_HintRescans, false));
+        new CompositeProgress(new Progress(), "", WaitMessageMode.OnlyWaitMessageOfSubProgress, s_resources.TutorAdvice_3DScanComplete, s_resources.NextStep_Generic, s_resources.TutorAdvice_HintRescans, false));
       if (holderType.AutoFlip) 
       { 
         // inverted scanning
@@ -129,7 +129,7 @@ namespace SO
         balticDenture? s_resources.INSERT_BALTIC_DENTURE_TITLE_LOWER : s_resources.INSERT_TRIPLE_TRAY_TITLE_LOWER,
         balticDenture ? s_resources.INSERT_BALTIC_DENTURE_LOWER_MESSAGE : s_resources.INSERT_TRIPLE_TRAY_LOWER_MESSAGE,
         s_resources.TutorAdvice_3DScan,
-        balticDenture ? Target.Scan_TB2 : Target.Scan_TT_INVERTED,
+        balticDenture ? Target.BalticDentureLowerJaw : Target.TripleTrayLowerJaw,
         LightRingZ,
         balticDenture? IxbenorFlag2 : IxbenorFlag1,
         settingsMapperinitLower,
@@ -173,7 +173,7 @@ namespace SO
       }
 
       var waitMessage = s_resources.TRIPLE_TRAY_REGISTERING;
-      WaitMessageMode waitMessageMode = WaitMessageMode.Ticking;
+      WaitMessageMode waitMessageMode = WaitMessageMode.OnlyWaitMessageOfSubProgress;
       var tutoAdvice = s_resources.TutorAdvice_HintRescans;
       if (holderType.AutoFlip)
       {
@@ -186,7 +186,7 @@ namespace SO
         null,
         String.Format(s_resources.StartOverQuestion, startOverJaw),
         balticDenture ? MeasurementType.BalticDentureRegistration : MeasurementType.TripleTrayRegistration,
-        JawType.Bite,
+        JawType.Both,
         new Camera(),
         new CompositeProgress(new Progress(), waitMessage, waitMessageMode, s_resources.TRIPLE_TRAY_REGISTRATION_FINISHED, s_resources.PressFinishProject, tutoAdvice, true));
       
@@ -287,7 +287,7 @@ namespace SO
       }
 
       // At this point we get all the user interactions from each scans and we need also the user interactions for registrations
-      var registrationUserInteraction = new UserInteractionOperation(viewRegistration, (GeometryTask<PointcloudMaybeMeshed>)null, meshedResults, "registrationUserInteraction", "Reg. User Input");
+      var registrationUserInteraction = new UserInteractionOperation(viewRegistration, (List<GeometryTask<PointcloudMaybeMeshed>>)null, meshedResults, "registrationUserInteraction", "Reg. User Input");
 
       // Starting the registration over reruns the registration user interaction, which depends on
       // both meshed results.

@@ -86,5 +86,10 @@ namespace MelbeRix
         {
             return () => method(arg1);
         }
+
+        public static Func<T1, bool> InvertedBoolFunc<T1>(Func<T1, bool> func)
+        {
+            return arg1 => !func(arg1);
+        }
     }
 }

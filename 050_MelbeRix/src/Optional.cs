@@ -20,6 +20,8 @@ namespace MelbeRix
         /// <returns>An optional value which contains the given value.</returns>
         public static Optional<T> Some(T value) { return new Optional<T> { m_value = value, m_hasValue = true }; }
 
+        public static implicit operator Optional<T>(T value) { return Some(value); }
+
         /// <summary>
         /// When HasValue is false this holds default(T), so a default-constructed Optional behaves
         /// as None.

@@ -61,6 +61,12 @@ namespace ActivityControl.Actions
     [Description("AdditionalArticulator")]
     AdditionalArticulator,
     [Description("ImpressionVestibular")]
-    ImpressionVestibular
+    ImpressionVestibular,
+    [Description("TwinTrayVestibular")]
+    TwinTrayVestibular,
+    [Description("ParkingModelTrayUpperJaw")]
+    ParkingModelTrayUpperJaw,
+    [Description("ParkingModelTrayLowerJaw")]
+    ParkingModelTrayLowerJaw
   }
 }

@@ -41,7 +41,10 @@ namespace MultiViewRegistration
 				if (m_addToScene)
 				{
 					lock (RegistrationTask.SceneLockObject)
+					{
 						obj.AddToScene(RegistrationTask.Scene);
+						ResourcePool.Instance().m_sceneObjects.Add(obj);
+					}
 				}
 			}
 			GC.KeepAlive(this);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Threading;
 
 namespace MultiViewRegistration
@@ -16,6 +17,11 @@ namespace MultiViewRegistration
 		}
 
 		public static BackgroundThreadControl ThreadControl { get; } = new BackgroundThreadControl();
+
+		/// <summary>
+		/// The objects added to the registration scene through this pool, in scene order.
+		/// </summary>
+		internal readonly List<RegistrationObjectDesc> m_sceneObjects = new List<RegistrationObjectDesc>();
 
 		/// <summary>
 		/// Uploads the object's scans to the scan-processing engine on the background thread;
@@ -71,7 +77,26 @@ namespace MultiViewRegistration
 		public unsafe void ClearScene()
 		{
 			lock (RegistrationTask.SceneLockObject)
+			{
 				SO_Registration.Engine.SO_Reg_ClearScene(RegistrationTask.Scene);
+				m_sceneObjects.Clear();
+			}
+		}
+
+		/// <summary>
+		/// Takes the named object out of the registration scene: the scene is refilled with the
+		/// other objects added through this pool, in their order.
+		/// </summary>
+		public unsafe void RemoveSceneObject(string name)
+		{
+			lock (RegistrationTask.SceneLockObject)
+			{
+				if (m_sceneObjects.RemoveAll(o => o.ObjectName == name) == 0)
+					return;
+				SO_Registration.Engine.SO_Reg_ClearScene(RegistrationTask.Scene);
+				foreach (RegistrationObjectDesc sceneObject in m_sceneObjects)
+					sceneObject.AddToScene(RegistrationTask.Scene);
+			}
 		}
 
 		public void WaitForBackgroundCommands()
@@ -110,7 +135,10 @@ namespace MultiViewRegistration
 				if (m_sceneObject != null)
 				{
 					lock (RegistrationTask.SceneLockObject)
+					{
 						m_sceneObject.AddToScene(RegistrationTask.Scene);
+						s_instance.m_sceneObjects.Add(m_sceneObject);
+					}
 				}
 			}
 		}

@@ -24,7 +24,7 @@ namespace SO_Data3D
             return NativeModule.pcmStorageData(this.m_data);
         }
 
-        private int calculateNumberOfValidMeasurementPoints()
+        internal int calculateNumberOfValidMeasurementPoints()
         {
             return this.data().CountValid();
         }

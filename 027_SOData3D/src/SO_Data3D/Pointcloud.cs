@@ -63,6 +63,15 @@ namespace SO_Data3D
 			MeasurementsChanged?.Invoke(this);
 		}
 
+		/// <summary>
+		/// Number of valid points of all measurements, e.g. to find the emptiest of several clouds.
+		/// </summary>
+		public int calcSize()
+		{
+			lock (m_measurements)
+				return m_measurements.Sum(m => m.calculateNumberOfValidMeasurementPoints());
+		}
+
 		public void transform(SimpleTrafo trafo)
 		{
 			foreach (Measurement measurement in m_measurements)

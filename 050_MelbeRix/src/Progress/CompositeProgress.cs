@@ -23,7 +23,7 @@ namespace MelbeRix.Progress
         string finishedMessage,
         string nextStepMessage,
         string hintMessage,
-        bool withLongRunningProcessing)
+        bool withLongRunningProcessing = false)
     {
       m_targetProgress = targetProgress;
       m_subTasks = new List<Tuple<Progress, float>>();
