@@ -67,6 +67,18 @@ namespace ActivityControl.Actions
     [Description("ParkingModelTrayUpperJaw")]
     ParkingModelTrayUpperJaw,
     [Description("ParkingModelTrayLowerJaw")]
-    ParkingModelTrayLowerJaw
+    ParkingModelTrayLowerJaw,
+    [Description("MultiDieHolder")]
+    MultiDieHolder,
+    [Description("Registration")]
+    Registration,
+    [Description("DenturePlatformUpperJaw")]
+    DenturePlatformUpperJaw,
+    [Description("DenturePlatformLowerJaw")]
+    DenturePlatformLowerJaw,
+    [Description("DenturePhotoPosition")]
+    DenturePhotoPosition,
+    [Description("VestibularFixator")]
+    VestibularFixator
   }
 }
