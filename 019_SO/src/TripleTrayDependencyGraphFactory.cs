@@ -173,7 +173,7 @@ namespace SO
       }
 
       var waitMessage = s_resources.TRIPLE_TRAY_REGISTERING;
-      WaitMessageMode waitMessageMode = WaitMessageMode.OnlyWaitMessageOfSubProgress;
+      WaitMessageMode waitMessageMode = WaitMessageMode.OnlyWaitMessageOfThisProgress;
       var tutoAdvice = s_resources.TutorAdvice_HintRescans;
       if (holderType.AutoFlip)
       {
