@@ -2,8 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using BelvoVex;
 using DentInfoModul;
+using PcmStorage;
 using SO;
 using Tools;
 using TorneLin;
@@ -14,37 +16,61 @@ namespace Activity.Tests.Scanner
     public class ScanWorkflowFactoryTests
     {
         /// <summary>
-        /// The dependency path from the graph's root (the last step) down to its leaf (the first).
+        /// A new-scan-workflow project of one impression (upper jaw; the lower one without scan
+        /// data) on the virtual scanner: the user starts the scan, approves it and finalizes; the
+        /// graph scans, waits for the approval, meshes and saves the jaw's PLY file.
         /// </summary>
-        private static List<DependencyGraphItem> PathToLeaf(DependencyGraph graph)
-        {
-            var path = new List<DependencyGraphItem> { graph.RootItem };
-            while (path.Last().DirectDependencies.Count() == 1)
-                path.Add(path.Last().DirectDependencies.Single());
-            return path;
-        }
-
         [Fact]
         public void AnImpressionOfOneJawIsScannedThenApprovedThenMeshedThenSaved()
         {
+            var scanner = VirtualScanner.Scanner;
+            VirtualScanner.Enable();
             SO.ScannerInfo.DeviceInfo.CreateInstance(SystemSettings.Instance.CalibrationDirectory);
+            var pcm = new PcmFile(20, 20);
+            for (int i = 0; i < 400; i++)
+            {
+                pcm.Xyz[3 * i] = i % 20;
+                pcm.Xyz[3 * i + 1] = i / 20;
+                pcm.Xyz[3 * i + 2] = (float)Math.Sin(0.5 * (i % 20));
+                pcm.Confidence[i] = 1;
+            }
+            pcm.Write(Path.Combine(VirtualScanner.BaseDirectory, "2026-01-01-120000_UpperJaw_#A000000000000_ImpressionScan__0.PCM"));
+            string strategies = Path.Combine(ResourceDirectories.ResourcesDir.Path, "Strategy_custom.xml");
+            File.WriteAllText(strategies, "<Strategies><Strategy><Name>ImpressionScan</Name><MeasurementInstructions>[{\"spinAngle\":0,\"visibleToUser\":true,\"wedgeAngle\":45}]</MeasurementInstructions></Strategy></Strategies>");
             string folder = Path.Combine(Path.GetTempPath(), "nsw-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
+            SO.ApplicationSettings.Properties.Settings.Default.FileCachePath = new DirectoryInfo(Path.Combine(folder, "cache"));
             var definition = new DentalDefinition { ScanMode = ScanModeTypes.FULL_IMPRESSION_SCAN_MODE };
             definition.Jaws.Upper.PresentationMode = PresentationType.PRESENTATIONTYPE_MODEL;
             definition.Jaws.Lower.PresentationMode = PresentationType.NoScanData;
-            var model = new DentalProjectModel("Case 9", "", new FolderPath(folder), definition, DentalProjectProvider.SelnoTia);
+            var project = new DentalProjectModel("Case 9", "", new FolderPath(folder), definition, DentalProjectProvider.SelnoTia);
 
-            var (graph, views, dialogs) = DependencyGraphFactory.CreateFromDentalProject(model, null, null);
+            var workflow = new NewScanWorkflow(project, null);
+            // The test plays the main window's part: it answers the tab's events.
+            var steps = new List<string>();
+            var view = workflow.UserInteractionUserInterfaces.Single();
+            view.BecamePossibleToStart += args => { steps.Add("insert dialog"); return true; };
+            view.ScannerBecameBusy += () => { };
+            view.ScannerBecameAvailable += () => { };
+            view.GeometryRemoved += geometry => { };
+            view.GeometryAdded += geometry => steps.Add(geometry.GetType().Name);
+            view.MeasurementStateChanged += state => steps.Add(state.ToString());
+            view.UserInteractionStarted += () => { steps.Add("approve"); view.OnTabApproved(); workflow.FinalizeProject(); };
+            workflow.FinalizeProjectRequested += () => { };
+            var finished = new ManualResetEventSlim();
+            workflow.NewScanWorkflowFinished += finished.Set;
+            try
+            {
+                workflow.Start();
+                Assert.True(finished.Wait(60000), string.Join(", ", steps));
+            }
+            finally
+            {
+                File.Delete(strategies);
+            }
 
-            var path = PathToLeaf(graph);
-            Assert.IsType<FinalizeOperation>(path.First());
-            Assert.IsType<Scan>(path.Last());
-            Assert.Contains(graph.LeafItems, item => item == path.Last());
-            int scan = path.FindIndex(i => i is Scan), input = path.FindIndex(i => i is ScanUserInteractionOperation), mesh = path.FindIndex(i => i is MeshOperation);
-            Assert.True(scan > input && input > mesh && mesh > 0, string.Join(" <- ", path.Select(i => i.GetType().Name)));
-            Assert.Single(views);
-            Assert.Empty(dialogs);
+            Assert.True(File.Exists(Path.Combine(folder, "Case 9-upperjaw.ply")), string.Join(", ", steps));
+            Assert.Equal(new[] { "insert dialog", "Scanned", "approve", "Meshed" }, steps.Where(step => !step.StartsWith("Displayable")));
         }
     }
 }

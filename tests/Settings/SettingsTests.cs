@@ -10,8 +10,14 @@ using UserSettings = SO.ApplicationSettings.Properties.Settings;
 
 namespace Activity.Tests.Settings
 {
-    public class SettingsTests
+    public class SettingsTests : System.IDisposable
     {
+        // The settings document is process-wide: the shipped one is loaded again for the tests after these.
+        public void Dispose()
+        {
+            NamedKey.LoadXmlDocument(ResourceDirectories.PathToSettingsFile);
+        }
+
         private static string TempFolder()
         {
             string folder = Path.Combine(Path.GetTempPath(), "SettingsTests_" + Path.GetRandomFileName());

@@ -62,7 +62,7 @@ namespace SO_Data3D
             }
             if (points.Count == 0)
                 return;
-            this.m_data = new MeshCli(points, new List<VertexCli>(), triangles, hasColor ? colors : new List<uint>(), hasColor, false);
+            this.m_data = new MeshCli(points, new List<VertexCli>(), triangles, hasColor ? colors : new List<uint>(new uint[points.Count / 3]), hasColor, false);
             this.m_pagodaId = this.addToPagoda();
         }
 
@@ -91,7 +91,7 @@ namespace SO_Data3D
             if (kept.Count == indices.Count)
                 return 0;
             Module1.PAGDLL_DeleteObject(this.m_pagodaId);
-            this.m_data = new MeshCli(vertices, new List<VertexCli>(), kept, this.m_data.HasColor() ? Enumerable.Range(0, cut.Length).Select(i => this.m_data.GetVertexColor((uint)i)).ToList() : new List<uint>(), this.m_data.HasColor(), this.m_data.IsMonochrome());
+            this.m_data = new MeshCli(vertices, new List<VertexCli>(), kept, this.m_data.HasColor() ? Enumerable.Range(0, cut.Length).Select(i => this.m_data.GetVertexColor((uint)i)).ToList() : new List<uint>(new uint[cut.Length]), this.m_data.HasColor(), this.m_data.IsMonochrome());
             this.m_pagodaId = this.addToPagoda();
             this.OnGeometryChanged();
             return removed;
