@@ -38,29 +38,29 @@ namespace ActivityGUIElements
         {
             switch (scanTarget)
             {
-                case Target.UPPER_JAW: return (ImageSourceDirectory.FrameworkResource, "TabIcons/UpperJaw.png");
-                case Target.LOWER_JAW: return (ImageSourceDirectory.FrameworkResource, "TabIcons/LowerJaw.png");
-                case Target.FIXATOR: return (ImageSourceDirectory.FrameworkResource, "TabIcons/Fixator.png");
-                case Target.VESTIBULAR: return (ImageSourceDirectory.FrameworkResource, "TabIcons/Vestibular.png");
-                case Target.ARTICULATOR: return (ImageSourceDirectory.FrameworkResource, "TabIcons/Articulator.png");
-                case Target.APLATE_IN_ARTICULATOR: return (ImageSourceDirectory.FrameworkResource, "TabIcons/AestheticPlateInArticulator.png");
-                case Target.APLATE_IN_UPPERJAW: return (ImageSourceDirectory.FrameworkResource, "TabIcons/AestheticPlateUpperJaw.png");
-                case Target.APLATE_IN_LOWERJAW: return (ImageSourceDirectory.FrameworkResource, "TabIcons/AestheticPlateLowerJaw.png");
-                case Target.MULTICASE: return (ImageSourceDirectory.FrameworkResource, "TabIcons/MultiCase.png");
-                case Target.TRIPLETRAY_LOWERJAW: return (ImageSourceDirectory.FrameworkResource, "TabIcons/TripleTrayLowerJaw.png");
-                case Target.TRIPLETRAY_UPPERJAW: return (ImageSourceDirectory.FrameworkResource, "TabIcons/TripleTrayUpperJaw.png");
-                case Target.ALLINTRAY: return (ImageSourceDirectory.FrameworkResource, "TabIcons/AllInTray.png");
-                case Target.UNIVERSAL: return (ImageSourceDirectory.FrameworkResource, "TabIcons/UniversalScan.png");
-                case Target.IMPRESSION_UPPER_JAW: return (ImageSourceDirectory.FrameworkResource, "TabIcons/ImpressionUpperJaw.png"); 
-                case Target.IMPRESSION_LOWER_JAW: return (ImageSourceDirectory.FrameworkResource, "TabIcons/ImpressionLowerJaw.png");
-                case Target.BALTIC_DENTURE_UPPERJAW: return (ImageSourceDirectory.FrameworkResource, "TabIcons/BalticDentureUpperJaw.png");
-                case Target.BALTIC_DENTURE_LOWERJAW: return (ImageSourceDirectory.FrameworkResource, "TabIcons/BalticDentureLowerJaw.png");
-                case Target.ALLINVESTIBULAR: return (ImageSourceDirectory.FrameworkResource, "TabIcons/AllInVestibular.png");
-                case Target.HYBRIDSCAN_UPPERJAW: return (ImageSourceDirectory.FrameworkResource, "TabIcons/HybridScanUpperJaw.png");
-                case Target.HYBRIDSCAN_LOWERJAW: return (ImageSourceDirectory.FrameworkResource, "TabIcons/HybridScanLowerJaw.png");
-                case Target.ADDITIONALSINGLE: return (ImageSourceDirectory.FrameworkResource, "TabIcons/AdditionalSingle.png");
-                case Target.ADDITIONALOCCLUSION: return (ImageSourceDirectory.FrameworkResource, "TabIcons/AdditionalOcclusion.png");
-                case Target.ADDITIONALARTICULATOR: return (ImageSourceDirectory.FrameworkResource, "TabIcons/AdditionalArticulator.png");
+                case Target.UpperJaw: return (ImageSourceDirectory.FrameworkResource, "TabIcons/UpperJaw.png");
+                case Target.LowerJaw: return (ImageSourceDirectory.FrameworkResource, "TabIcons/LowerJaw.png");
+                case Target.Fixator: return (ImageSourceDirectory.FrameworkResource, "TabIcons/Fixator.png");
+                case Target.Vestibular: return (ImageSourceDirectory.FrameworkResource, "TabIcons/Vestibular.png");
+                case Target.Articulator: return (ImageSourceDirectory.FrameworkResource, "TabIcons/Articulator.png");
+                case Target.AestheticPlateInArticulator: return (ImageSourceDirectory.FrameworkResource, "TabIcons/AestheticPlateInArticulator.png");
+                case Target.AestheticPlateUpperJaw: return (ImageSourceDirectory.FrameworkResource, "TabIcons/AestheticPlateUpperJaw.png");
+                case Target.AestheticPlateLowerJaw: return (ImageSourceDirectory.FrameworkResource, "TabIcons/AestheticPlateLowerJaw.png");
+                case Target.MultiCase: return (ImageSourceDirectory.FrameworkResource, "TabIcons/MultiCase.png");
+                case Target.TripleTrayLowerJaw: return (ImageSourceDirectory.FrameworkResource, "TabIcons/TripleTrayLowerJaw.png");
+                case Target.TripleTrayUpperJaw: return (ImageSourceDirectory.FrameworkResource, "TabIcons/TripleTrayUpperJaw.png");
+                case Target.UniversalPlate: return (ImageSourceDirectory.FrameworkResource, "TabIcons/AllInTray.png");
+                case Target.UniversalScan: return (ImageSourceDirectory.FrameworkResource, "TabIcons/UniversalScan.png");
+                case Target.ImpressionUpperJaw: return (ImageSourceDirectory.FrameworkResource, "TabIcons/ImpressionUpperJaw.png"); 
+                case Target.ImpressionLowerJaw: return (ImageSourceDirectory.FrameworkResource, "TabIcons/ImpressionLowerJaw.png");
+                case Target.BalticDentureUpperJaw: return (ImageSourceDirectory.FrameworkResource, "TabIcons/BalticDentureUpperJaw.png");
+                case Target.BalticDentureLowerJaw: return (ImageSourceDirectory.FrameworkResource, "TabIcons/BalticDentureLowerJaw.png");
+                case Target.AllInVestibular: return (ImageSourceDirectory.FrameworkResource, "TabIcons/AllInVestibular.png");
+                case Target.HybridScanUpperJaw: return (ImageSourceDirectory.FrameworkResource, "TabIcons/HybridScanUpperJaw.png");
+                case Target.HybridScanLowerJaw: return (ImageSourceDirectory.FrameworkResource, "TabIcons/HybridScanLowerJaw.png");
+                case Target.AdditionalSingle: return (ImageSourceDirectory.FrameworkResource, "TabIcons/AdditionalSingle.png");
+                case Target.AdditionalOcclusion: return (ImageSourceDirectory.FrameworkResource, "TabIcons/AdditionalOcclusion.png");
+                case Target.AdditionalArticulator: return (ImageSourceDirectory.FrameworkResource, "TabIcons/AdditionalArticulator.png");
                 // The fallback is the only SVG here; all listed targets use PNG files.
                 default: return (ImageSourceDirectory.FrameworkResource, "TabIcons/insert-icon.svg");
             }

@@ -53,6 +53,7 @@ namespace ActivityGUIElements.FlatGUI
       NoBaseClassDrawing          = 2,
       NoBaseClassIconDrawing      = 3,
       NoBaseClassTextDrawing      = 4,
+      DarkenMouseOver             = 8,
     }
 
     [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
@@ -553,6 +554,11 @@ namespace ActivityGUIElements.FlatGUI
       } else if (Effects.HasFlag(Effects.DarkenOnNotSelected) && !Toggled)
       {
         pevent.Graphics.FillRectangle(new SolidBrush(GetCloakColor()), 0, 0, Width, Height);
+      }
+
+      if (IsMouseOver && Enabled && DrawingFlags.HasFlag(DrawEffects.DarkenMouseOver))
+      {
+        pevent.Graphics.FillRectangle(new SolidBrush(GetCloakColor()), ClientRectangle);
       }
 
       // Disabled darkening stacks on top of any unselected or split shading.

@@ -1,4 +1,5 @@
 using DentInfoModul;
+using FarsiLibrary.Win;
 using TorneLin;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,8 @@
 namespace Activity
 {
     /// <summary>
-    /// What a measurement shows: nothing, point clouds (PCM), a mesh (MSH), both, or another mix (PMT).
+    /// What a measurement shows: nothing, point clouds (PCM), a mesh (MSH), both, or another mix (PMT);
+    /// Calculating and RequiresApproval are the states a scan tab button shows apart from these.
     /// </summary>
     public enum State
     {
@@ -9,6 +10,8 @@ namespace Activity
         PCM,
         MSH,
         PCM_MESH,
-        PMT
+        PMT,
+        Calculating,
+        RequiresApproval
     }
 }

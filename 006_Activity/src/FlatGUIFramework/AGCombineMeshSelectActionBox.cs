@@ -51,7 +51,7 @@ namespace FlatGUIFramework
             string controlNamePrefix = typeof(SelectActionBox).Name;
             Customization.Apply(controlNamePrefix + this.TitleLabel.GetType().Name, this.TitleLabel);
             Customization.Apply(controlNamePrefix + this.MessageLabel.GetType().Name, this.MessageLabel);
-            Customization.Apply(controlNamePrefix + this.SettingsButton.GetType().Name, this.SettingsButton);
+            Customization.Apply(controlNamePrefix + this.SettingsButton.GetType().Name, (System.Windows.Forms.Control)this.SettingsButton);
             this.Controls.Add(this.TitleLabel);
             this.Controls.Add(this.MessageLabelPanel);
             this.Controls.Add(this.SettingsButton);

@@ -8,29 +8,20 @@
     using System.Threading.Tasks;
     using System.Windows.Forms;
     using ActivityGUIElements.FlatGUI;
-    using ActivityGUIElements.FlatGUI.Controls._3DView;
     using ActivityControl.Actions;
-    using ActivityControl.Helper;
-    using MultiViewRegistration.SingleCapUnitTracker;
-    using ScanWorkflow;
     using SO.ApplicationSettings;
     using SO.ApplicationSettings.Enumerations;
     using SO.Logging;
-    using SO.ScannerInfo.Graphics;
-    using SO.Serialization;
     using MelbeRix;
     using SO.ViewModelUtils;
     using Tools;
-    using dentalScan.Utility;
-    using ViewModel;
-    using Device = SO.ScannerInfo.Graphics.Device;
+    using Logger = SO.Logging.Logger;
     using Image2D = SO_Drawing.Image2D;
 
 #endregion
 
 namespace FlatGUIFramework
 {
-    using HeightSense = ActivityGUIElements.FlatGUI.Controls.HeightSense.HeightSense;
 
     /// <summary>
     ///     AG style ToothPresentationBox.

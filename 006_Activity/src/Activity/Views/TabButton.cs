@@ -149,20 +149,20 @@ namespace Activity.Views
             {
                 // Icon keys follow the pattern "IconFor" plus the enum name, so renaming a State
                 // value requires renaming its customization key.
-                var stateIconInfo = Customization.GetButtonIconFilename(CustomizationTemplate, $"IconFor{state}");
+                var stateIconInfo = Customization.GetButtonIconFilename(CustomizationTemplate, $"IconFor{state}", null);
                 if (stateIconInfo == null) { continue; }
 
                 Image stateIcon = ImageRendererFactory.RendererForFullPath(stateIconInfo).DrawImage(stateIconSize);
 
                 if (Customization.GetBoolean(CustomizationTemplate, "StateIconRecoloring", false))
                 {
-                    if(state == State.Unscanned || state == State.RequiresApproval)
+                    if(state == State.Empty || state == State.RequiresApproval)
                     {
                         Color multiplyColor = Customization.GetColorOrDefault(CustomizationTemplate, "StateIconScannedMultiplyColor", Color.White);
 
                         stateIcon = SO_Drawing.Image2D.ColorMultiply(stateIcon,                 multiplyColor);
                     }
-                    if (state == State.RequireMeshing) {
+                    if (state == State.PCM) {
                         Color replaceColor  = Customization.GetColorOrDefault(CustomizationTemplate, "StateIconMeshedReplaceColor",  Color.White);
                         Color multiplyColor = Customization.GetColorOrDefault(CustomizationTemplate, "StateIconMeshedMultiplyColor", Color.White);
 
