@@ -297,6 +297,51 @@ namespace ActivityControl
         }
 
         /// <summary>
+        /// The live view of gatherFreerunImages as an asynchronous sequence of pictures; it ends when
+        /// cancel is requested or the camera gives no more pictures. Pictures the reader has not
+        /// taken yet are dropped for newer ones.
+        /// </summary>
+        public async IAsyncEnumerable<System.Drawing.Image> CaptureLoop([System.Runtime.CompilerServices.EnumeratorCancellation] CancellationToken cancel)
+        {
+            var frames = new System.Collections.Concurrent.BlockingCollection<System.Drawing.Image>(1);
+            var producer = System.Threading.Tasks.Task.Run(() =>
+            {
+                bool capture = true;
+                using (cancel.Register(() => capture = false))
+                {
+                    gatherFreerunImages(ref capture, (s, e) => frames.TryAdd(((ImageEventArgs)e).Image), (s, e) => capture = false);
+                }
+                frames.CompleteAdding();
+            });
+            while (true)
+            {
+                var frame = await System.Threading.Tasks.Task.Run(() => TakeFrameOrNull(frames, cancel));
+                if (frame == null)
+                {
+                    break;
+                }
+                yield return frame;
+            }
+            await producer;
+        }
+
+        private static System.Drawing.Image TakeFrameOrNull(System.Collections.Concurrent.BlockingCollection<System.Drawing.Image> frames, CancellationToken cancel)
+        {
+            try
+            {
+                return frames.Take(cancel);
+            }
+            catch (OperationCanceledException)
+            {
+                return null;
+            }
+            catch (InvalidOperationException)
+            {
+                return null;
+            }
+        }
+
+        /// <summary>
         /// Funcion que se encarga de actualizar el progreso del viewer 
         /// </summary>
         public void OnViewerProgress(int inx)

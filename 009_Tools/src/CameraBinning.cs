@@ -49,6 +49,14 @@ namespace Tools
             return getTypes().ToArray();
         }
 
+        /// <summary>
+        /// The binning modes as the settings name them, in the order of their Index.
+        /// </summary>
+        public static List<SO.ApplicationSettings.Enumerations.CameraBinningTypes> GetAllAvailableModes()
+        {
+            return getTypes().ConvertAll(b => (SO.ApplicationSettings.Enumerations.CameraBinningTypes)b.Index);
+        }
+
         public static CameraBinning FromText(string cameraBinningModeDescription)
         {
             if (null == cameraBinningModeDescription)

@@ -160,6 +160,11 @@ namespace ActivityControl.Actions
 		/// </summary>
 		public ScanModeling.Objects.MultiDieHolder MultiDieHolder;
 
+		/// <summary>
+		/// Which live picture the tooth presentation dialog shows; null for none.
+		/// </summary>
+		public LiveViewType? LiveViewType;
+
 		#endregion
 
 		public ActionEventArgs()
@@ -240,6 +245,7 @@ namespace ActivityControl.Actions
 				args.KeepAt.Add(new Tuple<int, Vector3D, float>(t.Item1, new Vector3D(t.Item2), t.Item3));
 			}
 			args.MultiDieHolder = MultiDieHolder;
+			args.LiveViewType = LiveViewType;
 			args.ShowHDModeSelection = ShowHDModeSelection;
 			args.SelectedBinningMode = SelectedBinningMode;
 			args.FixedHDModeSelection = FixedHDModeSelection;

@@ -30,6 +30,9 @@ namespace ActivityControl.Actions
     IntercuspArticulation,
     StartVestibularScan,
     StartFreeMode,
-    Ignore
+    Ignore,
+    Start3DCaptureInterrupt,
+    Close,
+    AbortHeightWaitScan
   }
 }

@@ -61,6 +61,13 @@ namespace ActivityControl.Actions
     [Description("AdditionalArticulator")]
     AdditionalArticulator,
     [Description("ImpressionVestibular")]
-    ImpressionVestibular
+    ImpressionVestibular,
+    UpperJawArticulator,
+    LowerJawArticulator,
+    UpperJaw3,
+    LowerJaw3,
+    UpperDentureDuplication,
+    LowerDentureDuplication,
+    VestibularDenture
   }
 }

@@ -61,6 +61,10 @@ namespace ActivityGUIElements.FlatGUI
             }
         }
 
+        public void SetToggled() => Toggled = true;
+
+        public void SetUntoggled() => Toggled = false;
+
         public event EventHandler<bool> ToggledChanged;
 
         protected bool IsMouseOver { get; private set; }

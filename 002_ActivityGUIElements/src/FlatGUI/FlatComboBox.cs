@@ -74,7 +74,7 @@ namespace ActivityGUIElements.FlatGUI
     public class FlatEnumBackedComboBox<T> : FlatComboBox
     {
         private readonly Func<T, string> myNameOf;
-        private readonly string myElementTemplateName;
+        private readonly Func<T, string> myElementTemplateOf;
         private readonly Dictionary<FlatImageButton, T> myValues = new Dictionary<FlatImageButton, T>();
         private T mySelected;
 
@@ -86,11 +86,21 @@ namespace ActivityGUIElements.FlatGUI
         {
         }
 
+        /// <summary>
+        /// Entries named by valueNames, each styled by its own template in customizationNames.
+        /// </summary>
+        public FlatEnumBackedComboBox(string name, IList<T> possibleSelections, T preSelection, IDictionary<T, string> valueNames, IDictionary<T, string> customizationNames)
+            : this(name, possibleSelections, preSelection, value => valueNames[value], null)
+        {
+            myElementTemplateOf = value => customizationNames[value];
+            SetItems(possibleSelections);
+        }
+
         public FlatEnumBackedComboBox(string name, IList<T> possibleSelections, T preSelection, Func<T, string> nameOf, string elementTemplateName)
         {
             Name = name;
             myNameOf = nameOf;
-            myElementTemplateName = elementTemplateName ?? name + "Element";
+            myElementTemplateOf = value => elementTemplateName ?? name + "Element";
             Customization.Apply(this, string.Empty, string.Empty);
             Customization.Apply(name + "Menu", FlatComboBoxMenu);
             mySelected = preSelection;
@@ -130,7 +140,7 @@ namespace ActivityGUIElements.FlatGUI
             myValues.Clear();
             foreach (var value in values)
             {
-                var entry = new FlatImageButton { Name = myElementTemplateName };
+                var entry = new FlatImageButton { Name = myElementTemplateOf(value) };
                 Customization.Apply(entry, myNameOf(value), string.Empty);
                 myValues.Add(entry, value);
                 Add(entry);

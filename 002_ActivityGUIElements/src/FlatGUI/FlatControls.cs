@@ -82,10 +82,6 @@ namespace ActivityGUIElements.FlatGUI
             set => TextAlignment = value;
         }
 
-        public void SetToggled() => Toggled = true;
-
-        public void SetUntoggled() => Toggled = false;
-
         /// <summary>
         /// A chosen radio button stays chosen when clicked again.
         /// </summary>

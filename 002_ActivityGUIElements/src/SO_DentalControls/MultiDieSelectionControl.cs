@@ -14,6 +14,8 @@ namespace SO_DentalControls
     {
         private Brush mySurfaceBackground = Brushes.Transparent;
         private bool mySelectable;
+        private Point myLastMousePosition = NoMousePosition;
+        private static readonly Point NoMousePosition = new Point(-1, -1);
 
         public MultiDieSlotButton[] SlotCircles { get; private set; } = new MultiDieSlotButton[0];
 
@@ -25,6 +27,19 @@ namespace SO_DentalControls
         public event Action<MultiDieSlotButton> SlotSelectionChanged;
 
         public void SetSelectable(bool selectable) => mySelectable = selectable;
+
+        public bool hasSelectedSlots() => SlotCircles.Any(s => s.IsSelected);
+
+        public int[] GetSelectedIndices() => Enumerable.Range(0, SlotCircles.Length).Where(i => SlotCircles[i].IsSelected).ToArray();
+
+        /// <summary>
+        /// Forgets where the mouse was, so no slot is drawn highlighted until it moves again.
+        /// </summary>
+        public void ResetLastMousePosition()
+        {
+            myLastMousePosition = NoMousePosition;
+            Invalidate();
+        }
 
         public void SetSurfaceBackground(Brush brush) => mySurfaceBackground = brush;
 
@@ -56,7 +71,7 @@ namespace SO_DentalControls
             base.OnPaint(e);
             e.Graphics.FillRectangle(mySurfaceBackground, ClientRectangle);
             PlaceSlots();
-            var mouse = PointToClient(MousePosition);
+            var mouse = myLastMousePosition;
             for (int i = 0; i < SlotCircles.Length; i++)
             {
                 if (SlotCircles[i].IsSelected && i < SlotSelectedColors.Length && SlotSelectedColors[i] != Color.Empty)
@@ -86,6 +101,7 @@ namespace SO_DentalControls
         protected override void OnMouseMove(MouseEventArgs e)
         {
             base.OnMouseMove(e);
+            myLastMousePosition = e.Location;
             Invalidate();
         }
     }

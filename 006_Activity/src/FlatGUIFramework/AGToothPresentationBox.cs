@@ -120,7 +120,7 @@ namespace FlatGUIFramework
                 // it.
                 this.LiveStreamView.StartCaptureOnMouseMoveOver = true;
             }
-            else if (args.LiveViewType is LiveViewType.image)
+            else if (args.LiveViewType is LiveViewType.BareLiveView)
             {
                 // Image live view is the only case where the live view stays a child of this
                 // control and replaces the scan target picture.
@@ -149,7 +149,7 @@ namespace FlatGUIFramework
 
             // With one presentation type or none there is nothing to choose, so the selector is
             // hidden; with more than one its visibility is left as it was.
-            if (args.AvailablePresentationTypes.Count <= 1)
+            if (args.availablePresentationTypes.Count <= 1)
             {
                 ShowPresentationModeSelection(false);
             }
@@ -268,11 +268,11 @@ namespace FlatGUIFramework
             Theme currentTheme = Customization.CurrentTheme;
             var imageDic = new Dictionary<Target, Image>
                            {
-                               { Target.All,                            new Bitmap(currentTheme.GetFile("InsertDialogs\\AllIn"                      + ".png").Path) },
-                               { Target.JawScanning,                    new Bitmap(currentTheme.GetFile("InsertDialogs\\UniversalMode"              + ".png").Path) },
-                               { Target.ArticulatorMode,                new Bitmap(currentTheme.GetFile("InsertDialogs\\Vestibular"                + ".png").Path) },
-                               { Target.CaptureMode,                    new Bitmap(currentTheme.GetFile("InsertDialogs\\Fixator"                    + ".png").Path) },
-                               { Target.Tooth,                          new Bitmap(currentTheme.GetFile("InsertDialogs\\AllIn"                      + ".png").Path) },
+                               { Target.UniversalPlate,                            new Bitmap(currentTheme.GetFile("InsertDialogs\\AllIn"                      + ".png").Path) },
+                               { Target.UniversalScan,                    new Bitmap(currentTheme.GetFile("InsertDialogs\\UniversalMode"              + ".png").Path) },
+                               { Target.Vestibular,                new Bitmap(currentTheme.GetFile("InsertDialogs\\Vestibular"                + ".png").Path) },
+                               { Target.Fixator,                    new Bitmap(currentTheme.GetFile("InsertDialogs\\Fixator"                    + ".png").Path) },
+                               { Target.AllInVestibular,                          new Bitmap(currentTheme.GetFile("InsertDialogs\\AllIn"                      + ".png").Path) },
                                { Target.AestheticPlateInArticulator,    new Bitmap(currentTheme.GetFile("InsertDialogs\\AestheticPlateInArticulator"+ ".png").Path) },
                                { Target.AestheticPlateUnarticulated,    new Bitmap(currentTheme.GetFile("InsertDialogs\\AestheticPlateUnarticulated"+ ".png").Path) },
                                { Target.AestheticPlateUpperJaw,         new Bitmap(currentTheme.GetFile("InsertDialogs\\AestheticPlateUpperJaw"     + ".png").Path) },
@@ -467,13 +467,13 @@ namespace FlatGUIFramework
 
             if (clickedRadioButton == m_lowZRadioButton)
             {
-                this.HeightSelectionControl.SelectedHeight = ((float?)Tools.SystemSettings.Instance.LowZ, HeightSource.ScanZ);
+                this.HeightSelectionControl.SelectedHeight = ((float?)Tools.SystemSettings.Instance.LowZ, HeightSource.Manual);
                 s_userClickedLogger.Info("Low Z: [{0}]", this.HeightSelectionControl.SelectedHeight);
             }
 
             if (clickedRadioButton == m_highZRadioButton)
             {
-                this.HeightSelectionControl.SelectedHeight = ((float?)Tools.SystemSettings.Instance.HighZ, HeightSource.ScanZ);
+                this.HeightSelectionControl.SelectedHeight = ((float?)Tools.SystemSettings.Instance.HighZ, HeightSource.Manual);
                 s_userClickedLogger.Info("High Z: [{0}]", this.HeightSelectionControl.SelectedHeight);
             }
 
@@ -705,7 +705,7 @@ namespace FlatGUIFramework
 
         protected static string CameraBinningValueName(CameraBinningTypes v)
         {
-            return Tools.CameraBinning.Type(v);
+            return Tools.CameraBinning.GetTypes()[(int)v].Type;
         }
 
         protected static string CameraBinningCustomizationForValue(string prefix, CameraBinningTypes v)
@@ -721,7 +721,7 @@ namespace FlatGUIFramework
             // GetAllAvailableModes must not return a mode twice, or Add throws.
             for (int i = 0; i < modes.Count; i++)
             {
-                valueNames.Add(modes[i], Tools.CameraBinning.Description(modes[i]));
+                valueNames.Add(modes[i], Tools.CameraBinning.GetTypes()[(int)modes[i]].Description);
             }
 
             return valueNames;

@@ -26,11 +26,11 @@ namespace FlatGUIFramework
             {
                 if (OemSettings.IsGC)
                 {
-                    Scanner.Instance.UseLED(SO_Card.ESOC_LICHT.SOC_LICHT_GC);
+                    Scanner.Instance.UseLED(SO_Card.ESOC_LICHT.SOCL_LED2D);
                 }
                 else
                 {
-                    Scanner.Instance.UseLED(SO_Card.ESOC_LICHT.SOC_LICHT_ALL);
+                    Scanner.Instance.UseLED(SO_Card.ESOC_LICHT.SOCL_LEDWTH);
                 }
             });
     };

@@ -46,7 +46,7 @@ namespace FlatGUIFramework
             // The actions are reversed before reaching the base class because
             // AddActionButtonToLayout appends buttons left to right in the right action area; the
             // clone keeps the caller's list in its original order.
-            argsClone.Actions = args.Actions.Reverse().ToList();
+            argsClone.Actions = args.Actions.AsEnumerable().Reverse().ToList();
             base.SetArgs(argsClone);
             MessageLabel.Visible = true;
 
@@ -61,7 +61,7 @@ namespace FlatGUIFramework
             {
                 switch (args.LiveViewType.Value)
                 {
-                    case LiveViewType.Height:
+                    case LiveViewType.ManualHeightSelection:
                         m_zControlPanel.Controls.Add(HeightSelectionControl);
                         HeightSelectionControl.Visible = true;
                         // In height mode mouse-over capture is turned off, while table mode turns
@@ -71,7 +71,7 @@ namespace FlatGUIFramework
                         LiveStreamView.StartCaptureOnMouseMoveOver = false;
                         m_zControlPanel.Visible = true;
                         break;
-                    case LiveViewType.Table:
+                    case LiveViewType.BareLiveView:
                         m_zControlPanel.Controls.Add(LiveStreamView);
                         HeightSelectionControl.Visible = false;
                         HeightSelectionControl.ConnectToLiveView(connect: false);
@@ -90,13 +90,13 @@ namespace FlatGUIFramework
                 m_zControlPanel.Visible = false;
             }
 
-            // Both flags test the same MultipleDieSlot target and differ only by context:
+            // Both flags test the same MultiCase target and differ only by context:
             // PrepareScanning uses the die size, PreScan uses the case size, and any other context
             // keeps the current size.
-            var multipleDieSlotTarget = args.ScanTarget == Target.MultipleDieSlot &&
+            var multipleDieSlotTarget = args.ScanTarget == Target.MultiCase &&
                                         args.ActionContext == Context.PrepareScanning;
 
-            var multipleCaseSlotTarget = args.ScanTarget == Target.MultipleDieSlot &&
+            var multipleCaseSlotTarget = args.ScanTarget == Target.MultiCase &&
                                          args.ActionContext == Context.PreScan;
 
             if (multipleDieSlotTarget)
@@ -159,7 +159,7 @@ namespace FlatGUIFramework
                     return;
                 m_selectedHdMode = value;
                 // NoBinning is the only binning mode shown as the toggled high-resolution state.
-                m_highResolutionScanToggleButton.Toggled = value == CameraBinningTypes.NoBinning;
+                m_highResolutionScanToggleButton.Toggled = value == CameraBinningTypes.HighResolution;
                 OnSelectedHDModeChanged(this, value);
             }
         }
@@ -298,28 +298,28 @@ namespace FlatGUIFramework
         {
             return new Dictionary<Target, Image>
             {
-                {Target.UpperJawImpression, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\InsertAllInTray.png").Path)},
-                {Target.UpperAligner, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\UniversalMode.png").Path)},
+                {Target.UniversalPlate, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\InsertAllInTray.png").Path)},
+                {Target.UniversalScan, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\UniversalMode.png").Path)},
                 {Target.Vestibular, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\Vestibular.png").Path)},
                 {Target.Fixator, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\Fixator.png").Path)},
-                {Target.VestibularImpression, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\InsertAllInVestibular.png").Path)},
-                {Target.IplateFull, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\AestheticPlate.png").Path)},
-                {Target.IplateFullLower, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\AestheticPlate.png").Path)},
-                {Target.IplateUpper, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\AestheticPlateUpperJaw.png").Path)},
-                {Target.IplateLower, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\AestheticPlateLowerJaw.png").Path)},
+                {Target.AllInVestibular, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\InsertAllInVestibular.png").Path)},
+                {Target.AestheticPlateInArticulator, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\AestheticPlate.png").Path)},
+                {Target.AestheticPlateUnarticulated, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\AestheticPlate.png").Path)},
+                {Target.AestheticPlateUpperJaw, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\AestheticPlateUpperJaw.png").Path)},
+                {Target.AestheticPlateLowerJaw, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\AestheticPlateLowerJaw.png").Path)},
                 {Target.Articulator, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\Articulator.png").Path)},
-                {Target.BalticDentureUpper, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\BalticDentureUJ.png").Path)},
-                {Target.BalticDentureLow, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\BalticDentureLJ.png").Path)},
-                {Target.LowerSmallTray, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\TripleTrayUpperJaw.png").Path)},
-                {Target.UpperSmallTray, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\TripleTrayLowerJaw.png").Path)},
+                {Target.BalticDentureUpperJaw, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\BalticDentureUJ.png").Path)},
+                {Target.BalticDentureLowerJaw, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\BalticDentureLJ.png").Path)},
+                {Target.TripleTrayUpperJaw, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\TripleTrayUpperJaw.png").Path)},
+                {Target.TripleTrayLowerJaw, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\TripleTrayLowerJaw.png").Path)},
                 {Target.LowerJaw, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\UpperJawImpression.png").Path)},
                 {Target.UpperJaw, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\LowerJawImpression.png").Path)},
-                {Target.HybridScan_UpperJaw, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\HybridScanUpperJaw.png").Path)},
-                {Target.HybridScan_LowerJaw, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\HybridScanLowerJaw.png").Path)},
-                {Target.OpposingArch, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\Additional.png").Path)},
-                {Target.OpposingArchVestibular, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\Vestibular.png").Path)},
-                {Target.OpposingArchArticulator, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\Articulator.png").Path)},
-                {Target.OpposingArchVestibularImpression, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\ImpressionVestibular.png").Path)},
+                {Target.HybridScanUpperJaw, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\HybridScanUpperJaw.png").Path)},
+                {Target.HybridScanLowerJaw, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\HybridScanLowerJaw.png").Path)},
+                {Target.AdditionalSingle, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\Additional.png").Path)},
+                {Target.AdditionalOcclusion, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\Vestibular.png").Path)},
+                {Target.AdditionalArticulator, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\Articulator.png").Path)},
+                {Target.ImpressionVestibular, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\ImpressionVestibular.png").Path)},
             };
         }
 
@@ -373,13 +373,13 @@ namespace FlatGUIFramework
             m_highResolutionScanToggleButton = new FlatToggleImageButton {Name = componentId + "HighResolutionScanToggleButton"};
             m_highResolutionScanToggleButton.ToggledChanged += (s, o) =>
             {
-                SelectedHDMode = m_highResolutionScanToggleButton.Toggled ? CameraBinningTypes.NoBinning : CameraBinningTypes.Binning;
+                SelectedHDMode = m_highResolutionScanToggleButton.Toggled ? CameraBinningTypes.HighResolution : CameraBinningTypes.LowResolution;
             };
 
             Customization.Apply(m_highResolutionScanToggleButton, s_resources.ToolTip_HR_Inactive, s_resources.ToolTip_HR_Active);
             // The initial toggle state comes from the saved binning setting; the ToggledChanged
             // handler above then sees the same value and does not raise a change.
-            m_highResolutionScanToggleButton.Toggled = (m_selectedHdMode == CameraBinningTypes.NoBinning);
+            m_highResolutionScanToggleButton.Toggled = (m_selectedHdMode == CameraBinningTypes.HighResolution);
 
             m_cameraScanModeToggleButton = new FlatToggleImageButton {Name = componentId + "CameraScanModeToggleButton"};
 
@@ -404,7 +404,7 @@ namespace FlatGUIFramework
         {
             // Layout is suspended so the three visibility changes do not each trigger a relayout.
             SuspendLayout();
-            var showHint = state == HeightSelectionState.Activated;
+            var showHint = state == HeightSelectionState.Running;
             // While height selection is active the usage hint takes the place of both the warning
             // and the instruction message.
             m_warning.Visible = !string.IsNullOrEmpty(m_warning.Text) && !showHint;
@@ -433,14 +433,14 @@ namespace FlatGUIFramework
                     // until the state leaves ActivationStarted.
                     switch (HeightSelectionControl.State)
                     {
-                        case HeightSelectionState.Deactivated:
+                        case HeightSelectionState.Off:
                             await HeightSelectionControl.EnableHeightSelectionMode();
                             break;
-                        case HeightSelectionState.ActivationStarted:
-                            while (HeightSelectionControl.State == HeightSelectionState.ActivationStarted)
+                        case HeightSelectionState.Starting:
+                            while (HeightSelectionControl.State == HeightSelectionState.Starting)
                                 await Task.Yield();
                             break;
-                        case HeightSelectionState.Activated:
+                        case HeightSelectionState.Running:
                             break;
                     }
                 }

@@ -112,7 +112,7 @@ namespace FlatGUIFramework
 			ShowTextureModeSelection(args.ShowTextureScanMode);
 			EnableTextureModeSelection(!args.FixedTextureScanMode);
 			ShowHDModeSelection(args.ShowHDModeSelection, args.FixedHDModeSelection);
-			SelectedHDMode = args.SelectedBinningMode;
+			SelectedHDMode = (CameraBinningTypes)args.SelectedBinningMode.Index;
 			ShowCameraScanModeSelection(args.ShowCameraScanModeSelection);
 			SetCameraScanModeSelection(args.CameraMode);
 			ShowPresentationModeSelection(args.ShowPresentationModeSelection);
@@ -120,7 +120,7 @@ namespace FlatGUIFramework
 
 			if (args.ShowPresentationModeSelection)
 			{
-				SetAvailablePresentationModes(args.AvailablePresentationTypes);
+				SetAvailablePresentationModes(args.availablePresentationTypes);
 				PreselectPresentationMode(args.PreSelectedPresentationMode);
 			}
 
@@ -332,7 +332,7 @@ namespace FlatGUIFramework
 		protected virtual void PreselectScanZPosition(float? scanZPositionMM)
 		{
 			HeightSelectionControl.DefaultSelectedHeight = scanZPositionMM;
-			HeightSelectionControl.SelectedHeight = (scanZPositionMM, HeightSource.Actuator);
+			HeightSelectionControl.SelectedHeight = (scanZPositionMM, HeightSource.Default);
 		}
 
 		protected void PreselectPresentationMode(PresentationType presentationMode)
@@ -364,7 +364,7 @@ namespace FlatGUIFramework
 			await StopAndWaitForHeightSelection();
 			// The stored height is reset to the default before moving so it matches the position
 			// the platform is sent to.
-			HeightSelectionControl.SelectedHeight = (HeightSelectionControl.DefaultSelectedHeight, HeightSource.Actuator);
+			HeightSelectionControl.SelectedHeight = (HeightSelectionControl.DefaultSelectedHeight, HeightSource.Default);
 
 			try
 			{
@@ -621,7 +621,7 @@ namespace FlatGUIFramework
 			// re-enable loops.
 			controlsExceptActionButtonsToDisable.AddRange(ActionButtons.Where(a => !IsAbortAction(a.ActionResult)).ToList());
 
-			var startButton = GetActionButton(ActionType.Start3DCaptureInterrupt, ActionType.Start3DCapture);
+			var startButton = GetActionButton(ActionType.Start3DCaptureInterrupt, ActionType.Scan3D);
 			foreach (var ctrl in controlsExceptActionButtonsToDisable)
 			{
 				ctrl.Enabled = false;
@@ -634,7 +634,7 @@ namespace FlatGUIFramework
 			var success = true;
 			// Ticks every 100 ms, so the count is the setting in seconds times ten; with a setting
 			// of 3 there are 30 ticks and the button shows 2, 1, 0 as whole seconds remaining.
-			for (var i = Settings.Default.TimerArticulatorScan * 10; i > 0; i--)
+			for (var i = SO.ApplicationSettings.Properties.Settings.Default.TimerArticulatorScan * 10; i > 0; i--)
 			{
 				// Checked on every tick, so an abort is noticed within about 100 ms.
 				if (IsAbortAction(SelectedAction))
@@ -669,7 +669,7 @@ namespace FlatGUIFramework
 		public override bool ValidateSelectedActionButton(bool showErrorInToolTip)
 		{
 			// Only the two 3D start actions are validated here; every other action always passes.
-			if ((SelectedAction == (int) ActionType.Start3DCapture) || (SelectedAction == (int) ActionType.Start3DCaptureInterrupt))
+			if ((SelectedAction == (int) ActionType.Scan3D) || (SelectedAction == (int) ActionType.Start3DCaptureInterrupt))
 			{
 				if (Start3DScanActionValid)
 				{
@@ -749,7 +749,7 @@ namespace FlatGUIFramework
 				ToothBow.ShowLowerJaw();
 				ActiveContextControl = ToothBow;
 			}
-			else if (scanTarget == Target.MultipleCases)
+			else if (scanTarget == Target.MultiCase)
 			{
 				ToothBow.Visible = false;
 				MultiDieControl.Visible = true;
