@@ -79,6 +79,20 @@ namespace ActivityControl.Actions
     [Description("DenturePhotoPosition")]
     DenturePhotoPosition,
     [Description("VestibularFixator")]
-    VestibularFixator
+    VestibularFixator,
+    [Description("UpperJawArticulator")]
+    UpperJawArticulator,
+    [Description("LowerJawArticulator")]
+    LowerJawArticulator,
+    [Description("UpperJaw3")]
+    UpperJaw3,
+    [Description("LowerJaw3")]
+    LowerJaw3,
+    [Description("UpperDentureDuplication")]
+    UpperDentureDuplication,
+    [Description("LowerDentureDuplication")]
+    LowerDentureDuplication,
+    [Description("VestibularDenture")]
+    VestibularDenture
   }
 }
