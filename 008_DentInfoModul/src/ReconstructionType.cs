@@ -41,6 +41,10 @@ namespace DentInfoModul
     Veneer,
     WaxupPontic,
     MultiDieBridge,
-    ComplexGlobal
+    ComplexGlobal,
+    DigitalImpression,
+    RECO_BASE,
+    RECO_FULLDENTURE,
+    ReconTemp,
   }
 }

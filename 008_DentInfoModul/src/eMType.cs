@@ -72,6 +72,18 @@ namespace DentInfoModul
     emt_SQUARE,
     emt_TETRAHEDRON,
     emt_OCTAHEDRON,
-    PIER
+    PIER,
+    AESTHETICPLATE,
+    AbutmentScan,
+    AestheticPlateScan,
+    Gingiva,
+    IMPLANT,
+    LiveAdjustment,
+    LiveAdjustmentReference,
+    ReferenceWaxUp,
+    SituScan,
+    UNKNOWN,
+    WaxUp,
+    WaxUpNone,
   }
 }

@@ -479,7 +479,7 @@ namespace Activity
         public TabStateMachine() { }
     }
 
-    public abstract class TabState : State
+    public abstract class TabState : MachineState
     {
         protected Tab m_tab;
         protected MainWindow m_mainWindow;
@@ -553,7 +553,7 @@ namespace Activity
         /// <summary>
         /// States are equal by type only, so re-entering the same state type counts as no change.
         /// </summary>
-        public override bool isNotEqual(State other)
+        public override bool isNotEqual(MachineState other)
         {
             return null == other as TabStateDisabled;
         }
@@ -574,7 +574,7 @@ namespace Activity
             m_mainWindow.enableTabControl(true);
         }
 
-        public override bool isNotEqual(State other)
+        public override bool isNotEqual(MachineState other)
         {
             return null == other as TabStateBusy;
         }
@@ -603,7 +603,7 @@ namespace Activity
             m_mainWindow.enableTabControl(true);
         }
 
-        public override bool isNotEqual(State other)
+        public override bool isNotEqual(MachineState other)
         {
             return null == other as TabStatePCMInteraction;
         }
@@ -627,7 +627,7 @@ namespace Activity
             m_mainWindow.enableTabControl(true);
         }
 
-        public override bool isNotEqual(State other)
+        public override bool isNotEqual(MachineState other)
         {
             return null == other as TabStateMeshInteraction;
         }

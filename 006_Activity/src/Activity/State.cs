@@ -16,15 +16,15 @@ namespace Activity
     // Base class State 
     // -----------------
     //
-    abstract public class State
+    abstract public class MachineState
     {
         public StateMachine m_stateMachine;
 
         abstract public void enter();
         abstract public void exit();
-        abstract public bool isNotEqual(State other);
+        abstract public bool isNotEqual(MachineState other);
 
-	    public State(StateMachine stateMachine) 
+	    public MachineState(StateMachine stateMachine) 
 		{
             m_stateMachine = stateMachine;
 		}
@@ -38,13 +38,13 @@ namespace Activity
     //
     public class StateMachine
     {
-        private State m_state;
+        private MachineState m_state;
 
         /// <summary>
         /// Calls enter() on the first state without calling exit(), because there is no previous
         /// state. Other members dereference m_state, so this must run first.
         /// </summary>
-        protected void initialize(State initialState)
+        protected void initialize(MachineState initialState)
         {
             m_state = initialState;
             m_state.enter();
@@ -56,7 +56,7 @@ namespace Activity
             changeTo(m_state);
         }
 
-        public void changeTo(State newState )
+        public void changeTo(MachineState newState )
         {
             m_state.exit();
             m_state = newState;
@@ -66,12 +66,12 @@ namespace Activity
         /// <summary>
         /// Replaces the state without calling exit() on the old one or enter() on the new one.
         /// </summary>
-        public void changeToSilently(State newState)
+        public void changeToSilently(MachineState newState)
         {
             m_state = newState;
         }
 
-        public bool changeToIfNewState(State newState, bool silently)
+        public bool changeToIfNewState(MachineState newState, bool silently)
         {
             // Each state decides for itself whether it differs from the current one. Returns true
             // only when a change happened.
@@ -89,7 +89,7 @@ namespace Activity
             return false;
         }
 
-        public State getState()
+        public MachineState getState()
         {
             return m_state;
         }

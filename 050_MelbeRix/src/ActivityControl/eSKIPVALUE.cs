@@ -11,6 +11,8 @@ namespace ActivityControl
     LOW = 1,
     MIDDLE = 2,
     STRONG = 3,
-    SINGLESCAN = 4
+    SINGLESCAN = 4,
+    SKIP1_ALLFRAMES_ALLPIXELS,
+    SKIP2_ALLFRAMES_HALFPIXELS,
   }
 }

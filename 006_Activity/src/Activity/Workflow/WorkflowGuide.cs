@@ -83,7 +83,7 @@ namespace Activity.Workflow
                         bool measurementHasBeenMade = measurements.Any(
                             measurement =>
                                     measurement.MeasurementCategory == instruction.MeasurementType &&
-                                    (instruction.MeasurementType != MeasurementDescription.MeasurementType.WAXUP || instruction.ScanLayer == measurement.ScanInfo.ScanLayer)
+                                    (instruction.MeasurementType != MeasurementDescription.MeasurementType.Waxup || instruction.ScanLayer == measurement.ScanInfo.ScanLayer)
                                 );
 
                         if (!measurementHasBeenMade)
@@ -183,16 +183,16 @@ namespace Activity.Workflow
             {
                 if (withTwoIterations)
                 {
-                    list.Add(new WorkflowInstruction(WorkflowInstruction.InstructionType.Measurement, "MULTICASE_WAXUPLAYER", "MultiCase1", MeasurementDescription.MeasurementType.WAXUP, ScanLayerType.SCANLAYER2));
+                    list.Add(new WorkflowInstruction(WorkflowInstruction.InstructionType.Measurement, "MULTICASE_WAXUPLAYER", "MultiCase1", MeasurementDescription.MeasurementType.Waxup, ScanLayerType.SCANLAYER2));
                 }
-                list.Add(new WorkflowInstruction(WorkflowInstruction.InstructionType.Measurement, "MULTICASE_MASTER", "MultiCase1", MeasurementDescription.MeasurementType.WAXUP, ScanLayerType.SCANLAYER1));
+                list.Add(new WorkflowInstruction(WorkflowInstruction.InstructionType.Measurement, "MULTICASE_MASTER", "MultiCase1", MeasurementDescription.MeasurementType.Waxup, ScanLayerType.SCANLAYER1));
             }
             else
             {
-                list.Add(new WorkflowInstruction(WorkflowInstruction.InstructionType.Measurement, "MULTICASE_MASTER", "MultiCase1", MeasurementDescription.MeasurementType.WAXUP, ScanLayerType.SCANLAYER1));
+                list.Add(new WorkflowInstruction(WorkflowInstruction.InstructionType.Measurement, "MULTICASE_MASTER", "MultiCase1", MeasurementDescription.MeasurementType.Waxup, ScanLayerType.SCANLAYER1));
                 if (withTwoIterations)
                 {
-                    list.Add(new WorkflowInstruction(WorkflowInstruction.InstructionType.Measurement, "MULTICASE_WAXUPLAYER", "MultiCase1", MeasurementDescription.MeasurementType.WAXUP, ScanLayerType.SCANLAYER2));
+                    list.Add(new WorkflowInstruction(WorkflowInstruction.InstructionType.Measurement, "MULTICASE_WAXUPLAYER", "MultiCase1", MeasurementDescription.MeasurementType.Waxup, ScanLayerType.SCANLAYER2));
                 }
             }
 
