@@ -14,6 +14,8 @@ namespace DentInfoModul
     Gingiva,
     WaxUp,
     TrayScanModel,
-    BalticDenture
+    BalticDenture,
+    PLICATEI_REOCCL,
+    PLICATEN,
   }
 }

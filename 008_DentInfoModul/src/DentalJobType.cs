@@ -11,6 +11,12 @@ namespace DentInfoModul
     MultiCase,
     MultiDies,
     Orthodontic,
-    SelveLin_Universal
+    SelveLin_Universal,
+    DENTAL_MULTIDIE_CROWN_BRIDGE,
+    EvaluatedProject,
+    INTERMEDIATELY_JAW_CASE,
+    MULTI_DIE_CASE,
+    MultiDieHolder,
+    REGISTRATION_CASE,
   }
 }

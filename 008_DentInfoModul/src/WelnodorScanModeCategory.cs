@@ -19,6 +19,10 @@ namespace DentInfoModul
     RegisteredJaws,
     OneStoneModel,
     SinterFrame,
-    Transfer
+    Transfer,
+    ArtexFamily,
+    Articulator038Pmma,
+    ArticulatorNdh1,
+    ArticulatorOnCam,
   }
 }

@@ -57,7 +57,15 @@ namespace CalviDex
             PickTooth2DPositions,
             ProgressBar,
             ProjectBusyAnimation,
-            Busy
+            Busy,
+            CAPTURE_ACTIVE,
+            CAPTURE_NOT_ACTIVE,
+            NONE,
+            TS_MEAS_REG_L,
+            TS_MEAS_START,
+            TS_MEAS_START_IN_OCC,
+            TS_MOVE,
+            TS_VDH_START,
         }
 
         /// <summary>

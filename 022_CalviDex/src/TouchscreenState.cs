@@ -36,6 +36,8 @@ namespace CalviDex
         /// Busy state, overlaps all others. No touch polling. Loading
         /// screen shown instead!
         /// </summary>
-        Busy
+        Busy,
+        ButtonAction,
+        ButtonActionTriggered,
     }
 }

@@ -5,6 +5,11 @@ namespace TorneLin
     /// </summary>
     public enum DentalProjectProvider
     {
-        SelnoTia, WelnoDor
+        SelnoTia, WelnoDor,
+        CEREC,
+        INLAB,
+        None,
+        ScanFromDentist,
+        WelnodorProjectFile,
     }
 }

@@ -53,7 +53,8 @@ namespace SO.ScannerInfo
     {
         [Description("Disabled")] Disabled,
         [Description("Monochrome")] Monochrome,
-        [Description("Colored")] Colored
+        [Description("Colored")] Colored,
+        White,
     }
 
     /// <summary>

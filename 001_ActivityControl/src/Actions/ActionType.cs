@@ -30,6 +30,11 @@ namespace ActivityControl.Actions
     IntercuspArticulation,
     StartVestibularScan,
     StartFreeMode,
-    Ignore
+    Ignore,
+    ANATOMY,
+    ANTAGON,
+    OpenIntercusp,
+    REGISTAR,
+    Reset,
   }
 }

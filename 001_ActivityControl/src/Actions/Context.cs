@@ -7,6 +7,9 @@ namespace ActivityControl.Actions
   {
     None,
     PresentationScans,
-    ScanModelRequested
+    ScanModelRequested,
+    CCS_SCAN,
+    FinishStage,
+    IMPRESSION_SCAN,
   }
 }

@@ -6,6 +6,8 @@ namespace ActivityControl.Actions
     public enum LiveViewType
     {
         ManualHeightSelection,
-        BareLiveView
+        BareLiveView,
+        ConstantSpin,
+        SlowElevatorMove,
     }
 }

@@ -144,7 +144,9 @@ namespace ActivityGUIElements.FlatGUI
         /// <summary>
         /// Height value determined automatically
         /// </summary>
-        AutomaticHeightDetermination = 3
+        AutomaticHeightDetermination = 3,
+        GLOBAL_STANDARD,
+        VDH,
     }
 
 

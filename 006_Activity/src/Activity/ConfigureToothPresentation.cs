@@ -52,7 +52,7 @@ namespace Activity
         /// TS_MEAS_START_IN_OCC when supported and not an articulator scan. TS_MEAS_START and
         /// TS_VDH_START are always present.
         /// </summary>
-        public static (State, Dictionary<State, ScannerUiStateConfig>) GetScannerUserInterfaceConfig(
+        public static (ScannerUserInterface.State, Dictionary<ScannerUserInterface.State, ScannerUiStateConfig>) GetScannerUserInterfaceConfig(
             ScannerUserInterface scannerUserInterface,
             ActionEventArgs args,
             bool isArticulator,
@@ -62,9 +62,9 @@ namespace Activity
             Measurement currentMeasurement,
             DentalAppModel.DentalProjectModel projectModel)
         {
-            var scannerUiConfigs = new Dictionary<State, ScannerUiStateConfig>();
+            var scannerUiConfigs = new Dictionary<ScannerUserInterface.State, ScannerUiStateConfig>();
 
-            State initialScannerUiState = State.TS_MEAS_START;
+            ScannerUserInterface.State initialScannerUiState = ScannerUserInterface.State.TS_MEAS_START;
             TouchscreenState touchscreenMeasStartState = TouchscreenState.ButtonAction;
             // Start is triggered immediately except for pin-base MRA scans with no slots to scan;
             // those wait until the dialog validates the selection.
@@ -85,7 +85,7 @@ namespace Activity
 
             bool showBackButton = args.ActionContext != Context.CCS_SCAN;
 
-            scannerUiConfigs[State.TS_MEAS_START] = new ScannerUiStateConfig
+            scannerUiConfigs[ScannerUserInterface.State.TS_MEAS_START] = new ScannerUiStateConfig
             {
                 ObjectDetection = !isArticulator,
                 ProjectedStartButton = !isArticulator,
@@ -103,8 +103,8 @@ namespace Activity
             if (scannerUserInterface.SupportsState(ScannerUserInterface.State.TS_MEAS_START_IN_OCC)
                 && !isArticulator)
             {
-                initialScannerUiState = State.TS_MEAS_START_IN_OCC;
-                scannerUiConfigs[State.TS_MEAS_START_IN_OCC] = new ScannerUiStateConfig
+                initialScannerUiState = ScannerUserInterface.State.TS_MEAS_START_IN_OCC;
+                scannerUiConfigs[ScannerUserInterface.State.TS_MEAS_START_IN_OCC] = new ScannerUiStateConfig
                 {
                     TouchscreenState = touchscreenMeasStartState,
                     ShowBackButton = showBackButton,
@@ -122,7 +122,7 @@ namespace Activity
                 ) && autoHeightDeterminationEnabled;
             if (shouldChangeToRegistralScan)
             {
-                scannerUiConfigs[State.TS_MEAS_REG_L] = new ScannerUiStateConfig
+                scannerUiConfigs[ScannerUserInterface.State.TS_MEAS_REG_L] = new ScannerUiStateConfig
                 {
                     TabIconPath = tabIconPath,
                     PositionMarks = GetPositionMarksFromContext(args.ScanTarget, scanMode),
@@ -136,14 +136,14 @@ namespace Activity
                 {
                     // The list is created only when at least one of the two additions below will
                     // run, so an empty highlight list is never projected.
-                    scannerUiConfigs[State.TS_MEAS_START].ProjectColoredPoints
+                    scannerUiConfigs[ScannerUserInterface.State.TS_MEAS_START].ProjectColoredPoints
                         = new List<ColoredPoint>();
                 }
 
                 if (SO.ApplicationSettings.Properties.Settings.Default.EnableIlluminateTeethToKeep && args.KeepAt.Count > 0)
                 {
                     // Add teeth that should be kept and their color
-                    scannerUiConfigs[State.TS_MEAS_START].ProjectColoredPoints.AddRange(
+                    scannerUiConfigs[ScannerUserInterface.State.TS_MEAS_START].ProjectColoredPoints.AddRange(
                         args.KeepAt.Select(
                             a => new ColoredPoint(a.Item2,
                                                   SO.ApplicationSettings.Properties.Settings.Default.TeethToKeepColor,
@@ -156,7 +156,7 @@ namespace Activity
                 if (SO.ApplicationSettings.Properties.Settings.Default.EnableIlluminateTeethToRemove && args.RemoveAt.Count > 0)
                 {
                     // Add teeth that should be removed and their color
-                    scannerUiConfigs[State.TS_MEAS_START].ProjectColoredPoints.AddRange(
+                    scannerUiConfigs[ScannerUserInterface.State.TS_MEAS_START].ProjectColoredPoints.AddRange(
                         args.RemoveAt.Select(
                             a => new ColoredPoint(a.Item2, 
                                                   SO.ApplicationSettings.Properties.Settings.Default.TeethToRemoveColor, 
@@ -169,20 +169,20 @@ namespace Activity
                 // The TS_MEAS_START_IN_OCC config exists whenever this state is supported, because
                 // articulator scans never reach this branch with points... the copy lets both
                 // start states show the same teeth.
-                if ((scannerUiConfigs[State.TS_MEAS_START].ProjectColoredPoints?.Count ?? 0) > 0
+                if ((scannerUiConfigs[ScannerUserInterface.State.TS_MEAS_START].ProjectColoredPoints?.Count ?? 0) > 0
                     && scannerUserInterface.SupportsState(
                         ScannerUserInterface.State.TS_MEAS_START_IN_OCC
                     )
                 )
                 {
                     // antagonist button must also contain colored point
-                    scannerUiConfigs[State.TS_MEAS_START_IN_OCC].ProjectColoredPoints
-                        = new List<ColoredPoint>(scannerUiConfigs[State.TS_MEAS_START].ProjectColoredPoints);
+                    scannerUiConfigs[ScannerUserInterface.State.TS_MEAS_START_IN_OCC].ProjectColoredPoints
+                        = new List<ColoredPoint>(scannerUiConfigs[ScannerUserInterface.State.TS_MEAS_START].ProjectColoredPoints);
                 }
             }
 
             // State for visual height adjustment
-            scannerUiConfigs[State.TS_VDH_START] = new ScannerUiStateConfig();
+            scannerUiConfigs[ScannerUserInterface.State.TS_VDH_START] = new ScannerUiStateConfig();
 
             return (initialScannerUiState, scannerUiConfigs);
         }
@@ -353,7 +353,7 @@ namespace Activity
                 };
             }
 
-            ValueTuple<State, Dictionary<State, ScannerUiStateConfig>> initialScannerUiStateAndConfigs =
+            ValueTuple<ScannerUserInterface.State, Dictionary<ScannerUserInterface.State, ScannerUiStateConfig>> initialScannerUiStateAndConfigs =
                 GetScannerUserInterfaceConfig(
                     scannerUserInterface,
                     args,
@@ -364,8 +364,8 @@ namespace Activity
                     action_meas,
                     projectModel
                 );
-            State initialScannerUiState;
-            Dictionary<State, ScannerUiStateConfig> scannerUiConfigs;
+            ScannerUserInterface.State initialScannerUiState;
+            Dictionary<ScannerUserInterface.State, ScannerUiStateConfig> scannerUiConfigs;
             (initialScannerUiState, scannerUiConfigs) = initialScannerUiStateAndConfigs;
 
             #region TaskChainPruning
@@ -537,7 +537,7 @@ namespace Activity
 
                 // In the occlusion start state the validation handler is attached only after a
                 // stable object is detected, in onStableObjectDetected.
-                if (initialScannerUiState != State.TS_MEAS_START_IN_OCC)
+                if (initialScannerUiState != ScannerUserInterface.State.TS_MEAS_START_IN_OCC)
                 {
                     toothPresentationBox.ActionButtonValidationChanged +=
                         enterStartStateOnStartButtonAvailable;
@@ -550,7 +550,7 @@ namespace Activity
 
             Action enqueueStableObjectDetected = null;
             Action enqueueObjectRemoved = null;
-            if (initialScannerUiState == State.TS_MEAS_START_IN_OCC)
+            if (initialScannerUiState == ScannerUserInterface.State.TS_MEAS_START_IN_OCC)
             {
                 enqueueStableObjectDetected = () => taskChain.Append(onStableObjectDetected);
                 enqueueObjectRemoved = () => taskChain.Append(onObjectRemoved);
@@ -578,8 +578,8 @@ namespace Activity
                         if (valid)
                         {
                             scannerUserInterface.EnterState(
-                                State.TS_MEAS_START,
-                                scannerUiConfigs[State.TS_MEAS_START]
+                                ScannerUserInterface.State.TS_MEAS_START,
+                                scannerUiConfigs[ScannerUserInterface.State.TS_MEAS_START]
                             );
                         }
                         else
@@ -624,14 +624,14 @@ namespace Activity
 
                 // The REG_L config exists only when auto height determination was allowed, so both
                 // checks are needed before entering that state.
-                if(scannerUserInterface.SupportsState(State.TS_MEAS_REG_L) &&
-                   scannerUiConfigs.ContainsKey(State.TS_MEAS_REG_L))
+                if(scannerUserInterface.SupportsState(ScannerUserInterface.State.TS_MEAS_REG_L) &&
+                   scannerUiConfigs.ContainsKey(ScannerUserInterface.State.TS_MEAS_REG_L))
                 {
                     actionQueue.EnqueueAction(() =>
                     {
                         scannerUserInterface.EnterState(
-                            State.TS_MEAS_REG_L,
-                            scannerUiConfigs[State.TS_MEAS_REG_L]);
+                            ScannerUserInterface.State.TS_MEAS_REG_L,
+                            scannerUiConfigs[ScannerUserInterface.State.TS_MEAS_REG_L]);
 
                         args.ScanZPosition = AutoAdjustScanHeight(
                             scanner,
@@ -659,9 +659,9 @@ namespace Activity
                     {
                         // Cloned so ObjectAlreadyDetected is not written into the shared
                         // TS_MEAS_START config that other paths reuse.
-                        var runningStateConfig = scannerUiConfigs[State.TS_MEAS_START].Clone();
+                        var runningStateConfig = scannerUiConfigs[ScannerUserInterface.State.TS_MEAS_START].Clone();
                         runningStateConfig.ObjectAlreadyDetected = true;
-                        scannerUserInterface.EnterState(State.TS_MEAS_START, runningStateConfig);
+                        scannerUserInterface.EnterState(ScannerUserInterface.State.TS_MEAS_START, runningStateConfig);
                     });
                 }
             }
@@ -691,8 +691,8 @@ namespace Activity
 
                 actionQueue.EnqueueAction(() =>
                     scannerUserInterface.EnterState(
-                        State.TS_MEAS_START_IN_OCC,
-                        scannerUiConfigs[State.TS_MEAS_START_IN_OCC]
+                        ScannerUserInterface.State.TS_MEAS_START_IN_OCC,
+                        scannerUiConfigs[ScannerUserInterface.State.TS_MEAS_START_IN_OCC]
                     )
                 );
             }
@@ -720,8 +720,8 @@ namespace Activity
                     lock (taskChain.Lock)
                     {
                         scannerUserInterface.EnterState(
-                            State.TS_VDH_START,
-                            scannerUiConfigs[State.TS_VDH_START]
+                            ScannerUserInterface.State.TS_VDH_START,
+                            scannerUiConfigs[ScannerUserInterface.State.TS_VDH_START]
                         );
                         taskChain.Reset();
                     }
@@ -760,7 +760,7 @@ namespace Activity
                 taskChain.Cancel();
                 var task = actionQueue.EnqueueAction(() =>
                 {
-                    scannerUserInterface.EnterState(State.TS_MOVE, null);
+                    scannerUserInterface.EnterState(ScannerUserInterface.State.TS_MOVE, null);
                     Scanner.Instance.Move2ReferenceAndServicePosition();
 
                     if (DeviceInfo.Current.hasMotorizedElevator() && defaultHeight.HasValue)
@@ -794,11 +794,11 @@ namespace Activity
             // but only while the touchscreen is actually in that state.
             void enterRunningStateIfConfigPresent()
             {
-                if (!scannerUiConfigs.ContainsKey(State.TS_MEAS_START)
-                    || scannerUserInterface.CurrentState != State.TS_MEAS_START
+                if (!scannerUiConfigs.ContainsKey(ScannerUserInterface.State.TS_MEAS_START)
+                    || scannerUserInterface.CurrentState != ScannerUserInterface.State.TS_MEAS_START
                 ) return;
 
-                var runningStateConfig = scannerUiConfigs[State.TS_MEAS_START].Clone();
+                var runningStateConfig = scannerUiConfigs[ScannerUserInterface.State.TS_MEAS_START].Clone();
                 // Only options that the config exposes (non-null) are overwritten; null means the
                 // option is hidden on the touchscreen.
                 if (runningStateConfig.CameraBinning.HasValue)
@@ -822,17 +822,17 @@ namespace Activity
                 enterRunningStateIfConfigPresent();
             }
 
-            if (scannerUiConfigs.ContainsKey(State.TS_MEAS_START))
+            if (scannerUiConfigs.ContainsKey(ScannerUserInterface.State.TS_MEAS_START))
             {
-                if (scannerUiConfigs[State.TS_MEAS_START].CameraBinning.HasValue)
+                if (scannerUiConfigs[ScannerUserInterface.State.TS_MEAS_START].CameraBinning.HasValue)
                 {
                     toothPresentationBox.SelectedHDModeChanged += onCameraBinningChange;
                 }
             }
 
-            if (scannerUiConfigs.ContainsKey(State.TS_MEAS_START))
+            if (scannerUiConfigs.ContainsKey(ScannerUserInterface.State.TS_MEAS_START))
             {
-                if (scannerUiConfigs[State.TS_MEAS_START].UseGlobalEnhancedScanStrategy.HasValue)
+                if (scannerUiConfigs[ScannerUserInterface.State.TS_MEAS_START].UseGlobalEnhancedScanStrategy.HasValue)
                 {
                     toothPresentationBox.UseGlobalEnhancedScanStrategyChanged += onUseGlobalEnhancedStrategyChange;
                 }
@@ -1023,7 +1023,7 @@ namespace Activity
                 case ActionType.ANATOMY:
                 case ActionType.REGISTAR:
                 case ActionType.ANTAGON:
-                    scannerUserInterface.EnterState(State.NONE, null);
+                    scannerUserInterface.EnterState(ScannerUserInterface.State.NONE, null);
                     break;
 
                 default:
@@ -1033,7 +1033,7 @@ namespace Activity
                         $"Tab dialog set scan height as {shouldUpdateScanHeight?.ToString() ?? "undefined"} from source {source}"
                     );
 
-                    if (scannerUiConfigs.ContainsKey(State.TS_MEAS_REG_L))
+                    if (scannerUiConfigs.ContainsKey(ScannerUserInterface.State.TS_MEAS_REG_L))
                     {
                         // A height that was never set, or only came from the global standard, is
                         // replaced by automatic determination; heights set by hand or by VDH are
@@ -1041,8 +1041,8 @@ namespace Activity
                         if (source == default(HeightSource) || source == HeightSource.GLOBAL_STANDARD)
                         {
                             scannerUserInterface.EnterState(
-                                State.TS_MEAS_REG_L,
-                                scannerUiConfigs[State.TS_MEAS_REG_L]
+                                ScannerUserInterface.State.TS_MEAS_REG_L,
+                                scannerUiConfigs[ScannerUserInterface.State.TS_MEAS_REG_L]
                             );
                             // Move only if automatic Height Determination is possible
                             args.ScanZPosition = AutoAdjustScanHeight(scanner, args.ScanZPosition, args.Title + " (post dialog)");
@@ -1075,7 +1075,7 @@ namespace Activity
                         }
                     }
 
-                    scannerUserInterface.EnterState(State.TS_MOVE, null);
+                    scannerUserInterface.EnterState(ScannerUserInterface.State.TS_MOVE, null);
 
                     args.SelectedTextureScanMode = toothPresentationBox.SelectedTextureScanMode;
                     args.SelectedBinningMode = toothPresentationBox.SelectedHDMode;

@@ -289,32 +289,32 @@ namespace Activity
         {
             switch (axis)
             {
-                case Settings.OutputTransformation.MappedAxis.XAfter:
+                case Settings.OutputTransformation.MappedAxis.X:
                     trafo.getRawTrafo()[4 * row + 0] = 1;
                     trafo.getRawTrafo()[4 * row + 1] = 0;
                     trafo.getRawTrafo()[4 * row + 2] = 0;
                     break;
-                case Settings.OutputTransformation.MappedAxis.XBefore:
+                case Settings.OutputTransformation.MappedAxis.NegativeX:
                     trafo.getRawTrafo()[4 * row + 0] = -1;
                     trafo.getRawTrafo()[4 * row + 1] = 0;
                     trafo.getRawTrafo()[4 * row + 2] = 0;
                     break;
-                case Settings.OutputTransformation.MappedAxis.YAfter:
+                case Settings.OutputTransformation.MappedAxis.Y:
                     trafo.getRawTrafo()[4 * row + 0] = 0;
                     trafo.getRawTrafo()[4 * row + 1] = 1;
                     trafo.getRawTrafo()[4 * row + 2] = 0;
                     break;
-                case Settings.OutputTransformation.MappedAxis.YBefore:
+                case Settings.OutputTransformation.MappedAxis.NegativeY:
                     trafo.getRawTrafo()[4 * row + 0] = 0;
                     trafo.getRawTrafo()[4 * row + 1] = -1;
                     trafo.getRawTrafo()[4 * row + 2] = 0;
                     break;
-                case Settings.OutputTransformation.MappedAxis.ZAfter:
+                case Settings.OutputTransformation.MappedAxis.Z:
                     trafo.getRawTrafo()[4 * row + 0] = 0;
                     trafo.getRawTrafo()[4 * row + 1] = 0;
                     trafo.getRawTrafo()[4 * row + 2] = 1;
                     break;
-                case Settings.OutputTransformation.MappedAxis.ZBefore:
+                case Settings.OutputTransformation.MappedAxis.NegativeZ:
                     trafo.getRawTrafo()[4 * row + 0] = 0;
                     trafo.getRawTrafo()[4 * row + 1] = 0;
                     trafo.getRawTrafo()[4 * row + 2] = -1;

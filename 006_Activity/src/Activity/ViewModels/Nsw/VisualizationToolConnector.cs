@@ -84,7 +84,7 @@ namespace Activity.ViewModels.Nsw
                 // tasks.
                 var node = new NswVisualizationViewModel.GraphNode(item.ShortName, item.Name, (item as GeometryTaskBase)?.ViewModel?.Name)
                 {
-                    State = NswVisualizationViewModel.WorkState.NOT_STARTED
+                    State = NswVisualizationViewModel.WorkState.Virgin
                 };
                 // The handler stays attached for the item's lifetime and keeps the node mirroring
                 // the task state.
@@ -95,17 +95,17 @@ namespace Activity.ViewModels.Nsw
                         // Unknown states leave the node's state unchanged.
                         default:
                             break;
-                        case DependencyGraphItem.WorkState.NOT_STARTED:
-                            node.State = NswVisualizationViewModel.WorkState.NOT_STARTED;
+                        case DependencyGraphItem.WorkState.Virgin:
+                            node.State = NswVisualizationViewModel.WorkState.Virgin;
                             break;
-                        case DependencyGraphItem.WorkState.IN_PROGRESS:
-                            node.State = NswVisualizationViewModel.WorkState.IN_PROGRESS;
+                        case DependencyGraphItem.WorkState.Working:
+                            node.State = NswVisualizationViewModel.WorkState.Working;
                             break;
-                        case DependencyGraphItem.WorkState.WAITING_FOR_USER_INTERACTION:
-                            node.State = NswVisualizationViewModel.WorkState.WAITING_FOR_USER_INTERACTION;
+                        case DependencyGraphItem.WorkState.WaitingForSuccessorsToRevert:
+                            node.State = NswVisualizationViewModel.WorkState.WaitingForSuccessorsToRevert;
                             break;
-                        case DependencyGraphItem.WorkState.FINISHED:
-                            node.State = NswVisualizationViewModel.WorkState.FINISHED;
+                        case DependencyGraphItem.WorkState.Finished:
+                            node.State = NswVisualizationViewModel.WorkState.Finished;
                             break;
                     }
                 };

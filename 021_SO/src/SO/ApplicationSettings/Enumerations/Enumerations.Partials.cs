@@ -29,5 +29,6 @@ namespace SO.ApplicationSettings.Enumerations
         /// GC Continuous Scanner
         /// </summary>
         GC,
+        Talroto,
     }
 }

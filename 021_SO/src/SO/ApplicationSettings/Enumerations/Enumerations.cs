@@ -43,6 +43,7 @@ namespace SO.ApplicationSettings.Enumerations
         /// Full Impression scan is disabled. 
         /// </summary>
         Disabled,
+        AlwaysAsk,
     }
 
     [Serializable]
@@ -60,6 +61,8 @@ namespace SO.ApplicationSettings.Enumerations
         /// Plaster scan is disabled. 
         /// </summary>
         Disabled,
+        AlwaysAsk,
+        RegisteredJaws,
     }
 
     /// <summary>
