@@ -20,7 +20,7 @@ namespace SO
     /// </summary>
     public class TabVM
     {
-        public enum State { Unprocessed = 0, Scanned = 1, Meshed = 2, MeshedWithRescan = 3, Other = 4, Accepted, Finished, None, Normal, PreScanRescanning, Warning }
+        public enum State { Unprocessed = 0, Scanned = 1, Meshed = 2, MeshedWithRescan = 3, Other = 4, PreScanRescanning }
 
         private State m_currentState = State.Unprocessed;
         private readonly CompositeProgress m_forwardedProgress;

@@ -351,10 +351,10 @@ namespace Activity
                     tabVm.AssociatedMeasurementType != TorneLin.MeasurementDescription.MeasurementType.IsPreparedToothLowerJaw)
                 {
                     var measurement = tabVmList.Measurements.GetFirstOfType(tabVm.AssociatedMeasurementType);
-                    // A tab counts as scanned only in state Normal or Warning; a missing
+                    // A tab counts as scanned only once its scan is finished; a missing
                     // measurement or any other state blocks intercusp. With no tabs at all the
                     // loop leaves the result true.
-                    if (measurement == null || (measurement.State != SO.TabVM.State.Normal && measurement.State != SO.TabVM.State.Warning))
+                    if (measurement == null || measurement.ScanState != ScanState.Finished)
                     {
                         intercuspPossible = false;
                     }
@@ -394,8 +394,8 @@ namespace Activity
             Measurement prepMeasurement = existingMeasurements.GetFirstOfType(TorneLin.MeasurementDescription.MeasurementType.IsPreparedToothUpperJaw);
             Measurement vestibularMeasurement = existingMeasurements.GetFirstOfType(TorneLin.MeasurementDescription.MeasurementType.IsVestibular);
 
-            bool vestibularAlreadyScannedOnArticulator = vestibularMeasurement != null && vestibularMeasurement.State != SO.TabVM.State.None;
-            bool prepAlreadyScannedOnArticulator = prepMeasurement != null && prepMeasurement.State != SO.TabVM.State.None;
+            bool vestibularAlreadyScannedOnArticulator = vestibularMeasurement != null && vestibularMeasurement.ScanState != ScanState.Empty;
+            bool prepAlreadyScannedOnArticulator = prepMeasurement != null && prepMeasurement.ScanState != ScanState.Empty;
 
             return !vestibularAlreadyScannedOnArticulator && !prepAlreadyScannedOnArticulator;
         }
@@ -575,7 +575,7 @@ namespace Activity
             actionArgs.AvailablePresentationTypes.Add(Tools.PresentationType.SemiContour);
 
             // Contour is offered on every device except a MapFX without the impression upgrade.
-            if (!SO.ScannerInfo.DeviceInfo.Current.IsSydedorMapFX ||
+            if (!SO.ScannerInfo.DeviceInfo.Current.IsCeramillMapFX ||
                 SO.ScannerInfo.DeviceInfo.Current.MapFxImpressionUpgradeAvailable)
             {
                 actionArgs.AvailablePresentationTypes.Add(Tools.PresentationType.Contour);
@@ -606,7 +606,7 @@ namespace Activity
             actionArgs.AvailablePresentationTypes.Add(Tools.PresentationType.None);
             actionArgs.AvailablePresentationTypes.Add(Tools.PresentationType.SemiContour);
 
-            if (!SO.ScannerInfo.DeviceInfo.Current.IsSydedorMapFX ||
+            if (!SO.ScannerInfo.DeviceInfo.Current.IsCeramillMapFX ||
                 SO.ScannerInfo.DeviceInfo.Current.MapFxImpressionUpgradeAvailable)
             {
                 actionArgs.AvailablePresentationTypes.Add(Tools.PresentationType.Contour);

@@ -125,7 +125,7 @@ namespace Activity
         /// </summary>
         public static List<TabVm> GetDestinationCandidates(List<TabVm> tabs, TabVm currentTab)
         {
-            return tabs.Where(tab => tab.Measurement != null && tab != currentTab && !tab.Measurement.MeasurementCategory.IsVestibular && !tab.Measurement.MeasurementCategory.IsAdditionalVestibular && !tab.Measurement.MeasurementCategory.IsMultiCase && tab.Measurement.MeasurementCategory.IsCombinable && tab.Measurement.State == SO.TabVM.State.Accepted).ToList();
+            return tabs.Where(tab => tab.Measurement != null && tab != currentTab && !tab.Measurement.MeasurementCategory.IsVestibular && !tab.Measurement.MeasurementCategory.IsAdditionalVestibular && !tab.Measurement.MeasurementCategory.IsMultiCase && tab.Measurement.MeasurementCategory.IsCombinable && tab.Measurement.ScanState == ScanState.Finished).ToList();
         }
 
         /// <summary>

@@ -442,7 +442,7 @@ namespace Activity
             // reference.
             bool activateClipPlane = (UsesClipPlaneClipping || MeasurementCategory.UsesClipPlaneOfReferenceMeasurement) && !MeshIsArticulated && ScanState == ScanState.Finished && State != State.MSH;
 
-            if (DeviceInfo.Current.IsSydedorMapFX && !DeviceInfo.Current.MapFxProUpgradeAvailable ||
+            if (DeviceInfo.Current.IsCeramillMapFX && !DeviceInfo.Current.MapFxProUpgradeAvailable ||
                 DeviceInfo.Current.IsSoMini && !DeviceInfo.Current.SoMiniComfortModeAvailable)
             {
                 activateClipPlane = false;

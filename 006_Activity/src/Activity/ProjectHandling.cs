@@ -121,7 +121,7 @@ namespace Activity
             }
 
             // Check available upgrades
-            if (DeviceInfo.Current.IsSydedorMapFX)
+            if (DeviceInfo.Current.IsCeramillMapFX)
             {
                 // On the MapFX, impression projects need the impression upgrade, and multi-case or
                 // secondary telescope jobs need the pro upgrade.

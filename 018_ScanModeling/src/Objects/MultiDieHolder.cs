@@ -86,6 +86,21 @@ namespace ScanModeling.Objects
             }
         }
 
+        /// <summary>
+        /// The slots whose mesh file has already been written.
+        /// </summary>
+        public List<MultiDieSlot> SlotsWithMeshes
+        {
+            get
+            {
+                if (m_multiDieSlots == null)
+                {
+                    return new List<MultiDieSlot>();
+                }
+                return m_multiDieSlots.Where(slot => slot.MeshFileToBeCreated != null && slot.MeshFileToBeCreated.FileExists()).ToList();
+            }
+        }
+
         public int SlotCountToBeScanned
         {
             get

@@ -18,6 +18,7 @@ namespace ScanModeling.Objects
         private float m_physicalRadius;
         private float m_recommendedCuttingRadius;
         private Color m_displayColor;
+        private ProcessingChain m_processingChain;
 
         public MultiDieSlot(ScanObject container,
             uint index,
@@ -85,6 +86,15 @@ namespace ScanModeling.Objects
         public List<MultiDieSlot> Neighbours
         {
             get { return m_neighbours; }
+        }
+
+        /// <summary>
+        /// The chain that processes this slot's point files into its mesh. Created on first use,
+        /// named after the slot, and kept so that it can be checked and aborted later.
+        /// </summary>
+        public ProcessingChain ProcessingChain
+        {
+            get { return m_processingChain ?? (m_processingChain = new ProcessingChain(Identifier, ImportMethod.Pcm)); }
         }
     }
 }

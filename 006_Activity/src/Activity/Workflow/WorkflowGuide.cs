@@ -98,7 +98,7 @@ namespace Activity.Workflow
                             // FirstOrDefault followed by .State needs a measurement of the plain
                             // jaw type. The scan order places that scan before the hybrid step, so
                             // it exists by this point.
-                            bool scanStateFinished = measurements.FirstOrDefault(measurement => measurement.MeasurementCategory == searchThisMeasurementType).State == TabVM.State.Finished;
+                            bool scanStateFinished = measurements.FirstOrDefault(measurement => measurement.MeasurementCategory == searchThisMeasurementType).ScanState == ScanState.Finished;
 
                             // The hybrid step is pending only while the base jaw scan is
                             // unfinished and the hybrid measurement is missing or unfinished.
@@ -110,7 +110,7 @@ namespace Activity.Workflow
                                     s_logger.Error($"Reached processing WorkflowInstruction where the related measurement does not exist! Should never happen.");
                                     return instruction;
                                 }
-                                if (lastScan.State != TabVM.State.Finished)
+                                if (lastScan.ScanState != ScanState.Finished)
                                 {
                                     return instruction;
                                 }
