@@ -21,6 +21,6 @@ namespace Tools
     /// </summary>
     public float? ScanZPosition { get; set; }
     public PresentationType PresentationMode { get; set; } = PresentationType.Undefined;
-    public HolderTypes HolderType { get; set; }
+    public HolderTypes? HolderType { get; set; }
     }
 }

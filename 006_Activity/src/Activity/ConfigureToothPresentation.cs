@@ -899,7 +899,7 @@ namespace Activity
                     // canceled, so an old handler cannot re-enter a stale state.
                     taskChain.WaitForCanceled();
 
-                    var positionMarks = ProjectedPositionMarks.PositionMarkList(newScanMode.ToArticulatorName());
+                    var positionMarks = ProjectedPositionMarks.PositionMarkList(GlobalMembers.scanModeToArticulatorName(newScanMode));
                     scannerUiConfigs[initialScannerUiState].PositionMarks = positionMarks;
 
                     lock (taskChain.Lock)
@@ -1272,7 +1272,7 @@ namespace Activity
                 case Target.VESTIBULAR_U:
                 case Target.VESTIBULAR_L:
                 case Target.CAD_COMPARISON:
-                    return ProjectedPositionMarks.PositionMarkList(scanMode.ToArticulatorName());
+                    return ProjectedPositionMarks.PositionMarkList(GlobalMembers.scanModeToArticulatorName(scanMode));
                 case Target.JAW_U:
                 case Target.JAW_L:
                     return ProjectedPositionMarks.PositionMarkList("Impression");

@@ -212,8 +212,8 @@ namespace Activity
         /// </summary>
         public static SO.Version.SoftwareVersion readVersion(XmlInterface xml, System.Xml.XmlNode node)
         {
-            int major = System.Int32.Parse(xml.getAttribute(node, "Major").Value, System.Globalization.NumberStyles.Integer, new System.Globalization.CultureInfo("en-US"));
-            int patch = System.Int32.Parse(xml.getAttribute(node, "Patch").Value, System.Globalization.NumberStyles.Integer, new System.Globalization.CultureInfo("en-US"));
+            int major = System.Int32.Parse(XmlInterface.getAttribute(node, "Major").Value, System.Globalization.NumberStyles.Integer, new System.Globalization.CultureInfo("en-US"));
+            int patch = System.Int32.Parse(XmlInterface.getAttribute(node, "Patch").Value, System.Globalization.NumberStyles.Integer, new System.Globalization.CultureInfo("en-US"));
             return new SO.Version.SoftwareVersion(major, patch);
         }
 
@@ -268,11 +268,11 @@ namespace Activity
             {
                 return null;
             }
-            if (reseller != Settings.resellerFromCompanyMode(xml.getAttribute(oem, "Name").Value))
+            if (reseller != Settings.resellerFromCompanyMode(XmlInterface.getAttribute(oem, "Name").Value))
             {
                 return null;
             }
-            return xml.getAttribute(oem, "Version").Value;
+            return XmlInterface.getAttribute(oem, "Version").Value;
         }
 
         internal static bool notEndsWithCustomTransform(string s)

@@ -415,7 +415,7 @@ namespace Activity
         {
           var name = String.Format("Activity102/Articulator/{0}/Type", projectModel.Articulation.ArticulatorName);
           //Wurde der Type bereits in den erweiterten Einstellung von Activity102 definiert:
-          if (SystemSettings.Instance.DeviceInterface.TryReadValueFromXml(name, out Type) && Type != null)
+          if (SystemSettings.Instance.DeviceInterface.TryReadValueFromXml(name, ref Type) && Type != null)
           {
           }
           else

@@ -79,7 +79,7 @@ namespace Activity
             // Outside IsAG, or for the Artex CR mode, the articulator name comes from the scan
             // mode; otherwise the standard articulator strategy is used.
             if (!OemSettings.IsAG || scanMode == ScanModeTypes.SCAN_MODE_CAD_REGI_ARTEX_CR)
-                return scanMode.ToArticulatorName();
+                return GlobalMembers.scanModeToArticulatorName(scanMode);
 
             return "ArticulatorStandard";
         }

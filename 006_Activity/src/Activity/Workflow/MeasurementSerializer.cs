@@ -201,12 +201,12 @@ namespace Activity.Workflow
                     xmlWriter.WriteStartElement("Center");
                     xmlWriter.WriteAttributeString(
                         "Value",
-                        measurement.ClipPlane.Center.ToString());
+                        measurement.ClipPlane.center.ToString());
                     xmlWriter.WriteEndElement();
                     xmlWriter.WriteStartElement("Normal");
                     xmlWriter.WriteAttributeString(
                         "Value",
-                        measurement.ClipPlane.Normal.ToString());
+                        measurement.ClipPlane.normal.ToString());
                     xmlWriter.WriteEndElement();
                     xmlWriter.WriteEndElement();
                 }

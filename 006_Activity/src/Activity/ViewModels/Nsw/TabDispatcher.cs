@@ -250,7 +250,7 @@ namespace Activity.ViewModels.Nsw
                 return;
             }
 
-            TabButton lastTabWithData = m_tabsThatHaveData[^1];
+            TabButton lastTabWithData = m_tabsThatHaveData[m_tabsThatHaveData.Count - 1];
             if (lastTabWithData.Button.InvokeRequired)
             {
                 Monitor.Exit(this);
@@ -285,7 +285,7 @@ namespace Activity.ViewModels.Nsw
             // then ChangeTo pushes the tab being left.
             if (m_tabsThatHaveData.Count > 0)
             {
-                lastTabWithData = m_tabsThatHaveData[^1];
+                lastTabWithData = m_tabsThatHaveData[m_tabsThatHaveData.Count - 1];
                 // Always true right after indexing the list; the check only guards the Remove.
                 if (m_tabsThatHaveData.Contains(lastTabWithData))
                 {
