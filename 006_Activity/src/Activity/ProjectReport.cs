@@ -165,7 +165,7 @@ namespace Activity
             {
                 // For the new scan workflow, tab types are read but never added to
                 // additionalMeasurementTypes, so this branch produces no tabs.
-                foreach (TabVM uiVm in newScanWorkflow.UserInteractionUserInterfaces)
+                foreach (ViewUI uiVm in newScanWorkflow.UserInteractionUserInterfaces)
                 {
                     var tabType = uiVm.MeasurementType;
                 }

@@ -29,7 +29,7 @@ namespace Activity.ViewModels.Nsw
         /// </summary>
         private static void AddTabVMSubGraphs(NewScanWorkflow newScanWorkflow, NswVisualizationViewModel model, IDictionary<DependencyGraphItem, NswVisualizationViewModel.GraphNode> nodes)
         {
-            var subGraphs = new Dictionary<TabVM, NswVisualizationViewModel.SubGraph>();
+            var subGraphs = new Dictionary<ViewUI, NswVisualizationViewModel.SubGraph>();
             foreach (var tabVM in newScanWorkflow.UserInteractionUserInterfaces)
             {
                 // Tabs with no reachable task still get an empty sub-graph.
@@ -46,7 +46,7 @@ namespace Activity.ViewModels.Nsw
                     return;
                 }
 
-                if (item is GeometryTaskBase { ViewModel: { } tabVM })
+                if (item is GeometryTaskBase { Ui: { } tabVM })
                 {
                     // Throws if the task's view model is not among UserInteractionUserInterfaces.
                     subGraphs[tabVM].Nodes.Add(nodes[item]);
@@ -82,7 +82,7 @@ namespace Activity.ViewModels.Nsw
 
                 // Shows the owning tab name as a label, or null for tasks that are not geometry
                 // tasks.
-                var node = new NswVisualizationViewModel.GraphNode(item.ShortName, item.Name, (item as GeometryTaskBase)?.ViewModel?.Name)
+                var node = new NswVisualizationViewModel.GraphNode(item.ShortName, item.Name, (item as GeometryTaskBase)?.Ui?.Name)
                 {
                     State = NswVisualizationViewModel.WorkState.Virgin
                 };
