@@ -232,6 +232,14 @@ namespace ActivityControl
         }
 
         /// <summary>
+        /// The elevator position above its null position, in mm.
+        /// </summary>
+        public double GetNullCorrectedElevatorPosition()
+        {
+            return m_motorControllerCard.GetElevatorPosition() - m_motorController.MotorInfo.getNullPos().ElevatorInMM;
+        }
+
+        /// <summary>
         /// Moves spin (key 2) and wedge (key 3), both required, with carrier and excenter kept at 0;
         /// key 4, the elevator offset, defaults to 0.
         /// </summary>

@@ -160,6 +160,11 @@ namespace ActivityControl.Actions
 		/// </summary>
 		public ScanModeling.Objects.MultiDieHolder MultiDieHolder;
 
+		/// <summary>
+		/// What the live view shows while the scan is prepared; null when it is not set.
+		/// </summary>
+		public LiveViewType? LiveViewType;
+
 		#endregion
 
 		public ActionEventArgs()
@@ -255,6 +260,7 @@ namespace ActivityControl.Actions
 			args.EnableScanModeSelection = EnableScanModeSelection;
 			args.AvailableScanModes = AvailableScanModes;
 			args.PreselectedScanMode = PreselectedScanMode;
+			args.LiveViewType = LiveViewType;
 
             return args;
 		}

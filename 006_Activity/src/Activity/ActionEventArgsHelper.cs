@@ -571,14 +571,14 @@ namespace Activity
             actionArgs.ShowPresentationModeSelection = true;
             // Presentation types are appended to the args' existing list, so a list that already
             // holds entries gains duplicates.
-            actionArgs.AvailablePresentationTypes.Add(Tools.PresentationType.None);
-            actionArgs.AvailablePresentationTypes.Add(Tools.PresentationType.SemiContour);
+            actionArgs.availablePresentationTypes.Add(Tools.PresentationType.None);
+            actionArgs.availablePresentationTypes.Add(Tools.PresentationType.SemiContour);
 
             // Contour is offered on every device except a MapFX without the impression upgrade.
             if (!SO.ScannerInfo.DeviceInfo.Current.IsCeramillMapFX ||
                 SO.ScannerInfo.DeviceInfo.Current.MapFxImpressionUpgradeAvailable)
             {
-                actionArgs.AvailablePresentationTypes.Add(Tools.PresentationType.Contour);
+                actionArgs.availablePresentationTypes.Add(Tools.PresentationType.Contour);
             }
             measurement.ScanInfo.ScanStrategy = "WaxUp";
         }
@@ -603,13 +603,13 @@ namespace Activity
             actionArgs.ShowTextureScanMode = true;
             actionArgs.FixedTextureScanMode = false;
             actionArgs.ShowPresentationModeSelection = true;
-            actionArgs.AvailablePresentationTypes.Add(Tools.PresentationType.None);
-            actionArgs.AvailablePresentationTypes.Add(Tools.PresentationType.SemiContour);
+            actionArgs.availablePresentationTypes.Add(Tools.PresentationType.None);
+            actionArgs.availablePresentationTypes.Add(Tools.PresentationType.SemiContour);
 
             if (!SO.ScannerInfo.DeviceInfo.Current.IsCeramillMapFX ||
                 SO.ScannerInfo.DeviceInfo.Current.MapFxImpressionUpgradeAvailable)
             {
-                actionArgs.AvailablePresentationTypes.Add(Tools.PresentationType.Contour);
+                actionArgs.availablePresentationTypes.Add(Tools.PresentationType.Contour);
             }
             measurement.ScanInfo.ScanStrategy = "Analog";
         }
@@ -704,7 +704,7 @@ namespace Activity
             {
                 // The jaw for the presentation list comes from the measurement type: only
                 // IsMasterLower picks the lower jaw, every other type the upper.
-                actionArgs.AvailablePresentationTypes =
+                actionArgs.availablePresentationTypes =
                     DentInfoModul.DentalExpert.GetValidProjectOptions(dentalDefinition)
                     .GetValidPresentationTypes(
                         measurement.MeasurementCategory.Type == TorneLin.MeasurementDescription.MeasurementType.IsMasterLower ?

@@ -93,7 +93,7 @@ namespace Activity
                 ShowBackButton = showBackButton,
                 ShowReferenceAxesButton = showReferenceAxesButton,
                 CameraBinning = args.ShowHDModeSelection && !args.FixedHDModeSelection
-                    ? args.SelectedBinningMode : default(CameraBinningTypes?),
+                    ? (CameraBinningTypes)args.SelectedBinningMode.Index : default(CameraBinningTypes?),
                 UseGlobalEnhancedScanStrategy = args.ShowEnhancedGlobalScanStrategyToggle
                     ? false : default(bool?),
                 TabIconPath = tabIconPath,
@@ -267,10 +267,10 @@ namespace Activity
             if (args.ShowPresentationModeSelection)
             {
                 // action_meas must be non-null when presentation mode selection is shown.
-                if (!args.AvailablePresentationTypes.Contains(action_meas.ScanInfo.PresentationMode))
+                if (!args.availablePresentationTypes.Contains(action_meas.ScanInfo.PresentationMode))
                 {
                     // Preselect default presentation mode
-                    action_meas.ScanInfo.PresentationMode = args.AvailablePresentationTypes[0];
+                    action_meas.ScanInfo.PresentationMode = args.availablePresentationTypes[0];
                 }
                 args.PreSelectedPresentationMode = action_meas.ScanInfo.PresentationMode;
             }
@@ -955,7 +955,7 @@ namespace Activity
                         : scanner.GetFirstPositionOfScanStrategy(
                             action_meas.ScanInfo.ScanStrategy,
                             (double) args.ScanZPosition.Value,
-                            isMsScanStrategy: true
+                            leaveWedgeInServicePosition: true
                         );
                 } else if (SO.ApplicationSettings.Properties.Settings.Default.EnableToothPresentationPosition 
                     && Context.CCS_SCAN == args.ActionContext 
@@ -1078,7 +1078,7 @@ namespace Activity
                     scannerUserInterface.EnterState(ScannerUserInterface.State.TS_MOVE, null);
 
                     args.SelectedTextureScanMode = toothPresentationBox.SelectedTextureScanMode;
-                    args.SelectedBinningMode = toothPresentationBox.SelectedHDMode;
+                    args.SelectedBinningMode = CameraBinning.GetTypes()[(int)toothPresentationBox.SelectedHDMode];
                     args.CameraMode = toothPresentationBox.SelectedCameraScanMode;
                     args.UseEnhancedScanStrategy = toothPresentationBox.UseGlobalEnhancedScanStrategy;
 
@@ -1297,7 +1297,7 @@ namespace Activity
 
             // Only moves on devices with a motorized elevator; otherwise the position stays
             // unchanged.
-            scanner.MoveTo(-180, 90, preselectedHeight);
+            scanner.MoveTo(new Dictionary<int, float> { [2] = -180, [3] = 90, [4] = preselectedHeight });
         }
     }
 }

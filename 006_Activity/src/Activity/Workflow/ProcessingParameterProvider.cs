@@ -34,7 +34,7 @@ namespace Activity.Workflow
             {
                 thinningFactor = eSKIPVALUE.SKIP1_ALLFRAMES_ALLPIXELS;
             }
-            return (float)Scanner.Instance.GetMergeRadius(thinningFactor, scanInfo.BinningMode);
+            return (float)Scanner.Instance.GetMergeRadius(thinningFactor, (SO.ApplicationSettings.Enumerations.CameraBinningTypes)scanInfo.BinningMode.Index);
         }
 
         public static float GetCombineMeshMeshingRadius(MeasurementDescription type, ScanInfo scanInfo, bool jawClassifiesAsAntagonist)
