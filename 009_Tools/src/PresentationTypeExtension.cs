@@ -25,6 +25,22 @@ namespace Tools
             }
         }
         /// <summary>
+        /// Modes whose teeth are presented in the object holder, one group after another.
+        /// </summary>
+        public static bool ScannedInObjectHolder(this PresentationType val)
+        {
+            return val == PresentationType.EveryTooth || val == PresentationType.Every2ndTooth || val == PresentationType.Every3rdTooth;
+        }
+
+        /// <summary>
+        /// Modes whose dies are presented in the multi-die holder.
+        /// </summary>
+        public static bool ScannedInMultiDieHolder(this PresentationType val)
+        {
+            return val == PresentationType.MultiDie || val == PresentationType.MultiDiePlus;
+        }
+
+        /// <summary>
         /// Localized text for each presentation mode. Undefined, and any value not listed, returns
         /// null.
         /// </summary>

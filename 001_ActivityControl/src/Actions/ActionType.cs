@@ -36,5 +36,7 @@ namespace ActivityControl.Actions
     OpenIntercusp,
     REGISTAR,
     Reset,
+    Back,
+    Error,
   }
 }

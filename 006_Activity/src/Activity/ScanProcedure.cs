@@ -288,8 +288,8 @@ namespace Activity
             switch (s_mainWindow.ShowToothPresentationDialog(m.ScanInfo, m.DentalArch, currentGroup,
                                                              m.ScanPlan.LastScannedGroup, m.ScanPlan.NumberOfGroups))
             {
-                case Actions.ActionType.Error:
-                case Actions.ActionType.Cancel:
+                case ActivityControl.Actions.ActionType.Error:
+                case ActivityControl.Actions.ActionType.Cancel:
                     // Both Error and Cancel return to the last verified step: the last scanned
                     // group if there is one, otherwise the global scan.
                     if (m.ScanPlan.LastScannedGroup != null)
@@ -303,12 +303,12 @@ namespace Activity
 
                     break;
 
-                case Actions.ActionType.Back: // Back
+                case ActivityControl.Actions.ActionType.Back: // Back
                     BackToPreviousPresentationGroup(m);
 
                     break;
 
-                case Actions.ActionType.Skip: // Skip
+                case ActivityControl.Actions.ActionType.Skip: // Skip
                     SkipPresentationGroup(m, currentGroup);
 
                     break;
