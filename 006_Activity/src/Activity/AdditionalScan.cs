@@ -255,12 +255,12 @@ namespace Activity
             switch (mode)
             {
                 case ScanModeTypes.AdditionalPreAntiArticulatorScan: 
-                    return GetScanHeight(mode);
+                    return GetScanHeight(mode, true);
                 case ScanModeTypes.MultiCaseCrossSection:
-                    return SystemSettings.Instance.MultiDieZ;
+                    return (float)SystemSettings.Instance.MultiDieZ;
             }
 
-            return SystemSettings.Instance.StandardZ;
+            return (float)SystemSettings.Instance.StandardZ;
         }
         #endregion
     }

@@ -255,8 +255,8 @@ namespace Activity
             taskDesc.Jaw.NormalColor = RegistrationObjectDesc.MakeColor(SO.ApplicationSettings.Properties.Settings.Default.ViewerObjectColor);
             // Colours the movable tooth in a flat segmentation colour, without its vertex colours,
             // so it stands out from the fixed jaw.
-            taskDesc.Teeth[0].IgnoreVertexColors = true;
-            taskDesc.Teeth[0].NormalColor = RegistrationObjectDesc.MakeColor(SO.ApplicationSettings.Properties.Settings.Default.ViewerSegmentationColor);
+            taskDesc[0].IgnoreVertexColors = true;
+            taskDesc[0].NormalColor = RegistrationObjectDesc.MakeColor(SO.ApplicationSettings.Properties.Settings.Default.ViewerSegmentationColor);
 
             m_3dViewer.HideViewer();
 
@@ -345,7 +345,7 @@ namespace Activity
         private void RegistrationCompleted(RegistrationTask sender, RegistrationSummary summary)
         {
             // Index 1 is the movable tooth, because the fixed jaw was added to the task before it.
-            m_calculatedTrafo = Matrix4f.toSimpleTrafo(summary[1].TotalScanTrafo[0].Matrix);
+            m_calculatedTrafo = Matrix4f.toSimpleTrafo(summary[1].get_TotalScanTrafo(0));
             m_nextState = CombineMeshState.EndRegistration;
 
             //This function is located as delegate at the end of the function!!

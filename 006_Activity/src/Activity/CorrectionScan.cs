@@ -342,9 +342,9 @@ namespace Activity
             regDesc.MasterObject.NormalColor        = RegistrationObjectDesc.MakeColor(colorSettings.ViewerObjectColor);
             // Object 0 of the non-master list is the correction mesh. It ignores vertex colors so
             // that it shows in the segmentation color, and in red when registration fails.
-            regDesc.getObject(0).IgnoreVertexColors = true;
-            regDesc.getObject(0).NormalColor        = RegistrationObjectDesc.MakeColor(colorSettings.ViewerSegmentationColor);
-            regDesc.getObject(0).RegFailedColor     = RegistrationObjectDesc.MakeColor(255,0,0);
+            regDesc.get_Object(0).IgnoreVertexColors = true;
+            regDesc.get_Object(0).NormalColor        = RegistrationObjectDesc.MakeColor(colorSettings.ViewerSegmentationColor);
+            regDesc.get_Object(0).RegFailedColor     = RegistrationObjectDesc.MakeColor(255,0,0);
 
             return regDesc;
         }
@@ -358,7 +358,7 @@ namespace Activity
             // Copies the first total scan transform of object 1, the correction mesh, as 16
             // floats. Indices 3, 7 and 11 hold the translation column and are scaled by 1000, so
             // 0.002 in the registration result becomes 2.0 in mesh units.
-            Array.Copy(summary.get(1).getTotalScanTrafo(0).Data(), data, 16);
+            Array.Copy(summary[1].get_TotalScanTrafo(0).Data(), data, 16);
             data[3]    *= 1000.0f;
             data[7]    *= 1000.0f;
             data[11]   *= 1000.0f;
@@ -424,7 +424,7 @@ namespace Activity
 
         public void Dispose()
         {
-            m_registrationTask?.Dispose();
+            m_registrationTask?.Cleanup(false);
         }
     }
 }

@@ -17,9 +17,9 @@ namespace Activity
             Measurement referenceMeasurement,
             DentalProjectModel projectModel,
             DentalArch dentalArch = null) :
-            base(mainName, title, referenceMeasurement, projectModel, dentalArch)
+            base(mainName, title, referenceMeasurement, projectModel, ActivityControl.Scanner.Instance, dentalArch)
         {
-            MeasurementType = new MeasurementType(MeasurementType.Enum.Mushbite);
+            MeasurementCategory = new MeasurementDescription(MeasurementDescription.MeasurementType.Mushbite);
         }
     }
 }

@@ -14,7 +14,7 @@ namespace Activity
         /// A single scan has no jaw of its own, so the arch starts as NoJaw.
         /// </summary>
         public SingleScanMeasurement(string mainName, string title, DentalProjectModel projectModel)
-            : base(mainName, title, projectModel: projectModel)
+            : base(mainName, title, null, projectModel, ActivityControl.Scanner.Instance)
         {
             DentalArch = new DentalArch(JawType.NoJaw);
         }
