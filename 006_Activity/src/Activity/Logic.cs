@@ -103,20 +103,20 @@ namespace Activity
         }
 
         /// <summary>
-        /// Both processed and registered share blue. An unlisted state falls through to OrangeRed.
+        /// Scanned and meshed-with-rescan share blue. An unlisted state falls through to OrangeRed.
         /// </summary>
         public static System.Drawing.Color ColorForCurrentMeasurementState(SO.ViewUI.State state)
         {
             switch (state)
             {
-                case SO.ViewUI.State.raw:
+                case SO.ViewUI.State.Unprocessed:
                     return System.Drawing.Color.Silver;
 
-                case SO.ViewUI.State.processed:
-                case SO.ViewUI.State.registered:
+                case SO.ViewUI.State.Scanned:
+                case SO.ViewUI.State.MeshedWithRescan:
                     return System.Drawing.Color.DodgerBlue;
 
-                case SO.ViewUI.State.settled:
+                case SO.ViewUI.State.Meshed:
                     return System.Drawing.Color.Gold;
 
                 default:
@@ -126,7 +126,7 @@ namespace Activity
 
         public static System.Drawing.Color ColorForCurrentMeasurementState(Measurement m)
         {
-            return ColorForCurrentMeasurementState(m.State);
+            return ColorForCurrentMeasurementState(m.State == State.Empty ? SO.ViewUI.State.Unprocessed : m.State == State.MSH ? SO.ViewUI.State.Meshed : SO.ViewUI.State.Scanned);
         }
 
         /// <summary>

@@ -156,13 +156,13 @@ namespace Activity
                     // scaling and exporting. Each step works on the result of the one before it.
                     filteredDataChain.clearJobs();
                     // PGDMatching
-                    filteredDataChain.addProcessingJob(new ProcessingJob_PagodaPureMatching(maxMatchMeasureAngleDiff: 10, addGeneratedPolylinesToSharedCanvas: false));
+                    filteredDataChain.addProcessingJob(new ProcessingJob_PagodaPureMatching(10, false));
                     // PGDMeshing
-                    filteredDataChain.addProcessingJob(new ProcessingJob_PagodaPureMeshing(radius: meshingRadius, relativeDist: 2.0f, addGeneratedPolylinesToSharedCanvas: false, useAsInteractionSensitiveMesher: -1, newMeshingMethod: 1, forceFastMeshingMethod: false));
+                    filteredDataChain.addProcessingJob(new ProcessingJob_PagodaPureMeshing(meshingRadius, 2.0f, false, -1, 1, false));
                     // PGDFilling
-                    filteredDataChain.addProcessingJob(new ProcessingJob_PagodaHoleFilling(maxArea: holeFillingValue, step: -1));
+                    filteredDataChain.addProcessingJob(new ProcessingJob_PagodaHoleFilling(holeFillingValue, -1));
                     // PGDFilter
-                    filteredDataChain.addProcessingJob(new ProcessingJob_PagodaStrongArtefactFiltering(factor: 65.0f, mode: 2, relaxStepWidth: 1.0f));
+                    filteredDataChain.addProcessingJob(new ProcessingJob_PagodaStrongArtefactFiltering(65.0f, 2, 1.0f));
                     // Thinning
                     filteredDataChain.addProcessingJob(new ProcessingJob_PagodaThinning(RuntimeSettings.Instance.ThinningTolerance));
                     // Exporting
