@@ -54,7 +54,7 @@ namespace Activity.ViewModels.Nsw
             }
             else
             {
-                MainWindow.ScannerUserInterface.EnterState(CalviDex.ScannerUserInterface.State.CAPTURE_NOT_ACTIVE);
+                MainWindow.ScannerUserInterface.EnterState(CalviDex.ScannerUserInterface.State.CAPTURE_NOT_ACTIVE, null);
                 MainWindow.EnableFinalizeButton(true);
             }
         }
@@ -70,7 +70,7 @@ namespace Activity.ViewModels.Nsw
         {
             s_logger.Trace("TabStateDisabled.Enter()");
 
-            MainWindow.ScannerUserInterface.EnterState( CalviDex.ScannerUserInterface.State.CAPTURE_NOT_ACTIVE);
+            MainWindow.ScannerUserInterface.EnterState(CalviDex.ScannerUserInterface.State.CAPTURE_NOT_ACTIVE, null);
             MainWindow.EnableProjectOptions(false);
             MainWindow.EnableMoveToServicePosition(false);
             MainWindow.Viewer3D.enable3DView(true);
@@ -94,7 +94,7 @@ namespace Activity.ViewModels.Nsw
         {
             s_logger.Trace("TabStateBusy.Enter()");
 
-            MainWindow.ScannerUserInterface.EnterState( CalviDex.ScannerUserInterface.State.CAPTURE_ACTIVE);
+            MainWindow.ScannerUserInterface.EnterState(CalviDex.ScannerUserInterface.State.CAPTURE_ACTIVE, null);
 
             MainWindow.Viewer3D.enable3DView(true);
             MainWindow.EnableAbortButton(true);
