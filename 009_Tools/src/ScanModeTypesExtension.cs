@@ -5,6 +5,20 @@ namespace Tools
   public static class ScanModeTypesExtension
   {
     static readonly ResourceManager s_resources = ResourceManager.Instance;
+
+    /// <summary>
+    /// Marks a scan mode value as the closed-denture variant of that mode.
+    /// </summary>
+    public const int CloseDentureFlag = 0x10000;
+
+    /// <summary>
+    /// The value a project stores as its scan mode for the closed-denture variant of a mode.
+    /// </summary>
+    public static int CreateCloseDentureValue(ScanModeTypes scanMode)
+    {
+      return (int)scanMode | CloseDentureFlag;
+    }
+
     /// <summary>
     /// Returns null for Undefined, unknown values and modes with no resource text. Callers must
     /// handle null.

@@ -11,6 +11,8 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Runtime.ExceptionServices;
+using System.Text.RegularExpressions;
+using PcmStorage;
 using Tools;
 
 namespace ScanDataProcessing
@@ -44,6 +46,49 @@ namespace ScanDataProcessing
                 }
                 return filename;
             };
+        }
+
+        /// <summary>
+        /// The date-time ID that a scan file's name carries after "_#A" or "_#R" (the scanner
+        /// names its measurements so); files of one measurement share it. Empty when the name has
+        /// none.
+        /// </summary>
+        public static string GetTimeStampFromFile(string fileName)
+        {
+            Match match = Regex.Match(Path.GetFileName(fileName), @"_#[AR](\d{12})");
+            return match.Success ? match.Groups[1].Value : string.Empty;
+        }
+
+        /// <summary>
+        /// Puts crops of one measurement back together into one file: each point comes from the
+        /// first crop in which it is valid. The crops must share the measurement's grid.
+        /// </summary>
+        public static void CombinePcmFiles(string[] fileNames, string targetFileName)
+        {
+            PcmFile combined = PcmFile.Read(fileNames[0]);
+            foreach (string fileName in fileNames.Skip(1))
+            {
+                PcmFile crop = PcmFile.Read(fileName);
+                if (crop.Width != combined.Width || crop.Height != combined.Height)
+                {
+                    throw new InvalidDataException("\"" + fileName + "\" is no crop of the measurement of \"" + fileNames[0] + "\"");
+                }
+                for (int i = 0; i < crop.Classification.Length; i++)
+                {
+                    if (combined.IsValid(i) || !crop.IsValid(i))
+                    {
+                        continue;
+                    }
+                    Array.Copy(crop.Xyz, 3 * i, combined.Xyz, 3 * i, 3);
+                    combined.Confidence[i] = crop.Confidence[i];
+                    combined.Classification[i] = crop.Classification[i];
+                    if (combined.Color != null && crop.Color != null)
+                    {
+                        combined.Color[i] = crop.Color[i];
+                    }
+                }
+            }
+            combined.Write(targetFileName);
         }
 
         #region Normal Processing Methods

@@ -65,8 +65,8 @@ namespace Activity
             // value, and is used again for the impression feature check.
             bool isImpression = (project.DentalDefinition.ScanMode == ScanModeTypes.PostbuiltFullImpression ||
                                  project.DentalDefinition.ScanMode == ScanModeTypes.FullImpression ||
-                                 (int) project.DentalDefinition.ScanMode == ScanModeTypesExtensions.CreateCloseDentureValue(ScanModeTypes.PostbuiltFullImpression) ||
-                                 (int) project.DentalDefinition.ScanMode == ScanModeTypesExtensions.CreateCloseDentureValue(ScanModeTypes.FullImpression));
+                                 (int) project.DentalDefinition.ScanMode == ScanModeTypesExtension.CreateCloseDentureValue(ScanModeTypes.PostbuiltFullImpression) ||
+                                 (int) project.DentalDefinition.ScanMode == ScanModeTypesExtension.CreateCloseDentureValue(ScanModeTypes.FullImpression));
 
             // All modes other than impression can't have additional layers
             if (!isImpression && DentalExpert.ContainsAdditionalScanLayersOtherThanSitu(project.DentalDefinition))
