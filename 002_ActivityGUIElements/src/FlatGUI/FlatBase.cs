@@ -144,9 +144,7 @@ namespace ActivityGUIElements.FlatGUI
         /// <summary>
         /// Height value determined automatically
         /// </summary>
-        AutomaticHeightDetermination = 3,
-        GLOBAL_STANDARD,
-        VDH,
+        AutomaticHeightDetermination = 3
     }
 
 

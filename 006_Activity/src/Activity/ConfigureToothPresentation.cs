@@ -646,7 +646,7 @@ namespace Activity
                             {
                                 toothPresentationBox.SelectedScanZPosition = (
                                     shouldUpdateScanHeight: args.ScanZPosition.Value,
-                                    source: HeightSource.VDH
+                                    source: HeightSource.AutomaticHeightDetermination
                                 );
                             });
                         }
@@ -735,7 +735,7 @@ namespace Activity
 
                         // Without a preselected height the current elevator position is kept, so
                         // the manual adjustment starts where the elevator already is.
-                        var elevatorHeight = preselectedHeight ?? (float)scanner.GetElevatorPosition();
+                        var elevatorHeight = preselectedHeight ?? (float)scanner.GetNullCorrectedElevatorPosition();
                         MoveToManualHeightAdjustPosition(
                             elevatorHeight,
                             scanner
@@ -744,7 +744,7 @@ namespace Activity
                         toothPresentationBox.Invoke(new Func<(float?, HeightSource)>(() =>
                             toothPresentationBox.SelectedScanZPosition = (
                                 shouldUpdateScanHeight: elevatorHeight,
-                                source: HeightSource.SET_BY_HAND
+                                source: HeightSource.Manual
                             )
                         ));
                     }
@@ -912,7 +912,7 @@ namespace Activity
                         new Func<(float?, HeightSource)>(() =>
                             toothPresentationBox.SelectedScanZPosition = (
                                 shouldUpdateScanHeight: newZPosition,
-                                source: HeightSource.GLOBAL_STANDARD
+                                source: HeightSource.Default
                             )
                         )
                     );
@@ -1038,7 +1038,7 @@ namespace Activity
                         // A height that was never set, or only came from the global standard, is
                         // replaced by automatic determination; heights set by hand or by VDH are
                         // kept.
-                        if (source == default(HeightSource) || source == HeightSource.GLOBAL_STANDARD)
+                        if (source == default(HeightSource) || source == HeightSource.Default)
                         {
                             scannerUserInterface.EnterState(
                                 ScannerUserInterface.State.TS_MEAS_REG_L,
