@@ -11,8 +11,6 @@ namespace ActivityControl
     LOW = 1,
     MIDDLE = 2,
     STRONG = 3,
-    SINGLESCAN = 4,
-    SKIP1_ALLFRAMES_ALLPIXELS,
-    SKIP2_ALLFRAMES_HALFPIXELS,
+    SINGLESCAN = 4
   }
 }

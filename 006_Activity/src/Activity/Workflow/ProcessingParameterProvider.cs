@@ -17,12 +17,12 @@ namespace Activity.Workflow
     internal class ProcessingParameterProvider
     {
         /// <summary>
-        /// Returns 2 only when the thinning factor is SKIP2_ALLFRAMES_HALFPIXELS; every other
+        /// Returns 2 only when the thinning factor is LOW (every second pixel); every other
         /// thinning factor, including an unset one, imports with a skip of 1.
         /// </summary>
         public static int GetImportSkipValue(MeasurementDescription type, bool jawClassifiesAsAntagonist)
         {
-            return GetThinningFactor(type, jawClassifiesAsAntagonist) == eSKIPVALUE.SKIP2_ALLFRAMES_HALFPIXELS ? 2 : 1;
+            return GetThinningFactor(type, jawClassifiesAsAntagonist) == eSKIPVALUE.LOW ? 2 : 1;
         }
 
         public static float GetMeshingRadius(MeasurementDescription type, ScanInfo scanInfo, bool jawClassifiesAsAntagonist)
@@ -32,7 +32,7 @@ namespace Activity.Workflow
             // GetMergeRadius never receives that value.
             if ((int)thinningFactor == -1)
             {
-                thinningFactor = eSKIPVALUE.SKIP1_ALLFRAMES_ALLPIXELS;
+                thinningFactor = eSKIPVALUE.OFF;
             }
             return (float)Scanner.Instance.GetMergeRadius(thinningFactor, (SO.ApplicationSettings.Enumerations.CameraBinningTypes)scanInfo.BinningMode.Index);
         }
