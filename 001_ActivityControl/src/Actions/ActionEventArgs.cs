@@ -261,6 +261,7 @@ namespace ActivityControl.Actions
 			args.EnableScanModeSelection = EnableScanModeSelection;
 			args.AvailableScanModes = AvailableScanModes;
 			args.PreselectedScanMode = PreselectedScanMode;
+			args.LiveViewType = LiveViewType;
 
             return args;
 		}

@@ -33,6 +33,13 @@ namespace ActivityControl.Actions
     Ignore,
     Start3DCaptureInterrupt,
     Close,
-    AbortHeightWaitScan
+    AbortHeightWaitScan,
+    ANATOMY,
+    ANTAGON,
+    OpenIntercusp,
+    REGISTAR,
+    Reset,
+    Back,
+    Error
   }
 }

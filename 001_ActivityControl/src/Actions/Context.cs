@@ -9,6 +9,9 @@ namespace ActivityControl.Actions
     PresentationScans,
     ScanModelRequested,
     PreScan,
-    PrepareScanning
+    PrepareScanning,
+    CCS_SCAN,
+    FinishStage,
+    IMPRESSION_SCAN
   }
 }

@@ -351,10 +351,10 @@ namespace Activity
                     tabVm.AssociatedMeasurementType != TorneLin.MeasurementDescription.MeasurementType.IsPreparedToothLowerJaw)
                 {
                     var measurement = tabVmList.Measurements.GetFirstOfType(tabVm.AssociatedMeasurementType);
-                    // A tab counts as scanned only in state Normal or Warning; a missing
+                    // A tab counts as scanned only once its scan is finished; a missing
                     // measurement or any other state blocks intercusp. With no tabs at all the
                     // loop leaves the result true.
-                    if (measurement == null || (measurement.State != SO.TabVM.State.Normal && measurement.State != SO.TabVM.State.Warning))
+                    if (measurement == null || measurement.ScanState != ScanState.Finished)
                     {
                         intercuspPossible = false;
                     }
@@ -394,8 +394,8 @@ namespace Activity
             Measurement prepMeasurement = existingMeasurements.GetFirstOfType(TorneLin.MeasurementDescription.MeasurementType.IsPreparedToothUpperJaw);
             Measurement vestibularMeasurement = existingMeasurements.GetFirstOfType(TorneLin.MeasurementDescription.MeasurementType.IsVestibular);
 
-            bool vestibularAlreadyScannedOnArticulator = vestibularMeasurement != null && vestibularMeasurement.State != SO.TabVM.State.None;
-            bool prepAlreadyScannedOnArticulator = prepMeasurement != null && prepMeasurement.State != SO.TabVM.State.None;
+            bool vestibularAlreadyScannedOnArticulator = vestibularMeasurement != null && vestibularMeasurement.ScanState != ScanState.Empty;
+            bool prepAlreadyScannedOnArticulator = prepMeasurement != null && prepMeasurement.ScanState != ScanState.Empty;
 
             return !vestibularAlreadyScannedOnArticulator && !prepAlreadyScannedOnArticulator;
         }
@@ -571,14 +571,14 @@ namespace Activity
             actionArgs.ShowPresentationModeSelection = true;
             // Presentation types are appended to the args' existing list, so a list that already
             // holds entries gains duplicates.
-            actionArgs.AvailablePresentationTypes.Add(Tools.PresentationType.None);
-            actionArgs.AvailablePresentationTypes.Add(Tools.PresentationType.SemiContour);
+            actionArgs.availablePresentationTypes.Add(Tools.PresentationType.None);
+            actionArgs.availablePresentationTypes.Add(Tools.PresentationType.SemiContour);
 
             // Contour is offered on every device except a MapFX without the impression upgrade.
-            if (!SO.ScannerInfo.DeviceInfo.Current.IsSydedorMapFX ||
+            if (!SO.ScannerInfo.DeviceInfo.Current.IsCeramillMapFX ||
                 SO.ScannerInfo.DeviceInfo.Current.MapFxImpressionUpgradeAvailable)
             {
-                actionArgs.AvailablePresentationTypes.Add(Tools.PresentationType.Contour);
+                actionArgs.availablePresentationTypes.Add(Tools.PresentationType.Contour);
             }
             measurement.ScanInfo.ScanStrategy = "WaxUp";
         }
@@ -603,13 +603,13 @@ namespace Activity
             actionArgs.ShowTextureScanMode = true;
             actionArgs.FixedTextureScanMode = false;
             actionArgs.ShowPresentationModeSelection = true;
-            actionArgs.AvailablePresentationTypes.Add(Tools.PresentationType.None);
-            actionArgs.AvailablePresentationTypes.Add(Tools.PresentationType.SemiContour);
+            actionArgs.availablePresentationTypes.Add(Tools.PresentationType.None);
+            actionArgs.availablePresentationTypes.Add(Tools.PresentationType.SemiContour);
 
-            if (!SO.ScannerInfo.DeviceInfo.Current.IsSydedorMapFX ||
+            if (!SO.ScannerInfo.DeviceInfo.Current.IsCeramillMapFX ||
                 SO.ScannerInfo.DeviceInfo.Current.MapFxImpressionUpgradeAvailable)
             {
-                actionArgs.AvailablePresentationTypes.Add(Tools.PresentationType.Contour);
+                actionArgs.availablePresentationTypes.Add(Tools.PresentationType.Contour);
             }
             measurement.ScanInfo.ScanStrategy = "Analog";
         }
@@ -704,7 +704,7 @@ namespace Activity
             {
                 // The jaw for the presentation list comes from the measurement type: only
                 // IsMasterLower picks the lower jaw, every other type the upper.
-                actionArgs.AvailablePresentationTypes =
+                actionArgs.availablePresentationTypes =
                     DentInfoModul.DentalExpert.GetValidProjectOptions(dentalDefinition)
                     .GetValidPresentationTypes(
                         measurement.MeasurementCategory.Type == TorneLin.MeasurementDescription.MeasurementType.IsMasterLower ?

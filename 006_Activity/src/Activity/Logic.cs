@@ -103,20 +103,20 @@ namespace Activity
         }
 
         /// <summary>
-        /// Both processed and registered share blue. An unlisted state falls through to OrangeRed.
+        /// Scanned and meshed-with-rescan share blue. An unlisted state falls through to OrangeRed.
         /// </summary>
         public static System.Drawing.Color ColorForCurrentMeasurementState(SO.ViewUI.State state)
         {
             switch (state)
             {
-                case SO.ViewUI.State.raw:
+                case SO.ViewUI.State.Unprocessed:
                     return System.Drawing.Color.Silver;
 
-                case SO.ViewUI.State.processed:
-                case SO.ViewUI.State.registered:
+                case SO.ViewUI.State.Scanned:
+                case SO.ViewUI.State.MeshedWithRescan:
                     return System.Drawing.Color.DodgerBlue;
 
-                case SO.ViewUI.State.settled:
+                case SO.ViewUI.State.Meshed:
                     return System.Drawing.Color.Gold;
 
                 default:
@@ -126,7 +126,7 @@ namespace Activity
 
         public static System.Drawing.Color ColorForCurrentMeasurementState(Measurement m)
         {
-            return ColorForCurrentMeasurementState(m.State);
+            return ColorForCurrentMeasurementState(m.State == State.Empty ? SO.ViewUI.State.Unprocessed : m.State == State.MSH ? SO.ViewUI.State.Meshed : SO.ViewUI.State.Scanned);
         }
 
         /// <summary>
@@ -212,8 +212,8 @@ namespace Activity
         /// </summary>
         public static SO.Version.SoftwareVersion readVersion(XmlInterface xml, System.Xml.XmlNode node)
         {
-            int major = System.Int32.Parse(xml.getAttribute(node, "Major").Value, System.Globalization.NumberStyles.Integer, new System.Globalization.CultureInfo("en-US"));
-            int patch = System.Int32.Parse(xml.getAttribute(node, "Patch").Value, System.Globalization.NumberStyles.Integer, new System.Globalization.CultureInfo("en-US"));
+            int major = System.Int32.Parse(XmlInterface.getAttribute(node, "Major").Value, System.Globalization.NumberStyles.Integer, new System.Globalization.CultureInfo("en-US"));
+            int patch = System.Int32.Parse(XmlInterface.getAttribute(node, "Patch").Value, System.Globalization.NumberStyles.Integer, new System.Globalization.CultureInfo("en-US"));
             return new SO.Version.SoftwareVersion(major, patch);
         }
 
@@ -268,11 +268,11 @@ namespace Activity
             {
                 return null;
             }
-            if (reseller != Settings.resellerFromCompanyMode(xml.getAttribute(oem, "Name").Value))
+            if (reseller != Settings.resellerFromCompanyMode(XmlInterface.getAttribute(oem, "Name").Value))
             {
                 return null;
             }
-            return xml.getAttribute(oem, "Version").Value;
+            return XmlInterface.getAttribute(oem, "Version").Value;
         }
 
         internal static bool notEndsWithCustomTransform(string s)
@@ -289,32 +289,32 @@ namespace Activity
         {
             switch (axis)
             {
-                case Settings.OutputTransformation.MappedAxis.XAfter:
+                case Settings.OutputTransformation.MappedAxis.X:
                     trafo.getRawTrafo()[4 * row + 0] = 1;
                     trafo.getRawTrafo()[4 * row + 1] = 0;
                     trafo.getRawTrafo()[4 * row + 2] = 0;
                     break;
-                case Settings.OutputTransformation.MappedAxis.XBefore:
+                case Settings.OutputTransformation.MappedAxis.NegativeX:
                     trafo.getRawTrafo()[4 * row + 0] = -1;
                     trafo.getRawTrafo()[4 * row + 1] = 0;
                     trafo.getRawTrafo()[4 * row + 2] = 0;
                     break;
-                case Settings.OutputTransformation.MappedAxis.YAfter:
+                case Settings.OutputTransformation.MappedAxis.Y:
                     trafo.getRawTrafo()[4 * row + 0] = 0;
                     trafo.getRawTrafo()[4 * row + 1] = 1;
                     trafo.getRawTrafo()[4 * row + 2] = 0;
                     break;
-                case Settings.OutputTransformation.MappedAxis.YBefore:
+                case Settings.OutputTransformation.MappedAxis.NegativeY:
                     trafo.getRawTrafo()[4 * row + 0] = 0;
                     trafo.getRawTrafo()[4 * row + 1] = -1;
                     trafo.getRawTrafo()[4 * row + 2] = 0;
                     break;
-                case Settings.OutputTransformation.MappedAxis.ZAfter:
+                case Settings.OutputTransformation.MappedAxis.Z:
                     trafo.getRawTrafo()[4 * row + 0] = 0;
                     trafo.getRawTrafo()[4 * row + 1] = 0;
                     trafo.getRawTrafo()[4 * row + 2] = 1;
                     break;
-                case Settings.OutputTransformation.MappedAxis.ZBefore:
+                case Settings.OutputTransformation.MappedAxis.NegativeZ:
                     trafo.getRawTrafo()[4 * row + 0] = 0;
                     trafo.getRawTrafo()[4 * row + 1] = 0;
                     trafo.getRawTrafo()[4 * row + 2] = -1;
@@ -479,7 +479,7 @@ namespace Activity
         public TabStateMachine() { }
     }
 
-    public abstract class TabState : State
+    public abstract class TabState : MachineState
     {
         protected Tab m_tab;
         protected MainWindow m_mainWindow;
@@ -553,7 +553,7 @@ namespace Activity
         /// <summary>
         /// States are equal by type only, so re-entering the same state type counts as no change.
         /// </summary>
-        public override bool isNotEqual(State other)
+        public override bool isNotEqual(MachineState other)
         {
             return null == other as TabStateDisabled;
         }
@@ -574,7 +574,7 @@ namespace Activity
             m_mainWindow.enableTabControl(true);
         }
 
-        public override bool isNotEqual(State other)
+        public override bool isNotEqual(MachineState other)
         {
             return null == other as TabStateBusy;
         }
@@ -603,7 +603,7 @@ namespace Activity
             m_mainWindow.enableTabControl(true);
         }
 
-        public override bool isNotEqual(State other)
+        public override bool isNotEqual(MachineState other)
         {
             return null == other as TabStatePCMInteraction;
         }
@@ -627,7 +627,7 @@ namespace Activity
             m_mainWindow.enableTabControl(true);
         }
 
-        public override bool isNotEqual(State other)
+        public override bool isNotEqual(MachineState other)
         {
             return null == other as TabStateMeshInteraction;
         }

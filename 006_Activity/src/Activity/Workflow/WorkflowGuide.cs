@@ -83,7 +83,7 @@ namespace Activity.Workflow
                         bool measurementHasBeenMade = measurements.Any(
                             measurement =>
                                     measurement.MeasurementCategory == instruction.MeasurementType &&
-                                    (instruction.MeasurementType != MeasurementDescription.MeasurementType.WAXUP || instruction.ScanLayer == measurement.ScanInfo.ScanLayer)
+                                    (instruction.MeasurementType != MeasurementDescription.MeasurementType.Waxup || instruction.ScanLayer == measurement.ScanInfo.ScanLayer)
                                 );
 
                         if (!measurementHasBeenMade)
@@ -98,7 +98,7 @@ namespace Activity.Workflow
                             // FirstOrDefault followed by .State needs a measurement of the plain
                             // jaw type. The scan order places that scan before the hybrid step, so
                             // it exists by this point.
-                            bool scanStateFinished = measurements.FirstOrDefault(measurement => measurement.MeasurementCategory == searchThisMeasurementType).State == TabVM.State.Finished;
+                            bool scanStateFinished = measurements.FirstOrDefault(measurement => measurement.MeasurementCategory == searchThisMeasurementType).ScanState == ScanState.Finished;
 
                             // The hybrid step is pending only while the base jaw scan is
                             // unfinished and the hybrid measurement is missing or unfinished.
@@ -110,7 +110,7 @@ namespace Activity.Workflow
                                     s_logger.Error($"Reached processing WorkflowInstruction where the related measurement does not exist! Should never happen.");
                                     return instruction;
                                 }
-                                if (lastScan.State != TabVM.State.Finished)
+                                if (lastScan.ScanState != ScanState.Finished)
                                 {
                                     return instruction;
                                 }
@@ -183,16 +183,16 @@ namespace Activity.Workflow
             {
                 if (withTwoIterations)
                 {
-                    list.Add(new WorkflowInstruction(WorkflowInstruction.InstructionType.Measurement, "MULTICASE_WAXUPLAYER", "MultiCase1", MeasurementDescription.MeasurementType.WAXUP, ScanLayerType.SCANLAYER2));
+                    list.Add(new WorkflowInstruction(WorkflowInstruction.InstructionType.Measurement, "MULTICASE_WAXUPLAYER", "MultiCase1", MeasurementDescription.MeasurementType.Waxup, ScanLayerType.SCANLAYER2));
                 }
-                list.Add(new WorkflowInstruction(WorkflowInstruction.InstructionType.Measurement, "MULTICASE_MASTER", "MultiCase1", MeasurementDescription.MeasurementType.WAXUP, ScanLayerType.SCANLAYER1));
+                list.Add(new WorkflowInstruction(WorkflowInstruction.InstructionType.Measurement, "MULTICASE_MASTER", "MultiCase1", MeasurementDescription.MeasurementType.Waxup, ScanLayerType.SCANLAYER1));
             }
             else
             {
-                list.Add(new WorkflowInstruction(WorkflowInstruction.InstructionType.Measurement, "MULTICASE_MASTER", "MultiCase1", MeasurementDescription.MeasurementType.WAXUP, ScanLayerType.SCANLAYER1));
+                list.Add(new WorkflowInstruction(WorkflowInstruction.InstructionType.Measurement, "MULTICASE_MASTER", "MultiCase1", MeasurementDescription.MeasurementType.Waxup, ScanLayerType.SCANLAYER1));
                 if (withTwoIterations)
                 {
-                    list.Add(new WorkflowInstruction(WorkflowInstruction.InstructionType.Measurement, "MULTICASE_WAXUPLAYER", "MultiCase1", MeasurementDescription.MeasurementType.WAXUP, ScanLayerType.SCANLAYER2));
+                    list.Add(new WorkflowInstruction(WorkflowInstruction.InstructionType.Measurement, "MULTICASE_WAXUPLAYER", "MultiCase1", MeasurementDescription.MeasurementType.Waxup, ScanLayerType.SCANLAYER2));
                 }
             }
 
