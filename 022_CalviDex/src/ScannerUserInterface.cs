@@ -57,7 +57,33 @@ namespace CalviDex
             PickTooth2DPositions,
             ProgressBar,
             ProjectBusyAnimation,
-            Busy
+            Busy,
+            // The main program's own steps; the interface shows them with the caller's config.
+            Ready,
+            NotScanning,
+            Scanning,
+            PausedBetweenScans,
+            FinishingInsertScanWorkflow,
+            Processing3d,
+            Matching,
+            MeshCleanUp,
+            MeshingAnimation,
+            MeshingAnimationRunning,
+            INTERCUSP_4_VIEW_MATCHING,
+            DENTAL_AUTOMATCHING,
+            DURING_MATCHING,
+            HoldingInBiteDevice,
+            WaitingInPosition,
+            StartingOrShuttingDown,
+            Manipulator,
+            WriteToothlist,
+            SCANNER_CALIBRATING,
+            MEASURING_READY,
+            Standby,
+            LongRunningProcessing,
+            IgnoreErrorsWhileLongRunningProcessing,
+            Down,
+            rescan
         }
 
         /// <summary>
@@ -150,7 +176,7 @@ namespace CalviDex
         /// </summary>
         /// <param name="state"> The new state to enter. </param>
         /// <param name="config"> This configuration used to enter the new state. </param>
-        public void EnterState(State state, ScannerUiStateConfig config)
+        public void EnterState(State state, ScannerUiStateConfig config = null)
         {
             log.Info($"Entering state {state} from current state {CurrentState}");
 

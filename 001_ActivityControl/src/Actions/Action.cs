@@ -50,6 +50,11 @@ namespace ActivityControl.Actions
 			myIsEscapeAction = escapeAction;
 		}
 
+		public Action(string buttonText, ActionType actionType, bool isDefaultAction)
+			: this(buttonText, actionType, isDefaultAction, false)
+		{
+		}
+
 		public Action(string buttonText,
 					  ActionType actionType,
 					  bool isDefaultAction,

@@ -30,6 +30,14 @@ namespace ActivityControl.Actions
     IntercuspArticulation,
     StartVestibularScan,
     StartFreeMode,
-    Ignore
+    Ignore,
+    Exit,
+    Escape,
+    ReloadNormally,
+    ReloadNewScanWorkflow,
+    Save,
+    Normal,
+    ScanBite,
+    ScanStop
   }
 }

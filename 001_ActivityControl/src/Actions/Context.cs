@@ -7,6 +7,8 @@ namespace ActivityControl.Actions
   {
     None,
     PresentationScans,
-    ScanModelRequested
+    ScanModelRequested,
+    Measurement,
+    Teeth
   }
 }

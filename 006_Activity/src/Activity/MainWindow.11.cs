@@ -348,13 +348,13 @@ namespace Activity
             }
 
             var list = new List<Action>() {
-                new Action( s_resources.Yes, ActionType.ButtonOK, true ),
-                new Action( s_resources.NoButton, ActionType.ButtonCancel, false, true ),
+                new Action( s_resources.Yes, ActionType.Ok, true ),
+                new Action( s_resources.NoButton, ActionType.Cancel, false, true ),
             };
             var box = GUIFactory.CreateSelectionBox(s_resources.StartOver, String.Format(s_resources.StartOverQuestion, res), list);
             box.ShowModal(this);
             // Only Yes returns true. Any other way of closing the box counts as No.
-            return (int)ActionType.ButtonOK == box.SelectedAction;
+            return (int)ActionType.Ok == box.SelectedAction;
         }
 
         private async Task FinalizeProject(bool bCloseApplication)

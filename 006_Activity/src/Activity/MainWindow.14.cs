@@ -43,7 +43,7 @@ namespace Activity
 
             actionArgs.Actions = new List<ActivityControl.Actions.Action>
             {
-                new ActivityControl.Actions.Action(s_resources.Scan, ActionType.Scan, true)
+                new ActivityControl.Actions.Action(s_resources.Scan, ActionType.Scan3D, true)
             };          
             // The free-mode action replaces Cancel only on the first instruction of an AG session,
             // and IsFirstInstruction is cleared so later dialogs show Cancel again.
@@ -91,7 +91,7 @@ namespace Activity
 
             // A plain scan that needs 2D tooth positions becomes a 2D scan first when no other
             // measurement in the project can supply those positions.
-            if (actionArgs.SelectedActionType == ActivityControl.Actions.ActionType.Scan && currentMeasurement.Requires2DPositions)
+            if (actionArgs.SelectedActionType == ActivityControl.Actions.ActionType.Scan3D && currentMeasurement.Requires2DPositions)
             {
                 if (!currentMeasurement.TryToGetToothPositionsFromOtherMeasurements(m_tabListVm.Measurements))
                 {
@@ -115,7 +115,7 @@ namespace Activity
                 MeasurementStewart.GetMeasurementsAvailableForBackgroundMatching(m_projectModel, m_tabListVm.Measurements).ForEach(async m => await m.CreateMeshAndLoadIntoViewer());
             }
 
-            if (ActionType.Scan == actionArgs.SelectedActionType || ActionType.Scan2D == actionArgs.SelectedActionType)
+            if (ActionType.Scan3D == actionArgs.SelectedActionType || ActionType.Scan2D == actionArgs.SelectedActionType)
             {
                 // The enhanced strategy choice is stored only for Scan and Scan2D, so other
                 // actions leave the previous value in place.
@@ -144,8 +144,8 @@ namespace Activity
                     m_scannerUserInterface.IsProjectorAvailable;
                 Start2DScan(m_projectModel.ProjectDirectory, standardZ2DScanPosition, with2DImage);
             }
-            else if (actionArgs.SelectedActionType == ActivityControl.Actions.ActionType.Scan ||
-                actionArgs.SelectedActionType == ActivityControl.Actions.ActionType.ScanFreeMode)
+            else if (actionArgs.SelectedActionType == ActivityControl.Actions.ActionType.Scan3D ||
+                actionArgs.SelectedActionType == ActivityControl.Actions.ActionType.StartFreeMode)
             {
                 // The hidden 2D scan runs only once per measurement; an existing 2D file skips it.
                 if (currentMeasurement.IsWithHidden2DScan() && !File.Exists(currentMeasurement.Scan2DFilename))
@@ -408,7 +408,7 @@ namespace Activity
                     actionArgs.ShowPresentationModeSelection = false;
                     actionArgs.Actions = new List<ActivityControl.Actions.Action>
                     {
-                        new ActivityControl.Actions.Action(s_resources.Scan, ActionType.Scan, true),
+                        new ActivityControl.Actions.Action(s_resources.Scan, ActionType.Scan3D, true),
                         new ActivityControl.Actions.Action(s_resources.CancelButton, ActionType.Cancel, false, true)
                     };
                     PresentTooth(actionArgs);
@@ -486,11 +486,11 @@ namespace Activity
             {
                 myAdditionalScan.ScanState = AdditionalScan.AdditionalScanState.Undefined;
 
-                ActionType actionType = ActionType.Scan;
+                ActionType actionType = ActionType.Scan3D;
                 if (myAdditionalScan.MeasurementType == MeasurementDescription.MeasurementType.FreeScan ||
                     myAdditionalScan.MeasurementType == MeasurementDescription.MeasurementType.FreeScan_MultiDieHolder)
                 {
-                    actionType = ActionType.ScanFreeMode;
+                    actionType = ActionType.StartFreeMode;
                 }
 
                 ActionEventArgs actionArgs = new ActionEventArgs()

@@ -403,7 +403,7 @@ namespace Activity
 
 			// Settings are persisted before the dependent components read them back.
 			SO.ApplicationSettings.Properties.Settings.Default.Save();
-			DentInfoModul.ToothNames.SetSystem(DentalNotationSystem.GetSettings());
+			DentInfoModul.ToothNames.SetSystem(Tools.Settings.DentalNotation);
 			m_scanner.AdjustBrightness(SO.ApplicationSettings.Properties.Settings.Default.PlasterType);
 			ActivityControl.Scanner.CreateServiceAndProjectRepositoryDirectories();
 			m_scanner.Set2DBrightness(Tools.SystemSettings.Instance.Brightness2D);

@@ -477,11 +477,11 @@ namespace Activity
             // If the device can show the tooth layout and either illumination setting is on, tooth
             // positions are projected and the start button is not enabled. Otherwise the
             // touchscreen start button is enabled unless matching is running.
-            if (m_scannerUserInterface.SupportsState(ScannerUserInterface.State.SHOW_TOOTH_LAYOUT))
+            if (m_scannerUserInterface.SupportsState(CalviDex.ScannerUserInterface.State.PickTooth2DPositions))
             {
                 if (SO.ApplicationSettings.Properties.Settings.Default.EnableIlluminateTeethToKeep || SO.ApplicationSettings.Properties.Settings.Default.EnableIlluminateTeethToRemove)
                 {
-                    if (m_scannerUserInterface.CurrentState != ScannerUserInterface.State.SHOW_TOOTH_LAYOUT)
+                    if (m_scannerUserInterface.CurrentState != CalviDex.ScannerUserInterface.State.PickTooth2DPositions)
                     {
                         StartProjectionForToothPositions();
                     }
@@ -490,7 +490,7 @@ namespace Activity
                 }
             }           
 
-            if (m_scannerUserInterface.CurrentState != ScannerUserInterface.State.DURING_MATCHING)
+            if (m_scannerUserInterface.CurrentState != CalviDex.ScannerUserInterface.State.DURING_MATCHING)
             {
                 EnableTouchscreenStartButtonIn2DView();
             }            
@@ -521,7 +521,7 @@ namespace Activity
             View2DPanel.Visible = false;
 
             // Tooth projection is part of the 2D view and is stopped when leaving it.
-            if (m_scannerUserInterface.CurrentState == ScannerUserInterface.State.SHOW_TOOTH_LAYOUT)
+            if (m_scannerUserInterface.CurrentState == CalviDex.ScannerUserInterface.State.PickTooth2DPositions)
             {
                 StopProjectionForToothPositions();
             }
@@ -686,7 +686,7 @@ namespace Activity
 
         public void DoScannerCalibration()
         {
-            m_scannerUserInterface.EnterState(ScannerUserInterface.State.SCANNER_CALIBRATING);
+            m_scannerUserInterface.EnterState(CalviDex.ScannerUserInterface.State.SCANNER_CALIBRATING);
 
             // Correction data, per-sensor alignment matrices and the fine matrix are captured
             // before calibration, so a failed run can put all three back. The snapshot is taken
@@ -750,7 +750,7 @@ namespace Activity
             // Undoes the hiding of the main progress bar done in OnStartScannerCalibration.
             FlatProgress.Visible = true;
             m_scannerCalibrationRunning = false;
-            m_scannerUserInterface.EnterState(ScannerUserInterface.State.MEASURING_READY);
+            m_scannerUserInterface.EnterState(CalviDex.ScannerUserInterface.State.MEASURING_READY);
         }
 
         public void OnScanInterrupted(object sender, EventArgs e)

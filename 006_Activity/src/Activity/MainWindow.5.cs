@@ -762,10 +762,10 @@ namespace Activity
                     {
                         new Action(
                             isLayoutAG ? s_resources.Continue : s_resources.Scan,
-                            ActionType.OkTeethPresentation, true, false),
+                            ActionType.Ok, true, false),
                         new Action(
                             s_resources.PresentationMode_SkipPresentation,
-                            ActionType.SkipPresentationScan, false, false)
+                            ActionType.Skip, false, false)
                     },
             };
             // Repeat and fallback actions are offered only when there is a previous group, and
@@ -790,13 +790,13 @@ namespace Activity
                     actionEventArgs.Actions.Add(new Action(
                     abortText,
                     secondActionMessage,
-                    ActionType.RepeatToothPresentation,
+                    ActionType.Repeat,
                     false,
                     false));
                     actionEventArgs.Actions.Add(new Action(
                         fallbackText,
                         fallbackMessage,
-                        ActionType.SwitchToRescanMode,
+                        ActionType.RescanMode,
                         false,
                         false));
                 }

@@ -171,7 +171,7 @@ namespace Activity
                                                         NewProjectBox.ProjectContextType context = NewProjectBox.ProjectContextType.New)
         {
             if (SO.ApplicationSettings.Properties.Settings.Default.EnableInteriorProjectorLogo
-                && m_scannerUserInterface.SupportsState(CalviDex.ScannerUserInterface.State.Logos))
+                && m_scannerUserInterface.SupportsState(CalviDex.ScannerUserInterface.State.CompanyLogo))
             {
                 var logoFilePath = CustomerSelectableImagesContainer.Instance.ImagePath(CustomerSelectableImagesContainer.ImageType.InteriorProjectorLogo);
                 // This throws rather than falling back when the logo is enabled but no image file
@@ -183,7 +183,7 @@ namespace Activity
                 {
                     CompanyLogo = logoFilePath
                 };
-                m_scannerUserInterface.EnterState(CalviDex.ScannerUserInterface.State.Logos, config);
+                m_scannerUserInterface.EnterState(CalviDex.ScannerUserInterface.State.CompanyLogo, config);
             }
 
             // Reset has to run before the Enable calls and before the project is loaded into the
@@ -741,7 +741,7 @@ namespace Activity
                     }
                 }
 
-                ToothNames.SetSystem(DentalNotationSystem.GetSettings());
+                ToothNames.SetSystem(Tools.Settings.DentalNotation);
                 ScanProcedure.Initialize(this, m_scanner);
             }
 

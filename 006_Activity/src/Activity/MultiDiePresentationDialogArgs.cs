@@ -17,7 +17,7 @@ namespace Activity
         {
             var actions = new List<Action>()
             {
-                new Action(m_resources.Scan,        ActionType.Scan,     true, false),
+                new Action(m_resources.Scan,        ActionType.Scan3D,     true, false),
                 new Action(m_resources.CancelButton,  ActionType.Cancel,  false, true)
             };
             Actions = actions;
@@ -26,8 +26,8 @@ namespace Activity
             Warning = warning;
           
             Teeth = teethIds;
-            SelectedActionType = ActionType.Scan;
-            ActionContext = Context.Presentation;
+            SelectedActionType = ActionType.Scan3D;
+            ActionContext = Context.PresentationScans;
             ScanTarget = Target.MultiDie;
             MultiDieHolder = multiDieHolder;
             // The scan height is locked only on AG devices that have a motorized elevator;

@@ -16,8 +16,8 @@ namespace Activity.Dialogs
         {
             var possibleActions = new List<Action>
             {
-                new Action(s_resources.FullImpression, ActionType.ImpressionCompleteJaw),
-                new Action(s_resources.FullImpressionInOcclusionOrAutoArticulation, ActionType.ImpressionAllIn)
+                new Action(s_resources.FullImpression, ActionType.FullImpression),
+                new Action(s_resources.FullImpressionInOcclusionOrAutoArticulation, ActionType.FullImpressionInOcclusion)
             };
 
             FlatGUIFramework.SelectActionBox selectionBox = FlatGUIFramework.GUIFactory.CreateSelectionBox(s_resources.ChooseScanModeTitle,
@@ -25,7 +25,7 @@ namespace Activity.Dialogs
                 possibleActions);
             selectionBox.ShowModal(owner);
 
-            if (ActionType.ImpressionCompleteJaw == selectionBox.SelectedAction)
+            if (ActionType.FullImpression == selectionBox.SelectedAction)
             {
                 return Tools.ScanModeTypes.CompleteJaw;
             }

@@ -21,15 +21,15 @@ namespace Activity.Dialogs
 
             var possibleActions = new List<Action>
             {
-                new Action(s_resources.PlasterModelScanmode_CompleteJaw, ActionType.CompleteJaw, 3),
-                new Action(s_resources.PlasterModelScanmode_AllIn, ActionType.AllIn, 3)
+                new Action(s_resources.PlasterModelScanmode_CompleteJaw, ActionType.StandardScan, 3),
+                new Action(s_resources.PlasterModelScanmode_AllIn, ActionType.AllInScan, 3)
             };
 
             FlatGUIFramework.SelectActionBox selectionBox = FlatGUIFramework.GUIFactory.CreateSelectionBox(s_resources.ChooseScanModeTitle,
                 s_resources.ChooseScanModeMessage,
                 possibleActions);
             selectionBox.ShowModal(owner);
-            if (ActionType.AllIn == selectionBox.SelectedAction)
+            if (ActionType.AllInScan == selectionBox.SelectedAction)
             {
                 logger.Info("User selected ScanModeTypes::AllIn");
                 return Tools.ScanModeTypes.AllIn;

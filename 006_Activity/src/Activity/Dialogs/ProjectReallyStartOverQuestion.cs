@@ -15,7 +15,7 @@ namespace Activity.Dialogs
         {
             var dialogActions = new System.Collections.Generic.List<Action>
             {
-                new Action(s_resources.StartOver, ActionType.DeleteMeasurements, true,  false),
+                new Action(s_resources.StartOver, ActionType.Delete, true,  false),
                 new Action(s_resources.CancelButton, ActionType.Cancel, false, true)
             };
             FlatGUIFramework.SelectActionBox selectionBox = FlatGUIFramework.GUIFactory.CreateSelectionBox(s_resources.LoadProjectTitle, s_resources.ProjectReallyStartOver, dialogActions);
@@ -27,7 +27,7 @@ namespace Activity.Dialogs
             }
 
             selectionBox.ShowModal(owner);
-            return selectionBox.SelectedAction == ActionType.DeleteMeasurements;
+            return selectionBox.SelectedAction == ActionType.Delete;
         }
 
     }
