@@ -10,6 +10,11 @@ namespace ActivityControl
 		/// Calibration is fixed at 5, so 4 is unused and HoleFilling is 6.
 		/// </summary>
 		Calibration = 5,
-		HoleFilling
+		HoleFilling,
+		Standard,
+		CameraScan,
+		TurnFan,
+		PreLasertest,
+		Finished
 	}
 }

@@ -11,6 +11,15 @@ namespace DentInfoModul
     MultiCase,
     MultiDies,
     Orthodontic,
-    SelveLin_Universal
+    SelveLin_Universal,
+    Model,
+    MODEL_SCAN,
+    MESIAL_BITE,
+    PlasticJig,
+    IndirectJaw,
+    NightGuard,
+    SmileReboundingStl,
+    HybridALF,
+    Arch
   }
 }

@@ -15,7 +15,7 @@ namespace TorneLin
 
         public enum ProcedureType : int
         {
-            regular, continuation, restart
+            regular, continuation, restart, UnknownBecauseOfMissingReport
         }
 
         private readonly ProjectCache m_projectCache = new ProjectCache();

@@ -40,7 +40,7 @@ namespace Activity
         {
             // From here IsArticulationRunning reports true until the state is set back to Reset or
             // NotStarted.
-            m_ArticulationState = ArticulationState.ReMeshing;
+            m_ArticulationState = ArticulationState.Meshing;
 
             ScannerStatus = ScannerStatusType.Matching;
             HandleWorkflow();
@@ -136,7 +136,7 @@ namespace Activity
             
             // One timestamp from the current measurement's PCM files overwrites both per-jaw
             // timestamps set during ArticulatedMeshing.
-            var referenceTimestamp = Files.GetLatestTimestampOfScanfiles(m_tabListVm.CurrentMeasurement.GetAllRelatedPCMFiles());
+            var referenceTimestamp = Files.GetLatestTimestampOfScanfiles(m_tabListVm.CurrentMeasurement.GetAllRelatedPCMFiles(false));
             m_projectModel.Articulation.UpperJawTimestamp = referenceTimestamp;
             m_projectModel.Articulation.LowerJawTimeStamp = referenceTimestamp;
 

@@ -441,7 +441,7 @@ namespace Activity
             BlockTabChange = false;
             // The measurement is removed as not accepted. selectAdjacentMeasurement decides
             // whether a neighbouring tab becomes current.
-            m_tabListVm.RemoveMeasurement(measurement, accepted: false, selectAdjacentMeasurement);
+            m_tabListVm.RemoveMeasurement(measurement, keepTabVm: false, selectAdjacentMeasurement);
         }
 
         private ViewerCustomizationData CreateMvrViewerCustomization()
@@ -467,7 +467,7 @@ namespace Activity
             // The slide panel may not exist, so it is collapsed only when present.
             if (ToothBowButtonSlidePanel != null)
             {
-                ToothBowButtonSlidePanel.Collapse();
+                ToothBowButtonSlidePanel.Collapse = true;
             }
         }
 
@@ -631,7 +631,7 @@ namespace Activity
 
             m_changeRenderModeTrianglesHandler = (a, b) =>
             {
-                m_multiViewControlProvider.ChangeRenderMode(Multi3DViewerControlProvider.RenderMode.Triangles);
+                m_multiViewControlProvider.ChangeRenderMode(Multi3DViewerControlProvider.RenderMode.Triangle);
             };
 
             m_changeRenderModeFlatHandler = (a, b) =>

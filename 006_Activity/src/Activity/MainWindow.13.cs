@@ -20,19 +20,19 @@ namespace Activity
 				return;
 			switch (args.MessageType)
 			{
-				case MultiViewRegistration.AbstractUserInterface.MessageType.Question:
+				case MultiViewRegistration.AbstractUserInterface.MessageType.Wait:
 					ClearWorkflowMessages();
 					ScannerStatus = ScannerStatusType.Matching;
-					this.ourTextForWait = Tools.MvrMessageTagMapper.GetMessage(args.MessageTag);
+					ourTextForWait = Tools.MvrMessageTagMapper.GetMessage(args.MessageTag);
 					UpdateInfoButtons(true, false);
 					break;
-				case MultiViewRegistration.AbstractUserInterface.MessageType.Message:
+				case MultiViewRegistration.AbstractUserInterface.MessageType.NextStep:
 					ClearWorkflowMessages();
 					// Messages with this tag prefix put the window into manual articulation mode;
 					// any other message clears it.
 					m_MVRInManualArticulationState = args.MessageTag.StartsWith("MVR_DOUBLE_VIEW_REG");
 					ScannerStatus = ScannerStatusType.Ready;
-					this.ourTextForNextStep = Tools.MvrMessageTagMapper.GetMessage(args.MessageTag);
+					ourTextForNextStep = Tools.MvrMessageTagMapper.GetMessage(args.MessageTag);
 					UpdateInfoButtons(true, false);
 					break;
 			}
@@ -53,7 +53,7 @@ namespace Activity
 		public void FireMVRForArticulation()
 		{
 			// Prepare states and UI
-			m_ArticulationState = TorneLin.Articulation.ArticulationState.MVR_MATCHING;
+			m_ArticulationState = TorneLin.Articulation.ArticulationState.Matching;
 			ScannerStatus = ScannerStatusType.Matching;
 			// The general registration events are connected with false here, while the
 			// combine-mesh workflow passes true.
@@ -127,8 +127,8 @@ namespace Activity
 					fixed(float *calibTrafoUJMatPtr = &calibTrafoUJMat[0])
 					fixed(float *calibTrafoLJMatPtr = &calibTrafoLJMat[0])
 					{
-						taskDesc.LJRoughAlignment = new MultiViewRegistration.Matrix4f(calibTrafoLJMatPtr);
-						taskDesc.UJRoughAlignment = new MultiViewRegistration.Matrix4f(calibTrafoUJMatPtr);
+						taskDesc.LJRoughAlignment = new MultiViewRegistration.Matrix4f(calibTrafoLJMat);
+						taskDesc.UJRoughAlignment = new MultiViewRegistration.Matrix4f(calibTrafoUJMat);
 					}
 				}
 			}
@@ -157,7 +157,7 @@ namespace Activity
 			{
 				var task = m_ArticulationRegistrationTask;
 				task.LeaveWorkflowItem += OnManualRegistration_LeaveWorkflowItem;
-				task.SelectObject(MultiViewRegistration.AbstractVestScanRegistrationTask.ViewerObjectIndex.Vestibular);
+				task.SelectObject(MultiViewRegistration.AbstractVestScanRegistrationTask.ViewerObjectIndex.VestScan);
 				task.BeginManualRegistration();
 			}
 		}
@@ -215,10 +215,10 @@ namespace Activity
 				}
 				for (int j = 0; j < objSum.NumberOfScans; ++j)
 				{
-					MultiViewRegistration.Matrix4f fineTrafo                 = MultiViewRegistration.Matrix4f.Multiply(objSum.get_TotalRegistrationTrafo(j), trafoOfRawToArticulatedPos);
+					MultiViewRegistration.Matrix4f fineTrafo                 = MultiViewRegistration.Matrix4f.Multiply(objSum[j], trafoOfRawToArticulatedPos);
 					logarti.Debug(String.Format("Details for PCM file:     {0}", new object[] { objSum.get_FileName(j) }));
 					logarti.Debug(String.Format("TotalScanTrafo:           {0}", new object[] { objSum.get_TotalScanTrafo(j).ToString() }));
-					logarti.Debug(String.Format("TotalRegistrationTrafo:   {0}", new object[] { objSum.get_TotalRegistrationTrafo(j).ToString() }));
+					logarti.Debug(String.Format("TotalRegistrationTrafo:   {0}", new object[] { objSum[j].ToString() }));
 					logarti.Debug(String.Format("FineRegistrationTrafo:    {0}", new object[] { fineTrafo.ToString() }));
 					logarti.Debug(String.Format("ScanID:                   {0}", new object[] { roughInfo.get_ScanID(j) }));
 					
@@ -296,7 +296,7 @@ namespace Activity
 			DisconnectMVRStatusEventsForArticulation();
 			// The task is cleaned up without saving its model; results have already been taken
 			// from the summary.
-			m_ArticulationRegistrationTask.Cleanup(performSaveModel: false);
+			m_ArticulationRegistrationTask.Cleanup(false);
 			m_ArticulationRegistrationTask = null;
 		}
 

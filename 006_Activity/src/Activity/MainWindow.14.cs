@@ -355,7 +355,7 @@ namespace Activity
         /// </summary>
         private string AllScansFinishedNextStepText()
         {
-            if (m_projectModel != null && m_projectModel.DentalDefinition.ProjectType == DentalJobType.Universal)
+            if (m_projectModel != null && m_projectModel.DentalDefinition.ProjectType == DentalJobType.SelveLin_Universal)
             {
                 return
                     string.Format(s_resources.TutorAdvice_UniversalCreateTab, s_resources.AdditionalScansMenu) +

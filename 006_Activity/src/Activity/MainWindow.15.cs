@@ -431,7 +431,7 @@ namespace Activity
             // scanning nor articulation is running.
             if(m != null && m.BaseFileName.Equals(Viewer3D.StatusInfo.Name))
             {
-                if(!(m_scanner.StatusWorking() || IsArticulationRunning()))
+                if(!((m_scanner.MeasurementStatus == ActivityControl.MeasurementStatus.Active) || IsArticulationRunning()))
                 {
                     m.ReevaluateState();
                 }
@@ -574,7 +574,7 @@ namespace Activity
         private bool ScannerOrSoftwareIsWorking()
         {
             // Without a scanner, this is always false, whatever ScannerStatus holds.
-            return (m_scanner != null && (ScannerStatus != ScannerStatusType.Passive || m_scanner.StatusWorking()));
+            return (m_scanner != null && (ScannerStatus != ScannerStatusType.Ready || (m_scanner.MeasurementStatus == ActivityControl.MeasurementStatus.Active)));
         }
 
         // ################################################## Get Conditions ##################################################
@@ -826,7 +826,7 @@ namespace Activity
             {
                 return false;
             }
-            if (ScannerStatus != ScannerStatusType.Passive)
+            if (ScannerStatus != ScannerStatusType.Ready)
             {
                 return false;
             }

@@ -119,7 +119,7 @@ namespace Activity
 			{
 				ObjectDetection = false,
 				ProjectedStartButton = false,
-				TouchscreenState = TouchscreenState.Enabled
+				TouchscreenState = TouchscreenState.StartScanButtonPolling
 			};
 
 			m_scannerUserInterface.StartButtonClick -= HandleScannerUiStartButtonClick;

@@ -463,7 +463,7 @@ namespace Activity {
 
         public void EnableScannerUiGenericContinueButton()
         {
-            EnableScannerUiContinueButton(TouchscreenState.Motors);
+            EnableScannerUiContinueButton(TouchscreenState.GenericContinueButtonPolling);
         }
 
         /// <summary>

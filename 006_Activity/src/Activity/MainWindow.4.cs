@@ -333,7 +333,7 @@ namespace Activity
                         // Project types other than these three leave the panel as it was.
                         switch (m_projectModel.DentalDefinition.ProjectType)
                         {
-                            case DentalJobType.NORMAL:
+                            case DentalJobType.Patient:
                             case DentalJobType.MESIAL_BITE: 
                                 // project without any measurements in it; show default dental interface
                                 RemoveMulticaseFromScanPanel();
@@ -341,7 +341,7 @@ namespace Activity
                                 ScanPanelImageOverlay.Visible = false;
                                 FlatGUIActivityInterfacer.UpdateToothBowPanelFromDentalDefinition(ToothbowPanel, m_projectModel.DentalDefinition);
                                 break;
-                            case DentalJobType.MULTICASE: 
+                            case DentalJobType.MultiCase: 
                                 // multicase project without any measurements in it
                                 ToothbowPanel.Visible = false;
                                 ScanPanelImageOverlay.Visible = false;

@@ -175,7 +175,7 @@ namespace Activity
         {
             switch (msgType)
             {
-                case AbstractUserInterface.MessageType.WaitForUser: SetAllStatusMessages(message, ""); break;
+                case AbstractUserInterface.MessageType.Wait: SetAllStatusMessages(message, ""); break;
                 case AbstractUserInterface.MessageType.Hint: SetAllStatusMessages("", message); break;
                 case AbstractUserInterface.MessageType.NextStep: SetAllStatusMessages("", "", message); break;
                 case AbstractUserInterface.MessageType.TaskFinished: SetAllStatusMessages("", "", "", message); break;

@@ -76,9 +76,9 @@ namespace Activity
                 // If different scanners were used (i.e. sensor IDs are different) show warning.
                 if (!projectSensorId.Equals(m_scanner.GetEEPROMSensorID().ToString()))
                 {
-                    DialogResult result = LoadingProjectFromDifferentScanner.Show(this, projectSensorId, m_scanner.GetEEPROMSensorID().ToString());
+                    ActivityControl.Actions.ActionType result = LoadingProjectFromDifferentScanner.Show(this, projectSensorId, m_scanner.GetEEPROMSensorID().ToString());
                     //Load project
-                    if (result == DialogResult.Cancel)
+                    if (result != ActivityControl.Actions.ActionType.ReloadNormally)
                         return;
                 }
             }
@@ -130,7 +130,7 @@ namespace Activity
             // The sensor ID is taken from the project file here. StartProject instead takes it
             // from the connected scanner.
             projectModel.SensorId = projectSensorId;
-            projectModel.Procedure = DentalProjectModel.ProcedureType.Continue;
+            projectModel.Procedure = DentalProjectModel.ProcedureType.continuation;
 
             // The old project is closed only after every dialog that can cancel has passed.
             CloseProject(false);
@@ -282,7 +282,7 @@ namespace Activity
 
             UpdateWorkflow();
 
-            if (projectModel.DentalDefinition.ProjectType == DentalJobType.Multidie)
+            if (projectModel.DentalDefinition.ProjectType == DentalJobType.MultiDies)
             {
                 MultiDieHolder multiDieHolder = m_projectModel.DentalDefinition.Holder;
                 // On continue, slot colors are always regenerated. StartProject keeps existing
@@ -304,7 +304,7 @@ namespace Activity
         private List<MultiCaseMeasurement> CheckForUnfinishedMultiDieWorkflow()
         {
             List<MultiCaseMeasurement> listOfUncompleteMultiCaseScans = new List<MultiCaseMeasurement>();
-            if (m_projectModel?.DentalDefinition?.ProjectType != DentalJobType.Multidie)
+            if (m_projectModel?.DentalDefinition?.ProjectType != DentalJobType.MultiDies)
             {
                 return listOfUncompleteMultiCaseScans;
             }
@@ -481,12 +481,12 @@ namespace Activity
                 Monitoring.importLogEntries(Path.GetDirectoryName(pathToProjectFile.ToString()));
                 if (userWasAskedAndWantsToRestartProject)
                 {
-                    project.Procedure = DentalProjectModel.ProcedureType.Restart;
+                    project.Procedure = DentalProjectModel.ProcedureType.restart;
                     Monitoring.add(Monitoring.ProjectEvent.PROJECT_RESTART);
                 }
                 else
                 {
-                    project.Procedure = DentalProjectModel.ProcedureType.Continue;
+                    project.Procedure = DentalProjectModel.ProcedureType.continuation;
                     Monitoring.add(Monitoring.ProjectEvent.PROJECT_CONTINUATION);
                 }
             }
@@ -639,7 +639,7 @@ namespace Activity
 
             WarnIfNotEnoughFreeDiskSpace(m_projectModel);
 
-            if (m_projectModel.DentalDefinition.ProjectType == DentalJobType.Multidie)
+            if (m_projectModel.DentalDefinition.ProjectType == DentalJobType.MultiDies)
             {
                 MultiDieHolder multiDieHolder = m_projectModel.DentalDefinition.Holder;
                 // Existing slot colors are kept; they are only generated when missing.
@@ -740,7 +740,7 @@ namespace Activity
             // Nothing happens unless the current measurement is vestibular.
             if (m_tabListVm.CurrentMeasurement.MeasurementCategory.IsVestibular)
             {
-                DeleteArticulationResults(softReset: true);
+                DeleteArticulationResults(resetArticulationMode: false);
             
                 // The viewer is reloaded from the measurement's own status after the soft reset.
                 Viewer3D.LoadStatusInfo4Work(m_tabListVm.CurrentMeasurement.StatusInfo);

@@ -172,7 +172,7 @@ namespace Activity
 
             if (m_ArticulationRegistrationTask != null)
             {
-                m_ArticulationRegistrationTask.Cleanup(removeScansFromIop: false);
+                m_ArticulationRegistrationTask.Cleanup(false);
                 m_ArticulationRegistrationTask = null;
             }
 

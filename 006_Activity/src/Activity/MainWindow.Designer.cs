@@ -281,7 +281,7 @@ namespace Activity
         public void ShowHoleFillingDialog()
         {
             var dialog = new FlatGUIFramework.HoleFillingDialog();
-            if (DialogResult.OK != dialog.Show(ourInstance))
+            if (ActivityControl.Actions.ActionType.Ok != dialog.Show(ourInstance))
                 return;
             // Check for strange situations
             if (!Viewer3D.IsShowingMeshFile())
@@ -304,7 +304,7 @@ namespace Activity
                 {
                     if (!m_scanner.IsAborted())
                     {
-                        OnProgress(new ProgressUpdate(ProgressType.hole_filling, (100 * step + p ) / numObjects));
+                        OnProgress(new ProgressUpdate(ProgressType.HoleFilling, (100 * step + p ) / numObjects));
                     }
                 });
                 var task = Task.Run(() =>

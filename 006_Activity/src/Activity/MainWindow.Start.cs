@@ -192,7 +192,7 @@ namespace Activity
         private ActivityControl.Scanner m_scanner;
         private CalviDex.ScannerUserInterface m_scannerUserInterface;
         private DentalProjectModel m_projectModel;
-        private DentalArches m_dentalArches;
+        private DentalArches? m_dentalArches;
         private TabListVm m_tabListVm;
         private WorkflowGuide WorkflowGuide { get; set; }
         private ActionQueue m_actionQueue;

@@ -158,7 +158,7 @@ namespace Activity
             // late queued messages must not touch the case.
             this.SkipDoStatusUpdate = !enabled;
 
-            this.BlockTabChange = !enabled;
+            BlockTabChange = !enabled;
             this.SideBarPanel.Enabled = enabled;
             this.ActionsPanel.Enabled = enabled;
 

@@ -11,7 +11,7 @@ namespace TorneLin.Articulation
 {
     public enum ArticulationState
     {
-        Initialized, Matching, Meshing, Finished
+        Initialized, Matching, Meshing, Finished, NotStarted, Reset, Running, None, ActualMeasurement
     };
 
     public enum ArticulationMode

@@ -27,7 +27,7 @@ namespace Activity.Dialogs
             FlatGUIFramework.SelectActionBox selectionBox = FlatGUIFramework.GUIFactory.CreateSelectionBox(s_resources.INFORMATION, string.Format(s_resources.PROJECT_UPDATE_CANNOT_OPEN_WITH_OLDER_VERSION_AGAIN, projectBackupName), possibleActions);
             selectionBox.ShowModal(owner);
 
-            return (selectionBox.SelectedAction == ActionType.ReloadNormally);
+            return ((ActionType)selectionBox.SelectedAction == ActionType.ReloadNormally);
         }
     }
 }

@@ -20,7 +20,7 @@ namespace Activity.Dialogs
             };
             FlatGUIFramework.SelectActionBox selectionBox = FlatGUIFramework.GUIFactory.CreateSelectionBox(s_resources.LoadProjectTitle, s_resources.ProjectReallyStartOver, dialogActions);
             selectionBox.ShowModal(owner);
-            return ActionType.ReloadNewScanWorkflow == selectionBox.SelectedAction;
+            return ActionType.ReloadNewScanWorkflow == (ActionType)selectionBox.SelectedAction;
         }
     }
 }

@@ -25,7 +25,7 @@ namespace Activity.Dialogs
                 possibleActions);
             selectionBox.ShowModal(owner);
 
-            if (ActionType.FullImpression == selectionBox.SelectedAction)
+            if (ActionType.FullImpression == (ActionType)selectionBox.SelectedAction)
             {
                 return Tools.ScanModeTypes.CompleteJaw;
             }

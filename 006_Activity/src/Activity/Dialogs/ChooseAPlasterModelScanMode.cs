@@ -29,7 +29,7 @@ namespace Activity.Dialogs
                 s_resources.ChooseScanModeMessage,
                 possibleActions);
             selectionBox.ShowModal(owner);
-            if (ActionType.AllInScan == selectionBox.SelectedAction)
+            if (ActionType.AllInScan == (ActionType)selectionBox.SelectedAction)
             {
                 logger.Info("User selected ScanModeTypes::AllIn");
                 return Tools.ScanModeTypes.AllIn;

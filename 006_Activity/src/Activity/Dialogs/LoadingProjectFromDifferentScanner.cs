@@ -27,7 +27,7 @@ namespace Activity.Dialogs
                 dialogActions);
 
             selectionBox.ShowModal(owner);
-            return selectionBox.SelectedAction;
+            return (ActionType)selectionBox.SelectedAction;
         }
 
 

@@ -27,7 +27,7 @@ namespace Activity.Dialogs
             };
             FlatGUIFramework.SelectActionBox selectionBox = FlatGUIFramework.GUIFactory.CreateSelectionBox(s_resources.LoadProjectTitle, projectLoadCancelMessage, dialogActions);
             selectionBox.ShowModal(owner);
-            return selectionBox.SelectedAction;
+            return (ActionType)selectionBox.SelectedAction;
         }
     }
 }

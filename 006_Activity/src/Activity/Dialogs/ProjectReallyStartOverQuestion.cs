@@ -27,7 +27,7 @@ namespace Activity.Dialogs
             }
 
             selectionBox.ShowModal(owner);
-            return selectionBox.SelectedAction == ActionType.Delete;
+            return (ActionType)selectionBox.SelectedAction == ActionType.Delete;
         }
 
     }
