@@ -14,6 +14,7 @@ namespace DentInfoModul
     Gingiva,
     WaxUp,
     TrayScanModel,
-    BalticDenture
+    BalticDenture,
+    Articulated
   }
 }

@@ -35,6 +35,20 @@ namespace DentInfoModul
     {
     }
 
+    /// <summary>Clears what is planned for the tooth; its number stays.</summary>
+    public void Reset()
+    {
+      Preparation = PreparationType.Void;
+      Reconstruction = ReconstructionType.None;
+      AestheticPlate = false;
+      Gingiva = false;
+      Waxup = false;
+      Situ = false;
+      Substructure = false;
+      Connector = false;
+      Description = string.Empty;
+    }
+
     /// <summary>
     /// Reads a Tooth element as written by SerializeToXml.
     /// </summary>

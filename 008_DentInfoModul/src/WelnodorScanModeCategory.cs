@@ -19,6 +19,8 @@ namespace DentInfoModul
     RegisteredJaws,
     OneStoneModel,
     SinterFrame,
-    Transfer
+    Transfer,
+    ARTICULATED,
+    IMPRESSIONS_IN_OCCLUSION
   }
 }

@@ -422,10 +422,19 @@ namespace IxbeLix
 		// Returns the size of the internal activation code string representation in the form of a count of utf8 chars:
 		protected override int getCharacterCount()
 		{
-			int byteCount = getByteCount();
+			return CharacterCount;
+		}
 
-			// Compute the amount of blocks containing information:
-			return ((CharsPerBlock * byteCount) / 8) + ((CharsPerBlock * byteCount) % 8 == 0 ? 0 : 1);
+		/// <summary>The characters of an activity activation code, dashes not counted.</summary>
+		public static int CharacterCount
+		{
+			get
+			{
+				int byteCount = IxbeLixSensorID.ByteCount + 5;
+
+				// Compute the amount of blocks containing information:
+				return ((CharsPerBlock * byteCount) / 8) + ((CharsPerBlock * byteCount) % 8 == 0 ? 0 : 1);
+			}
 		}
 
 		#endregion

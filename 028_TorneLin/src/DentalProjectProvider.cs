@@ -5,6 +5,6 @@ namespace TorneLin
     /// </summary>
     public enum DentalProjectProvider
     {
-        SelnoTia, WelnoDor
+        SelnoTia, WelnoDor, Proprietary
     }
 }

@@ -11,6 +11,9 @@ namespace SO.Licensing
     /// </summary>
     public static class ActivationCode
     {
+        /// <summary>The characters of an activation code, dashes not counted.</summary>
+        public static int Length => ActivityActivationCode.CharacterCount;
+
         /// <exception cref="System.ArgumentException">
         /// Throws this when the code cannot be interpreted with the given passphrase
         /// </exception>

@@ -30,6 +30,12 @@ namespace MelbeRix
             }
         }
 
+        /// <summary>Triggers from an event that passes its sender, as the viewer's rescan start does.</summary>
+        public void trigger(object sender, EventArgs e)
+        {
+            trigger();
+        }
+
         public void AddAction(Action action)
         {
             triggered += action;

@@ -30,6 +30,7 @@ namespace Activity
         PrescanDone,
         GlobalScanDone,
         PresentationScanDone,
-        Finished
+        Finished,
+        Aborted
     }
 }

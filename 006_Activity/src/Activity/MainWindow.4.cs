@@ -191,7 +191,7 @@ namespace Activity
 
             if (Viewer3D != null)
             {
-                backendProgress = Viewer3D.CurrentProgressValue();
+                backendProgress = Viewer3D.CurrentProgressValue;
             }
 
             // Example: a backend value of 40 and m_progressValue 65 show 65. Any value of 100 or

@@ -656,8 +656,8 @@ namespace Activity
 
                 if (newFeature is MapFxImpressionUpgrade || newFeature is MapFxProUpgrade)
                 {
-                    SO.ApplicationSettings.Properties.Settings.Default.DefaultFullImpressionScanType = SO.ApplicationSettings.Enumerations.DefaultFullImpressionScanTypes.InterCusp;
-                    SO.ApplicationSettings.Properties.Settings.Default.DefaultPresentationType = SO.ApplicationSettings.Enumerations.DefaultPresentationTypes.Teeth;
+                    SO.ApplicationSettings.Properties.Settings.Default.DefaultFullImpressionScanType = SO.ApplicationSettings.Enumerations.DefaultFullImpressionScanTypes.FullImpressionInOcclusion;
+                    SO.ApplicationSettings.Properties.Settings.Default.DefaultPresentationType = SO.ApplicationSettings.Enumerations.DefaultPresentationTypes.EveryTooth;
                     needsSettingsSave = true;
                 }
 

@@ -56,7 +56,7 @@ namespace Activity
             var tabs = new List<TabVm>();
             foreach (WorkflowInstruction instruction in instructions.Where(i => i.Type == WorkflowInstruction.InstructionType.Measurement))
             {
-                Func<Measurement> creator = () => MeasurementFactory.CreateMeasurement(m_projectModel, m_dentalArches, m_tabListVm.Measurements, instruction, hasVestibularReference);
+                Func<Measurement> creator = () => MeasurementFactory.CreateMeasurement(m_projectModel, m_dentalArches.Value, m_tabListVm.Measurements, instruction, hasVestibularReference);
                 Measurement loaded = existing.Find(m => m.BaseFileName == instruction.MeasurementName);
                 tabs.Add(loaded != null ? new TabVm(loaded, creator) : new TabVm(instruction.MeasurementTitle, creator, instruction.MeasurementType.Type));
             }
@@ -77,7 +77,7 @@ namespace Activity
         {
             foreach (Measurement measurement in m_tabListVm.Measurements.Where(m => File.Exists(m.MeshFileName)))
             {
-                var stlFilePath = new FilePath(measurement.MeshFileName) { Extension = new StlOutputFormat().getExtension() };
+                var stlFilePath = new FilePath(measurement.MeshFileName) { Extension = new Tools.StlOutputFormat().getExtension() };
                 new StlMeshFile(MeshFileFactory.createFromFile(new FilePath(measurement.MeshFileName)).getMesh()).save(stlFilePath);
             }
         }
@@ -97,7 +97,7 @@ namespace Activity
                 mesh.save(new FilePath(baseName + ".ply"));
                 if (SO.ApplicationSettings.Properties.Settings.Default.OutputFormatType == OutputFormatTypes.STL)
                 {
-                    new StlMeshFile(mesh.getMesh()).save(new FilePath(baseName + new StlOutputFormat().getExtension()));
+                    new StlMeshFile(mesh.getMesh()).save(new FilePath(baseName + new Tools.StlOutputFormat().getExtension()));
                 }
             }
         }
@@ -235,6 +235,78 @@ namespace Activity
         {
             WorkflowInstruction next = WorkflowGuide.GetNextWorkflowInstruction(m_tabListVm.Measurements);
             m_tabListVm.TabViewModels.FirstOrDefault(tab => tab.Measurement == null && tab.SelectableName() == next.MeasurementTitle)?.SetSelected(true);
+        }
+
+        /// <summary>The scanner started or ended a measurement: the buttons follow on the window's thread.</summary>
+        private void ScannerMeasurementStatusUpdate(object sender, EventArgs e)
+        {
+            BeginInvoke(new System.Windows.Forms.MethodInvoker(DoStatusUpdate));
+        }
+
+        /// <summary>The running scanner calibration reports its percentage on the calibration dialog.</summary>
+        private void OnScannerCalibrationProgress(object sender, EventArgs e)
+        {
+            int percentage = ((ActivityControl.IntEventArgs)e).wert;
+            BeginInvoke(new System.Windows.Forms.MethodInvoker(() => ScannerCalibrationDialog.FlatProgress.UpdateProgress(percentage)));
+        }
+
+        /// <summary>The correction mesh is registered: the correction scan goes on with its next step.</summary>
+        private void OnCorrectionRegistrationCompletedUpdate(object sender, EventArgs e)
+        {
+            BeginInvoke(new System.Windows.Forms.MethodInvoker(ProceedWithCorrection));
+        }
+
+        /// <summary>A step of the manual bite registration is left: the buttons follow its state.</summary>
+        private void OnManualRegistration_LeaveWorkflowItem(MultiViewRegistration.RegistrationTask sender, MultiViewRegistration.WorkflowItem item)
+        {
+            BeginInvoke(new System.Windows.Forms.MethodInvoker(DoStatusUpdate));
+        }
+
+        /// <summary>
+        /// The project can be finished now: Yes finishes it, No leaves it open.
+        /// </summary>
+        private System.Windows.Forms.DialogResult AskHowToAutoFinish()
+        {
+            return FlatGUIFramework.GUIFactory.ShowMessageBox(this, s_resources.FinalizeProject, s_resources.PressFinishProject, System.Windows.Forms.MessageBoxButtons.YesNo);
+        }
+
+        /// <summary>The hint for the scans whose mesh is still to be made.</summary>
+        private string GetWorkflowMessageForUnmatchedScans()
+        {
+            return s_resources.ScanDataNotFinishedHint;
+        }
+
+        /// <summary>Each tab takes its state from the files left on disk.</summary>
+        private void CheckScanFiles()
+        {
+            foreach (Measurement measurement in m_tabListVm.Measurements)
+            {
+                measurement.ReevaluateState();
+            }
+        }
+
+        /// <summary>The tabs leave the plan mode in which they only stood for scans to come.</summary>
+        private void StopScanPlanMode()
+        {
+            foreach (Measurement measurement in m_tabListVm.Measurements)
+            {
+                measurement.IsPlanModeTab = false;
+            }
+        }
+
+        /// <summary>The planned tabs of a loaded project take their state from the project folder.</summary>
+        private void UpdateAllPlanTabs10X()
+        {
+            foreach (Measurement measurement in m_tabListVm.Measurements.Where(m => m.IsPlanModeTab))
+            {
+                measurement.RefreshStatusInfoObject(m_projectModel.ProjectDirectory);
+            }
+        }
+
+        /// <summary>The optional third command line argument names the multi-die plug-in.</summary>
+        private static bool IsMultiCaseDentalProjectCommandLineArgument(string argument)
+        {
+            return !string.IsNullOrWhiteSpace(argument);
         }
     }
 }

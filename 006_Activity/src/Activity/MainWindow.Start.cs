@@ -728,12 +728,10 @@ namespace Activity
         }
 
         /// <summary>
-        /// Rescans in the new scan workflow go to the shown tab, which runs them on its measurement.
+        /// Rescans in the new scan workflow: each tab's rescan action listens and applies to its
+        /// own measurement.
         /// </summary>
-        private void PeformRescanClicked(bool doReferenceMove, float[] spinAngleOffsets)
-        {
-            m_tabDispatcher?.CurrentTab?.PerformRescanAction.trigger(doReferenceMove, spinAngleOffsets);
-        }
+        private event Action<bool, float[]> PeformRescanClicked;
 
         /// <summary>
         /// The three rescan buttons of the viewer toolbar.
@@ -758,7 +756,7 @@ namespace Activity
 
         private void InitializeWorkflow()
         {
-            WorkflowGuide = new WorkflowGuide(m_dentalArches, m_projectModel);
+            WorkflowGuide = new WorkflowGuide(m_dentalArches.Value, m_projectModel);
         }
 
         /// <summary>

@@ -173,7 +173,7 @@ namespace Activity
             if (SO.ApplicationSettings.Properties.Settings.Default.EnableInteriorProjectorLogo
                 && m_scannerUserInterface.SupportsState(CalviDex.ScannerUserInterface.State.CompanyLogo))
             {
-                var logoFilePath = CustomerSelectableImagesContainer.Instance.ImagePath(CustomerSelectableImagesContainer.ImageType.InteriorProjectorLogo);
+                var logoFilePath = CustomerSelectableImagesContainer.Instance.ImagePath(CustomerSelectableImagesContainer.ImageType.InteriorProjectorCompanyLogo);
                 // This throws rather than falling back when the logo is enabled but no image file
                 // exists, so the dialog is never shown in that case.
                 if (logoFilePath == null)
@@ -238,7 +238,7 @@ namespace Activity
                 // asks for binning; otherwise HD is on.
                 ProjectDefinitionDialog.SelectedHDScanMode =
                             ((SensorProperties.Current.isBinningAvailable() &&
-                            SO.ApplicationSettings.Properties.Settings.Default.CameraBinningType != CameraBinningTypes.No2xBinning) ?
+                            SO.ApplicationSettings.Properties.Settings.Default.CameraBinningType != CameraBinningTypes.HighResolution) ?
                             HDScanMode.Disabled : HDScanMode.Enabled);
             }
 
@@ -400,7 +400,7 @@ namespace Activity
             // The pointer handed to the viewer is the locked bitmap memory, so AddOverlayData must
             // run before UnlockBits; moving the unlock earlier would pass a pointer to memory that
             // may be moved.
-            var tmp = VariantHelper.OcxInteropFromPointerMTSafe(bmpRead.Scan0);
+            object tmp = VariantHelper.OcxInteropFromPointerMTSafe(bmpRead.Scan0);
             // IMPORTANT: assuming only "single scan images", the bitmaps used here should have the same origin as the scan image in the
             // 3D viewer, which in turn means the width and height that get passed on to the viewer should be the image size, even though
             // the overlay will actually be stretched and distorted as the viewer only takes paired parameters (one pixel width corresponds

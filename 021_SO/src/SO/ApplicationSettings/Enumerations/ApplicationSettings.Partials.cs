@@ -6,7 +6,8 @@ namespace SO.ApplicationSettings.Enumerations
     public enum OutputFormatTypes
     {
         STL,
-        PLY
+        PLY,
+        None
     }
     public enum ThemeTypes
     {
