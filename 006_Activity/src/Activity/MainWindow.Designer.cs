@@ -61,7 +61,7 @@ namespace Activity
             };
             tabVm.SelectionDone += DoStatusUpdate;
             Customization.Apply("ScanTabButtonTemplate", button, buttonText, tooltip);
-            if (Customization.GetBoolean("ScanTabButtonTemplate", "ShowScanTypeIcon"))
+            if (Customization.GetBoolean("ScanTabButtonTemplate", "ShowScanTypeIcon", false))
             {
                 var imageKey = IconProvider.TabIconFromMeasurementType(tabVm.AssociatedMeasurementType, GetCurrentProjectJobType() == DentalJobType.SmileReboundingStl);
                 if (imageKey.HasValue && imageKey.Value.Item2 != null)
@@ -137,7 +137,7 @@ namespace Activity
                 BlockTabChange = true;
                 // Viewer für Resultate aufbereiten
                 Viewer3D.SetViewerMode(ViewerMode.result);
-                Viewer3D.FinishInteraction();
+                Viewer3D.FinishSave();
                 Viewer3D.DisableButtons(true);
                 Viewer3D.ClearData();
                 Viewer3D.SetViewMode(ActivityControl.Viewer3DControl.ViewModePreset.Front);
@@ -316,7 +316,7 @@ namespace Activity
                         if (m_scanner.DoFileHoleFilling(obj.Filename, fillValue,
                             (int a) => { ((IProgress<int>)reportProgress).Report(a);}))
                         {
-                            var color = obj.Color;
+                            var color = obj.iColor;
                             Viewer3D.RemoveFile(obj.Filename);
                             Viewer3D.ImportScan(obj.Filename, color, true);
                         }
