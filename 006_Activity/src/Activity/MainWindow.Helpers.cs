@@ -308,5 +308,87 @@ namespace Activity
         {
             return !string.IsNullOrWhiteSpace(argument);
         }
+
+        /// <summary>Articulation with automatic registration: the registration finalizes itself.</summary>
+        private void InitializeAutomaticArticulation()
+        {
+            m_ArticulationState = TorneLin.Articulation.ArticulationState.NotStarted;
+            StartArticulation(true);
+        }
+
+        /// <summary>Keeps a jaw's transformation to the articulator as the articulator's calibration.</summary>
+        private void UpdateArticulatorTrafo(string articulatorName, float[] trafoToArticulator, bool isLowerJaw)
+        {
+            BelvoVex.XmlInterface deviceInterface = Tools.SystemSettings.Instance.DeviceInterface;
+            deviceInterface.set_Value("Activity102/Articulator/" + articulatorName + (isLowerJaw ? "/TrafoLower" : "/Trafo"), GetTrafoString(trafoToArticulator.AsDouble()));
+            deviceInterface.save();
+        }
+
+        /// <summary>
+        /// The virtual articulator's frame from the articulated upper jaw: its centre lies midway
+        /// between the two condyle points, its x axis runs from the first condyle to the second,
+        /// its z axis is the upper jaw's vertical axis made square to x.
+        /// </summary>
+        private void CalcJawAlignmentParameters(double[] upperJawTrafoToArticulator, double[] lowerJawTrafoToArticulator)
+        {
+            double[] condyle1 = new double[3];
+            double[] condyle2 = new double[3];
+            if (!LoadArticulatorParameters(condyle1, condyle2))
+            {
+                return;
+            }
+            double[] x = Normalized(new[] { condyle2[0] - condyle1[0], condyle2[1] - condyle1[1], condyle2[2] - condyle1[2] });
+            double[] vertical = { upperJawTrafoToArticulator[8], upperJawTrafoToArticulator[9], upperJawTrafoToArticulator[10] };
+            double[] y = Normalized(Cross(vertical, x));
+            double[] z = Cross(x, y);
+            CalcTransformationIntoVirtualArticulatorSystem((condyle1[0] + condyle2[0]) / 2, (condyle1[1] + condyle2[1]) / 2, (condyle1[2] + condyle2[2]) / 2,
+                x[0], x[1], x[2], y[0], y[1], y[2], z[0], z[1], z[2]);
+        }
+
+        private static double[] Cross(double[] a, double[] b)
+        {
+            return new[] { a[1] * b[2] - a[2] * b[1], a[2] * b[0] - a[0] * b[2], a[0] * b[1] - a[1] * b[0] };
+        }
+
+        private static double[] Normalized(double[] v)
+        {
+            double length = Math.Sqrt(v[0] * v[0] + v[1] * v[1] + v[2] * v[2]);
+            return new[] { v[0] / length, v[1] / length, v[2] / length };
+        }
+
+        /// <summary>
+        /// The meshes of the additional scan layers move with their jaw into the articulated
+        /// position.
+        /// </summary>
+        private void ApplyArticulationTrafoToAdditionalScanLayerMeshes()
+        {
+            foreach (Measurement measurement in m_tabListVm.Measurements.Where(m => m.MeasurementCategory.IsAdditional && File.Exists(m.MeshFileName)))
+            {
+                float[] trafo = measurement.MeasurementCategory.IsUpperJaw
+                    ? m_projectModel.Articulation.UpperJawPreciseTrafoToArticulator
+                    : m_projectModel.Articulation.LowerJawPreciseTrafoToArticulator;
+                if (trafo == null)
+                {
+                    continue;
+                }
+                var meshFile = MeshFileFactory.createFromFile(new FilePath(measurement.MeshFileName));
+                meshFile.transform(new SimpleTrafo(trafo));
+                meshFile.save(new FilePath(measurement.MeshFileName));
+            }
+        }
+
+        /// <summary>A progress in percent of a step that has no progress type of its own.</summary>
+        private void OnProgress(int percentage)
+        {
+            OnProgress(new ActivityControl.ProgressUpdate(ActivityControl.ProgressType.Standard, percentage));
+        }
+    }
+
+    internal static class FloatArrayExtensions
+    {
+        public static double[] AsDouble(this float[] values)
+        {
+            return Array.ConvertAll(values, value => (double)value);
+        }
     }
 }
