@@ -231,6 +231,31 @@ namespace ActivityControl
             m_motorController.MoveElevatorToPosition(elevatorHeightInMM);
         }
 
+        /// <summary>The elevator's height in millimetres, as MoveElevatorToPosition takes it.</summary>
+        public double GetNullCorrectedElevatorPosition()
+        {
+            return m_motorController.GetElevatorPosition();
+        }
+
+        public void MoveElevatorFromCurrentPosition(double deltaInMM)
+        {
+            MoveElevatorToPosition(GetNullCorrectedElevatorPosition() + deltaInMM);
+        }
+
+        /// <summary>
+        /// Turns the spin by the given degrees from where it stands, the wedge and the elevator
+        /// too where an amount is given for them.
+        /// </summary>
+        public void MoveRelative(double spinDelta, double? wedgeDelta, double? elevatorDeltaInMM)
+        {
+            var current = m_motorController.GetCurrentPosition();
+            m_motorController.MoveToPositionCESW(current.Carrier, current.ExCenter, current.Spin + spinDelta, current.Wedge + (wedgeDelta ?? 0));
+            if (elevatorDeltaInMM.HasValue)
+            {
+                MoveElevatorFromCurrentPosition(elevatorDeltaInMM.Value);
+            }
+        }
+
         /// <summary>
         /// Moves spin (key 2) and wedge (key 3), both required, with carrier and excenter kept at 0;
         /// key 4, the elevator offset, defaults to 0.

@@ -189,7 +189,7 @@ namespace SO.ScannerInfo
         public bool IsEncoderActivity { get; private set; } /**< \brief Indicating if this is using the encoder board. */
 
         /// <summary>Gets the Postmultiplication matrix for rotation axes movements.</summary>
-        public string[] AxesTrafos { get; private set; } /**< \brief T_S Scanner trafos for rotational axes */
+        public string[] AxesTrafos { get; set; } /**< \brief T_S Scanner trafos for rotational axes */
 
         public bool HasSimpleTouchscreenDisplay { get; private set; }
 

@@ -122,6 +122,30 @@ namespace AxesModul
 			y = ty;
 		}
 
+		/// <summary>The transformations of the four axes as the scanner file keeps them (the identity where it keeps none).</summary>
+		public FineMatrix GetCurrentFineMatrix()
+		{
+			var matrix = new FineMatrix();
+			double[][] axes = { matrix.Carrier, matrix.Excenter, matrix.Spin, matrix.Wedge };
+			var trafos = SO.ScannerInfo.DeviceInfo.Current.AxesTrafos;
+			for (int i = 0; i < 4; i++)
+			{
+				var t = trafos != null && trafos[i] != null ? new SimpleTrafo(trafos[i]) : SimpleTrafo.getIdentityTransformationMatrix();
+				for (int k = 0; k < 16; k++)
+					axes[i][k] = t[k];
+			}
+			return matrix;
+		}
+
+		/// <summary>Puts the axes' transformations back into the scanner file; the axes model follows on its next use.</summary>
+		public void SetAndSaveFineMatrix(FineMatrix matrix)
+		{
+			double[][] axes = { matrix.Carrier, matrix.Excenter, matrix.Spin, matrix.Wedge };
+			SO.ScannerInfo.DeviceInfo.Current.AxesTrafos = axes.Select(axis => new SimpleTrafo(axis).ToLegibleString()).ToArray();
+			SO.ScannerInfo.DeviceInfo.Current.saveToFile();
+			RecreateAxesModelOnNextUse();
+		}
+
 		public static string GetTrafoString(float[] trafo)
 		{
 			return trafo == null ? string.Empty : new SimpleTrafo(trafo).ToLegibleString();

@@ -121,6 +121,15 @@ namespace Activity
             return WorkflowGuide != null && WorkflowGuide.Instructions.Any(i => i.Type == WorkflowInstruction.InstructionType.Universal) && m_tabListVm.Measurements.Count == 0;
         }
 
+        /// <summary>The tabs whose scan is still to be made, with the measurement type each stands for.</summary>
+        private List<(ViewModels.ITabVm innerTabVm, MeasurementDescription.MeasurementType MeasurementType)> GetTabsYetToBeScanned()
+        {
+            return m_tabListVm.TabViewModels
+                .Where(tab => tab.Measurement == null || tab.Measurement.ScanState != ScanState.Finished)
+                .Select(tab => ((ViewModels.ITabVm)tab, tab.AssociatedMeasurementType))
+                .ToList();
+        }
+
         /// <summary>The scanned measurements whose mesh is still to be made.</summary>
         private List<Measurement> GetTabsYetToBeTriangulated()
         {
@@ -156,9 +165,13 @@ namespace Activity
         /// <summary>The scanner's touchscreen offers the tabs yet to be scanned; a pick selects the tab.</summary>
         private void EnableScannerUiTabSelectionButtons()
         {
+            var buttons = GetTabsYetToBeScanned().Select(TabIconOfMeasurementTab).Where(icon => icon.HasValue)
+                .Select(icon => (icon.Value.Item1, Path.GetFileNameWithoutExtension(icon.Value.Item2), new System.Drawing.Bitmap(Tools.ResourceDirectories.GetPath(icon.Value).Path)))
+                .ToList();
+            var config = new ScannerUiStateConfig { ScrollableScanTabButtons = (buttons, 0) };
             m_scannerUserInterface.TabSelected -= HandleScannerUiStartButtonClickInSelectScanTabState;
             m_scannerUserInterface.ChangingState -= DisconnectEventHandlerOnSelectScanTabLeft;
-            m_scannerUserInterface.EnterState(ScannerUserInterface.State.SelectScanTab);
+            m_scannerUserInterface.EnterState(ScannerUserInterface.State.SelectScanTab, config);
             m_scannerUserInterface.TabSelected += HandleScannerUiStartButtonClickInSelectScanTabState;
             m_scannerUserInterface.ChangingState += DisconnectEventHandlerOnSelectScanTabLeft;
         }
