@@ -231,15 +231,21 @@ namespace ActivityControl
             m_motorController.MoveElevatorToPosition(elevatorHeightInMM);
         }
 
-        /// <summary>The elevator's height in millimetres, as MoveElevatorToPosition takes it.</summary>
-        public double GetNullCorrectedElevatorPosition()
+        /// <summary>
+        /// Moves spin (key 2) and wedge (key 3), both required, with carrier and excenter kept at 0;
+        /// key 4, the elevator offset, defaults to 0.
+        /// </summary>
+        public bool MoveTo(IDictionary<int, float> targetPos)
         {
-            return m_motorController.GetElevatorPosition();
+            System.Diagnostics.Trace.Assert(targetPos.ContainsKey(2) && targetPos.ContainsKey(3)); // For Spin=2 and Wedge=3
+            bool moved = m_motorController.MoveToPositionCESW(0, 0, targetPos[2], targetPos[3]);
+            m_motorController.MoveElevatorToPosition(targetPos.ContainsKey(4) ? targetPos[4] : 0);
+            return moved;
         }
 
         public void MoveElevatorFromCurrentPosition(double deltaInMM)
         {
-            MoveElevatorToPosition(GetNullCorrectedElevatorPosition() + deltaInMM);
+            MoveElevatorToPosition(m_motorControllerCard.GetElevatorPosition() + deltaInMM);
         }
 
         /// <summary>
@@ -254,18 +260,6 @@ namespace ActivityControl
             {
                 MoveElevatorFromCurrentPosition(elevatorDeltaInMM.Value);
             }
-        }
-
-        /// <summary>
-        /// Moves spin (key 2) and wedge (key 3), both required, with carrier and excenter kept at 0;
-        /// key 4, the elevator offset, defaults to 0.
-        /// </summary>
-        public bool MoveTo(IDictionary<int, float> targetPos)
-        {
-            System.Diagnostics.Trace.Assert(targetPos.ContainsKey(2) && targetPos.ContainsKey(3)); // For Spin=2 and Wedge=3
-            bool moved = m_motorController.MoveToPositionCESW(0, 0, targetPos[2], targetPos[3]);
-            m_motorController.MoveElevatorToPosition(targetPos.ContainsKey(4) ? targetPos[4] : 0);
-            return moved;
         }
 
         /// <summary>

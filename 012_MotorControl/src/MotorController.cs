@@ -414,13 +414,6 @@ namespace MotorControl {
         }        
 
         /// <summary>
-        /// The elevator's absolute position in millimeters; 0 without a controller card.
-        /// </summary>
-        public double GetElevatorPosition() {
-            return null != m_soControlCard ? m_soControlCard.GetElevatorPosition() : 0;
-        }
-
-        /// <summary>
         /// Moves the elevator to the absolute position given in millimeters.
         /// </summary>
         public int MoveElevatorToPosition( double milimetersToMove ) {
