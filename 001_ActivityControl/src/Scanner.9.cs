@@ -249,6 +249,17 @@ namespace ActivityControl
         }
 
         /// <summary>
+        /// How far the elevator can still move in the direction of the given move: to the Bottom end
+        /// of its range for a positive move, to the Top end (a negative distance) otherwise.
+        /// </summary>
+        public double GetElevatorCurrentRemainingRangeRelative(double deltaInMM)
+        {
+            var range = SO.ScannerInfo.DeviceInfo.ElevatorRange;
+            double position = m_motorControllerCard.GetElevatorPosition();
+            return deltaInMM >= 0 ? range.Bottom - position : range.Top - position;
+        }
+
+        /// <summary>
         /// Turns the spin by the given degrees from where it stands, the wedge and the elevator
         /// too where an amount is given for them.
         /// </summary>
