@@ -534,7 +534,8 @@ namespace Activity
         }
 
         /// <summary>
-        /// Saves the project together with its report.
+        /// Saves the project together with its report and packs the project folder into a zip
+        /// file that the user names.
         /// </summary>
         private void OnExport3DCClick(object sender, EventArgs e)
         {
@@ -544,6 +545,29 @@ namespace Activity
                 return;
             }
             Save();
+            using (var dialog = new SaveFileDialog { Filter = "Zip (*.zip)|*.zip", FileName = m_projectModel.ProjectName + ".zip" })
+            {
+                if (dialog.ShowDialog(this) != DialogResult.OK)
+                {
+                    return;
+                }
+                ZipFolder(m_projectModel.ProjectDirectory.Path, dialog.FileName);
+            }
+        }
+
+        private static void ZipFolder(string folder, string zipFilePath)
+        {
+            using (var archive = new System.IO.Compression.ZipArchive(File.Create(zipFilePath), System.IO.Compression.ZipArchiveMode.Create))
+            {
+                foreach (string file in Directory.GetFiles(folder, "*", SearchOption.AllDirectories))
+                {
+                    var entry = archive.CreateEntry(file.Substring(folder.Length).TrimStart(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar).Replace('\\', '/'));
+                    using (Stream source = File.OpenRead(file), target = entry.Open())
+                    {
+                        source.CopyTo(target);
+                    }
+                }
+            }
         }
 
         private void OnProjectMaintenanceClearOldMeasurementsClick(object sender, EventArgs e)
