@@ -601,10 +601,22 @@ namespace Activity
             DoStatusUpdate();
         }
 
+        /// <summary>
+        /// Deletes, after the user confirms, the fixator transformations learned for the project's
+        /// articulator, so that the next articulation determines them anew.
+        /// </summary>
         private void OnMenuItemTrafoClick(object sender, EventArgs e)
         {
             HideAllContextMenus();
-            StartArticulation(false);
+            string articulatorName = m_projectModel?.Articulation.ArticulatorName;
+            if (string.IsNullOrEmpty(articulatorName))
+            {
+                return;
+            }
+            if (GUIFactory.ShowMessageBox(this, s_resources.A_miDeleteTrafos, articulatorName, MessageBoxButtons.YesNo) == DialogResult.Yes)
+            {
+                DeviceInfo.Current.deleteArticulatorTrafoValues(false, articulatorName);
+            }
         }
 
         private void OnHandleSoftwareBusy(object sender, bool isBusy)
