@@ -251,6 +251,36 @@ namespace ActivityControl
             return moved;
         }
 
+        public void MoveElevatorFromCurrentPosition(double deltaInMM)
+        {
+            MoveElevatorToPosition(m_motorControllerCard.GetElevatorPosition() + deltaInMM);
+        }
+
+        /// <summary>
+        /// How far the elevator can still move in the direction of the given move: to the Bottom end
+        /// of its range for a positive move, to the Top end (a negative distance) otherwise.
+        /// </summary>
+        public double GetElevatorCurrentRemainingRangeRelative(double deltaInMM)
+        {
+            var range = SO.ScannerInfo.DeviceInfo.ElevatorRange;
+            double position = m_motorControllerCard.GetElevatorPosition();
+            return deltaInMM >= 0 ? range.Bottom - position : range.Top - position;
+        }
+
+        /// <summary>
+        /// Turns the spin by the given degrees from where it stands, the wedge and the elevator
+        /// too where an amount is given for them.
+        /// </summary>
+        public void MoveRelative(double spinDelta, double? wedgeDelta, double? elevatorDeltaInMM)
+        {
+            var current = m_motorController.GetCurrentPosition();
+            m_motorController.MoveToPositionCESW(current.Carrier, current.ExCenter, current.Spin + spinDelta, current.Wedge + (wedgeDelta ?? 0));
+            if (elevatorDeltaInMM.HasValue)
+            {
+                MoveElevatorFromCurrentPosition(elevatorDeltaInMM.Value);
+            }
+        }
+
         /// <summary>
         /// Takes one frame with the camera's current settings, without trigger; null if the
         /// camera delivers none.

@@ -17,5 +17,6 @@ namespace DentInfoModul
     BalticDenture,
     PLICATEI_REOCCL,
     PLICATEN,
+    Articulated,
   }
 }

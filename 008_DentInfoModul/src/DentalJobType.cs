@@ -18,5 +18,14 @@ namespace DentInfoModul
     MULTI_DIE_CASE,
     MultiDieHolder,
     REGISTRATION_CASE,
+    Model,
+    MODEL_SCAN,
+    MESIAL_BITE,
+    PlasticJig,
+    IndirectJaw,
+    NightGuard,
+    SmileReboundingStl,
+    HybridALF,
+    Arch,
   }
 }

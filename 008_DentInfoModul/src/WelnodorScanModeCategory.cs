@@ -24,5 +24,7 @@ namespace DentInfoModul
     Articulator038Pmma,
     ArticulatorNdh1,
     ArticulatorOnCam,
+    ARTICULATED,
+    IMPRESSIONS_IN_OCCLUSION,
   }
 }

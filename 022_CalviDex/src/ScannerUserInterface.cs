@@ -66,6 +66,32 @@ namespace CalviDex
             TS_MEAS_START_IN_OCC,
             TS_MOVE,
             TS_VDH_START,
+            // The main program's own steps; the interface shows them with the caller's config.
+            Ready,
+            NotScanning,
+            Scanning,
+            PausedBetweenScans,
+            FinishingInsertScanWorkflow,
+            Processing3d,
+            Matching,
+            MeshCleanUp,
+            MeshingAnimation,
+            MeshingAnimationRunning,
+            INTERCUSP_4_VIEW_MATCHING,
+            DENTAL_AUTOMATCHING,
+            DURING_MATCHING,
+            HoldingInBiteDevice,
+            WaitingInPosition,
+            StartingOrShuttingDown,
+            Manipulator,
+            WriteToothlist,
+            SCANNER_CALIBRATING,
+            MEASURING_READY,
+            Standby,
+            LongRunningProcessing,
+            IgnoreErrorsWhileLongRunningProcessing,
+            Down,
+            rescan,
         }
 
         /// <summary>
@@ -158,7 +184,7 @@ namespace CalviDex
         /// </summary>
         /// <param name="state"> The new state to enter. </param>
         /// <param name="config"> This configuration used to enter the new state. </param>
-        public void EnterState(State state, ScannerUiStateConfig config)
+        public void EnterState(State state, ScannerUiStateConfig config = null)
         {
             log.Info($"Entering state {state} from current state {CurrentState}");
 

@@ -11,5 +11,6 @@ namespace TorneLin
         None,
         ScanFromDentist,
         WelnodorProjectFile,
+        Proprietary,
     }
 }

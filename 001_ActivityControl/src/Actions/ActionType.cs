@@ -40,6 +40,14 @@ namespace ActivityControl.Actions
     REGISTAR,
     Reset,
     Back,
-    Error
+    Error,
+    Exit,
+    Escape,
+    ReloadNormally,
+    ReloadNewScanWorkflow,
+    Save,
+    Normal,
+    ScanBite,
+    ScanStop,
   }
 }

@@ -12,6 +12,8 @@ namespace ActivityControl.Actions
     PrepareScanning,
     CCS_SCAN,
     FinishStage,
-    IMPRESSION_SCAN
+    IMPRESSION_SCAN,
+    Measurement,
+    Teeth,
   }
 }

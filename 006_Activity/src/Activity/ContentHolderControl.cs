@@ -32,5 +32,6 @@ namespace Activity
         PresentationScanDone,
         Finished,
         Undefined,
+        Aborted,
     }
 }

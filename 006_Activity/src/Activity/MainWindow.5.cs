@@ -175,7 +175,7 @@ namespace Activity
         {
             switch (msgType)
             {
-                case AbstractUserInterface.MessageType.WaitForUser: SetAllStatusMessages(message, ""); break;
+                case AbstractUserInterface.MessageType.Wait: SetAllStatusMessages(message, ""); break;
                 case AbstractUserInterface.MessageType.Hint: SetAllStatusMessages("", message); break;
                 case AbstractUserInterface.MessageType.NextStep: SetAllStatusMessages("", "", message); break;
                 case AbstractUserInterface.MessageType.TaskFinished: SetAllStatusMessages("", "", "", message); break;
@@ -656,8 +656,8 @@ namespace Activity
 
                 if (newFeature is MapFxImpressionUpgrade || newFeature is MapFxProUpgrade)
                 {
-                    SO.ApplicationSettings.Properties.Settings.Default.DefaultFullImpressionScanType = SO.ApplicationSettings.Enumerations.DefaultFullImpressionScanTypes.InterCusp;
-                    SO.ApplicationSettings.Properties.Settings.Default.DefaultPresentationType = SO.ApplicationSettings.Enumerations.DefaultPresentationTypes.Teeth;
+                    SO.ApplicationSettings.Properties.Settings.Default.DefaultFullImpressionScanType = SO.ApplicationSettings.Enumerations.DefaultFullImpressionScanTypes.FullImpressionInOcclusion;
+                    SO.ApplicationSettings.Properties.Settings.Default.DefaultPresentationType = SO.ApplicationSettings.Enumerations.DefaultPresentationTypes.EveryTooth;
                     needsSettingsSave = true;
                 }
 
@@ -762,10 +762,10 @@ namespace Activity
                     {
                         new Action(
                             isLayoutAG ? s_resources.Continue : s_resources.Scan,
-                            ActionType.OkTeethPresentation, true, false),
+                            ActionType.Ok, true, false),
                         new Action(
                             s_resources.PresentationMode_SkipPresentation,
-                            ActionType.SkipPresentationScan, false, false)
+                            ActionType.Skip, false, false)
                     },
             };
             // Repeat and fallback actions are offered only when there is a previous group, and
@@ -790,13 +790,13 @@ namespace Activity
                     actionEventArgs.Actions.Add(new Action(
                     abortText,
                     secondActionMessage,
-                    ActionType.RepeatToothPresentation,
+                    ActionType.Repeat,
                     false,
                     false));
                     actionEventArgs.Actions.Add(new Action(
                         fallbackText,
                         fallbackMessage,
-                        ActionType.SwitchToRescanMode,
+                        ActionType.RescanMode,
                         false,
                         false));
                 }

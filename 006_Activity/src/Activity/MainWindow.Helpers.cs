@@ -56,7 +56,7 @@ namespace Activity
             var tabs = new List<TabVm>();
             foreach (WorkflowInstruction instruction in instructions.Where(i => i.Type == WorkflowInstruction.InstructionType.Measurement))
             {
-                Func<Measurement> creator = () => MeasurementFactory.CreateMeasurement(m_projectModel, m_dentalArches, m_tabListVm.Measurements, instruction, hasVestibularReference);
+                Func<Measurement> creator = () => MeasurementFactory.CreateMeasurement(m_projectModel, m_dentalArches.Value, m_tabListVm.Measurements, instruction, hasVestibularReference);
                 Measurement loaded = existing.Find(m => m.BaseFileName == instruction.MeasurementName);
                 tabs.Add(loaded != null ? new TabVm(loaded, creator) : new TabVm(instruction.MeasurementTitle, creator, instruction.MeasurementType.Type));
             }
@@ -77,7 +77,7 @@ namespace Activity
         {
             foreach (Measurement measurement in m_tabListVm.Measurements.Where(m => File.Exists(m.MeshFileName)))
             {
-                var stlFilePath = new FilePath(measurement.MeshFileName) { Extension = new StlOutputFormat().getExtension() };
+                var stlFilePath = new FilePath(measurement.MeshFileName) { Extension = new Tools.StlOutputFormat().getExtension() };
                 new StlMeshFile(MeshFileFactory.createFromFile(new FilePath(measurement.MeshFileName)).getMesh()).save(stlFilePath);
             }
         }
@@ -97,7 +97,7 @@ namespace Activity
                 mesh.save(new FilePath(baseName + ".ply"));
                 if (SO.ApplicationSettings.Properties.Settings.Default.OutputFormatType == OutputFormatTypes.STL)
                 {
-                    new StlMeshFile(mesh.getMesh()).save(new FilePath(baseName + new StlOutputFormat().getExtension()));
+                    new StlMeshFile(mesh.getMesh()).save(new FilePath(baseName + new Tools.StlOutputFormat().getExtension()));
                 }
             }
         }
@@ -119,6 +119,15 @@ namespace Activity
         private bool NoTabDefinedInUniversalMode()
         {
             return WorkflowGuide != null && WorkflowGuide.Instructions.Any(i => i.Type == WorkflowInstruction.InstructionType.Universal) && m_tabListVm.Measurements.Count == 0;
+        }
+
+        /// <summary>The tabs whose scan is still to be made, with the measurement type each stands for.</summary>
+        private List<(ViewModels.ITabVm innerTabVm, MeasurementDescription.MeasurementType MeasurementType)> GetTabsYetToBeScanned()
+        {
+            return m_tabListVm.TabViewModels
+                .Where(tab => tab.Measurement == null || tab.Measurement.ScanState != ScanState.Finished)
+                .Select(tab => ((ViewModels.ITabVm)tab, tab.AssociatedMeasurementType))
+                .ToList();
         }
 
         /// <summary>The scanned measurements whose mesh is still to be made.</summary>
@@ -156,9 +165,13 @@ namespace Activity
         /// <summary>The scanner's touchscreen offers the tabs yet to be scanned; a pick selects the tab.</summary>
         private void EnableScannerUiTabSelectionButtons()
         {
+            var buttons = GetTabsYetToBeScanned().Select(TabIconOfMeasurementTab).Where(icon => icon.HasValue)
+                .Select(icon => (icon.Value.Item1, Path.GetFileNameWithoutExtension(icon.Value.Item2), new System.Drawing.Bitmap(Tools.ResourceDirectories.GetPath(icon.Value).Path)))
+                .ToList();
+            var config = new ScannerUiStateConfig { ScrollableScanTabButtons = (buttons, 0) };
             m_scannerUserInterface.TabSelected -= HandleScannerUiStartButtonClickInSelectScanTabState;
             m_scannerUserInterface.ChangingState -= DisconnectEventHandlerOnSelectScanTabLeft;
-            m_scannerUserInterface.EnterState(ScannerUserInterface.State.SelectScanTab);
+            m_scannerUserInterface.EnterState(ScannerUserInterface.State.SelectScanTab, config);
             m_scannerUserInterface.TabSelected += HandleScannerUiStartButtonClickInSelectScanTabState;
             m_scannerUserInterface.ChangingState += DisconnectEventHandlerOnSelectScanTabLeft;
         }
@@ -235,6 +248,160 @@ namespace Activity
         {
             WorkflowInstruction next = WorkflowGuide.GetNextWorkflowInstruction(m_tabListVm.Measurements);
             m_tabListVm.TabViewModels.FirstOrDefault(tab => tab.Measurement == null && tab.SelectableName() == next.MeasurementTitle)?.SetSelected(true);
+        }
+
+        /// <summary>The scanner started or ended a measurement: the buttons follow on the window's thread.</summary>
+        private void ScannerMeasurementStatusUpdate(object sender, EventArgs e)
+        {
+            BeginInvoke(new System.Windows.Forms.MethodInvoker(DoStatusUpdate));
+        }
+
+        /// <summary>The running scanner calibration reports its percentage on the calibration dialog.</summary>
+        private void OnScannerCalibrationProgress(object sender, EventArgs e)
+        {
+            int percentage = ((ActivityControl.IntEventArgs)e).wert;
+            BeginInvoke(new System.Windows.Forms.MethodInvoker(() => ScannerCalibrationDialog.FlatProgress.UpdateProgress(percentage)));
+        }
+
+        /// <summary>The correction mesh is registered: the correction scan goes on with its next step.</summary>
+        private void OnCorrectionRegistrationCompletedUpdate(object sender, EventArgs e)
+        {
+            BeginInvoke(new System.Windows.Forms.MethodInvoker(ProceedWithCorrection));
+        }
+
+        /// <summary>A step of the manual bite registration is left: the buttons follow its state.</summary>
+        private void OnManualRegistration_LeaveWorkflowItem(MultiViewRegistration.RegistrationTask sender, MultiViewRegistration.WorkflowItem item)
+        {
+            BeginInvoke(new System.Windows.Forms.MethodInvoker(DoStatusUpdate));
+        }
+
+        /// <summary>
+        /// The project can be finished now: Yes finishes it, No leaves it open.
+        /// </summary>
+        private System.Windows.Forms.DialogResult AskHowToAutoFinish()
+        {
+            return FlatGUIFramework.GUIFactory.ShowMessageBox(this, s_resources.FinalizeProject, s_resources.PressFinishProject, System.Windows.Forms.MessageBoxButtons.YesNo);
+        }
+
+        /// <summary>The hint for the scans whose mesh is still to be made.</summary>
+        private string GetWorkflowMessageForUnmatchedScans()
+        {
+            return s_resources.ScanDataNotFinishedHint;
+        }
+
+        /// <summary>Each tab takes its state from the files left on disk.</summary>
+        private void CheckScanFiles()
+        {
+            foreach (Measurement measurement in m_tabListVm.Measurements)
+            {
+                measurement.ReevaluateState();
+            }
+        }
+
+        /// <summary>The tabs leave the plan mode in which they only stood for scans to come.</summary>
+        private void StopScanPlanMode()
+        {
+            foreach (Measurement measurement in m_tabListVm.Measurements)
+            {
+                measurement.IsPlanModeTab = false;
+            }
+        }
+
+        /// <summary>The planned tabs of a loaded project take their state from the project folder.</summary>
+        private void UpdateAllPlanTabs10X()
+        {
+            foreach (Measurement measurement in m_tabListVm.Measurements.Where(m => m.IsPlanModeTab))
+            {
+                measurement.RefreshStatusInfoObject(m_projectModel.ProjectDirectory);
+            }
+        }
+
+        /// <summary>The optional third command line argument names the multi-die plug-in.</summary>
+        private static bool IsMultiCaseDentalProjectCommandLineArgument(string argument)
+        {
+            return !string.IsNullOrWhiteSpace(argument);
+        }
+
+        /// <summary>Articulation with automatic registration: the registration finalizes itself.</summary>
+        private void InitializeAutomaticArticulation()
+        {
+            m_ArticulationState = TorneLin.Articulation.ArticulationState.NotStarted;
+            StartArticulation(true);
+        }
+
+        /// <summary>Keeps a jaw's transformation to the articulator as the articulator's calibration.</summary>
+        private void UpdateArticulatorTrafo(string articulatorName, float[] trafoToArticulator, bool isLowerJaw)
+        {
+            BelvoVex.XmlInterface deviceInterface = Tools.SystemSettings.Instance.DeviceInterface;
+            deviceInterface.set_Value("Activity102/Articulator/" + articulatorName + (isLowerJaw ? "/TrafoLower" : "/Trafo"), GetTrafoString(trafoToArticulator.AsDouble()));
+            deviceInterface.save();
+        }
+
+        /// <summary>
+        /// The virtual articulator's frame from the articulated upper jaw: its centre lies midway
+        /// between the two condyle points, its x axis runs from the first condyle to the second,
+        /// its z axis is the upper jaw's vertical axis made square to x.
+        /// </summary>
+        private void CalcJawAlignmentParameters(double[] upperJawTrafoToArticulator, double[] lowerJawTrafoToArticulator)
+        {
+            double[] condyle1 = new double[3];
+            double[] condyle2 = new double[3];
+            if (!LoadArticulatorParameters(condyle1, condyle2))
+            {
+                return;
+            }
+            double[] x = Normalized(new[] { condyle2[0] - condyle1[0], condyle2[1] - condyle1[1], condyle2[2] - condyle1[2] });
+            double[] vertical = { upperJawTrafoToArticulator[8], upperJawTrafoToArticulator[9], upperJawTrafoToArticulator[10] };
+            double[] y = Normalized(Cross(vertical, x));
+            double[] z = Cross(x, y);
+            CalcTransformationIntoVirtualArticulatorSystem((condyle1[0] + condyle2[0]) / 2, (condyle1[1] + condyle2[1]) / 2, (condyle1[2] + condyle2[2]) / 2,
+                x[0], x[1], x[2], y[0], y[1], y[2], z[0], z[1], z[2]);
+        }
+
+        private static double[] Cross(double[] a, double[] b)
+        {
+            return new[] { a[1] * b[2] - a[2] * b[1], a[2] * b[0] - a[0] * b[2], a[0] * b[1] - a[1] * b[0] };
+        }
+
+        private static double[] Normalized(double[] v)
+        {
+            double length = Math.Sqrt(v[0] * v[0] + v[1] * v[1] + v[2] * v[2]);
+            return new[] { v[0] / length, v[1] / length, v[2] / length };
+        }
+
+        /// <summary>
+        /// The meshes of the additional scan layers move with their jaw into the articulated
+        /// position.
+        /// </summary>
+        private void ApplyArticulationTrafoToAdditionalScanLayerMeshes()
+        {
+            foreach (Measurement measurement in m_tabListVm.Measurements.Where(m => m.MeasurementCategory.IsAdditional && File.Exists(m.MeshFileName)))
+            {
+                float[] trafo = measurement.MeasurementCategory.IsUpperJaw
+                    ? m_projectModel.Articulation.UpperJawPreciseTrafoToArticulator
+                    : m_projectModel.Articulation.LowerJawPreciseTrafoToArticulator;
+                if (trafo == null)
+                {
+                    continue;
+                }
+                var meshFile = MeshFileFactory.createFromFile(new FilePath(measurement.MeshFileName));
+                meshFile.transform(new SimpleTrafo(trafo));
+                meshFile.save(new FilePath(measurement.MeshFileName));
+            }
+        }
+
+        /// <summary>A progress in percent of a step that has no progress type of its own.</summary>
+        private void OnProgress(int percentage)
+        {
+            OnProgress(new ActivityControl.ProgressUpdate(ActivityControl.ProgressType.Standard, percentage));
+        }
+    }
+
+    internal static class FloatArrayExtensions
+    {
+        public static double[] AsDouble(this float[] values)
+        {
+            return Array.ConvertAll(values, value => (double)value);
         }
     }
 }

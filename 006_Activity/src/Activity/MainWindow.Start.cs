@@ -192,7 +192,7 @@ namespace Activity
         private ActivityControl.Scanner m_scanner;
         private CalviDex.ScannerUserInterface m_scannerUserInterface;
         private DentalProjectModel m_projectModel;
-        private DentalArches m_dentalArches;
+        private DentalArches? m_dentalArches;
         private TabListVm m_tabListVm;
         private WorkflowGuide WorkflowGuide { get; set; }
         private ActionQueue m_actionQueue;
@@ -534,7 +534,8 @@ namespace Activity
         }
 
         /// <summary>
-        /// Saves the project together with its report.
+        /// Saves the project together with its report and packs the project folder into a zip
+        /// file that the user names.
         /// </summary>
         private void OnExport3DCClick(object sender, EventArgs e)
         {
@@ -544,6 +545,29 @@ namespace Activity
                 return;
             }
             Save();
+            using (var dialog = new SaveFileDialog { Filter = "Zip (*.zip)|*.zip", FileName = m_projectModel.ProjectName + ".zip" })
+            {
+                if (dialog.ShowDialog(this) != DialogResult.OK)
+                {
+                    return;
+                }
+                ZipFolder(m_projectModel.ProjectDirectory.Path, dialog.FileName);
+            }
+        }
+
+        private static void ZipFolder(string folder, string zipFilePath)
+        {
+            using (var archive = new System.IO.Compression.ZipArchive(File.Create(zipFilePath), System.IO.Compression.ZipArchiveMode.Create))
+            {
+                foreach (string file in Directory.GetFiles(folder, "*", SearchOption.AllDirectories))
+                {
+                    var entry = archive.CreateEntry(file.Substring(folder.Length).TrimStart(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar).Replace('\\', '/'));
+                    using (Stream source = File.OpenRead(file), target = entry.Open())
+                    {
+                        source.CopyTo(target);
+                    }
+                }
+            }
         }
 
         private void OnProjectMaintenanceClearOldMeasurementsClick(object sender, EventArgs e)
@@ -577,10 +601,22 @@ namespace Activity
             DoStatusUpdate();
         }
 
+        /// <summary>
+        /// Deletes, after the user confirms, the fixator transformations learned for the project's
+        /// articulator, so that the next articulation determines them anew.
+        /// </summary>
         private void OnMenuItemTrafoClick(object sender, EventArgs e)
         {
             HideAllContextMenus();
-            StartArticulation(false);
+            string articulatorName = m_projectModel?.Articulation.ArticulatorName;
+            if (string.IsNullOrEmpty(articulatorName))
+            {
+                return;
+            }
+            if (GUIFactory.ShowMessageBox(this, s_resources.A_miDeleteTrafos, articulatorName, MessageBoxButtons.YesNo) == DialogResult.Yes)
+            {
+                DeviceInfo.Current.deleteArticulatorTrafoValues(false, articulatorName);
+            }
         }
 
         private void OnHandleSoftwareBusy(object sender, bool isBusy)
@@ -728,12 +764,10 @@ namespace Activity
         }
 
         /// <summary>
-        /// Rescans in the new scan workflow go to the shown tab, which runs them on its measurement.
+        /// Rescans in the new scan workflow: each tab's rescan action listens and applies to its
+        /// own measurement.
         /// </summary>
-        private void PeformRescanClicked(bool doReferenceMove, float[] spinAngleOffsets)
-        {
-            m_tabDispatcher?.CurrentTab?.PerformRescanAction.trigger(doReferenceMove, spinAngleOffsets);
-        }
+        private event Action<bool, float[]> PeformRescanClicked;
 
         /// <summary>
         /// The three rescan buttons of the viewer toolbar.
@@ -758,7 +792,7 @@ namespace Activity
 
         private void InitializeWorkflow()
         {
-            WorkflowGuide = new WorkflowGuide(m_dentalArches, m_projectModel);
+            WorkflowGuide = new WorkflowGuide(m_dentalArches.Value, m_projectModel);
         }
 
         /// <summary>

@@ -158,7 +158,7 @@ namespace Activity
             // late queued messages must not touch the case.
             this.SkipDoStatusUpdate = !enabled;
 
-            this.BlockTabChange = !enabled;
+            BlockTabChange = !enabled;
             this.SideBarPanel.Enabled = enabled;
             this.ActionsPanel.Enabled = enabled;
 
@@ -171,9 +171,9 @@ namespace Activity
                                                         NewProjectBox.ProjectContextType context = NewProjectBox.ProjectContextType.New)
         {
             if (SO.ApplicationSettings.Properties.Settings.Default.EnableInteriorProjectorLogo
-                && m_scannerUserInterface.SupportsState(CalviDex.ScannerUserInterface.State.Logos))
+                && m_scannerUserInterface.SupportsState(CalviDex.ScannerUserInterface.State.CompanyLogo))
             {
-                var logoFilePath = CustomerSelectableImagesContainer.Instance.ImagePath(CustomerSelectableImagesContainer.ImageType.InteriorProjectorLogo);
+                var logoFilePath = CustomerSelectableImagesContainer.Instance.ImagePath(CustomerSelectableImagesContainer.ImageType.InteriorProjectorCompanyLogo);
                 // This throws rather than falling back when the logo is enabled but no image file
                 // exists, so the dialog is never shown in that case.
                 if (logoFilePath == null)
@@ -183,7 +183,7 @@ namespace Activity
                 {
                     CompanyLogo = logoFilePath
                 };
-                m_scannerUserInterface.EnterState(CalviDex.ScannerUserInterface.State.Logos, config);
+                m_scannerUserInterface.EnterState(CalviDex.ScannerUserInterface.State.CompanyLogo, config);
             }
 
             // Reset has to run before the Enable calls and before the project is loaded into the
@@ -238,7 +238,7 @@ namespace Activity
                 // asks for binning; otherwise HD is on.
                 ProjectDefinitionDialog.SelectedHDScanMode =
                             ((SensorProperties.Current.isBinningAvailable() &&
-                            SO.ApplicationSettings.Properties.Settings.Default.CameraBinningType != CameraBinningTypes.No2xBinning) ?
+                            SO.ApplicationSettings.Properties.Settings.Default.CameraBinningType != CameraBinningTypes.HighResolution) ?
                             HDScanMode.Disabled : HDScanMode.Enabled);
             }
 
@@ -400,7 +400,7 @@ namespace Activity
             // The pointer handed to the viewer is the locked bitmap memory, so AddOverlayData must
             // run before UnlockBits; moving the unlock earlier would pass a pointer to memory that
             // may be moved.
-            var tmp = VariantHelper.OcxInteropFromPointerMTSafe(bmpRead.Scan0);
+            object tmp = VariantHelper.OcxInteropFromPointerMTSafe(bmpRead.Scan0);
             // IMPORTANT: assuming only "single scan images", the bitmaps used here should have the same origin as the scan image in the
             // 3D viewer, which in turn means the width and height that get passed on to the viewer should be the image size, even though
             // the overlay will actually be stretched and distorted as the viewer only takes paired parameters (one pixel width corresponds
@@ -741,7 +741,7 @@ namespace Activity
                     }
                 }
 
-                ToothNames.SetSystem(DentalNotationSystem.GetSettings());
+                ToothNames.SetSystem(Tools.Settings.DentalNotation);
                 ScanProcedure.Initialize(this, m_scanner);
             }
 
