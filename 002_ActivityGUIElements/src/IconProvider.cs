@@ -134,7 +134,7 @@ namespace ActivityGUIElements
                     return (ImageSourceDirectory.ActivityTaskPanel, "UpperJawMovementMarker_64x64.png");
                 case MeasurementType.UniversalMeasurement:
                     return (ImageSourceDirectory.ActivityTaskPanel, "AllInTray_96x96.png");
-                case MeasurementType.AllinVestibular:
+                case MeasurementType.AllInVestibular:
                     return (ImageSourceDirectory.ActivityTaskPanel, "AllInVestibular_88x88.png");
                 case MeasurementType.Registration:
                     return (ImageSourceDirectory.ActivityTaskPanel, "Registration_48x48.png");

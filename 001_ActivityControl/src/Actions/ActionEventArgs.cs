@@ -245,7 +245,6 @@ namespace ActivityControl.Actions
 				args.KeepAt.Add(new Tuple<int, Vector3D, float>(t.Item1, new Vector3D(t.Item2), t.Item3));
 			}
 			args.MultiDieHolder = MultiDieHolder;
-			args.LiveViewType = LiveViewType;
 			args.ShowHDModeSelection = ShowHDModeSelection;
 			args.SelectedBinningMode = SelectedBinningMode;
 			args.FixedHDModeSelection = FixedHDModeSelection;

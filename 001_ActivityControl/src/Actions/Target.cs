@@ -87,12 +87,6 @@ namespace ActivityControl.Actions
     [Description("UpperJaw3")]
     UpperJaw3,
     [Description("LowerJaw3")]
-    LowerJaw3,
-    [Description("UpperDentureDuplication")]
-    UpperDentureDuplication,
-    [Description("LowerDentureDuplication")]
-    LowerDentureDuplication,
-    [Description("VestibularDenture")]
-    VestibularDenture
+    LowerJaw3
   }
 }

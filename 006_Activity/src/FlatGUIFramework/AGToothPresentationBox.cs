@@ -120,7 +120,7 @@ namespace FlatGUIFramework
                 // it.
                 this.LiveStreamView.StartCaptureOnMouseMoveOver = true;
             }
-            else if (args.LiveViewType is LiveViewType.BareLiveView)
+            else if (args.LiveViewType is LiveViewType.ConstantSpin)
             {
                 // Image live view is the only case where the live view stays a child of this
                 // control and replaces the scan target picture.
@@ -283,9 +283,9 @@ namespace FlatGUIFramework
                                { Target.TripleTrayUpperJaw,             new Bitmap(currentTheme.GetFile("InsertDialogs\\TripleTrayUpperJaw"         + ".png").Path) },
                                { Target.TripleTrayLowerJaw,             new Bitmap(currentTheme.GetFile("InsertDialogs\\TripleTrayLowerJaw"         + ".png").Path) },
                                { Target.ImpressionVestibular,           new Bitmap(currentTheme.GetFile("InsertDialogs\\ImpressionVestibular"       + ".png").Path) },
-                               { Target.UpperDentureDuplication,            new Bitmap(currentTheme.GetFile("InsertDialogs\\DentureTop"        + ".png").Path) },
-                               { Target.LowerDentureDuplication,            new Bitmap(currentTheme.GetFile("InsertDialogs\\DentureBottom"     + ".png").Path) },
-                               { Target.VestibularDenture,            new Bitmap(currentTheme.GetFile("InsertDialogs\\DentureVestibular"         + ".png").Path) }
+                               { Target.DenturePlatformUpperJaw,            new Bitmap(currentTheme.GetFile("InsertDialogs\\DentureTop"        + ".png").Path) },
+                               { Target.DenturePlatformLowerJaw,            new Bitmap(currentTheme.GetFile("InsertDialogs\\DentureBottom"     + ".png").Path) },
+                               { Target.DenturePhotoPosition,            new Bitmap(currentTheme.GetFile("InsertDialogs\\DentureVestibular"         + ".png").Path) }
 
             };
             // The two jaw-3 targets reuse the triple-tray pictures; both keys point to the same

@@ -61,7 +61,7 @@ namespace FlatGUIFramework
             {
                 switch (args.LiveViewType.Value)
                 {
-                    case LiveViewType.ManualHeightSelection:
+                    case LiveViewType.SlowElevatorMove:
                         m_zControlPanel.Controls.Add(HeightSelectionControl);
                         HeightSelectionControl.Visible = true;
                         // In height mode mouse-over capture is turned off, while table mode turns
@@ -71,7 +71,7 @@ namespace FlatGUIFramework
                         LiveStreamView.StartCaptureOnMouseMoveOver = false;
                         m_zControlPanel.Visible = true;
                         break;
-                    case LiveViewType.BareLiveView:
+                    case LiveViewType.ConstantSpin:
                         m_zControlPanel.Controls.Add(LiveStreamView);
                         HeightSelectionControl.Visible = false;
                         HeightSelectionControl.ConnectToLiveView(connect: false);
@@ -90,13 +90,13 @@ namespace FlatGUIFramework
                 m_zControlPanel.Visible = false;
             }
 
-            // Both flags test the same MultiCase target and differ only by context:
+            // Both flags test the same MultiDieHolder target and differ only by context:
             // PrepareScanning uses the die size, PreScan uses the case size, and any other context
             // keeps the current size.
-            var multipleDieSlotTarget = args.ScanTarget == Target.MultiCase &&
+            var multipleDieSlotTarget = args.ScanTarget == Target.MultiDieHolder &&
                                         args.ActionContext == Context.PrepareScanning;
 
-            var multipleCaseSlotTarget = args.ScanTarget == Target.MultiCase &&
+            var multipleCaseSlotTarget = args.ScanTarget == Target.MultiDieHolder &&
                                          args.ActionContext == Context.PreScan;
 
             if (multipleDieSlotTarget)

@@ -749,7 +749,7 @@ namespace FlatGUIFramework
 				ToothBow.ShowLowerJaw();
 				ActiveContextControl = ToothBow;
 			}
-			else if (scanTarget == Target.MultiCase)
+			else if (scanTarget == Target.MultiDieHolder)
 			{
 				ToothBow.Visible = false;
 				MultiDieControl.Visible = true;
