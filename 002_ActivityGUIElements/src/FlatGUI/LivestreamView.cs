@@ -23,6 +23,7 @@ namespace ActivityGUIElements.FlatGUI
             public abstract System.Windows.Input.ICommand ActivateLED { get; }
         }
 
+        private static readonly Tools.Logger s_log = Tools.Logger.GetLogger("LivestreamView");
         private readonly PictureBox m_pictureBox;
         private readonly System.Windows.Forms.Timer m_ledAutoDisableTimer;
         private CancellationTokenSource m_cancel;
@@ -32,6 +33,7 @@ namespace ActivityGUIElements.FlatGUI
         {
             m_pictureBox = new PictureBox { Dock = DockStyle.Fill, SizeMode = PictureBoxSizeMode.StretchImage, Margin = new Padding(0) };
             m_pictureBox.MouseMove += (s, e) => OnMouseMove(e);
+            m_pictureBox.MouseClick += (s, e) => OnMouseClick(e);
             Controls.Add(m_pictureBox);
             m_ledAutoDisableTimer = new System.Windows.Forms.Timer();
             m_ledAutoDisableTimer.Tick += (s, e) =>
@@ -144,9 +146,24 @@ namespace ActivityGUIElements.FlatGUI
             }
         }
 
+        /// <summary>
+        /// Shows each picture of the scanner's capture loop until it ends or is cancelled; a
+        /// failing loop is logged and ends the capture like a cancel.
+        /// </summary>
         private async Task ShowPictures(CancellationToken cancel)
         {
-            var enumerator = ScannerModel.CaptureLoop(cancel).GetAsyncEnumerator(cancel);
+            try
+            {
+                await ShowPicturesOf(ScannerModel.CaptureLoop(cancel).GetAsyncEnumerator(cancel), cancel);
+            }
+            catch (Exception e) when (!(e is OperationCanceledException))
+            {
+                s_log.Error(e, "The live view's capture loop failed.");
+            }
+        }
+
+        private async Task ShowPicturesOf(IAsyncEnumerator<Image> enumerator, CancellationToken cancel)
+        {
             try
             {
                 while (!cancel.IsCancellationRequested && await enumerator.MoveNextAsync())
