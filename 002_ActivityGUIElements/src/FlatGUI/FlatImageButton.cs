@@ -630,8 +630,51 @@ namespace ActivityGUIElements.FlatGUI
     }
 
 
+    private bool m_drawingSuspended;
+
+    /// <summary>
+    /// Until ResumeDrawing the button keeps what it showed and paints no changes.
+    /// </summary>
+    public void SuspendDrawing()
+    {
+      m_drawingSuspended = true;
+    }
+
+    public void ResumeDrawing()
+    {
+      m_drawingSuspended = false;
+      Invalidate();
+    }
+
+    public bool IsDrawingSuspended() => m_drawingSuspended;
+
+    /// <summary>
+    /// Shows or enables the button as its Behavior says: DisableInsteadOfHide keeps it shown and
+    /// only enables it, HideInsteadOfDisable only shows or hides it, otherwise it is enabled.
+    /// </summary>
+    public void BehaviorHideOrDisable(bool enable)
+    {
+      if (Behavior.HasFlag(Behavior.DisableInsteadOfHide))
+      {
+        Enabled = enable;
+        Visible = true;
+      }
+      else if (Behavior.HasFlag(Behavior.HideInsteadOfDisable))
+      {
+        Visible = enable;
+      }
+      else
+      {
+        Enabled = enable;
+      }
+    }
+
     protected override void OnPaint(PaintEventArgs pevent)
     {
+      if (m_drawingSuspended)
+      {
+        return;
+      }
       base.OnPaint(pevent);
       // NoBaseClassDrawing suppresses everything this class adds. Only the base paint remains.
       if(DrawingFlags.HasFlag(DrawEffects.NoBaseClassDrawing))

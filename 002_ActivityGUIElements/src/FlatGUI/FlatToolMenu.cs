@@ -91,6 +91,39 @@ namespace ActivityGUIElements.FlatGUI
             Visible = false;
         }
 
+        /// <summary>
+        /// The button that opened the menu; it is untoggled when the menu hides.
+        /// </summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public FlatButton SelectorToReset { get; set; }
+
+        /// <summary>
+        /// Shows the menu beside the button that opens it, which stays toggled while it is open.
+        /// </summary>
+        public void ShowHere(FlatButton opener)
+        {
+            ShowMenu(opener);
+            opener.Toggled = true;
+        }
+
+        /// <summary>
+        /// Adds an item; clicking it closes the menu unless ExplicitHide is set.
+        /// </summary>
+        public void Add(Control item)
+        {
+            Controls.Add(item);
+            AddClickCloseHandler(item);
+        }
+
+        protected override void OnVisibleChanged(EventArgs e)
+        {
+            base.OnVisibleChanged(e);
+            if (!Visible && SelectorToReset != null)
+            {
+                SelectorToReset.Toggled = false;
+            }
+        }
+
         protected void AddClickCloseHandler(Control control)
         {
             control.Click += CloseOnClick;
