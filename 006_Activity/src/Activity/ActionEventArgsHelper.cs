@@ -111,7 +111,7 @@ namespace Activity
             // Job types other than these three leave the scan target as the caller set it.
             if (jobType == DentInfoModul.DentalJobType.INTERMEDIATELY_JAW_CASE)
             {
-                actionArgs.ScanTarget = Target.IntermediateLower;
+                actionArgs.ScanTarget = Target.LowerJaw;
             }
             else if (jobType == DentInfoModul.DentalJobType.REGISTRATION_CASE)
             {
@@ -143,13 +143,13 @@ namespace Activity
             {
                 actionArgs.Title = s_resources.InsertDialogTitle_HybridScanUpper;
                 actionArgs.Message = SO.ApplicationSettings.Oem.OemSettings.IsAG ? s_resources.INSERT_IMPRESSION_UPPER_MESSAGE : s_resources.ATTACH_IMPRESSION_TO_UNIVERSALPLATE_MESSAGE;
-                actionArgs.ScanTarget = Target.HybridScanUpper;
+                actionArgs.ScanTarget = Target.HybridScanUpperJaw;
             }
             else if (measurement.MeasurementCategory.Type == TorneLin.MeasurementDescription.MeasurementType.IsHybridScanLower)
             {
                 actionArgs.Title = s_resources.InsertDialogTitle_HybridScanLower;
                 actionArgs.Message = SO.ApplicationSettings.Oem.OemSettings.IsAG ? s_resources.INSERT_IMPRESSION_LOWER_MESSAGE : s_resources.ATTACH_IMPRESSION_TO_UNIVERSALPLATE_MESSAGE;
-                actionArgs.ScanTarget = Target.HybridScanLower;
+                actionArgs.ScanTarget = Target.HybridScanLowerJaw;
             }
             actionArgs.FixedScanZPosition = false;
             // Hybrid scans start at the triple tray height but the user may change it, since the
@@ -266,7 +266,7 @@ namespace Activity
             }
             else if (projectModel.Articulation.Mode == TorneLin.Articulation.ArticulationMode.Resin || !useFixator)
             {
-                actionArgs.ScanTarget = Target.VestibularRubberband;
+                actionArgs.ScanTarget = Target.Vestibular;
                 actionArgs.Title = s_resources.Vestibular;
                 actionArgs.Message = s_resources.TutorAdvice_PlaceVest_Rubberband;
             }
@@ -414,7 +414,7 @@ namespace Activity
         {
             actionArgs.Title = s_resources.AestheticPlate;
             actionArgs.Message = s_resources.TutorAdvice_PlaceAestheticPlate_SingleJaw;
-            actionArgs.ScanTarget = measurement.MeasurementCategory.IsUpperJaw ? Target.AestheticPlateSingleJawUpper : Target.AestheticPlateSingleJawLower;
+            actionArgs.ScanTarget = measurement.MeasurementCategory.IsUpperJaw ? Target.AestheticPlateUpperJaw : Target.AestheticPlateLowerJaw;
             // Single jaw aesthetic plates always use this fixed strategy name, regardless of scan
             // mode or articulator.
             measurement.ScanInfo.ScanStrategy = "RegistrarToothlessSingleJaw";
@@ -436,12 +436,12 @@ namespace Activity
             if (projectModel.Articulation.BasedOnPhysicalArticulator)
             {
                 actionArgs.Message = s_resources.TutorAdvice_PlaceAestheticPlate_Articulator;
-                actionArgs.ScanTarget = Target.AestheticModelOnArticulator;
+                actionArgs.ScanTarget = Target.AestheticPlateInArticulator;
             }
             else
             {
                 actionArgs.Message = s_resources.TutorAdvice_PlaceAestheticPlate;
-                actionArgs.ScanTarget = Target.AestheticModelWithoutArticulator;
+                actionArgs.ScanTarget = Target.AestheticPlateUnarticulated;
             }
             actionArgs.Title = s_resources.AestheticPlate;
 
@@ -507,13 +507,13 @@ namespace Activity
             {
                 ConfigureArgsForIntercuspArticulation(projectModel, actionArgs);
                 actionArgs.Message = s_resources.INTERCUSP_INSERTDIALOG_TEXT_IMPRESSION;
-                actionArgs.ScanTarget = Target.VestibularRubberband;
+                actionArgs.ScanTarget = Target.Vestibular;
             }
             else
             {
                 actionArgs.Title = s_resources.BiteVestibular;
                 actionArgs.Message = s_resources.INSERT_MESSAGE_GENERIC;
-                actionArgs.ScanTarget = Target.VestibularImpression;
+                actionArgs.ScanTarget = Target.ImpressionVestibular;
             }
         }
 
@@ -541,7 +541,7 @@ namespace Activity
 
             // The target follows the arch's jaw type while the message follows the measurement
             // category; both are expected to name the same jaw.
-            actionArgs.ScanTarget = measurement.DentalArch.JawType == DentInfoModul.JawType.LowerJaw ? Target.IntermediateLower : Target.IntermediateUpper;
+            actionArgs.ScanTarget = measurement.DentalArch.JawType == DentInfoModul.JawType.LowerJaw ? Target.LowerJaw : Target.UpperJaw;
             actionArgs.ShowTextureScanMode = true;
             actionArgs.FixedTextureScanMode = false;
             // Presentation is reset to the default so the mushbite scan does not reuse a
@@ -564,7 +564,7 @@ namespace Activity
 
             actionArgs.ScanTarget =
                 measurement.DentalArch.JawType == DentInfoModul.JawType.LowerJaw
-                ? Target.IntermediateLower : Target.IntermediateUpper;
+                ? Target.LowerJaw : Target.UpperJaw;
 
             actionArgs.ShowTextureScanMode = true;
             actionArgs.FixedTextureScanMode = false;
@@ -598,7 +598,7 @@ namespace Activity
                 String.Format(s_resources.Scanbody_JawScan_Instructions, jaw);
 
             actionArgs.ScanTarget = measurement.DentalArch.JawType == DentInfoModul.JawType.LowerJaw ?
-                Target.IntermediateLower : Target.IntermediateUpper;
+                Target.LowerJaw : Target.UpperJaw;
 
             actionArgs.ShowTextureScanMode = true;
             actionArgs.FixedTextureScanMode = false;
@@ -632,7 +632,7 @@ namespace Activity
                 actionArgs.Message = measurement.MeasurementCategory.IsUpperJaw ? s_resources.APPLY_LAYER_SITU_UPPER_JAW : s_resources.APPLY_LAYER_SITU_LOWER_JAW;
             }
             actionArgs.ScanTarget = measurement.DentalArch.JawType == DentInfoModul.JawType.LowerJaw
-                ? Target.IntermediateLower : Target.IntermediateUpper;
+                ? Target.LowerJaw : Target.UpperJaw;
             actionArgs.ShowTextureScanMode = true;
             actionArgs.FixedTextureScanMode = false;
             measurement.ScanInfo.PresentationMode = Tools.PresentationType.DefaultValue;
@@ -650,7 +650,7 @@ namespace Activity
             actionArgs.Message = measurement.MeasurementCategory.IsUpperJaw ?
                 s_resources.APPLY_GINGIVA_UPPER_JAW : s_resources.APPLY_GINGIVA_LOWER_JAW;
             actionArgs.ScanTarget = measurement.DentalArch.JawType == DentInfoModul.JawType.LowerJaw
-                ? Target.IntermediateLower : Target.IntermediateUpper;
+                ? Target.LowerJaw : Target.UpperJaw;
             actionArgs.ShowTextureScanMode = true;
             actionArgs.FixedTextureScanMode = false;
             measurement.ScanInfo.PresentationMode = Tools.PresentationType.DefaultValue;
@@ -712,7 +712,7 @@ namespace Activity
             }
 
             actionArgs.ScanTarget = measurement.DentalArch.JawType == DentInfoModul.JawType.LowerJaw
-                ? Target.IntermediateLower : Target.IntermediateUpper;
+                ? Target.LowerJaw : Target.UpperJaw;
             actionArgs.ShowTextureScanMode = true;
             actionArgs.FixedTextureScanMode = false;
             actionArgs.FixedScanZPosition = false;
@@ -741,7 +741,7 @@ namespace Activity
             // Setting the finish stage context makes this dialog end the stage when confirmed.
             actionArgs.ActionContext = Context.FinishStage;
             actionArgs.ScanTarget = isUpperJaw ?
-                Target.InsertImpressionUpper : Target.InsertImpressionLower;
+                Target.ImpressionUpperJaw : Target.ImpressionLowerJaw;
             actionArgs.ShowEnhancedGlobalScanStrategyToggle = false;
             actionArgs.ShowPresentationModeSelection = false;
             actionArgs.ShowTextureScanMode = true;
@@ -785,7 +785,7 @@ namespace Activity
             }
             else
             {
-                actionArgs.ScanTarget = Target.VestibularRubberband;
+                actionArgs.ScanTarget = Target.Vestibular;
                 actionArgs.Title = s_resources.Vestibular;
                 actionArgs.Message = s_resources.INTERCUSP_INSERTDIALOG_TEXT_OCCLUSION;
 

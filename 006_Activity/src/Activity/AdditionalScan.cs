@@ -148,21 +148,21 @@ namespace Activity
             get
             {
                 // This OEM setting overrides every mode, so all additional scans then use the
-                // default target.
+                // default target (UpperJaw, the one ActionEventArgs starts with).
                 if (SO.ApplicationSettings.Oem.OemSettings.IsAG)
                 {
-                    return Target.Default;
+                    return Target.UpperJaw;
                 }
 
                 switch (m_ScanMode)
                 {
-                    case ScanModeTypes.AdditionalScan: return Target.ScanArbitraryTooth;
-                    case ScanModeTypes.AdditionalPreAntiRubberbandScan: return Target.ScanAdditionalPreAntaDynaBand;
-                    case ScanModeTypes.AdditionalPreAntiArticulatorScan: return Target.ScanAdditionalPreAntaArticulator;
-                    case ScanModeTypes.MultiCaseCrossSection: return Target.Tooth;
+                    case ScanModeTypes.AdditionalScan: return Target.AdditionalSingle;
+                    case ScanModeTypes.AdditionalPreAntiRubberbandScan: return Target.AdditionalOcclusion;
+                    case ScanModeTypes.AdditionalPreAntiArticulatorScan: return Target.AdditionalArticulator;
+                    case ScanModeTypes.MultiCaseCrossSection: return Target.MultiCase;
                 }
 
-                return Target.ScanArbitraryTooth;
+                return Target.AdditionalSingle;
             }
         }
 

@@ -115,7 +115,7 @@ namespace Activity
 
             // Despite the name, true for every CCS scan target except the lower jaw in occlusion.
             bool isLowerJawInOcc = args.ActionContext == Context.CCS_SCAN
-                && args.ScanTarget != Target.JAW_L_IN_OCC;
+                && args.ScanTarget != Target.LowerJawArticulator;
 
             bool shouldChangeToRegistralScan = scannerUserInterface.SupportsState(
                     ScannerUserInterface.State.TS_MEAS_REG_L
@@ -212,7 +212,7 @@ namespace Activity
 
             // set the description string of current measurement as dialog title.
             if (Context.CCS_SCAN == args.ActionContext &&
-                Target.JAW_L_IN_OCC != args.ScanTarget)
+                Target.LowerJawArticulator != args.ScanTarget)
             {
                 if (action_meas != null)
                 {
@@ -231,10 +231,10 @@ namespace Activity
             // populate for which region of the dental arch the draw method should draw our position marks
             switch (args.ScanTarget)
             {
-                case Target.JAW_BOTH_UPPER:
-                case Target.JAW_BOTH_LOWER:
-                case Target.JAW_U:
-                case Target.JAW_L:
+                case Target.UpperJaw3:
+                case Target.LowerJaw3:
+                case Target.UpperJaw:
+                case Target.LowerJaw:
                     // because we want only the teeth of the current scan tab, we take this teeth only
                     if (action_meas != null)
                     {
@@ -287,7 +287,7 @@ namespace Activity
 
             if (DeviceInfo.Current.hasMotorizedElevator() && !isArticulatorScan)
             {
-                if ((Context.IMPRESSION_SCAN == args.ActionContext || args.ScanTarget == Target.JAW_L_IN_OCC) &&
+                if ((Context.IMPRESSION_SCAN == args.ActionContext || args.ScanTarget == Target.LowerJawArticulator) &&
                     (!args.FixedScanZPosition))
                 {
                     args.LiveViewType = LiveViewType.SlowElevatorMove;
@@ -304,7 +304,7 @@ namespace Activity
                 && !isArticulatorScan
                 && AutomaticScanHeightDeterminationAvailable(scanner)
                 && !projectModel.IsNewScanWorkflow()
-                && (args.ActionContext != Context.CCS_SCAN || args.ScanTarget == Target.JAW_L_IN_OCC);
+                && (args.ActionContext != Context.CCS_SCAN || args.ScanTarget == Target.LowerJawArticulator);
 
             if (additionalScan != null)
             {
@@ -1269,12 +1269,12 @@ namespace Activity
         {
             switch (scanTarget)
             {
-                case Target.VESTIBULAR_U:
-                case Target.VESTIBULAR_L:
-                case Target.CAD_COMPARISON:
+                case Target.Vestibular:
+                case Target.VestibularFixator:
+                case Target.Articulator:
                     return ProjectedPositionMarks.PositionMarkList(GlobalMembers.scanModeToArticulatorName(scanMode));
-                case Target.JAW_U:
-                case Target.JAW_L:
+                case Target.UpperJaw:
+                case Target.LowerJaw:
                     return ProjectedPositionMarks.PositionMarkList("Impression");
                 default:
                     return null;

@@ -239,7 +239,7 @@ namespace Activity
         public static Control CreateGUIElement(MultiDieHolder holder, bool showSlotLabels)
         {
             Panel containerPanel = new Panel();
-            FlatGUI.Customization.Apply("MultiCaseContainer", containerPanel);
+            ActivityGUIElements.FlatGUI.Customization.Apply("MultiCaseContainer", containerPanel);
             containerPanel.Anchor = AnchorStyles.Top | AnchorStyles.Left;
             containerPanel.AutoSize = false;
 
@@ -252,8 +252,8 @@ namespace Activity
             // This view is for display only. Slot selection just mirrors IsToBeScanned.
             circularControl.SetSelectable(false);
             circularControl.SetSlotIndexColor(MultiCaseMultiDieSelectionForm.ControlSlotIndexColor);
-            FlatGUI.Customization.Apply(nameof(MultiDieSelectionControl), circularControl);
-            FlatGUI.Customization.Apply("MultiCaseContainer", circularControl);
+            ActivityGUIElements.FlatGUI.Customization.Apply(nameof(MultiDieSelectionControl), circularControl);
+            ActivityGUIElements.FlatGUI.Customization.Apply("MultiCaseContainer", circularControl);
 
             containerPanel.Controls.Add(circularControl);
 

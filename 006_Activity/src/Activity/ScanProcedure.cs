@@ -466,21 +466,21 @@ namespace Activity
             // until that step is done.
             s_mainWindow.WorkflowGuide.ActionOnContinue = WorkflowGuide.ContinueActionType.StartScanAfter2DScan;
 
-            s_mainWindow.BlockTabChange = true;
+            MainWindow.BlockTabChange = true;
             s_mainWindow.EnableContinueButton(true);
             s_mainWindow.ChangeStatusMessage(string.Empty, string.Empty, string.Format(Res.Instance.TutorAdvice_Adjust2D, Res.Instance.ThreeD));
         }
 
         static void GlobalScanDone()
         {
-            s_mainWindow.BlockTabChange = true;
+            MainWindow.BlockTabChange = true;
             s_mainWindow.EnableContinueButton(true);
             s_mainWindow.ChangeStatusMessage(string.Empty, Res.Instance.CheckGlobalScan + System.Environment.NewLine, Res.Instance.GeneralContinueMessage);
         }
 
         static void PresentationScanDone()
         {
-            s_mainWindow.BlockTabChange = true;
+            MainWindow.BlockTabChange = true;
             s_mainWindow.EnableContinueButton(true);
             s_mainWindow.ChangeStatusMessage(null, Res.Instance.CheckPresentationScan + System.Environment.NewLine, Res.Instance.GeneralContinueMessage);
         }

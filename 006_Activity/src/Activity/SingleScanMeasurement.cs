@@ -11,12 +11,12 @@ namespace Activity
     public class SingleScanMeasurement : Measurement
     {
         /// <summary>
-        /// A single scan has no jaw of its own, so the arch starts as NoJaw.
+        /// A single scan has no jaw of its own, so the arch starts as None.
         /// </summary>
         public SingleScanMeasurement(string mainName, string title, DentalProjectModel projectModel)
             : base(mainName, title, null, projectModel, ActivityControl.Scanner.Instance)
         {
-            DentalArch = new DentalArch(JawType.NoJaw);
+            DentalArch = new DentalArch(JawType.None);
         }
     }
 }

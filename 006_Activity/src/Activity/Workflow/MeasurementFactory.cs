@@ -380,13 +380,13 @@ namespace Activity.Workflow
     }
 
     /// <summary>
-    /// Name and title are the same string; the arch is a Single jaw with no teeth marked.
+    /// Name and title are the same string; the arch has no jaw (None) and no teeth marked.
     /// </summary>
     private static Measurement CreateSingleScanMeasurement(DentalProjectModel projectModel, string measurementNameAndTitle)
     {
       return new Measurement(measurementNameAndTitle, measurementNameAndTitle, null, projectModel, Scanner.Instance, null)
       {
-        DentalArch = new DentalArch(JawType.Single),
+        DentalArch = new DentalArch(JawType.None),
         MeasurementCategory = new MeasurementDescription(MeasurementType.SingleScan)
       };
     }

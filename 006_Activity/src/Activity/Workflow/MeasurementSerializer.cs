@@ -417,9 +417,9 @@ namespace Activity.Workflow
                         ActivityControl.Scanner.Instance,
                         null)
                     {
-                        DentalArch = new DentalArch(JawType.ADDITIONAL),
+                        DentalArch = new DentalArch(JawType.None),
                     };
-                    // Single scans are treated as additional scans on an additional dental arch.
+                    // Single scans are treated as additional scans on an arch with no jaw.
                     m.ScanInfo.ScanStrategy = "AdditionalScan";
                 }
 

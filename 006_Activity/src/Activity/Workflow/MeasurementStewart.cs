@@ -360,10 +360,10 @@ namespace Activity.Workflow
             measurement.DeleteAllMeshFiles();
             measurement.RefreshStatusInfoObject(
                 measurement.ProjectModel.ProjectDirectory);
-            // Resets the system transformation and single-view mode so no stale alignment of the
-            // deleted mesh remains.
+            // Resets the system transformation and returns to the point cloud view (GlobalMode, as
+            // after a scan) so no stale alignment of the deleted mesh remains.
             view3d.setSystemTrafo((float[])null);
-            view3d.SetViewMode(Viewer3DControl.ViewModePreset.Single);
+            view3d.SetViewMode(Viewer3DControl.ViewModePreset.GlobalMode);
             view3d.LoadStatusInfo4Work(
                 measurement.StatusInfo);
         }
