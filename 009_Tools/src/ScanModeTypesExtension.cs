@@ -7,16 +7,12 @@ namespace Tools
     static readonly ResourceManager s_resources = ResourceManager.Instance;
 
     /// <summary>
-    /// Marks a scan mode value as the closed-denture variant of that mode.
-    /// </summary>
-    public const int CloseDentureFlag = 0x10000;
-
-    /// <summary>
-    /// The value a project stores as its scan mode for the closed-denture variant of a mode.
+    /// The value a project stores as its scan mode for the closed-denture variant of a mode. No
+    /// project file or code marks that variant apart, so it is the mode's own value.
     /// </summary>
     public static int CreateCloseDentureValue(ScanModeTypes scanMode)
     {
-      return (int)scanMode | CloseDentureFlag;
+      return (int)scanMode;
     }
 
     /// <summary>
