@@ -50,7 +50,7 @@ namespace Activity
             {
                 // A chain is created only when a processing manager exists and none is set; it
                 // uses the first ROI scan's base name, else "VEST".
-                Measurement firstMeasurement = existingMeasurements.GetFirstOfType(MeasurementType.RoiScan);
+                Measurement firstMeasurement = existingMeasurements.GetFirstOfType(MeasurementDescription.MeasurementType.RoiScan);
                 m_scanner.ProcessingChain = (firstMeasurement != null)
                     ? new ProcessingChain(firstMeasurement.BaseFileName, ImportMethod.LoadFromPcmFiles)
                     : new ProcessingChain("VEST", ImportMethod.LoadFromPcmFiles);
@@ -158,7 +158,7 @@ namespace Activity
                     continue;
                 if(meas.DentalArch == null)
                     continue;
-                if (meas.MeasurementCategory.Type == MeasurementType.UpperJawMaster)
+                if (meas.MeasurementCategory.IsUpperJawMaster)
                 {
                     // The assignment crosses jaws: the upper jaw master's parameters go into the
                     // lower jaw meshing settings, and the lower jaw master's go into the upper jaw
@@ -168,7 +168,7 @@ namespace Activity
                     m_projectModel.Articulation.MergeRadiusForLowerJawMeshing = ProcessingParameterProvider.GetMeshingRadius(meas.MeasurementCategory, meas.ScanInfo, meas.DentalArch.ClassifiesAsAntagonistJaw());
                     m_projectModel.Articulation.HoleFillingRadiusForLowerJawMeshing = ProcessingParameterProvider.GetHoleFillingValue(meas.MeasurementCategory, meas.DentalArch.ClassifiesAsAntagonistJaw());
                 }
-                else if (meas.MeasurementCategory.Type == MeasurementType.LowerJawMaster)
+                else if (meas.MeasurementCategory.Type == MeasurementDescription.MeasurementType.LowerJaw || meas.MeasurementCategory.Type == MeasurementDescription.MeasurementType.ImpressionLower)
                 {
                     m_projectModel.Articulation.SkipValueForUpperJawMeshing = ProcessingParameterProvider.GetImportSkipValue(meas.MeasurementCategory, meas.DentalArch.ClassifiesAsAntagonistJaw());
                     m_projectModel.Articulation.MergeRadiusForUpperJawMeshing = ProcessingParameterProvider.GetMeshingRadius(meas.MeasurementCategory, meas.ScanInfo, meas.DentalArch.ClassifiesAsAntagonistJaw());

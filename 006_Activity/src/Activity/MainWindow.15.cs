@@ -521,7 +521,7 @@ namespace Activity
                 // is attached at most once, and only for hybrid tabs.
                 if (m.MeasurementCategory.IsHybrid)
                 {
-                    ButtonDeleteMesh.Enabled = m.State == SO.TabVM.State.PreviewReceived;
+                    ButtonDeleteMesh.Enabled = m.State == State.PCM;
                     // Since the button is enabled at this point, re-enable the click handler
                     if (ButtonDeleteMesh.Enabled)
                     {
@@ -557,7 +557,7 @@ namespace Activity
                 if (m_tabListVm.CurrentMeasurement.MeasurementCategory.Type ==
                     MeasurementDescription.MeasurementType.TransferredDenture)
                 {
-                    if (m_tabListVm.CurrentMeasurement.State == SO.TabVM.State.PreviewReceived)
+                    if (m_tabListVm.CurrentMeasurement.State == State.PCM)
                     {
                         var destinationCandidates = CombineMeshOperation.GetDestinationCandidates(m_tabListVm.TabViewModels,
                                                                                                   m_tabListVm.CurrentTab);
@@ -718,9 +718,9 @@ namespace Activity
                 // false.
                 switch (complementaryMeasurement.State)
                 {
-                    case SO.TabVM.State.Available:
-                    case SO.TabVM.State.PreviewReceived:
-                    case SO.TabVM.State.ResultReceived:
+                    case State.PCM:
+                    case State.MSH:
+                    case State.PCM_MESH:
                         {
                             return true;
                         }

@@ -803,7 +803,7 @@ namespace Activity
             }
             // Cancel is always added last, after any optional actions.
             actionEventArgs.Actions.Add(new Action(s_resources.CancelButton, ActionType.Cancel, false, true));
-            actionEventArgs.ScanTarget = (dentalArch.JawType == JawType.UpperJaw) ? Target.Upper : Target.Lower;
+            actionEventArgs.ScanTarget = (dentalArch.JawType == JawType.UpperJaw) ? Target.UpperJaw : Target.LowerJaw;
             actionEventArgs.ScanZPosition = scanInfo.ScanZPosition;
             actionEventArgs.ShowPresentationModeSelection = false;
             actionEventArgs.ShowTextureScanMode = false;

@@ -28,7 +28,7 @@ namespace Activity
             Teeth = teethIds;
             SelectedActionType = ActionType.Scan3D;
             ActionContext = Context.PresentationScans;
-            ScanTarget = Target.MultiDie;
+            ScanTarget = Target.MultiDieHolder;
             MultiDieHolder = multiDieHolder;
             // The scan height is locked only on AG devices that have a motorized elevator;
             // everywhere else the user may still change it.
