@@ -1,0 +1,368 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+using System.Windows.Forms;
+using AlneVik;
+using BelvoVex;
+using RaltaTor;
+using SO.ScannerInfo;
+using Tools;
+
+namespace ActivityControl
+{
+    /// <summary>
+    /// Meshing of both jaws in the articulated position (taken from the older scanner copy).
+    /// </summary>
+    public sealed partial class Scanner
+    {
+		public void StartMeshingAfterArticulation( 
+            TorneLin.Articulation.Articulation articulation, 
+            IList<string> listOfLowerJawScanFiles, 
+            IList<string> listOfUpperJawScanFiles, 
+            IList<SimpleTrafo> trafoContainerFromOriginalPosToArticulatedFineMatchedPos, 
+            IProgress<int> progressCb, 
+            CancellationToken cancelToken)
+		{
+			// PCM_LAYOUT
+			int width = SensorInfo.Current.getWidth();
+			int height = SensorInfo.Current.getHeight();
+
+			float cx = 0;
+			float cy = 0;
+			float cz = 0;
+			(cx, cy, cz) = this.m_pmts[0].EvaluateXyz((Int16)(width / 2), (Int16)(height / 2));
+
+			// The sensor-centre point is divided by 1000 to match the unit used by the scaling
+			// job.
+			RaltaTor.Point3D measurementOffset = new RaltaTor.Point3D(cx / 1000.0f, cy / 1000.0f, cz / 1000.0f);
+
+			ProcessingChain articulationLowerMeshingChain = new ProcessingChain("articulationLowerMeshingChain", ImportMethod.Pcm);
+			ProcessingChain articulationUpperMeshingChain = new ProcessingChain("articulationUpperMeshingChain", ImportMethod.Pcm);
+			ProcessingChain collisionChain = new ProcessingChain("CollisionCheck", ImportMethod.Pcm);
+			ProcessingChain translateUpperChain = new ProcessingChain("TranslateUpperChain", ImportMethod.Pcm);
+			ProcessingChain translateLowerChain = new ProcessingChain("TranslateLowerChain", ImportMethod.Pcm);
+
+			// Each chain reports its own 0-100 value; the combined progress weights both meshing
+			// chains 70%, collision 20% and both translations 10%.
+			Dictionary<string, int> chainProgress = new Dictionary<string, int>()
+			{
+				{articulationLowerMeshingChain.Name, 0},
+				{articulationUpperMeshingChain.Name, 0},
+				{collisionChain.Name, 0},
+				{translateUpperChain.Name, 0},
+				{translateLowerChain.Name, 0},
+			};
+			Action<string, int> onProgress = (chain, progress) =>
+			{
+				int globalProgress;
+				lock (chainProgress)
+				{
+					if (!chainProgress.ContainsKey(chain))
+						return;
+					chainProgress[chain] = progress;
+					// Example: lower meshing 100, upper 50, rest 0 gives (150 / 200) * 70 = 52.
+					// Unknown chain names are ignored so foreign events do not disturb the total.
+					globalProgress = (int)((chainProgress[articulationLowerMeshingChain.Name] + chainProgress[articulationUpperMeshingChain.Name])/(2.0*100.0)*70 + chainProgress[collisionChain.Name]/100.0*20 +
+					                       (chainProgress[translateUpperChain.Name] + chainProgress[translateLowerChain.Name])/(2.0*100.0)*10);
+				}
+				// ReSharper disable once AccessToModifiedClosure
+				progressCb.Report(globalProgress);
+			};
+			EventHandler onProgressWrap = (s, e) =>
+			{
+				var progressMessage = (ProcessingProgressEvent)e;
+				onProgress(progressMessage.ChainName, progressMessage.ChainProgress);
+			};
+			ProcessingManager.myProgressEventHandler += onProgressWrap;
+			// The handler is detached on every exit, including the early returns on cancellation.
+			using (new ScopeGuard(() => ProcessingManager.myProgressEventHandler -= onProgressWrap))
+			{
+				var lowerJawRoughTrafoToArticulatorInv = new SimpleTrafo(articulation.LowerJawRoughTrafoToArticulator);
+				var lowerJawAverageFineMatchingTrafoInv = new SimpleTrafo(articulation.LowerJawAverageFineMatchingTrafo);
+
+				if (cancelToken.IsCancellationRequested)
+					return;
+
+				// The transformation list holds all lower-jaw entries first, then all upper-jaw
+				// entries, so it must contain at least the sum of both file counts.
+				for (int i = 0; i < listOfLowerJawScanFiles.Count; i++)
+				{
+					var trafo = trafoContainerFromOriginalPosToArticulatedFineMatchedPos[i];
+
+					// Both articulation transforms are removed in reverse order of application
+					// before the matrix is stored in the scan file.
+					trafo = trafo.getTransformed(lowerJawAverageFineMatchingTrafoInv.getInversed());
+					trafo = trafo.getTransformed(lowerJawRoughTrafoToArticulatorInv.getInversed());
+					PCMInterface.MeasurementInterface.SaveTrafoMatrix(listOfLowerJawScanFiles[i],trafo.getAsFloatArray());
+				}
+
+				var upperJawRoughTrafoToArticulatorInv = new SimpleTrafo(articulation.UpperJawRoughTrafoToArticulator);
+				var upperJawAverageFineMatchingTrafoInv = new SimpleTrafo(articulation.UpperJawAverageFineMatchingTrafo);
+
+				for (int i = 0; i < listOfUpperJawScanFiles.Count; i++)
+				{
+					var trafo = trafoContainerFromOriginalPosToArticulatedFineMatchedPos[i+ listOfLowerJawScanFiles.Count];
+
+					trafo = trafo.getTransformed(upperJawAverageFineMatchingTrafoInv.getInversed());
+					trafo = trafo.getTransformed(upperJawRoughTrafoToArticulatorInv.getInversed());
+					PCMInterface.MeasurementInterface.SaveTrafoMatrix(listOfUpperJawScanFiles[i], trafo.getAsFloatArray());
+				}
+
+				if (cancelToken.IsCancellationRequested)
+					return;
+
+				//The skip value for import can be used to reduce the loaded images in case of memory shortage
+				int importScaleMaxIndex = PCMInterface.MeasurementInterface.calculateIndexForMemorySavingSkipValueForImport(listOfLowerJawScanFiles, articulation.SkipValueForLowerJawMeshing);
+				int maximumImportSkipValue = articulation.SkipValueForLowerJawMeshing + 1;
+				for (int i = 0; i < listOfLowerJawScanFiles.Count; i++)
+				{
+					// The increased skip value is written back to the articulation object, so it
+					// stays raised after this method returns.
+					if (i > importScaleMaxIndex)
+						articulation.SkipValueForLowerJawMeshing = maximumImportSkipValue;
+
+					articulationLowerMeshingChain.add3DData(
+						new FilePath(listOfLowerJawScanFiles[i]),
+						true,
+						articulation.SkipValueForLowerJawMeshing,
+						SO_3DData.Classification.OriginalLowerJaw,
+                        lowerJawRoughTrafoToArticulatorInv.getTransformed(lowerJawAverageFineMatchingTrafoInv),
+                        true);
+
+					if (cancelToken.IsCancellationRequested)
+						return;
+				}
+
+				//The skip value for import can be used to reduce the loaded images in case of memory shortage
+				importScaleMaxIndex = PCMInterface.MeasurementInterface.calculateIndexForMemorySavingSkipValueForImport(listOfUpperJawScanFiles, articulation.SkipValueForUpperJawMeshing);
+				maximumImportSkipValue = articulation.SkipValueForUpperJawMeshing + 1;
+				for (int i = 0; i < listOfUpperJawScanFiles.Count; i++)
+				{
+					if (i > importScaleMaxIndex)
+						articulation.SkipValueForUpperJawMeshing = maximumImportSkipValue;
+
+					articulationUpperMeshingChain.add3DData(
+						new FilePath(listOfUpperJawScanFiles[i]),
+						true,
+						articulation.SkipValueForUpperJawMeshing,
+						SO_3DData.Classification.OriginalUpperJaw, 
+                        upperJawRoughTrafoToArticulatorInv.getTransformed(upperJawAverageFineMatchingTrafoInv),
+                        true);
+
+					if (cancelToken.IsCancellationRequested)
+						return;
+				}
+
+				// Both jaw chains receive the same job sequence: meshing, hole filling, artefact
+				// filtering, thinning, scaling, optional transform to the virtual articulator,
+				// export.
+				articulationLowerMeshingChain.addProcessingJob(new ProcessingJob_PagodaPureMeshing(
+					(float)articulation.MergeRadiusForLowerJawMeshing,
+					2f,
+					false,
+					1000,
+					1,
+					false));
+
+				articulationLowerMeshingChain.addProcessingJob(new ProcessingJob_PagodaHoleFilling(
+					(float)articulation.HoleFillingRadiusForLowerJawMeshing, -1));
+
+				articulationLowerMeshingChain.addProcessingJob(new ProcessingJob_PagodaStrongArtefactFiltering(
+					65.0f, 2, 1f));
+
+				articulationLowerMeshingChain.addProcessingJob(new ProcessingJob_PagodaThinning(
+					(float)(Settings.ThinningTolerance)));
+
+				articulationLowerMeshingChain.addProcessingJob(new ProcessingJob_SelnoTiaScaling((float)(DeviceInfo.Current.Correction.MeshScaleFactor), measurementOffset));
+
+				if (articulation.TrafoToVirtualArticulator != null)
+				{
+					articulationLowerMeshingChain.addProcessingJob(new ProcessingJob_SelnoTiaTransforming(new SimpleTrafo(articulation.TrafoToVirtualArticulator)));
+				}
+
+				articulationLowerMeshingChain.addProcessingJob(new ProcessingJob_Exporting(new FilePath(articulation.LowerJawMeshFileName)));
+
+
+
+				articulationUpperMeshingChain.addProcessingJob(new ProcessingJob_PagodaPureMeshing(
+					(float)articulation.MergeRadiusForUpperJawMeshing,
+					2f,
+					false,
+					1000,
+					1,
+					false));
+
+				articulationUpperMeshingChain.addProcessingJob(new ProcessingJob_PagodaHoleFilling(
+					(float)articulation.HoleFillingRadiusForUpperJawMeshing, -1));
+
+				articulationUpperMeshingChain.addProcessingJob(new ProcessingJob_PagodaStrongArtefactFiltering(
+					65.0f, 2, 1f));
+
+				articulationUpperMeshingChain.addProcessingJob(new ProcessingJob_PagodaThinning(
+					(float)(Settings.ThinningTolerance)));
+
+				articulationUpperMeshingChain.addProcessingJob(new ProcessingJob_SelnoTiaScaling((float)DeviceInfo.Current.Correction.MeshScaleFactor, measurementOffset));
+
+				if (articulation.TrafoToVirtualArticulator != null)
+				{
+					articulationUpperMeshingChain.addProcessingJob(new ProcessingJob_SelnoTiaTransforming(new SimpleTrafo(articulation.TrafoToVirtualArticulator)));
+				}
+
+				articulationUpperMeshingChain.addProcessingJob(new ProcessingJob_Exporting(new FilePath(articulation.UpperJawMeshFileName)));
+
+
+
+				// The two jaw chains run concurrently; this thread polls and keeps the UI message
+				// loop alive while waiting.
+				ProcessingManager.startProcessingChain(articulationLowerMeshingChain);
+				ProcessingManager.startProcessingChain(articulationUpperMeshingChain);
+
+				bool chainsAborted = false;
+				while (ProcessingManager.isChainAlive(articulationUpperMeshingChain) || ProcessingManager.isChainAlive(articulationLowerMeshingChain))
+				{
+					Application.DoEvents();
+					Thread.Sleep(100);
+
+					// Cancellation aborts both chains and, after they end, deletes both partly
+					// written mesh files.
+					if (cancelToken.IsCancellationRequested)
+					{
+						ProcessingManager.abortProcessingChain(articulationUpperMeshingChain);
+						ProcessingManager.abortProcessingChain(articulationLowerMeshingChain);
+						chainsAborted = true;
+					}
+				}
+
+				if (chainsAborted)
+				{
+					File.Delete(articulation.LowerJawMeshFileName);
+					File.Delete(articulation.UpperJawMeshFileName);
+					return;
+				}
+
+				onProgress(articulationLowerMeshingChain.Name, 100);
+				onProgress(articulationUpperMeshingChain.Name, 100);
+				// This scanner-mode flag ends the method after meshing, so collision progress is
+				// never reported as complete.
+				if (ActivityRegKey.sScannerMode.ToUpperInvariant().Contains("SKIP_COLLISION_CHECK"))
+				{
+					s_scanningLogger.Info("skipping collision check of upper and lower jaw");
+					return;
+				}
+				// The collision chain reads the exported meshes and writes its result back over
+				// the same two files.
+				collisionChain.add3DData(
+					new FilePath(articulation.LowerJawMeshFileName),
+					true, 1,
+					SO_3DData.Classification.OriginalLowerJaw, null, false);
+
+				collisionChain.add3DData(
+					new FilePath(articulation.UpperJawMeshFileName),
+					true, 1,
+					SO_3DData.Classification.OriginalUpperJaw, null, false);
+
+				collisionChain.addProcessingJob(new ProcessingJob_RemoveJawCollision(500f));
+				collisionChain.addProcessingJob(new ProcessingJob_Exporting(new FilePath(articulation.LowerJawMeshFileName), new FilePath(articulation.UpperJawMeshFileName)));
+
+				ProcessingManager.startProcessingChain(collisionChain);
+
+				chainsAborted = false;
+				while (ProcessingManager.isChainAlive(collisionChain))
+				{
+					Application.DoEvents();
+					Thread.Sleep(100);
+
+					if (cancelToken.IsCancellationRequested)
+					{
+						ProcessingManager.abortProcessingChain(collisionChain);
+						chainsAborted = true;
+					}
+				}
+
+				onProgress(collisionChain.Name, 100);
+				if (chainsAborted)
+				{
+					File.Delete(articulation.LowerJawMeshFileName);
+					File.Delete(articulation.UpperJawMeshFileName);
+					return;
+				}
+
+				// The penetration distance is read from the chain's output file, not from the
+				// in-memory chain.
+				var collisionResult = ProcessingChain.fromXmlFile(collisionChain.getPathToOutputFile());
+				var p = collisionResult.getRemoveJawCollisionJob().getCalculatedPenetrationDistance();
+
+				// A negative distance means the jaws intersect; zero or positive leaves the meshes
+				// unchanged.
+				if (p < 0)
+				{
+					// general constants
+					float minRelativeMinDistance = 50f;
+					float minRelativeFractionOfCollisionDepth = 0.75f;
+					
+					// calculate needed opening
+					float collisionDepth = -p * 1000f;
+
+					float distanceToMaintain = 0f;
+
+					if (collisionDepth > minRelativeMinDistance)
+					{
+						distanceToMaintain = minRelativeMinDistance;
+					}
+					else
+					{
+						distanceToMaintain = (float)(collisionDepth * minRelativeFractionOfCollisionDepth);
+					}
+
+					// The gap is split evenly: the upper jaw moves toward negative z, the lower
+					// toward positive z.
+					float upperJawDistance = -distanceToMaintain / 2f;
+					float lowerJawDistance = distanceToMaintain / 2f;
+
+					SimpleTrafo upperTrafo = SimpleTrafo.getIdentityTransformationMatrix();
+					upperTrafo = upperTrafo.getTranslated(new RaltaTor.Vector3D(0f, 0f, upperJawDistance));
+					translateUpperChain.addProcessingJob(new ProcessingJob_SelnoTiaTransforming(upperTrafo));
+					translateUpperChain.add3DData(
+						new FilePath(articulation.UpperJawMeshFileName), true, 1,
+						SO_3DData.Classification.OriginalUpperJaw, null, true);
+					ProcessingManager.startProcessingChain(translateUpperChain);
+
+					SimpleTrafo lowerTrafo = SimpleTrafo.getIdentityTransformationMatrix();
+					lowerTrafo = lowerTrafo.getTranslated(new RaltaTor.Vector3D(0f, 0f, lowerJawDistance));
+					translateLowerChain.addProcessingJob(new ProcessingJob_SelnoTiaTransforming(lowerTrafo));
+					translateLowerChain.add3DData(
+						new FilePath(articulation.LowerJawMeshFileName), true, 1,
+						SO_3DData.Classification.OriginalLowerJaw, null, true);
+					ProcessingManager.startProcessingChain(translateLowerChain);
+
+					chainsAborted = false;
+					while (ProcessingManager.isChainAlive(translateUpperChain) || ProcessingManager.isChainAlive(translateLowerChain))
+					{
+						Application.DoEvents();
+						Thread.Sleep(100);
+
+						if (cancelToken.IsCancellationRequested)
+						{
+							ProcessingManager.abortProcessingChain(translateUpperChain);
+							ProcessingManager.abortProcessingChain(translateLowerChain);
+							chainsAborted = true;
+						}
+					}
+
+					// purge output files if cancellation request
+					if (chainsAborted)
+					{
+						File.Delete(articulation.LowerJawMeshFileName);
+						File.Delete(articulation.UpperJawMeshFileName);
+						return;
+					}
+				}
+
+				// Reached also when no translation was needed, so progress ends at 100 either way.
+				onProgress(translateUpperChain.Name, 100);
+				onProgress(translateLowerChain.Name, 100);
+			}
+		}
+    }
+}
