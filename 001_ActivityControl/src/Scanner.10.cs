@@ -12,7 +12,8 @@ using Tools;
 namespace ActivityControl
 {
     /// <summary>
-    /// Meshing of both jaws in the articulated position (taken from the older scanner copy).
+    /// Meshing of both jaws in the articulated position and hole filling of a mesh file (taken
+    /// from the older scanner copy).
     /// </summary>
     public sealed partial class Scanner
     {
@@ -364,5 +365,90 @@ namespace ActivityControl
 				onProgress(translateLowerChain.Name, 100);
 			}
 		}
+
+        /// <summary>
+        /// Rellena los huecos de la malla del fichero y la sobrescribe
+        /// </summary>
+        public bool DoFileHoleFilling(string filename, float fillValue, Action<int> reportProgress)
+        {
+            // Returns false without touching anything when the file is missing or not a mesh name.
+            if (!File.Exists(filename) || !Files.IsMeshFilename(filename))
+                return false;
+
+            PagodaObject pago = null;
+            try // finally to ensure deletion of unmanaged resources after processing
+            {
+                MeshFile meshFile = MeshFileFactory.createFromFile(new FilePath(filename));
+
+                pago = AddMeshToPagoda(meshFile);
+
+                reportProgress(10);
+
+                // With offset 10 and factor 0.8, the native fill progress is reported between the
+                // explicit 10 and 90 calls.
+                PagodaLibWrapper.PAGProgressCallbackProc progress = (percent, userData) =>
+                {
+                    reportProgress(10 + (int)(0.8f * percent));
+                    return 0;
+                };
+
+                {
+                    var retVal = PagodaLibWrapper.PAGDLL_FillHoles(pago.Id, fillValue, 100000, progress, IntPtr.Zero);
+
+                    if (retVal != PagodaLibWrapper.PAGRetVal.PAG_OK)
+                        throw new Exception(string.Format("PAGDLL_FillHoles failed: {0}", retVal));
+
+                    reportProgress(90);
+
+                    int numVertices, numFacets;
+                    retVal = PagodaLibWrapper.PAGDLL_GetTriMeshInfo(pago.Id, out numVertices, out numFacets);
+
+                    if (retVal != PagodaLibWrapper.PAGRetVal.PAG_OK)
+                        throw new Exception(string.Format("PAGDLL_GetTriMeshInfo failed: {0}", retVal));
+
+                    // Vertices and normals hold three floats per vertex and facets three indices
+                    // per triangle. Colours hold one value per vertex and are fetched only when
+                    // the source mesh had them.
+                    float[] vertices = new float[3 * numVertices];
+                    float[] normal = new float[3 * numVertices];
+                    int[] facets = new int[3 * numFacets];
+                    uint[] colors = meshFile.HasColor ? new uint[numVertices] : null;
+
+                    retVal = PagodaLibWrapper.PAGDLL_GetTriMeshData(pago.Id, vertices, normal, null, facets, colors);
+
+                    if (retVal != PagodaLibWrapper.PAGRetVal.PAG_OK)
+                        throw new Exception(string.Format("PAGDLL_GetTriMeshData failed: {0}", retVal));
+
+                    AlneVik.MeshCli newMesh = new AlneVik.MeshCli(new System.Collections.Generic.List<float>(vertices),
+                        AlneVik.VertexCli.FromFloats(normal),
+                        new System.Collections.Generic.List<int>(facets),
+                        colors != null ? new System.Collections.Generic.List<uint>(colors) : null,
+                        colors != null,
+                        meshFile.IsMonochrome);
+
+                    // overwrite the mesh file at its own path
+                    if (filename.EndsWith(".ply", StringComparison.InvariantCultureIgnoreCase)) new PlyMeshFile(newMesh).save(new BelvoVex.FilePath(filename));
+                    else if (filename.EndsWith(".stl", StringComparison.InvariantCultureIgnoreCase)) new StlMeshFile(newMesh).save(new BelvoVex.FilePath(filename));
+
+                    reportProgress(100);
+                }
+            }
+            catch (Exception ex)
+            {
+                s_scanningLogger.Error(ex, "During hole filling.");
+                return false;
+            }
+            finally
+            {
+                if (pago != null)
+                {
+                    // Frees the native mesh whether the fill succeeded or threw.
+                    pago.Dispose();
+                }
+            }
+
+            // The result reports whether the file still exists, not whether it was rewritten.
+            return System.IO.File.Exists(filename);
+        }
     }
 }
