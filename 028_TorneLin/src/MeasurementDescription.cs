@@ -352,6 +352,7 @@ namespace TorneLin
             WaxupLowerJaw,
             WaxupLowerJawWithAntagonist,
             WaxupUpperJaw,
+            RoiScan,
         }
 
         public MeasurementDescription(MeasurementType type)

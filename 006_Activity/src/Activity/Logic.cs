@@ -51,6 +51,15 @@ namespace Activity
             list.Add("==========================");
             return list;
         }
+        /// <summary>
+        /// The texts of all licence files in the given folder, one after the other; empty when there is none.
+        /// </summary>
+        public static string ListAllLicenseFiles(string directory)
+        {
+            if (!System.IO.Directory.Exists(directory))
+                return string.Empty;
+            return string.Join(Environment.NewLine, System.IO.Directory.GetFiles(directory).OrderBy(f => f).Select(f => System.IO.File.ReadAllText(f, new System.Text.UTF8Encoding())));
+        }
         private static readonly SO.Resources.ResourceManager s_resources = SO.Resources.ResourceManager.Instance;
     }
 

@@ -447,7 +447,7 @@ namespace Activity
 
             // MapFX without the Pro upgrade, or SoMini without comfort mode, disables the scan
             // buttons.
-            bool enableScanButtonsDueToMapLicense = (!DeviceInfo.Current.IsSydedorMapFX || DeviceInfo.Current.MapFxProUpgradeAvailable) &&
+            bool enableScanButtonsDueToMapLicense = (!DeviceInfo.Current.IsCeramillMapFX || DeviceInfo.Current.MapFxProUpgradeAvailable) &&
                                                     (!DeviceInfo.Current.IsSoMini || DeviceInfo.Current.SoMiniComfortModeAvailable);
 
             bool addScanButtonsEnabled = (m != null || NoTabDefinedInUniversalMode()) &&
@@ -457,7 +457,7 @@ namespace Activity
 
             bool combineMeshButtonEnabled = projectFinished && CanUseCombineMesh() && !softwareIsWorking;
             // MapFX without the Pro upgrade overrides every other condition for combining meshes.
-            if (DeviceInfo.Current.IsSydedorMapFX && !DeviceInfo.Current.MapFxProUpgradeAvailable)
+            if (DeviceInfo.Current.IsCeramillMapFX && !DeviceInfo.Current.MapFxProUpgradeAvailable)
             {
                 combineMeshButtonEnabled = false;
             }

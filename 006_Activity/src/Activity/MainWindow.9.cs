@@ -122,7 +122,7 @@ namespace Activity
             // This only warns; loading continues whatever the user answers.
             if (DentalExpert.FixatorStrategyWillBeUsedInArticulatorCapableScanner(projectModel.DentalDefinition) 
                 && OemSettings.IsAG 
-                && !DeviceInfo.Current.IsSydedorMapFX)
+                && !DeviceInfo.Current.IsCeramillMapFX)
             {
                 WarningToNotInsertArticulatorOnFixatorStrategy.Show(this);
             }
@@ -612,7 +612,7 @@ namespace Activity
 
             if (DentalExpert.FixatorStrategyWillBeUsedInArticulatorCapableScanner(project.DentalDefinition)
                 && OemSettings.IsAG
-                && !DeviceInfo.Current.IsSydedorMapFX)
+                && !DeviceInfo.Current.IsCeramillMapFX)
             {
                 WarningToNotInsertArticulatorOnFixatorStrategy.Show(this);
             }

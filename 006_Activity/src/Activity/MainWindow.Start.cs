@@ -194,7 +194,7 @@ namespace Activity
         private DentalProjectModel m_projectModel;
         private DentalArches? m_dentalArches;
         private TabListVm m_tabListVm;
-        private WorkflowGuide WorkflowGuide { get; set; }
+        internal WorkflowGuide WorkflowGuide { get; set; }
         private ActionQueue m_actionQueue;
         private View2D m_view2D;
         private Multi3DViewerControlProvider m_multiViewControlProvider;
@@ -225,7 +225,7 @@ namespace Activity
         private bool m_autoProceedArticulationWorkflow;
         private bool m_closeApplication;
         private DialogResult m_finsihProjectResult;
-        private bool m_bWindowsShutdownRequested;
+        internal static bool m_bWindowsShutdownRequested;
         // Status updates run while this is at least 1 (SuspendDoStatusUpdate/ResumeDoStatusUpdate).
         private int m_doStatusUpdateIsToBePerformed = 1;
         private ScannerStatusType _scannerStatus;
@@ -243,7 +243,7 @@ namespace Activity
         private static bool myIsBeginningInStandbyMode;
         private static SelnoTiaProjectAssignment myStartupSelnoTiaProjectAssignment;
 
-        private static bool BlockTabChange
+        internal static bool BlockTabChange
         {
             get { return m_BlockTabChange; }
             set { m_BlockTabChange = value; }
