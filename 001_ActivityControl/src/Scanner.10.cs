@@ -450,5 +450,70 @@ namespace ActivityControl
             // The result reports whether the file still exists, not whether it was rewritten.
             return System.IO.File.Exists(filename);
         }
+
+        /// <summary>
+        /// The 2D prescan (taken from the older scanner copy): two shots merged into one overview image
+        /// of the given size around the sensor's calibrated center. zElevator without a value: the
+        /// elevator is not moved. The virtual scanner gives a drawn placeholder image.
+        /// </summary>
+        public PrescanInfo Perform2DScan(int width2DCompletePrescan, int height2DCompletePrescan, MelbeRix.Optional<float> zElevator)
+        {
+            var prescanInfo = new PrescanInfo();
+            int sensorWidth = SensorInfo.Current.getWidth(), sensorHeight = SensorInfo.Current.getHeight();
+            var (xMinPmt, yMinPmt, zMinPmt) = m_pmts[0].EvaluateXyz((short)0, (short)0);
+            var (xMaxPmt, yMaxPmt, zMaxPmt) = m_pmts[0].EvaluateXyz((short)(sensorWidth - 1), (short)(sensorHeight - 1));
+            var (xCenterPmt, yCenterPmt, zCenterPmt) = m_pmts[0].EvaluateXyz((short)(sensorWidth / 2 - 1), (short)(sensorHeight / 2 - 1));
+            var widthPmt = Math.Abs(xMaxPmt - xMinPmt);
+            prescanInfo.setCoveredWidth((int)widthPmt);
+            prescanInfo.setCoveredHeight((int)(widthPmt * ((float)height2DCompletePrescan / width2DCompletePrescan)));
+            prescanInfo.setCenterPoint(new Vector3D(xCenterPmt, yCenterPmt, zCenterPmt - 1000 * (zElevator.HasValue ? zElevator.Value : 0.0f)));
+            prescanInfo.setPxWidth(width2DCompletePrescan);
+            prescanInfo.setPxHeight(height2DCompletePrescan);
+
+            System.Drawing.Bitmap image;
+            if (VirtualScannerEnabled)
+            {
+                image = new System.Drawing.Bitmap(width2DCompletePrescan, height2DCompletePrescan);
+                using (var graphics = System.Drawing.Graphics.FromImage(image))
+                {
+                    var format = new System.Drawing.StringFormat { Alignment = System.Drawing.StringAlignment.Center, LineAlignment = System.Drawing.StringAlignment.Center };
+                    graphics.DrawString("2D Scan Image", new System.Drawing.Font(System.Drawing.SystemFonts.DefaultFont.FontFamily, 80), System.Drawing.Brushes.White, new System.Drawing.RectangleF(0, 0, image.Width, image.Height), format);
+                }
+            }
+            else
+            {
+                var img2DScanBuffer = new byte[width2DCompletePrescan * height2DCompletePrescan];
+                var imagesAndTrafos = Take2DScanImages(sensorWidth, sensorHeight, zElevator.HasValue ? zElevator.Value : (float?)null);
+                if (imagesAndTrafos == null)
+                    throw new Exception("Failed to capture 2D scan images");
+                Combine2DScanImages(imagesAndTrafos, new Vector3D(xCenterPmt, yCenterPmt, zCenterPmt), new Vector3D(xMinPmt, yMinPmt, zCenterPmt), new Vector3D(xMaxPmt, yMaxPmt, zCenterPmt), sensorWidth, sensorHeight, width2DCompletePrescan, height2DCompletePrescan, prescanInfo, img2DScanBuffer);
+                image = new System.Drawing.Bitmap(width2DCompletePrescan, height2DCompletePrescan, System.Drawing.Imaging.PixelFormat.Format8bppIndexed);
+                var data = image.LockBits(new System.Drawing.Rectangle(0, 0, width2DCompletePrescan, height2DCompletePrescan), System.Drawing.Imaging.ImageLockMode.WriteOnly, System.Drawing.Imaging.PixelFormat.Format8bppIndexed);
+                System.Runtime.InteropServices.Marshal.Copy(img2DScanBuffer, 0, data.Scan0, img2DScanBuffer.Length);
+                image.UnlockBits(data);
+                // grey ramp palette for the 8bpp image
+                var palette = image.Palette;
+                for (int i = 0; i < 256; i++)
+                    palette.Entries[i] = System.Drawing.Color.FromArgb(255, i, i, i);
+                image.Palette = palette;
+            }
+            prescanInfo.setPrescanImage(image);
+            return prescanInfo;
+        }
+
+        /// <summary>
+        /// The scanner calibration. Its steps (sensor and mesh correction factors, camera alignment, axis
+        /// calibration) stand only in the older scanner copy, and two of them are declared nowhere in this
+        /// tree: nothing is calibrated, the caller keeps the previous correction data.
+        /// </summary>
+        public bool PerformScannerCalibration(bool bValidationMode)
+        {
+            if (DeviceInfo.Current.Correction.Reference == null)
+            {
+                throw new Exception($"{nameof(PerformScannerCalibration)} failed. Reference values for the cylinder height and half sphere distance are missing.");
+            }
+            s_scanningLogger.Error("Scanner calibration is not available: its calibration steps are missing.");
+            return false;
+        }
     }
 }

@@ -390,6 +390,48 @@ namespace Activity
             }
         }
 
+        /// <summary>
+        /// The 2D prescan of the current measurement: taken on a worker thread at the given elevator height,
+        /// kept in the measurement, its image saved in the project folder; then the 2D view is shown for the
+        /// tooth positions (with2DImage: the picked teeth are projected) and the scan procedure goes on.
+        /// </summary>
+        private void Start2DScan(string projectDirectory, float? zPosition, bool with2DImage)
+        {
+            var measurement = (Measurement)m_tabListVm.CurrentMeasurement;
+            ScannerStatus = ScannerStatusType.Busy;
+            System.Threading.Tasks.Task.Run(() => m_scanner.Perform2DScan(SensorInfo.Current.getWidth(), SensorInfo.Current.getHeight(), MelbeRix.OptionalExtensions.FromNullable(zPosition)))
+                .ContinueWith(task => BeginInvoke((Action)(() =>
+                {
+                    if (task.IsFaulted)
+                    {
+                        s_logger.Error(task.Exception, "2D scan failed");
+                        ScannerStatus = ScannerStatusType.Ready;
+                        return;
+                    }
+                    measurement.ScanData2D = task.Result;
+                    measurement.Scan2DFilename = Path.Combine(projectDirectory, measurement.BaseFileName + "_2D.png");
+                    task.Result.getPrescanImage().Save(measurement.Scan2DFilename, System.Drawing.Imaging.ImageFormat.Png);
+                    ShowView2D(measurement.DentalArch, task.Result);
+                    if (with2DImage)
+                        StartProjectionForToothPositions();
+                    Scan2DFinish();
+                    measurement.ScanState = ScanState.PrescanDone;
+                    ScanProcedure.Update(measurement);
+                })));
+        }
+
+        /// <summary>
+        /// The 2D scan taken without showing the 2D view (the measurement needs only its data): kept in
+        /// the measurement and saved as its 2D file.
+        /// </summary>
+        private void StartHidden2DScan(Measurement measurement)
+        {
+            var prescan = m_scanner.Perform2DScan(SensorInfo.Current.getWidth(), SensorInfo.Current.getHeight(), measurement.ScanInfo.ScanZPosition);
+            measurement.ScanData2D = prescan;
+            measurement.Scan2DFilename = Path.Combine(m_projectModel.ProjectDirectory, measurement.BaseFileName + "_2D.png");
+            prescan.getPrescanImage().Save(measurement.Scan2DFilename, System.Drawing.Imaging.ImageFormat.Png);
+        }
+
         /// <summary>A progress in percent of a step that has no progress type of its own.</summary>
         private void OnProgress(int percentage)
         {
