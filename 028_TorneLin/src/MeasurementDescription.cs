@@ -352,7 +352,6 @@ namespace TorneLin
             WaxupLowerJaw,
             WaxupLowerJawWithAntagonist,
             WaxupUpperJaw,
-            RoiScan,
         }
 
         public MeasurementDescription(MeasurementType type)

@@ -50,7 +50,7 @@ namespace Activity
             {
                 // A chain is created only when a processing manager exists and none is set; it
                 // uses the first ROI scan's base name, else "VEST".
-                Measurement firstMeasurement = existingMeasurements.GetFirstOfType(MeasurementDescription.MeasurementType.RoiScan);
+                Measurement firstMeasurement = existingMeasurements.GetFirstOfType(MeasurementDescription.MeasurementType.Vestibular);
                 m_scanner.ProcessingChain = (firstMeasurement != null)
                     ? new ProcessingChain(firstMeasurement.BaseFileName, ImportMethod.LoadFromPcmFiles)
                     : new ProcessingChain("VEST", ImportMethod.LoadFromPcmFiles);
