@@ -608,11 +608,11 @@ namespace SO.ScanWorkflow.ScanProcedure.DependencyGraph.Operations.Scan
 
         public void ConsumeRescan(string filename, int rescanGroup)
         {
-            // A quality that maps to skip four uses skip three for the rescan; any other quality
-            // uses skip two.
-            eSKIPVALUE skipValue = Scanner.SkipValueFromScanQuality(m_getScanQuality()) == eSKIPVALUE.TV_COLOR_SKIP_FOUR
-                ? eSKIPVALUE.TV_COLOR_SKIP_THREE
-                : eSKIPVALUE.TV_COLOR_SKIP_TWO;
+            // A quality that maps to STRONG (every fourth pixel) uses MIDDLE for the rescan; any
+            // other quality uses LOW (every second pixel).
+            eSKIPVALUE skipValue = Scanner.SkipValueFromScanQuality(m_getScanQuality()) == eSKIPVALUE.STRONG
+                ? eSKIPVALUE.MIDDLE
+                : eSKIPVALUE.LOW;
             Measurement measurement = ScannerControl.CreateMeasurementFromFilename(filename, skipValue,
                 processMountingPlateCoordSys: true, rescanGroup);
             ScannerControl.TransformMeasurementIntoMountingPlatelRelativeCoordSystem(measurement);
