@@ -250,8 +250,13 @@ namespace ActivityGUIElements.FlatGUI
             Name = name;
             Dock = side;
             InnerPanel = new TableLayoutPanel { Name = name + "InnerPanel", Dock = DockStyle.Fill };
-            Controls.Add(InnerPanel);
+            base.Controls.Add(InnerPanel);
         }
+
+        /// <summary>
+        /// The panel's content goes into the cells of its table (InnerPanel).
+        /// </summary>
+        public new TableLayoutControlCollection Controls => InnerPanel.Controls;
 
         /// <summary>
         /// The table that holds the panel's buttons.
@@ -274,7 +279,7 @@ namespace ActivityGUIElements.FlatGUI
                 if (myToggleButton != null)
                 {
                     myToggleButton.Click -= ToggleButton_Click;
-                    Controls.Remove(myToggleButton);
+                    base.Controls.Remove(myToggleButton);
                 }
                 myToggleButton = value;
                 if (value != null)
@@ -282,7 +287,7 @@ namespace ActivityGUIElements.FlatGUI
                     value.Width = ButtonWidth;
                     value.Dock = Dock == DockStyle.Left ? DockStyle.Right : DockStyle.Left;
                     value.Click += ToggleButton_Click;
-                    Controls.Add(value);
+                    base.Controls.Add(value);
                 }
             }
         }

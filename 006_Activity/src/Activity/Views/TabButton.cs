@@ -62,6 +62,22 @@ namespace Activity.Views
             }
         }
 
+        /// <summary>
+        /// The new scan workflow reports the state of its view: nothing yet, point clouds, a mesh,
+        /// a mesh with rescan point clouds, or another mix.
+        /// </summary>
+        public void HandleMeasurementStateChange(SO.ViewUI.State state)
+        {
+            switch (state)
+            {
+                case SO.ViewUI.State.Unprocessed: HandleMeasurementStateChange(State.Empty); break;
+                case SO.ViewUI.State.Scanned: HandleMeasurementStateChange(State.PCM); break;
+                case SO.ViewUI.State.Meshed: HandleMeasurementStateChange(State.MSH); break;
+                case SO.ViewUI.State.MeshedWithRescan: HandleMeasurementStateChange(State.PCM_MESH); break;
+                default: HandleMeasurementStateChange(State.PMT); break;
+            }
+        }
+
         public void HandleMeasurementStateChange(State state) {
             // Marshals the call onto the UI thread and returns if it had to re-invoke. The code
             // below may only touch the control on its own thread.
