@@ -135,7 +135,7 @@ namespace Activity
                 Customization.Apply("ScanTabButtonTemplate", button, button.Text, button.ToolTipText);
 
                 // Set Tab Icon
-                var tabIcon = ActivityGUIElements.IconProvider.TabIconFromMeasurementType(viewModel.MeasurementType, GetCurrentProjectJobType() == DentalJobType.PlasticJig || GetCurrentProjectJobType() == DentalJobType.IndirectJaw);
+                var tabIcon = ActivityGUIElements.IconProvider.TabIconFromMeasurementType((MeasurementDescription.MeasurementType)viewModel.MeasurementType, GetCurrentProjectJobType() == DentalJobType.PlasticJig || GetCurrentProjectJobType() == DentalJobType.IndirectJaw);
                 if (tabIcon.HasValue)
                 {
                     var pathToIcon = Tools.ResourceDirectories.GetPath(tabIcon.Value);

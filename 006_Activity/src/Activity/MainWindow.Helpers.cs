@@ -395,11 +395,11 @@ namespace Activity
         /// kept in the measurement, its image saved in the project folder; then the 2D view is shown for the
         /// tooth positions (with2DImage: the picked teeth are projected) and the scan procedure goes on.
         /// </summary>
-        private void Start2DScan(string projectDirectory, float? zPosition, bool with2DImage)
+        private void Start2DScan(FolderPath projectDirectory, float? zPosition, bool with2DImage)
         {
             var measurement = (Measurement)m_tabListVm.CurrentMeasurement;
-            ScannerStatus = ScannerStatusType.Busy;
-            System.Threading.Tasks.Task.Run(() => m_scanner.Perform2DScan(SensorInfo.Current.getWidth(), SensorInfo.Current.getHeight(), MelbeRix.OptionalExtensions.FromNullable(zPosition)))
+            ScannerStatus = ScannerStatusType.Scanning2D;
+            System.Threading.Tasks.Task.Run(() => m_scanner.Perform2DScan(Tools.SensorInfo.Current.getWidth(), Tools.SensorInfo.Current.getHeight(), MelbeRix.OptionalExtensions.FromNullable(zPosition)))
                 .ContinueWith(task => BeginInvoke((Action)(() =>
                 {
                     if (task.IsFaulted)
@@ -409,7 +409,7 @@ namespace Activity
                         return;
                     }
                     measurement.ScanData2D = task.Result;
-                    measurement.Scan2DFilename = Path.Combine(projectDirectory, measurement.BaseFileName + "_2D.png");
+                    measurement.Scan2DFilename = Path.Combine(projectDirectory.ToString(), measurement.BaseFileName + "_2D.png");
                     task.Result.getPrescanImage().Save(measurement.Scan2DFilename, System.Drawing.Imaging.ImageFormat.Png);
                     ShowView2D(measurement.DentalArch, task.Result);
                     if (with2DImage)
@@ -426,9 +426,9 @@ namespace Activity
         /// </summary>
         private void StartHidden2DScan(Measurement measurement)
         {
-            var prescan = m_scanner.Perform2DScan(SensorInfo.Current.getWidth(), SensorInfo.Current.getHeight(), measurement.ScanInfo.ScanZPosition);
+            var prescan = m_scanner.Perform2DScan(Tools.SensorInfo.Current.getWidth(), Tools.SensorInfo.Current.getHeight(), measurement.ScanInfo.ScanZPosition);
             measurement.ScanData2D = prescan;
-            measurement.Scan2DFilename = Path.Combine(m_projectModel.ProjectDirectory, measurement.BaseFileName + "_2D.png");
+            measurement.Scan2DFilename = Path.Combine(m_projectModel.ProjectDirectory.ToString(), measurement.BaseFileName + "_2D.png");
             prescan.getPrescanImage().Save(measurement.Scan2DFilename, System.Drawing.Imaging.ImageFormat.Png);
         }
 

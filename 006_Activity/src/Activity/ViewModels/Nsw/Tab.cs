@@ -29,7 +29,7 @@ namespace Activity.ViewModels.Nsw
 		/// </summary>
 		/// <param name="userInteractionUI">Object that carries all necessary information.</param>
 		/// <param name="tabDispatcher">Dispatcher that sends the tab to the foreground.</param>
-		public Tab(TabVM userInteractionUI, TabDispatcher tabDispatcher)
+		public Tab(ViewUI userInteractionUI, TabDispatcher tabDispatcher)
 		{
 			m_userInteractionVm = userInteractionUI;
 
@@ -259,7 +259,7 @@ namespace Activity.ViewModels.Nsw
 	        log.Debug("Tab::onRescanStarted() {0}", m_userInteractionVm.Name);
 
             m_userInteractionVm.ReenterUserInteraction();
-            m_userInteractionVm.GeometryState = TabVM.State.PreScanRescanning;
+            m_userInteractionVm.GeometryState = ViewUI.State.PreScanRescanning;
 
             m_progress.resetProgress();
             // Scanning needs a lot of time
@@ -531,7 +531,7 @@ namespace Activity.ViewModels.Nsw
 
 	    #endregion
 
-        public TabVM getVM()
+        public ViewUI getVM()
         {
             return m_userInteractionVm;
         }
@@ -984,7 +984,7 @@ namespace Activity.ViewModels.Nsw
 
 	    #region Data members
 
-        private readonly TabVM m_userInteractionVm;
+        private readonly ViewUI m_userInteractionVm;
 	    private ActionEventArgs m_actionEventArgs;
 	    private readonly TabDispatcher m_tabDispatcher;
 
