@@ -81,8 +81,18 @@ namespace SO
 			/// <summary>
 			/// Something else happened
 			/// </summary>
-			Other
+			Other,
+
+			/// <summary>
+			/// A rescan has started and its measurement has not appeared yet
+			/// </summary>
+			PreScanRescanning
 		}
+
+		/// <summary>
+		/// The view transform the 3D viewer takes for this tab's measurement (bite scans keep it).
+		/// </summary>
+		public SimpleTrafo ViewTrafo { get; set; }
 
 		/// <summary>
 		/// Event fired when geometry is being added to this tab.

@@ -356,7 +356,7 @@ namespace Activity.ViewModels.Nsw
                 }
             }
 
-            switch (tab.getVM().MeasurementType)
+            switch ((MeasurementDescription.MeasurementType)tab.getVM().MeasurementType)
             {
                 // Only bite scans keep the stored view transform; every other measurement resets
                 // the viewer's system transform.
