@@ -92,7 +92,7 @@ namespace SO
 		/// <summary>
 		/// The view transform the 3D viewer takes for this tab's measurement (bite scans keep it).
 		/// </summary>
-		public SimpleTrafo ViewTrafo { get; set; }
+		public RaltaTor.SimpleTrafo ViewTrafo { get; set; }
 
 		/// <summary>
 		/// Event fired when geometry is being added to this tab.
