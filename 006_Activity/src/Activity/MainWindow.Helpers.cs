@@ -400,7 +400,7 @@ namespace Activity
             var measurement = (Measurement)m_tabListVm.CurrentMeasurement;
             ScannerStatus = ScannerStatusType.Scanning2D;
             System.Threading.Tasks.Task.Run(() => m_scanner.Perform2DScan(Tools.SensorInfo.Current.getWidth(), Tools.SensorInfo.Current.getHeight(), MelbeRix.OptionalExtensions.FromNullable(zPosition)))
-                .ContinueWith(task => BeginInvoke((Action)(() =>
+                .ContinueWith(task => BeginInvoke((System.Action)(() =>
                 {
                     if (task.IsFaulted)
                     {
@@ -426,7 +426,7 @@ namespace Activity
         /// </summary>
         private void StartHidden2DScan(Measurement measurement)
         {
-            var prescan = m_scanner.Perform2DScan(Tools.SensorInfo.Current.getWidth(), Tools.SensorInfo.Current.getHeight(), measurement.ScanInfo.ScanZPosition);
+            var prescan = m_scanner.Perform2DScan(Tools.SensorInfo.Current.getWidth(), Tools.SensorInfo.Current.getHeight(), MelbeRix.OptionalExtensions.FromNullable(measurement.ScanInfo.ScanZPosition));
             measurement.ScanData2D = prescan;
             measurement.Scan2DFilename = Path.Combine(m_projectModel.ProjectDirectory.ToString(), measurement.BaseFileName + "_2D.png");
             prescan.getPrescanImage().Save(measurement.Scan2DFilename, System.Drawing.Imaging.ImageFormat.Png);
