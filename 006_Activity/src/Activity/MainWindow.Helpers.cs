@@ -404,7 +404,7 @@ namespace Activity
                 {
                     if (task.IsFaulted)
                     {
-                        s_logger.Error(task.Exception, "2D scan failed");
+                        log.Error(task.Exception, "2D scan failed");
                         ScannerStatus = ScannerStatusType.Ready;
                         return;
                     }
