@@ -22,7 +22,7 @@ namespace Activity.Tests.Data
         {
             string path = Path.Combine(m_folder, "scan.pcm");
             new PcmFile(2, 1) { Xyz = new float[] { 0, 0, 0, 10, 0, 0 } }.Write(path);
-            var measurement = new Measurement(new PcmFilePath(path), eSKIPVALUE.OFF, new MeasurementInstruction(0, 0, true));
+            var measurement = new SO_Data3D.Measurement(new PcmFilePath(path), eSKIPVALUE.OFF, new MeasurementInstruction(0, 0, true));
             var pointcloud = new PointcloudMaybeMeshed();
             pointcloud.addMeasurement(measurement);
 

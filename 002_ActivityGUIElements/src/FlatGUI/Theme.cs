@@ -24,7 +24,7 @@ namespace ActivityGUIElements.FlatGUI
         public Theme(FolderPath folder)
         {
             myFolder = folder;
-            Name = folder.LastFolderName;
+            Name = folder.ToDirectoryInfo().Name;
             GuiXmlDocument = new XmlDocument();
             GuiXmlDocument.Load(new FilePath(folder, ConfigurationFileName).Path);
         }

@@ -69,7 +69,7 @@ namespace Activity
         {
             try
             {
-                var backgroundImage = Image.FromFile(Customization.CurrentTheme.GetFile("SplashScreen.png").Path);
+                var backgroundImage = Image.FromStream(new System.IO.MemoryStream(System.IO.File.ReadAllBytes(Customization.CurrentTheme.GetFile("SplashScreen.png").Path)));
                 var fontBold = new Font("Tahoma", 9, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic);
                 var fontNormal = new Font("Tahoma", 10, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic);
                 var foreColor = Color.FromArgb(125, 125, 125);

@@ -79,8 +79,8 @@ namespace FlatGUIFramework
             // not in cache yet: load it from file if it exists
             if (bitmap == null && File.Exists(path))
             {
-                // Bitmap(path) keeps the file locked while the bitmap lives.
-                bitmap = new Bitmap(path);
+                // Read through the file system, not by GDI+ from the path (paths here mix separators).
+                bitmap = new Bitmap(new MemoryStream(File.ReadAllBytes(path)));
                 AddImageWithPath(path, bitmap);
             }
             return bitmap;

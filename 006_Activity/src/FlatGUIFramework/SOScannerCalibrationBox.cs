@@ -20,7 +20,7 @@ namespace FlatGUIFramework
             // The dialog's client area follows the inner layout only when that layout is the
             // affected control, so layout passes raised by other controls do not resize the
             // dialog.
-            if(levent.AffectedControl == m_innerLayout)
+            if(m_innerLayout != null && levent.AffectedControl == m_innerLayout)
             {
                 ClientSize = m_innerLayout.Size;
             }

@@ -367,7 +367,7 @@ namespace SO_Drawing {
 		
 		private static Bitmap LoadImage(String path) {
 			if (!System.IO.File.Exists(path)) return null;
-			return new Bitmap(path);
+			return new Bitmap(new System.IO.MemoryStream(System.IO.File.ReadAllBytes(path)));
 		}
 
 		private static GraphicsPath CreatePathsFromPoints(Point[] points) {

@@ -143,7 +143,7 @@ namespace ActivityGUIElements.FlatGUI.ImageRendering
 
         public override void LoadFile(FilePath path)
         {
-            _loadedBaseImage = new Bitmap(path.Path);
+            _loadedBaseImage = new Bitmap(new System.IO.MemoryStream(System.IO.File.ReadAllBytes(path.Path)));
             LoadSize = _loadedBaseImage.Size;
             _internalImage = Image2D.ResizeImage(_loadedBaseImage, LoadSize, false, InterpolationMode.Default);
         }        
