@@ -480,7 +480,7 @@ namespace Activity
 				return;
 			}
 
-			DebugTools.Dispose();
+			DebugTools?.Dispose();
 
 			// This repeats until the cover is reported closed. Each pass shows the warning, pumps
 			// messages and sleeps 50 ms. It only runs while connected with referenced axes, which

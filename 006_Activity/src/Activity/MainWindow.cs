@@ -454,6 +454,25 @@ namespace Activity
 
         DebugTools DebugTools { get; set; }
 
+        /// <summary>
+        /// The debug tools hold WPF parts. A runtime without WPF (Mono) cannot load them: the program then
+        /// goes on without them.
+        /// </summary>
+        private static DebugTools CreateDebugTools(Scanner scanner)
+        {
+            try
+            {
+                return NewDebugTools(scanner);
+            }
+            catch (TypeLoadException)
+            {
+                return null;
+            }
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private static DebugTools NewDebugTools(Scanner scanner) => new DebugTools(scanner);
+
         // we need this because this process (which is already running) can get some messages to change the project
         // the project changes will be send async, so there are some messages waiting in the windows message queue which arrive a little
         // bit late. At this time SOCARD was ejected, and the program calls a function which tries to access a projecttype, which isn't open
@@ -715,7 +734,7 @@ namespace Activity
 
             if (m_scanner != null)
             {
-                this.DebugTools = new DebugTools(m_scanner);
+                this.DebugTools = CreateDebugTools(m_scanner);
 
                 if (m_scanner.Connected)
                 {
@@ -773,7 +792,7 @@ namespace Activity
                 return false;
 
             sensorIdFromCalibration = new SensorID(match.Value);
-            return match.Value.Equals(folderName) && sensorIdFromEEPROM.Equals(sensorIdFromCalibration);
+            return match.Value.Equals(folderName) && sensorIdFromEEPROM.Equals((IxbeLix.SO_SensorID)sensorIdFromCalibration);
         }
 
         internal static bool RestoreMaybeRunningOtherActivity()
