@@ -1,3 +1,4 @@
+using System.Reflection;
 using System.Threading;
 using Xunit;
 
@@ -25,6 +26,21 @@ namespace Activity.Tests.Main
             {
                 SingleInstance.m_mutex.ReleaseMutex();
             }
+        }
+
+        /// <summary>
+        /// At start the scanner's EEPROM sensor ID is checked against the calibration folder's name:
+        /// the same ID matches, another one does not.
+        /// </summary>
+        [Fact]
+        public void EepromSensorIdIsCheckedAgainstTheCalibrationFolder()
+        {
+            var check = typeof(MainWindow).GetMethod("EEPROMSensorIdMatchesCalibrationFolder", BindingFlags.NonPublic | BindingFlags.Static);
+            var eepromId = new ActivityControl.EEPROMSensorID(new IxbeLix.SO_SensorID(2023302100451ul));
+            object[] args = { eepromId, "/calibration/SO-2023302100451/", null };
+            Assert.True((bool)check.Invoke(null, args));
+            args = new object[] { eepromId, "/calibration/SO-2023302100452/", null };
+            Assert.False((bool)check.Invoke(null, args));
         }
     }
 }
