@@ -37,10 +37,9 @@ namespace Activity.Tests.Data
         public void SopProjectSavedAndLoadedAgainKeepsItsDefinition()
         {
             var model = new DentalProjectModel("Case 7", "notes", new FolderPath(m_folder), DefinitionWithCrownOn(14), DentalProjectProvider.SelnoTia) { Patient = "Doe, Jane" };
-            // The project file as ProjectIO writes it: the model's DentalProject inside ActivityProject.
-            var doc = new XmlDocument();
-            doc.AppendChild(doc.CreateElement("ActivityProject")).AppendChild(doc.ImportNode(model.SerializeToXml().DocumentElement, true));
-            doc.Save(InFolder("Case 7.sop"));
+            // saved as the main window saves a workflow project
+            var workflowGuide = new Activity.Workflow.WorkflowGuide(DentalArch.CreateDentalArchesFrom(model.DentalDefinition), model);
+            Assert.True(Activity.ProjectIO.SaveProject(model, new Activity.ViewModels.Osw.TabListVm(), workflowGuide));
 
             DentalProjectModel loaded = DentalProjectModel.CreateDentalProjectModelFromSelnoTiaProjectFormat(new SopFilePath(InFolder("Case 7.sop")));
 
