@@ -743,6 +743,8 @@ namespace Activity
                 }
 
                 DeviceInfo.Current.ActivatedFeatures = m_scanner.AvailableSoftwareFeatures;
+                DentalScanOptions.InitializeScanOptions(DeviceInfo.Current, DeviceInfo.Current.ActivatedFeatures,
+                    SO.ApplicationSettings.Properties.Settings.Default.OEM == SO.ApplicationSettings.Enumerations.OemTypes.TelviRen);
 
                 if (!m_scanner.VirtualScannerEnabled)
                 {

@@ -1,0 +1,41 @@
+using System;
+using System.IO;
+using ActivityGUIElements.FlatGUI;
+using BelvoVex;
+using DentInfoModul;
+using FlatGUIFramework;
+using TorneLin;
+using Xunit;
+
+namespace Activity.Tests.Gui
+{
+    [Collection(nameof(ProgramSettingsCollection))]
+    public class NewProjectBoxTests
+    {
+        /// <summary>
+        /// A project with a crown defined and no scan mode yet, loaded into the box as the main window does
+        /// (behind the licence check: no feature granted, scan options initialized by the start), gets a valid
+        /// scan mode for its jaw and passes the box's validation.
+        /// </summary>
+        [Fact]
+        public void ProjectWithACrownGetsAScanModeAndIsAccepted()
+        {
+            Customization.LoadCustomGuiSettings(new FolderPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources")), "Default");
+            SO.ScannerInfo.DeviceInfo.CreateInstance(Tools.SystemSettings.Instance.CalibrationDirectory);
+            SO.ScannerInfo.DeviceInfo.Current.ActivatedFeatures = new SO.Licensing.FeatureList();
+            DentalScanOptions.InitializeScanOptions(SO.ScannerInfo.DeviceInfo.Current, SO.ScannerInfo.DeviceInfo.Current.ActivatedFeatures, false);
+            var definition = new DentalDefinition { ProjectType = DentalJobType.Patient, ScanMode = Tools.ScanModeTypes.NoUse };
+            var tooth = new ToothInfo { IsoNumber = 14, Preparation = PreparationType.Stump, Reconstruction = ReconstructionType.AnatomicCrown };
+            definition.Jaws.Upper.Teeth[tooth.Index] = tooth;
+            var project = new DentalProjectModel("Case 8", "", new FolderPath(Path.GetTempPath()), definition, DentalProjectProvider.SelnoTia);
+
+            using (var box = GUIFactory.CreateNewProjectBox())
+            {
+                box.Reset();
+                FlatGUIActivityInterfacer.SetDentalProject(project, box);
+
+                Assert.Null(box.GetValidationError());
+            }
+        }
+    }
+}
