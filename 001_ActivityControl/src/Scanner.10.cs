@@ -456,7 +456,7 @@ namespace ActivityControl
         /// of the given size around the sensor's calibrated center. zElevator without a value: the
         /// elevator is not moved. The virtual scanner gives a drawn placeholder image.
         /// </summary>
-        public PrescanInfo Perform2DScan(int width2DCompletePrescan, int height2DCompletePrescan, MelbeRix.Optional<float> zElevator)
+        public PrescanInfo Perform2DScan(int width2DCompletePrescan, int height2DCompletePrescan, float? zElevator)
         {
             var prescanInfo = new PrescanInfo();
             int sensorWidth = SensorInfo.Current.getWidth(), sensorHeight = SensorInfo.Current.getHeight();
@@ -466,7 +466,7 @@ namespace ActivityControl
             var widthPmt = Math.Abs(xMaxPmt - xMinPmt);
             prescanInfo.setCoveredWidth((int)widthPmt);
             prescanInfo.setCoveredHeight((int)(widthPmt * ((float)height2DCompletePrescan / width2DCompletePrescan)));
-            prescanInfo.setCenterPoint(new Vector3D(xCenterPmt, yCenterPmt, zCenterPmt - 1000 * (zElevator.HasValue ? zElevator.Value : 0.0f)));
+            prescanInfo.setCenterPoint(new Vector3D(xCenterPmt, yCenterPmt, zCenterPmt - 1000 * zElevator.GetValueOrDefault()));
             prescanInfo.setPxWidth(width2DCompletePrescan);
             prescanInfo.setPxHeight(height2DCompletePrescan);
 
@@ -483,7 +483,7 @@ namespace ActivityControl
             else
             {
                 var img2DScanBuffer = new byte[width2DCompletePrescan * height2DCompletePrescan];
-                var imagesAndTrafos = Take2DScanImages(sensorWidth, sensorHeight, zElevator.HasValue ? zElevator.Value : (float?)null);
+                var imagesAndTrafos = Take2DScanImages(sensorWidth, sensorHeight, zElevator);
                 if (imagesAndTrafos == null)
                     throw new Exception("Failed to capture 2D scan images");
                 Combine2DScanImages(imagesAndTrafos, new Vector3D(xCenterPmt, yCenterPmt, zCenterPmt), new Vector3D(xMinPmt, yMinPmt, zCenterPmt), new Vector3D(xMaxPmt, yMaxPmt, zCenterPmt), sensorWidth, sensorHeight, width2DCompletePrescan, height2DCompletePrescan, prescanInfo, img2DScanBuffer);

@@ -399,7 +399,7 @@ namespace Activity
         {
             var measurement = (Measurement)m_tabListVm.CurrentMeasurement;
             ScannerStatus = ScannerStatusType.Scanning2D;
-            System.Threading.Tasks.Task.Run(() => m_scanner.Perform2DScan(Tools.SensorInfo.Current.getWidth(), Tools.SensorInfo.Current.getHeight(), MelbeRix.OptionalExtensions.FromNullable(zPosition)))
+            System.Threading.Tasks.Task.Run(() => Perform2DScan(zPosition))
                 .ContinueWith(task => BeginInvoke((System.Action)(() =>
                 {
                     if (task.IsFaulted)
@@ -408,9 +408,7 @@ namespace Activity
                         ScannerStatus = ScannerStatusType.Ready;
                         return;
                     }
-                    measurement.ScanData2D = task.Result;
-                    measurement.Scan2DFilename = Path.Combine(projectDirectory.ToString(), measurement.BaseFileName + "_2D.png");
-                    task.Result.getPrescanImage().Save(measurement.Scan2DFilename, System.Drawing.Imaging.ImageFormat.Png);
+                    Keep2DScan(measurement, task.Result, projectDirectory);
                     ShowView2D(measurement.DentalArch, task.Result);
                     if (with2DImage)
                         StartProjectionForToothPositions();
@@ -426,9 +424,20 @@ namespace Activity
         /// </summary>
         private void StartHidden2DScan(Measurement measurement)
         {
-            var prescan = m_scanner.Perform2DScan(Tools.SensorInfo.Current.getWidth(), Tools.SensorInfo.Current.getHeight(), MelbeRix.OptionalExtensions.FromNullable(measurement.ScanInfo.ScanZPosition));
+            Keep2DScan(measurement, Perform2DScan(measurement.ScanInfo.ScanZPosition), m_projectModel.ProjectDirectory);
+        }
+
+        /// <summary>The 2D prescan over the whole sensor at the given elevator height.</summary>
+        private Tools.PrescanInfo Perform2DScan(float? zPosition)
+        {
+            return m_scanner.Perform2DScan(Tools.SensorInfo.Current.getWidth(), Tools.SensorInfo.Current.getHeight(), zPosition);
+        }
+
+        /// <summary>Keeps the 2D scan in the measurement and saves its image as the measurement's 2D file.</summary>
+        private static void Keep2DScan(Measurement measurement, Tools.PrescanInfo prescan, FolderPath projectDirectory)
+        {
             measurement.ScanData2D = prescan;
-            measurement.Scan2DFilename = Path.Combine(m_projectModel.ProjectDirectory.ToString(), measurement.BaseFileName + "_2D.png");
+            measurement.Scan2DFilename = Path.Combine(projectDirectory.ToString(), measurement.BaseFileName + "_2D.png");
             prescan.getPrescanImage().Save(measurement.Scan2DFilename, System.Drawing.Imaging.ImageFormat.Png);
         }
 

@@ -79,8 +79,7 @@ namespace FlatGUIFramework
             // not in cache yet: load it from file if it exists
             if (bitmap == null && File.Exists(path))
             {
-                // Read through the file system, not by GDI+ from the path (paths here mix separators).
-                bitmap = new Bitmap(new MemoryStream(File.ReadAllBytes(path)));
+                bitmap = SO_Drawing.Image2D.LoadImage(path);
                 AddImageWithPath(path, bitmap);
             }
             return bitmap;

@@ -365,7 +365,11 @@ namespace SO_Drawing {
 
 		#region Image helpers
 		
-		private static Bitmap LoadImage(String path) {
+		/// <summary>
+		/// The image of that file, read through the file system (GDI+ under Mono does not map the program's
+		/// backslash paths); null when there is no such file.
+		/// </summary>
+		internal static Bitmap LoadImage(String path) {
 			if (!System.IO.File.Exists(path)) return null;
 			return new Bitmap(new System.IO.MemoryStream(System.IO.File.ReadAllBytes(path)));
 		}
