@@ -29,6 +29,29 @@ namespace Activity.Tests.Main
         }
 
         /// <summary>
+        /// The first copy (holding the single-instance lock) keeps a dental project on its command line for its
+        /// own window to open, instead of handing it over.
+        /// </summary>
+        [Fact]
+        public void FirstCopyKeepsTheDentalProjectOnItsCommandLine()
+        {
+            Assert.True(SingleInstance.tryAcquire());
+            try
+            {
+                string project = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "Case9.dentalproject");
+                bool isToTerminate = false;
+                MainWindow.InterpretCommandLineArguments(new[] { "Activity.exe", project }, ref isToTerminate);
+
+                var kept = (BelvoVex.FilePath)typeof(MainWindow).GetField("myStartupDentalProjectFile", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+                Assert.Equal(project, kept.Path);
+            }
+            finally
+            {
+                SingleInstance.m_mutex.ReleaseMutex();
+            }
+        }
+
+        /// <summary>
         /// At start the scanner's EEPROM sensor ID is checked against the calibration folder's name:
         /// the same ID matches, another one does not.
         /// </summary>

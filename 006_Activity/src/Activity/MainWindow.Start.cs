@@ -242,6 +242,7 @@ namespace Activity
         // Set from the command line before the window exists (see Program).
         private static bool myIsBeginningInStandbyMode;
         private static SelnoTiaProjectAssignment myStartupSelnoTiaProjectAssignment;
+        private static FilePath myStartupDentalProjectFile;
 
         internal static bool BlockTabChange
         {
@@ -348,7 +349,8 @@ namespace Activity
         }
 
         /// <summary>
-        /// Starts listening for projects handed over by other programs when standby is enabled.
+        /// Starts listening for projects handed over by other programs when standby is enabled,
+        /// and opens a project given on the command line.
         /// </summary>
         private void OnLoad(object sender, EventArgs e)
         {
@@ -360,6 +362,12 @@ namespace Activity
                 {
                     StandBy(true);
                 }
+            }
+            // A project on this instance's own command line opens once the window has loaded.
+            FilePath startupProjectFile = myStartupSelnoTiaProjectAssignment?.PathToProject ?? myStartupDentalProjectFile;
+            if (startupProjectFile != null)
+            {
+                BeginInvoke(new Action<FilePath>(OpenHandedOverProject), startupProjectFile);
             }
             myLoadEventHasFinished = true;
         }

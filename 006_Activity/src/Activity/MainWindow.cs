@@ -515,12 +515,11 @@ namespace Activity
             this.ShowInTaskbar = false;
         }
 
-        internal static void InterpretCommandLineArguments(ref bool isToTerminate)
+        internal static void InterpretCommandLineArguments(string[] commandLineArgs, ref bool isToTerminate)
         {
             log.Info("MainWindow::InterpretCommandLineArguments() [{0}] isToTerminate: [{1}]",
                      System.Environment.CommandLine, isToTerminate ? "yes" : "no");
 
-            string[] commandLineArgs = System.Environment.GetCommandLineArgs();
             for (int i = 0; i < commandLineArgs.Length; i++)
             {
                 log.Info("Command-line argument #{0}: {1}", i + 1, commandLineArgs[i]);
@@ -528,31 +527,29 @@ namespace Activity
 
             // Forwarding only happens when another instance is running. A project command then
             // ends this process after the case is handed over, while Standby only sets the flag
-            // and lets startup continue.
-            if (IsActivityAlreadyRunning())
+            // and lets startup continue. Without another instance, a SelnoTia or dental project is
+            // kept for this instance's window (see OnLoad).
+            switch (CliCommandDeterminator.recognizeCommandFromCommandLineArguments(commandLineArgs))
             {
-                switch (CliCommandDeterminator.recognizeCommandFromCommandLineArguments(commandLineArgs))
-                {
-                    case CliCommand.ExecuteSelnoTiaProject:
-                        SendSelnoTiaProject(commandLineArgs);
-                        isToTerminate = true;
-                        break;
-                    case CliCommand.ExecuteDentalProject:
-                        SendDentalProject(commandLineArgs);
-                        isToTerminate = true;
-                        break;
-                    case CliCommand.ExecuteFolderBasedProject:
-                        SendProjectFolderProject(commandLineArgs);
-                        isToTerminate = true;
-                        break;
-                    case CliCommand.ExecuteNorviZaProject:
-                        SendNorviZaProject(commandLineArgs);
-                        isToTerminate = true;
-                        break;
-                    case CliCommand.PerformStandby:
-                        myIsBeginningInStandbyMode = true;
-                        break;
-                }
+                case CliCommand.ExecuteSelnoTiaProject:
+                    SendSelnoTiaProject(commandLineArgs);
+                    isToTerminate = true;
+                    break;
+                case CliCommand.ExecuteDentalProject:
+                    SendDentalProject(commandLineArgs);
+                    isToTerminate = true;
+                    break;
+                case CliCommand.ExecuteFolderBasedProject:
+                    SendProjectFolderProject(commandLineArgs);
+                    isToTerminate = true;
+                    break;
+                case CliCommand.ExecuteNorviZaProject:
+                    SendNorviZaProject(commandLineArgs);
+                    isToTerminate = true;
+                    break;
+                case CliCommand.PerformStandby:
+                    myIsBeginningInStandbyMode = true;
+                    break;
             }
         }
 
@@ -586,6 +583,8 @@ namespace Activity
             if (multiCaseArgument != null && !IsMultiCaseDentalProjectCommandLineArgument(multiCaseArgument))
                 return false;
 
+            myStartupDentalProjectFile = projectFile;
+
             // The path is inserted into the XML without escaping, so characters such as '&' or '<'
             // in it end up in the message as they are.
             return SendProjectOverStandbyInterfaceIfActivityIsAlreadyRunning(s_resources.DentalProjectType,
@@ -609,7 +608,8 @@ namespace Activity
 
         private static bool SendSelnoTiaProject(string[] cmdLineArgs)
         {
-            // The parsed assignment is also kept in a field, unlike the other Send methods.
+            // The parsed assignment is also kept in a field, as the dental project file is: without
+            // another instance, this instance opens it itself (see OnLoad).
             myStartupSelnoTiaProjectAssignment = SelnoTiaProjectAssignment.FromCommandLineArguments(cmdLineArgs);
             if (myStartupSelnoTiaProjectAssignment == null)
                 return false;

@@ -24,12 +24,14 @@ namespace Activity
             SO.Logging.InfoTextDat.BaseDirectory = RuntimeSettings.Instance.SessionDirectory;
             SO.Logging.Logger.LogLevel = SO.Logging.Logger.ReadLogLevelFromSystemSettingsFile(ResourceDirectories.PathToSettingsFile.Path);
 
-            if (!SingleInstance.tryAcquire())
+            // A project on the command line goes to the running copy, or, in the first copy, opens
+            // once its window has loaded; a second start without one only brings the running copy
+            // back from standby.
+            bool isFirstCopy = SingleInstance.tryAcquire();
+            bool isToTerminate = false;
+            MainWindow.InterpretCommandLineArguments(System.Environment.GetCommandLineArgs(), ref isToTerminate);
+            if (!isFirstCopy)
             {
-                // A project on the command line goes to the running copy; without one, the
-                // running copy is only brought back from standby.
-                bool isToTerminate = false;
-                MainWindow.InterpretCommandLineArguments(ref isToTerminate);
                 if (!isToTerminate)
                     MainWindow.RestoreMaybeRunningOtherActivity();
                 return;
