@@ -65,6 +65,8 @@ namespace TorneLin
                 definition.MovementMarkerScan = movementMarkerScanNode.InnerText.ToUpperInvariant().Equals("TRUE");
             }
 
+            // A treatment is a patient's job, unless a multicase tooth below makes it Multicase.
+            definition.ProjectType = DentalJobType.Patient;
             var toothNodes = doc.SelectNodes("Treatment/Teeth/Tooth");
             foreach (XmlNode toothNode in toothNodes)
             {
@@ -420,6 +422,10 @@ namespace TorneLin
                     model.Technician = projectNode.ChildNodes.Item(i).InnerText;
                 }
             }
+
+            // A job left at the plain Scan type (none or Scan written) is a patient's job of its teeth.
+            if (dentalDefinition.ProjectType == DentalJobType.Scan)
+                dentalDefinition.ProjectType = DentalJobType.Patient;
 
             // A patient job without a patient shows the dentist as the patient. This runs after all
             // children are read, so it sees the final values.

@@ -52,6 +52,14 @@ namespace Activity.Tests.Data
         }
 
         [Fact]
+        public void SopOfThePlainScanTypeIsAPatientsProject()
+        {
+            File.WriteAllText(InFolder("scan.sop"), "<ActivityProject><DentalProject><ProjectType>Scan</ProjectType></DentalProject></ActivityProject>");
+
+            Assert.Equal(DentalJobType.Patient, DentalProjectModel.CreateDentalProjectModelFromSelnoTiaProjectFormat(new SopFilePath(InFolder("scan.sop"))).DentalDefinition.ProjectType);
+        }
+
+        [Fact]
         public void SopWithoutDentalProjectIsRefused()
         {
             File.WriteAllText(InFolder("empty.sop"), "<ActivityProject><ProjectName Value=\"x\" /></ActivityProject>");

@@ -12,6 +12,15 @@ namespace Activity.Tests.Gui
     [Collection(nameof(ProgramSettingsCollection))]
     public class NewProjectBoxTests
     {
+        /// <summary>Behind the licence check: no feature granted, scan options initialized by the start.</summary>
+        public NewProjectBoxTests()
+        {
+            Customization.LoadCustomGuiSettings(new FolderPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources")), "Default");
+            SO.ScannerInfo.DeviceInfo.CreateInstance(Tools.SystemSettings.Instance.CalibrationDirectory);
+            SO.ScannerInfo.DeviceInfo.Current.ActivatedFeatures = new SO.Licensing.FeatureList();
+            DentalScanOptions.InitializeScanOptions(SO.ScannerInfo.DeviceInfo.Current, SO.ScannerInfo.DeviceInfo.Current.ActivatedFeatures, false);
+        }
+
         /// <summary>
         /// A project with a crown defined and no scan mode yet, loaded into the box as the main window does
         /// (behind the licence check: no feature granted, scan options initialized by the start), gets a valid
@@ -20,10 +29,6 @@ namespace Activity.Tests.Gui
         [Fact]
         public void ProjectWithACrownGetsAScanModeAndIsAccepted()
         {
-            Customization.LoadCustomGuiSettings(new FolderPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources")), "Default");
-            SO.ScannerInfo.DeviceInfo.CreateInstance(Tools.SystemSettings.Instance.CalibrationDirectory);
-            SO.ScannerInfo.DeviceInfo.Current.ActivatedFeatures = new SO.Licensing.FeatureList();
-            DentalScanOptions.InitializeScanOptions(SO.ScannerInfo.DeviceInfo.Current, SO.ScannerInfo.DeviceInfo.Current.ActivatedFeatures, false);
             var definition = new DentalDefinition { ProjectType = DentalJobType.Patient, ScanMode = Tools.ScanModeTypes.NoUse };
             var tooth = new ToothInfo { IsoNumber = 14, Preparation = PreparationType.Stump, Reconstruction = ReconstructionType.AnatomicCrown };
             definition.Jaws.Upper.Teeth[tooth.Index] = tooth;
@@ -35,6 +40,26 @@ namespace Activity.Tests.Gui
                 FlatGUIActivityInterfacer.SetDentalProject(project, box);
 
                 Assert.Null(box.GetValidationError());
+            }
+        }
+
+        /// <summary>
+        /// A dental project (.dentalproject) of one crown, imported and loaded into the new project box as the main
+        /// window opens one handed over, is a patient's project.
+        /// </summary>
+        [Fact]
+        public void DentalProjectOfACrownOpensAsAPatientsProject()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "Case9.dentalproject");
+            File.WriteAllText(file, "<Treatment><Teeth><Tooth><Number>14</Number><ReconstructionType>AnatomicCrown</ReconstructionType></Tooth></Teeth></Treatment>");
+            var project = DentalProjectModel.CreateDentalProjectModelFromWelnodorProjectFormat(new DentalProjectFilePath(file));
+
+            using (var box = GUIFactory.CreateNewProjectBox())
+            {
+                box.Reset();
+                FlatGUIActivityInterfacer.SetDentalProject(project, box);
+
+                Assert.Equal(DentalJobType.Patient, box.GetDentalDefinition().ProjectType);
             }
         }
     }
