@@ -143,11 +143,13 @@ namespace Activity
         }
 
         /// <summary>
-        /// Only the non-AG layout wires these. Every handler is added with +=, so this must run
+        /// Only the non-AG layout wires the menus and buttons. Every handler is added with +=, so this must run
         /// once per window, or each click acts twice.
         /// </summary>
         private void registerEvents()
         {
+            // Measurements and the scanner status ask for the window's status update.
+            Measurement.StatusUpdateRequested += DoStatusUpdate;
             if (isLayoutAG)
             {
                 return;

@@ -153,8 +153,7 @@ namespace Activity
                 // deactivating clears it to null.
                 ProjectInfo.CurrentScan = m_active ? ScanInfo : null;
 
-                // The static event is invoked without a null check, so setting Active throws if no
-                // handler is subscribed.
+                // The main window subscribes to the static event when it registers its events.
                 StatusUpdateRequested();
 
                 SetActive(value);
