@@ -38,26 +38,35 @@ namespace Activity.Tests.Gui
             Directory.CreateDirectory(folder);
             Customization.LoadCustomGuiSettings(new FolderPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources")), "Default");
             SO.ScannerInfo.DeviceInfo.CreateInstance(folder);
-            UserSettings.Default.ProjectRepositoryExtendedPath = new DirectoryInfo(folder);
-            UserSettings.Default.FileCachePath = new DirectoryInfo(folder);
+            // A fresh install: no work folder or cache folder chosen yet.
+            UserSettings.Default.ProjectRepositoryExtendedPath = null;
+            UserSettings.Default.FileCachePath = null;
             UserSettings.Default.DentalNotationType = DentalNotationTypes.FDI;
 
             // The dialog runs on a thread of its own that does not keep the test process alive.
             DialogResult result = DialogResult.None;
+            Exception error = null;
             var uiThread = new System.Threading.Thread(() =>
             {
-                using (var dialog = new AGSettingsDialog())
-                using (var timer = new Timer { Interval = 200 })
+                try
                 {
-                    timer.Tick += (s, e) =>
+                    using (var dialog = new AGSettingsDialog())
+                    using (var timer = new Timer { Interval = 200 })
                     {
-                        timer.Stop();
-                        Field<FlatRadioButton>(dialog, "radioButtonDentalNotationUNS").PerformClick();
-                        OkButton(dialog).PerformClick();
-                    };
-                    dialog.Shown += (s, e) => timer.Start();
+                        timer.Tick += (s, e) =>
+                        {
+                            timer.Stop();
+                            Field<FlatRadioButton>(dialog, "radioButtonDentalNotationUNS").PerformClick();
+                            OkButton(dialog).PerformClick();
+                        };
+                        dialog.Shown += (s, e) => timer.Start();
 
-                    result = dialog.ShowDialog();
+                        result = dialog.ShowDialog();
+                    }
+                }
+                catch (Exception e)
+                {
+                    error = e;
                 }
 
             }) { IsBackground = true };
@@ -65,6 +74,7 @@ namespace Activity.Tests.Gui
             uiThread.Start();
             uiThread.Join();
 
+            Assert.Null(error);
             Assert.Equal(DialogResult.OK, result);
             Assert.Equal(DentalNotationTypes.UNS, UserSettings.Default.DentalNotationType);
         }

@@ -329,7 +329,8 @@ namespace SO.ApplicationSettings.Properties
         [SettingsSerializeAs(SettingsSerializeAs.String)]
         public DirectoryInfo FileCachePath
         {
-            get { return (DirectoryInfo)this[nameof(FileCachePath)]; }
+            // Until the user picks a cache folder, it is the file cache of the user settings.
+            get { return (DirectoryInfo)this[nameof(FileCachePath)] ?? new DirectoryInfo(global::Tools.Settings.PathToFileCache.Path); }
             set { this[nameof(FileCachePath)] = value; }
         }
 
