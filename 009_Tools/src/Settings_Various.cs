@@ -78,7 +78,8 @@ namespace Tools {
 
 		public static DentalNotationSystem DentalNotation
 		{
-			get { return getInstance().m_dentalNotation; }
+			// The notation is the one the settings dialog writes.
+			get { return DentalNotationSystem.FromText(SO.ApplicationSettings.Properties.Settings.Default.DentalNotationType.ToString()); }
 			set { getInstance().m_dentalNotation = value; }
 		}
 
