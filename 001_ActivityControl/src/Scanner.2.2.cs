@@ -35,7 +35,7 @@ namespace ActivityControl
         /// the extracted interface information, the actual dongle status, the 3D-sensor information etc.
         /// </summary>
         /// <param name="eepromSensorID">The sensor id as stored in the activity eeprom.</param>
-        private void StartAccessDetermination(string eepromSensorID)
+        internal void StartAccessDetermination(string eepromSensorID)
         {
             var currentTime = DateTime.Now;
             var accessSentinelValidationlog = new List<string>();

@@ -589,13 +589,14 @@ namespace Activity
         }
 
         /// <summary>
-        /// Forgets the activation codes entered on this machine; the features they unlocked are
-        /// determined again from the scanner.
+        /// Forgets the activation ids entered on this machine (only the Flexera path holds them); the
+        /// features are determined again from the scanner's activation codes.
         /// </summary>
         private void OnResetActivationIdClick(object sender, EventArgs e)
         {
             HideAllContextMenus();
-            DeviceInfo.Current.FlexeraActivationIds.Clear();
+            DeviceInfo.Current.FlexeraActivationIds?.Clear();
+            m_scanner.StartAccessDetermination(m_scanner.GetEEPROMSensorID().ToString());
             m_scanner.ResumeAccessDetermination();
             DeviceInfo.Current.ActivatedFeatures = m_scanner.AvailableSoftwareFeatures;
             DoStatusUpdate();
