@@ -67,11 +67,18 @@ namespace Activity.Tests
             Tools.NamedKey.LoadXmlDocument(Tools.ResourceDirectories.PathToSettingsFile);
             SO.ScannerInfo.DeviceInfo.CreateInstance(Tools.SystemSettings.Instance.CalibrationDirectory);
             var scanner = new ActivityControl.Scanner(true);
+            var log = new System.Diagnostics.TextWriterTraceListener(new System.IO.StringWriter());
+            System.Diagnostics.Trace.Listeners.Add(log);
             var report = scanner.InitializeAll(new string[0]);
+            System.Diagnostics.Trace.Listeners.Remove(log);
+            InitializationLog = log.Writer.ToString();
             Assert.True(report.State == ActivityControl.InitializationReport.InitializationState.AllInitializationsOkay, report.State + " " + report.InnerException);
             return scanner;
         });
 
         internal static ActivityControl.Scanner Scanner => s_scanner.Value;
+
+        /// <summary>What the scanner logged while it was initialized.</summary>
+        internal static string InitializationLog { get; private set; }
     }
 }

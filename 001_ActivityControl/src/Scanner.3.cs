@@ -266,7 +266,7 @@ namespace ActivityControl
                         SensorID idFromFile = new SensorID(m.Value);
                         s_scanningLogger.Info("Sensor ID from SO folder: [{0}]", idFromFile);
 
-                        if (!m_eepromSensorId.Equals(idFromFile))
+                        if (!m_eepromSensorId.Equals((IxbeLix.SO_SensorID)idFromFile))
                         {
                             s_scanningLogger.Error("SensorId in EEPROM: {0} doesn't match SensorId {1} from used calibration directory {2}",
                                                             m_eepromSensorId, idFromFile, SystemSettings.Instance.CalibrationDirectory);

@@ -90,5 +90,17 @@ namespace Activity.Tests.Scanner
             Assert.False(ReadFlag("<VirtualScanner><Enabled>true</Enabled><Camera>0</Camera></VirtualScanner>"));
             Assert.False(ReadFlag(null));
         }
+
+        /// <summary>
+        /// The scanner's start compares the EEPROM sensor ID with the calibration folder's: the virtual
+        /// scanner's ID is the folder's, so no mismatch is logged.
+        /// </summary>
+        [Fact]
+        public void StartLogsNoSensorIdMismatchForTheMatchingFolder()
+        {
+            Assert.NotNull(VirtualScanner.Scanner);
+            Assert.Contains("Sensor ID from SO folder", VirtualScanner.InitializationLog);
+            Assert.DoesNotContain("SensorId in EEPROM", VirtualScanner.InitializationLog);
+        }
     }
 }
