@@ -87,7 +87,7 @@ namespace DentInfoModul
         /// <summary>
         /// returns whether scan mode is a full impression scan
         /// </summary>
-        public bool IsFullImpressionProject => ((ScanMode == ScanModeTypes.FullImpressionScan) ||
+        public bool IsFullImpressionProject => ((ScanMode == ScanModeTypes.FullImpression) ||
                                                 (ScanMode == ScanModeTypes.FullImpressionInOcclusion));
         /// <summary>
         /// returns whether scan mode is an impression scan
@@ -101,7 +101,7 @@ namespace DentInfoModul
                 switch (ScanMode)
                 {
                     case ScanModeTypes.TripleTray:
-                    case ScanModeTypes.FullImpressionScan:
+                    case ScanModeTypes.FullImpression:
                     case ScanModeTypes.FullImpressionInOcclusion:
                     case ScanModeTypes.BalticDenture:
                         return true;

@@ -85,7 +85,7 @@ namespace DentInfoModul
             // True when AllIn would be possible but the project currently sits on one of the
             // two-jaw modes, meaning the user could still pick either.
             return (FulfillsAllInRequirements(dentalDefinition)
-                    && ((dentalDefinition.ScanMode == ScanModeTypes.TwoInOcclusion)
+                    && ((dentalDefinition.ScanMode == ScanModeTypes.TwoJawsInOcclusion)
                     || (dentalDefinition.ScanMode == ScanModeTypes.RegisteredJaws)));
         }
 
@@ -93,7 +93,7 @@ namespace DentInfoModul
         {
             // Both jaws must carry scan data and neither may be a copy denture before in-occlusion
             // becomes a real alternative to a plain full impression scan.
-            return (dentalDefinition.ScanMode == ScanModeTypes.FullImpressionScan)
+            return (dentalDefinition.ScanMode == ScanModeTypes.FullImpression)
                     && (dentalDefinition.Jaws.Lower.PresentationMode != PresentationType.NoScanData)
                     && (dentalDefinition.Jaws.Upper.PresentationMode != PresentationType.NoScanData)
                     && (dentalDefinition.Jaws.Upper.IsCopyDenture == false)
@@ -118,7 +118,7 @@ namespace DentInfoModul
         public static bool IsMoreThenOneTwoJawsInOcclusionScanModeAvailable(DentalDefinition dentalDefinition)
         {
             // Recomputes the full project options on every call.
-            return (dentalDefinition.ScanMode == ScanModeTypes.TwoInOcclusion) && (DentalExpert.GetValidProjectOptions(dentalDefinition).ValidScanModes.Count > 1);
+            return (dentalDefinition.ScanMode == ScanModeTypes.TwoJawsInOcclusion) && (DentalExpert.GetValidProjectOptions(dentalDefinition).ValidScanModes.Count > 1);
         }
 
         /// <summary>
@@ -210,7 +210,7 @@ namespace DentInfoModul
 
             // Aesthetic plates are only offered with articulated modes or an upper jaw scan.
             return (IsArticulated(dentalDefinition.ScanMode) ||
-                    (dentalDefinition.ScanMode == ScanModeTypes.UpperJaw));
+                    (dentalDefinition.ScanMode == ScanModeTypes.OneJaw));
         }
 
         /// <summary>
@@ -289,7 +289,7 @@ namespace DentInfoModul
         /// <returns></returns>
         public static ScanModeTypes GetValidScanMode(DentalDefinition dentalDef)
         {
-            // An empty valid list falls through to the default check and ends at LowerJaw, because
+            // An empty valid list falls through to the default check and ends at Undefined, because
             // an empty list cannot contain the default.
             var validScanOptions = GetValidProjectOptions(dentalDef);
             if (validScanOptions.ValidScanModes.Contains(dentalDef.ScanMode))
@@ -303,7 +303,7 @@ namespace DentInfoModul
             }
             else if (!validScanOptions.ValidScanModes.Contains(validScanOptions.DefaultScanMode))     // default is not valid either -> take fallback
             {
-                return ScanModeTypes.LowerJaw;
+                return ScanModeTypes.Undefined;
             }
             else
             {
@@ -352,7 +352,7 @@ namespace DentInfoModul
         public static bool FixatorStrategyWillBeUsedInArticulatorCapableScanner(DentalDefinition dentalDefinition)
         {
             // Registered jaws use the fixator too unless the project is scanned AllIn.
-            bool usesFixator = (dentalDefinition.ScanMode == ScanModeTypes.TwoInOcclusion) ||
+            bool usesFixator = (dentalDefinition.ScanMode == ScanModeTypes.TwoJawsInOcclusion) ||
                                ((dentalDefinition.WelnodorCategory == WelnodorScanModeCategory.RegisteredJaws) && (dentalDefinition.ScanMode != ScanModeTypes.AllIn));
             // The non-short-circuit & still evaluates both operands; the result equals a logical
             // AND.
@@ -423,10 +423,10 @@ namespace DentInfoModul
                 // The Remove below changes the list taken from the dictionary; no copy is made
                 // here.
                 targetOptions.ValidScanModes = DentalScanOptions.Welnodor_Dictionary[sourceDefinition.WelnodorCategory.Value];
-                targetOptions.DefaultScanMode = ScanModeTypes.LowerJaw;
+                targetOptions.DefaultScanMode = ScanModeTypes.Undefined;
                 if (isAestheticPlate == true && OemSettings.IsAG)
                 {
-                    targetOptions.ValidScanModes.Remove(ScanModeTypes.TwoInOcclusion);
+                    targetOptions.ValidScanModes.Remove(ScanModeTypes.TwoJawsInOcclusion);
                 }
             }
             else if (isOrthodonticsMode)     //if orthodontics mode -> override valid scan modes
@@ -434,17 +434,17 @@ namespace DentInfoModul
                 if (isIdleProject)
                 {
                     targetOptions.ValidScanModes = new List<ScanModeTypes>();
-                    targetOptions.DefaultScanMode = ScanModeTypes.LowerJaw;
+                    targetOptions.DefaultScanMode = ScanModeTypes.Undefined;
                 }
-                else if (isTwoJawsAntagonistsIndication) // only one jaw is a pure antagonist -> only one valid model
+                else if (isOneValidJaw) // only one jaw is defined -> only one valid model
                 {
                     targetOptions.ValidScanModes = DentalScanOptions.OneJaw;     // can't get ARTEX, as you can't scan occlusion
-                    targetOptions.DefaultScanMode = ScanModeTypes.LowerJaw;
+                    targetOptions.DefaultScanMode = ScanModeTypes.Undefined;
                 }
                 else // in all other cases, all modes are valid now adjust for expectations for orthodontics jobs
                 {
                     targetOptions.ValidScanModes = DentalScanOptions.AllArticulated;
-                    targetOptions.DefaultScanMode = ScanModeTypes.LowerJaw;
+                    targetOptions.DefaultScanMode = ScanModeTypes.Undefined;
                 }
             }
             else if (isWithValidPreparations)
@@ -456,23 +456,23 @@ namespace DentInfoModul
                     // returns a new list each time.
                     targetOptions.ValidScanModes.Add(ScanModeTypes.BalticDenture);
                 }
-                targetOptions.DefaultScanMode = ScanModeTypes.LowerJaw;
+                targetOptions.DefaultScanMode = ScanModeTypes.Undefined;
             }
             else if (isPreparationAndAntagonist)
             {
                 targetOptions.ValidScanModes = DentalScanOptions.OneOrTwoJawScanModesWhenIndication;
-                targetOptions.DefaultScanMode = ScanModeTypes.LowerJaw;
+                targetOptions.DefaultScanMode = ScanModeTypes.Undefined;
             }
             else if (isOneValidJaw)
             {
                 targetOptions.ValidScanModes = DentalScanOptions.OneJawIndicationScanModes;        // slightly different list than OneJaw which includes ARTEX modes
-                targetOptions.DefaultScanMode = ScanModeTypes.LowerJaw;
+                targetOptions.DefaultScanMode = ScanModeTypes.Undefined;
             }
             //idle or empty project
             else if (isIdleProject)
             {
                 targetOptions.ValidScanModes = new List<ScanModeTypes>();
-                targetOptions.DefaultScanMode = ScanModeTypes.LowerJaw;
+                targetOptions.DefaultScanMode = ScanModeTypes.Undefined;
             }
             else
             {
@@ -492,9 +492,9 @@ namespace DentInfoModul
             {
                 removeFromScanModes.Add(ScanModeTypes.TripleTray);
             }
-            if (targetOptions.ValidScanModes.Contains(ScanModeTypes.FullImpressionScan) && !FulfillsFullImpressionRequirements(sourceDefinition))
+            if (targetOptions.ValidScanModes.Contains(ScanModeTypes.FullImpression) && !FulfillsFullImpressionRequirements(sourceDefinition))
             {
-                removeFromScanModes.Add(ScanModeTypes.FullImpressionScan);
+                removeFromScanModes.Add(ScanModeTypes.FullImpression);
             }
             if (targetOptions.ValidScanModes.Contains(ScanModeTypes.FullImpressionInOcclusion) && !FulfillsFullImpressionInOcclusionRequirements(sourceDefinition))
             {
@@ -530,15 +530,14 @@ namespace DentInfoModul
             if ((sourceDefinition.IsPatientBased == false) && (sourceDefinition.IsOrthodonticsMode == false)) { return; }
             Jaw jaw = sourceDefinition.Jaws.GetJaw(jawType);
             Jaw opposingJaw = sourceDefinition.Jaws.GetJaw(jawType.OppositeJaw());
-            // Despite its name, this flag is true for the LowerJaw scan mode, which therefore gets
-            // no presentation options for either jaw.
-            bool isNone = sourceDefinition.ScanMode == ScanModeTypes.LowerJaw;
+            // With no scan mode chosen yet (Undefined) neither jaw gets presentation options.
+            bool isNone = sourceDefinition.ScanMode == ScanModeTypes.Undefined;
             bool isJawNotEmpty = jaw.HasTeethToPresent;
             bool isPureAntagonistScan = jaw.IsPureAntagonist;
             bool isExclusiveScanMode = isNone || sourceDefinition.IsAllInProject || sourceDefinition.IsTripleTrayProject || sourceDefinition.IsBalticDenture;
-            // A pure antagonist facing a prepared jaw in the UpperJaw scan mode is limited to
+            // A pure antagonist facing a prepared jaw in the OneJaw scan mode is limited to
             // NoScan.
-            bool isAntagonistMixCase = jaw.IsPureAntagonist && opposingJaw.HasPreparationOrReconstruction && sourceDefinition.ScanMode == ScanModeTypes.UpperJaw;
+            bool isAntagonistMixCase = jaw.IsPureAntagonist && opposingJaw.HasPreparationOrReconstruction && sourceDefinition.ScanMode == ScanModeTypes.OneJaw;
             // Full impression projects skip the exclusive-type rules and go on to the full
             // impression branch.
             bool isExclusiveTypes = sourceDefinition.IsFullImpressionProject == false && (isAntagonistMixCase || jaw.IsBiteSplint || jaw.IsPurePartialFramework || jaw.IsPureSubstructureScan || jaw.IsPureProvisionalCrown || jaw.IsFullDenture || jaw.IsPureMockup);
@@ -670,19 +669,19 @@ namespace DentInfoModul
             {
                 return false;
             }
-            // Outside AG, TwoInOcclusion and any articulated mode are treated as compatible.
+            // Outside AG, TwoJawsInOcclusion and any articulated mode are treated as compatible.
             if (!OemSettings.IsAG)
             {
-                if ((scanMode1 == ScanModeTypes.TwoInOcclusion && IsArticulated(scanMode2)) || (scanMode2 == ScanModeTypes.TwoInOcclusion && IsArticulated(scanMode1)))
+                if ((scanMode1 == ScanModeTypes.TwoJawsInOcclusion && IsArticulated(scanMode2)) || (scanMode2 == ScanModeTypes.TwoJawsInOcclusion && IsArticulated(scanMode1)))
                 {
                     return false;
                 }
             }
-            // The check is one-directional: a full impression against LowerJaw is compatible, but
-            // LowerJaw against a full impression falls through to a conflict.
-            if (scanMode1 == ScanModeTypes.FullImpressionInOcclusion || scanMode1 == ScanModeTypes.FullImpressionScan)
+            // The check is one-directional: a full impression against Undefined is compatible, but
+            // Undefined against a full impression falls through to a conflict.
+            if (scanMode1 == ScanModeTypes.FullImpressionInOcclusion || scanMode1 == ScanModeTypes.FullImpression)
             {
-                if (scanMode2 == ScanModeTypes.FullImpressionScan || scanMode2 == ScanModeTypes.LowerJaw)
+                if (scanMode2 == ScanModeTypes.FullImpression || scanMode2 == ScanModeTypes.Undefined)
                 {
                     return false;
                 }

@@ -189,12 +189,12 @@ namespace DentInfoModul
 
 
             OneJaw = new List<Tools.ScanModeTypes> { Tools.ScanModeTypes.OneJaw };
-            Welnodor_RegisteredJaws = new List<Tools.ScanModeTypes> { Tools.ScanModeTypes.RegisteredJaws };
+            Welnodor_RegisteredJaws = new List<Tools.ScanModeTypes> { Tools.ScanModeTypes.TwoJawsInOcclusion };
 			// AllInScan goes into the registered-jaws category only when both the license and the
 			// device allow it. OneJawIndicationScanModes below checks only the license.
 			if (availableFeatures.AllInScanProcedureFeature && SO.ScannerInfo.DeviceInfo.HasAllInScanFeature)
 			{
-				Welnodor_RegisteredJaws.Add(Tools.ScanModeTypes.AllInScanProcedure);
+				Welnodor_RegisteredJaws.Add(Tools.ScanModeTypes.AllIn);
 			}
 
             AllArticulators = new List<Tools.ScanModeTypes> { };
@@ -207,20 +207,20 @@ namespace DentInfoModul
             Welnodor_Articulator_Gamma = new List<Tools.ScanModeTypes> { };
             Welnodor_Articulator_AdessoSplit = new List<Tools.ScanModeTypes> { };
 
-            // The AG OEM puts the generic Articulator into the Artex family. Other builds use
-            // Articulator_Unknown, which also joins RegisteredJaws.
+            // The AG OEM puts the other articulator into the Artex family. Other builds use the
+            // generic articulator, which also joins RegisteredJaws.
             if (scanner.isArticulatorScanningSupported())
             {
                 if(SO.ApplicationSettings.Oem.OemSettings.IsAG)
                 {
-					AllArticulators.Add(Tools.ScanModeTypes.Articulator);
-					Welnodor_Articulator_ArtexFamily.Add(Tools.ScanModeTypes.Articulator);
+					AllArticulators.Add(Tools.ScanModeTypes.TwoJawsInOtherArticulator);
+					Welnodor_Articulator_ArtexFamily.Add(Tools.ScanModeTypes.TwoJawsInOtherArticulator);
 				}
                 else
                 {
-					AllArticulators.Add(Tools.ScanModeTypes.Articulator_Unknown);
-                    Welnodor_RegisteredJaws.Add(Tools.ScanModeTypes.Articulator_Unknown);
-					Welnodor_Articulator_Unknown.Add(Tools.ScanModeTypes.Articulator_Unknown);
+					AllArticulators.Add(Tools.ScanModeTypes.TwoJawsInGenericArticulator);
+                    Welnodor_RegisteredJaws.Add(Tools.ScanModeTypes.TwoJawsInGenericArticulator);
+					Welnodor_Articulator_Unknown.Add(Tools.ScanModeTypes.TwoJawsInGenericArticulator);
 				}
 			}
             // Each fixator articulator is added to AllArticulators and to its own category list.
@@ -230,45 +230,45 @@ namespace DentInfoModul
             {
                 if (SO.ScannerInfo.DeviceInfo.Current.IsArticulatorAvailable("ArtexCarbon", false))
                 {
-                    AllArticulators.Add(Tools.ScanModeTypes.Articulator_ArtexCarbon);
-                    Welnodor_Articulator_ArtexFamily.Add(Tools.ScanModeTypes.Articulator_ArtexCarbon);
+                    AllArticulators.Add(Tools.ScanModeTypes.TwoJawsInArtexCR);
+                    Welnodor_Articulator_ArtexFamily.Add(Tools.ScanModeTypes.TwoJawsInArtexCR);
                 }
                 if (SO.ScannerInfo.DeviceInfo.Current.IsArticulatorAvailable("ArtexCN", false))
                 {
-                    AllArticulators.Add(Tools.ScanModeTypes.Articulator_ArtexCN);
-                    Welnodor_Articulator_ArtexFamily.Add(Tools.ScanModeTypes.Articulator_ArtexCN);
+                    AllArticulators.Add(Tools.ScanModeTypes.TwoJawsInArtexCN);
+                    Welnodor_Articulator_ArtexFamily.Add(Tools.ScanModeTypes.TwoJawsInArtexCN);
                 }
                 if (SO.ScannerInfo.DeviceInfo.Current.IsArticulatorAvailable("TypeP", false))
                 {
-                    AllArticulators.Add(Tools.ScanModeTypes.Articulator_TypeP);
-                    Welnodor_Articulator_Protar.Add(Tools.ScanModeTypes.Articulator_TypeP);
+                    AllArticulators.Add(Tools.ScanModeTypes.TwoJawsInProtar);
+                    Welnodor_Articulator_Protar.Add(Tools.ScanModeTypes.TwoJawsInProtar);
                 }
                 if (SO.ScannerInfo.DeviceInfo.Current.IsArticulatorAvailable("SAM", false))
                 {
-                    AllArticulators.Add(Tools.ScanModeTypes.Articulator_SAM);
-                    Welnodor_Articulator_SAMLegacy.Add(Tools.ScanModeTypes.Articulator_SAM);
+                    AllArticulators.Add(Tools.ScanModeTypes.TwoJawsInSAM);
+                    Welnodor_Articulator_SAMLegacy.Add(Tools.ScanModeTypes.TwoJawsInSAM);
                 }
                 if (SO.ScannerInfo.DeviceInfo.Current.IsArticulatorAvailable("SAM3", false))
                 {
-                    AllArticulators.Add(Tools.ScanModeTypes.Articulator_SAM3);
-                    Welnodor_Articulator_SAM3.Add(Tools.ScanModeTypes.Articulator_SAM3);
+                    AllArticulators.Add(Tools.ScanModeTypes.TwoJawsInSAM3);
+                    Welnodor_Articulator_SAM3.Add(Tools.ScanModeTypes.TwoJawsInSAM3);
                 }
                 if (SO.ScannerInfo.DeviceInfo.Current.IsArticulatorAvailable("Gamma", false))
                 {
-                    AllArticulators.Add(Tools.ScanModeTypes.Articulator_Gamma);
-                    Welnodor_Articulator_Gamma.Add(Tools.ScanModeTypes.Articulator_Gamma);
-                    Welnodor_RegisteredJaws.Add(Tools.ScanModeTypes.Articulator_Gamma);
+                    AllArticulators.Add(Tools.ScanModeTypes.TwoJawsInGamma);
+                    Welnodor_Articulator_Gamma.Add(Tools.ScanModeTypes.TwoJawsInGamma);
+                    Welnodor_RegisteredJaws.Add(Tools.ScanModeTypes.TwoJawsInGamma);
                 }
                 if (SO.ScannerInfo.DeviceInfo.Current.IsArticulatorAvailable("Artist", false))
                 {
-                    AllArticulators.Add(Tools.ScanModeTypes.Articulator_Artist);
-                    Welnodor_Articulator_AdessoSplit.Add(Tools.ScanModeTypes.Articulator_Artist);
-                    Welnodor_RegisteredJaws.Add(Tools.ScanModeTypes.Articulator_Artist);
+                    AllArticulators.Add(Tools.ScanModeTypes.TwoJawsInAdessoSplit);
+                    Welnodor_Articulator_AdessoSplit.Add(Tools.ScanModeTypes.TwoJawsInAdessoSplit);
+                    Welnodor_RegisteredJaws.Add(Tools.ScanModeTypes.TwoJawsInAdessoSplit);
                 }
                 if (SO.ScannerInfo.DeviceInfo.Current.IsArticulatorAvailable("Denar", false))
                 {
-                    AllArticulators.Add(Tools.ScanModeTypes.Articulator_Denar);
-                    Welnodor_Articulator_Denar.Add(Tools.ScanModeTypes.Articulator_Denar);
+                    AllArticulators.Add(Tools.ScanModeTypes.TwoJawsInDenar);
+                    Welnodor_Articulator_Denar.Add(Tools.ScanModeTypes.TwoJawsInDenar);
                 }
             }
 
@@ -276,40 +276,40 @@ namespace DentInfoModul
             OneJawIndicationScanModes = new List<Tools.ScanModeTypes>(OneJaw);
             if (availableFeatures.ImpressionScanFeature)
             {
-                OneJawIndicationScanModes.Add(Tools.ScanModeTypes.OneJaw_PrintVestibular);
-                OneJawIndicationScanModes.Add(Tools.ScanModeTypes.ImpressionLingualSide);
+                OneJawIndicationScanModes.Add(Tools.ScanModeTypes.FullImpression);
+                OneJawIndicationScanModes.Add(Tools.ScanModeTypes.FullImpressionInOcclusion);
             }
             if(availableFeatures.AllInScanProcedureFeature)
             {
-                OneJawIndicationScanModes.Add(Tools.ScanModeTypes.AllInScanProcedure);
+                OneJawIndicationScanModes.Add(Tools.ScanModeTypes.AllIn);
             }
 
-            // RegisteredJaws always comes first, followed by every articulator, in the order they
+            // TwoJawsInOcclusion always comes first, followed by every articulator, in the order they
             // were found above. The capacity is 1 plus the articulator count.
-            AllArticulated = new List<Tools.ScanModeTypes>(1 + AllArticulators.Count) { Tools.ScanModeTypes.RegisteredJaws };
+            AllArticulated = new List<Tools.ScanModeTypes>(1 + AllArticulators.Count) { Tools.ScanModeTypes.TwoJawsInOcclusion };
             AllArticulated.AddRange(AllArticulators);
 
             Impressions = new List<Tools.ScanModeTypes>();
             if (availableFeatures.ImpressionScanFeature)
             {
-                Impressions.Add(Tools.ScanModeTypes.OneJaw_PrintVestibular);
-                Impressions.Add(Tools.ScanModeTypes.ImpressionLingualSide);
-                Impressions.Add(Tools.ScanModeTypes.OneJaw_PrintLingual);
-                Impressions.Add(Tools.ScanModeTypes.OneJaw_PrintAxial);
+                Impressions.Add(Tools.ScanModeTypes.FullImpression);
+                Impressions.Add(Tools.ScanModeTypes.FullImpressionInOcclusion);
+                Impressions.Add(Tools.ScanModeTypes.BalticDenture);
+                Impressions.Add(Tools.ScanModeTypes.TripleTray);
             }
 
             // This copies AllArticulated, so it must run after the articulator lists are complete.
-            // The impression modes added here leave out OneJaw_PrintLingual, unlike Impressions.
+            // The impression modes added here leave out BalticDenture, unlike Impressions.
             TwoJawScanModesWhenIndication = new List<Tools.ScanModeTypes>(AllArticulated);
             if(availableFeatures.AllInScanProcedureFeature && SO.ScannerInfo.DeviceInfo.HasAllInScanFeature)
             {
-				TwoJawScanModesWhenIndication.Add(Tools.ScanModeTypes.AllInScanProcedure);
+				TwoJawScanModesWhenIndication.Add(Tools.ScanModeTypes.AllIn);
 			}
 			if (availableFeatures.ImpressionScanFeature)
 			{
-				TwoJawScanModesWhenIndication.Add(Tools.ScanModeTypes.OneJaw_PrintVestibular);
-				TwoJawScanModesWhenIndication.Add(Tools.ScanModeTypes.ImpressionLingualSide);
-				TwoJawScanModesWhenIndication.Add(Tools.ScanModeTypes.OneJaw_PrintAxial);
+				TwoJawScanModesWhenIndication.Add(Tools.ScanModeTypes.FullImpression);
+				TwoJawScanModesWhenIndication.Add(Tools.ScanModeTypes.FullImpressionInOcclusion);
+				TwoJawScanModesWhenIndication.Add(Tools.ScanModeTypes.TripleTray);
 			}
 
             // The one-jaw mode is appended last, after all the two-jaw modes.
@@ -317,13 +317,12 @@ namespace DentInfoModul
             OneOrTwoJawScanModesWhenIndication.AddRange(TwoJawScanModesWhenIndication);
             OneOrTwoJawScanModesWhenIndication.AddRange(OneJaw);
 
-            // Despite its name, this list holds the lingual-side and print-lingual modes, and only
-            // with the impression feature.
+            // The in-occlusion impression and the Baltic denture, only with the impression feature.
             ImpressionsWithVestibular = new List<Tools.ScanModeTypes>();
             if (availableFeatures.ImpressionScanFeature)
             {
-                ImpressionsWithVestibular.Add(Tools.ScanModeTypes.ImpressionLingualSide);
-                ImpressionsWithVestibular.Add(Tools.ScanModeTypes.OneJaw_PrintLingual);
+                ImpressionsWithVestibular.Add(Tools.ScanModeTypes.FullImpressionInOcclusion);
+                ImpressionsWithVestibular.Add(Tools.ScanModeTypes.BalticDenture);
             }
 
             Welnodor_OneStone = new List<Tools.ScanModeTypes> { Tools.ScanModeTypes.OneJaw };
@@ -331,7 +330,7 @@ namespace DentInfoModul
             // impression feature it is empty.
             Welnodor_DigitalImpression = new List<Tools.ScanModeTypes>(Impressions);
             // This is always filled with these two modes, whatever the impression feature says.
-            Welnodor_DigitalImpressionFull = new List<Tools.ScanModeTypes>(2) { Tools.ScanModeTypes.OneJaw_PrintVestibular, Tools.ScanModeTypes.OneJaw_PrintAxial };
+            Welnodor_DigitalImpressionFull = new List<Tools.ScanModeTypes>(2) { Tools.ScanModeTypes.FullImpression, Tools.ScanModeTypes.TripleTray };
 
             // The dictionary is rebuilt around the new list instances, because the lists above
             // were reassigned and the old dictionary still holds the previous ones.

@@ -513,21 +513,21 @@ namespace FlatGUIFramework
             // Scanmode 1
             ScanModeJustOneJaw = new FlatImageButton();
             Customization.Apply("ScanModeJustOneJaw", ScanModeJustOneJaw, s_resources.OneStoneModel, String.Empty);
-            ScanModeJustOneJaw.ActionResult = (int) ScanModeTypes.SingleDie;
+            ScanModeJustOneJaw.ActionResult = (int) ScanModeTypes.OneJaw;
             ScanModeJustOneJaw.Click += OnScanModeSelected;
             FlatComboBoxScanMode.Add(ScanModeJustOneJaw);
 
             // Scanmode 2
             ScanModeTwoJaws = new FlatImageButton();
             Customization.Apply("ScanModeTwoJaws", ScanModeTwoJaws, s_resources.TwoStoneModels, String.Empty);
-            ScanModeTwoJaws.ActionResult = (int) ScanModeTypes.TwoDies;
+            ScanModeTwoJaws.ActionResult = (int) ScanModeTypes.TwoJaws;
             ScanModeTwoJaws.Click += OnScanModeSelected;
             FlatComboBoxScanMode.Add(ScanModeTwoJaws);
 
             // Scanmode 3
             ScanModeTwoJawsInOcclusion = new FlatImageButton();
             Customization.Apply("ScanModeTwoJawsInOcclusion", ScanModeTwoJawsInOcclusion, s_resources.TwoStoneModelsInOcclusion, String.Empty);
-            ScanModeTwoJawsInOcclusion.ActionResult = (int) ScanModeTypes.TwoDiesInOcclusion;
+            ScanModeTwoJawsInOcclusion.ActionResult = (int) ScanModeTypes.TwoJawsInOcclusion;
             ScanModeTwoJawsInOcclusion.Click += OnScanModeSelected;
             ScanModeTwoJawsInOcclusion.Visible = false;
             FlatComboBoxScanMode.Add(ScanModeTwoJawsInOcclusion);
@@ -535,7 +535,7 @@ namespace FlatGUIFramework
             // Scanmode 3
             ScanModeTwoJawsInGenericArticulator = new FlatImageButton();
             Customization.Apply("ScanModeTwoJawsInGenericArticulator", ScanModeTwoJawsInGenericArticulator, s_resources.Articulator, String.Empty);
-            ScanModeTwoJawsInGenericArticulator.ActionResult = (int) ScanModeTypes.TwoDiesInGenericArticulator;
+            ScanModeTwoJawsInGenericArticulator.ActionResult = (int) ScanModeTypes.TwoJawsInGenericArticulator;
             ScanModeTwoJawsInGenericArticulator.Click += OnScanModeSelected;
             ScanModeTwoJawsInGenericArticulator.Visible = false;
             FlatComboBoxScanMode.Add(ScanModeTwoJawsInGenericArticulator);
@@ -543,7 +543,7 @@ namespace FlatGUIFramework
             // Scanmode 4
             ScanModeTwoJawsInArtexCR = new FlatImageButton();
             Customization.Apply("ScanModeTwoJawsInArtexCR", ScanModeTwoJawsInArtexCR, s_resources.TwoStoneModelsInArtexCR, String.Empty);
-            ScanModeTwoJawsInArtexCR.ActionResult = (int) ScanModeTypes.TwoDiesInArtexCR;
+            ScanModeTwoJawsInArtexCR.ActionResult = (int) ScanModeTypes.TwoJawsInArtexCR;
             ScanModeTwoJawsInArtexCR.Click += OnScanModeSelected;
             ScanModeTwoJawsInArtexCR.Visible = false;
             FlatComboBoxScanMode.Add(ScanModeTwoJawsInArtexCR);
@@ -551,7 +551,7 @@ namespace FlatGUIFramework
             // Scanmode 5
             ScanModeTwoJawsInArtexCN = new FlatImageButton();
             Customization.Apply("ScanModeTwoJawsInArtexCN", ScanModeTwoJawsInArtexCN, s_resources.TwoStoneModelsInArtexCN, String.Empty);
-            ScanModeTwoJawsInArtexCN.ActionResult = (int) ScanModeTypes.TwoDiesInArtexCN;
+            ScanModeTwoJawsInArtexCN.ActionResult = (int) ScanModeTypes.TwoJawsInArtexCN;
             ScanModeTwoJawsInArtexCN.Click += OnScanModeSelected;
             ScanModeTwoJawsInArtexCN.Visible = false;
             FlatComboBoxScanMode.Add(ScanModeTwoJawsInArtexCN);
@@ -559,7 +559,7 @@ namespace FlatGUIFramework
             // Scanmode 6
             ScanModeTwoJawsInProtar = new FlatImageButton();
             Customization.Apply("ScanModeTwoJawsInProtar", ScanModeTwoJawsInProtar, s_resources.TwoStoneModelsInProtar, String.Empty);
-            ScanModeTwoJawsInProtar.ActionResult = (int) ScanModeTypes.TwoDiesInProtar;
+            ScanModeTwoJawsInProtar.ActionResult = (int) ScanModeTypes.TwoJawsInProtar;
             ScanModeTwoJawsInProtar.Click += OnScanModeSelected;
             ScanModeTwoJawsInProtar.Visible = false;
             FlatComboBoxScanMode.Add(ScanModeTwoJawsInProtar);
@@ -567,7 +567,7 @@ namespace FlatGUIFramework
             // Scanmode 7
             ScanModeTwoJawsInSAM = new FlatImageButton();
             Customization.Apply("ScanModeTwoJawsInSAM", ScanModeTwoJawsInSAM, s_resources.TwoStoneModelsInSAM, String.Empty);
-            ScanModeTwoJawsInSAM.ActionResult = (int) ScanModeTypes.TwoDiesInSAM;
+            ScanModeTwoJawsInSAM.ActionResult = (int) ScanModeTypes.TwoJawsInSAM;
             ScanModeTwoJawsInSAM.Click += OnScanModeSelected;
             ScanModeTwoJawsInSAM.Visible = false;
             FlatComboBoxScanMode.Add(ScanModeTwoJawsInSAM);
@@ -575,7 +575,7 @@ namespace FlatGUIFramework
             // Scanmode 7b
             ScanModeTwoJawsInSAM3 = new FlatImageButton();
             Customization.Apply("ScanModeTwoJawsInSAM3", ScanModeTwoJawsInSAM3, s_resources.TwoStoneModelsInSAM3, String.Empty);
-            ScanModeTwoJawsInSAM3.ActionResult = (int) ScanModeTypes.TwoDiesInSAM3;
+            ScanModeTwoJawsInSAM3.ActionResult = (int) ScanModeTypes.TwoJawsInSAM3;
             ScanModeTwoJawsInSAM3.Click += OnScanModeSelected;
             ScanModeTwoJawsInSAM3.Visible = false;
             FlatComboBoxScanMode.Add(ScanModeTwoJawsInSAM3);
@@ -583,7 +583,7 @@ namespace FlatGUIFramework
             // Scanmode 8
             ScanModeTwoJawsInGamma = new FlatImageButton();
             Customization.Apply("ScanModeTwoJawsInGamma", ScanModeTwoJawsInGamma, s_resources.TwoStoneModelsInGamma, String.Empty);
-            ScanModeTwoJawsInGamma.ActionResult = (int) ScanModeTypes.TwoDiesInGamma;
+            ScanModeTwoJawsInGamma.ActionResult = (int) ScanModeTypes.TwoJawsInGamma;
             ScanModeTwoJawsInGamma.Click += OnScanModeSelected;
             ScanModeTwoJawsInGamma.Visible = false;
             FlatComboBoxScanMode.Add(ScanModeTwoJawsInGamma);
@@ -591,7 +591,7 @@ namespace FlatGUIFramework
             // Scanmode 9 (Artist = Arto of Adesso) - spoken and written French: Artiste
             ScanModeTwoJawsInAdessoSplit = new FlatImageButton();
             Customization.Apply("ScanModeTwoJawsInAdessoSplit", ScanModeTwoJawsInAdessoSplit, s_resources.TwoStoneModelsInArtistArto, String.Empty);
-            ScanModeTwoJawsInAdessoSplit.ActionResult = (int) ScanModeTypes.TwoDiesInAdessoSplit;
+            ScanModeTwoJawsInAdessoSplit.ActionResult = (int) ScanModeTypes.TwoJawsInAdessoSplit;
             ScanModeTwoJawsInAdessoSplit.Click += OnScanModeSelected;
             ScanModeTwoJawsInAdessoSplit.Visible = false;
             FlatComboBoxScanMode.Add(ScanModeTwoJawsInAdessoSplit);
@@ -599,7 +599,7 @@ namespace FlatGUIFramework
             // Scanmode 10
             ScanModeTwoJawsInDenar = new FlatImageButton();
             Customization.Apply("ScanModeTwoJawsInDenar", ScanModeTwoJawsInDenar, s_resources.TwoStoneModelsInDenar, String.Empty);
-            ScanModeTwoJawsInDenar.ActionResult = (int) ScanModeTypes.TwoDiesInDenar;
+            ScanModeTwoJawsInDenar.ActionResult = (int) ScanModeTypes.TwoJawsInDenar;
             ScanModeTwoJawsInDenar.Click += OnScanModeSelected;
             ScanModeTwoJawsInDenar.Visible = false;
             FlatComboBoxScanMode.Add(ScanModeTwoJawsInDenar);
@@ -654,7 +654,7 @@ namespace FlatGUIFramework
             {
                 ScanModeFullImpressionInOcclusion = new FlatImageButton();
                 Customization.Apply("ScanModeFullImpressionInOcclusion", ScanModeFullImpressionInOcclusion, s_resources.ScanMode_ImpressionsInOcclusion, String.Empty);
-                ScanModeFullImpressionInOcclusion.ActionResult = (int)ScanModeTypes.FullImpressionsInOcclusion;
+                ScanModeFullImpressionInOcclusion.ActionResult = (int)ScanModeTypes.FullImpressionInOcclusion;
                 ScanModeFullImpressionInOcclusion.Click += OnScanModeSelected;
                 ScanModeFullImpressionInOcclusion.Visible = false;
                 FlatComboBoxScanMode.Add(ScanModeFullImpressionInOcclusion);
@@ -1692,7 +1692,7 @@ namespace FlatGUIFramework
                 // Each of these setters calls UpdateGUI, and UpdateGUI re-derives the ortho
                 // toggles from the scan mode and jaw emptiness. The jaws are therefore filled
                 // before the scan mode is set.
-                CurrentScanMode = ScanModeTypes.SingleDie;
+                CurrentScanMode = ScanModeTypes.OneJaw;
                 PresentationModeUpperJaw = PresentationType.Complete;
                 PresentationModeLowerJaw = PresentationType.DontCare;
             }
@@ -1700,7 +1700,7 @@ namespace FlatGUIFramework
             {
                 dentalDefinition.Jaws.Upper.ApplyToAllTeeth(emptyToothInfo);
                 dentalDefinition.Jaws.Lower.ApplyToAllTeeth(patientToothInfo);
-                CurrentScanMode = ScanModeTypes.SingleDie;
+                CurrentScanMode = ScanModeTypes.OneJaw;
                 PresentationModeUpperJaw = PresentationType.DontCare;
                 PresentationModeLowerJaw = PresentationType.Complete;
             }
@@ -1709,7 +1709,7 @@ namespace FlatGUIFramework
                 dentalDefinition.Jaws.Upper.ApplyToAllTeeth(patientToothInfo);
                 dentalDefinition.Jaws.Lower.ApplyToAllTeeth(patientToothInfo);
                 if (!DentalScanOptions.AllArticulated.Contains(CurrentScanMode))
-                    CurrentScanMode = ScanModeTypes.TwoDiesInOcclusion;
+                    CurrentScanMode = ScanModeTypes.TwoJawsInOcclusion;
                 PresentationModeUpperJaw = PresentationType.Complete;
                 PresentationModeLowerJaw = PresentationType.Complete;
             }
@@ -1774,11 +1774,11 @@ namespace FlatGUIFramework
             selectButtonForMode(PresentationModeButtonLowerJaw, PresentationModeButtonLowerJaw.FlatComboBoxMenu, (int) PresentationModeLowerJaw);
 
             // The ortho toggles are derived state rather than stored state. Vesti follows any
-            // articulated scan mode. Upper and Lower follow SingleDie together with a non-empty
+            // articulated scan mode. Upper and Lower follow OneJaw together with a non-empty
             // jaw, so both can show as toggled at once.
             ButtonOrthoProjectVesti.Toggled = DentalScanOptions.AllArticulated.Contains(CurrentScanMode);
-            ButtonOrthoProjectUpper.Toggled = CurrentScanMode == ScanModeTypes.SingleDie && !dentalDefinition.Jaws.Upper.IsEmpty;
-            ButtonOrthoProjectLower.Toggled = CurrentScanMode == ScanModeTypes.SingleDie && !dentalDefinition.Jaws.Lower.IsEmpty;
+            ButtonOrthoProjectUpper.Toggled = CurrentScanMode == ScanModeTypes.OneJaw && !dentalDefinition.Jaws.Upper.IsEmpty;
+            ButtonOrthoProjectLower.Toggled = CurrentScanMode == ScanModeTypes.OneJaw && !dentalDefinition.Jaws.Lower.IsEmpty;
 
             // enable and disable controls
             switch (_projectContext)
@@ -1897,10 +1897,10 @@ namespace FlatGUIFramework
             switch (dentalDefinition.ProjectType)
             {
                 case DentalJobType.Patient:
-                    // NoUse means no scan mode has been chosen yet. The message returned depends
+                    // Undefined means no scan mode has been chosen yet. The message returned depends
                     // on whether any teeth are defined and whether any scan mode is still valid
                     // for them.
-                    if (dentalDefinition.ScanMode == ScanModeTypes.NoUse)
+                    if (dentalDefinition.ScanMode == ScanModeTypes.Undefined)
                     {
                         bool allJawsAreEmpty = dentalDefinition.Jaws.Upper.IsEmpty && dentalDefinition.Jaws.Lower.IsEmpty;
                         // This runs the full option query even when the jaws are empty. The result
@@ -1920,7 +1920,7 @@ namespace FlatGUIFramework
                             return s_resources.NEW_PROJECT_DEFINE_SCANMODE_OR_INDICATION;
                     }
                     else if (dentalDefinition.ScanMode == ScanModeTypes.FullImpression
-                             || dentalDefinition.ScanMode == ScanModeTypes.FullImpressionsInOcclusion)
+                             || dentalDefinition.ScanMode == ScanModeTypes.FullImpressionInOcclusion)
                     {
                         // An impression scan mode needs at least one jaw presented as Impression.
                         // Having an Impression presentation on either jaw is enough.
@@ -1931,7 +1931,7 @@ namespace FlatGUIFramework
                         }
                     }
                     // Check if one jaw has at least been assigned an indication
-                    else if (dentalDefinition.ScanMode == ScanModeTypes.SingleDie &&
+                    else if (dentalDefinition.ScanMode == ScanModeTypes.OneJaw &&
                          (dentalDefinition.Jaws.Upper.PresentationMode == PresentationType.DontCare &&
                           dentalDefinition.Jaws.Lower.PresentationMode == PresentationType.DontCare))
                     {
@@ -1943,7 +1943,7 @@ namespace FlatGUIFramework
                             return null;
                         if (dentalDefinition.Jaws.Upper.IsProvisional || dentalDefinition.Jaws.Lower.IsProvisional)
                         {
-                            // Handle also impressions as "SingleDie" OK but NOT with this Mode though
+                            // Handle also impressions as "OneJaw" OK but NOT with this Mode though
                             if (dentalDefinition.ScanMode == ScanModeTypes.FullImpression) return s_resources.NEW_PROJECT_IMPRESSION_PROJECT_MUST_HAVE_IMPRESSION;
                             return null;
                         }
