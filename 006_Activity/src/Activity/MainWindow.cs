@@ -271,7 +271,7 @@ namespace Activity
             ProjectDefinitionDialog.ShowModal(this);
             Tools.Monitoring.add(Tools.Monitoring.ProjectEvent.DialogClosed, ((ActionType)ProjectDefinitionDialog.SelectedAction).ToString());
 
-            if (ProjectDefinitionDialog.SelectedAction == (int)ActionType.Exit)
+            if (ProjectDefinitionDialog.SelectedAction == (int)ActionType.Cancel)
             {
                 // The monitoring log is cleared only when a new case is abandoned; cancelling an
                 // edit keeps the log of the existing case.
