@@ -175,6 +175,7 @@ namespace Activity
                 m_ArticulationRegistrationTask.Cleanup(false);
                 m_ArticulationRegistrationTask = null;
             }
+            m_ArticulationState = TorneLin.Articulation.ArticulationState.NotStarted;
 
             m_Measurement = null;
             ourGuiIsToBeFrozen = true;
@@ -188,6 +189,7 @@ namespace Activity
             // From here on the model is null; later steps use tempProjectModel.
             m_projectModel = null;
             m_dentalArches = null;
+            WorkflowGuide = null;
             ViewIs2d = false;
 
             StopScanPlanMode();

@@ -211,7 +211,7 @@ namespace Activity
         private HybridScanAlgorithmController hybridScan;
         private AdditionalScan myAdditionalScan;
         private MultiViewRegistration.VestScanRegistrationTask2V m_ArticulationRegistrationTask;
-        private TorneLin.Articulation.ArticulationState m_ArticulationState;
+        private TorneLin.Articulation.ArticulationState m_ArticulationState = TorneLin.Articulation.ArticulationState.NotStarted;
         private BackgroundWorker m_intercuspWorker;
         private WorkflowState m_currentWorkflowState;
         private FileStream myProjectLogFileStream;
