@@ -684,6 +684,8 @@ namespace Activity
                 CreateTabVms(WorkflowGuide.Instructions, null)
                     // Add the tabs to the TablistVM
                     .ForEach(tab => m_tabListVm.AddTabVm(tab));
+                // The first save ran before the workflow existed; saved again, the project opens as one.
+                Save();
 
                 // The first tab is auto-selected only for the AG OEM, or for a mini scanner
                 // without comfort mode.
