@@ -129,6 +129,7 @@ namespace Activity {
             ButtonCutInsideDepth.LinkTo(Viewer3D.Get3DViewerButton(ActivityObjectNames.Depth));
             ButtonCutOuter.LinkTo(Viewer3D.Get3DViewerButton(ActivityObjectNames.SeparationBuccal));
             ButtonSave.LinkTo(Viewer3D.Get3DViewerButton(ActivityObjectNames.ProjectSaveService));
+            Viewer3D.Get3DViewerButton(ActivityObjectNames.ProjectSaveService).Click += (s, e) => Save();
             ButtonCombineMesh.Click += OnCombineMeshClicked;
             ButtonInvertMesh.Click += (_, _) => OnInvertMeshFileClicked();
             ButtonFillHoles.Click += OnButtonFillHolesClick;
