@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using ActivityGUIElements.FlatGUI;
 using BelvoVex;
 using DentInfoModul;
@@ -29,7 +30,7 @@ namespace Activity.Tests.Gui
         [Fact]
         public void ProjectWithACrownGetsAScanModeAndIsAccepted()
         {
-            var definition = new DentalDefinition { ProjectType = DentalJobType.Patient, ScanMode = Tools.ScanModeTypes.NoUse };
+            var definition = new DentalDefinition { ProjectType = DentalJobType.Patient, ScanMode = Tools.ScanModeTypes.Undefined };
             var tooth = new ToothInfo { IsoNumber = 14, Preparation = PreparationType.Stump, Reconstruction = ReconstructionType.AnatomicCrown };
             definition.Jaws.Upper.Teeth[tooth.Index] = tooth;
             var project = new DentalProjectModel("Case 8", "", new FolderPath(Path.GetTempPath()), definition, DentalProjectProvider.SelnoTia);
@@ -60,6 +61,41 @@ namespace Activity.Tests.Gui
                 FlatGUIActivityInterfacer.SetDentalProject(project, box);
 
                 Assert.Equal(DentalJobType.Patient, box.GetDentalDefinition().ProjectType);
+            }
+        }
+
+        /// <summary>
+        /// A new patient project with nothing chosen is refused with the message asking for a scan mode or an
+        /// indication.
+        /// </summary>
+        [Fact]
+        public void NewPatientProjectWithNothingChosenIsRefused()
+        {
+            using (var box = GUIFactory.CreateNewProjectBox())
+            {
+                box.Reset();
+                box.JobType = DentalJobType.Patient;
+
+                Assert.Equal(SO.Resources.ResourceManager.Instance.NEW_PROJECT_DEFINE_SCANMODE_OR_INDICATION, box.GetValidationError());
+            }
+        }
+
+        /// <summary>
+        /// An orthodontic project on the upper jaw, chosen with the box's own button, keeps the one-jaw scan mode
+        /// the button sets and is accepted.
+        /// </summary>
+        [Fact]
+        public void OrthodonticUpperJawProjectKeepsItsScanModeAndIsAccepted()
+        {
+            using (var box = GUIFactory.CreateNewProjectBox())
+            {
+                box.Reset();
+                box.JobType = DentalJobType.Orthodontic;
+                var upperJaw = (FlatRadioButton)typeof(NewProjectBox).GetProperty("ButtonOrthoProjectUpper", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box, null);
+                upperJaw.Toggled = true;
+
+                Assert.Equal(Tools.ScanModeTypes.OneJaw, box.CurrentScanMode);
+                Assert.Null(box.GetValidationError());
             }
         }
     }
