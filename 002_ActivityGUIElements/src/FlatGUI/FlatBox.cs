@@ -92,11 +92,12 @@ namespace ActivityGUIElements.FlatGUI
             Owner = owner;
             ResumeLayout(true);
             SetInitialLocation();
-            // ShowDialog blocks until the dialog closes, so the overlay has to be shown before it.
-            // Every call creates a new overlay.
+            // ShowDialog blocks until the dialog closes, so the overlay has to be shown before it
+            // and is closed after it returns. Every call creates a new overlay.
             myOverlayForm = new FlatOverlay(owner);
             myOverlayForm.Show(owner);
             ShowDialog(owner);
+            myOverlayForm.Close();
         }
 
         /// <summary>
@@ -256,15 +257,13 @@ namespace ActivityGUIElements.FlatGUI
         {
             base.OnFormClosing(e);
 
-            // If a handler cancelled the close, the dialog stays open, so the overlay must stay
-            // too.
+            // If a handler cancelled the close, the dialog stays open.
             if (e.Cancel)
             {
                 return;
             }
 
-            myOverlayForm?.Close();
-            // This returns focus to the parent window once the overlay is gone.
+            // This returns focus to the parent window.
             Owner?.Activate();
         }
     }
