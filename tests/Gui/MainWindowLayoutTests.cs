@@ -1,0 +1,49 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.Windows.Forms;
+using ActivityGUIElements.FlatGUI;
+using BelvoVex;
+using Xunit;
+
+namespace Activity.Tests.Gui
+{
+    [Collection(nameof(ProgramSettingsCollection))]
+    public class MainWindowLayoutTests
+    {
+        private const BindingFlags Members = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance;
+
+        /// <summary>
+        /// The main window's parts, customized from the Default theme by the window's own steps, stand inside
+        /// a window of a usable size, each in a place of its own (the 2D view's place is the code's).
+        /// </summary>
+        [Fact]
+        public void DefaultThemeGivesEveryPanelOfTheMainWindowAPlaceOfItsOwn()
+        {
+            Customization.LoadCustomGuiSettings(new FolderPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources")), "Default");
+            // Only the customize steps run: the rest of the constructor connects the scanner.
+            var window = (MainWindow)FormatterServices.GetUninitializedObject(typeof(MainWindow));
+            GC.SuppressFinalize(window);
+            typeof(MainWindow).GetField("m_layoutStyle", Members).SetValue(window, (MainWindow.LayoutTypes)Customization.GetInteger("Layout", "Style", 0));
+            foreach (var step in new[] { "customizeMainForm", "customize3DViewer", "customize2DPanel", "customizeProjectPanel", "customizeScanPanel",
+                                         "customizeActionsPanel", "customizeViewerToolbar", "customizeWizardPanel", "customizeSideBar" })
+            {
+                typeof(MainWindow).GetMethod(step, Members).Invoke(window, null);
+            }
+            object Get(string name) => (object)typeof(MainWindow).GetField(name, Members)?.GetValue(window) ?? typeof(MainWindow).GetProperty(name, Members).GetValue(window);
+
+            var parts = new List<Rectangle> { new Rectangle((Point)Get("m_viewer3DLocation"), (Size)Get("m_viewer3DSize")) };
+            parts.AddRange(new[] { "View2DPanel", "ViewerToolbar", "ToothBowButtonSlidePanel", "SideBarPanel", "FlatProgress", "SelnoTiaWizardAreaPanel",
+                                   "ButtonMinimizeApp", "ButtonMaximizeApp", "ButtonCloseApp" }.Select(name => ((Control)Get(name)).Bounds));
+
+            var windowArea = new Rectangle(Point.Empty, window.MainFormConfig.DesignTimeSize);
+            Assert.True(windowArea.Width >= 1024 && windowArea.Height >= 768, windowArea.ToString());
+            Assert.All(parts, part => Assert.True(windowArea.Contains(part) && part.Width > 0 && part.Height > 0, part.ToString()));
+            Assert.All(parts.SelectMany((a, i) => parts.Skip(i + 1).Select(b => (a, b))), pair => Assert.False(pair.a.IntersectsWith(pair.b), pair.ToString()));
+        }
+    }
+}
