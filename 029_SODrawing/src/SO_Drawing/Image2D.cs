@@ -377,7 +377,7 @@ namespace SO_Drawing {
 		private static GraphicsPath CreatePathsFromPoints(Point[] points) {
 			if (points == null) return null;
 			GraphicsPath graphicsPath = new GraphicsPath();
-			graphicsPath.AddLines(points);
+			graphicsPath.AddPolygon(points);
 			return graphicsPath;
 		}
 		
