@@ -27,6 +27,25 @@ namespace Activity.Tests.Kalibration
         }
 
         [Fact]
+        public void AxisToolListsTheCalibrationFolderSetAndSendsItToTheCard()
+        {
+            var scanner = VirtualScanner.Scanner;
+            SO.ScannerInfo.DeviceInfo.CreateInstance(Tools.SystemSettings.Instance.CalibrationDirectory);
+            // the firmware a VirtualScanner.xml names: its spin and wedge axes are motorized
+            SO.ScannerInfo.DeviceInfo.Current.setScannerPropertiesAccordingToFirmware("7EC001", "");
+            var card = Field<MotorControl.MotorControllerCard>(scanner, "m_motorControllerCard");
+            Field<double[]>(card, "myGearRatio")[2] = 0;
+            Field<int[]>(card, "myStepsPerRev")[2] = 0;
+            var axes = new AchsenTestToolForm(scanner);
+
+            Assert.Equal("TMC5130", Field<ComboBox>(axes, "comboBoxMotorParameter").SelectedItem);
+            axes.GetType().GetMethod("buttonSendMotorParameterSet_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(axes, new object[] { axes, EventArgs.Empty });
+
+            Assert.Equal(1.0, Field<double[]>(card, "myGearRatio")[2]);
+            Assert.Equal(200, Field<int[]>(card, "myStepsPerRev")[2]);
+        }
+
+        [Fact]
         public void LightTestEnablesTheBrightnessOfTheChosenLightOnly()
         {
             var light = new Lightshow(VirtualScanner.Scanner);
