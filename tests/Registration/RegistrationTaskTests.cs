@@ -116,6 +116,27 @@ namespace Activity.Tests.Registration
             return summary;
         }
 
+        /// <summary>
+        /// Registers the object by hand: three point pairs picked on the master and on the object
+        /// (moved by the motion, and by offset in x), then Next to the object list and Next.
+        /// </summary>
+        private void RegisterByHand(MultiObjectRegistrationTask task, string name, float offset)
+        {
+            task.SelectObject(name);
+            task.BeginManualRegistration();
+            RunUntil(() => task.CurrentItem is MultiViewRegistrationWorkflowItem);
+            foreach (int[] p in new[] { new[] { 2, 3 }, new[] { 15, 4 }, new[] { 8, 17 } })
+            {
+                float x = p[0], y = p[1], z = Z(p[0], p[1]);
+                m_ui.Views[0].AddPickPointSphere(x, y, z, 0);
+                Motion().TransformV3D(ref x, ref y, ref z);
+                m_ui.Views[1].AddPickPointSphere(x + offset, y, z, 0);
+            }
+            m_ui.Next();
+            RunUntil(() => task.CurrentItem is SelectManualRegObjectsWorkflowItem);
+            m_ui.Next();
+        }
+
         /// <summary>The object's registration undoes the motion it was moved by.</summary>
         private static void AssertRegistered(RegistrationSummary.ObjectSummary obj, Matrix4f motion)
         {
@@ -144,22 +165,7 @@ namespace Activity.Tests.Registration
             desc.AddObject(Ply("Snag1", Motion()));
             var task = new CorrectionScanTask(m_ui, desc);
 
-            RegistrationSummary summary = Complete(task, () =>
-            {
-                task.SelectObject("Snag1");
-                task.BeginManualRegistration();
-                RunUntil(() => task.CurrentItem is MultiViewRegistrationWorkflowItem);
-                foreach (int[] p in new[] { new[] { 2, 3 }, new[] { 15, 4 }, new[] { 8, 17 } })
-                {
-                    float x = p[0], y = p[1], z = Z(p[0], p[1]);
-                    m_ui.Views[0].AddPickPointSphere(x, y, z, 0);
-                    Motion().TransformV3D(ref x, ref y, ref z);
-                    m_ui.Views[1].AddPickPointSphere(x, y, z, 0);
-                }
-                m_ui.Next();
-                RunUntil(() => task.CurrentItem is SelectManualRegObjectsWorkflowItem);
-                m_ui.Next();
-            });
+            RegistrationSummary summary = Complete(task, () => RegisterByHand(task, "Snag1", 0));
 
             AssertRegistered(summary[1], Motion());
         }
@@ -197,6 +203,33 @@ namespace Activity.Tests.Registration
             PcmFile result = PcmFile.Read(Path.Combine(m_dir, "Jaw_subtracted.PCM"));
             Assert.Equal(15 * 20, result.CountValid());
             Assert.False(result.IsValid(15));
+        }
+
+        [Fact]
+        public void SubtractionDieSubtractsTheDieWhereItIsRegistered()
+        {
+            var desc = new SubtractionDieRegistrationTaskDesc { AutoFinalize = true };
+            desc.Jaw = Pcm("Jaw", Identity());
+            desc.AddTooth(Pcm("Die", Motion()));
+
+            RegistrationSummary summary = Complete(new SubtractionDieRegistrationTask(m_ui, desc));
+
+            Assert.Equal(0, PcmFile.Read(Path.Combine(m_dir, "Jaw_subtracted.PCM")).CountValid());
+            AssertRegistered(summary[1], Motion());
+        }
+
+        [Fact]
+        public void SubtractionDieKeepsTheIcpCorrectionOfAManualRegistration()
+        {
+            var desc = new SubtractionDieRegistrationTaskDesc { AutoFinalize = false, EnableAutoRegistration = false };
+            desc.Jaw = Pcm("Jaw", Identity());
+            desc.AddTooth(Pcm("Die", Motion()));
+            var task = new SubtractionDieRegistrationTask(m_ui, desc);
+
+            // the die's points are picked 0.3 mm off: the ICP after the picks corrects that
+            RegistrationSummary summary = Complete(task, () => RegisterByHand(task, "Die", 0.3f));
+
+            AssertRegistered(summary[1], Motion());
         }
 
         [Fact]

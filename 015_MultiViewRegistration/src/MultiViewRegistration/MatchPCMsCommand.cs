@@ -19,7 +19,7 @@ namespace MultiViewRegistration
     /// Writes the transform into the cached PCM if loaded, under the cache's read-write lock, then
     /// into the file itself.
     /// </summary>
-    private unsafe void updateScanTrafoInPcmFile(PagodaResourceTable.ObjectInfo objInfo,
+    internal static unsafe void updateScanTrafoInPcmFile(PagodaResourceTable.ObjectInfo objInfo,
       int index, Matrix4f trafo)
     {
       string pcmFileName = objInfo.get_PcmFileName(index);

@@ -5,12 +5,13 @@ namespace MultiViewRegistration
         public partial class ObjectInfo
         {
             /// <summary>
-            /// Keeps m as the stored transformation of the scan: the part that CalcTransformation
-            /// applies first.
+            /// Saves m into the scan's PCM (cached and in its file): the PCM read again has its
+            /// points where m puts them.
             /// </summary>
             public void SaveTransformation(int index, Matrix4f m)
             {
-                m_storedTrafos[index] = m;
+                if (m_pcmFileNames[index] != null)
+                    MatchPCMsCommand.updateScanTrafoInPcmFile(this, index, m);
             }
 
             /// <summary>

@@ -76,7 +76,9 @@ namespace MultiViewRegistration
             lock (PagodaResourceTable.LockObject())
             {
                 PagodaResourceTable.ObjectInfo info = PagodaResourceTable.Instance().NeedObjectInfo(ObjectName);
-                info.Alloc(1);
+                // An object uploaded again keeps its registration.
+                if (info.Count != 1)
+                    info.Alloc(1);
                 info.set_ScanID(0, id);
                 // The one scan stands for the object's PCM file where it has only one.
                 List<string> fileNames = new List<string>();

@@ -111,8 +111,9 @@ namespace MultiViewRegistration
             }
 
             // This runs only after the transformations above have been saved. The loaded objects
-            // and infos are dropped, and the commands below reload the point clouds.
-            ResourcePool.Instance().ClearPagodaObjectsAndObjectInfos();
+            // are dropped, and the commands below reload the point clouds; the infos keep the
+            // registration for the summary.
+            ResourcePool.Instance().ClearPagodaObjects();
             ResourcePool.Instance().ClearScene();
 
             // Setting the tasks for the background thread:
