@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using MultiViewRegistration;
 using PcmStorage;
 using Xunit;
@@ -76,6 +77,39 @@ namespace Activity.Tests.Registration
             PcmFile result = PcmFile.Read(file);
             Assert.Equal(15 * 20, result.CountValid());
             Assert.False(result.IsValid(15));
+        }
+
+        /// <summary>The pixel bytes of a binary PGM or PPM file with maximum value 255.</summary>
+        private static byte[] Pixels(string file)
+        {
+            byte[] bytes = File.ReadAllBytes(file);
+            int start = 0;
+            for (int lines = 0; lines < 3; start++)
+                if (bytes[start] == '\n')
+                    lines++;
+            return bytes.Skip(start).ToArray();
+        }
+
+        [Fact]
+        public void ExtractMultiDieSlotsWritesTheSlotMaskAndTheLabelImage()
+        {
+            PCMRegistrationObjectDesc rod = Object("MDHolder", MakePcm("holder.pcm", 0, gapFrom: 10, spacing: 0.1f));
+            rod.LoadFilesIntoCache();
+            var param = new PCMRegistrationObjectDesc.ExtractMultiDieSlotParameters
+            {
+                BinarySlotMask = Path.Combine(m_dir, "BinaryMask.pgm"),
+                LabelImage = Path.Combine(m_dir, "LabelImage.ppm")
+            };
+
+            rod.ExtractMultiDieSlots(m_dir, param);
+
+            byte[] mask = Pixels(param.BinarySlotMask);
+            byte[] labels = Pixels(param.LabelImage);
+            Assert.Equal(3 * mask.Length, labels.Length);
+            Assert.Contains((byte)255, mask);
+            var colours = Enumerable.Range(0, mask.Length).GroupBy(i => mask[i] == 0, i => labels[3 * i] << 16 | labels[3 * i + 1] << 8 | labels[3 * i + 2]);
+            Assert.Equal(new[] { 0 }, colours.Single(g => g.Key).Distinct());
+            Assert.Equal(2, colours.Single(g => !g.Key).Distinct().Count(c => c != 0));
         }
 
         [Fact]

@@ -342,8 +342,8 @@ namespace MultiViewRegistration
         /// Finds the die slots of a multi-die model: the regions of points below MinZCoord that
         /// are connected within twice the point spacing (PtDensity points per mm), drops regions
         /// smaller than MinFragSizeRatio of the largest, and writes each slot as a PCM
-        /// (Slot1.pcm, Slot2.pcm, ...) into the folder. SlotLocationTable receives the centre of
-        /// each slot (x, y in mm, and z).
+        /// (Slot1.pcm, Slot2.pcm, ...) into the folder, and the slot images to BinarySlotMask and
+        /// LabelImage. SlotLocationTable receives the centre of each slot (x, y in mm, and z).
         /// </summary>
         public unsafe void ExtractMultiDieSlots(string folder, ExtractMultiDieSlotParameters param)
         {
@@ -421,6 +421,7 @@ namespace MultiViewRegistration
                         }
                         table.Add(new Tuple<float, float, float>((float)(sx / count), (float)(sy / count), (float)(sz / count)));
                     }
+                    WriteSlotImages(points, slots, param);
                 }
                 finally
                 {
@@ -428,6 +429,46 @@ namespace MultiViewRegistration
                 }
             }, null);
             param.SlotLocationTable = table;
+        }
+
+        /// <summary>
+        /// Writes the slots as images seen from above, PtDensity pixels per mm over the points'
+        /// bounding box, where their file names are given: the binary slot mask (PGM, 255 on a
+        /// slot) and the label image (PPM, one colour per slot, black elsewhere).
+        /// </summary>
+        private static void WriteSlotImages(float[] points, List<bool[]> slots, ExtractMultiDieSlotParameters param)
+        {
+            float minX = float.MaxValue, minY = float.MaxValue, maxX = float.MinValue, maxY = float.MinValue;
+            for (int i = 0; i < points.Length; i += 3)
+            {
+                minX = Math.Min(minX, points[i]); maxX = Math.Max(maxX, points[i]);
+                minY = Math.Min(minY, points[i + 1]); maxY = Math.Max(maxY, points[i + 1]);
+            }
+            int w = points.Length == 0 ? 1 : (int)((maxX - minX) * param.PtDensity) + 1;
+            int h = points.Length == 0 ? 1 : (int)((maxY - minY) * param.PtDensity) + 1;
+            var label = new int[w * h];
+            for (int s = 0; s < slots.Count; s++)
+                for (int i = 0; i < slots[s].Length; i++)
+                    if (slots[s][i])
+                        label[(h - 1 - (int)((points[3 * i + 1] - minY) * param.PtDensity)) * w + (int)((points[3 * i] - minX) * param.PtDensity)] = s + 1;
+            if (param.BinarySlotMask != null)
+                WriteNetpbm(param.BinarySlotMask, "P5", w, h, label, l => new[] { (byte)(l > 0 ? 255 : 0) });
+            if (param.LabelImage != null)
+                WriteNetpbm(param.LabelImage, "P6", w, h, label, l => new[] { (byte)(l * 53), (byte)(l * 101), (byte)(l * 197) });
+        }
+
+        private static void WriteNetpbm(string fileName, string magic, int w, int h, int[] label, Func<int, byte[]> pixel)
+        {
+            using (var stream = new FileStream(fileName, FileMode.Create))
+            {
+                byte[] header = System.Text.Encoding.ASCII.GetBytes(magic + "\n" + w + " " + h + "\n255\n");
+                stream.Write(header, 0, header.Length);
+                foreach (int l in label)
+                {
+                    byte[] bytes = pixel(l);
+                    stream.Write(bytes, 0, bytes.Length);
+                }
+            }
         }
     }
 }
