@@ -57,7 +57,8 @@ namespace AlneVik
             retVal = Module1.PAGDLL_GetTriMeshData(segmentIdx, points, triangles, colors);
             if (retVal != (int)PAGRetVal.OK)
                 return retVal;
-            MeshCli mesh = new MeshCli(new List<float>(points), new List<VertexCli>(), new List<int>(triangles), new List<uint>(colors), false, false);
+            // colors stays all 0 where the engine's mesh carries none.
+            MeshCli mesh = new MeshCli(new List<float>(points), new List<VertexCli>(), new List<int>(triangles), new List<uint>(colors), Array.Exists(colors, c => c != 0), false);
             mesh.UpdateTriangleNormals();
             try
             {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using AlneVik;
 using BelvoVex;
@@ -30,6 +31,25 @@ namespace Activity.Tests.Data
             ProcessingChain progress = ProcessingChain.fromXmlFile(new FilePath(InFolder("DataTestChain_progress.pcd")));
             Assert.Equal(ProcessingState.Finished, progress.getProgressEvent().ChainState);
             Assert.Equal(4, new StlMeshFile(new FilePath(InFolder("out.stl"))).getRawData().indices.Length / 3);
+        }
+
+        [Fact]
+        public void ProcessorExportsAPlyImportedWithColourWithItsColours()
+        {
+            var colors = new List<uint> { 0xFF0000, 0x00FF00, 0x0000FF, 0x808080 };
+            var mesh = new MeshCli(new List<float> { 0, 0, 0, 1, 0, 0, 0, 1, 0, 0, 0, 1 }, new List<VertexCli>(), new List<int> { 0, 2, 1, 0, 1, 3, 1, 2, 3, 0, 3, 2 }, colors, true, false);
+            new PlyMeshFile(mesh).save(new FilePath(InFolder("in.ply")));
+            var chain = new ProcessingChain("ColourChain", ImportMethod.FileImport);
+            chain.add3DData(new FilePath(InFolder("in.ply")), true, 1, SO_3DData.Classification.Initial, RaltaTor.SimpleTrafo.FromTranslation(0, 0, 0), true);
+            chain.addProcessingJob(new ProcessingJob_Exporting(new FilePath(InFolder("out.ply"))));
+            chain.startProcessingJobs();
+            chain.serializeToXml().Save(InFolder("chain.pcd"));
+            var processor = new Processor(false);
+
+            processor.LoadChain(InFolder("chain.pcd"));
+            processor.Execute();
+
+            Assert.Equal(colors, new PlyMeshFile(new FilePath(InFolder("out.ply"))).getRawData().Item3);
         }
 
         [Fact]
