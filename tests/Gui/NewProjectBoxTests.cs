@@ -96,6 +96,18 @@ namespace Activity.Tests.Gui
 
                 Assert.Equal(Tools.ScanModeTypes.OneJaw, box.CurrentScanMode);
                 Assert.Null(box.GetValidationError());
+
+                // Opened again, as the main window loads a saved project into a new box, it keeps its upper jaw.
+                var project = new DentalProjectModel("Case 10", "", new FolderPath(Path.GetTempPath()), box.GetDentalDefinition(), DentalProjectProvider.SelnoTia);
+                using (var reopened = GUIFactory.CreateNewProjectBox())
+                {
+                    reopened.Reset();
+                    FlatGUIActivityInterfacer.SetDentalProject(project, reopened);
+                    reopened.ProjectContext = NewProjectBox.ProjectContextType.Existing;
+
+                    Assert.False(reopened.GetDentalDefinition().Jaws.Upper.IsEmpty);
+                    Assert.Null(reopened.GetValidationError());
+                }
             }
         }
     }

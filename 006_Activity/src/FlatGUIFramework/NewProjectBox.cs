@@ -1666,7 +1666,8 @@ namespace FlatGUIFramework
 
         protected void OnButtonProjectTypeOrthodonticToggled(object sender, bool toggled)
         {
-            if (toggled)
+            // A definition loaded as orthodontic (SetProjectModeGUI toggles the button) keeps its teeth.
+            if (toggled && JobType != DentalJobType.Orthodontic)
             {
                 JobType = DentalJobType.Orthodontic;
             }
