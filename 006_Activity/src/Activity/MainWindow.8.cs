@@ -150,6 +150,9 @@ namespace Activity
         {
             // Measurements and the scanner status ask for the window's status update.
             Measurement.StatusUpdateRequested += DoStatusUpdate;
+            // A tab added to the list gets its button; the chosen tab's measurement becomes the window's.
+            m_tabListVm.TabVmAdded += (tabVm, index) => NewScanTabPanel.AddTabButton(CreateWorkflowButton(tabVm), index);
+            m_tabListVm.CurrentMeasurementChanged += OnCurrentMeasurementChanged;
             if (isLayoutAG)
             {
                 return;
@@ -175,6 +178,22 @@ namespace Activity
             ForceToolButtonsForeground(null, null);
             RegisterForceForegroundHandler();
         }
+        /// <summary>
+        /// The previous measurement hands the viewer back, the new one takes it and shows its data.
+        /// </summary>
+        private void OnCurrentMeasurementChanged(Measurement measurement)
+        {
+            if (m_Measurement != null && m_Measurement != measurement)
+            {
+                m_Measurement.Active = false;
+            }
+            m_Measurement = measurement;
+            if (measurement != null)
+            {
+                measurement.Active = true;
+            }
+        }
+
         private void RegisterForceForegroundHandler()
         {
             ToothBowButtonSlidePanelButton.Click += ForceToolButtonsForeground;
