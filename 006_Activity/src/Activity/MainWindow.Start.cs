@@ -305,8 +305,10 @@ namespace Activity
             myApplicationName = Application.ProductName;
             m_actionQueue = new ActionQueue();
             m_tabListVm = new TabListVm();
+            TabListVm = m_tabListVm;
             m_mvrDialogs = new List<MVRDialog>();
             Viewer3D = new Viewer3DControl();
+            Measurement.Viewer3D = Viewer3D;
             m_view2D = new View2D();
 
             m_layoutStyle = (LayoutTypes)Customization.GetInteger("Layout", "Style", 0);

@@ -764,6 +764,8 @@ namespace Activity
 
                 ToothNames.SetSystem(Tools.Settings.DentalNotation);
                 ScanProcedure.Initialize(this, m_scanner);
+                // The scanner shows each scanned point cloud in the window's viewer.
+                m_scanner.SetViewer3DControl(Viewer3D);
             }
 
             try
