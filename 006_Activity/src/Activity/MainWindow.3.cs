@@ -112,8 +112,10 @@ namespace Activity {
             ButtonMatching.Click += ButtonMatching_Click;
             ButtonFinishProject.Click += ButtonFinishProject_Click;
             ButtonFinishProject.Enabled = false;
-            // The lambda reads ContinueAction when the click happens, so a handler assigned after
-            // this setup is still called, and a null one is skipped.
+            // Continue goes on with the workflow; the multi-view registration adds its own handler
+            // while it runs. The lambda reads ContinueAction when the click happens, so a handler
+            // assigned after this setup is still called.
+            ContinueAction = OnContinue;
             ButtonContinue.Click += (s, e) => ContinueAction?.Invoke(s, e);
             ButtonTrashBin.Click += OnButtonTrashBinClick;
             ButtonAbortWithDynamicVisibility.Click += OnButtonAbortClick;
