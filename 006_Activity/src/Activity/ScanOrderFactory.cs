@@ -42,7 +42,7 @@ namespace Activity
             WriteToLogger("Initial scan order: ", scanOrder);
 
             m_logger.Trace("Modifying scan order...");
-            // Removal never reorders the remaining entries, except that AllCasesBiteLowerGum is
+            // Removal never reorders the remaining entries, except that Vestibular is
             // moved to the end when neither jaw has an aesthetic plate.
             ModifyScanOrder(ref scanOrder, dentalArches, projectModel);
 
@@ -66,84 +66,84 @@ namespace Activity
 
             if (SO.ApplicationSettings.Properties.Settings.Default.EnableScanAestheticPlateFirst)
             {
-                scanOrder.Add(AestheticPlateUpper);
+                scanOrder.Add(AestheticPlate);
             }
 
-            // In this order MovementMarker comes before the upper bite and denture scans; the
-            // matching-optimized order moves it after VestibularUpperArticStart.
-            scanOrder.Add(MovementMarker);
+            // In this order MovementMarkerOfUpperJaw comes before the upper bite and denture scans; the
+            // matching-optimized order moves it after UpperJaw.
+            scanOrder.Add(MovementMarkerOfUpperJaw);
 
             if (SystemSettings.Instance.ScanSituFirst)
             {
-                scanOrder.Add(AesthetikAntagonistUpper);
+                scanOrder.Add(SituOfUpperJaw);
             }
 
             if (SO.ApplicationSettings.Properties.Settings.Default.EnableScanWaxUpFirst)
             {
-                scanOrder.Add(WaxUpAntagonistUpper);
+                scanOrder.Add(WaxupOfUpperJaw);
             }
 
-            scanOrder.Add(AllCasesBiteLower);
-            scanOrder.Add(BiteUpperGum);
-            scanOrder.Add(FullDentureArchUpper);
-            scanOrder.Add(VestibularUpperThirdView);
+            scanOrder.Add(AntagonistOfUpperJaw);
+            scanOrder.Add(GingivaOfUpperJaw);
+            scanOrder.Add(CopyDentureUpperTop);
+            scanOrder.Add(CopyDentureUpperBottom);
             scanOrder.Add(VestibularUpperBiteStart);
-            scanOrder.Add(VestibularUpperArticStart);
+            scanOrder.Add(UpperJaw);
 
             if (!SO.ApplicationSettings.Properties.Settings.Default.EnableScanWaxUpFirst)
             {
-                scanOrder.Add(WaxUpAntagonistUpper);
+                scanOrder.Add(WaxupOfUpperJaw);
             }
 
-            scanOrder.Add(AbutmentUpper);
+            scanOrder.Add(AbutmentOfUpperJaw);
 
             if (!SystemSettings.Instance.ScanSituFirst)
             {
-                scanOrder.Add(AesthetikAntagonistUpper);
+                scanOrder.Add(SituOfUpperJaw);
             }
 
             // The ScanSituFirst position of the lower situ scan is right after the upper jaw
             // block, before the lower wax-up and bite scans.
             if (SystemSettings.Instance.ScanSituFirst)
             {
-                scanOrder.Add(AesthetikAntagonistLower);
+                scanOrder.Add(SituOfLowerJaw);
             }
 
             if (SO.ApplicationSettings.Properties.Settings.Default.EnableScanWaxUpFirst)
             {
-                scanOrder.Add(WaxUpAntagonistLower);
+                scanOrder.Add(WaxupOfLowerJaw);
             }
 
-            scanOrder.Add(AllCasesBiteUpper);
-            scanOrder.Add(BiteLowerGum);
-            scanOrder.Add(FullDentureArchLower);
-            scanOrder.Add(VestibularLowerArticStop);
+            scanOrder.Add(AntagonistOfLowerJaw);
+            scanOrder.Add(GingivaOfLowerJaw);
+            scanOrder.Add(CopyDentureLowerTop);
+            scanOrder.Add(CopyDentureLowerBottom);
             scanOrder.Add(VestibularLowerBiteStop);
-            scanOrder.Add(VestibularLowerArticStart);
+            scanOrder.Add(LowerJaw);
 
             if (!SO.ApplicationSettings.Properties.Settings.Default.EnableScanWaxUpFirst)
             {
-                scanOrder.Add(WaxUpAntagonistLower);
+                scanOrder.Add(WaxupOfLowerJaw);
             }
 
-            scanOrder.Add(AbutmentLower);
+            scanOrder.Add(AbutmentOfLowerJaw);
 
             if (!SystemSettings.Instance.ScanSituFirst)
             {
-                scanOrder.Add(AesthetikAntagonistLower);
+                scanOrder.Add(SituOfLowerJaw);
             }
 
-            scanOrder.Add(VestibularCombination);
+            scanOrder.Add(CopyDentureVestibular);
             scanOrder.Add(AllCasesBiteUpperGum);
-            scanOrder.Add(AllCasesBiteLowerGum);
+            scanOrder.Add(Vestibular);
 
             return scanOrder;
         }
 
         /// <summary>
         /// Same entries as the standard order, but the upper vestibular and denture scans come
-        /// before MovementMarker and the bites, and the lower vestibular scans come before
-        /// AllCasesBiteUpper.
+        /// before MovementMarkerOfUpperJaw and the bites, and the lower vestibular scans come before
+        /// AntagonistOfLowerJaw.
         /// </summary>
         private static List<MeasurementType> CreateScanOrder_OptimizedForMatchingDuringScanning()
         {
@@ -155,82 +155,82 @@ namespace Activity
 
             if (SO.ApplicationSettings.Properties.Settings.Default.EnableScanAestheticPlateFirst)
             {
-                scanOrder.Add(AestheticPlateUpper);
+                scanOrder.Add(AestheticPlate);
             }
 
             if (SystemSettings.Instance.ScanSituFirst)
             {
-                scanOrder.Add(AesthetikAntagonistUpper);
+                scanOrder.Add(SituOfUpperJaw);
             }
 
             if (SO.ApplicationSettings.Properties.Settings.Default.EnableScanWaxUpFirst)
             {
-                scanOrder.Add(WaxUpAntagonistUpper);
+                scanOrder.Add(WaxupOfUpperJaw);
             }
 
-            scanOrder.Add(FullDentureArchUpper);
-            scanOrder.Add(VestibularUpperThirdView);
+            scanOrder.Add(CopyDentureUpperTop);
+            scanOrder.Add(CopyDentureUpperBottom);
             scanOrder.Add(VestibularUpperBiteStart);
 
-            scanOrder.Add(VestibularUpperArticStart);
-            scanOrder.Add(MovementMarker);
+            scanOrder.Add(UpperJaw);
+            scanOrder.Add(MovementMarkerOfUpperJaw);
 
-            scanOrder.Add(AllCasesBiteLower);
-            scanOrder.Add(BiteUpperGum);
+            scanOrder.Add(AntagonistOfUpperJaw);
+            scanOrder.Add(GingivaOfUpperJaw);
 
             if (!SO.ApplicationSettings.Properties.Settings.Default.EnableScanWaxUpFirst)
             {
-                scanOrder.Add(WaxUpAntagonistUpper);
+                scanOrder.Add(WaxupOfUpperJaw);
             }
 
-            scanOrder.Add(AbutmentUpper);
+            scanOrder.Add(AbutmentOfUpperJaw);
 
             if (!SystemSettings.Instance.ScanSituFirst)
             {
-                scanOrder.Add(AesthetikAntagonistUpper);
+                scanOrder.Add(SituOfUpperJaw);
             }
 
             if (SystemSettings.Instance.ScanSituFirst)
             {
-                scanOrder.Add(AesthetikAntagonistLower);
+                scanOrder.Add(SituOfLowerJaw);
             }
 
             if (SO.ApplicationSettings.Properties.Settings.Default.EnableScanWaxUpFirst)
             {
-                scanOrder.Add(WaxUpAntagonistLower);
+                scanOrder.Add(WaxupOfLowerJaw);
             }
 
-            scanOrder.Add(FullDentureArchLower);
-            scanOrder.Add(VestibularLowerArticStop);
+            scanOrder.Add(CopyDentureLowerTop);
+            scanOrder.Add(CopyDentureLowerBottom);
 
             scanOrder.Add(VestibularLowerBiteStop);
-            scanOrder.Add(VestibularLowerArticStart);
+            scanOrder.Add(LowerJaw);
 
-            scanOrder.Add(AllCasesBiteUpper);
-            scanOrder.Add(BiteLowerGum);
+            scanOrder.Add(AntagonistOfLowerJaw);
+            scanOrder.Add(GingivaOfLowerJaw);
 
             if (!SO.ApplicationSettings.Properties.Settings.Default.EnableScanWaxUpFirst)
             {
-                scanOrder.Add(WaxUpAntagonistLower);
+                scanOrder.Add(WaxupOfLowerJaw);
             }
 
-            scanOrder.Add(AbutmentLower);
+            scanOrder.Add(AbutmentOfLowerJaw);
 
             if (!SystemSettings.Instance.ScanSituFirst)
             {
-                scanOrder.Add(AesthetikAntagonistLower);
+                scanOrder.Add(SituOfLowerJaw);
             }
 
-            scanOrder.Add(VestibularCombination);
+            scanOrder.Add(CopyDentureVestibular);
             scanOrder.Add(AllCasesBiteUpperGum);
-            scanOrder.Add(AllCasesBiteLowerGum);
+            scanOrder.Add(Vestibular);
 
             return scanOrder;
         }
 
         /// <summary>
-        /// Only this order contains AestheticPlateUpperVestibular and
-        /// AestheticPlateLowerVestibular; the other orders add at most AestheticPlateUpper.
+        /// Only this order contains AestheticPlateUpperJaw and
+        /// AestheticPlateLowerJaw; the other orders add at most AestheticPlate.
         /// </summary>
         private static List<MeasurementType> CreateScanOrderFor_TotalProthetik()
         {
@@ -240,66 +240,66 @@ namespace Activity
             // scans; otherwise they follow them, so each is added once either way.
             if (SO.ApplicationSettings.Properties.Settings.Default.EnableScanAestheticPlateFirst)
             {
-                scanOrder.Add(AestheticPlateUpper);
-                scanOrder.Add(AestheticPlateUpperVestibular);
-                scanOrder.Add(AestheticPlateLowerVestibular);
+                scanOrder.Add(AestheticPlate);
+                scanOrder.Add(AestheticPlateUpperJaw);
+                scanOrder.Add(AestheticPlateLowerJaw);
             }
 
-            scanOrder.Add(AesthetikAntagonistUpper);
-            scanOrder.Add(AesthetikAntagonistLower);
+            scanOrder.Add(SituOfUpperJaw);
+            scanOrder.Add(SituOfLowerJaw);
 
             if (!SO.ApplicationSettings.Properties.Settings.Default.EnableScanAestheticPlateFirst)
             {
-                scanOrder.Add(AestheticPlateUpper);
-                scanOrder.Add(AestheticPlateUpperVestibular);
-                scanOrder.Add(AestheticPlateLowerVestibular);
+                scanOrder.Add(AestheticPlate);
+                scanOrder.Add(AestheticPlateUpperJaw);
+                scanOrder.Add(AestheticPlateLowerJaw);
             }
 
             scanOrder.Add(AllCasesBiteUpperGum);
-            scanOrder.Add(AllCasesBiteLowerGum);
+            scanOrder.Add(Vestibular);
 
             if (SO.ApplicationSettings.Properties.Settings.Default.EnableScanWaxUpFirst)
             {
-                scanOrder.Add(WaxUpAntagonistUpper);
+                scanOrder.Add(WaxupOfUpperJaw);
             }
 
-            scanOrder.Add(MovementMarker);
-            scanOrder.Add(BiteUpperGum);
+            scanOrder.Add(MovementMarkerOfUpperJaw);
+            scanOrder.Add(GingivaOfUpperJaw);
 
             if (!SO.ApplicationSettings.Properties.Settings.Default.EnableScanWaxUpFirst)
             {
-                scanOrder.Add(WaxUpAntagonistUpper);
+                scanOrder.Add(WaxupOfUpperJaw);
             }
 
-            scanOrder.Add(AbutmentUpper);
+            scanOrder.Add(AbutmentOfUpperJaw);
 
             if (SO.ApplicationSettings.Properties.Settings.Default.EnableScanWaxUpFirst)
             {
-                scanOrder.Add(WaxUpAntagonistLower);
+                scanOrder.Add(WaxupOfLowerJaw);
             }
 
-            scanOrder.Add(BiteLowerGum);
+            scanOrder.Add(GingivaOfLowerJaw);
 
             if (!SO.ApplicationSettings.Properties.Settings.Default.EnableScanWaxUpFirst)
             {
-                scanOrder.Add(WaxUpAntagonistLower);
+                scanOrder.Add(WaxupOfLowerJaw);
             }
 
-            scanOrder.Add(AbutmentLower);
+            scanOrder.Add(AbutmentOfLowerJaw);
 
-            scanOrder.Add(FullDentureArchUpper);
-            scanOrder.Add(VestibularUpperThirdView);
+            scanOrder.Add(CopyDentureUpperTop);
+            scanOrder.Add(CopyDentureUpperBottom);
             scanOrder.Add(VestibularUpperBiteStart);
-            scanOrder.Add(VestibularUpperArticStart);
-            scanOrder.Add(FullDentureArchLower);
-            scanOrder.Add(VestibularLowerArticStop);
+            scanOrder.Add(UpperJaw);
+            scanOrder.Add(CopyDentureLowerTop);
+            scanOrder.Add(CopyDentureLowerBottom);
             scanOrder.Add(VestibularLowerBiteStop);
-            scanOrder.Add(VestibularLowerArticStart);
-            scanOrder.Add(AllCasesBiteLower);
+            scanOrder.Add(LowerJaw);
+            scanOrder.Add(AntagonistOfUpperJaw);
 
-            scanOrder.Add(AllCasesBiteUpper);
+            scanOrder.Add(AntagonistOfLowerJaw);
 
-            scanOrder.Add(VestibularCombination);
+            scanOrder.Add(CopyDentureVestibular);
 
             return scanOrder;
         }
@@ -314,32 +314,32 @@ namespace Activity
             Jaws jaws = dd.Jaws;
 
             // A copy denture keeps the full denture arch and third view scans but drops
-            // VestibularUpperArticStart; later steps may remove further vestibular scans.
+            // UpperJaw; later steps may remove further vestibular scans.
             if (!jaws.Upper.IsCopyDenture)
             {
-                order.Remove(FullDentureArchUpper);
-                order.Remove(VestibularUpperThirdView);
+                order.Remove(CopyDentureUpperTop);
+                order.Remove(CopyDentureUpperBottom);
             }
             else
             {
-                order.Remove(VestibularUpperArticStart);
+                order.Remove(UpperJaw);
             }
 
             if (!jaws.Lower.IsCopyDenture)
             {
-                order.Remove(FullDentureArchLower);
-                order.Remove(VestibularLowerArticStop);
+                order.Remove(CopyDentureLowerTop);
+                order.Remove(CopyDentureLowerBottom);
             }
             else
             {
-                order.Remove(VestibularLowerArticStart);
+                order.Remove(LowerJaw);
             }
 
             // Exactly one of the upper start scans survives this step: bite start for FULLBITE,
             // articulator start otherwise.
             if (jaws.Upper.PresentationMode == PresentationType.FULLBITE)
             {
-                order.Remove(VestibularUpperArticStart);
+                order.Remove(UpperJaw);
             }
             else
             {
@@ -348,7 +348,7 @@ namespace Activity
 
             if (jaws.Lower.PresentationMode == PresentationType.FULLBITE)
             {
-                order.Remove(VestibularLowerArticStart);
+                order.Remove(LowerJaw);
             }
             else
             {
@@ -366,28 +366,28 @@ namespace Activity
                 order.Remove(VestibularLowerArticMiddle);
             }
 
-            // With no aesthetic plate, AllCasesBiteLowerGum is moved to the end of the list; on
+            // With no aesthetic plate, Vestibular is moved to the end of the list; on
             // removal it is re-added once, so it stays unique.
             if (!jaws.Upper.IsAestheticPlate && !jaws.Lower.IsAestheticPlate)
             {
-                order.Remove(AestheticPlateUpper);
-                order.Remove(AllCasesBiteLowerGum);
-                order.Add(AllCasesBiteLowerGum);
+                order.Remove(AestheticPlate);
+                order.Remove(Vestibular);
+                order.Add(Vestibular);
             }
             else if (!jaws.Upper.IsAestheticPlate && jaws.Lower.IsAestheticPlate)
             {
-                order.Remove(AestheticPlateUpperVestibular);
-                order.Remove(AestheticPlateUpper);
+                order.Remove(AestheticPlateUpperJaw);
+                order.Remove(AestheticPlate);
             }
             else if (jaws.Upper.IsAestheticPlate && !jaws.Lower.IsAestheticPlate)
             {
-                order.Remove(AestheticPlateLowerVestibular);
-                order.Remove(AestheticPlateUpper);
+                order.Remove(AestheticPlateLowerJaw);
+                order.Remove(AestheticPlate);
             }
             else if (jaws.Upper.IsAestheticPlate && jaws.Lower.IsAestheticPlate)
             {
-                order.Remove(AestheticPlateUpperVestibular);
-                order.Remove(AestheticPlateLowerVestibular);
+                order.Remove(AestheticPlateUpperJaw);
+                order.Remove(AestheticPlateLowerJaw);
             }
 
             // An antagonist-only upper arch against a non-empty lower arch skips the upper
@@ -396,85 +396,85 @@ namespace Activity
             bool isFBlower = jaws.Lower.PresentationMode == PresentationType.FULLBITE;
             if (dentalArches.Upper.IsEmpty || (upperIsClear && !isFBlower))
             {
-                order.Remove(VestibularUpperArticStart);
+                order.Remove(UpperJaw);
             }
 
             if (!dentalArches.Upper.IsSituScan)
             {
-                order.Remove(AesthetikAntagonistUpper);
+                order.Remove(SituOfUpperJaw);
             }
 
             if (!dentalArches.Upper.IsWaxUp)
             {
-                order.Remove(WaxUpAntagonistUpper);
+                order.Remove(WaxupOfUpperJaw);
             }
 
-            // AllCasesBiteLower is kept only when the lower arch is antagonist-only and the upper
+            // AntagonistOfUpperJaw is kept only when the lower arch is antagonist-only and the upper
             // arch is not empty.
             if (!dentalArches.Lower.IsOnlyAntagonist || (dentalArches.Lower.IsOnlyAntagonist && dentalArches.Upper.IsEmpty))
             {
-                order.Remove(AllCasesBiteLower);
+                order.Remove(AntagonistOfUpperJaw);
             }
 
             if (!dentalArches.Upper.IsGingiva)
             {
-                order.Remove(BiteUpperGum);
+                order.Remove(GingivaOfUpperJaw);
             }
 
             if (!dentalArches.Upper.IsAbutment)
             {
-                order.Remove(AbutmentUpper);
+                order.Remove(AbutmentOfUpperJaw);
             }
 
             if (!dd.MovementMarkerScan)
             {
-                order.Remove(MovementMarker);
+                order.Remove(MovementMarkerOfUpperJaw);
             }
 
             bool lowerIsClear = dentalArches.Lower.IsOnlyAntagonist && !dentalArches.Upper.IsEmpty;
             bool isFBupper = jaws.Upper.PresentationMode == PresentationType.FULLBITE;
             if (dentalArches.Lower.IsEmpty || (lowerIsClear && !isFBupper))
             {
-                order.Remove(VestibularLowerArticStart);
+                order.Remove(LowerJaw);
             }
 
             if (!dentalArches.Lower.IsSituScan)
             {
-                order.Remove(AesthetikAntagonistLower);
+                order.Remove(SituOfLowerJaw);
             }
 
             if (!dentalArches.Lower.IsWaxUp)
             {
-                order.Remove(WaxUpAntagonistLower);
+                order.Remove(WaxupOfLowerJaw);
             }
 
             if (!dentalArches.Upper.IsOnlyAntagonist || (dentalArches.Upper.IsOnlyAntagonist && dentalArches.Lower.IsEmpty))
             {
-                order.Remove(AllCasesBiteUpper);
+                order.Remove(AntagonistOfLowerJaw);
             }
 
             if (!dentalArches.Lower.IsGingiva)
             {
-                order.Remove(BiteLowerGum);
+                order.Remove(GingivaOfLowerJaw);
             }
 
             if (!dentalArches.Lower.IsAbutment)
             {
-                order.Remove(AbutmentLower);
+                order.Remove(AbutmentOfLowerJaw);
             }
 
-            // VestibularCombination is kept when both jaws are copy dentures, or one is a copy
+            // CopyDentureVestibular is kept when both jaws are copy dentures, or one is a copy
             // denture and the other a pure antagonist.
             if (!jaws.Upper.IsCopyDenture || !jaws.Lower.IsCopyDenture)
             {
                 if (jaws.Upper.IsCopyDenture && jaws.Lower.IsPureAntagonist ||
                     jaws.Upper.IsPureAntagonist && jaws.Lower.IsCopyDenture)
                 {
-                    // copydenture with clear - do not remove scanning of VestibularCombination
+                    // copydenture with clear - do not remove scanning of CopyDentureVestibular
                 }
                 else
                 {
-                    order.Remove(VestibularCombination);
+                    order.Remove(CopyDentureVestibular);
                 }
             }
 
@@ -491,7 +491,7 @@ namespace Activity
             {
                 // Normales Klarkasescanning.
 
-                order.Remove(AllCasesBiteLowerGum);
+                order.Remove(Vestibular);
                 order.Remove(AllCasesBiteUpperGum);
             }
             else
@@ -499,7 +499,7 @@ namespace Activity
                 // Vestibulaer im Scanplan oder im Artikulator
                 if (hasFullbite)
                 {
-                    order.Remove(AllCasesBiteLowerGum);
+                    order.Remove(Vestibular);
 
                     // A full impression in occlusion keeps AllCasesBiteUpperGum and only sets the
                     // mode when it is still None; otherwise the mode is forced to the physical
@@ -522,12 +522,12 @@ namespace Activity
 
                     // With a fullbite presentation, bite and aesthetic plate scans are always
                     // dropped, whatever the impression type.
-                    order.Remove(AllCasesBiteLower);
-                    order.Remove(AllCasesBiteUpper);
+                    order.Remove(AntagonistOfUpperJaw);
+                    order.Remove(AntagonistOfLowerJaw);
 
-                    order.Remove(AestheticPlateUpper);
-                    order.Remove(AestheticPlateUpperVestibular);
-                    order.Remove(AestheticPlateLowerVestibular);
+                    order.Remove(AestheticPlate);
+                    order.Remove(AestheticPlateUpperJaw);
+                    order.Remove(AestheticPlateLowerJaw);
                 }
                 else
                 {

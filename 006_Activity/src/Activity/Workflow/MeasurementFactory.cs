@@ -24,52 +24,53 @@ namespace Activity.Workflow
     {
       switch (workflowInstruction.MeasurementType.Type)
       {
-        case MeasurementType.Antagonist:
+        case MeasurementType.AntagonistOfUpperJaw:
+        case MeasurementType.AntagonistOfLowerJaw:
         case MeasurementType.Mushbite:
           return CreateAntagonistMeasurement(projectModel, dentalArches, existingMeasurements, workflowInstruction);
-        case MeasurementType.Gingiva:
-        case MeasurementType.GingivaMeasurementAssistant:
+        case MeasurementType.GingivaOfUpperJaw:
+        case MeasurementType.GingivaOfLowerJaw:
           return CreateGingivaMeasurement(projectModel, dentalArches, existingMeasurements, workflowInstruction);
-        case MeasurementType.Abutment:
-        case MeasurementType.AbutmentMeasurementAssistant:
+        case MeasurementType.AbutmentOfUpperJaw:
+        case MeasurementType.AbutmentOfLowerJaw:
           return CreateAbutmentMeasurement(projectModel, dentalArches, existingMeasurements, workflowInstruction);
-        case MeasurementType.Situ:
-        case MeasurementType.SituMeasurementAssistant:
+        case MeasurementType.SituOfUpperJaw:
+        case MeasurementType.SituOfLowerJaw:
           return CreateSituMeasurement(projectModel, dentalArches, workflowInstruction);
-        case MeasurementType.MovementMarker:
+        case MeasurementType.MovementMarkerOfUpperJaw:
           return CreateMovementMarkerMeasurement(projectModel, dentalArches, workflowInstruction);
-        case MeasurementType.WaxUpScan:
-        case MeasurementType.WaxUpMeasurementAssistant:
+        case MeasurementType.WaxupOfUpperJaw:
+        case MeasurementType.WaxupOfLowerJaw:
           return CreateWaxUpMeasurement(projectModel, dentalArches, existingMeasurements, workflowInstruction);
-        case MeasurementType.LowerJawWax:
-        case MeasurementType.UpperJawWax:
+        case MeasurementType.LowerJaw:
+        case MeasurementType.UpperJaw:
           return CreateMasterLayerMeasurement(projectModel, dentalArches, workflowInstruction, hasVestibularReference);
-        case MeasurementType.VestibularMasterlayer:
+        case MeasurementType.Vestibular:
           return CreateVestibularMeasurement(projectModel, workflowInstruction);
         case MeasurementType.MultiCaseMasterlayer:
           return CreateMultiCaseMeasurement(projectModel, dentalArches, existingMeasurements, workflowInstruction);
-        case MeasurementType.AestheticPlateLower:
-        case MeasurementType.AestheticPlateLowerAssistant:
-        case MeasurementType.AestheticPlateUpper:
+        case MeasurementType.AestheticPlateLowerJaw:
+        case MeasurementType.AestheticPlate:
+        case MeasurementType.AestheticPlateUpperJaw:
           return CreateAestheticPlateMeasurement(projectModel, dentalArches, existingMeasurements, workflowInstruction);
         case MeasurementType.SingleScan:
           return CreateSingleScanMeasurement(projectModel, workflowInstruction.MeasurementName);
-        case MeasurementType.LowerJawImpressionHybrid:
-        case MeasurementType.UpperJawImpressionHybrid:
+        case MeasurementType.HybridScanLowerJaw:
+        case MeasurementType.HybridScanUpperJaw:
           return CreateHybridMeasurement(projectModel, dentalArches, workflowInstruction);
 
-        case MeasurementType.ImpressionUpperJaw:
-        case MeasurementType.ImpressionLowerJaw:
+        case MeasurementType.ImpressionUpper:
+        case MeasurementType.ImpressionLower:
           return CreateImpressionMeasurement(projectModel, dentalArches, workflowInstruction, hasVestibularReference);
 
         case MeasurementType.VestibularImpression:
           return CreateVestibularImpressionMeasurement(projectModel, workflowInstruction);
 
-        case MeasurementType.DentureUpperTop:
-        case MeasurementType.DentureUpperBottom:
-        case MeasurementType.DentureLowerTop:
-        case MeasurementType.DentureLowerBottom:
-        case MeasurementType.DentureVestibular:
+        case MeasurementType.CopyDentureUpperTop:
+        case MeasurementType.CopyDentureUpperBottom:
+        case MeasurementType.CopyDentureLowerTop:
+        case MeasurementType.CopyDentureLowerBottom:
+        case MeasurementType.CopyDentureVestibular:
           return CreateCopyDentureMeasurement(projectModel, dentalArches, workflowInstruction);
 
         default:
@@ -195,7 +196,7 @@ namespace Activity.Workflow
         oppositJawMushBite.GetSingleTooth(i).PresentationMode = oppositJaw.GetSingleTooth(15 - i).PresentationMode;
       }
 
-      var type = isUpperJaw ? MeasurementType.UpperJawWax : MeasurementType.LowerJawWax;
+      var type = isUpperJaw ? MeasurementType.UpperJaw : MeasurementType.LowerJaw;
       // The master layer of the same jaw, if one exists, becomes the reference and gives its title
       // to the bite, e.g. "<master title>-<Mushbite>"; without it the title falls back to the
       // short jaw name.
@@ -345,20 +346,19 @@ namespace Activity.Workflow
       DentalArch dentalArch = null;
       switch (workflowInstruction.MeasurementType.Type)
       {
-        case MeasurementType.AestheticPlateUpper:
+        case MeasurementType.AestheticPlateUpperJaw:
           masterMeasurement = existingMeasurements.GetFirstUpperJaw();
           dentalArch = dentalArches.Upper.Clone();
           break;
-        case MeasurementType.AestheticPlateLower:
-        case MeasurementType.AestheticPlateLowerAssistant:
+        case MeasurementType.AestheticPlateLowerJaw:
+        case MeasurementType.AestheticPlate:
           masterMeasurement = existingMeasurements.GetFirstLowerJaw();
           dentalArch = dentalArches.Lower.Clone();
           break;
       }
 
-      // AestheticPlateUpper is matched by the caller but any type not listed here leaves
-      // dentalArch null, and this loop would then throw. Marked teeth become AestheticPlateScan,
-      // unmarked ones stay WaxUpNone.
+      // Any type not listed here leaves dentalArch null, and this loop would then throw. Marked
+      // teeth become AestheticPlateScan, unmarked ones stay WaxUpNone.
       for (var i = 0; i < 16; i++)
       {
         if (dentalArch.GetSingleTooth(i).Type != eMType.WaxUpNone)
@@ -369,10 +369,10 @@ namespace Activity.Workflow
 
       var title = s_resources.AestheticPlate;
       // The name always uses the lower-plate suffix, whichever plate is scanned.
-      var name = Measurement.ProjectName + DentalFileNames.CreateWelnodorNamingSuffix(MeasurementType.AestheticPlateLower);
-      // Only AestheticPlateLower gets the Vestibular layer; the assistant and upper variants get
+      var name = Measurement.ProjectName + DentalFileNames.CreateWelnodorNamingSuffix(MeasurementType.AestheticPlateLowerJaw);
+      // Only AestheticPlateLowerJaw gets the Vestibular layer; the both-jaw and upper plates get
       // None.
-      var scanLayerType = workflowInstruction.MeasurementType == MeasurementType.AestheticPlateLower
+      var scanLayerType = workflowInstruction.MeasurementType == MeasurementType.AestheticPlateLowerJaw
           ? ScanLayerType.Vestibular
           : ScanLayerType.None;
 
@@ -493,8 +493,8 @@ namespace Activity.Workflow
 
       // Mesh file names are set for both jaws here, since the vestibular scan links the two master
       // layers.
-      projectModel.Articulation.UpperJawMeshFileName = DentalFileNames.GenerateWelnodorFileName(projectModel, MeasurementType.UpperJawWax);
-      projectModel.Articulation.LowerJawMeshFileName = DentalFileNames.GenerateWelnodorFileName(projectModel, MeasurementType.LowerJawWax);
+      projectModel.Articulation.UpperJawMeshFileName = DentalFileNames.GenerateWelnodorFileName(projectModel, MeasurementType.UpperJaw);
+      projectModel.Articulation.LowerJawMeshFileName = DentalFileNames.GenerateWelnodorFileName(projectModel, MeasurementType.LowerJaw);
       return measurement;
     }
 
@@ -508,8 +508,8 @@ namespace Activity.Workflow
       measurement.ScanInfo.PresentationMode = PresentationType.Original;
       measurement.ScanInfo.HolderType = DeviceInfo.Current.ImpressionScanHolderType;
 
-      projectModel.Articulation.UpperJawMeshFileName = DentalFileNames.GenerateWelnodorFileName(projectModel, MeasurementType.ImpressionUpperJaw);
-      projectModel.Articulation.LowerJawMeshFileName = DentalFileNames.GenerateWelnodorFileName(projectModel, MeasurementType.ImpressionLowerJaw);
+      projectModel.Articulation.UpperJawMeshFileName = DentalFileNames.GenerateWelnodorFileName(projectModel, MeasurementType.ImpressionUpper);
+      projectModel.Articulation.LowerJawMeshFileName = DentalFileNames.GenerateWelnodorFileName(projectModel, MeasurementType.ImpressionLower);
 
       // Impression scans are articulated in correlated mode.
       projectModel.Articulation.Mode = Articulation.ArticulationMode.Correlated;
@@ -523,19 +523,19 @@ namespace Activity.Workflow
       // All three switches must list the same denture types; any other type throws.
       var title = measurementType switch
       {
-          MeasurementType.DentureUpperTop => s_resources.CopyDentureUpperTopTabTitle,
-          MeasurementType.DentureUpperBottom => s_resources.CopyDentureUpperBottomTabTitle,
-          MeasurementType.DentureLowerTop => s_resources.CopyDentureLowerTopTabTitle,
-          MeasurementType.DentureLowerBottom => s_resources.CopyDentureLowerBottomTabTitle,
-          MeasurementType.DentureVestibular => s_resources.Vestibular,
+          MeasurementType.CopyDentureUpperTop => s_resources.CopyDentureUpperTopTabTitle,
+          MeasurementType.CopyDentureUpperBottom => s_resources.CopyDentureUpperBottomTabTitle,
+          MeasurementType.CopyDentureLowerTop => s_resources.CopyDentureLowerTopTabTitle,
+          MeasurementType.CopyDentureLowerBottom => s_resources.CopyDentureLowerBottomTabTitle,
+          MeasurementType.CopyDentureVestibular => s_resources.Vestibular,
           _ => throw new System.NotImplementedException("Trying to create a copy denture measurement for an unknown MeasurementType.")
       };
 
       var dentalArch = measurementType switch
       {
-          MeasurementType.DentureUpperTop or MeasurementType.DentureUpperBottom => dentalArches.Upper.Clone(),
-          MeasurementType.DentureLowerTop or MeasurementType.DentureLowerBottom => dentalArches.Lower.Clone(),
-          MeasurementType.DentureVestibular => null,
+          MeasurementType.CopyDentureUpperTop or MeasurementType.CopyDentureUpperBottom => dentalArches.Upper.Clone(),
+          MeasurementType.CopyDentureLowerTop or MeasurementType.CopyDentureLowerBottom => dentalArches.Lower.Clone(),
+          MeasurementType.CopyDentureVestibular => null,
           _ => throw new System.NotImplementedException("Trying to create a copy denture measurement for an unknown MeasurementType.")
       };
 
@@ -543,9 +543,9 @@ namespace Activity.Workflow
 
       measurement.ScanInfo.ScanStrategy = measurementType switch
       {
-          MeasurementType.DentureUpperTop or MeasurementType.DentureLowerTop => "DentureTop",
-          MeasurementType.DentureUpperBottom or MeasurementType.DentureLowerBottom => "DentureBottom",
-          MeasurementType.DentureVestibular => "DentureVestibular",
+          MeasurementType.CopyDentureUpperTop or MeasurementType.CopyDentureLowerTop => "DentureTop",
+          MeasurementType.CopyDentureUpperBottom or MeasurementType.CopyDentureLowerBottom => "DentureBottom",
+          MeasurementType.CopyDentureVestibular => "DentureVestibular",
           _ => throw new System.NotImplementedException("Trying to create a copy denture measurement for an unknown MeasurementType.")
       };
 

@@ -245,8 +245,8 @@ namespace Activity.Workflow
 
             List<MeasurementDescription.MeasurementType> scanOrderList = ScanOrderFactory.CreateScanOrder(dentalArches, projectModel);
 
-            WorkflowContainsVestibularScan = scanOrderList.Contains(MeasurementDescription.MeasurementType.BITEREGISTER)
-                                             || scanOrderList.Contains(MeasurementDescription.MeasurementType.VESTIBULAR_COPYDENTURE)
+            WorkflowContainsVestibularScan = scanOrderList.Contains(MeasurementDescription.MeasurementType.Vestibular)
+                                             || scanOrderList.Contains(MeasurementDescription.MeasurementType.CopyDentureVestibular)
                                              || scanOrderList.Contains(MeasurementDescription.MeasurementType.REGISTRATION_SCAN_COPYDENTURE);
             // Starts as the lower jaw so that a leading non-jaw scan has a jaw to compare against
             // in the hybrid checks.
