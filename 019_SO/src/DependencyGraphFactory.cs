@@ -85,25 +85,25 @@ namespace SO
             DentalDefinition definition = dentalProjectModel.DentalDefinition;
             switch (definition.ScanMode)
             {
-                case ScanModeTypes.TRIPLE_TRAY_SCAN_MODE:
+                case ScanModeTypes.TripleTray:
                 {
                     logger.Debug("Create TripleTray dependency graph");
                     // The last argument picks the variant: false is triple tray, true is Baltic
                     // denture.
                     return TripleTrayDependencyGraphFactory.Create(dentalProjectModel, newScanWorkflow, false);
                 }
-                case ScanModeTypes.BALTIC_DENTURE_SCAN:
+                case ScanModeTypes.BalticDenture:
                 {
                     logger.Debug("Create BalticDenture dependency graph");
                     return TripleTrayDependencyGraphFactory.Create(dentalProjectModel, newScanWorkflow, true);
                 }
-                case ScanModeTypes.ALLIN_TRAY_SCAN_MODE:
+                case ScanModeTypes.AllIn:
                 {
                     logger.Debug("Create AllIn dependency graph");
                     // Only the All-In workflow uses the MVR view provider.
                     return AllInDependencyGraphFactory.Create(dentalProjectModel, newScanWorkflow, mvrViewControlProvider);
                 }
-                case ScanModeTypes.FULL_IMPRESSION_SCAN_MODE:
+                case ScanModeTypes.FullImpression:
                 {
                     // The full impression graph is used only when both jaws are relevant;
                     // otherwise the single-jaw graph is built.
@@ -119,7 +119,7 @@ namespace SO
                         return FullImpressionSingleDependencyGraphFactory.Create(dentalProjectModel, newScanWorkflow);
                     }
                 }
-                case ScanModeTypes.FULL_IMPRESSION_IN_OCCLUSION_SCAN_MODE:
+                case ScanModeTypes.FullImpressionInOcclusion:
                 {
                     logger.Debug("Create FullImpressionInOcclusion dependency graph");
                     return FullImpressionDependencyGraphFactory.Create(dentalProjectModel, newScanWorkflow, true);

@@ -511,16 +511,18 @@ namespace TorneLin
         }
 
         /// <summary>
-        /// Only Disclusion, MultipleAbutment and FullContour use the newer scan workflow. Every
-        /// other mode, including values outside the named members, does not.
+        /// The modes the new scan workflow builds a graph for (SO.DependencyGraphFactory) use it.
+        /// Every other mode, including values outside the named members, does not.
         /// </summary>
         public override bool IsNewScanWorkflow()
         {
             switch (DentalDefinition.ScanMode)
             {
-                case ScanModeTypes.Disclusion:
-                case ScanModeTypes.MultipleAbutment:
-                case ScanModeTypes.FullContour:
+                case ScanModeTypes.TripleTray:
+                case ScanModeTypes.BalticDenture:
+                case ScanModeTypes.AllIn:
+                case ScanModeTypes.FullImpression:
+                case ScanModeTypes.FullImpressionInOcclusion:
                     {
                         return true;
                     }

@@ -40,7 +40,7 @@ namespace Activity.Tests.Scanner
             string folder = Path.Combine(Path.GetTempPath(), "nsw-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             SO.ApplicationSettings.Properties.Settings.Default.FileCachePath = new DirectoryInfo(Path.Combine(folder, "cache"));
-            var definition = new DentalDefinition { ScanMode = ScanModeTypes.FULL_IMPRESSION_SCAN_MODE };
+            var definition = new DentalDefinition { ScanMode = ScanModeTypes.FullImpression };
             definition.Jaws.Upper.PresentationMode = PresentationType.PRESENTATIONTYPE_MODEL;
             definition.Jaws.Lower.PresentationMode = PresentationType.NoScanData;
             var project = new DentalProjectModel("Case 9", "", new FolderPath(folder), definition, DentalProjectProvider.SelnoTia);

@@ -314,6 +314,8 @@ namespace FlatGUIFramework
                 {Target.TripleTrayLowerJaw, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\TripleTrayLowerJaw.png").Path)},
                 {Target.LowerJaw, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\UpperJawImpression.png").Path)},
                 {Target.UpperJaw, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\LowerJawImpression.png").Path)},
+                {Target.ParkingModelTrayUpperJaw, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\UpperJawImpression.png").Path)},
+                {Target.ParkingModelTrayLowerJaw, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\LowerJawImpression.png").Path)},
                 {Target.HybridScanUpperJaw, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\HybridScanUpperJaw.png").Path)},
                 {Target.HybridScanLowerJaw, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\HybridScanLowerJaw.png").Path)},
                 {Target.AdditionalSingle, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\Additional.png").Path)},
