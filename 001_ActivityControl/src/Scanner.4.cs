@@ -399,7 +399,7 @@ namespace ActivityControl
                 string[] createdFiles = null;
                 void ImportPcmFile() => createdFiles = createFiles();
                 void ImportScanItem() => ImportIntoViewer(DataColoring.AddContext(DataColoring.AttachColor(() => createdFiles, Settings.ViewerObjectColor), measurementContext, rescanGroup));
-                bool doCylinderCutting = ActivityRegKey.bUseCylinderCuttingForMultiDie || !(scanObject.ScanStrategy ?? "").ToLower().Contains("multidie");
+                bool doCylinderCutting = ActivityRegKey.bUseCylinderCuttingForMultiDie || !(scanObject?.ScanStrategy ?? "").ToLower().Contains("multidie");
                 Func<string[]> MultiDieCutting(SimpleTrafo toPlate) => PcmProcessing.MultiDieCutting(saveAction, toPlate, (MultiDieHolder)scanObject, doCylinderCutting, float.NaN);
                 void ImportMultiDiePcm(string path, int camera, SimpleTrafo toPlate, int group, MeasurementContext context) => createdFiles = MultiDieCutting(toPlate)();
                 void ImportMultiDieScanItem(string path, int camera, SimpleTrafo toPlate, int group, MeasurementContext context) =>
