@@ -54,7 +54,7 @@ namespace Activity.Tests.Main
 
             Measurement.StatusUpdateRequested -= StatusUpdate;
             Assert.True(scanned);
-            Assert.NotEmpty(Directory.GetFiles(folder, measurement.BaseFileName + "_#A*.PCM"));
+            Assert.NotEmpty(Directory.GetFiles(project.ProjectDirectory.Path, measurement.BaseFileName + "_#A*.PCM"));
         }
     }
 }
