@@ -27,6 +27,8 @@ namespace Activity.Tests.Main
         {
             var scanner = VirtualScanner.Scanner;
             VirtualScanner.Enable();
+            // the settings keys as the start leaves them (other tests load the settings file again)
+            ActivityRegKey.InitClass(false, false);
             SO.ScannerInfo.DeviceInfo.CreateInstance(SystemSettings.Instance.CalibrationDirectory);
             var pcm = new PcmFile(20, 20);
             for (int i = 0; i < 400; i++)
