@@ -553,14 +553,14 @@ namespace DentInfoModul
                 // impression mode.
                 if (OemSettings.IsAG || opposingJaw.IsEmpty)
                 {
-                    List<PresentationType> onlyFullImpressionModeActivated = new List<PresentationType>() { PresentationType.FullImpressionModeActivated };
+                    List<PresentationType> onlyFullImpressionModeActivated = new List<PresentationType>() { PresentationType.Impression };
                     // Copy dentures always keep NoScanData selectable as well.
                     if (jaw.IsCopyDenture == true)     // copy dent and fi => no scan data class is true   "ALWAYS allow NoScan data selection for copy dentures"
                     {
                         onlyFullImpressionModeActivated.Add(PresentationType.NoScanData);
                     }
                     targetOptions.SetValidPresentationTypes(jawType, onlyFullImpressionModeActivated);
-                    targetOptions.SetDefaultPresentationType(jawType, PresentationType.FullImpressionModeActivated);
+                    targetOptions.SetDefaultPresentationType(jawType, PresentationType.Impression);
                 }
                 else
                 {

@@ -29,10 +29,10 @@ namespace SO {
             var lowerJawName = s_resources.LowerJaw;
             var vestibularName = s_resources.Vestibular;
 
-            // True only when the upper jaw is set to the model presentation type. This one flag
+            // True only when the upper jaw is presented as an impression. This one flag
             // picks the measurement type, the scan method, the target and whether a clip plane is
             // used.
-            var upperJawPresentationMode = dentalProjectModel.DentalDefinition.Jaws.Upper.PresentationMode == PresentationType.PRESENTATIONTYPE_MODEL;
+            var upperJawPresentationMode = dentalProjectModel.DentalDefinition.Jaws.Upper.PresentationMode == PresentationType.Impression;
 
             var upperJawShortName = s_resources.UpperJawShort;
             var upperJawMeasurement = upperJawPresentationMode ? MeasurementType.ImpressionUpper : MeasurementType.ImpressionUpper;
@@ -51,7 +51,7 @@ namespace SO {
                     upperJawNextStep,
                     s_resources.TutorAdvice_HintRescans));
 
-            // The clip plane is switched on only when the upper jaw is not in model presentation.
+            // The clip plane is switched on only when the upper jaw is not presented as an impression.
             if (!upperJawPresentationMode)
                 upperJawView.UseClipPlane = true;
 
@@ -71,7 +71,7 @@ namespace SO {
             var bInvertImpression = ActivityRegKey.bInvertImpressionUpperJaw;
             Target target;
 
-            // The parking tray target is used only for model presentation on non-AG resellers. AG
+            // The parking tray target is used only for an impression presentation on non-AG resellers. AG
             // resellers always scan at the palatal position.
             if (upperJawPresentationMode && !Settings.isResellerAG)
                 target = Target.ParkingModelTrayUpperJaw;
@@ -113,7 +113,7 @@ namespace SO {
             // ------------ lower jaw scan ------------
             //
 
-            var lowerJawPresentationMode = dentalProjectModel.DentalDefinition.Jaws.Lower.PresentationMode == PresentationType.PRESENTATIONTYPE_MODEL;
+            var lowerJawPresentationMode = dentalProjectModel.DentalDefinition.Jaws.Lower.PresentationMode == PresentationType.Impression;
 
             var lowerJawShortName = s_resources.LowerJawShort;
             // The lower jaw picks its measurement from its own presentation flag, set
@@ -143,7 +143,7 @@ namespace SO {
             var lowerInvertImpression = ActivityRegKey.bInvertImpressionLowerJaw;
             Target lowertarget;
 
-            // Same target rule as the upper jaw: parking tray only for model presentation on
+            // Same target rule as the upper jaw: parking tray only for an impression presentation on
             // non-AG resellers.
             if (lowerJawPresentationMode && !Settings.isResellerAG)
                 lowertarget = Target.ParkingModelTrayLowerJaw;

@@ -22,9 +22,9 @@ namespace SO {
         /// </summary>
         public static Tuple<DependencyGraph, List<ViewUI>, List<MVRViewUI>> Create(DentalProjectModel dentalProjectModel, NewScanWorkflow newScanWorkflow) {
             // The jaw is chosen only from the upper jaw's presentation type. Whenever the upper
-            // jaw is not in model presentation, the lower jaw is scanned, whatever the lower jaw's
+            // jaw is not presented as an impression, the lower jaw is scanned, whatever the lower jaw's
             // own setting.
-            bool upperJaw = dentalProjectModel.DentalDefinition.Jaws.Upper.PresentationMode == PresentationType.PRESENTATIONTYPE_MODEL;
+            bool upperJaw = dentalProjectModel.DentalDefinition.Jaws.Upper.PresentationMode == PresentationType.Impression;
 
             var jawName = upperJaw ? s_resources.UpperJaw : s_resources.LowerJaw;
             var shortName = upperJaw ? s_resources.UpperJawShort : s_resources.LowerJawShort;

@@ -41,7 +41,7 @@ namespace Activity.Tests.Scanner
             Directory.CreateDirectory(folder);
             SO.ApplicationSettings.Properties.Settings.Default.FileCachePath = new DirectoryInfo(Path.Combine(folder, "cache"));
             var definition = new DentalDefinition { ScanMode = ScanModeTypes.FullImpression };
-            definition.Jaws.Upper.PresentationMode = PresentationType.PRESENTATIONTYPE_MODEL;
+            definition.Jaws.Upper.PresentationMode = PresentationType.Impression;
             definition.Jaws.Lower.PresentationMode = PresentationType.NoScanData;
             var project = new DentalProjectModel("Case 9", "", new FolderPath(folder), definition, DentalProjectProvider.SelnoTia);
 
