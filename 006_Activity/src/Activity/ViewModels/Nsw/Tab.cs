@@ -453,7 +453,7 @@ namespace Activity.ViewModels.Nsw
 			// Check if there evolved an occlusal information modality while the user interacted with the other tab
 			if (m_actionEventArgs != null)
 			{
-				if (getMainWindow().PresentTooth(m_actionEventArgs) == ActionType.Reset)
+				if (getMainWindow().PresentTooth(m_actionEventArgs) == ActionType.Ok)
 				{
 					m_actionEventArgs = null;
 					m_userInteractionVm.InformAboutInsertDialogResult(true);
@@ -623,11 +623,11 @@ namespace Activity.ViewModels.Nsw
             log.Debug("Tab::onRequestToStart() {0}", m_userInteractionVm.Name);
 
 			// The return value tells the caller whether the start was accepted. It is true only
-			// when the visible tab's prompt returns Reset. Otherwise the arguments are kept, so
+			// when the visible tab's prompt returns the start action (Ok). Otherwise the arguments are kept, so
 			// activate can present them again later.
 			if (m_activated)
 			{
-				if (getMainWindow().PresentTooth(args) == ActionType.Reset)
+				if (getMainWindow().PresentTooth(args) == ActionType.Ok)
 				{
 					return true;
 				}
