@@ -207,8 +207,9 @@ namespace Activity
             }))
             {
                 dlg.ShowModal(this);
-                // Cancelling returns null, which callers treat as no scan being started.
-                if (dlg.SelectedAction != (int)DialogResult.OK)
+                // Cancelling returns null, which callers treat as no scan being started. The
+                // dialog's confirming action is Continue (SO) or Ok (AG), so only Cancel drops the name.
+                if (dlg.SelectedAction == (int)ActionType.Cancel)
                 {
                     return null;
                 }
