@@ -281,7 +281,7 @@ namespace Activity
         public void ShowHoleFillingDialog()
         {
             var dialog = new FlatGUIFramework.HoleFillingDialog();
-            if (ActivityControl.Actions.ActionType.Ok != dialog.Show(ourInstance))
+            if (ActivityControl.Actions.ActionType.Cancel == dialog.Show(ourInstance))
                 return;
             // Check for strange situations
             if (!Viewer3D.IsShowingMeshFile())
