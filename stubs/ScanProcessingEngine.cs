@@ -1,6 +1,7 @@
 // Stand-in for the native scan-processing engine (SO_ScanProcessingV7.dll, the PAGDLL_* functions that
 // 038 AlneVik calls as Module1.PAGDLL_*). It keeps the meshes and point clouds it is given in memory and
-// computes the results from them: meshing joins the inputs, thinning clusters vertices, the selected
+// computes the results from them: meshing joins the inputs (a scan, an organised grid of points, is
+// triangulated between neighbouring points of the grid), thinning clusters vertices, the selected
 // result can be read back and replaced. Matching, filtering and hole filling leave the data as it is.
 using System;
 using System.Collections.Generic;
@@ -17,6 +18,9 @@ namespace AlneVik
 			public float[] Points = new float[0];
 			public int[] Triangles = new int[0];
 			public uint[] Colors;
+			// A scan's grid (GridWidth points a row): the index of each grid point in Points, -1 where it is missing.
+			public int[] Grid;
+			public int GridWidth;
 		}
 
 		static readonly object s_lock = new object();
@@ -65,6 +69,40 @@ namespace AlneVik
 			return OK;
 		}
 
+		/// <summary>
+		/// Adds a scan: a sizeX x sizeY grid of points, placed by the trafo (4x4, row by row; null: as they
+		/// are), of which every skipVal-th pixel in both directions is taken. A point whose confidence is NaN or
+		/// below the filter is missing. The scan cylinder, clipping plane and border filter are not applied.
+		/// </summary>
+		public static int PAGDLL_AddScan(int sizeX, int sizeY, float[] coords, float[] confs, float[] trafo, uint[] colors, int skipVal,
+			float cylRad, float cylTop, int doCylTop, float cylBottom, int doCylBottom, float[] clipPoint, float[] clipNrv, int doClip,
+			float confFilter, int borderFilter, out int id)
+		{
+			id = -1;
+			int skip = Math.Max(1, skipVal), w = (sizeX + skip - 1) / skip, h = (sizeY + skip - 1) / skip;
+			if (coords == null || confs == null || coords.Length < 3 * sizeX * sizeY || confs.Length < sizeX * sizeY)
+				return ADD_DATA_FAILED;
+			var obj = new EngineObject { Grid = new int[w * h], GridWidth = w };
+			var pts = new List<float>();
+			var keptColors = new List<uint>();
+			for (int y = 0; y < h; y++)
+				for (int x = 0; x < w; x++)
+				{
+					int pixel = y * skip * sizeX + x * skip;
+					bool missing = float.IsNaN(confs[pixel]) || confs[pixel] < confFilter;
+					obj.Grid[y * w + x] = missing ? -1 : pts.Count / 3;
+					if (missing) continue;
+					float px = coords[3 * pixel], py = coords[3 * pixel + 1], pz = coords[3 * pixel + 2];
+					for (int r = 0; r < 3; r++)
+						pts.Add(trafo == null ? coords[3 * pixel + r] : trafo[4 * r] * px + trafo[4 * r + 1] * py + trafo[4 * r + 2] * pz + trafo[4 * r + 3]);
+					if (colors != null) keptColors.Add(colors[pixel]);
+				}
+			obj.Points = pts.ToArray();
+			obj.Colors = colors == null ? null : keptColors.ToArray();
+			lock (s_lock) { id = s_nextId++; s_objects[id] = obj; s_results = null; }
+			return OK;
+		}
+
 		public static int PAGDLL_RemoveScanData(int id)
 		{
 			lock (s_lock) { s_results = null; return s_objects.Remove(id) ? OK : INVALID_PARAMS; }
@@ -78,7 +116,7 @@ namespace AlneVik
 			return OK;
 		}
 
-		/// <summary>Joins every object held into one result mesh.</summary>
+		/// <summary>Joins every object held into one result mesh; a scan's grid is triangulated first.</summary>
 		public static int PAGDLL_ExecuteMeshing()
 		{
 			lock (s_lock)
@@ -90,7 +128,7 @@ namespace AlneVik
 				{
 					int offset = pts.Count / 3;
 					pts.AddRange(o.Points);
-					tris.AddRange(o.Triangles.Select(i => i + offset));
+					tris.AddRange((o.Grid != null ? GridTriangles(o) : o.Triangles.AsEnumerable()).Select(i => i + offset));
 					if (hasColor) colors.AddRange(o.Colors);
 				}
 				s_results = new List<EngineObject> { new EngineObject { Points = pts.ToArray(), Triangles = tris.ToArray(), Colors = hasColor ? colors.ToArray() : null } };
@@ -260,6 +298,29 @@ namespace AlneVik
 				s_selected = 0;
 			}
 			return OK;
+		}
+
+		// Each cell of four neighbouring grid points gives two triangles, or one where a point is missing.
+		static IEnumerable<int> GridTriangles(EngineObject o)
+		{
+			var tris = new List<int>();
+			int w = o.GridWidth, h = o.Grid.Length / w;
+			for (int y = 0; y + 1 < h; y++)
+				for (int x = 0; x + 1 < w; x++)
+				{
+					int a = o.Grid[y * w + x], b = o.Grid[y * w + x + 1], c = o.Grid[(y + 1) * w + x], d = o.Grid[(y + 1) * w + x + 1];
+					if (b >= 0 && c >= 0)
+					{
+						if (a >= 0) tris.AddRange(new[] { a, c, b });
+						if (d >= 0) tris.AddRange(new[] { b, c, d });
+					}
+					else if (a >= 0 && d >= 0)
+					{
+						if (b >= 0) tris.AddRange(new[] { a, d, b });
+						if (c >= 0) tris.AddRange(new[] { a, c, d });
+					}
+				}
+			return tris;
 		}
 
 		static Dictionary<(long, long, long), List<int>> Grid(float[] points, float cell)

@@ -1,7 +1,6 @@
 using BelvoVex;
 using RaltaTor;
 using System;
-using System.Collections.Generic;
 
 namespace AlneVik
 {
@@ -18,38 +17,25 @@ namespace AlneVik
         }
 
         /// <summary>
-        /// Hands the valid points of a PCM measurement, every skip-th pixel in both directions,
-        /// to the scan processor: moved by the measurement's transformation and then by the
-        /// output transformation, and filtered by the confidence filter.
+        /// Hands a PCM measurement to the scan processor as a scan (its grid of points, every
+        /// skip-th pixel in both directions): moved by the measurement's transformation and then
+        /// by the output transformation; invalid points and those below the confidence filter
+        /// are left out.
         /// </summary>
         internal void import3DScanData(SO_3DData so3DData)
         {
             PcmStorage.PcmFile pcm = PcmStorage.PcmFile.Read(so3DData.getFilePath().Path);
-            int skip = Math.Max(1, so3DData.getSkipFactor());
-            List<float> points = new List<float>();
-            List<float> confidences = new List<float>();
-            List<uint> colors = new List<uint>();
-            for (int y = 0; y < pcm.Height; y += skip)
-            {
-                for (int x = 0; x < pcm.Width; x += skip)
-                {
-                    int pixel = y * pcm.Width + x;
-                    if (!pcm.IsValid(pixel))
-                        continue;
-                    points.Add(pcm.Xyz[3 * pixel]);
-                    points.Add(pcm.Xyz[3 * pixel + 1]);
-                    points.Add(pcm.Xyz[3 * pixel + 2]);
-                    confidences.Add(pcm.Confidence[pixel]);
-                    colors.Add(pcm.Color != null ? pcm.Color[pixel] : 0);
-                }
-            }
-            float[] xyz = points.ToArray();
+            float[] xyz = (float[])pcm.Xyz.Clone();
             new SimpleTrafo(pcm.Trafo).transformInPlace(xyz);
             if (so3DData.getOutputTransformation() != null)
                 so3DData.getOutputTransformation().transformInPlace(xyz);
+            float[] confidences = new float[pcm.Width * pcm.Height];
+            for (int pixel = 0; pixel < confidences.Length; pixel++)
+                confidences[pixel] = pcm.IsValid(pixel) ? pcm.Confidence[pixel] : float.NaN;
             int id;
-            PAGRetVal returnValue = (PAGRetVal)Module1.PAGDLL_AddCloudData(xyz.Length / 3, xyz, null, confidences.ToArray(),
-                so3DData.getUseColor() && pcm.Color != null ? colors.ToArray() : null, myParameters.getConfidenceFilter(), out id);
+            PAGRetVal returnValue = (PAGRetVal)Module1.PAGDLL_AddScan(pcm.Width, pcm.Height, xyz, confidences, null,
+                so3DData.getUseColor() ? pcm.Color : null, Math.Max(1, so3DData.getSkipFactor()), 0, 0, 0, 0, 0, null, null, 0,
+                myParameters.getConfidenceFilter(), 0, out id);
             add(so3DData, returnValue, id);
         }
 

@@ -68,7 +68,7 @@ namespace SO.ApplicationSettings.Runtime
 
         #region | Properties | Windows Only |
 
-        public float ThinningTolerance { get; }
+        public float ThinningTolerance => (float)global::Tools.Settings.ThinningTolerance;
         public OutputFormat InternalMeshFormat { get; } = new StlOutputFormat();
             #region | Paths |
         public FolderPath DeviceCharacteristicsPath => global::Tools.Settings.PathToDeviceCharacteristics;
