@@ -345,6 +345,23 @@ namespace ActivityControl
             return (ViewerCutMask[])masks;
         }
 
+        /// <summary>
+        /// Starts a cut in the viewer (its segmentation mode: 0 cuts outside the drawn outline, 1 inside
+        /// it, 2 the front-facing surface inside it) and tells the listeners that cutting started.
+        /// </summary>
+        public void StartCutting(short mode)
+        {
+            m_viewer.StartSegmentation(mode);
+            cuttingStarted?.Invoke();
+        }
+
+        /// <summary>Takes back the viewer's last cut.</summary>
+        public void UndoCutting()
+        {
+            m_viewer.PerformUndo();
+            m_viewer.PerformRefresh();
+        }
+
         public void ClearCutMasks()
         {
             m_viewer.ClearCutMasks();

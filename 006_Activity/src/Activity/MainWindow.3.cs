@@ -128,6 +128,10 @@ namespace Activity {
             ButtonCutInner.LinkTo(Viewer3D.Get3DViewerButton(ActivityObjectNames.SeparationLingual));
             ButtonCutInsideDepth.LinkTo(Viewer3D.Get3DViewerButton(ActivityObjectNames.Depth));
             ButtonCutOuter.LinkTo(Viewer3D.Get3DViewerButton(ActivityObjectNames.SeparationBuccal));
+            Viewer3D.Get3DViewerButton(ActivityObjectNames.SeparationUndoService).Click += (_, _) => Viewer3D.UndoCutting();
+            Viewer3D.Get3DViewerButton(ActivityObjectNames.SeparationLingual).Click += (_, _) => Viewer3D.StartCutting(1);
+            Viewer3D.Get3DViewerButton(ActivityObjectNames.Depth).Click += (_, _) => Viewer3D.StartCutting(2);
+            Viewer3D.Get3DViewerButton(ActivityObjectNames.SeparationBuccal).Click += (_, _) => Viewer3D.StartCutting(0);
             ButtonSave.LinkTo(Viewer3D.Get3DViewerButton(ActivityObjectNames.ProjectSaveService));
             ButtonCombineMesh.Click += OnCombineMeshClicked;
             ButtonInvertMesh.Click += (_, _) => OnInvertMeshFileClicked();
