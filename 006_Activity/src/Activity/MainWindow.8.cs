@@ -143,11 +143,16 @@ namespace Activity
         }
 
         /// <summary>
-        /// Only the non-AG layout wires these. Every handler is added with +=, so this must run
+        /// Only the non-AG layout wires the menus and buttons. Every handler is added with +=, so this must run
         /// once per window, or each click acts twice.
         /// </summary>
         private void registerEvents()
         {
+            // Measurements and the scanner status ask for the window's status update.
+            Measurement.StatusUpdateRequested += DoStatusUpdate;
+            // A tab added to the list gets its button; the chosen tab's measurement becomes the window's.
+            m_tabListVm.TabVmAdded += (tabVm, index) => NewScanTabPanel.AddTabButton(CreateWorkflowButton(tabVm), index);
+            m_tabListVm.CurrentMeasurementChanged += OnCurrentMeasurementChanged;
             if (isLayoutAG)
             {
                 return;
@@ -173,6 +178,22 @@ namespace Activity
             ForceToolButtonsForeground(null, null);
             RegisterForceForegroundHandler();
         }
+        /// <summary>
+        /// The previous measurement hands the viewer back, the new one takes it and shows its data.
+        /// </summary>
+        private void OnCurrentMeasurementChanged(Measurement measurement)
+        {
+            if (m_Measurement != null && m_Measurement != measurement)
+            {
+                m_Measurement.Active = false;
+            }
+            m_Measurement = measurement;
+            if (measurement != null)
+            {
+                measurement.Active = true;
+            }
+        }
+
         private void RegisterForceForegroundHandler()
         {
             ToothBowButtonSlidePanelButton.Click += ForceToolButtonsForeground;
