@@ -1066,6 +1066,38 @@ namespace ActivityControl
             }
         }		
 
+        /// <summary>
+        /// The user's rescan: from where the scanner stands (after a reference move of the axes when
+        /// asked), turned by each spin angle offset in turn, every camera rescans into a file named after
+        /// the base file name; the teeth of the group, when one is given, are the ones rescanned.
+        /// </summary>
+        /// <returns>the files rescanned into, up to the first rescan that failed</returns>
+        public List<string> PerformRescan(ScanInfo scanInfo, string baseFileName, bool doReference, float[] spinAngleOffsets, SO_ScanPlanning.ToothPresentationGroup group, int rescanGroup)
+        {
+            if (doReference)
+                Move2ReferencePositionAndThenBackToPrevious();
+            if (group != null)
+            {
+                m_teethToBeScanned.clear();
+                m_teethToBeScanned.mergeWith(group);
+            }
+            var postProcessing = new AnalyzeFringeImagePostProcessingSettings(true, true, true,
+                SO.ApplicationSettings.Properties.Settings.Default.EnablePencilScanMode && scanInfo.TextureMode != TextureScanMode.Monochrome);
+            var files = new List<string>();
+            float turned = 0;
+            foreach (float offset in spinAngleOffsets)
+            {
+                MoveRelative(offset - turned, null, null);
+                turned = offset;
+                string[] rescanned = DoRescan(scanInfo, Enumerable.Range(0, NumberOfCameras()).ToArray(), postProcessing, baseFileName, null,
+                    m_motorController.GetCurrentPosition(), rescanGroup, null, true, false);
+                if (rescanned == null)
+                    break;
+                files.AddRange(rescanned);
+            }
+            return files;
+        }
+
 		/// <summary>
 		/// Counts the all the measurements that are to be taken for all positions for this strategy. (cannot pass
 		/// a strategy object, as wippes are what is checked out of safearray in computeSingleMeasurement)

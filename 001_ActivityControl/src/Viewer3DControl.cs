@@ -538,24 +538,23 @@ namespace ActivityControl
         #endregion
 
         #region rescan
-        private ScanInfo m_rescanScanInfo;
-        private string m_rescanBaseFileName;
-        private bool m_rescanDoReference;
-        private float[] m_rescanSpinAngleOffsets;
-        private ToothPresentationGroup m_rescanGroup;
+        private int m_rescanGroup;
 
         /// <summary>
-        /// Enters the rescan mode with what the rescan needs (its listeners, the scanner, start
-        /// the rescan on rescanStarted).
+        /// Rescans through the scanner in the rescan mode, on a thread of its own: tells the listeners
+        /// that a rescan started (rescanStarted), then hands on each file rescanned, all as one rescan
+        /// group (rescanComplete).
         /// </summary>
         public void StartRescan(ScanInfo scanInfo, string baseFileName, bool doReference, float[] spinAngleOffsets, ToothPresentationGroup group)
         {
-            m_rescanScanInfo = scanInfo;
-            m_rescanBaseFileName = baseFileName;
-            m_rescanDoReference = doReference;
-            m_rescanSpinAngleOffsets = spinAngleOffsets;
-            m_rescanGroup = group;
-            SetRescanMode(true);
+            m_rescanMode = true;
+            rescanStarted?.Invoke(this, EventArgs.Empty);
+            int rescanGroup = ++m_rescanGroup;
+            Tools.Threading.CreateNamedThread("RescanThread", () =>
+            {
+                foreach (string file in Scanner.Instance.PerformRescan(scanInfo, baseFileName, doReference, spinAngleOffsets, group, rescanGroup))
+                    rescanComplete?.Invoke(file, rescanGroup);
+            }).Start();
         }
 
         public void ToggleRescanMode()
