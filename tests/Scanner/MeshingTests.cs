@@ -22,14 +22,7 @@ namespace Activity.Tests.Scanner
             var scanner = VirtualScanner.Scanner;
             string folder = Path.Combine(Path.GetTempPath(), "meshing-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
-            var pcm = new PcmFile(20, 20);
-            for (int i = 0; i < 400; i++)
-            {
-                pcm.Xyz[3 * i] = i % 20;
-                pcm.Xyz[3 * i + 1] = i / 20;
-                pcm.Xyz[3 * i + 2] = (float)Math.Sin(0.5 * (i % 20));
-                pcm.Confidence[i] = 1;
-            }
+            var pcm = ScanWorkflowFactoryTests.WavyScan();
             pcm.Classification[210] = 255; // a point not measured: its four cells keep one triangle each
             pcm.Write(Path.Combine(folder, "scan.pcm"));
             var chain = new ProcessingChain("Case_UpperJaw", ImportMethod.IntersectBsp);

@@ -20,12 +20,9 @@ namespace Activity.Tests.Scanner
         /// data) on the virtual scanner: the user starts the scan, approves it and finalizes; the
         /// graph scans, waits for the approval, meshes and saves the jaw's PLY file.
         /// </summary>
-        [Fact]
-        public void AnImpressionOfOneJawIsScannedThenApprovedThenMeshedThenSaved()
+        /// <summary>A scan of 20 x 20 points, a surface waving along x.</summary>
+        internal static PcmFile WavyScan()
         {
-            var scanner = VirtualScanner.Scanner;
-            VirtualScanner.Enable();
-            SO.ScannerInfo.DeviceInfo.CreateInstance(SystemSettings.Instance.CalibrationDirectory);
             var pcm = new PcmFile(20, 20);
             for (int i = 0; i < 400; i++)
             {
@@ -34,6 +31,16 @@ namespace Activity.Tests.Scanner
                 pcm.Xyz[3 * i + 2] = (float)Math.Sin(0.5 * (i % 20));
                 pcm.Confidence[i] = 1;
             }
+            return pcm;
+        }
+
+        [Fact]
+        public void AnImpressionOfOneJawIsScannedThenApprovedThenMeshedThenSaved()
+        {
+            var scanner = VirtualScanner.Scanner;
+            VirtualScanner.Enable();
+            SO.ScannerInfo.DeviceInfo.CreateInstance(SystemSettings.Instance.CalibrationDirectory);
+            var pcm = WavyScan();
             pcm.Write(Path.Combine(VirtualScanner.BaseDirectory, "2026-01-01-120000_UpperJaw_#A000000000000_ImpressionScan__0.PCM"));
             string strategies = Path.Combine(ResourceDirectories.ResourcesDir.Path, "Strategy_custom.xml");
             File.WriteAllText(strategies, "<Strategies><Strategy><Name>ImpressionScan</Name><MeasurementInstructions>[{\"spinAngle\":0,\"visibleToUser\":true,\"wedgeAngle\":45}]</MeasurementInstructions></Strategy></Strategies>");
