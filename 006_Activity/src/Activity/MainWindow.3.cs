@@ -130,6 +130,10 @@ namespace Activity {
             ButtonCutInner.LinkTo(Viewer3D.Get3DViewerButton(ActivityObjectNames.SeparationLingual));
             ButtonCutInsideDepth.LinkTo(Viewer3D.Get3DViewerButton(ActivityObjectNames.Depth));
             ButtonCutOuter.LinkTo(Viewer3D.Get3DViewerButton(ActivityObjectNames.SeparationBuccal));
+            Viewer3D.Get3DViewerButton(ActivityObjectNames.SeparationUndoService).Click += (_, _) => Viewer3D.UndoCutting();
+            Viewer3D.Get3DViewerButton(ActivityObjectNames.SeparationLingual).Click += (_, _) => Viewer3D.StartCutting(1);
+            Viewer3D.Get3DViewerButton(ActivityObjectNames.Depth).Click += (_, _) => Viewer3D.StartCutting(2);
+            Viewer3D.Get3DViewerButton(ActivityObjectNames.SeparationBuccal).Click += (_, _) => Viewer3D.StartCutting(0);
             ButtonSave.LinkTo(Viewer3D.Get3DViewerButton(ActivityObjectNames.ProjectSaveService));
             Viewer3D.Get3DViewerButton(ActivityObjectNames.ProjectSaveService).Click += (s, e) => Save();
             ButtonCombineMesh.Click += OnCombineMeshClicked;
