@@ -274,8 +274,9 @@ namespace Activity
         }
 
         /// <summary>
-        /// Cancel may enter standby only while no project is loaded. Yes continues the project. No
-        /// asks for confirmation, and declining reopens this dialog, one recursion per decline.
+        /// Cancel (Escape) may enter standby only while no project is loaded. Continue (ReloadNormally)
+        /// continues the project. Start over (ReloadNewScanWorkflow) asks for confirmation, and
+        /// declining reopens this dialog, one recursion per decline.
         /// Other results do nothing.
         /// </summary>
         private void ContinueOrStartOverProjectDialog(SopFilePath sopProjectFile)
@@ -284,7 +285,7 @@ namespace Activity
             
             switch (Dialogs.ProjectContinueOrStartOver.Show(this, projectSettingsConflict, sopProjectFile.FilenameWithoutExtension))
             {
-                case ActionType.Cancel:
+                case ActionType.Escape:
                     if (Settings.Default.EnableStandby &&
                        (myProjectCommunicator != null) && myLoadEventHasFinished
                         && (m_projectModel == null))
@@ -292,10 +293,10 @@ namespace Activity
                         StandBy(true);
                     }
                     break;
-                case ActionType.Yes:
+                case ActionType.ReloadNormally:
                     ContinueProject(sopProjectFile);
                     break;
-                case ActionType.No: // reset
+                case ActionType.ReloadNewScanWorkflow: // reset
                     if (Dialogs.ProjectReallyStartOverQuestion.Show(this, OemSettings.IsAG))
                     {
                         // A dental project file found next to the sop file takes precedence. Both
