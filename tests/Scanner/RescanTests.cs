@@ -35,7 +35,7 @@ namespace Activity.Tests.Scanner
 
             viewer.StartRescan(new ScanInfo(), Path.Combine(project, "Case_UpperJaw"), false, new[] { 0f }, null);
             // the window's thread goes on (the rescan shows its file in the view through it)
-            for (int wait = 0; wait < 600 && file == null; wait++)
+            for (int wait = 0; wait < 600 && (file == null || viewer.StatusInfo.GetPCMs().Count == 0); wait++)
             {
                 System.Windows.Forms.Application.DoEvents();
                 Thread.Sleep(100);
