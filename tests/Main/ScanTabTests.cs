@@ -30,6 +30,10 @@ namespace Activity.Tests.Main
             // the settings keys as the start leaves them (other tests load the settings file again)
             ActivityRegKey.InitClass(false, false);
             SO.ScannerInfo.DeviceInfo.CreateInstance(SystemSettings.Instance.CalibrationDirectory);
+            // as the main window hands the scanner its 3D view
+            var viewer = new ActivityControl.Viewer3DControl();
+            viewer.CreateControl();
+            scanner.SetViewer3DControl(viewer);
             var pcm = new PcmFile(20, 20);
             for (int i = 0; i < 400; i++)
             {
@@ -51,8 +55,12 @@ namespace Activity.Tests.Main
             WorkflowInstruction firstTab = new WorkflowGuide(arches, project).Instructions.First(i => i.Type == WorkflowInstruction.InstructionType.Measurement);
 
             Measurement measurement = MeasurementFactory.CreateMeasurement(project, arches, new List<Measurement>(), firstTab, false);
-            bool scanned = scanner.Scanning.TriggerGlobalScan(project.ProjectDirectory.Path + measurement.BaseFileName, measurement.ScanInfo,
-                measurement.DentalArch, measurement.ProcessingChain, false).Result;
+            var scan = scanner.Scanning.TriggerGlobalScan(project.ProjectDirectory.Path + measurement.BaseFileName, measurement.ScanInfo,
+                measurement.DentalArch, measurement.ProcessingChain, false);
+            // the window's thread goes on (the scan shows its files in the view through it)
+            while (!scan.Wait(100))
+                System.Windows.Forms.Application.DoEvents();
+            bool scanned = scan.Result;
 
             Measurement.StatusUpdateRequested -= StatusUpdate;
             Assert.True(scanned);

@@ -20,7 +20,11 @@ namespace Activity.Tests.Scanner
         public void RescanReadsTheVirtualScannersRescanIntoTheMeasurement()
         {
             var scanner = VirtualScanner.Scanner;
+            // the rescan follows a scan of the measurement (a one-view scan leaves a dummy object, whose files the view doesn't show)
+            scanner.ScanObject = null;
             VirtualScanner.Enable();
+            // the settings keys as the start leaves them (other tests load the settings file again)
+            ActivityRegKey.InitClass(false, false);
             SO.ScannerInfo.DeviceInfo.CreateInstance(SystemSettings.Instance.CalibrationDirectory);
             var rescan = new PcmFile(2, 2) { Xyz = new float[] { 0, 0, 7, 1, 0, 7, 0, 1, 7, 1, 1, 7 } };
             rescan.Write(Path.Combine(VirtualScanner.BaseDirectory, "RESCAN.PCM"));
