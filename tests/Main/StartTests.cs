@@ -1,6 +1,11 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Runtime.Serialization;
 using System.Threading;
 using Xunit;
+using UserSettings = SO.ApplicationSettings.Properties.Settings;
 
 namespace Activity.Tests.Main
 {
@@ -48,6 +53,53 @@ namespace Activity.Tests.Main
             finally
             {
                 SingleInstance.m_mutex.ReleaseMutex();
+            }
+        }
+
+        /// <summary>
+        /// Under Mono the window's Load comes again each time its handle is made anew (as standby's
+        /// ShowInTaskbar does); its work runs once: the standby socket is not opened a second time.
+        /// </summary>
+        [Fact]
+        public void WindowLoadWorkRunsOnceWhenLoadComesAgain()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            // A start without arguments, with standby on.
+            const BindingFlags Static = BindingFlags.NonPublic | BindingFlags.Static;
+            typeof(MainWindow).GetField("myStartupDentalProjectFile", Static).SetValue(null, null);
+            typeof(MainWindow).GetField("myStartupSelnoTiaProjectAssignment", Static).SetValue(null, null);
+            typeof(MainWindow).GetField("myIsBeginningInStandbyMode", Static).SetValue(null, false);
+            bool wasStandbyEnabled = UserSettings.Default.EnableStandby;
+            uint previousPort = Tools.Settings.StandbyPort;
+            UserSettings.Default.EnableStandby = true;
+            Tools.Settings.StandbyIP_Address = "127.0.0.1";
+            Tools.Settings.StandbyPort = (uint)port;
+
+            // The window's own steps are not needed for its Load work (the constructor connects the scanner).
+            var window = (MainWindow)FormatterServices.GetUninitializedObject(typeof(MainWindow));
+            GC.SuppressFinalize(window);
+            var onLoad = typeof(MainWindow).GetMethod("OnLoad", BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(object), typeof(EventArgs) }, null);
+            var communicator = typeof(MainWindow).GetField("myProjectCommunicator", BindingFlags.NonPublic | BindingFlags.Instance);
+            object first = null;
+            try
+            {
+                onLoad.Invoke(window, new object[] { window, EventArgs.Empty });
+                first = communicator.GetValue(window);
+                onLoad.Invoke(window, new object[] { window, EventArgs.Empty });
+
+                Assert.NotNull(first);
+                Assert.Same(first, communicator.GetValue(window));
+            }
+            finally
+            {
+                (communicator.GetValue(window) as IDisposable)?.Dispose();
+                if (first != communicator.GetValue(window))
+                    (first as IDisposable)?.Dispose();
+                UserSettings.Default.EnableStandby = wasStandbyEnabled;
+                Tools.Settings.StandbyPort = previousPort;
             }
         }
 

@@ -352,17 +352,24 @@ namespace Activity
 
         /// <summary>
         /// Starts listening for projects handed over by other programs when standby is enabled,
-        /// and opens a project given on the command line.
+        /// and opens a project given on the command line. Runs once: under Mono, Load comes again
+        /// each time the window's handle is made anew (ShowInTaskbar).
         /// </summary>
         private void OnLoad(object sender, EventArgs e)
         {
+            if (myLoadEventHasFinished)
+            {
+                return;
+            }
             if (SO.ApplicationSettings.Properties.Settings.Default.EnableStandby)
             {
                 myProjectCommunicator = new ProjectCommunicator(Tools.Settings.StandbyIP_Address, (int)Tools.Settings.StandbyPort, this);
                 myProjectCommunicator.Start();
                 if (myIsBeginningInStandbyMode)
                 {
-                    StandBy(true);
+                    // Standby waits until the start has shown the window (Application.Run shows it
+                    // once more); hiding it inside Load hangs the Load under Mono.
+                    Application.Idle += StandByOnceIdle;
                 }
             }
             // A project on this instance's own command line opens once the window has loaded.
@@ -372,6 +379,20 @@ namespace Activity
                 BeginInvoke(new Action<FilePath>(OpenHandedOverProject), startupProjectFile);
             }
             myLoadEventHasFinished = true;
+        }
+
+        /// <summary>
+        /// Goes into standby when the window's own message loop first idles; under Mono, Idle comes
+        /// from every thread's loop (the splash screen's too).
+        /// </summary>
+        private void StandByOnceIdle(object sender, EventArgs e)
+        {
+            if (InvokeRequired)
+            {
+                return;
+            }
+            Application.Idle -= StandByOnceIdle;
+            StandBy(true);
         }
 
         #endregion
