@@ -117,12 +117,11 @@ namespace ActivityControl
         }
 
         /// <summary>
-        /// Imports a rescan into the view; the first rescan switches the view into rescan mode.
+        /// Imports a scan's point cloud (or a rescan) into the view; the rescan mode stays as it is
+        /// (every scan is imported here).
         /// </summary>
         public bool ImportRescan(string fileName, int color, bool centerView, int rescanGroup)
         {
-            if (!m_rescanMode)
-                SetRescanMode(true);
             return ImportScan(fileName, color, false, centerView);
         }
 
@@ -239,9 +238,11 @@ namespace ActivityControl
         /// <summary>Shows the files of a measurement instead of the ones shown.</summary>
         public void LoadStatusInfo4Work(StatusInfoType statusInfo)
         {
+            // taken first: the measurement's status may be the view's own, which ClearData empties
+            List<ListType> objects = statusInfo.Objects.ToList();
             ClearData();
             StatusInfo.Name = statusInfo.Name;
-            foreach (ListType obj in statusInfo.Objects.ToList())
+            foreach (ListType obj in objects)
             {
                 if (File.Exists(obj.Filename))
                     ImportScan(obj.Filename, obj.iColor, false);

@@ -628,7 +628,7 @@ namespace Tools {
         private double m_thinningToleranceValue = 0.0;
         private OutputFormat m_outputMeshFormat = null;
         private OutputTransformation m_customMeshTransformation = new OutputTransformation();
-        private OutputFormat m_internalMeshFormat = new PlyOutputFormat();
+        private OutputFormat m_internalMeshFormat = new StlOutputFormat();
         private bool m_startMatchingAutomatically = false;
         private bool m_createRegisteredVestibularMesh = false;
         private bool m_matchAllLayersAtOnce = false;

@@ -82,7 +82,7 @@ namespace Activity
 
             MultiCaseHolder = holder;
 
-            MultiCaseMeasurement additionalMeasurement = new MultiCaseMeasurement(identificationName, DisplayName, holder, projectModel, Scanner.Instance, ScanLayerType.Interface) { CanScan2D = false, MeasurementCategory = new MeasurementDescription(MeasurementDescription.MeasurementType.MultiCase) };
+            MultiCaseMeasurement additionalMeasurement = new MultiCaseMeasurement(identificationName, DisplayName, holder, projectModel, Scanner.Instance, ScanLayerType.Interface) { CanScan2D = false, MeasurementCategory = new MeasurementDescription(MeasurementDescription.MeasurementType.AdditionalMultiCase) };
 
             additionalMeasurement.ScanInfo.ScanStrategy = DetermineScanStrategy();
 
@@ -133,13 +133,13 @@ namespace Activity
             {
                 switch (m_ScanMode)
                 {
-                    case ScanModeTypes.AdditionalScan: return MeasurementDescription.MeasurementType.AdditionalScan;
-                    case ScanModeTypes.AdditionalPreAntiRubberbandScan: return MeasurementDescription.MeasurementType.AdditionalVestibulumWithRubberMeasurement;
-                    case ScanModeTypes.AdditionalPreAntiArticulatorScan: return MeasurementDescription.MeasurementType.AdditionalVestibulumWithArticulatorMeasurement;
-                    case ScanModeTypes.MultiCaseCrossSection: return MeasurementDescription.MeasurementType.MultiCase;
+                    case ScanModeTypes.AdditionalScan: return MeasurementDescription.MeasurementType.Additional;
+                    case ScanModeTypes.AdditionalPreAntiRubberbandScan: return MeasurementDescription.MeasurementType.AdditionalOcclusion;
+                    case ScanModeTypes.AdditionalPreAntiArticulatorScan: return MeasurementDescription.MeasurementType.AdditionalArticulator;
+                    case ScanModeTypes.MultiCaseCrossSection: return MeasurementDescription.MeasurementType.AdditionalMultiCase;
                 }
 
-                return MeasurementDescription.MeasurementType.AdditionalScan;
+                return MeasurementDescription.MeasurementType.Additional;
             }
         }
 
@@ -220,12 +220,12 @@ namespace Activity
         {
             switch (mode)
             {
-                case ScanModeTypes.AdditionalScan: return MeasurementDescription.MeasurementType.AdditionalScan;
-                case ScanModeTypes.AdditionalPreAntiRubberbandScan: return MeasurementDescription.MeasurementType.AdditionalVestibulumWithRubberMeasurement;
-                case ScanModeTypes.AdditionalPreAntiArticulatorScan: return MeasurementDescription.MeasurementType.AdditionalVestibulumWithArticulatorMeasurement;
-                case ScanModeTypes.MultiCaseCrossSection: return MeasurementDescription.MeasurementType.MultiCase;
+                case ScanModeTypes.AdditionalScan: return MeasurementDescription.MeasurementType.Additional;
+                case ScanModeTypes.AdditionalPreAntiRubberbandScan: return MeasurementDescription.MeasurementType.AdditionalOcclusion;
+                case ScanModeTypes.AdditionalPreAntiArticulatorScan: return MeasurementDescription.MeasurementType.AdditionalArticulator;
+                case ScanModeTypes.MultiCaseCrossSection: return MeasurementDescription.MeasurementType.AdditionalMultiCase;
 
-                default: return MeasurementDescription.MeasurementType.AdditionalScan;
+                default: return MeasurementDescription.MeasurementType.Additional;
             }
         }
 
@@ -237,10 +237,10 @@ namespace Activity
         {
             switch (type.Type)
             {
-                case MeasurementDescription.MeasurementType.AdditionalScan: return ScanModeTypes.AdditionalScan;
-                case MeasurementDescription.MeasurementType.AdditionalVestibulumWithRubberMeasurement: return ScanModeTypes.AdditionalPreAntiRubberbandScan;
-                case MeasurementDescription.MeasurementType.AdditionalVestibulumWithArticulatorMeasurement: return ScanModeTypes.AdditionalPreAntiArticulatorScan;
-                case MeasurementDescription.MeasurementType.MultiCase: return ScanModeTypes.MultiCaseCrossSection;
+                case MeasurementDescription.MeasurementType.Additional: return ScanModeTypes.AdditionalScan;
+                case MeasurementDescription.MeasurementType.AdditionalOcclusion: return ScanModeTypes.AdditionalPreAntiRubberbandScan;
+                case MeasurementDescription.MeasurementType.AdditionalArticulator: return ScanModeTypes.AdditionalPreAntiArticulatorScan;
+                case MeasurementDescription.MeasurementType.AdditionalMultiCase: return ScanModeTypes.MultiCaseCrossSection;
             }
 
             return ScanModeTypes.AdditionalScan;

@@ -181,13 +181,13 @@ namespace Activity
 
             switch (type)
             {
-                case MeasurementDescription.MeasurementType.AdditionalScanArea: title = s_resources.MeasurementTitleAdditional;
+                case MeasurementDescription.MeasurementType.Additional: title = s_resources.MeasurementTitleAdditional;
                     break;
-                case MeasurementDescription.MeasurementType.AdditionalScanOcclusion: title = s_resources.Occlusion;
+                case MeasurementDescription.MeasurementType.AdditionalOcclusion: title = s_resources.Occlusion;
                     break;
-                case MeasurementDescription.MeasurementType.AdditionalScanArticulator: title = s_resources.Articulator;
+                case MeasurementDescription.MeasurementType.AdditionalArticulator: title = s_resources.Articulator;
                     break;
-                case MeasurementDescription.MeasurementType.MultiCase: title = s_resources.MeasurementTitleAdditionalMultiCase;
+                case MeasurementDescription.MeasurementType.AdditionalMultiCase: title = s_resources.MeasurementTitleAdditionalMultiCase;
                     break;
                 default: title = s_resources.MeasurementTitleAdditional;
                     break;
@@ -200,9 +200,9 @@ namespace Activity
             using (InputTextDialog dlg = GUIFactory.CreateInputTextDialog(s_resources.A_Q_TabName_Head, s_resources.A_Q_TabName, startValue, (string name) =>
             {
                 // The validator returns null to accept. It rejects an empty name and any name
-                // whose sanitized project-prefixed form equals an existing upper-cased base file
-                // name.
-                bool nameExists = m_tabListVm.Measurements.Any(m => m.BaseFileName.ToUpperInvariant().Equals(TextUtilities.sanitizeText(Measurement.ProjectName + "_" + name)));
+                // whose sanitized project-prefixed form equals an existing base file name, both
+                // upper-cased.
+                bool nameExists = m_tabListVm.Measurements.Any(m => m.BaseFileName.ToUpperInvariant().Equals(TextUtilities.sanitizeText(Measurement.ProjectName + "_" + name).ToUpperInvariant()));
                 return String.IsNullOrEmpty(name) || nameExists ? s_resources.A_Q_TabName_Invalid : null;
             }))
             {
@@ -226,11 +226,11 @@ namespace Activity
         private void StartAdditionalScan(ScanModeTypes type)
         {
             string dname;
-            // AG skips the dialog and always counts AdditionalScanArea tabs, whatever the mode.
+            // AG skips the dialog and always counts Additional tabs, whatever the mode.
             // With one such tab, the name is "AddScan 2".
             if (OemSettings.IsAG)
             {
-                int nnew = GetNumberOfMeasurements(MeasurementDescription.MeasurementType.AdditionalScanArea) + 1;
+                int nnew = GetNumberOfMeasurements(MeasurementDescription.MeasurementType.Additional) + 1;
                 dname = "AddScan " + nnew;
             }
             else

@@ -263,7 +263,7 @@ namespace Activity
                 case MeasurementDescription.MeasurementType.CorrectionScan:
                     ActionEventArgsHelper.ConfigureArgsForCorrectionScan(measurement, actionArgs);
                     break;
-                case MeasurementDescription.MeasurementType.AdditionalScan:
+                case MeasurementDescription.MeasurementType.Additional:
                     ActionEventArgsHelper.ConfigureArgsForAdditionalScan(measurement, GetCurrentProjectJobType(), actionArgs);
                     break;
                 case MeasurementDescription.MeasurementType.Hybrid_UpperScan:
@@ -553,7 +553,7 @@ namespace Activity
                     {
                         // AG names count existing additional scans, so a project with two of them
                         // names the next one "_AdditionalScan_3".
-                        int num = GetNumberOfMeasurements(MeasurementDescription.MeasurementType.AdditionalScan) + 1;
+                        int num = GetNumberOfMeasurements(MeasurementDescription.MeasurementType.Additional) + 1;
                         name = Measurement.ProjectName +
                             "_AdditionalScan_" +
                             num.ToString();

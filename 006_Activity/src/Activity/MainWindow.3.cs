@@ -120,6 +120,10 @@ namespace Activity {
             ButtonTrashBin.Click += OnButtonTrashBinClick;
             ButtonAbortWithDynamicVisibility.Click += OnButtonAbortClick;
             ButtonRescanMode.Click += OnRescanModeClicked;
+            // The rescan buttons work in the view's rescan mode: entering it enables them, leaving it
+            // disables them.
+            Viewer3D.rescanStarted += (_, _) => EnableRescanButtons(true);
+            Viewer3D.rescanModeLeft += () => EnableRescanButtons(false);
             // ButtonAbort may be null, so it is wired only when it exists.
             if(ButtonAbort != null)
             {

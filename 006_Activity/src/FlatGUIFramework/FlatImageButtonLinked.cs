@@ -32,6 +32,8 @@ namespace FlatGUIFramework
             // the old item.
             myMasterControl = master;
 
+            // The master's own visibility (Available) is followed: its Visible is false while it
+            // sits on no shown tool strip, as the 3D view's buttons do.
             if (LinkVisibleProperty)
             {
                 myMasterControl.VisibleChanged += OnMasterVisibleChanged;
@@ -40,7 +42,7 @@ namespace FlatGUIFramework
                 // hidden or disabled.
                 if ((Behavior & ActivityGUIElements.FlatGUI.Behavior.DisableInsteadOfHide) != 0)
                 {
-                    Enabled = myMasterControl.Enabled && myMasterControl.Visible;
+                    Enabled = myMasterControl.Enabled && myMasterControl.Available;
                     Visible = true;
                 }
                 else if ((Behavior & ActivityGUIElements.FlatGUI.Behavior.HideInsteadOfDisable) != 0)
@@ -50,7 +52,7 @@ namespace FlatGUIFramework
                 else
                 {
                     Enabled = myMasterControl.Enabled;
-                    Visible = myMasterControl.Visible;
+                    Visible = myMasterControl.Available;
                 }
             }
 
@@ -83,7 +85,7 @@ namespace FlatGUIFramework
         {
             if ((Behavior & ActivityGUIElements.FlatGUI.Behavior.DisableInsteadOfHide) != 0)
             {
-                Enabled = myMasterControl.Enabled && myMasterControl.Visible;
+                Enabled = myMasterControl.Enabled && myMasterControl.Available;
             }
             else if ((Behavior & ActivityGUIElements.FlatGUI.Behavior.HideInsteadOfDisable) != 0)
             {
@@ -103,11 +105,11 @@ namespace FlatGUIFramework
         {
             if ((Behavior & ActivityGUIElements.FlatGUI.Behavior.DisableInsteadOfHide) != 0)
             {
-                Enabled = myMasterControl.Enabled && myMasterControl.Visible;
+                Enabled = myMasterControl.Enabled && myMasterControl.Available;
             }
             else
             {
-                Visible = myMasterControl.Visible;
+                Visible = myMasterControl.Available;
             }
         }
 

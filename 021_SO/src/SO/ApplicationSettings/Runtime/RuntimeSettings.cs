@@ -69,7 +69,7 @@ namespace SO.ApplicationSettings.Runtime
         #region | Properties | Windows Only |
 
         public float ThinningTolerance => (float)global::Tools.Settings.ThinningTolerance;
-        public OutputFormat InternalMeshFormat { get; } = new StlOutputFormat();
+        public global::Tools.OutputFormat InternalMeshFormat => global::Tools.Settings.InternalMeshFormat;
             #region | Paths |
         public FolderPath DeviceCharacteristicsPath => global::Tools.Settings.PathToDeviceCharacteristics;
             #endregion
