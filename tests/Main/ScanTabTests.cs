@@ -66,5 +66,89 @@ namespace Activity.Tests.Main
             Assert.True(scanned);
             Assert.NotEmpty(Directory.GetFiles(project.ProjectDirectory.Path, measurement.BaseFileName + "_#A*.PCM"));
         }
+
+        /// <summary>
+        /// An additional scan, as the window makes its measurement, is one the additional-scan checks
+        /// hold: the scan procedure leaves it to the additional-scan handler (it is scanned once).
+        /// </summary>
+        [Fact]
+        public void AnAdditionalScanIsAnAdditionalMeasurement()
+        {
+            Measurement.StatusUpdateRequested += StatusUpdate;
+            var additional = new AdditionalScan(ScanModeTypes.AdditionalScan) { DisplayName = "Extra1" };
+            var project = new DentalProjectModel("2026-01-01-120000", "", new FolderPath(Path.GetTempPath()), new DentalDefinition(), DentalProjectProvider.SelnoTia);
+
+            Measurement measurement = additional.createAdditionalMeasurement(additional.MeasurementType, "2026-01-01-120000_Extra1", additional.DetermineScanStrategy(), project);
+            Measurement.StatusUpdateRequested -= StatusUpdate;
+
+            Assert.True(measurement.MeasurementCategory.IsAdditional);
+            Assert.False(ScanProcedure.UseScanProcedure(measurement));
+        }
+
+        /// <summary>
+        /// The first scan tab's measurement of a crown project (as the tab's creator makes it), shown in
+        /// the view as the window shows it, with a point cloud of its scan in the project folder.
+        /// </summary>
+        private static Measurement ScannedMeasurement(ActivityControl.Viewer3DControl viewer)
+        {
+            VirtualScanner.Enable();
+            ActivityRegKey.InitClass(false, false);
+            SO.ScannerInfo.DeviceInfo.CreateInstance(SystemSettings.Instance.CalibrationDirectory);
+            string folder = Path.Combine(Path.GetTempPath(), "scantab-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            var definition = new DentalDefinition { ProjectType = DentalJobType.Patient, ScanMode = ScanModeTypes.OneJaw };
+            var tooth = new ToothInfo { IsoNumber = 14, Preparation = PreparationType.Stump, Reconstruction = ReconstructionType.AnatomicCrown };
+            definition.Jaws.Upper.Teeth[tooth.Index] = tooth;
+            var project = new DentalProjectModel("2026-01-01-120000", "", new FolderPath(folder), definition, DentalProjectProvider.SelnoTia);
+            Measurement.ProjectName = project.ProjectName;
+            Measurement.Viewer3D = viewer;
+            // the window's tab list, which the measurement's state reads
+            typeof(MainWindow).GetProperty("TabListVm").SetValue(null, new ViewModels.Osw.TabListVm());
+            var arches = DentalArch.CreateDentalArchesFrom(definition);
+            WorkflowInstruction firstTab = new WorkflowGuide(arches, project).Instructions.First(i => i.Type == WorkflowInstruction.InstructionType.Measurement);
+            Measurement measurement = MeasurementFactory.CreateMeasurement(project, arches, new List<Measurement>(), firstTab, false);
+            Scanner.ScanWorkflowFactoryTests.WavyScan().Write(Path.Combine(folder, measurement.BaseFileName + "_#A000000000000_Tooth_w45h90_0.PCM"));
+            // the view's status is the measurement's, as the window shares it
+            measurement.StatusInfo = viewer.StatusInfo;
+            viewer.StatusInfo.Name = measurement.BaseFileName;
+            return measurement;
+        }
+
+        /// <summary>
+        /// A measurement whose mesh the meshing has written under its mesh file name is meshed.
+        /// </summary>
+        [Fact]
+        public void AMeasurementWithItsMeshWrittenIsMeshed()
+        {
+            var viewer = new ActivityControl.Viewer3DControl();
+            Measurement.StatusUpdateRequested += StatusUpdate;
+            Measurement measurement = ScannedMeasurement(viewer);
+            File.WriteAllText(measurement.MeshFileName, "solid mesh\nendsolid mesh\n");
+
+            measurement.RefreshStatusInfoObject(measurement.ProjectModel.ProjectDirectory);
+            Measurement.StatusUpdateRequested -= StatusUpdate;
+
+            Assert.Equal(State.MSH, measurement.State);
+        }
+
+        /// <summary>
+        /// Deleting a measurement's mesh shows its scan's point clouds in the view again.
+        /// </summary>
+        [Fact]
+        public void DeletingTheMeshShowsTheScansPointCloudsAgain()
+        {
+            var viewer = new ActivityControl.Viewer3DControl();
+            viewer.CreateControl();
+            Measurement.StatusUpdateRequested += StatusUpdate;
+            Measurement measurement = ScannedMeasurement(viewer);
+            File.WriteAllText(measurement.MeshFileName, "solid mesh\nendsolid mesh\n");
+            measurement.RefreshStatusInfoObject(measurement.ProjectModel.ProjectDirectory);
+
+            MeasurementStewart.DeleteMeshAndRestorePcms(viewer, measurement);
+            Measurement.StatusUpdateRequested -= StatusUpdate;
+
+            Assert.False(File.Exists(measurement.MeshFileName));
+            Assert.Single(viewer.StatusInfo.GetPCMs());
+        }
     }
 }
