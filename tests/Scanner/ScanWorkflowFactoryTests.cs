@@ -76,7 +76,7 @@ namespace Activity.Tests.Scanner
                 File.Delete(strategies);
             }
 
-            Assert.True(File.Exists(Path.Combine(folder, "Case 9-upperjaw.ply")), string.Join(", ", steps));
+            Assert.True(File.Exists(Path.Combine(folder, "Case 9-upperjaw.stl")), string.Join(", ", steps));
             Assert.Equal(new[] { "insert dialog", "Scanned", "approve", "Meshed" }, steps.Where(step => !step.StartsWith("Displayable")));
         }
     }
