@@ -160,6 +160,16 @@ namespace ActivityGUIElements.FlatGUI
 
         public event EventHandler<FlatImageButton> EntrySelected;
 
+        /// <summary>
+        /// The layout engine sizes the menu to its entries. AutoSize would size it again to the
+        /// engine's preferred size, which is empty, and a window shrunk to nothing that way is
+        /// left unmapped under Mono: the opened menu did not show.
+        /// </summary>
+        public FlatComboBoxMenu()
+        {
+            AutoSize = false;
+        }
+
         public void Add(FlatImageButton entry)
         {
             Controls.Add(entry);

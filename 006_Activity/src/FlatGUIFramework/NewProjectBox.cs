@@ -406,7 +406,7 @@ namespace FlatGUIFramework
             // register keyboard event handler for the control
             KeyPreview = true;
             // VisibleChanged also fires on hide. OnFormShown filters on Visible so the refresh
-            // runs only when the dialog is shown.
+            // runs only when the dialog is shown; on hide it hides the tooth pop-up with it.
             VisibleChanged += OnFormShown;
 
             #region ViewPanel
@@ -2026,6 +2026,10 @@ namespace FlatGUIFramework
             if (Visible)
             {
                 UpdateGUI();
+            }
+            else
+            {
+                ToothDefinition.Hide();
             }
         }
         #endregion // OnFormShown

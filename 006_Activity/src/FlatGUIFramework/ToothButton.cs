@@ -82,6 +82,7 @@ namespace FlatGUIFramework
             BackColorMouseDown = innerColorToBe;
             BackColorToggled = innerColorToBe;
             BackColorDisabled = innerColorToBe;
+            UpdateColors();
             InvalidateeIfHasAllImages();
         }
 
