@@ -81,6 +81,44 @@ namespace Activity.Tests.Gui
         }
 
         /// <summary>
+        /// A crown preparation on 36 and a pontic on 35, chosen in the box's tooth pop-up, stay when "one stone model"
+        /// is then chosen from the scan-mode menu, and when the project is opened again in a new box; before, the
+        /// ortho options the box derives from a one-jaw mode acted as the user's click and made the jaw all Healthy.
+        /// </summary>
+        [Fact]
+        public void TeethChosenInThePopUpStayWithOneStoneModel()
+        {
+            const BindingFlags members = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance;
+            MethodInfo onClick = typeof(System.Windows.Forms.Control).GetMethod("OnClick", members);
+            using (var box = GUIFactory.CreateNewProjectBox())
+            {
+                box.Reset();
+                box.JobType = DentalJobType.Patient;
+                object popUp = typeof(NewProjectBox).GetField("ToothDefinition", members).GetValue(box);
+                var bow = (ToothBowPanel)typeof(NewProjectBox).GetProperty("ToothBow", members).GetValue(box, null);
+                foreach (var (tooth, button) in new[] { (bow.LowerJawTeeth[2], "_ButtonStump"), (bow.LowerJawTeeth[3], "_ButtonPontic") })
+                {
+                    popUp.GetType().GetMethod("SetTooth").Invoke(popUp, new object[] { tooth });
+                    onClick.Invoke(popUp.GetType().GetField(button, members).GetValue(popUp), new object[] { EventArgs.Empty });
+                }
+                onClick.Invoke(typeof(NewProjectBox).GetField("ScanModeJustOneJaw", members).GetValue(box), new object[] { EventArgs.Empty });
+
+                var project = new DentalProjectModel("Case 27", "", new FolderPath(Path.GetTempPath()), box.GetDentalDefinition(), DentalProjectProvider.SelnoTia);
+                using (var reopened = GUIFactory.CreateNewProjectBox())
+                {
+                    reopened.Reset();
+                    FlatGUIActivityInterfacer.SetDentalProject(project, reopened);
+                    DentalDefinition definition = reopened.GetDentalDefinition();
+
+                    Assert.Equal(Tools.ScanModeTypes.OneJaw, definition.ScanMode);
+                    Assert.Equal(PreparationType.Stump, definition.Jaws.Lower.Teeth[2].Preparation);
+                    Assert.Equal(PreparationType.Pontic, definition.Jaws.Lower.Teeth[3].Preparation);
+                    Assert.True(definition.Jaws.Lower.Teeth[4].IsEmpty);
+                }
+            }
+        }
+
+        /// <summary>
         /// An orthodontic project on the upper jaw, chosen with the box's own button, keeps the one-jaw scan mode
         /// the button sets and is accepted.
         /// </summary>

@@ -390,6 +390,11 @@ namespace FlatGUIFramework
         /// </summary>
         private Dictionary<DentalJobType, Tuple<List<Control>, List<Control>>> m_controlVisibilityDictionary;
 
+        /// <summary>
+        /// Set while UpdateGUI derives the ortho toggles from the definition.
+        /// </summary>
+        private bool m_derivingOrthoToggles;
+
         #endregion // Properties
 
         #region Initialization
@@ -1676,7 +1681,7 @@ namespace FlatGUIFramework
         [Localizable(false)]
         protected void OnButtonOrthoProjectToggled(object sender, bool toggled)
         {
-            if (!toggled)
+            if (!toggled || m_derivingOrthoToggles)
                 return;
             // Upper and Lower mark one jaw's teeth as Healthy preparation and clear the other,
             // with the cleared jaw set to DontCare. Vestibular marks both jaws and keeps the
@@ -1776,10 +1781,12 @@ namespace FlatGUIFramework
 
             // The ortho toggles are derived state rather than stored state. Vesti follows any
             // articulated scan mode. Upper and Lower follow OneJaw together with a non-empty
-            // jaw, so both can show as toggled at once.
+            // jaw. Setting them here does not act as the user's choice of an ortho option.
+            m_derivingOrthoToggles = true;
             ButtonOrthoProjectVesti.Toggled = DentalScanOptions.AllArticulated.Contains(CurrentScanMode);
             ButtonOrthoProjectUpper.Toggled = CurrentScanMode == ScanModeTypes.OneJaw && !dentalDefinition.Jaws.Upper.IsEmpty;
             ButtonOrthoProjectLower.Toggled = CurrentScanMode == ScanModeTypes.OneJaw && !dentalDefinition.Jaws.Lower.IsEmpty;
+            m_derivingOrthoToggles = false;
 
             // enable and disable controls
             switch (_projectContext)
