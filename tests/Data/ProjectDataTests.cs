@@ -65,5 +65,23 @@ namespace Activity.Tests.Data
             Assert.DoesNotContain(AllCasesBiteLower, order);
             Assert.Equal(TorneLin.Articulation.ArticulationMode.BasedOnPhysicalArticulator, model.Articulation.Mode);
         }
+
+        /// <summary>
+        /// Crowns on 14 and 46 fit the All-In universal plate the shipped hardware file holds, so DentalExpert offers
+        /// All-In for them; before, the file held no plate and the look-up threw, and no project with teeth in both
+        /// jaws opened.
+        /// </summary>
+        [Fact]
+        public void CrownsInBothJawsFitTheAllInUniversalPlate()
+        {
+            var definition = new DentalDefinition { ProjectType = DentalJobType.Patient };
+            foreach (int isoNumber in new[] { 14, 46 })
+            {
+                var tooth = new ToothInfo { IsoNumber = isoNumber, Preparation = PreparationType.Stump, Reconstruction = ReconstructionType.AnatomicCrown };
+                (isoNumber < 30 ? definition.Jaws.Upper : definition.Jaws.Lower).Teeth[tooth.Index] = tooth;
+            }
+
+            Assert.True(DentalExpert.FulfillsAllInRequirements(definition));
+        }
     }
 }

@@ -303,6 +303,7 @@ namespace FlatGUIFramework
                 {Target.Vestibular, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\Vestibular.png").Path)},
                 {Target.Fixator, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\Fixator.png").Path)},
                 {Target.AllInVestibular, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\InsertAllInVestibular.png").Path)},
+                {Target.TwinTrayVestibular, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\InsertAllInVestibular.png").Path)},
                 {Target.AestheticPlateInArticulator, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\AestheticPlate.png").Path)},
                 {Target.AestheticPlateUnarticulated, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\AestheticPlate.png").Path)},
                 {Target.AestheticPlateUpperJaw, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\AestheticPlateUpperJaw.png").Path)},
