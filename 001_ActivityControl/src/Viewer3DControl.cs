@@ -172,7 +172,9 @@ namespace ActivityControl
         {
             m_viewer.ClearData();
             m_files.Clear();
-            StatusInfo.Objects.Clear();
+            // A new status: the one handed out (a measurement takes it when its tab is left, or
+            // has it loaded again) keeps its files.
+            StatusInfo = new StatusInfoType(StatusInfo.Name);
         }
 
         public void GetViewParams(out float wx1, out float wx2, out float wx3, out float wy1, out float wy2, out float wy3,

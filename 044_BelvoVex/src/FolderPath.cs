@@ -1,8 +1,10 @@
 using SO_Text;
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 
 namespace BelvoVex
 {
@@ -136,12 +138,24 @@ namespace BelvoVex
             // The enumeration is lazy. Any and First each start their own pass, so the folder is
             // read twice. "First" means first in the order the file system returns; no sorting is
             // done. With recursive set, the match may come from a subfolder.
-            var files = Directory.EnumerateFiles(Path, searchPattern, recursive ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly);
+            var files = FindAll(searchPattern, recursive);
             if (files.Any())
             {
                 return new FilePath(files.First());
             }
             return null;
+        }
+        /// <summary>
+        /// Searches for all filenames matching a pattern, optionally searching recursively. The pattern ignores case,
+        /// as on Windows, so "*.pcm" finds the scanner's ".PCM" files on a case-sensitive file system too.
+        /// </summary>
+        /// <param name="searchPattern">Pattern to use for search, i.e. wildcard connotations</param>
+        /// <param name="recursive">Whether to search nested subdirectories as well</param>
+        /// <returns>Filepaths matching search criteria, enumerated lazily</returns>
+        public IEnumerable<String> FindAll(String searchPattern, Boolean recursive = false)
+        {
+            var pattern = new Regex("^" + Regex.Escape(searchPattern).Replace(@"\*", ".*").Replace(@"\?", ".") + "$", RegexOptions.IgnoreCase);
+            return Directory.EnumerateFiles(Path, "*", recursive ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly).Where(file => pattern.IsMatch(System.IO.Path.GetFileName(file)));
         }
         /// <summary>
         /// Verifies the path represented in a string is not null or representing nothing and contains no invalid

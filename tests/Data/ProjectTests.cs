@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Xml;
 using BelvoVex;
 using DentInfoModul;
@@ -24,6 +26,7 @@ namespace Activity.Tests.Data
         public void Dispose() { Directory.Delete(m_folder, true); }
 
         private string InFolder(string name) { return Path.Combine(m_folder, name); }
+        private static void StatusUpdate() { }
 
         private static DentalDefinition DefinitionWithCrownOn(int isoNumber)
         {
@@ -49,6 +52,29 @@ namespace Activity.Tests.Data
             ToothInfo tooth = loaded.DentalDefinition.Jaws.Upper.Teeth[new ToothInfo { IsoNumber = 14 }.Index];
             Assert.Equal(PreparationType.Stump, tooth.Preparation);
             Assert.Equal(ReconstructionType.AnatomicCrown, tooth.Reconstruction);
+        }
+
+        /// <summary>
+        /// A saved project whose tab was scanned, its point clouds named as the scanner names them (.PCM), is not
+        /// empty: opened again it is asked whether to continue or start over, not restarted with its scans deleted.
+        /// </summary>
+        [Fact]
+        public void SavedProjectWithScansOfItsTabIsNotEmpty()
+        {
+            var model = new DentalProjectModel("Case 28", "", new FolderPath(m_folder), DefinitionWithCrownOn(14), DentalProjectProvider.SelnoTia);
+            var arches = DentalArch.CreateDentalArchesFrom(model.DentalDefinition);
+            var workflowGuide = new Activity.Workflow.WorkflowGuide(arches, model);
+            var firstTab = workflowGuide.Instructions.First(i => i.Type == Activity.Workflow.WorkflowInstruction.InstructionType.Measurement);
+            // the test plays the main window's part: it takes the measurement's status update requests
+            Measurement.StatusUpdateRequested += StatusUpdate;
+            Measurement measurement = Activity.Workflow.MeasurementFactory.CreateMeasurement(model, arches, new List<Measurement>(), firstTab, false);
+            Measurement.StatusUpdateRequested -= StatusUpdate;
+            var tabs = new Activity.ViewModels.Osw.TabListVm();
+            tabs.AddTabVm(new Activity.ViewModels.Osw.TabVm(measurement));
+            Assert.True(Activity.ProjectIO.SaveProject(model, tabs, workflowGuide));
+            File.WriteAllText(InFolder(measurement.BaseFileName + "_#A261214011754_Tooth_w45h90_0" + ActivityControl.Data3D.ScanFileExtension), "");
+
+            Assert.False(Activity.ProjectIO.IsProjectEmpty(new FolderPath(m_folder)));
         }
 
         [Fact]

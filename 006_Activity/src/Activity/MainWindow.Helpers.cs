@@ -47,11 +47,13 @@ namespace Activity
         /// <summary>
         /// A tab per measurement instruction of the workflow: with the loaded measurement of that
         /// name, else one that creates its measurement when the tab is first used. Loaded
-        /// measurements that no instruction names (additional scans) get a tab of their own.
+        /// measurements that no instruction names (additional scans) get a tab of their own. Loaded
+        /// measurements take their state from the project folder before a tab shows them.
         /// </summary>
         private List<TabVm> CreateTabVms(List<WorkflowInstruction> instructions, List<Measurement> existingMeasurements)
         {
             var existing = existingMeasurements ?? new List<Measurement>();
+            existing.ForEach(m => m.RefreshStatusInfoObject(m_projectModel.ProjectDirectory));
             bool hasVestibularReference = instructions.Any(i => i.MeasurementType != null && i.MeasurementType.IsVestibular);
             var tabs = new List<TabVm>();
             foreach (WorkflowInstruction instruction in instructions.Where(i => i.Type == WorkflowInstruction.InstructionType.Measurement))
@@ -307,10 +309,10 @@ namespace Activity
             }
         }
 
-        /// <summary>The planned tabs of a loaded project take their state from the project folder.</summary>
+        /// <summary>A reopened project's measurements take their state from the project folder.</summary>
         private void UpdateAllPlanTabs10X()
         {
-            foreach (Measurement measurement in m_tabListVm.Measurements.Where(m => m.IsPlanModeTab))
+            foreach (Measurement measurement in m_tabListVm.Measurements)
             {
                 measurement.RefreshStatusInfoObject(m_projectModel.ProjectDirectory);
             }

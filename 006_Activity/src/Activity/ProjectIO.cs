@@ -760,7 +760,7 @@ namespace Activity
 
     public static void DeletePcmFilesInFolder(FolderPath projectFolder)
     {
-      foreach (var fileToDelete in Directory.GetFiles(projectFolder.Path, "*.pcm"))
+      foreach (var fileToDelete in projectFolder.FindAll("*.pcm").ToArray())
       {
         if (File.Exists(fileToDelete))
         {

@@ -75,8 +75,8 @@ namespace FlatGUIFramework
                 if (pathToFolderWithMeasurements.FolderExists())
                 {
                     // The pattern is "*" plus the extension, so an extension of ".xyz" matches any
-                    // file ending in it at any depth.
-                    completeList_MeasurementFiles.AddRange(Directory.GetFiles(pathToFolderWithMeasurements.Path, "*" + measurementFileExtension, SearchOption.AllDirectories));
+                    // file ending in it, in any case, at any depth.
+                    completeList_MeasurementFiles.AddRange(pathToFolderWithMeasurements.FindAll("*" + measurementFileExtension, true));
                 }
             }
 
