@@ -240,11 +240,9 @@ namespace ActivityControl
         /// <summary>Shows the files of a measurement instead of the ones shown.</summary>
         public void LoadStatusInfo4Work(StatusInfoType statusInfo)
         {
-            // taken first: the measurement's status may be the view's own, which ClearData empties
-            List<ListType> objects = statusInfo.Objects.ToList();
             ClearData();
             StatusInfo.Name = statusInfo.Name;
-            foreach (ListType obj in objects)
+            foreach (ListType obj in statusInfo.Objects.ToList())
             {
                 if (File.Exists(obj.Filename))
                     ImportScan(obj.Filename, obj.iColor, false);
