@@ -82,7 +82,7 @@ namespace Activity
         {
             List<IList<string>> multiCaseSlotFiles = new List<IList<string>>();
             // Picks up every .pcm file in the directory whose name contains the base file name.
-            string[] allPCMFiles = Directory.GetFiles(directory.Path, "*" + BaseFileName + "*.pcm");
+            string[] allPCMFiles = directory.FindAll("*" + BaseFileName + "*.pcm").ToArray();
             // Get all singluar multi die PCMFiles inside the directory
             List<string> rawMultiCaseMeasurementFiles =
                 allPCMFiles.Where(file => !file.Contains("Slot")).ToList();

@@ -269,7 +269,7 @@ namespace Activity
         public static void deleteSlotPCMFiles(MultiCaseMeasurement measurement)
         {
             string directory = Path.GetDirectoryName(measurement.MeshFileName);
-            foreach (string file in Directory.GetFiles(directory, "*" + measurement.BaseFileName + "*" + MultiDieSlot.IdentifierStem + "*.pcm"))
+            foreach (string file in new FolderPath(directory).FindAll("*" + measurement.BaseFileName + "*" + MultiDieSlot.IdentifierStem + "*.pcm").ToArray())
             {
                 File.Delete(file);
             }

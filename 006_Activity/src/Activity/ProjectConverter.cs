@@ -48,7 +48,7 @@ namespace Activity
 		/// </summary>
 		private static void SearchOldSlotMultiCaseFilesAndCombineToRawMultiCaseFiles(FilePath projectFile)
 		{
-			var multiCaseFiles = Directory.GetFiles(projectFile.Directory.Path, projectFile.FilenameWithoutExtension + "*_multiCase*.pcm");
+			var multiCaseFiles = projectFile.Directory.FindAll(projectFile.FilenameWithoutExtension + "*_multiCase*.pcm").ToArray();
 			// A project without multi-case files has nothing to convert.
 			if (multiCaseFiles.Length == 0)
 			{
