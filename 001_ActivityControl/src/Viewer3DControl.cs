@@ -171,7 +171,8 @@ namespace ActivityControl
         {
             m_viewer.ClearData();
             m_files.Clear();
-            StatusInfo.Objects.Clear();
+            // a new list: a measurement that took the view's status (on leaving its tab) keeps its files
+            StatusInfo = new StatusInfoType(StatusInfo.Name);
         }
 
         public void GetViewParams(out float wx1, out float wx2, out float wx3, out float wy1, out float wy2, out float wy3,
@@ -238,11 +239,9 @@ namespace ActivityControl
         /// <summary>Shows the files of a measurement instead of the ones shown.</summary>
         public void LoadStatusInfo4Work(StatusInfoType statusInfo)
         {
-            // taken first: the measurement's status may be the view's own, which ClearData empties
-            List<ListType> objects = statusInfo.Objects.ToList();
             ClearData();
             StatusInfo.Name = statusInfo.Name;
-            foreach (ListType obj in objects)
+            foreach (ListType obj in statusInfo.Objects.ToList())
             {
                 if (File.Exists(obj.Filename))
                     ImportScan(obj.Filename, obj.iColor, false);

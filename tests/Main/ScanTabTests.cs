@@ -150,5 +150,28 @@ namespace Activity.Tests.Main
             Assert.False(File.Exists(measurement.MeshFileName));
             Assert.Single(viewer.StatusInfo.GetPCMs());
         }
+
+        /// <summary>
+        /// A tab left for another keeps the point clouds its scan showed in the view: the view, cleared
+        /// for the next tab, does not clear them (else the meshing of all tabs finds nothing to mesh
+        /// for it, or the next tab's files).
+        /// </summary>
+        [Fact]
+        public void ATabLeftKeepsItsScansPointClouds()
+        {
+            _ = VirtualScanner.Scanner; // the scanner the start makes (a tab left takes back its chain)
+            var viewer = new ActivityControl.Viewer3DControl();
+            viewer.CreateControl();
+            Measurement.StatusUpdateRequested += StatusUpdate;
+            Measurement measurement = ScannedMeasurement(viewer);
+            string pcm = Directory.GetFiles(measurement.ProjectModel.ProjectDirectory.Path, "*.PCM").Single();
+            viewer.ImportScan(pcm, 0, false);
+
+            measurement.Active = false;
+            Measurement.StatusUpdateRequested -= StatusUpdate;
+
+            Assert.Empty(viewer.StatusInfo.Objects);
+            Assert.Equal(pcm, measurement.StatusInfo.GetPCMs().Single().Path);
+        }
     }
 }

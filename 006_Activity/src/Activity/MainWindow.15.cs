@@ -889,7 +889,7 @@ namespace Activity
 
         private bool IsProjectWithPcmFiles()
         {
-            return m_projectModel.ProjectDirectory.FindFirst("*.pcm", false) != null;
+            return m_projectModel.ProjectDirectory.FindFirst("*" + Data3D.ScanFileExtension, false) != null;
         }
 
         private bool IsScanningFinished()

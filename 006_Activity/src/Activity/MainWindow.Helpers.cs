@@ -276,11 +276,16 @@ namespace Activity
         }
 
         /// <summary>
-        /// The project can be finished now: Yes finishes it, No leaves it open.
+        /// The project can be finished now: Yes meshes and finishes it; Matching only meshes, the project stays
+        /// open (Retry, as FinalizeProject reads it); No leaves it as it is.
         /// </summary>
         private System.Windows.Forms.DialogResult AskHowToAutoFinish()
         {
-            return FlatGUIFramework.GUIFactory.ShowMessageBox(this, s_resources.FinalizeProject, s_resources.PressFinishProject, System.Windows.Forms.MessageBoxButtons.YesNo);
+            var box = FlatGUIFramework.GUIFactory.CreateSelectionBox(s_resources.FinalizeProject, s_resources.PressFinishProject, new List<ActivityControl.Actions.Action> {
+                new ActivityControl.Actions.Action(s_resources.Yes, ActionType.Yes), new ActivityControl.Actions.Action(s_resources.Matching, ActionType.Matching), new ActivityControl.Actions.Action(s_resources.NoButton, ActionType.No) });
+            box.ShowModal(this);
+            return box.SelectedAction == (int)ActionType.Yes ? System.Windows.Forms.DialogResult.Yes
+                 : box.SelectedAction == (int)ActionType.Matching ? System.Windows.Forms.DialogResult.Retry : System.Windows.Forms.DialogResult.No;
         }
 
         /// <summary>The hint for the scans whose mesh is still to be made.</summary>
