@@ -252,7 +252,10 @@ namespace ActivityControl
 
         public void RemoveAllMeasurements()
         {
-            ClearData();
+            m_viewer.ClearData();
+            m_files.Clear();
+            // the view goes on with the active measurement: the status it shares is emptied, not replaced
+            StatusInfo.Objects.Clear();
             m_viewer.PerformRefresh();
         }
 

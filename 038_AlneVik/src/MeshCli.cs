@@ -276,11 +276,11 @@ namespace AlneVik
         // Function to invert all normals of a mesh
         public void invertNormals()
         {
-            var length = NumVertices();
-            for (uint i = 0; i < length; i++)
+            // A mesh read without vertex normals (STL) has none to flip.
+            var length = m_vertexNormals?.Count ?? 0;
+            for (int i = 0; i < length; i++)
             {
-                // Assumes one normal per vertex; fewer normals than vertices throw here.
-                m_vertexNormals[(int)i] *= -1;
+                m_vertexNormals[i] *= -1;
             }
             var numTriangles = NumTriangles();
             for (int i = 1; i <= numTriangles; i++)

@@ -40,5 +40,30 @@ namespace Activity.Tests.Scanner
             Assert.Equal(19 * 19 * 2 - 4, new StlMeshFile(new FilePath(Path.Combine(folder, "mesh.stl"))).getRawData().indices.Length / 3);
             Directory.Delete(folder, true);
         }
+
+        /// <summary>
+        /// Invert (the window's button, an impression's mesh after meshing) turns the meshed STL inside
+        /// out: each triangle faces the other way. An STL is read without vertex normals.
+        /// </summary>
+        [Fact]
+        public void InvertingAnStlMeshTurnsItsTrianglesRound()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "invert-" + Guid.NewGuid().ToString("N") + ".stl");
+            Data.ProcessingChainTests.WriteSmallMesh(path);
+            float before = FirstTriangleFacing(path);
+
+            MeshProcessor.InvertMesh(path);
+
+            Assert.Equal(-before, FirstTriangleFacing(path), 4);
+            File.Delete(path);
+        }
+
+        /// <summary>The z of the first triangle's normal (its winding).</summary>
+        private static float FirstTriangleFacing(string path)
+        {
+            var (v, i, _) = new StlMeshFile(new FilePath(path)).getRawData();
+            Func<int, int, float> c = (k, axis) => v[3 * i[k] + axis];
+            return (c(1, 0) - c(0, 0)) * (c(2, 1) - c(0, 1)) - (c(1, 1) - c(0, 1)) * (c(2, 0) - c(0, 0));
+        }
     }
 }

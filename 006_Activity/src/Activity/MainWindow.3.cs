@@ -338,6 +338,8 @@ namespace Activity {
             }
 
             Workflow.MeasurementStewart.DeleteMeshAndRestorePcms(Viewer3D, m_tabListVm.CurrentMeasurement);
+            // the buttons follow the measurement back to its scans, as they followed its meshing
+            DoStatusUpdate();
         }
 
         /// <summary>

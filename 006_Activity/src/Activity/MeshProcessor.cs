@@ -15,9 +15,13 @@ namespace Activity
         /// <summary>Turns the mesh inside out (its normals point the other way) and saves it in place.</summary>
         public static void InvertMesh(string meshFileName)
         {
-            MeshFile mesh = MeshFileFactory.createFromFile(new FilePath(meshFileName));
-            mesh.getMesh().invertNormals();
-            mesh.save(new FilePath(meshFileName));
+            MeshFile file = MeshFileFactory.createFromFile(new FilePath(meshFileName));
+            // getMesh hands out a copy: the inverted copy is saved, in the file's own format, with
+            // its faces' normals (an STL is read without normals)
+            MeshCli mesh = file.getMesh();
+            mesh.invertNormals();
+            mesh.UpdateTriangleNormals();
+            (file is PlyMeshFile ? new PlyMeshFile(mesh) : (MeshFile)new StlMeshFile(mesh)).save(new FilePath(meshFileName));
         }
 
         /// <summary>An impression's mesh is the negative of the jaw: inverting it gives the jaw.</summary>
