@@ -47,15 +47,20 @@ namespace Activity.Tests.Data
             Assert.Equal(string.Empty, Monitoring.getTotalProjectTime());
         }
 
-        [Fact]
-        public void FullbiteCaseDropsTheBiteScansAndIsArticulatedOnThePhysicalArticulator()
+        private static DentalDefinition WithCrownsOn(DentalDefinition definition, params int[] isoNumbers)
         {
-            var definition = new DentalDefinition { ScanMode = ScanModeTypes.TwoJaws };
-            foreach (int isoNumber in new[] { 14, 36 })
+            foreach (int isoNumber in isoNumbers)
             {
                 var tooth = new ToothInfo { IsoNumber = isoNumber, Preparation = PreparationType.Stump, Reconstruction = ReconstructionType.AnatomicCrown };
                 (isoNumber < 30 ? definition.Jaws.Upper : definition.Jaws.Lower).Teeth[tooth.Index] = tooth;
             }
+            return definition;
+        }
+
+        [Fact]
+        public void FullbiteCaseDropsTheBiteScansAndIsArticulatedOnThePhysicalArticulator()
+        {
+            var definition = WithCrownsOn(new DentalDefinition { ScanMode = ScanModeTypes.TwoJaws }, 14, 36);
             definition.Jaws.Upper.PresentationMode = PresentationType.FULLBITE;
             var model = new DentalProjectModel("Case 8", "", new FolderPath(m_folder), definition, DentalProjectProvider.SelnoTia);
 
@@ -74,12 +79,7 @@ namespace Activity.Tests.Data
         [Fact]
         public void CrownsInBothJawsFitTheAllInUniversalPlate()
         {
-            var definition = new DentalDefinition { ProjectType = DentalJobType.Patient };
-            foreach (int isoNumber in new[] { 14, 46 })
-            {
-                var tooth = new ToothInfo { IsoNumber = isoNumber, Preparation = PreparationType.Stump, Reconstruction = ReconstructionType.AnatomicCrown };
-                (isoNumber < 30 ? definition.Jaws.Upper : definition.Jaws.Lower).Teeth[tooth.Index] = tooth;
-            }
+            var definition = WithCrownsOn(new DentalDefinition { ProjectType = DentalJobType.Patient }, 14, 46);
 
             Assert.True(DentalExpert.FulfillsAllInRequirements(definition));
         }

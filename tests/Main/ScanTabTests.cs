@@ -17,6 +17,24 @@ namespace Activity.Tests.Main
         private static void StatusUpdate() { }
 
         /// <summary>
+        /// The measurement of the first scan tab of a patient project with a crown on tooth 14, in a folder of its own,
+        /// made as the tab's creator makes it (workflow guide, measurement factory).
+        /// </summary>
+        private static Measurement FirstTabOfACrownProject()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "scantab-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            var definition = new DentalDefinition { ProjectType = DentalJobType.Patient, ScanMode = ScanModeTypes.OneJaw };
+            var tooth = new ToothInfo { IsoNumber = 14, Preparation = PreparationType.Stump, Reconstruction = ReconstructionType.AnatomicCrown };
+            definition.Jaws.Upper.Teeth[tooth.Index] = tooth;
+            var project = new DentalProjectModel("2026-01-01-120000", "", new FolderPath(folder), definition, DentalProjectProvider.SelnoTia);
+            Measurement.ProjectName = project.ProjectName;
+            var arches = DentalArch.CreateDentalArchesFrom(definition);
+            WorkflowInstruction firstTab = new WorkflowGuide(arches, project).Instructions.First(i => i.Type == WorkflowInstruction.InstructionType.Measurement);
+            return MeasurementFactory.CreateMeasurement(project, arches, new List<Measurement>(), firstTab, false);
+        }
+
+        /// <summary>
         /// A patient project with a crown on tooth 14: its first scan tab makes its measurement as the
         /// tab's creator does (workflow guide, measurement factory), and the measurement's global scan,
         /// as the main window starts it, leaves its point clouds in the project folder. (The window
@@ -42,19 +60,11 @@ namespace Activity.Tests.Main
                 pcm.Confidence[i] = 1;
             }
             pcm.Write(Path.Combine(VirtualScanner.BaseDirectory, "2026-01-01-120000-upperjaw_#A000000000000_Global__0.PCM"));
-            string folder = Path.Combine(Path.GetTempPath(), "scantab-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            var definition = new DentalDefinition { ProjectType = DentalJobType.Patient, ScanMode = ScanModeTypes.OneJaw };
-            var tooth = new ToothInfo { IsoNumber = 14, Preparation = PreparationType.Stump, Reconstruction = ReconstructionType.AnatomicCrown };
-            definition.Jaws.Upper.Teeth[tooth.Index] = tooth;
-            var project = new DentalProjectModel("2026-01-01-120000", "", new FolderPath(folder), definition, DentalProjectProvider.SelnoTia);
-            Measurement.ProjectName = project.ProjectName;
             // the test plays the main window's part: it takes the measurements' status update requests
             Measurement.StatusUpdateRequested += StatusUpdate;
-            var arches = DentalArch.CreateDentalArchesFrom(definition);
-            WorkflowInstruction firstTab = new WorkflowGuide(arches, project).Instructions.First(i => i.Type == WorkflowInstruction.InstructionType.Measurement);
 
-            Measurement measurement = MeasurementFactory.CreateMeasurement(project, arches, new List<Measurement>(), firstTab, false);
+            Measurement measurement = FirstTabOfACrownProject();
+            DentalProjectModel project = measurement.ProjectModel;
             var scan = scanner.Scanning.TriggerGlobalScan(project.ProjectDirectory.Path + measurement.BaseFileName, measurement.ScanInfo,
                 measurement.DentalArch, measurement.ProcessingChain, false);
             // the window's thread goes on (the scan shows its files in the view through it)
@@ -94,20 +104,11 @@ namespace Activity.Tests.Main
             VirtualScanner.Enable();
             ActivityRegKey.InitClass(false, false);
             SO.ScannerInfo.DeviceInfo.CreateInstance(SystemSettings.Instance.CalibrationDirectory);
-            string folder = Path.Combine(Path.GetTempPath(), "scantab-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            var definition = new DentalDefinition { ProjectType = DentalJobType.Patient, ScanMode = ScanModeTypes.OneJaw };
-            var tooth = new ToothInfo { IsoNumber = 14, Preparation = PreparationType.Stump, Reconstruction = ReconstructionType.AnatomicCrown };
-            definition.Jaws.Upper.Teeth[tooth.Index] = tooth;
-            var project = new DentalProjectModel("2026-01-01-120000", "", new FolderPath(folder), definition, DentalProjectProvider.SelnoTia);
-            Measurement.ProjectName = project.ProjectName;
             Measurement.Viewer3D = viewer;
             // the window's tab list, which the measurement's state reads
             typeof(MainWindow).GetProperty("TabListVm").SetValue(null, new ViewModels.Osw.TabListVm());
-            var arches = DentalArch.CreateDentalArchesFrom(definition);
-            WorkflowInstruction firstTab = new WorkflowGuide(arches, project).Instructions.First(i => i.Type == WorkflowInstruction.InstructionType.Measurement);
-            Measurement measurement = MeasurementFactory.CreateMeasurement(project, arches, new List<Measurement>(), firstTab, false);
-            Scanner.ScanWorkflowFactoryTests.WavyScan().Write(Path.Combine(folder, measurement.BaseFileName + "_#A000000000000_Tooth_w45h90_0.PCM"));
+            Measurement measurement = FirstTabOfACrownProject();
+            Scanner.ScanWorkflowFactoryTests.WavyScan().Write(Path.Combine(measurement.ProjectModel.ProjectDirectory.Path, measurement.BaseFileName + "_#A000000000000_Tooth_w45h90_0.PCM"));
             // the view's status is the measurement's, as the window shares it
             measurement.StatusInfo = viewer.StatusInfo;
             viewer.StatusInfo.Name = measurement.BaseFileName;
