@@ -119,6 +119,24 @@ namespace Activity.Tests.Gui
         }
 
         /// <summary>
+        /// The box's tooth pop-up, set to a tooth of its bow as a click on the tooth sets it, is titled with the tooth's label.
+        /// </summary>
+        [Fact]
+        public void ThePopUpIsTitledWithTheToothsLabel()
+        {
+            const BindingFlags members = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance;
+            using (var box = GUIFactory.CreateNewProjectBox())
+            {
+                object popUp = typeof(NewProjectBox).GetField("ToothDefinition", members).GetValue(box);
+                var bow = (ToothBowPanel)typeof(NewProjectBox).GetProperty("ToothBow", members).GetValue(box, null);
+                popUp.GetType().GetMethod("SetTooth").Invoke(popUp, new object[] { bow.LowerJawTeeth[2] });
+
+                // 36, or its label in the notation the settings hold
+                Assert.Equal("Tooth " + bow.LowerJawTeeth[2].Text, ((FlatLabel)popUp.GetType().GetField("_TitleLabel", members).GetValue(popUp)).Text);
+            }
+        }
+
+        /// <summary>
         /// An orthodontic project on the upper jaw, chosen with the box's own button, keeps the one-jaw scan mode
         /// the button sets and is accepted.
         /// </summary>
