@@ -78,6 +78,30 @@ namespace Activity.Tests.Main
         }
 
         /// <summary>
+        /// The window's bow shows the crown on 14 in its preparation's colour after OK (the project's definition) and,
+        /// once its tab is scanned, the tab's arch (its teeth on the tab's layer, as the scan sets them) in the same
+        /// colour, not the white of a tooth without one.
+        /// </summary>
+        [Fact]
+        public void AScannedCrownKeepsItsColourInTheBow()
+        {
+            ActivityGUIElements.FlatGUI.Customization.LoadCustomGuiSettings(new FolderPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources")), "Default");
+            Measurement.StatusUpdateRequested += StatusUpdate;
+            Measurement measurement = FirstTabOfACrownProject();
+            Measurement.StatusUpdateRequested -= StatusUpdate;
+            using (var bow = new FlatGUIFramework.ToothBowPanel("ScanPanelToothBowPanel", null))
+            {
+                FlatGUIActivityInterfacer.UpdateToothBowPanelFromDentalDefinition(bow, measurement.ProjectModel.DentalDefinition);
+                var afterOk = bow.UpperJawTeeth[4].BackColorNormal;
+                measurement.DentalArch.GetSingleTooth(4).ScanLayer = measurement.ScanInfo.ScanLayer;
+                FlatGUIActivityInterfacer.UpdateToothBowPanel(bow, measurement.DentalArch);
+
+                Assert.NotEqual(ActivityGUIElements.ToothColorProvider.FallBackColor, afterOk);
+                Assert.Equal(afterOk, bow.UpperJawTeeth[4].BackColorNormal);
+            }
+        }
+
+        /// <summary>
         /// An additional scan, as the window makes its measurement, is one the additional-scan checks
         /// hold: the scan procedure leaves it to the additional-scan handler (it is scanned once).
         /// </summary>
