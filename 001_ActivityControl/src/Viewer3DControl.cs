@@ -172,8 +172,9 @@ namespace ActivityControl
             m_viewer.ClearData();
             m_files.Clear();
             // A new status: the one handed out (a measurement takes it when its tab is left, or
-            // has it loaded again) keeps its files.
-            StatusInfo = new StatusInfoType(StatusInfo.Name);
+            // has it loaded again) keeps its files. It is no measurement's until one is loaded (a
+            // measurement takes over the view's status by its name).
+            StatusInfo = new StatusInfoType("");
         }
 
         public void GetViewParams(out float wx1, out float wx2, out float wx3, out float wy1, out float wy2, out float wy3,

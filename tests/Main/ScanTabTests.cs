@@ -154,8 +154,10 @@ namespace Activity.Tests.Main
 
         /// <summary>
         /// A tab left for another keeps the point clouds its scan showed in the view: the view, cleared
-        /// for the next tab, does not clear them (else the meshing of all tabs finds nothing to mesh
-        /// for it, or the next tab's files).
+        /// for the next tab, does not clear them, and the status update the next tab asks for before it
+        /// loads the view (which reads whether each tab can be meshed) does not hand the left tab the
+        /// cleared view's list (else the meshing of all tabs finds nothing to mesh for it, or the next
+        /// tab's files).
         /// </summary>
         [Fact]
         public void ATabLeftKeepsItsScansPointClouds()
@@ -165,10 +167,16 @@ namespace Activity.Tests.Main
             viewer.CreateControl();
             Measurement.StatusUpdateRequested += StatusUpdate;
             Measurement measurement = ScannedMeasurement(viewer);
+            // the window's status update reads whether each tab can be meshed
+            Action statusUpdate = () => _ = measurement.CreateMeshPossible;
+            Measurement.StatusUpdateRequested += statusUpdate;
             string pcm = Directory.GetFiles(measurement.ProjectModel.ProjectDirectory.Path, "*.PCM").Single();
             viewer.ImportScan(pcm, 0, false);
 
+            // the window leaves the tab: it is made inactive, and the next one's Active asks for the status update
             measurement.Active = false;
+            Measurement.RequestStatusUpdate();
+            Measurement.StatusUpdateRequested -= statusUpdate;
             Measurement.StatusUpdateRequested -= StatusUpdate;
 
             Assert.Empty(viewer.StatusInfo.Objects);
