@@ -196,9 +196,9 @@ namespace TorneLin
             var workflowNode = doc.SelectSingleNode("ActivityProject/Workflow");
             if (workflowNode != null)
             {
-                // Any Workflow value other than "false" (ProjectIO writes it as the Value
-                // attribute), or no Workflow node at all, lets reading go on.
-                if ((workflowNode.Attributes["Value"]?.Value ?? workflowNode.InnerText).ToUpperInvariant().Equals("FALSE"))
+                // Any Workflow text other than "false", or no Workflow node at all, lets reading
+                // go on.
+                if (workflowNode.InnerText.ToUpperInvariant().Equals("FALSE"))
                 {
                     return null;
                 }

@@ -93,12 +93,22 @@ namespace Activity.Tests.Data
             Assert.Throws<ArgumentException>(() => DentalProjectModel.CreateDentalProjectModelFromSelnoTiaProjectFormat(new SopFilePath(InFolder("empty.sop"))));
         }
 
+        /// <summary>
+        /// A project of the new scan workflow is saved without a workflow guide (its Workflow value is false), as
+        /// the main window saves it, and opens again in the new scan workflow with its teeth.
+        /// </summary>
         [Fact]
-        public void SopOfAProjectWithoutWorkflowGivesNoDentalModel()
+        public void NewScanWorkflowProjectSavedReadsBackAsOne()
         {
-            File.WriteAllText(InFolder("old.sop"), "<ActivityProject><Workflow Value=\"false\" /><DentalProject /></ActivityProject>");
+            DentalDefinition definition = DefinitionWithCrownOn(14);
+            definition.ScanMode = ScanModeTypes.AllIn;
+            var model = new DentalProjectModel("Case 34", "", new FolderPath(m_folder), definition, DentalProjectProvider.SelnoTia);
+            Assert.True(Activity.ProjectIO.SaveProject(model, new Activity.ViewModels.Osw.TabListVm(), null));
 
-            Assert.Null(DentalProjectModel.CreateDentalProjectModelFromSelnoTiaProjectFormat(new SopFilePath(InFolder("old.sop"))));
+            Assert.True(Activity.ProjectHandling.TryingToLoadNSWProject(new FilePath(InFolder("Case 34.sop"))));
+            DentalProjectModel loaded = DentalProjectModel.CreateDentalProjectModelFromSelnoTiaProjectFormat(new SopFilePath(InFolder("Case 34.sop")));
+            Assert.Equal(ScanModeTypes.AllIn, loaded.DentalDefinition.ScanMode);
+            Assert.Equal(PreparationType.Stump, loaded.DentalDefinition.Jaws.Upper.Teeth[new ToothInfo { IsoNumber = 14 }.Index].Preparation);
         }
 
         [Fact]

@@ -61,7 +61,7 @@ namespace SO.ApplicationSettings.Runtime
         public byte? ComPortNumber { get; set; } = null;
         #endregion
         #region | Flags |
-        public bool IsGuiEnabled { get; set; } = false;
+        public bool IsGuiEnabled { get => global::Tools.Settings.IsGuiEnabled; set => global::Tools.Settings.IsGuiEnabled = value; }
         #endregion
 
         #endregion
