@@ -221,8 +221,8 @@ namespace AlneVik
 		}
 
 		/// <summary>
-		/// Pairs every point of the later objects with the nearest point of the first object within
-		/// the search radius; the objects are not moved.
+		/// Pairs the points of the later objects with the nearest point of the first object within
+		/// the search radius (every step-th point, about 20000 of each object); the objects are not moved.
 		/// </summary>
 		public static int PAGDLL_ExecuteMatching(float searchRadius, out int numCorrespondingPoints, out float averageDistance)
 		{
@@ -233,13 +233,15 @@ namespace AlneVik
 				var objects = s_objects.OrderBy(p => p.Key).Select(p => p.Value).ToList();
 				if (objects.Count < 2) return objects.Count == 0 ? INVALID_RESULT : OK;
 				if (searchRadius <= 0) return INVALID_PARAMS;
-				var grid = Grid(objects[0].Points, searchRadius);
+				int step = 1 + objects.Max(o => o.Points.Length) / 60000;
+				float[] first = objects[0].Points.Where((v, k) => k / 3 % step == 0).ToArray();
+				var grid = Grid(first, searchRadius);
 				double sum = 0;
 				foreach (var o in objects.Skip(1))
 				{
-					for (int i = 0; i < o.Points.Length / 3; i++)
+					for (int i = 0; i < o.Points.Length / 3; i += step)
 					{
-						double d = Nearest(grid, objects[0].Points, searchRadius, o.Points[3 * i], o.Points[3 * i + 1], o.Points[3 * i + 2]);
+						double d = Nearest(grid, first, searchRadius, o.Points[3 * i], o.Points[3 * i + 1], o.Points[3 * i + 2]);
 						if (d <= searchRadius) { numCorrespondingPoints++; sum += d; }
 					}
 				}

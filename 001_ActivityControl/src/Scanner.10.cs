@@ -1,19 +1,24 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using ActivityCommon;
 using AlneVik;
+using AxesModul;
 using BelvoVex;
 using RaltaTor;
 using SO.ScannerInfo;
+using SO_Registration;
 using Tools;
+using Vec3 = MathNet.Spatial.Euclidean.Vector3D;
 
 namespace ActivityControl
 {
     /// <summary>
-    /// Meshing of both jaws in the articulated position and hole filling of a mesh file (taken
-    /// from the older scanner copy).
+    /// Meshing of both jaws in the articulated position, hole filling of a mesh file, the 2D
+    /// prescan and the scanner calibration (taken from the older scanner copy).
     /// </summary>
     public sealed partial class Scanner
     {
@@ -502,18 +507,313 @@ namespace ActivityControl
         }
 
         /// <summary>
-        /// The scanner calibration. Its steps (sensor and mesh correction factors, camera alignment, axis
-        /// calibration) stand only in the older scanner copy, and two of them are declared nowhere in this
-        /// tree: nothing is calibrated, the caller keeps the previous correction data.
+        /// The scanner calibration (taken from the older scanner copy): the sensor correction factors,
+        /// the camera alignment when the sensor has more than one camera, the axis calibration and the
+        /// mesh correction factor, each from scans of the calibration body. Scanner.xml is saved once
+        /// every step has succeeded; on a failure the caller puts the previous correction back.
         /// </summary>
         public bool PerformScannerCalibration(bool bValidationMode)
         {
+            // The mesh and sensor steps compare against these reference values, so calibration
+            // cannot start without them.
             if (DeviceInfo.Current.Correction.Reference == null)
             {
                 throw new Exception($"{nameof(PerformScannerCalibration)} failed. Reference values for the cylinder height and half sphere distance are missing.");
             }
-            s_scanningLogger.Error("Scanner calibration is not available: its calibration steps are missing.");
-            return false;
+
+            // The user's current scan is swapped for a temporary high-res scan at Z 0 while the
+            // calibration runs.
+            ScanInfo currScanInfo = ProjectInfo.CurrentScan;
+            ProjectInfo.CurrentScan = new ScanInfo { BinningMode = new HighResCameraMode(), CameraMode = CameraScanMode.E_HIGH_RES, ScanZPosition = 0 };
+            try
+            {
+                if (DeviceInfo.Current.hasMotorizedElevator())
+                    MoveElevatorToPosition(ActivityRegKey.dCalibrationZ);
+
+                ScannerCalibrationProgress?.Invoke(this, new IntEventArgs(5));
+
+                if (DetermineSensorCorrectionFactors(ProjectInfo.CurrentScan, bValidationMode) != 0 ||
+                    (NumberOfCameras() > 1 && !DetermineCameraAlignmentMatrices()) ||
+                    !AxisCalibration() ||
+                    DetermineMeshCorrectionFactors(ProjectInfo.CurrentScan, bValidationMode) != 0)
+                {
+                    return false;
+                }
+
+                ScannerCalibrationProgress?.Invoke(this, new IntEventArgs(100));
+                DeviceInfo.Current.saveToFile();
+                return true;
+            }
+            catch (Exception e)
+            {
+                s_calibrationLogger.Error(e, "Scanner calibration failed");
+                ClearAbort();
+                return false;
+            }
+            finally
+            {
+                ProjectInfo.CurrentScan = currScanInfo;
+            }
+        }
+
+        /// <summary>
+        /// Scans the calibration body with every camera (once on a scanBox, else turned by the spin
+        /// to 0, 180, 90 and 270 degrees, for the X and the Y direction) and takes each sensor's
+        /// scale factors from the measured distances. In validation mode the distances are only
+        /// measured and logged.
+        /// </summary>
+        /// <returns>0 if success, 1 if not</returns>
+        private int DetermineSensorCorrectionFactors(ScanInfo scanInfo, bool bValidationMode)
+        {
+            int ret = 0;
+            SetStatus("DSP_STATUS_3DSCANN");
+            ProgressInit(ProgressType.Calibration);
+
+            DeviceInfo device = DeviceInfo.Current;
+            int numCams = NumberOfCameras();
+            string[] Names(string name) => SO_Text.TextUtilities.CreateNamesWithSuffix(Path.Combine(ActivityRegKey.sServiceDir, name), numCams);
+            try
+            {
+                // Spin angle, wedge angle, one PCM file name per camera, and the direction the
+                // scan calibrates.
+                var scanAngles = device.IsScanBox && !Settings.isResellerAG
+                    ? new[] { (spin: 0.0, wedge: 15.0, files: Names("Z.pcm"), direction: SensorFactorCalibrationDirection.DirectionX) }
+                    : new[]
+                    {
+                        (spin: 0.0, wedge: 0.0, files: Names("Zx1.pcm"), direction: SensorFactorCalibrationDirection.DirectionX),
+                        (spin: 180.0, wedge: 0.0, files: Names("Zx2.pcm"), direction: SensorFactorCalibrationDirection.DirectionX),
+                        (spin: 90.0, wedge: 0.0, files: Names("Zy1.pcm"), direction: SensorFactorCalibrationDirection.DirectionY),
+                        (spin: 270.0, wedge: 0.0, files: Names("Zy2.pcm"), direction: SensorFactorCalibrationDirection.DirectionY),
+                    };
+
+                // Output files from an earlier run are deleted first, so the check after each scan
+                // only passes for files this run wrote.
+                foreach (var file in scanAngles.SelectMany(scan => scan.files))
+                    File.Delete(file);
+
+                var postProcessing = new AnalyzeFringeImagePostProcessingSettings(bValidationMode, false, bValidationMode, false);
+                foreach (var scan in scanAngles)
+                {
+                    // The scan is tagged with the axes position the motor really reaches.
+                    m_motorController.MoveToPositionCESW(0, 0, scan.spin, scan.wedge);
+                    DoRescan(scanInfo, Enumerable.Range(0, numCams).ToArray(), postProcessing, null, scan.files,
+                        m_motorController.CorrectedAxesPositions(0, 0, scan.spin, scan.wedge), -1, null, false, true);
+
+                    if (Is3dScanningToBeAborted)
+                        throw new Exception("UserAbort");
+                    if (!scan.files.All(File.Exists))
+                        throw new Exception("One of the X/Y/Z sensor-factor calibration measurements (PCM) was not created!");
+                }
+
+                for (int camIdx = 0; camIdx < numCams; camIdx++)
+                {
+                    var correctionResult = ComputeDistancesFor3DCalibration(camIdx, scanAngles.Select(scan => Tuple.Create(scan.files[camIdx], scan.direction)).ToArray());
+                    if (!bValidationMode)
+                        UpdateCorrectionFrom3DCalibrationResult(device.Correction, device.Correction.Reference, (PointCloudBased3DCalibrationResult)correctionResult);
+                }
+
+                ScannerCalibrationProgress?.Invoke(this, new IntEventArgs(10));
+            }
+            catch (Exception ex)
+            {
+                ret = 1;
+                s_calibrationLogger.Error(ex, "Sensor correction factors failed");
+            }
+            return EndCalibrationStep(ret);
+        }
+
+        /// <summary>
+        /// Runs the mesh calibration scan, matches and meshes the partial scans into calobj.stl,
+        /// and measures it. Returns 0 on success and 1 on any failure, a user abort included. In
+        /// validation mode the stored scale factor is applied to the mesh, and the stored
+        /// correction is left unchanged.
+        /// </summary>
+        private int DetermineMeshCorrectionFactors(ScanInfo scanInfo, bool bValidationMode)
+        {
+            int status = 0;
+            SetStatus("DSP_STATUS_3DSCANN");
+            ProgressInit(ProgressType.Scan3D);
+
+            DeviceInfo info = DeviceInfo.Current;
+            try
+            {
+                string objectFileName = Path.Combine(ActivityRegKey.sServiceDir, "calobj.stl");
+                File.Delete(objectFileName);
+                // Removes calobj0.pcm to calobj99.pcm left by an earlier run.
+                for (int i = 0; i < 100; i++)
+                    File.Delete(Path.Combine(ActivityRegKey.sServiceDir, $"calobj{i}.pcm"));
+
+                if (Is3dScanningToBeAborted)
+                    throw new Exception("UserAbort");
+
+                List<string> pcmFiles = DetermineMeshCorrectionFactorScan(scanInfo, objectFileName, GetCalibrationMeasurementInfoList());
+
+                if (Is3dScanningToBeAborted)
+                    throw new Exception("UserAbort");
+
+                OnViewerProgress(0);
+                ProgressInit(ProgressType.Matching);
+                SetStatus("DSP_STATUS_MATCHING");
+
+                ProcessingChain p = new ProcessingChain("calobj", ImportMethod.E_USE_PCM_BBOX);
+                p.addProcessingJob(new ProcessingJob_PagodaPureMatching(10, false));
+                p.addProcessingJob(new ProcessingJob_PagodaPureMeshing(0.07f, 2, false, 1000, 1, false));
+                p.addProcessingJob(new ProcessingJob_PagodaHoleFilling(4, -1));
+                if (bValidationMode)
+                {
+                    p.addProcessingJob(new ProcessingJob_SelnoTiaScaling((float)info.Correction.MeshScaleFactor));
+                }
+                p.addProcessingJob(new ProcessingJob_Exporting(new FilePath(objectFileName)));
+                foreach (string pcmFileName in pcmFiles)
+                    p.add3DData(new PcmFilePath(pcmFileName), false);
+                p.startProcessingJobs();
+
+                ProcessingManager.startProcessingChain(p);
+                // The abort flag is checked on each pass, so a running chain can be stopped.
+                while (ProcessingManager.isChainAlive(p))
+                {
+                    if (Is3dScanningToBeAborted)
+                    {
+                        ProcessingManager.abortProcessingChain(p);
+                        throw new Exception("UserAbort");
+                    }
+                    Thread.Sleep(100);
+                }
+
+                // Distances are measured only along DirectionX of the exported calobj.stl.
+                var result = ComputeDistancesFor3DCalibration(0, new[] { Tuple.Create(objectFileName, SensorFactorCalibrationDirection.DirectionX) });
+                if (!bValidationMode)
+                {
+                    UpdateCorrectionFrom3DCalibrationResult(info.Correction, info.Correction.Reference, (MeshBased3CalibrationResult)result);
+                }
+            }
+            catch (Exception e)
+            {
+                status = 1;
+                s_calibrationLogger.Error(e, "Mesh correction factor failed");
+            }
+            return EndCalibrationStep(status);
+        }
+
+        /// <summary>
+        /// Ends a calibration step, whether it succeeded or not: the abort flag is cleared (so the
+        /// next scan does not abort right away), progress and status are reset.
+        /// </summary>
+        private int EndCalibrationStep(int status)
+        {
+            ClearAbort();
+            OnViewerProgress(0);
+            ProgressInit(ProgressType.None);
+            SetStatus("DSP_STATUS_READY");
+            return status;
+        }
+
+        /// <summary>
+        /// The camera alignment: every camera scans the calibration body at once, each further
+        /// camera's scan is registered onto camera 0's, and that motion becomes the camera's
+        /// alignment to camera 0 (in micrometres, as the sensor correction applies it).
+        /// </summary>
+        private bool DetermineCameraAlignmentMatrices()
+        {
+            int[] cameras = Enumerable.Range(0, NumberOfCameras()).ToArray();
+            var scans = CalibrationMeasurement(cameras, new AnalyzeFringeImagePostProcessingSettings(true, false, true, false),
+                SO_Text.TextUtilities.CreateNamesWithSuffix(Path.Combine(ActivityRegKey.sServiceDir, "CameraAlignment.pcm"), cameras.Length),
+                SimpleTrafo.getIdentityTransformationMatrix().ToFloatArray());
+            if (scans == null)
+                return false;
+
+            for (int camera = 1; camera < cameras.Length; camera++)
+            {
+                var alignment = new SimpleTrafo(RegisterScans(scans[0].Item1, scans[camera].Item1, SimpleTrafo.getIdentityTransformationMatrix().ToFloatArray()));
+                alignment.scaleTranslation(1000);
+                DeviceInfo.Current.Correction.Sensors[camera].SetCameraAlignmentMatrix(0, alignment);
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// The axis calibration: camera 0 scans the calibration body at the axes calibration
+        /// positions (0 and 2 at zero, 1 turns the carrier, 3 the spin and 4 the wedge by its
+        /// calibration angle). Each turned scan is registered onto the scan before the turn,
+        /// starting from the motion the axes model gives; the axis of that rigid motion (a point
+        /// on it and its direction) goes into the axes' fine matrix, which is saved.
+        /// </summary>
+        internal bool AxisCalibration()
+        {
+            FineMatrix fineMatrix = Axes.GetCurrentFineMatrix();
+            double[][] axes = { fineMatrix.Carrier, fineMatrix.Excenter, fineMatrix.Spin, fineMatrix.Wedge };
+            GenericFloatMap scanBeforeTurn = null;
+            for (int i = 0; i < 5; i++)
+            {
+                MoveToAxesCalibrationPosition(i);
+                var scan = CalibrationMeasurement(Path.Combine(ActivityRegKey.sServiceDir, $"AxisCalibration{i}.pcm"),
+                    new AnalyzeFringeImagePostProcessingSettings(true, true, true, false), SimpleTrafo.getIdentityTransformationMatrix().ToFloatArray());
+                if (scan == null)
+                    return false;
+                ScannerCalibrationProgress?.Invoke(this, new IntEventArgs(13 + 3 * i));
+
+                int axis = new[] { -1, 0, -1, 2, 3 }[i];
+                if (axis < 0)
+                {
+                    scanBeforeTurn = scan.Item1;
+                    continue;
+                }
+
+                var turn = new double[4];
+                turn[axis] = AxesFuncs.StdCalMotorAngle.Axis[axis];
+                // The registration takes the turned scan back; its inverse is the turn itself.
+                var m = new SimpleTrafo(RegisterScans(scanBeforeTurn, scan.Item1, Axes.Rotation(turn, null))).getInversed();
+                var doubleSin = new Vec3(m[9] - m[6], m[2] - m[8], m[4] - m[1]);
+                var direction = doubleSin.Normalize();
+                var t = new Vec3(m[3], m[7], m[11]);
+                t -= t.DotProduct(direction) * direction;
+                // The point of the axis nearest the origin: (t + cot(angle / 2) direction x t) / 2.
+                var point = 0.5 * (t + (1 + (m[0] + m[5] + m[10] - 1) / 2) / (doubleSin.Length / 2) * direction.CrossProduct(t));
+                var x = direction.Orthogonal;
+                var y = direction.CrossProduct(x);
+                new[] { x.X, y.X, direction.X, point.X, x.Y, y.Y, direction.Y, point.Y, x.Z, y.Z, direction.Z, point.Z, 0, 0, 0, 1 }.CopyTo(axes[axis], 0);
+            }
+            Axes.SetAndSaveFineMatrix(fineMatrix);
+            return true;
+        }
+
+        /// <summary>
+        /// The rigid motion that takes the moving scan's points onto the fixed scan's body
+        /// (millimetres), by the registration engine's ICP from the given start (row-major 4x4,
+        /// updated in place). The body is what stands more than 1 mm above the plate (the median
+        /// height): the plate is flat and reaches out of view, so its closest points would hold
+        /// the scans where they are.
+        /// </summary>
+        private static unsafe float[] RegisterScans(GenericFloatMap fixedScan, GenericFloatMap movingScan, float[] start)
+        {
+            float[] heights = ValidPoints(fixedScan, 4, float.MinValue).Where((v, k) => k % 3 == 2).OrderBy(z => z).ToArray();
+            IPointCloud* fixedCloud = Engine.SO_Reg_CreatePointCloud(ValidPoints(fixedScan, 1, heights[heights.Length / 2] + 1));
+            IPointCloud* moving = Engine.SO_Reg_CreatePointCloud(ValidPoints(movingScan, 8, float.MinValue));
+            try
+            {
+                if (Engine.SO_Reg_ICP(fixedCloud, moving, 2, 50, start) < 0)
+                    throw new InvalidOperationException("The calibration scans could not be registered");
+                return start;
+            }
+            finally
+            {
+                Engine.SO_Reg_DeletePointCloud(fixedCloud);
+                Engine.SO_Reg_DeletePointCloud(moving);
+            }
+        }
+
+        /// <summary>The valid points higher than minimumZ of every step-th row and column of a scan.</summary>
+        private static float[] ValidPoints(GenericFloatMap scan, int step, float minimumZ)
+        {
+            var points = new List<float>();
+            for (int row = 0; row < scan.Height; row += step)
+                for (int column = 0; column < scan.Width; column += step)
+                {
+                    int i = 3 * (int)(row * scan.Width + column);
+                    if ((scan.Map[i] != -1 || scan.Map[i + 1] != -1 || scan.Map[i + 2] != -1) && scan.Map[i + 2] > minimumZ)
+                        points.AddRange(new[] { scan.Map[i], scan.Map[i + 1], scan.Map[i + 2] });
+                }
+            return points.ToArray();
         }
     }
 }

@@ -274,7 +274,7 @@ namespace ActivityControl
 			{
 				var serviceImagePath = Tools.GetFullPathNameWrapper.GetFullPathWrapped(targetPcmFilePath.Path);
 				var serviceVirtualPath = Path.Combine("Service",
-													  serviceImagePath.Replace(serviceDir, "").TrimStart('\\'));
+													  serviceImagePath.Replace(serviceDir, "").TrimStart('\\', '/'));
 				var fullServiceVirtualPath = Path.Combine(virtualScannerBaseDir, serviceVirtualPath);
 
 				if (File.Exists(fullServiceVirtualPath))

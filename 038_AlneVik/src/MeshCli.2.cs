@@ -41,17 +41,28 @@ namespace AlneVik
             return new VertexCli((float)(x / count), (float)(y / count), (float)(z / count));
         }
 
+        /// <summary>
+        /// The vertices with their normals; a mesh read without vertex normals (an STL) gives each
+        /// vertex the mean direction of its triangles' normals.
+        /// </summary>
         public SO_PointCloud getVerticesAsPointCloud()
         {
-            float[] normals = null;
-            if (m_vertexNormals != null && m_vertexNormals.Count * 3 == m_vertices.Count)
+            var vertexNormals = m_vertexNormals;
+            if (vertexNormals == null || vertexNormals.Count * 3 != m_vertices.Count)
             {
-                normals = new float[m_vertices.Count];
-                for (int i = 0; i < m_vertexNormals.Count; i++)
+                vertexNormals = new List<VertexCli>(new VertexCli[m_vertices.Count / 3]);
+                for (int t = 0; t < NumTriangles(); t++)
                 {
-                    VertexCli n = m_vertexNormals[i] ?? new VertexCli();
-                    normals[3 * i] = n.GetX(); normals[3 * i + 1] = n.GetY(); normals[3 * i + 2] = n.GetZ();
+                    VertexCli n = calculateTriangleNormal(m_indices[3 * t], m_indices[3 * t + 1], m_indices[3 * t + 2]);
+                    for (int c = 0; c < 3; c++)
+                        vertexNormals[m_indices[3 * t + c]] = (vertexNormals[m_indices[3 * t + c]] ?? new VertexCli()) + n;
                 }
+            }
+            float[] normals = new float[m_vertices.Count];
+            for (int i = 0; i < vertexNormals.Count; i++)
+            {
+                VertexCli n = VertexCli.Normalize(vertexNormals[i] ?? new VertexCli());
+                normals[3 * i] = n.GetX(); normals[3 * i + 1] = n.GetY(); normals[3 * i + 2] = n.GetZ();
             }
             return new SO_PointCloud(m_vertices.ToArray(), normals);
         }

@@ -20,15 +20,15 @@ namespace Activity.Tests.Scanner
         /// data) on the virtual scanner: the user starts the scan, approves it and finalizes; the
         /// graph scans, waits for the approval, meshes and saves the jaw's PLY file.
         /// </summary>
-        /// <summary>A scan of 20 x 20 points, a surface waving along x.</summary>
+        /// <summary>A scan of 20 x 20 points 0.1 mm apart (in micrometres), a surface waving along x.</summary>
         internal static PcmFile WavyScan()
         {
             var pcm = new PcmFile(20, 20);
             for (int i = 0; i < 400; i++)
             {
-                pcm.Xyz[3 * i] = i % 20;
-                pcm.Xyz[3 * i + 1] = i / 20;
-                pcm.Xyz[3 * i + 2] = (float)Math.Sin(0.5 * (i % 20));
+                pcm.Xyz[3 * i] = 100 * (i % 20);
+                pcm.Xyz[3 * i + 1] = 100 * (i / 20);
+                pcm.Xyz[3 * i + 2] = 100 * (float)Math.Sin(0.5 * (i % 20));
                 pcm.Confidence[i] = 1;
             }
             return pcm;

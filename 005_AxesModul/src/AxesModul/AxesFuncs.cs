@@ -17,8 +17,15 @@ namespace AxesModul
 	{
 		public static bool bCorrectRotation;
 
-		/// <summary>Axes position used to calibrate the carrier, spin and wedge axes one by one.</summary>
-		public static AxesPosition StdCalMotorAngle = new AxesPosition(90.0, 0.0, 90.0, 45.0);
+		/// <summary>Axes position used to calibrate the carrier, spin and wedge axes one by one: the device's calibration angles.</summary>
+		public static AxesPosition StdCalMotorAngle
+		{
+			get
+			{
+				var device = SO.ScannerInfo.DeviceInfo.Current;
+				return new AxesPosition(device.getCalibrationAngleCarrier(), device.getCalibrationAngleExcenter(), device.getCalibrationAngleSpin(), device.getCalibrationAngleWedge());
+			}
+		}
 
 		private static double[][] s_axisPoints;
 		private static double[][] s_axisDirections;
@@ -130,7 +137,7 @@ namespace AxesModul
 			var trafos = SO.ScannerInfo.DeviceInfo.Current.AxesTrafos;
 			for (int i = 0; i < 4; i++)
 			{
-				var t = trafos != null && trafos[i] != null ? new SimpleTrafo(trafos[i]) : SimpleTrafo.getIdentityTransformationMatrix();
+				var t = (trafos != null && trafos[i] != null ? SimpleTrafo.FromString(trafos[i]) : null) ?? SimpleTrafo.getIdentityTransformationMatrix();
 				for (int k = 0; k < 16; k++)
 					axes[i][k] = t[k];
 			}
@@ -141,7 +148,7 @@ namespace AxesModul
 		public void SetAndSaveFineMatrix(FineMatrix matrix)
 		{
 			double[][] axes = { matrix.Carrier, matrix.Excenter, matrix.Spin, matrix.Wedge };
-			SO.ScannerInfo.DeviceInfo.Current.AxesTrafos = axes.Select(axis => new SimpleTrafo(axis).ToLegibleString()).ToArray();
+			SO.ScannerInfo.DeviceInfo.Current.AxesTrafos = axes.Select(axis => new SimpleTrafo(axis).ToString()).ToArray();
 			SO.ScannerInfo.DeviceInfo.Current.saveToFile();
 			RecreateAxesModelOnNextUse();
 		}

@@ -30,7 +30,9 @@ namespace SO.Utils
                     Marshal.Copy(data, (int)(offset + row * width), bits.Scan0 + row * bits.Stride, (int)width);
                 }
                 bitmap.UnlockBits(bits);
-                bitmap.Save(fileName, ImageFormat.Png);
+                // Written through a stream: GDI+ does not see Mono's mapping of backslash paths.
+                using (var stream = System.IO.File.Create(fileName))
+                    bitmap.Save(stream, ImageFormat.Png);
             }
         }
     }
