@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Windows.Forms;
+using ActivityControl.Actions;
 using ActivityGUIElements.FlatGUI;
 using BelvoVex;
 using DentInfoModul;
@@ -134,6 +136,48 @@ namespace Activity.Tests.Gui
                 // 36, or its label in the notation the settings hold
                 Assert.Equal("Tooth " + bow.LowerJawTeeth[2].Text, ((FlatLabel)popUp.GetType().GetField("_TitleLabel", members).GetValue(popUp)).Text);
             }
+        }
+
+        /// <summary>
+        /// The tooth pop-up opened by a click on tooth 36 takes the pointer in the second box shown, as in the
+        /// first: under Mono the box's modal loop disabled the window of the pop-up kept from the first box.
+        /// </summary>
+        [Fact]
+        public void ThePopUpTakesThePointerInTheSecondBoxToo()
+        {
+            const BindingFlags members = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static;
+            MethodInfo isEnabled = typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUI").GetMethod("IsEnabled", members);
+            MethodInfo onMouseDown = typeof(Control).GetMethod("OnMouseDown", members);
+            var windowEnabled = new System.Collections.Generic.List<bool>();
+            var uiThread = new System.Threading.Thread(() =>
+            {
+                using (var owner = new Form())
+                using (var box = GUIFactory.CreateNewProjectBox())
+                using (var timer = new Timer { Interval = 200 })
+                {
+                    var popUp = (Form)typeof(NewProjectBox).GetField("ToothDefinition", members).GetValue(box);
+                    var bow = (ToothBowPanel)typeof(NewProjectBox).GetProperty("ToothBow", members).GetValue(box, null);
+                    timer.Tick += (s, e) =>
+                    {
+                        timer.Stop();
+                        onMouseDown.Invoke(bow.LowerJawTeeth[2], new object[] { new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0) });
+                        windowEnabled.Add((bool)isEnabled.Invoke(null, new object[] { popUp.Handle }));
+                        box.CloseWithSelectedAction(ActionType.Cancel);
+                    };
+                    owner.Show();
+                    for (int i = 0; i < 2; i++)
+                    {
+                        box.Reset();
+                        timer.Start();
+                        box.ShowModal(owner);
+                    }
+                }
+            }) { IsBackground = true };
+            uiThread.SetApartmentState(System.Threading.ApartmentState.STA);
+            uiThread.Start();
+            uiThread.Join();
+
+            Assert.Equal(new[] { true, true }, windowEnabled);
         }
 
         /// <summary>

@@ -1618,6 +1618,11 @@ namespace FlatGUIFramework
 
             if (!ToothDefinition.Visible)
             {
+                // Under Mono the box's modal loop disables the window of every form that has a handle,
+                // hidden or not (Windows only the visible ones), and leaves Enabled true: the pop-up kept
+                // from an earlier box gives its window its Enabled state again.
+                ToothDefinition.Enabled = false;
+                ToothDefinition.Enabled = true;
                 ToothDefinition.Show();
                 ToothDefinition.BringToFront();
             }
