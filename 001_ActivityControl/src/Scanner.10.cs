@@ -617,6 +617,8 @@ namespace ActivityControl
             catch (Exception ex)
             {
                 ret = 1;
+                // Clears the abort flag so the next scan does not abort right away because of this one.
+                ClearAbort();
                 s_calibrationLogger.Error(ex, "Sensor correction factors failed");
             }
             return EndCalibrationStep(ret);
@@ -690,18 +692,19 @@ namespace ActivityControl
             catch (Exception e)
             {
                 status = 1;
+                ClearAbort();
                 s_calibrationLogger.Error(e, "Mesh correction factor failed");
             }
             return EndCalibrationStep(status);
         }
 
         /// <summary>
-        /// Ends a calibration step, whether it succeeded or not: the abort flag is cleared (so the
-        /// next scan does not abort right away), progress and status are reset.
+        /// Ends a calibration step, whether it succeeded or not: progress and status are reset. The
+        /// abort flag stays, so an abort asked for during a step that succeeded stops the run at
+        /// the next check.
         /// </summary>
         private int EndCalibrationStep(int status)
         {
-            ClearAbort();
             OnViewerProgress(0);
             ProgressInit(ProgressType.None);
             SetStatus("DSP_STATUS_READY");
@@ -736,7 +739,8 @@ namespace ActivityControl
         /// positions (0 and 2 at zero, 1 turns the carrier, 3 the spin and 4 the wedge by its
         /// calibration angle). Each turned scan is registered onto the scan before the turn,
         /// starting from the motion the axes model gives; the axis of that rigid motion (a point
-        /// on it and its direction) goes into the axes' fine matrix, which is saved.
+        /// on it and its direction) goes into the axes' fine matrix, in memory: Scanner.xml is saved
+        /// at the end of the run, once every step has succeeded.
         /// </summary>
         internal bool AxisCalibration()
         {
@@ -773,7 +777,8 @@ namespace ActivityControl
                 var y = direction.CrossProduct(x);
                 new[] { x.X, y.X, direction.X, point.X, x.Y, y.Y, direction.Y, point.Y, x.Z, y.Z, direction.Z, point.Z, 0, 0, 0, 1 }.CopyTo(axes[axis], 0);
             }
-            Axes.SetAndSaveFineMatrix(fineMatrix);
+            DeviceInfo.Current.AxesTrafos = axes.Select(axis => new SimpleTrafo(axis).ToString()).ToArray();
+            Axes.RecreateAxesModelOnNextUse();
             return true;
         }
 

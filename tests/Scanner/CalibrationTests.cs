@@ -78,6 +78,18 @@ namespace Activity.Tests.Scanner
             return scanner;
         }
 
+        /// <summary>The scanner with every scan of a full run served, of a body 2 % small, and the reference values set.</summary>
+        private static ActivityControl.Scanner StartCalibrationOfABodyTwoPercentSmall(out FineMatrix fineMatrix)
+        {
+            var scanner = StartScanner();
+            Serve(CalibrationBody(0.98, SimpleTrafo.getIdentityTransformationMatrix()), "Zx1_0.pcm", "Zx2_0.pcm", "Zy1_0.pcm", "Zy2_0.pcm", "calobj0.pcm", "calobj1.pcm");
+            fineMatrix = scanner.Axes.GetCurrentFineMatrix();
+            double[][] axes = { fineMatrix.Carrier, fineMatrix.Excenter, fineMatrix.Spin, fineMatrix.Wedge };
+            ServeAxisScans(Array.ConvertAll(axes, t => new[] { t[3], t[7], t[11] }), Array.ConvertAll(axes, t => new Vector3D(t[2], t[6], t[10])));
+            DeviceInfo.Current.Correction.Reference = new SO.ScannerInfo.ReferenceObject(Length.FromMillimeters(52.5), Length.FromMillimeters(9.95));
+            return scanner;
+        }
+
         /// <summary>
         /// Axis calibration as the calibration box starts it, on the virtual scanner's scans of a
         /// body 2 % smaller than the reference: the sensor step measures the sphere distance and the
@@ -88,14 +100,8 @@ namespace Activity.Tests.Scanner
         [Fact]
         public void CalibrationSavesTheScaleFactorsMeasuredOnTheBody()
         {
-            var scanner = StartScanner();
-            var body = CalibrationBody(0.98, SimpleTrafo.getIdentityTransformationMatrix());
-            Serve(body, "Zx1_0.pcm", "Zx2_0.pcm", "Zy1_0.pcm", "Zy2_0.pcm", "calobj0.pcm", "calobj1.pcm");
-            var fineMatrix = scanner.Axes.GetCurrentFineMatrix();
-            double[][] axes = { fineMatrix.Carrier, fineMatrix.Excenter, fineMatrix.Spin, fineMatrix.Wedge };
-            ServeAxisScans(Array.ConvertAll(axes, t => new[] { t[3], t[7], t[11] }), Array.ConvertAll(axes, t => new Vector3D(t[2], t[6], t[10])));
+            var scanner = StartCalibrationOfABodyTwoPercentSmall(out var fineMatrix);
             var correction = DeviceInfo.Current.Correction.Clone();
-            DeviceInfo.Current.Correction.Reference = new SO.ScannerInfo.ReferenceObject(Length.FromMillimeters(52.5), Length.FromMillimeters(9.95));
 
             Assert.True(scanner.PerformScannerCalibration(false));
 
@@ -110,8 +116,27 @@ namespace Activity.Tests.Scanner
         }
 
         /// <summary>
+        /// Cancel pressed while the sensor step works out its distances: the run stops before the
+        /// axis step, fails, and leaves Scanner.xml as it was.
+        /// </summary>
+        [Fact]
+        public void CancelDuringTheSensorStepFailsTheRunAndSavesNothing()
+        {
+            var scanner = StartCalibrationOfABodyTwoPercentSmall(out _);
+            string scannerXml = Path.Combine(SystemSettings.Instance.CalibrationDirectory, "Scanner.xml");
+            byte[] before = File.ReadAllBytes(scannerXml);
+            EventHandler cancel = (sender, e) => { if (((ActivityControl.IntEventArgs)e).wert == 10) scanner.SetAbort(); };
+            scanner.ScannerCalibrationProgress += cancel;
+
+            Assert.False(scanner.PerformScannerCalibration(false));
+
+            scanner.ScannerCalibrationProgress -= cancel;
+            Assert.Equal(before, File.ReadAllBytes(scannerXml));
+        }
+
+        /// <summary>
         /// The axis step on scans turned about axes a degree or so off the axes model: each axis of
-        /// the fine matrix saved in Scanner.xml is the one the body was turned about.
+        /// the fine matrix the step sets is the one the body was turned about.
         /// </summary>
         [Fact]
         public void AxisCalibrationFindsTheAxesTheScansWereTurnedAbout()
@@ -131,7 +156,6 @@ namespace Activity.Tests.Scanner
 
             Assert.True(scanner.AxisCalibration());
 
-            DeviceInfo.CreateInstance(SystemSettings.Instance.CalibrationDirectory);
             foreach (int axis in new[] { 0, 2, 3 })
             {
                 var found = new SimpleTrafo(DeviceInfo.Current.AxesTrafos[axis]);
