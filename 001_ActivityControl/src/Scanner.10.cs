@@ -221,7 +221,9 @@ namespace ActivityControl
 
 				// The two jaw chains run concurrently; this thread polls and keeps the UI message
 				// loop alive while waiting.
+				articulationLowerMeshingChain.startProcessingJobs();
 				ProcessingManager.startProcessingChain(articulationLowerMeshingChain);
+				articulationUpperMeshingChain.startProcessingJobs();
 				ProcessingManager.startProcessingChain(articulationUpperMeshingChain);
 
 				bool chainsAborted = false;
@@ -271,6 +273,7 @@ namespace ActivityControl
 				collisionChain.addProcessingJob(new ProcessingJob_RemoveJawCollision(500f));
 				collisionChain.addProcessingJob(new ProcessingJob_Exporting(new FilePath(articulation.LowerJawMeshFileName), new FilePath(articulation.UpperJawMeshFileName)));
 
+				collisionChain.startProcessingJobs();
 				ProcessingManager.startProcessingChain(collisionChain);
 
 				chainsAborted = false;
@@ -332,6 +335,7 @@ namespace ActivityControl
 					translateUpperChain.add3DData(
 						new FilePath(articulation.UpperJawMeshFileName), true, 1,
 						SO_3DData.Classification.OriginalUpperJaw, null, true);
+					translateUpperChain.startProcessingJobs();
 					ProcessingManager.startProcessingChain(translateUpperChain);
 
 					SimpleTrafo lowerTrafo = SimpleTrafo.getIdentityTransformationMatrix();
@@ -340,6 +344,7 @@ namespace ActivityControl
 					translateLowerChain.add3DData(
 						new FilePath(articulation.LowerJawMeshFileName), true, 1,
 						SO_3DData.Classification.OriginalLowerJaw, null, true);
+					translateLowerChain.startProcessingJobs();
 					ProcessingManager.startProcessingChain(translateLowerChain);
 
 					chainsAborted = false;
@@ -761,8 +766,11 @@ namespace ActivityControl
 
                 var turn = new double[4];
                 turn[axis] = AxesFuncs.StdCalMotorAngle.Axis[axis];
-                // The registration takes the turned scan back; its inverse is the turn itself.
-                var m = new SimpleTrafo(RegisterScans(scanBeforeTurn, scan.Item1, Axes.Rotation(turn, null))).getInversed();
+                // The registration takes the turned scan back; its inverse is the turn itself. It
+                // starts from the model's motion, in the scans' millimetres.
+                var start = new SimpleTrafo(Axes.Rotation(turn, null));
+                start.scaleTranslation(0.001f);
+                var m = new SimpleTrafo(RegisterScans(scanBeforeTurn, scan.Item1, start.ToFloatArray())).getInversed();
                 var doubleSin = new Vec3(m[9] - m[6], m[2] - m[8], m[4] - m[1]);
                 var direction = doubleSin.Normalize();
                 var t = new Vec3(m[3], m[7], m[11]);

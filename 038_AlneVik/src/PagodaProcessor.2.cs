@@ -18,17 +18,18 @@ namespace AlneVik
 
         /// <summary>
         /// Hands a PCM measurement to the scan processor as a scan (its grid of points, every
-        /// skip-th pixel in both directions): in millimetres (the file holds micrometres), moved by
-        /// the measurement's transformation and then by the output transformation; invalid points
-        /// and those below the confidence filter are left out.
+        /// skip-th pixel in both directions): moved by the measurement's transformation and then
+        /// by the output transformation, both in the file's micrometres, and then scaled to
+        /// millimetres; invalid points and those below the confidence filter are left out.
         /// </summary>
         internal void import3DScanData(SO_3DData so3DData)
         {
             PcmStorage.PcmFile pcm = PcmStorage.PcmFile.Read(so3DData.getFilePath().Path);
             float[] xyz = (float[])pcm.Xyz.Clone();
-            (new SimpleTrafo(pcm.Trafo) * SimpleTrafo.FromScaling(0.001, 0.001, 0.001)).transformInPlace(xyz);
+            new SimpleTrafo(pcm.Trafo).transformInPlace(xyz);
             if (so3DData.getOutputTransformation() != null)
                 so3DData.getOutputTransformation().transformInPlace(xyz);
+            SimpleTrafo.FromScaling(0.001, 0.001, 0.001).transformInPlace(xyz);
             float[] confidences = new float[pcm.Width * pcm.Height];
             for (int pixel = 0; pixel < confidences.Length; pixel++)
                 confidences[pixel] = pcm.IsValid(pixel) ? pcm.Confidence[pixel] : float.NaN;

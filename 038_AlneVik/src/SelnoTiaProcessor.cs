@@ -24,9 +24,12 @@ namespace AlneVik
             run(points => { for (int i = 0; i < points.Length; i++) points[i] *= factor; });
         }
 
+        /// <summary>
+        /// The transformation is in micrometres, as the PCM trafos it is made of; the mesh is in millimetres.
+        /// </summary>
         internal void doTransforming()
         {
-            SimpleTrafo trafo = myTransformation;
+            SimpleTrafo trafo = SimpleTrafo.FromScaling(0.001, 0.001, 0.001) * myTransformation * SimpleTrafo.FromScaling(1000, 1000, 1000);
             run(points => trafo.transformInPlace(points));
         }
 

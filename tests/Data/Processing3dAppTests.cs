@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using AlneVik;
 using BelvoVex;
 using SO.Processing3dApp;
@@ -39,17 +40,45 @@ namespace Activity.Tests.Data
             var colors = new List<uint> { 0xFF0000, 0x00FF00, 0x0000FF, 0x808080 };
             var mesh = new MeshCli(new List<float> { 0, 0, 0, 1, 0, 0, 0, 1, 0, 0, 0, 1 }, new List<VertexCli>(), new List<int> { 0, 2, 1, 0, 1, 3, 1, 2, 3, 0, 3, 2 }, colors, true, false);
             new PlyMeshFile(mesh).save(new FilePath(InFolder("in.ply")));
-            var chain = new ProcessingChain("ColourChain", ImportMethod.FileImport);
-            chain.add3DData(new FilePath(InFolder("in.ply")), true, 1, SO_3DData.Classification.Initial, RaltaTor.SimpleTrafo.FromTranslation(0, 0, 0), true);
+
+            PlyMeshFile exported = ImportAndExportPly(new FilePath(InFolder("in.ply")), RaltaTor.SimpleTrafo.FromTranslation(0, 0, 0), true);
+
+            Assert.Equal(colors, exported.getRawData().Item3);
+        }
+
+        /// <summary>
+        /// A PCM moved by its own trafo and by the output transformation (both in the file's
+        /// micrometres, as the articulated meshing of the jaws hands them over) is exported in
+        /// millimetres where the two put it.
+        /// </summary>
+        [Fact]
+        public void ProcessorExportsAPcmWhereItsTrafosPutItInMillimetres()
+        {
+            var pcm = new PcmStorage.PcmFile(4, 3);
+            for (int i = 0; i < 12; i++)
+            {
+                pcm.Xyz[3 * i] = i % 4; pcm.Xyz[3 * i + 1] = i / 4; pcm.Xyz[3 * i + 2] = 5; pcm.Confidence[i] = 1;
+            }
+            pcm.Trafo[11] = 100;
+            pcm.Write(InFolder("scan.pcm"));
+
+            float[] v = ImportAndExportPly(new PcmFilePath(InFolder("scan.pcm")), RaltaTor.SimpleTrafo.FromTranslation(1000, 0, 0), false).getRawData().Item1;
+
+            Assert.Equal(new[] { 1, 0, 0.105, 1.003, 0.002, 0.105 }, new[] { v[0], v[1], v[2], v[33], v[34], v[35] }.Select(c => Math.Round(c, 6)));
+        }
+
+        /// <summary>A chain file that imports the file, moved by the output transformation, and exports out.ply, run as Processing3dApp runs it.</summary>
+        private PlyMeshFile ImportAndExportPly(FilePath input, RaltaTor.SimpleTrafo outputTransformation, bool useColor)
+        {
+            var chain = new ProcessingChain("PlyChain", ImportMethod.FileImport);
+            chain.add3DData(input, true, 1, SO_3DData.Classification.Initial, outputTransformation, useColor);
             chain.addProcessingJob(new ProcessingJob_Exporting(new FilePath(InFolder("out.ply"))));
             chain.startProcessingJobs();
             chain.serializeToXml().Save(InFolder("chain.pcd"));
             var processor = new Processor(false);
-
             processor.LoadChain(InFolder("chain.pcd"));
             processor.Execute();
-
-            Assert.Equal(colors, new PlyMeshFile(new FilePath(InFolder("out.ply"))).getRawData().Item3);
+            return new PlyMeshFile(new FilePath(InFolder("out.ply")));
         }
 
         [Fact]

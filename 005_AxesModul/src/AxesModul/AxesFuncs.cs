@@ -9,9 +9,10 @@ namespace AxesModul
 	/// Kinematic model of the four rotational axes (carrier, excenter, spin, wedge). Each axis is a
 	/// line given by a point and a direction, taken from the scanner trafos of the device
 	/// (DeviceInfo.AxesTrafos: translation = point on the axis, third column = axis direction) or,
-	/// without them, from GlobalMembers' axis points and directions. Rotation returns the row-major
-	/// 4x4 trafo that takes points measured at an axes position (and elevator height) into the
-	/// common frame of the zero position.
+	/// without them, from GlobalMembers' axis points and directions. The fine matrix keeps its points
+	/// in millimetres, as the axis calibration measures them; the model, as the PCMs, in micrometres.
+	/// Rotation returns the row-major 4x4 trafo that takes points measured at an axes position (and
+	/// elevator height) into the common frame of the zero position.
 	/// </summary>
 	public class AxesFuncs
 	{
@@ -55,7 +56,7 @@ namespace AxesModul
 				if (trafos != null && trafos[i] != null)
 				{
 					var t = new SimpleTrafo(trafos[i]);
-					points[i] = new[] { t[3], t[7], t[11] };
+					points[i] = new[] { 1000 * t[3], 1000 * t[7], 1000 * t[11] };
 					directions[i] = new[] { t[2], t[6], t[10] };
 				}
 				else
@@ -93,7 +94,7 @@ namespace AxesModul
 			for (int axis = 3; axis >= 0; axis--)
 				toZero = AxisRotation(axis, -position[axis]) * toZero;
 			if (elevatorInMM != null)
-				toZero = toZero * SimpleTrafo.FromTranslation(0.0, 0.0, elevatorInMM.Value);
+				toZero = toZero * SimpleTrafo.FromTranslation(0.0, 0.0, 1000.0 * elevatorInMM.Value);
 			return toZero.ToFloatArray();
 		}
 
