@@ -1,5 +1,6 @@
 // Stands in for the native point-cloud extraction of the PCM library (PcmNative): makes a point cloud
-// of the valid pixels of each PCM of a block, in object coordinates (the PCM's trafo applied).
+// of the valid pixels of each PCM of a block, in object coordinates (the PCM's trafo applied), in
+// millimetres (the PCM holds micrometres).
 using System.Collections.Generic;
 using PcmStorage;
 
@@ -19,9 +20,9 @@ public static unsafe class PcmNative
 					if (!pcm.IsValid(i))
 						continue;
 					float px = pcm.Xyz[3 * i], py = pcm.Xyz[3 * i + 1], pz = pcm.Xyz[3 * i + 2];
-					pts.Add(t[0] * px + t[1] * py + t[2] * pz + t[3]);
-					pts.Add(t[4] * px + t[5] * py + t[6] * pz + t[7]);
-					pts.Add(t[8] * px + t[9] * py + t[10] * pz + t[11]);
+					pts.Add(0.001f * (t[0] * px + t[1] * py + t[2] * pz + t[3]));
+					pts.Add(0.001f * (t[4] * px + t[5] * py + t[6] * pz + t[7]));
+					pts.Add(0.001f * (t[8] * px + t[9] * py + t[10] * pz + t[11]));
 				}
 			clouds.Add(pts.ToArray());
 		}

@@ -9,6 +9,7 @@ using System.Windows.Threading;
 using AxSO_3DVCONTROLLib;
 using MultiViewRegistration;
 using PcmStorage;
+using RaltaTor;
 using Xunit;
 
 namespace Activity.Tests.Registration
@@ -53,7 +54,10 @@ namespace Activity.Tests.Registration
             return m;
         }
 
-        /// <summary>The surface's pixels with fromX &lt;= x &lt; toX, moved by the PCM's transformation.</summary>
+        /// <summary>
+        /// The surface's pixels with fromX &lt;= x &lt; toX, moved by the PCM's transformation, in
+        /// micrometres as the scanner writes them.
+        /// </summary>
         private PCMRegistrationObjectDesc Pcm(string name, Matrix4f motion, int fromX = 0, int toX = 20)
         {
             var pcm = new PcmFile(20, 20);
@@ -61,13 +65,13 @@ namespace Activity.Tests.Registration
                 for (int x = 0; x < 20; x++)
                 {
                     int i = y * 20 + x;
-                    pcm.Xyz[3 * i] = x;
-                    pcm.Xyz[3 * i + 1] = y;
-                    pcm.Xyz[3 * i + 2] = Z(x, y);
+                    pcm.Xyz[3 * i] = 1000 * x;
+                    pcm.Xyz[3 * i + 1] = 1000 * y;
+                    pcm.Xyz[3 * i + 2] = 1000 * Z(x, y);
                     pcm.Confidence[i] = 1;
                     pcm.Classification[i] = (byte)(x >= fromX && x < toX ? 0 : 255);
                 }
-            pcm.Trafo = (float[])motion.Data().Clone();
+            pcm.Trafo = Matrix4f.toSimpleTrafo(motion).ToFloatArray();
             string file = Path.Combine(m_dir, name + ".pcm");
             pcm.Write(file);
             var rod = new PCMRegistrationObjectDesc(name);
@@ -137,11 +141,16 @@ namespace Activity.Tests.Registration
             m_ui.Next();
         }
 
-        /// <summary>The object's registration undoes the motion it was moved by.</summary>
+        /// <summary>
+        /// The object's registration, as the PCM trafo it gives (in micrometres), undoes the motion it
+        /// was moved by: within 0.01 in the rotation and 50 µm in the translation.
+        /// </summary>
         private static void AssertRegistered(RegistrationSummary.ObjectSummary obj, Matrix4f motion)
         {
             Assert.True(obj.HasRegSucceeded);
-            Assert.True(Matrix4f.Subtract(Matrix4f.Multiply(obj[0], motion), Identity()).Norm < 0.05f);
+            SimpleTrafo undone = Matrix4f.toSimpleTrafo(obj[0]) * Matrix4f.toSimpleTrafo(motion);
+            for (int k = 0; k < 12; k++)
+                Assert.InRange(undone[k] - (k % 5 == 0 ? 1 : 0), k % 4 == 3 ? -50 : -0.01, k % 4 == 3 ? 50 : 0.01);
         }
 
         [Fact]

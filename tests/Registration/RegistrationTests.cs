@@ -24,10 +24,10 @@ namespace Activity.Tests.Registration
         }
 
         /// <summary>
-        /// A 20x20 PCM of a flat grid at height z; pixels with x >= bumpFrom are raised by 3 mm, pixels with
-        /// x >= gapFrom moved 10 spacings away.
+        /// A 20x20 PCM of a flat grid at height z, in micrometres as the scanner writes them; pixels with
+        /// x >= bumpFrom are raised by 3 mm, pixels with x >= gapFrom moved 10 spacings away.
         /// </summary>
-        private string MakePcm(string name, float z, int bumpFrom = int.MaxValue, int gapFrom = int.MaxValue, float spacing = 1.0f)
+        private string MakePcm(string name, float z, int bumpFrom = int.MaxValue, int gapFrom = int.MaxValue, float spacing = 1000f)
         {
             var pcm = new PcmFile(20, 20);
             for (int y = 0; y < 20; y++)
@@ -36,7 +36,7 @@ namespace Activity.Tests.Registration
                     int i = y * 20 + x;
                     pcm.Xyz[3 * i] = (x >= gapFrom ? x + 10 : x) * spacing;
                     pcm.Xyz[3 * i + 1] = y * spacing;
-                    pcm.Xyz[3 * i + 2] = x >= bumpFrom ? z + 3 : z;
+                    pcm.Xyz[3 * i + 2] = x >= bumpFrom ? z + 3000 : z;
                     pcm.Confidence[i] = 1.0f;
                 }
             string path = Path.Combine(m_dir, name);
@@ -69,7 +69,7 @@ namespace Activity.Tests.Registration
         [Fact]
         public void ExtractLargestRegionKeepsOnlyTheBiggerOfTwoSeparatedParts()
         {
-            string file = MakePcm("two-parts.pcm", 0, gapFrom: 15, spacing: 0.1f);
+            string file = MakePcm("two-parts.pcm", 0, gapFrom: 15, spacing: 100f);
             PCMRegistrationObjectDesc rod = Object("Parts", file);
 
             rod.ExtractLargestRegion();
@@ -93,7 +93,7 @@ namespace Activity.Tests.Registration
         [Fact]
         public void ExtractMultiDieSlotsWritesTheSlotMaskAndTheLabelImage()
         {
-            PCMRegistrationObjectDesc rod = Object("MDHolder", MakePcm("holder.pcm", 0, gapFrom: 10, spacing: 0.1f));
+            PCMRegistrationObjectDesc rod = Object("MDHolder", MakePcm("holder.pcm", 0, gapFrom: 10, spacing: 100f));
             rod.LoadFilesIntoCache();
             var param = new PCMRegistrationObjectDesc.ExtractMultiDieSlotParameters
             {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using PcmStorage;
+using RaltaTor;
 using SO_Registration;
 
 namespace MultiViewRegistration
@@ -89,12 +90,13 @@ namespace MultiViewRegistration
     }
 
     /// <summary>
-    /// Moves the scan of a PCM by trafo (trafo applied after the PCM's own transformation).
+    /// Moves the scan of a PCM by trafo (trafo applied after the PCM's own transformation); the
+    /// registration's trafo is in millimetres, the PCM's in micrometres.
     /// </summary>
     internal static unsafe void updateScanTrafoInPcm(PCM* pcm, Matrix4f trafo)
     {
       PcmFile data = NativeModule.pcmStorageData(pcm);
-      data.Trafo = Matrix4f.Multiply(trafo, new Matrix4f(data.Trafo)).Data();
+      data.Trafo = (Matrix4f.toSimpleTrafo(trafo) * new SimpleTrafo(data.Trafo)).ToFloatArray();
     }
 
     /// <summary>
@@ -103,7 +105,7 @@ namespace MultiViewRegistration
     private static void updateScanTrafoInPcmFile(string pcmFileName, Matrix4f trafo)
     {
       PcmFile data = PcmFile.Read(pcmFileName);
-      data.Trafo = Matrix4f.Multiply(trafo, new Matrix4f(data.Trafo)).Data();
+      data.Trafo = (Matrix4f.toSimpleTrafo(trafo) * new SimpleTrafo(data.Trafo)).ToFloatArray();
       data.Write(pcmFileName);
     }
   }

@@ -18,7 +18,8 @@ namespace MultiViewRegistration
         /// <summary>
         /// The valid points of a PCM in object coordinates (its transformation applied), every
         /// (skip+1)-th pixel in x and y, with confidence of at least minConf. pixels receives the
-        /// pixel index of each point when not null.
+        /// pixel index of each point when not null. The PCM holds micrometres; the points are
+        /// given in millimetres, as the registration engine takes them.
         /// </summary>
         private static List<float> PcmPoints(PcmFile pcm, int skipX, int skipY, float minConf, List<int> pixels)
         {
@@ -32,9 +33,9 @@ namespace MultiViewRegistration
                     if (!pcm.IsValid(i) || pcm.Confidence[i] < minConf)
                         continue;
                     float px = pcm.Xyz[3 * i], py = pcm.Xyz[3 * i + 1], pz = pcm.Xyz[3 * i + 2];
-                    pts.Add(t[0] * px + t[1] * py + t[2] * pz + t[3]);
-                    pts.Add(t[4] * px + t[5] * py + t[6] * pz + t[7]);
-                    pts.Add(t[8] * px + t[9] * py + t[10] * pz + t[11]);
+                    pts.Add(0.001f * (t[0] * px + t[1] * py + t[2] * pz + t[3]));
+                    pts.Add(0.001f * (t[4] * px + t[5] * py + t[6] * pz + t[7]));
+                    pts.Add(0.001f * (t[8] * px + t[9] * py + t[10] * pz + t[11]));
                     pixels?.Add(i);
                 }
             }
