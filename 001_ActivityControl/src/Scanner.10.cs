@@ -785,8 +785,7 @@ namespace ActivityControl
                 var y = direction.CrossProduct(x);
                 new[] { x.X, y.X, direction.X, point.X, x.Y, y.Y, direction.Y, point.Y, x.Z, y.Z, direction.Z, point.Z, 0, 0, 0, 1 }.CopyTo(axes[axis], 0);
             }
-            DeviceInfo.Current.AxesTrafos = axes.Select(axis => new SimpleTrafo(axis).ToString()).ToArray();
-            Axes.RecreateAxesModelOnNextUse();
+            Axes.SetFineMatrix(fineMatrix);
             return true;
         }
 

@@ -145,13 +145,19 @@ namespace AxesModul
 			return matrix;
 		}
 
-		/// <summary>Puts the axes' transformations back into the scanner file; the axes model follows on its next use.</summary>
-		public void SetAndSaveFineMatrix(FineMatrix matrix)
+		/// <summary>Puts the axes' transformations into the scanner data in memory; the axes model follows on its next use.</summary>
+		public void SetFineMatrix(FineMatrix matrix)
 		{
 			double[][] axes = { matrix.Carrier, matrix.Excenter, matrix.Spin, matrix.Wedge };
 			SO.ScannerInfo.DeviceInfo.Current.AxesTrafos = axes.Select(axis => new SimpleTrafo(axis).ToString()).ToArray();
-			SO.ScannerInfo.DeviceInfo.Current.saveToFile();
 			RecreateAxesModelOnNextUse();
+		}
+
+		/// <summary>Puts the axes' transformations back into the scanner file; the axes model follows on its next use.</summary>
+		public void SetAndSaveFineMatrix(FineMatrix matrix)
+		{
+			SetFineMatrix(matrix);
+			SO.ScannerInfo.DeviceInfo.Current.saveToFile();
 		}
 
 		public static string GetTrafoString(float[] trafo)
