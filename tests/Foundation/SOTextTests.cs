@@ -24,8 +24,17 @@ namespace Activity.Tests.Foundation
         [Fact]
         public void WritesEightDecimalPlaces()
         {
+            // the culture is process-wide: the programs' de-DE goes back for the tests that follow
+            var programs = NumericalSerializer.Culture;
             NumericalSerializer.Culture = new System.Globalization.CultureInfo("en-US");
-            Assert.Equal("1.50000000", NumericalWriter.DoubleToString(1.5));
+            try
+            {
+                Assert.Equal("1.50000000", NumericalWriter.DoubleToString(1.5));
+            }
+            finally
+            {
+                NumericalSerializer.Culture = programs;
+            }
         }
     }
 }
