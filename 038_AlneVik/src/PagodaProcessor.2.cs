@@ -26,10 +26,10 @@ namespace AlneVik
         {
             PcmStorage.PcmFile pcm = PcmStorage.PcmFile.Read(so3DData.getFilePath().Path);
             float[] xyz = (float[])pcm.Xyz.Clone();
-            new SimpleTrafo(pcm.Trafo).transformInPlace(xyz);
+            SimpleTrafo toMillimetres = SimpleTrafo.FromScaling(0.001, 0.001, 0.001);
             if (so3DData.getOutputTransformation() != null)
-                so3DData.getOutputTransformation().transformInPlace(xyz);
-            SimpleTrafo.FromScaling(0.001, 0.001, 0.001).transformInPlace(xyz);
+                toMillimetres = toMillimetres * so3DData.getOutputTransformation();
+            (toMillimetres * new SimpleTrafo(pcm.Trafo)).transformInPlace(xyz);
             float[] confidences = new float[pcm.Width * pcm.Height];
             for (int pixel = 0; pixel < confidences.Length; pixel++)
                 confidences[pixel] = pcm.IsValid(pixel) ? pcm.Confidence[pixel] : float.NaN;
