@@ -104,6 +104,78 @@ namespace Activity.Tests.Main
         }
 
         /// <summary>
+        /// The window, built by its constructor's steps (the scanner it connects is the test's: the licence check
+        /// refuses a real start here), and loaded without a project, leaves the buttons that need one disabled.
+        /// </summary>
+        [Fact]
+        public void WindowStartedWithoutAProjectDisablesTheProjectButtons()
+        {
+            const BindingFlags Members = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static;
+            var scanner = VirtualScanner.Scanner;
+            ActivityGUIElements.FlatGUI.Customization.LoadCustomGuiSettings(new BelvoVex.FolderPath(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources")), "Default");
+            typeof(MainWindow).GetField("myStartupDentalProjectFile", Members).SetValue(null, null);
+            typeof(MainWindow).GetField("myStartupSelnoTiaProjectAssignment", Members).SetValue(null, null);
+            var window = (MainWindow)FormatterServices.GetUninitializedObject(typeof(MainWindow));
+            GC.SuppressFinalize(window);
+            object Member(string name, object value = null)
+            {
+                var field = typeof(MainWindow).GetField(name, Members);
+                var property = typeof(MainWindow).GetProperty(name, Members);
+                if (value != null)
+                {
+                    if (field != null) field.SetValue(window, value); else property.SetValue(window, value);
+                }
+                return field != null ? field.GetValue(window) : property.GetValue(window);
+            }
+
+            // the constructor's steps in its order: the field initializers it relies on, the form's constructor, its body
+            Member("m_doStatusUpdateIsToBePerformed", 1);
+            Member("ScanTabsContainer", new ActivityGUIElements.FlatGUI.FlatPanel());
+            Member("ScanTabsContainerTitleLabel", new ActivityGUIElements.FlatGUI.FlatLabel());
+            Member("ButtonScanTabsOptions", new ActivityGUIElements.FlatGUI.FlatImageButton());
+            Member("ButtonOpenAddScanMenu", new FlatGUIFramework.FlatImageButtonLinked());
+            typeof(System.Windows.Forms.Form).GetConstructor(Type.EmptyTypes).Invoke(window, null);
+            object previousInstance = Member("ourInstance");
+            Member("ourInstance", window);
+            window.Load += (EventHandler)Delegate.CreateDelegate(typeof(EventHandler), window, "OnLoad");
+            Member("m_actionQueue", new ActionQueue());
+            Member("TabListVm", Member("m_tabListVm", new ViewModels.Osw.TabListVm()));
+            Member("m_mvrDialogs", new System.Collections.Generic.List<MVRDialog>());
+            Measurement.Viewer3D = (ActivityControl.Viewer3DControl)Member("Viewer3D", new ActivityControl.Viewer3DControl());
+            Member("m_view2D", new DentInfoModul.View2D());
+            foreach (var step in new[] { "customizeMainForm", "customize3DViewer", "customizeDialogBoxes", "customize2DPanel", "customizeProjectPanel",
+                                         "customizeScanPanel", "customizeActionsPanel", "customizeViewerToolbar", "customizeWizardPanel" })
+            {
+                typeof(MainWindow).GetMethod(step, Members).Invoke(window, null);
+            }
+            Member("NewScanTabPanel", typeof(MainWindow).GetMethod("CreateWorkflowTabPanel", Members).Invoke(window, null));
+            Member("InfoPanel", typeof(MainWindow).GetMethod("CreateInfoPanel", Members).Invoke(window, null));
+            foreach (var step in new[] { "customizeSideBar", "customizeSideBarMenus", "customizeSideBarViewAndRotationButtons", "customizeInfoButtons", "customizeStatusLED",
+                                         "layoutProjectPanel", "layoutScanPanel", "layoutSideBar", "layoutSideBarMenus", "layoutSideBarViewAndRotationButtons",
+                                         "layoutActionsPanel", "layoutWizardPanel", "registerEvents" })
+            {
+                typeof(MainWindow).GetMethod(step, Members).Invoke(window, null);
+            }
+            Member("m_scanner", scanner);
+            try
+            {
+                // lays out and shows the window, which loads it
+                window.ApplyCustomGUI(SO.ScannerInfo.DeviceInfo.Current);
+
+                foreach (var button in new[] { "ButtonRescanMode", "ButtonPerformRescanSequence", "ButtonPerform360DegreeRescan", "ButtonInvertMesh", "ButtonAdditionalScans", "ButtonAddScan" })
+                {
+                    Assert.False(((System.Windows.Forms.Control)Member(button)).Enabled, button);
+                }
+            }
+            finally
+            {
+                Measurement.StatusUpdateRequested -= (Action)Delegate.CreateDelegate(typeof(Action), window, "DoStatusUpdate");
+                window.Dispose();
+                typeof(MainWindow).GetField("ourInstance", Members).SetValue(null, previousInstance);
+            }
+        }
+
+        /// <summary>
         /// At start the scanner's EEPROM sensor ID is checked against the calibration folder's name:
         /// the same ID matches, another one does not.
         /// </summary>

@@ -352,7 +352,8 @@ namespace Activity
 
         /// <summary>
         /// Starts listening for projects handed over by other programs when standby is enabled,
-        /// and opens a project given on the command line. Runs once: under Mono, Load comes again
+        /// opens a project given on the command line and sets the buttons by the status update (with no
+        /// project, those that need one are disabled). Runs once: under Mono, Load comes again
         /// each time the window's handle is made anew (ShowInTaskbar).
         /// </summary>
         private void OnLoad(object sender, EventArgs e)
@@ -378,6 +379,7 @@ namespace Activity
             {
                 BeginInvoke(new Action<FilePath>(OpenHandedOverProject), startupProjectFile);
             }
+            DoStatusUpdate();
             myLoadEventHasFinished = true;
         }
 
