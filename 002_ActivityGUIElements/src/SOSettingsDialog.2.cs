@@ -63,10 +63,10 @@ namespace ActivityGUIElements
             // The presentation mode comes from the extension method, not directly from
             // Settings.Default.
             var defaultPresentationModeActivated = PresentationTypeExtension.GetDefaultPresentationModeActivated();
-            radioButtonPresentationModeSingleTooth.Toggled = defaultPresentationModeActivated == PresentationType.SingleTooth;
-            radioButtonPresentationModeSecondDie.Toggled = defaultPresentationModeActivated == PresentationType.BiteModel;
-            radioButtonPresentationModeMultiDie.Toggled = defaultPresentationModeActivated == PresentationType.MultiModel;
-            radioButtonPresentationModeMultiDiePlus.Toggled = defaultPresentationModeActivated == PresentationType.QuadModel;
+            radioButtonPresentationModeSingleTooth.Toggled = defaultPresentationModeActivated == PresentationType.EveryTooth;
+            radioButtonPresentationModeSecondDie.Toggled = defaultPresentationModeActivated == PresentationType.Every2ndTooth;
+            radioButtonPresentationModeMultiDie.Toggled = defaultPresentationModeActivated == PresentationType.MultiDie;
+            radioButtonPresentationModeMultiDiePlus.Toggled = defaultPresentationModeActivated == PresentationType.MultiDiePlus;
 
             radioButtonPlasterBright.Toggled = Settings.Default.PlasterType == PlasterTypes.Bright;
             radioButtonPlasterMedium.Toggled = Settings.Default.PlasterType == PlasterTypes.Standard;

@@ -149,38 +149,38 @@ namespace DentInfoModul
         public static void InitializeScanOptions(SO.ScannerInfo.DeviceInfo scanner, SO.Licensing.FeatureList availableFeatures, bool isOemTelviRen)
         {
             // must be initalized in same order as in Welnodor dll to ensure values match
-            CompleteModelPresentations = new List<Tools.PresentationType> { Tools.PresentationType.ABT_COMPLETEARCH };
+            CompleteModelPresentations = new List<Tools.PresentationType> { Tools.PresentationType.CompleteJaw };
             if (!isOemTelviRen)
             {
-                CompleteModelPresentations.Add(Tools.PresentationType.ABT_COMPLETEARCHWITHJAWS);
+                CompleteModelPresentations.Add(Tools.PresentationType.CompleteJawFast);
             }
             if (availableFeatures.HybridScanFeature)
             {
-                CompleteModelPresentations.Add(Tools.PresentationType.ABT_COMPLETEARCH_WITHONLINESCAN);
+                CompleteModelPresentations.Add(Tools.PresentationType.HybridScan);
             }
-            // This copies the complete-arch list before the online-scan mode is taken out, so the
-            // online-scan mode is never compatible with a full impression, while ABT_IMPRESSION is
+            // This copies the complete-arch list before the hybrid mode is taken out, so the
+            // hybrid mode is never compatible with a full impression, while Impression is
             // added only with the impression feature.
             FullImpressionCompatiblePresentationModes = new List<Tools.PresentationType>(CompleteModelPresentations);
-            FullImpressionCompatiblePresentationModes.Remove(Tools.PresentationType.ABT_COMPLETEARCH_WITHONLINESCAN);
+            FullImpressionCompatiblePresentationModes.Remove(Tools.PresentationType.HybridScan);
             if (availableFeatures.ImpressionScanFeature)
             {
-                FullImpressionCompatiblePresentationModes.Add(Tools.PresentationType.ABT_IMPRESSION);
+                FullImpressionCompatiblePresentationModes.Add(Tools.PresentationType.Impression);
             }
 
-            AllModelPresentationModes = new List<Tools.PresentationType> { Tools.PresentationType.ABT_SINGLE };
-            // Single-point indication is left out only on a Map FX device that has no impression
+            AllModelPresentationModes = new List<Tools.PresentationType> { Tools.PresentationType.EveryTooth };
+            // Every second tooth is left out only on a Map FX device that has no impression
             // upgrade.
             if (!(SO.ScannerInfo.DeviceInfo.Current.IsCeramillMapFX && !SO.ScannerInfo.DeviceInfo.Current.MapFxImpressionUpgradeAvailable))
             {
-                AllModelPresentationModes.Add(Tools.PresentationType.ABT_SINGLEPOINTINDICATION);
+                AllModelPresentationModes.Add(Tools.PresentationType.Every2ndTooth);
             }
             if (availableFeatures.MultiDiePresentationFeature)
             {
-                AllModelPresentationModes.Add(Tools.PresentationType.ABT_MULTIPLE_DIES);
+                AllModelPresentationModes.Add(Tools.PresentationType.MultiDie);
                 if (!SO.ApplicationSettings.Oem.OemSettings.IsAG)
                 {
-                    AllModelPresentationModes.Add(Tools.PresentationType.ABT_GROUPEDSINGLE);
+                    AllModelPresentationModes.Add(Tools.PresentationType.MultiDiePlus);
                 }
             }
             // The complete-arch modes go last, after the single and die modes, which keeps the

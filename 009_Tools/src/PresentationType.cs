@@ -15,9 +15,11 @@ namespace Tools
         CompleteJaw,
         CompleteJawFast,
         Impression,
-        HybridScan,
-        MultiDiePlus,
-        ABT_COMPLETEARCH,
+        // Hybrid and multi-die plus carry the numbers the code compares with (WorkflowGuide, MeasurementStewart);
+        // the names after them keep theirs (a project file stores the number)
+        HybridScan = 128,
+        MultiDiePlus = 0x100,
+        ABT_COMPLETEARCH = 12,
         ABT_COMPLETEARCHWITHJAWS,
         ABT_COMPLETEARCH_WITHONLINESCAN,
         ABT_GROUPEDSINGLE,

@@ -181,6 +181,74 @@ namespace Activity.Tests.Gui
         }
 
         /// <summary>
+        /// A Full impression project with crowns in both jaws (the impression feature granted): the upper jaw's
+        /// presentation menu offers the impression, and with it chosen there, as a click on the item chooses it, the
+        /// project is accepted; before, the menus' items and the valid lists named the presentations differently and
+        /// none was enabled.
+        /// </summary>
+        [Fact]
+        public void FullImpressionWithBothJawsIsAcceptedWithTheImpressionChosen()
+        {
+            const BindingFlags members = BindingFlags.NonPublic | BindingFlags.Instance;
+            SO.ScannerInfo.DeviceInfo.Current.ActivatedFeatures = new SO.Licensing.FeatureList(new SO.Licensing.Feature[] { new SO.Licensing.ImpressionScanFeature() });
+            DentalScanOptions.InitializeScanOptions(SO.ScannerInfo.DeviceInfo.Current, SO.ScannerInfo.DeviceInfo.Current.ActivatedFeatures, false);
+            var definition = new DentalDefinition { ProjectType = DentalJobType.Patient, ScanMode = Tools.ScanModeTypes.FullImpression };
+            foreach (int isoNumber in new[] { 14, 36 })
+            {
+                var tooth = new ToothInfo { IsoNumber = isoNumber, Preparation = PreparationType.Stump, Reconstruction = ReconstructionType.AnatomicCrown };
+                (isoNumber < 30 ? definition.Jaws.Upper : definition.Jaws.Lower).Teeth[tooth.Index] = tooth;
+            }
+            var project = new DentalProjectModel("Case 49", "", new FolderPath(Path.GetTempPath()), definition, DentalProjectProvider.SelnoTia);
+
+            using (var box = GUIFactory.CreateNewProjectBox())
+            {
+                box.Reset();
+                FlatGUIActivityInterfacer.SetDentalProject(project, box);
+                Assert.Equal(SO.Resources.ResourceManager.Instance.NEW_PROJECT_IMPRESSION_PROJECT_MUST_HAVE_IMPRESSION, box.GetValidationError());
+                var impression = (FlatImageButton)typeof(NewProjectBox).GetProperty("PresentationModeButtonImpressionUpperJaw", members).GetValue(box, null);
+                Assert.True(impression.Enabled);
+                typeof(Control).GetMethod("OnClick", members).Invoke(impression, new object[] { EventArgs.Empty });
+
+                Assert.Equal(Tools.PresentationType.Impression, box.PresentationModeUpperJaw);
+                Assert.Null(box.GetValidationError());
+            }
+        }
+
+        /// <summary>
+        /// A project saved with the hybrid presentation of its jaw (the hybrid feature granted) holds 128, the number
+        /// the workflow guide compares with, and opened again as the main window opens a saved project (checked,
+        /// then loaded into the box) keeps it; before, the box's hybrid item and the valid list had other values and
+        /// the check put every tooth presentation back.
+        /// </summary>
+        [Fact]
+        public void SavedHybridProjectOpensWithItsHybridJaw()
+        {
+            SO.ScannerInfo.DeviceInfo.Current.ActivatedFeatures = new SO.Licensing.FeatureList(new SO.Licensing.Feature[] { new SO.Licensing.HybridScanFeature() });
+            DentalScanOptions.InitializeScanOptions(SO.ScannerInfo.DeviceInfo.Current, SO.ScannerInfo.DeviceInfo.Current.ActivatedFeatures, false);
+            string folder = Path.Combine(Path.GetTempPath(), "hybrid-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            var definition = new DentalDefinition { ProjectType = DentalJobType.Patient, ScanMode = Tools.ScanModeTypes.OneJaw };
+            var tooth = new ToothInfo { IsoNumber = 14, Preparation = PreparationType.Stump, Reconstruction = ReconstructionType.AnatomicCrown };
+            definition.Jaws.Upper.Teeth[tooth.Index] = tooth;
+            definition.Jaws.Upper.PresentationMode = Tools.PresentationType.HybridScan;
+            var saved = new DentalProjectModel("Case 51", "", new FolderPath(folder), definition, DentalProjectProvider.SelnoTia);
+            Assert.True(Activity.ProjectIO.SaveProject(saved, new Activity.ViewModels.Osw.TabListVm(), null));
+            Assert.Contains("<UpperPresentationMode>128</UpperPresentationMode>", File.ReadAllText(Path.Combine(folder, "Case 51.sop")));
+
+            var project = DentalProjectModel.CreateDentalProjectModelFromSelnoTiaProjectFormat(new SopFilePath(Path.Combine(folder, "Case 51.sop")));
+            if (!DentalExpert.IsDentalDefinitionValid(project.DentalDefinition))
+                DentalExpert.EnsureValidityOfDefinition(project.DentalDefinition);
+            using (var box = GUIFactory.CreateNewProjectBox())
+            {
+                box.Reset();
+                FlatGUIActivityInterfacer.SetDentalProject(project, box);
+
+                Assert.Equal(Tools.PresentationType.HybridScan, box.PresentationModeUpperJaw);
+                Assert.Null(box.GetValidationError());
+            }
+        }
+
+        /// <summary>
         /// An orthodontic project on the upper jaw, chosen with the box's own button, keeps the one-jaw scan mode
         /// the button sets and is accepted.
         /// </summary>

@@ -72,9 +72,9 @@ namespace Activity
             // True only when the jaw the measurement belongs to is in Multidie mode. A measurement
             // in neither jaw yields false.
             return (measurement.MeasurementCategory.IsLowerJaw &&
-                m_projectModel.DentalDefinition.Jaws.Lower.PresentationMode == PresentationType.Multidie) ||
+                m_projectModel.DentalDefinition.Jaws.Lower.PresentationMode == PresentationType.MultiDie) ||
                 (measurement.MeasurementCategory.IsUpperJaw &&
-                m_projectModel.DentalDefinition.Jaws.Upper.PresentationMode == PresentationType.Multidie);
+                m_projectModel.DentalDefinition.Jaws.Upper.PresentationMode == PresentationType.MultiDie);
         }
         /// <summary>
         /// Modifies the MVR hint message as required for MultiDie+ scans.

@@ -206,7 +206,7 @@ namespace Activity
 
                 // In hybrid presentation, meshing needs hybrid patches on disk as well as patches
                 // newer than the mesh.
-                if (ScanInfo.PresentationMode == PresentationType.ScanPresentationTypeHybrid)
+                if (ScanInfo.PresentationMode == PresentationType.HybridScan)
                 {
                     return ContainsHybridScanPatches() && HasPcmFilesToBeMatched();
                 }

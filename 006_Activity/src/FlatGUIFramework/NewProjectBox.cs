@@ -681,32 +681,32 @@ namespace FlatGUIFramework
             Customization.Apply("PresentationModeMenuLowerJaw", PresentationModeButtonLowerJaw.FlatComboBoxMenu);
 
             // presentation mode buttons for upper jaw
-            PresentationModeButtonSingleToothUpperJaw = initPresentationModeButton("SingleToothPresentationBtn", PresentationType.SingleTooth,
+            PresentationModeButtonSingleToothUpperJaw = initPresentationModeButton("SingleToothPresentationBtn", PresentationType.EveryTooth,
                                                    s_resources.PresentationMode_EachSingleTooth);
-            PresentationModeButtonSecondToothUpperJaw = initPresentationModeButton("SecondToothPresentationBtn", PresentationType.SecondTooth, s_resources.SecondDie);
-            PresentationModeButtonMultiDieUpperJaw = initPresentationModeButton("MultiDiePresentationBtn", PresentationType.PSB, s_resources.MultiDie);
-            PresentationModeButtonMultiDiePlusUpperJaw = initPresentationModeButton("MultiDiePlusPresentationBtn", PresentationType.PSBPlus, s_resources.PresentationMode_MultiDiePlus);
-            PresentationModeButtonCompleteJawUpperJaw = initPresentationModeButton("CompleteJawPresentationBtn", PresentationType.Complete, s_resources.PresentationMode_CompleteJaw);
+            PresentationModeButtonSecondToothUpperJaw = initPresentationModeButton("SecondToothPresentationBtn", PresentationType.Every2ndTooth, s_resources.SecondDie);
+            PresentationModeButtonMultiDieUpperJaw = initPresentationModeButton("MultiDiePresentationBtn", PresentationType.MultiDie, s_resources.MultiDie);
+            PresentationModeButtonMultiDiePlusUpperJaw = initPresentationModeButton("MultiDiePlusPresentationBtn", PresentationType.MultiDiePlus, s_resources.PresentationMode_MultiDiePlus);
+            PresentationModeButtonCompleteJawUpperJaw = initPresentationModeButton("CompleteJawPresentationBtn", PresentationType.CompleteJaw, s_resources.PresentationMode_CompleteJaw);
             // The fast variant reuses the complete jaw control name and text key, then replaces
             // the text with its own string.
-            PresentationModeButtonCompleteJawFastUpperJaw = initPresentationModeButton("CompleteJawPresentationBtn", PresentationType.CompleteFast, s_resources.PresentationMode_CompleteJaw);
+            PresentationModeButtonCompleteJawFastUpperJaw = initPresentationModeButton("CompleteJawPresentationBtn", PresentationType.CompleteJawFast, s_resources.PresentationMode_CompleteJaw);
             PresentationModeButtonCompleteJawFastUpperJaw.Text = s_resources.PresentationMode_CompleteJawFast;
             PresentationModeButtonSkipUpperJaw = initPresentationModeButton("SkipPresentationBtn", PresentationType.None, s_resources.PresentationMode_SkipPresentation);
             PresentationModeButtonImpressionUpperJaw = initPresentationModeButton("ImpressionPresentationBtn", PresentationType.Impression, s_resources.ScanModeImpression);
-            PresentationModeButtonHybridUpperJaw = initPresentationModeButton("HybridPresentationBtn", PresentationType.Hybrid, s_resources.PresentationMode_Hybrid);
+            PresentationModeButtonHybridUpperJaw = initPresentationModeButton("HybridPresentationBtn", PresentationType.HybridScan, s_resources.PresentationMode_Hybrid);
 
             // presentation mode buttons for lower jaw
-            PresentationModeButtonSingleToothLowerJaw = initPresentationModeButton("SingleToothPresentationBtn", PresentationType.SingleTooth,
+            PresentationModeButtonSingleToothLowerJaw = initPresentationModeButton("SingleToothPresentationBtn", PresentationType.EveryTooth,
                                                    s_resources.PresentationMode_EachSingleTooth);
-            PresentationModeButtonSecondToothLowerJaw = initPresentationModeButton("SecondToothPresentationBtn", PresentationType.SecondTooth, s_resources.SecondDie);
-            PresentationModeButtonMultiDieLowerJaw = initPresentationModeButton("MultiDiePresentationBtn", PresentationType.PSB, s_resources.MultiDie);
-            PresentationModeButtonMultiDiePlusLowerJaw = initPresentationModeButton("MultiDiePlusPresentationBtn", PresentationType.PSBPlus, s_resources.PresentationMode_MultiDiePlus);
-            PresentationModeButtonCompleteJawLowerJaw = initPresentationModeButton("CompleteJawPresentationBtn", PresentationType.Complete, s_resources.PresentationMode_CompleteJaw);
-            PresentationModeButtonCompleteJawFastLowerJaw = initPresentationModeButton("CompleteJawPresentationBtn", PresentationType.CompleteFast, s_resources.PresentationMode_CompleteJaw);
+            PresentationModeButtonSecondToothLowerJaw = initPresentationModeButton("SecondToothPresentationBtn", PresentationType.Every2ndTooth, s_resources.SecondDie);
+            PresentationModeButtonMultiDieLowerJaw = initPresentationModeButton("MultiDiePresentationBtn", PresentationType.MultiDie, s_resources.MultiDie);
+            PresentationModeButtonMultiDiePlusLowerJaw = initPresentationModeButton("MultiDiePlusPresentationBtn", PresentationType.MultiDiePlus, s_resources.PresentationMode_MultiDiePlus);
+            PresentationModeButtonCompleteJawLowerJaw = initPresentationModeButton("CompleteJawPresentationBtn", PresentationType.CompleteJaw, s_resources.PresentationMode_CompleteJaw);
+            PresentationModeButtonCompleteJawFastLowerJaw = initPresentationModeButton("CompleteJawPresentationBtn", PresentationType.CompleteJawFast, s_resources.PresentationMode_CompleteJaw);
             PresentationModeButtonCompleteJawFastLowerJaw.Text = s_resources.PresentationMode_CompleteJawFast;
             PresentationModeButtonSkipLowerJaw = initPresentationModeButton("SkipPresentationBtn", PresentationType.None, s_resources.PresentationMode_SkipPresentation);
             PresentationModeButtonImpressionLowerJaw = initPresentationModeButton("ImpressionPresentationBtn", PresentationType.Impression, s_resources.ScanModeImpression);
-            PresentationModeButtonHybridLowerJaw = initPresentationModeButton("HybridPresentationBtn", PresentationType.Hybrid, s_resources.PresentationMode_Hybrid);
+            PresentationModeButtonHybridLowerJaw = initPresentationModeButton("HybridPresentationBtn", PresentationType.HybridScan, s_resources.PresentationMode_Hybrid);
 
             #endregion // Presentation modes
 
@@ -1704,7 +1704,7 @@ namespace FlatGUIFramework
                 // toggles from the scan mode and jaw emptiness. The jaws are therefore filled
                 // before the scan mode is set.
                 CurrentScanMode = ScanModeTypes.OneJaw;
-                PresentationModeUpperJaw = PresentationType.Complete;
+                PresentationModeUpperJaw = PresentationType.CompleteJaw;
                 PresentationModeLowerJaw = PresentationType.DontCare;
             }
             else if (sender == ButtonOrthoProjectLower)
@@ -1713,7 +1713,7 @@ namespace FlatGUIFramework
                 dentalDefinition.Jaws.Lower.ApplyToAllTeeth(patientToothInfo);
                 CurrentScanMode = ScanModeTypes.OneJaw;
                 PresentationModeUpperJaw = PresentationType.DontCare;
-                PresentationModeLowerJaw = PresentationType.Complete;
+                PresentationModeLowerJaw = PresentationType.CompleteJaw;
             }
             else if (sender == ButtonOrthoProjectVesti)
             {
@@ -1721,8 +1721,8 @@ namespace FlatGUIFramework
                 dentalDefinition.Jaws.Lower.ApplyToAllTeeth(patientToothInfo);
                 if (!DentalScanOptions.AllArticulated.Contains(CurrentScanMode))
                     CurrentScanMode = ScanModeTypes.TwoJawsInOcclusion;
-                PresentationModeUpperJaw = PresentationType.Complete;
-                PresentationModeLowerJaw = PresentationType.Complete;
+                PresentationModeUpperJaw = PresentationType.CompleteJaw;
+                PresentationModeLowerJaw = PresentationType.CompleteJaw;
             }
             FilterModes();
             UpdateGUI();

@@ -307,7 +307,7 @@ namespace Activity.Workflow
             bool perhapsPureOkOrUkScan = dentalArches.Upper.IsOnlyAntagonist && dentalArches.Lower.IsEmpty
                                          || dentalArches.Upper.IsEmpty && dentalArches.Lower.IsOnlyAntagonist
                                          || dentalArches.Upper.IsOnlyAntagonist && dentalArches.Lower.IsOnlyAntagonist;
-            bool atLeastOneHybridJaw = jawsToScan.Upper.PresentationMode == Tools.PresentationType.HYBRID || jawsToScan.Lower.PresentationMode == PresentationType.HYBRID;
+            bool atLeastOneHybridJaw = jawsToScan.Upper.PresentationMode == Tools.PresentationType.HybridScan || jawsToScan.Lower.PresentationMode == PresentationType.HybridScan;
             if (perhapsPureOkOrUkScan && !atLeastOneHybridJaw)
             {
                 if (dentalArches.Upper.IsOnlyAntagonist && !dentalArches.Lower.IsEmpty)
