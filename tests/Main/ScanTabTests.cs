@@ -120,6 +120,29 @@ namespace Activity.Tests.Main
         }
 
         /// <summary>
+        /// A multi-object additional scan (the Additional scans menu's Add multi-object scan) is presented in the
+        /// tooth presentation box on its holder, whose slots the user picks, with its title and text; before, its
+        /// target was one the box has no picture for, and the box threw.
+        /// </summary>
+        [Fact]
+        public void AMultiObjectScanIsPresentedOnItsHolder()
+        {
+            const System.Reflection.BindingFlags members = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            ActivityGUIElements.FlatGUI.Customization.LoadCustomGuiSettings(new FolderPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources")), "Default");
+            SO.ScannerInfo.DeviceInfo.CreateInstance(SystemSettings.Instance.CalibrationDirectory);
+            var additional = new AdditionalScan(ScanModeTypes.MultiCaseCrossSection) { DisplayName = "Multi 1" };
+            var args = new ActivityControl.Actions.ActionEventArgs { ScanTarget = additional.ScanTarget, Title = additional.DisplayName, Message = additional.DialogMessage };
+
+            using (var box = FlatGUIFramework.GUIFactory.CreateToothPresentationBox())
+            {
+                box.SetArgs(args);
+
+                Type type = typeof(FlatGUIFramework.ToothPresentationBox);
+                Assert.Same(type.GetProperty("MultiDieControl", members).GetValue(box, null), type.GetProperty("ActiveContextControl", members).GetValue(box, null));
+            }
+        }
+
+        /// <summary>
         /// The first scan tab's measurement of a crown project (as the tab's creator makes it), shown in
         /// the view as the window shows it, with a point cloud of its scan in the project folder.
         /// </summary>

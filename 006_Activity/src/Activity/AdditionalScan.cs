@@ -159,7 +159,7 @@ namespace Activity
                     case ScanModeTypes.AdditionalScan: return Target.AdditionalSingle;
                     case ScanModeTypes.AdditionalPreAntiRubberbandScan: return Target.AdditionalOcclusion;
                     case ScanModeTypes.AdditionalPreAntiArticulatorScan: return Target.AdditionalArticulator;
-                    case ScanModeTypes.MultiCaseCrossSection: return Target.MultiCase;
+                    case ScanModeTypes.MultiCaseCrossSection: return Target.MultiDieHolder;
                 }
 
                 return Target.AdditionalSingle;

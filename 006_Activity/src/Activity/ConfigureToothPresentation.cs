@@ -66,9 +66,9 @@ namespace Activity
 
             ScannerUserInterface.State initialScannerUiState = ScannerUserInterface.State.TS_MEAS_START;
             TouchscreenState touchscreenMeasStartState = TouchscreenState.ButtonAction;
-            // Start is triggered immediately except for pin-base MRA scans with no slots to scan;
+            // Start is triggered immediately except for multi-object scans with no slots to scan;
             // those wait until the dialog validates the selection.
-            if (additionalScan == null || additionalScan.ScanMode != ScanModeTypes.AT_PINBASE_MRA
+            if (additionalScan == null || additionalScan.ScanMode != ScanModeTypes.MultiCaseCrossSection
                 || args.MultiDieHolder?.SlotCountToBeScanned > 0)
                 touchscreenMeasStartState = TouchscreenState.ButtonActionTriggered;
 
@@ -276,7 +276,7 @@ namespace Activity
             }
 
             var isArticulatorScan = (action_meas != null && action_meas.IsScannedWithRealArticulator())
-                || (additionalScan != null && additionalScan.ScanMode == ScanModeTypes.AT_VMA);
+                || (additionalScan != null && additionalScan.ScanMode == ScanModeTypes.AdditionalPreAntiArticulatorScan);
 
             if (DeviceInfo.Current.HasDetachableSpinAxis && isArticulatorScan)
             {
@@ -520,9 +520,9 @@ namespace Activity
             // create multidie scan hints
 
             EventHandler<bool> enterStartStateOnStartButtonAvailable = null;
-            // For pin-base MRA scans the start button is only wired once the slot selection is
+            // For multi-object scans the start button is only wired once the slot selection is
             // valid; the validation event adds or removes the handler later.
-            if (additionalScan != null && additionalScan.ScanMode == ScanModeTypes.AT_PINBASE_MRA)
+            if (additionalScan != null && additionalScan.ScanMode == ScanModeTypes.MultiCaseCrossSection)
             {
                 toothPresentationBox.EnableMultiDieSlotSelection(true);
                 if (scannerUiConfigs[initialScannerUiState].TouchscreenState

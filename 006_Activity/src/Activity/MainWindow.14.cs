@@ -515,8 +515,8 @@ namespace Activity
                 actionArgs.ScanZPosition = !SO.ScannerInfo.DeviceInfo.Current.hasMotorizedElevator()
                     ? null
                     : AdditionalScan.DetermineAdditionalScanZHeight(myAdditionalScan.ScanMode);
-                // In single-file mode the Z height cannot be changed.
-                actionArgs.FixedScanZPosition = (myAdditionalScan.ScanMode == ScanModeTypes.SingleFile);
+                // In an articulator scan the Z height cannot be changed.
+                actionArgs.FixedScanZPosition = (myAdditionalScan.ScanMode == ScanModeTypes.AdditionalPreAntiArticulatorScan);
                 actionArgs.Actions = new List<ActivityControl.Actions.Action>
                 {
                     new ActivityControl.Actions.Action(s_resources.Scan, actionType, true),
@@ -532,7 +532,7 @@ namespace Activity
 
                 if (ActionType.Cancel == actionArgs.SelectedActionType)
                 {
-                    if (myAdditionalScan.ScanMode == ScanModeTypes.SingleFile && 
+                    if (myAdditionalScan.ScanMode == ScanModeTypes.AdditionalPreAntiArticulatorScan && 
                         ! SO.ScannerInfo.DeviceInfo.Current.HasDetachableSpinAxis)
                     {
                         OnShowSelectionBox(ActivityControl.Scanner.CreateRemoveArticulatorDialogArgs());
@@ -567,7 +567,7 @@ namespace Activity
                     }
 
                     Measurement measurement = null;
-                    if (myAdditionalScan.ScanMode == ScanModeTypes.MultiCaseCapture)
+                    if (myAdditionalScan.ScanMode == ScanModeTypes.MultiCaseCrossSection)
                     {
                         measurement = myAdditionalScan.createAdditionalMulticaseMeasurement(name, ToothPresentationDialog.Holder, m_projectModel);
                     }
@@ -576,9 +576,9 @@ namespace Activity
                         MeasurementDescription.MeasurementType measurementType = myAdditionalScan.MeasurementType;
                         string scanStrategy = myAdditionalScan.DetermineScanStrategy();
                         measurement = myAdditionalScan.createAdditionalMeasurement(measurementType, name, scanStrategy, m_projectModel);
-                        if (myAdditionalScan.ScanMode == ScanModeTypes.SingleFile)
+                        if (myAdditionalScan.ScanMode == ScanModeTypes.AdditionalPreAntiArticulatorScan)
                         {
-                            // Single-file scans use layer 07 and mark articulation as based on a
+                            // Articulator scans use layer 07 and mark articulation as based on a
                             // physical articulator.
                             measurement.ScanInfo.ScanLayer = ScanLayerType.ScanLayer07;
                             m_projectModel.Articulation.BasedOnPhysicalArticulator = true;

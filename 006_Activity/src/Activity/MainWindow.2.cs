@@ -781,22 +781,22 @@ namespace Activity
 
 		private void OnAddScanClicked(object sender, EventArgs e)
 		{
-			StartAdditionalScan(ScanModeTypes.Positive);
+			StartAdditionalScan(ScanModeTypes.AdditionalScan);
 		}
 
 		private void OnAddOcclusionScanClicked(object sender, EventArgs e)
 		{
-			StartAdditionalScan(ScanModeTypes.Occlusion);
+			StartAdditionalScan(ScanModeTypes.AdditionalPreAntiRubberbandScan);
 		}
 
 		private void OnAddArticulatorScanClicked(object sender, EventArgs e)
 		{
-			StartAdditionalScan(ScanModeTypes.ArticulatorPositive);
+			StartAdditionalScan(ScanModeTypes.AdditionalPreAntiArticulatorScan);
 		}
 
 		private void OnAddMultiCaseScanClicked(object sender, EventArgs e)
 		{
-			StartAdditionalScan(ScanModeTypes.NegativeAndOcclusion);
+			StartAdditionalScan(ScanModeTypes.MultiCaseCrossSection);
 		}
 	}
 }
