@@ -162,7 +162,7 @@ namespace DentInfoModul
 				case eMType.emt_SIMPLECOPING:
 				case eMType.emt_ANATOMICREDUCEDCOPING:
 				case eMType.emt_PRESSCROWN:
-					if (presentationMode == Tools.PresentationType.ABT_SINGLE)
+					if (presentationMode == Tools.PresentationType.EveryTooth)
 					{
 						m_log.Debug("Snag");
 						return "Snag";
@@ -196,7 +196,7 @@ namespace DentInfoModul
 					m_log.Debug("SegmentGingiva");
 					return "SegmentGingiva";
 				default:
-					if (presentationMode == Tools.PresentationType.ABT_SINGLE)
+					if (presentationMode == Tools.PresentationType.EveryTooth)
 					{
 						m_log.Debug("Snag");
 						return "Snag";

@@ -227,7 +227,7 @@ namespace DentInfoModul
         if (hasNeighborOnLeft && hasNeighborOnRight ||
             !(hasNeighborOnLeft || hasNeighborOnRight))
         {
-          return presentationMode != PresentationType.Single ? "GroupedSnag" : "Snag";
+          return presentationMode != PresentationType.EveryTooth ? "GroupedSnag" : "Snag";
         }
 
         if (hasNeighborOnLeft)
