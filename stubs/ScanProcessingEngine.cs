@@ -1,8 +1,9 @@
 // Stand-in for the native scan-processing engine (SO_ScanProcessingV7.dll, the PAGDLL_* functions that
 // 038 AlneVik calls as Module1.PAGDLL_*). It keeps the meshes and point clouds it is given in memory and
-// computes the results from them: meshing joins the inputs (a scan, an organised grid of points, is
-// triangulated between neighbouring points of the grid), thinning clusters vertices, the selected
-// result can be read back and replaced. Matching, filtering and hole filling leave the data as it is.
+// computes the results from them: meshing joins the scans held (a scan, an organised grid of points, is
+// triangulated between neighbouring points of the grid), or the meshes where no scan is held; thinning
+// clusters vertices, the selected result can be read back and replaced. Matching, filtering and hole
+// filling leave the data as it is.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -46,7 +47,7 @@ namespace AlneVik
 			if (pts == null || tris == null || pts.Length < 3 * numPts || tris.Length < 3 * numTris || tris.Take(3 * numTris).Any(i => i < 0 || i >= numPts))
 				return ADD_DATA_FAILED;
 			var obj = new EngineObject { Points = pts.Take(3 * numPts).ToArray(), Triangles = tris.Take(3 * numTris).ToArray(), Colors = colors == null ? null : colors.Take(numPts).ToArray() };
-			lock (s_lock) { id = s_nextId++; s_objects[id] = obj; s_results = null; }
+			lock (s_lock) { id = s_nextId++; s_objects[id] = obj; }
 			return OK;
 		}
 
@@ -65,7 +66,7 @@ namespace AlneVik
 				if (colors != null && colors.Length > i) keptColors.Add(colors[i]);
 			}
 			var obj = new EngineObject { Points = kept.ToArray(), Colors = colors == null ? null : keptColors.ToArray() };
-			lock (s_lock) { id = s_nextId++; s_objects[id] = obj; s_results = null; }
+			lock (s_lock) { id = s_nextId++; s_objects[id] = obj; }
 			return OK;
 		}
 
@@ -99,13 +100,13 @@ namespace AlneVik
 				}
 			obj.Points = pts.ToArray();
 			obj.Colors = colors == null ? null : keptColors.ToArray();
-			lock (s_lock) { id = s_nextId++; s_objects[id] = obj; s_results = null; }
+			lock (s_lock) { id = s_nextId++; s_objects[id] = obj; }
 			return OK;
 		}
 
 		public static int PAGDLL_RemoveScanData(int id)
 		{
-			lock (s_lock) { s_results = null; return s_objects.Remove(id) ? OK : INVALID_PARAMS; }
+			lock (s_lock) { return s_objects.Remove(id) ? OK : INVALID_PARAMS; }
 		}
 
 		public static int PAGDLL_DeleteObject(int id) { return PAGDLL_RemoveScanData(id); }
@@ -116,15 +117,20 @@ namespace AlneVik
 			return OK;
 		}
 
-		/// <summary>Joins every object held into one result mesh; a scan's grid is triangulated first.</summary>
+		/// <summary>
+		/// Joins the scans held into one result mesh, each scan's grid triangulated; where no scan is held,
+		/// the meshes and clouds held (remeshing).
+		/// </summary>
 		public static int PAGDLL_ExecuteMeshing()
 		{
 			lock (s_lock)
 			{
 				if (s_objects.Count == 0) return INVALID_RESULT;
 				var pts = new List<float>(); var tris = new List<int>(); var colors = new List<uint>();
-				bool hasColor = s_objects.Values.All(o => o.Colors != null);
-				foreach (var o in s_objects.OrderBy(p => p.Key).Select(p => p.Value))
+				var input = s_objects.OrderBy(p => p.Key).Select(p => p.Value).ToList();
+				if (input.Any(o => o.Grid != null)) input = input.Where(o => o.Grid != null).ToList();
+				bool hasColor = input.All(o => o.Colors != null);
+				foreach (var o in input)
 				{
 					int offset = pts.Count / 3;
 					pts.AddRange(o.Points);
@@ -370,12 +376,11 @@ namespace AlneVik
 			}
 		}
 
-		// Before meshing, each object held is a result of its own.
+		// The results of the last meshing (or subtraction) stay until the next one or a clear, whatever is
+		// added or removed meanwhile; before any, each object held is a result of its own.
 		static List<EngineObject> Results()
 		{
-			if (s_results == null)
-				s_results = s_objects.OrderBy(p => p.Key).Select(p => p.Value).ToList();
-			return s_results;
+			return s_results ?? s_objects.OrderBy(p => p.Key).Select(p => p.Value).ToList();
 		}
 
 		static EngineObject Selected()

@@ -72,9 +72,12 @@ namespace SO
             var mesh = m_meshes[index].Result;
             var filename = m_filenames[index];
 
-            // PLY is always written. STL goes beside it with the same base name, for example
-            // "a.ply" gives "a.stl".
-            mesh.savePLY(filename, false);
+            // The mesh is written in the internal mesh format, the one its name carries. With STL
+            // output, an STL goes beside it with the same base name, for example "a.ply" gives "a.stl".
+            if (Settings.InternalMeshFormat.getType() == SO.ApplicationSettings.Enumerations.OutputFormatTypes.STL)
+                mesh.saveSTL(filename);
+            else
+                mesh.savePLY(filename, false);
 
             if (Settings.OutputMeshFormat.getType() == SO.ApplicationSettings.Enumerations.OutputFormatTypes.STL)
             {

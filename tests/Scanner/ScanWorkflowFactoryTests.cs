@@ -78,6 +78,11 @@ namespace Activity.Tests.Scanner
 
             Assert.True(File.Exists(Path.Combine(folder, "Case 9-upperjaw.stl")), string.Join(", ", steps));
             Assert.Equal(new[] { "insert dialog", "Scanned", "approve", "Meshed" }, steps.Where(step => !step.StartsWith("Displayable")));
+            // an STL of the scan's grid triangulated, in millimetres: grid neighbours 100 micrometres apart lie 0.1 mm apart
+            var (vertices, indices, _) = new AlneVik.StlMeshFile(new FilePath(Path.Combine(folder, "Case 9-upperjaw.stl"))).getRawData();
+            Assert.Equal(19 * 19 * 2, indices.Length / 3);
+            var edge = Enumerable.Range(0, 3).Select(axis => vertices[3 * indices[0] + axis] - vertices[3 * indices[1] + axis]);
+            Assert.Equal(0.1, Math.Sqrt(edge.Sum(e => e * e)), 4);
         }
     }
 }

@@ -139,6 +139,31 @@ namespace SO_Data3D
             }
         }
 
+        /// <summary>
+        /// Hands the measurement to the processing engine as a scan, as the processing chain hands a
+        /// PCM over: its grid of points, placed by its transformation (micrometres) and scaled to
+        /// millimetres; points not valid are missing. Returns the scan's id there.
+        /// </summary>
+        internal int addScanToPagoda()
+        {
+            Monitor.Enter((object)this);
+            try
+            {
+                PcmFile pcm = this.data();
+                float[] confidences = new float[pcm.Width * pcm.Height];
+                for (int pixel = 0; pixel < confidences.Length; pixel++)
+                    confidences[pixel] = pcm.IsValid(pixel) ? pcm.Confidence[pixel] : float.NaN;
+                float[] toMillimetres = (SimpleTrafo.FromScaling(0.001, 0.001, 0.001) * new SimpleTrafo(pcm.Trafo)).ToFloatArray();
+                PagodaHelper.check(AlneVik.Module1.PAGDLL_AddScan(pcm.Width, pcm.Height, pcm.Xyz, confidences, toMillimetres, pcm.Color, 1,
+                    0, 0, 0, 0, 0, null, null, 0, 0f, 0, out int id));
+                return id;
+            }
+            finally
+            {
+                Monitor.Exit((object)this);
+            }
+        }
+
         public void savePCM(PcmFilePath fileNamePath)
         {
             Monitor.Enter((object)this);

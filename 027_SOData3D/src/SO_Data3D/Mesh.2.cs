@@ -29,40 +29,49 @@ namespace SO_Data3D
             return id;
         }
 
+        // The processing engine meshes what it holds: one meshing at a time.
+        private static readonly object s_meshingLock = new object();
+
         /// <summary>
-        /// Gives the valid points of the scans, placed by their transformations, to the processing
-        /// engine and takes back what it makes of them as this mesh.
+        /// Meshes the scans as the processing chain does: each is handed to the processing engine
+        /// as a scan (its grid, placed by its transformation, in millimetres), the engine meshes
+        /// them with the merge radius and the result mesh becomes this mesh.
         /// </summary>
         private void createMeshFromMeasurements(IList<Measurement> scans, float mergeRadiusFactor, Progress progress)
         {
-            var points = new List<float>();
-            var triangles = new List<int>();
-            var colors = new List<uint>();
-            bool hasColor = true;
-            foreach (Measurement scan in scans)
+            float[] points;
+            int[] triangles;
+            uint[] colors;
+            lock (s_meshingLock)
             {
-                if (progress.getAbortRequested())
-                    return;
-                scan.getTransformedValidPoints(out float[] pts, out float[] confs, out uint[] cols);
-                int id;
-                if (Module1.PAGDLL_AddCloudData(confs.Length, pts, null, confs, cols, 0f, out id) != 0)
-                    continue;
-                Module1.PAGDLL_GetTriMeshInfo(id, out int numPts, out int numTris);
-                float[] meshPts = new float[3 * numPts];
-                int[] meshTris = new int[3 * numTris];
-                uint[] meshCols = cols == null ? null : new uint[numPts];
-                Module1.PAGDLL_GetTriMeshData(id, meshPts, meshTris, meshCols);
-                Module1.PAGDLL_DeleteObject(id);
-                int offset = points.Count / 3;
-                points.AddRange(meshPts);
-                triangles.AddRange(meshTris.Select(i => i + offset));
-                hasColor &= meshCols != null;
-                if (meshCols != null)
-                    colors.AddRange(meshCols);
+                var parameters = new PagodaProcessorParameters();
+                parameters.setMergeRadius(mergeRadiusFactor);
+                new PagodaProcessor().setParameters(parameters);
+                var ids = new List<int>();
+                try
+                {
+                    foreach (Measurement scan in scans)
+                    {
+                        if (progress.getAbortRequested())
+                            return;
+                        ids.Add(scan.addScanToPagoda());
+                    }
+                    if (ids.Count == 0 || Module1.PAGDLL_ExecuteMeshing() != 0 || Module1.PAGDLL_GetTriMeshInfo(-1, out int numPts, out int numTris) != 0 || numPts == 0)
+                        return;
+                    points = new float[3 * numPts];
+                    triangles = new int[3 * numTris];
+                    colors = new uint[numPts];
+                    Module1.PAGDLL_GetTriMeshData(-1, points, triangles, colors);
+                }
+                finally
+                {
+                    foreach (int id in ids)
+                        Module1.PAGDLL_RemoveScanData(id);
+                }
             }
-            if (points.Count == 0)
-                return;
-            this.m_data = new MeshCli(points, new List<VertexCli>(), triangles, hasColor ? colors : new List<uint>(new uint[points.Count / 3]), hasColor, false);
+            // colors stays all 0 where the scans carry none.
+            this.m_data = new MeshCli(new List<float>(points), new List<VertexCli>(), new List<int>(triangles), new List<uint>(colors), Array.Exists(colors, c => c != 0), false);
+            this.m_data.UpdateTriangleNormals();
             this.m_pagodaId = this.addToPagoda();
         }
 
