@@ -199,17 +199,19 @@ namespace Activity
 
 		/// <summary>
 		/// Nothing is written unless the flag changes. Without a current measurement, only the
-		/// local flag is updated.
+		/// local flag is updated. A scan starts for the measurement it is for, which the window may
+		/// hear of as the current one only after the start.
 		/// </summary>
-		private void Set3DMeasurementRunningState(bool b3DMeasurementRunning)
+		private void Set3DMeasurementRunningState(bool b3DMeasurementRunning, Measurement measurement = null)
 		{
 			if(my3DMeasurementIsRunning != b3DMeasurementRunning)
 			{
 				my3DMeasurementIsRunning = b3DMeasurementRunning;
+				measurement = measurement ?? m_Measurement;
 
-				if (m_Measurement != null)
+				if (measurement != null)
 				{
-					m_Measurement.IsMeasuring = b3DMeasurementRunning;
+					measurement.IsMeasuring = b3DMeasurementRunning;
 				}
 			}
 		}
@@ -229,7 +231,7 @@ namespace Activity
 			// arch is read from the project directory as BaseFileName plus ".xml", for example
 			// "Upper" becomes "Upper.xml".
 			Save();
-			Set3DMeasurementRunningState(true);
+			Set3DMeasurementRunningState(true, m);
 			ViewIs2d = false;
 
 			m.Save2DInfo(m_projectModel.ProjectDirectory.Path);
@@ -258,17 +260,17 @@ namespace Activity
 						m.ScanPlan = new SO_ScanPlanning.DentalPresentationScanPlan(m.DentalArch, m.ScanInfo.PresentationMode, m.BaseFileName);
 					}
 
-					scanWasSuccessful = await m_scanner.Scanning.TriggerGlobalScan(m_projectModel.ProjectDirectory.Path + m_Measurement.BaseFileName, m.ScanInfo, m.DentalArch, m.ProcessingChain, ScanProcedure.UseEnhancedScanStrategy);
+					scanWasSuccessful = await m_scanner.Scanning.TriggerGlobalScan(m_projectModel.ProjectDirectory.Path + m.BaseFileName, m.ScanInfo, m.DentalArch, m.ProcessingChain, ScanProcedure.UseEnhancedScanStrategy);
 					break;
 				}
 				case ScanMethod.MultiDie:
 				{
-					scanWasSuccessful = await m_scanner.Scanning.TriggerMultiDieScan(m_projectModel.ProjectDirectory.Path + m_Measurement.BaseFileName, (m as MultiCaseMeasurement).Holder, m.ScanInfo, m.DentalArch, m.ProcessingChain);
+					scanWasSuccessful = await m_scanner.Scanning.TriggerMultiDieScan(m_projectModel.ProjectDirectory.Path + m.BaseFileName, (m as MultiCaseMeasurement).Holder, m.ScanInfo, m.DentalArch, m.ProcessingChain);
 					break;
 				}
 				case ScanMethod.Articulation:
 				{
-					scanWasSuccessful = await m_scanner.Scanning.TriggerArticulationScan(m_projectModel.ProjectDirectory.Path + m_Measurement.BaseFileName, m.ScanInfo, m.DentalArch, m.ProcessingChain);
+					scanWasSuccessful = await m_scanner.Scanning.TriggerArticulationScan(m_projectModel.ProjectDirectory.Path + m.BaseFileName, m.ScanInfo, m.DentalArch, m.ProcessingChain);
 					break;
 				}
 				default:
