@@ -290,7 +290,7 @@ namespace Activity
             actionArgs.ShowPresentationModeSelection = false;
             actionArgs.Actions = new List<Action>
             {
-                new Action(s_resources.Scan, ActionType.Ok, true, false),
+                new Action(s_resources.Scan, ActionType.ScanBite, true, false),
                 new Action(s_resources.CancelButton, ActionType.Cancel, false, true),
             };
 
@@ -799,7 +799,7 @@ namespace Activity
             // intercusp articulation instead of scanning.
             var actions = new List<Action>
             {
-                new Action(okButtonString, ActionType.Ok, true, false),
+                new Action(okButtonString, ActionType.ScanBite, true, false),
                 new Action(s_resources.INTERCUSP_INSERTDIALOG_BUTTON_TEXT, ActionType.OpenIntercusp, false, false),
                 new Action(s_resources.CancelButton, ActionType.Cancel, false, true),
             };

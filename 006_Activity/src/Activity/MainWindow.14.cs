@@ -173,8 +173,10 @@ namespace Activity
             }
             else if (actionArgs.SelectedActionType == ActivityControl.Actions.ActionType.ScanBite)
             {
+                // The bite (vestibular) scan: its jaws are articulated automatically once it is
+                // scanned, started from the workflow (Continue: ProceedWithArticulation, or Finish).
                 m_projectModel.Articulation.Mode = ArticulationMode.Automatic;
-                InitializeAutomaticArticulation();
+                ScanProcedure.StartScan(currentMeasurement);
             }
             else
             {
@@ -232,6 +234,7 @@ namespace Activity
                         this.m_scanner.AvailableSoftwareFeatures.AutoArticulationFeature);
                     break;
                 case MeasurementDescription.MeasurementType.Partial_Measurement:
+                case MeasurementDescription.MeasurementType.Vestibular:
                     ActionEventArgsHelper.ConfigureArgsForVestibularScan(m_tabListVm, m_projectModel, actionArgs,
                         m_dentalArches.Value.Upper.UseFixatorOrArticulator, this.m_scanner.AvailableSoftwareFeatures.AutoArticulationFeature);
                     break;

@@ -11,7 +11,9 @@ namespace TorneLin.Articulation
 {
     public enum ArticulationState
     {
-        Initialized, Matching, Meshing, Finished, NotStarted, Reset, Running, None, ActualMeasurement
+        // None and ActualMeasurement are other versions' names of NotStarted: the window waits at the
+        // measurement for the articulation's start.
+        Initialized, Matching, Meshing, Finished, NotStarted, Reset, Running, None = NotStarted, ActualMeasurement = NotStarted
     };
 
     public enum ArticulationMode
@@ -34,7 +36,6 @@ namespace TorneLin.Articulation
         FromScan,
         FromVestibularImage,
         FromVirtualArticulation,
-        Intercusp,
         IntercuspArticulation,
         MultiDies,
         NoArticulation,
@@ -42,11 +43,13 @@ namespace TorneLin.Articulation
         OneBalanced,
         Perpendicularity,
         Resin,
-        SimultaneousArticulation,
         Temporary,
         articulationModeAllEmpty,
         articulationModeExternalBite3Shot,
         articulationModeVestibularScan,
+        // Other versions' names of Automatic: the jaws registered by the vestibular (bite) scan.
+        Intercusp = Automatic,
+        SimultaneousArticulation = Automatic,
     }
 
     /// <summary>
