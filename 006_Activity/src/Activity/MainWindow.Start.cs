@@ -345,6 +345,16 @@ namespace Activity
             m_multiViewControlProvider = new Multi3DViewerControlProvider(Viewer3D);
             m_multiViewUIAdapter = new Multi3DViewerUIAdapter(m_multiViewControlProvider, FlatProgress,
                 Dispatcher.CurrentDispatcher, false, false, ModifyUserHintForMultiDiePlus);
+            // Mono's Windows Forms message loop does not run the dispatcher's queue (the registration's
+            // and the All-In workflow's calls back to this thread), so a timer runs it, as SOMvrTestApp does.
+            var dispatcherPump = new System.Windows.Forms.Timer { Interval = 20 };
+            dispatcherPump.Tick += (sender, e) =>
+            {
+                var frame = new DispatcherFrame();
+                Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Background, new System.Action(() => frame.Continue = false));
+                Dispatcher.PushFrame(frame);
+            };
+            dispatcherPump.Start();
 
             Connect(Customization.AvailableThemes.Select(theme => theme.Name).ToList());
             ApplyCustomGUI(DeviceInfo.Current);
