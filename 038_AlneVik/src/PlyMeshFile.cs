@@ -30,9 +30,10 @@ namespace AlneVik
             GC.KeepAlive(this);
         }
 
+        /// <summary>The trafo is in micrometres (a PCM's, or the registration's handed on), the mesh in millimetres.</summary>
         public override void transform(SimpleTrafo transformation)
         {
-            this.m_mesh.Transform(transformation);
+            this.m_mesh.Transform(SimpleTrafo.FromScaling(0.001, 0.001, 0.001) * transformation * SimpleTrafo.FromScaling(1000, 1000, 1000));
 
             GC.KeepAlive(this);
         }

@@ -8,9 +8,11 @@ namespace AlneVik
     {
         /// <summary>
         /// Transforms every vertex of the buffer and turns every facet normal with the rotation part.
+        /// The trafo is in micrometres (a PCM's, or the registration's handed on), the mesh in millimetres.
         /// </summary>
         public override void transform(SimpleTrafo trans)
         {
+            trans = SimpleTrafo.FromScaling(0.001, 0.001, 0.001) * trans * SimpleTrafo.FromScaling(1000, 1000, 1000);
             int triangleCount = BitConverter.ToInt32(this.myByteBuffer, ourAddressOfNumberOfTriangles);
             float[] xyz = new float[3];
             for (int t = 0; t < triangleCount; t++)

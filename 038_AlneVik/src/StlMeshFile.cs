@@ -233,8 +233,7 @@ namespace AlneVik
         public override void translate(float tx, float ty, float tz)
         {
             SimpleTrafo identityTransformationMatrix = SimpleTrafo.getIdentityTransformationMatrix();
-            // The offsets are multiplied by 1000 before the transform, so translate takes units
-            // 1000 times larger than the mesh coordinates.
+            // The offsets, in the mesh's millimetres, go to transform in micrometres.
             identityTransformationMatrix.translate(tx * 1000f, ty * 1000f, tz * 1000f);
             this.transform(identityTransformationMatrix);
         }
