@@ -2302,7 +2302,14 @@ namespace Tools {
 
             try
             {
-                doc.Save( pathToTarget.Path );
+                // Written beside and put in place in one step: under Mono the named mutex is the process's
+                // own, and a program started meanwhile (Processing3dApp) reads the old file or the new one.
+                string written = pathToTarget.Path + "." + Process.GetCurrentProcess().Id;
+                doc.Save( written );
+                if (File.Exists(pathToTarget.Path))
+                    File.Replace(written, pathToTarget.Path, null);
+                else
+                    File.Move(written, pathToTarget.Path);
             }
             catch (Exception exc)
             {
