@@ -87,7 +87,7 @@ namespace SO
 
             // Cleanup is queued on the dispatcher instead of run inside the task's own completion
             // callback.
-            System.Windows.Threading.Dispatcher.CurrentDispatcher.BeginInvoke(new Action<RegistrationTask>(CleanUpMVR), task);
+            System.Windows.Threading.Dispatcher.CurrentDispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new Action<RegistrationTask>(CleanUpMVR), task);
         }
 
         public void OnRegistrationCanceled(RegistrationTask task)
@@ -99,7 +99,7 @@ namespace SO
             task.TaskCompleted -= m_taskCompletedHandler;
             task.TaskCanceled -= m_taskCanceledHandler;
 
-            System.Windows.Threading.Dispatcher.CurrentDispatcher.BeginInvoke(new Action<RegistrationTask>(CleanUpMVR), task);
+            System.Windows.Threading.Dispatcher.CurrentDispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new Action<RegistrationTask>(CleanUpMVR), task);
         }
 
         protected override void TriggerWork()
@@ -153,7 +153,7 @@ namespace SO
             task.ViewControls.ReleaseViewControl(1);
 
             // give it a bit time to actually clean up, call FinishClosing
-            System.Windows.Threading.Dispatcher.CurrentDispatcher.BeginInvoke(new Action(FinishClosing));
+            System.Windows.Threading.Dispatcher.CurrentDispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(FinishClosing));
         }
 
         private void FinishClosing()
@@ -182,7 +182,7 @@ namespace SO
         {
             if (m_regTask != null)
             {
-                m_multiViewRegistrationUI.UiThreadDispatcher.BeginInvoke(new Action(m_multiViewRegistrationUI.OnCancelClicked));
+                m_multiViewRegistrationUI.UiThreadDispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(m_multiViewRegistrationUI.OnCancelClicked));
             }
         }
 

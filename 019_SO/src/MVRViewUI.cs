@@ -113,7 +113,7 @@ namespace SO
                 m_nextBtnEnabled = value;
                 // Raised on the UI thread through the dispatcher. It fires only when the value
                 // actually changes, and a null ContinueEnabledChanged would throw.
-                UiThreadDispatcher.BeginInvoke(new Action<bool>(ContinueEnabledChanged), value);
+                UiThreadDispatcher.BeginInvoke(DispatcherPriority.Normal, new Action<bool>(ContinueEnabledChanged), value);
             }
         }
 
@@ -124,7 +124,7 @@ namespace SO
             set {
                 if (m_cancelBtnEnabled == value) { return; }
                 m_cancelBtnEnabled = value;
-                UiThreadDispatcher.BeginInvoke(new Action<bool>(AbortEnabledChanged), value);
+                UiThreadDispatcher.BeginInvoke(DispatcherPriority.Normal, new Action<bool>(AbortEnabledChanged), value);
             }
         }
 

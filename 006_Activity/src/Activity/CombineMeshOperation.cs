@@ -352,7 +352,7 @@ namespace Activity
             Action<FolderPath> continueAction = Continue;
             // Continue is posted to the dispatcher instead of being called directly, so the
             // registration task's completion handler can return first.
-            Dispatcher.CurrentDispatcher.BeginInvoke(continueAction, m_finalFolder);
+            Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Normal, continueAction, m_finalFolder);
         }
 
         /// <summary>
