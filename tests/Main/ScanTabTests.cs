@@ -2,6 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
+using Activity.ViewModels.Osw;
 using Activity.Workflow;
 using BelvoVex;
 using DentInfoModul;
@@ -32,6 +35,117 @@ namespace Activity.Tests.Main
             var arches = DentalArch.CreateDentalArchesFrom(definition);
             WorkflowInstruction firstTab = new WorkflowGuide(arches, project).Instructions.First(i => i.Type == WorkflowInstruction.InstructionType.Measurement);
             return MeasurementFactory.CreateMeasurement(project, arches, new List<Measurement>(), firstTab, false);
+        }
+
+        private const BindingFlags Members = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static;
+
+        /// <summary>
+        /// The window (its own steps only: the constructor connects the scanner and runs the licence check)
+        /// with a project of crowns on 14 and 36 scanned as two stone models in occlusion, its tabs (upper
+        /// jaw, lower jaw, vestibular) made by the window's own code, in a folder of its own.
+        /// </summary>
+        private static MainWindow WindowWithAnOcclusionProject(out List<TabVm> tabs)
+        {
+            var scanner = VirtualScanner.Scanner;
+            var window = (MainWindow)FormatterServices.GetUninitializedObject(typeof(MainWindow));
+            GC.SuppressFinalize(window);
+            string folder = Path.Combine(Path.GetTempPath(), "scantab-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            var definition = new DentalDefinition { ProjectType = DentalJobType.Patient, ScanMode = ScanModeTypes.TwoJawsInOcclusion };
+            var upper = new ToothInfo { IsoNumber = 14, Preparation = PreparationType.Stump, Reconstruction = ReconstructionType.AnatomicCrown };
+            definition.Jaws.Upper.Teeth[upper.Index] = upper;
+            var lower = new ToothInfo { IsoNumber = 36, Preparation = PreparationType.Stump, Reconstruction = ReconstructionType.AnatomicCrown };
+            definition.Jaws.Lower.Teeth[lower.Index] = lower;
+            var project = new DentalProjectModel("2026-01-01-120000", "", new FolderPath(folder), definition, DentalProjectProvider.SelnoTia);
+            Measurement.ProjectName = project.ProjectName;
+            var list = new TabListVm();
+            void Set(string name, object value) => typeof(MainWindow).GetField(name, Members).SetValue(window, value);
+            Set("m_projectModel", project);
+            Set("m_dentalArches", DentalArch.CreateDentalArchesFrom(definition));
+            Set("m_tabListVm", list);
+            Set("m_scanner", scanner);
+            Set("m_ArticulationState", TorneLin.Articulation.ArticulationState.NotStarted);
+            typeof(MainWindow).GetProperty("TabListVm").SetValue(null, list);
+            window.WorkflowGuide = new WorkflowGuide(DentalArch.CreateDentalArchesFrom(definition), project);
+            tabs = (List<TabVm>)typeof(MainWindow).GetMethod("CreateTabVms", Members).Invoke(window, new object[] { window.WorkflowGuide.Instructions, null });
+            tabs.ForEach(list.AddTabVm);
+            return window;
+        }
+
+        /// <summary>
+        /// Two stone models in occlusion: the vestibular tab's insert box is the vestibular scan's, whose
+        /// scan is the bite scan; once the bite is scanned (which chooses the automatic articulation), the
+        /// window offers Continue, and Continue proceeds with the articulation.
+        /// </summary>
+        [Fact]
+        public void TheVestibularTabsBiteScanLeadsContinueToTheArticulation()
+        {
+            Measurement.StatusUpdateRequested += StatusUpdate;
+            MainWindow window = WindowWithAnOcclusionProject(out List<TabVm> tabs);
+            TabVm vestibular = tabs.Last();
+            vestibular.SetSelected(true);
+            var box = new ActivityControl.Actions.ActionEventArgs();
+            typeof(MainWindow).GetMethod("ConfigureActionsArgsByMeasurementType", Members).Invoke(window, new object[] { box });
+            // the bite scan chooses the automatic articulation (HandlePrepareNewScan)
+            window.WorkflowGuide.ActionOnContinue = WorkflowGuide.ContinueActionType.SelectNextScanTab;
+            var projectModel = (DentalProjectModel)typeof(MainWindow).GetField("m_projectModel", Members).GetValue(window);
+            projectModel.Articulation.Mode = TorneLin.Articulation.ArticulationMode.Automatic;
+            var continueButton = new ActivityGUIElements.FlatGUI.FlatImageButton { Enabled = false };
+            typeof(MainWindow).GetField("ButtonContinue", Members).SetValue(window, continueButton);
+            typeof(MainWindow).GetMethod("HandleArticulationMode", Members).Invoke(window, null);
+            Measurement.StatusUpdateRequested -= StatusUpdate;
+
+            Assert.True(vestibular.Measurement.MeasurementCategory.IsVestibular);
+            Assert.Equal(ActivityControl.Actions.ActionType.ScanBite, box.Actions?.FirstOrDefault()?.Type);
+            Assert.Equal(WorkflowGuide.ContinueActionType.ProceedWithArticulation, window.WorkflowGuide.ActionOnContinue);
+            Assert.True(continueButton.Enabled);
+        }
+
+        /// <summary>
+        /// Two stone models in occlusion: the lower jaw's tab is chosen while the window still holds the upper
+        /// jaw's measurement (it hears of the new one only after the tab's box has started the scan); the scan,
+        /// started by the window for the lower jaw's measurement, leaves its point clouds under that
+        /// measurement's name.
+        /// </summary>
+        [Fact]
+        public void ATabsScanIsNamedAfterItsOwnMeasurement()
+        {
+            Measurement.StatusUpdateRequested += StatusUpdate;
+            MainWindow window = WindowWithAnOcclusionProject(out List<TabVm> tabs);
+            var scanner = VirtualScanner.Scanner;
+            void Set(string name, object value)
+            {
+                FieldInfo field = typeof(MainWindow).GetField(name, Members);
+                if (field != null) field.SetValue(window, value);
+                else typeof(MainWindow).GetProperty(name, Members).SetValue(window, value);
+            }
+            var viewer = new ActivityControl.Viewer3DControl();
+            viewer.CreateControl();
+            scanner.SetViewer3DControl(viewer);
+            Measurement.Viewer3D = viewer;
+            Set("Viewer3D", viewer);
+            Set("ourInstance", window);
+            Set("m_scannerUserInterface", new CalviDex.ScannerUserInterface(scanner));
+            Set("ButtonAbortWithDynamicVisibility", new ActivityGUIElements.FlatGUI.FlatImageButton());
+            ScanProcedure.Initialize(window, scanner);
+            tabs[0].SetSelected(true);
+            typeof(MainWindow).GetMethod("OnCurrentMeasurementChanged", Members).Invoke(window, new object[] { tabs[0].Measurement });
+            tabs[1].SetSelected(true);
+            Measurement lower = tabs[1].Measurement;
+            var pcm = Scanner.ScanWorkflowFactoryTests.WavyScan();
+            foreach (Measurement m in new[] { tabs[0].Measurement, lower })
+                foreach (string view in new[] { "Global_w45h210_0", "Global_w45h90_0", "Global_w45h330_0", "Global__0" })
+                    pcm.Write(Path.Combine(VirtualScanner.BaseDirectory, m.BaseFileName.Substring(m.BaseFileName.IndexOf('-', 11) + 1) + "_" + view + ".PCM"));
+
+            typeof(MainWindow).GetMethod("Start3DScan", Members).Invoke(window, new object[] { lower, ScanMethod.Global, ScanState.Finished });
+            var until = DateTime.Now.AddMinutes(2);
+            while (lower.ScanState != ScanState.Finished && DateTime.Now < until)
+                System.Windows.Forms.Application.DoEvents();
+            Measurement.StatusUpdateRequested -= StatusUpdate;
+
+            string folder = lower.ProjectModel.ProjectDirectory.Path;
+            Assert.NotEmpty(Directory.GetFiles(folder, lower.BaseFileName + "_#A*.PCM"));
+            Assert.Empty(Directory.GetFiles(folder, tabs[0].Measurement.BaseFileName + "_#A*.PCM"));
         }
 
         /// <summary>
