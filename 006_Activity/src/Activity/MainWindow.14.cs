@@ -213,10 +213,14 @@ namespace Activity
             {
                 case MeasurementDescription.MeasurementType.Antagonist:
                 case MeasurementDescription.MeasurementType.Antagonist_MultiDieHolder:
+                case MeasurementDescription.MeasurementType.AntagonistOfUpperJaw:
+                case MeasurementDescription.MeasurementType.AntagonistOfLowerJaw:
                     ActionEventArgsHelper.ConfigureArgsForAntagonistScan(measurement, actionArgs);
                     break;
                 case MeasurementDescription.MeasurementType.Gingiva:
                 case MeasurementDescription.MeasurementType.GingivaWithCheck:
+                case MeasurementDescription.MeasurementType.GingivaOfUpperJaw:
+                case MeasurementDescription.MeasurementType.GingivaOfLowerJaw:
                     ActionEventArgsHelper.ConfigureArgsForGingivaScan(measurement, actionArgs);
                     break;
                 case MeasurementDescription.MeasurementType.Impression_Master:
@@ -240,18 +244,26 @@ namespace Activity
                     break;
                 case MeasurementDescription.MeasurementType.UpperOnly_Measurement:
                 case MeasurementDescription.MeasurementType.LowerOnly_Measurement:
+                case MeasurementDescription.MeasurementType.AestheticPlateUpperJaw:
+                case MeasurementDescription.MeasurementType.AestheticPlateLowerJaw:
                     ActionEventArgsHelper.ConfigureArgsForSingleJawAestheticPlateScan(measurement, actionArgs);
                     break;
                 case MeasurementDescription.MeasurementType.WaxUpScan:
                 case MeasurementDescription.MeasurementType.WaxUpRimScan:
+                case MeasurementDescription.MeasurementType.WaxupOfUpperJaw:
+                case MeasurementDescription.MeasurementType.WaxupOfLowerJaw:
                     ActionEventArgsHelper.ConfigureArgsForWaxUp(measurement, actionArgs);
                     break;
                 case MeasurementDescription.MeasurementType.Abutment:
                 case MeasurementDescription.MeasurementType.Abutment_MultiDieHolder:
+                case MeasurementDescription.MeasurementType.AbutmentOfUpperJaw:
+                case MeasurementDescription.MeasurementType.AbutmentOfLowerJaw:
                     ActionEventArgsHelper.ConfigureArgsForAbutment(measurement, actionArgs);
                     break;
                 case MeasurementDescription.MeasurementType.SiTu_StumpImpression:
                 case MeasurementDescription.MeasurementType.SiTu_StumpImpression_MultiDieHolder:
+                case MeasurementDescription.MeasurementType.SituOfUpperJaw:
+                case MeasurementDescription.MeasurementType.SituOfLowerJaw:
                     ActionEventArgsHelper.ConfigureArgsForSitu(measurement, actionArgs);
                     break;
                 case MeasurementDescription.MeasurementType.MovementMarkerScan:

@@ -16,7 +16,7 @@ namespace Activity
         {
             // These two antagonist types are normally titled "Antagonist". In a correction height
             // scan they instead come from splitting the upper jaw, and take the mushbite title.
-            var isAResultOfSplittingTheUpperJawForCorrectionHeightScan = type == MeasurementType.LowerJaw_Antagonist || type == MeasurementType.UpperJaw_Antagonist;
+            var isAResultOfSplittingTheUpperJawForCorrectionHeightScan = type == MeasurementType.AntagonistOfLowerJaw || type == MeasurementType.AntagonistOfUpperJaw;
 
             // This check must come before the switch. Otherwise the antagonist cases below would
             // return their own title first.
@@ -59,11 +59,11 @@ namespace Activity
                     {
                         return s_resources.LowerJaw;
                     }
-                case MeasurementType.LowerJaw_Antagonist:
+                case MeasurementType.AntagonistOfLowerJaw:
                     {
                         return s_resources.Antagonist;
                     }
-                case MeasurementType.UpperJaw_Antagonist:
+                case MeasurementType.AntagonistOfUpperJaw:
                     {
                         return s_resources.Antagonist;
                     }
@@ -71,38 +71,35 @@ namespace Activity
                     {
                         return s_resources.Vestibular;
                     }
-                // The lower jaw anatomy types map to the "of upper jaw" resources, and the upper
-                // jaw types map to "of lower jaw". This cross-over holds for gingiva, situ, waxup
-                // and abutment alike. Keep it consistent if any one of them is changed.
-                case MeasurementType.LowerJawAnatomy_Gingiva:
+                case MeasurementType.GingivaOfUpperJaw:
                     {
                         return s_resources.MeasurementTitleGingivaOfUpperJaw;
                     }
-                case MeasurementType.UpperJawAnatomy_Gingiva:
+                case MeasurementType.GingivaOfLowerJaw:
                     {
                         return s_resources.MeasurementTitleGingivaOfLowerJaw;
                     }
-                case MeasurementType.LowerJawAnatomy_Situ:
+                case MeasurementType.SituOfUpperJaw:
                     {
                         return s_resources.MeasurementTitleSituOfUpperJaw;
                     }
-                case MeasurementType.UpperJawAnatomy_Situ:
+                case MeasurementType.SituOfLowerJaw:
                     {
                         return s_resources.MeasurementTitleSituOfLowerJaw;
                     }
-                case MeasurementType.LowerJawAnatomy_Waxup:
+                case MeasurementType.WaxupOfUpperJaw:
                     {
                         return s_resources.MeasurementTitleWaxupOfUpperJaw;
                     }
-                case MeasurementType.UpperJawAnatomy_Waxup:
+                case MeasurementType.WaxupOfLowerJaw:
                     {
                         return s_resources.MeasurementTitleWaxupOfLowerJaw;
                     }
-                case MeasurementType.LowerJawAnatomy_Abutment:
+                case MeasurementType.AbutmentOfUpperJaw:
                     {
                         return s_resources.MeasurementTitleAbutmentOfUpperJaw;
                     }
-                case MeasurementType.UpperJawAnatomy_Abutment:
+                case MeasurementType.AbutmentOfLowerJaw:
                     {
                         return s_resources.MeasurementTitleAbutmentOfLowerJaw;
                     }
@@ -176,11 +173,11 @@ namespace Activity
                     {
                         return s_resources.MeasurementTitleHybridScanLower;
                     }
-                case MeasurementType.AestheticPlate_UpperEntry:
+                case MeasurementType.AestheticPlateUpperJaw:
                     {
                         return s_resources.AestheticPlate;
                     }
-                case MeasurementType.AestheticPlate_LowerEntry:
+                case MeasurementType.AestheticPlateLowerJaw:
                     {
                         return s_resources.AestheticPlate;
                     }

@@ -105,24 +105,24 @@ namespace Activity.Workflow
             }
             else if (measurement.MeasurementCategory.IsUpperJaw)
             {
-                reference = existingMeasurements.GetFirstOfType(MeasurementDescription.MeasurementType.MAXI);
+                reference = existingMeasurements.GetFirstOfType(MeasurementDescription.MeasurementType.UpperJaw);
             }
             else if (measurement.MeasurementCategory.IsLowerJaw)
             {
-                reference = existingMeasurements.GetFirstOfType(MeasurementDescription.MeasurementType.MANDI);
+                reference = existingMeasurements.GetFirstOfType(MeasurementDescription.MeasurementType.LowerJaw);
             }
             else if (measurement.MeasurementCategory.IsAestheticPlate)
             {
                 // The aesthetic template will always be matched to a jaw measurement.
-                reference = existingMeasurements.GetFirstOfType(MeasurementDescription.MeasurementType.MANDI);
+                reference = existingMeasurements.GetFirstOfType(MeasurementDescription.MeasurementType.LowerJaw);
             }
             else if (measurement.DentalArch.JawType == JawType.UpperJaw)
             {
-                reference = existingMeasurements.GetFirstOfType(MeasurementDescription.MeasurementType.MAXI);
+                reference = existingMeasurements.GetFirstOfType(MeasurementDescription.MeasurementType.UpperJaw);
             }
             else
             {
-                reference = existingMeasurements.GetFirstOfType(MeasurementDescription.MeasurementType.MANDI);
+                reference = existingMeasurements.GetFirstOfType(MeasurementDescription.MeasurementType.LowerJaw);
             }
 
             // never match the measurement with itself
