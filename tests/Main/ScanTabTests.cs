@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
 using Activity.Workflow;
 using BelvoVex;
 using DentInfoModul;
@@ -99,6 +101,116 @@ namespace Activity.Tests.Main
                 Assert.NotEqual(ActivityGUIElements.ToothColorProvider.FallBackColor, afterOk);
                 Assert.Equal(afterOk, bow.UpperJawTeeth[4].BackColorNormal);
             }
+        }
+
+        /// <summary>
+        /// The tabs of a crown on 14 with the tooth pop-up's situ, gingiva and wax-up scans, an implant on 15 and an
+        /// antagonist on 36, made and titled as the window makes them (its workflow, its tab view models, its tab
+        /// buttons), each show a title: the layers' tabs had none (the titles knew them under other versions' names).
+        /// </summary>
+        [Fact]
+        public void EveryTabOfALayeredProjectShowsItsTitle()
+        {
+            const BindingFlags members = BindingFlags.NonPublic | BindingFlags.Instance;
+            ActivityGUIElements.FlatGUI.Customization.LoadCustomGuiSettings(new FolderPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources")), "Default");
+            SO.ScannerInfo.DeviceInfo.CreateInstance(SystemSettings.Instance.CalibrationDirectory);
+            var definition = new DentalDefinition { ProjectType = DentalJobType.Patient, ScanMode = ScanModeTypes.OneJaw };
+            foreach (var tooth in new[] {
+                new ToothInfo { IsoNumber = 14, Preparation = PreparationType.Stump, Reconstruction = ReconstructionType.AnatomicCrown, Situ = true, Gingiva = true, Waxup = true },
+                new ToothInfo { IsoNumber = 15, Preparation = PreparationType.Implant, Reconstruction = ReconstructionType.AnatomicCrown },
+                new ToothInfo { IsoNumber = 36, Preparation = PreparationType.Antagonist } })
+                (tooth.IsoNumber < 30 ? definition.Jaws.Upper : definition.Jaws.Lower).Teeth[tooth.Index] = tooth;
+            var project = new DentalProjectModel("2026-01-01-120000", "", new FolderPath(Path.GetTempPath()), definition, DentalProjectProvider.SelnoTia);
+            // Only the window's fields its tab code reads: the rest of the constructor connects the scanner.
+            var window = (MainWindow)FormatterServices.GetUninitializedObject(typeof(MainWindow));
+            GC.SuppressFinalize(window);
+            typeof(MainWindow).GetField("m_projectModel", members).SetValue(window, project);
+            typeof(MainWindow).GetField("m_dentalArches", members).SetValue(window, DentalArch.CreateDentalArchesFrom(definition));
+            typeof(MainWindow).GetMethod("InitializeWorkflow", members).Invoke(window, null);
+            var tabs = (IEnumerable<ViewModels.Osw.TabVm>)typeof(MainWindow).GetMethod("CreateTabVms", members).Invoke(window, new object[] { window.WorkflowGuide.Instructions, null });
+            var titles = tabs.ToDictionary(tab => tab.AssociatedMeasurementType,
+                tab => ((Views.TabButton)typeof(MainWindow).GetMethod("CreateWorkflowButton", members).Invoke(window, new object[] { tab })).ButtonText);
+
+            var resources = SO.Resources.ResourceManager.Instance;
+            Assert.Equal(resources.MeasurementTitleGingivaOfUpperJaw, titles[MeasurementDescription.MeasurementType.GingivaOfUpperJaw]);
+            Assert.Equal(resources.MeasurementTitleWaxupOfUpperJaw, titles[MeasurementDescription.MeasurementType.WaxupOfUpperJaw]);
+            Assert.Equal(resources.MeasurementTitleAbutmentOfUpperJaw, titles[MeasurementDescription.MeasurementType.AbutmentOfUpperJaw]);
+            Assert.All(titles, title => Assert.False(string.IsNullOrEmpty(title.Value), title.Key.ToString()));
+        }
+
+        /// <summary>
+        /// A model surface in micrometres, 10 mm square, points 50 um apart; with the bump a gingiva mask stands 0.8 mm
+        /// high on its middle.
+        /// </summary>
+        private static double ModelSurface(double x, double y, bool bump)
+        {
+            double r2 = ((x - 5000) * (x - 5000) + (y - 5000) * (y - 5000)) / (4000.0 * 4000.0);
+            return 400 * Math.Sin(x / 700.0) * Math.Cos(y / 900.0) + (bump && r2 < 1 ? 800 * (1 - r2) * (1 - r2) : 0);
+        }
+
+        private static PcmFile ModelScan(bool bump)
+        {
+            var pcm = new PcmFile(200, 200);
+            for (int i = 0; i < 200 * 200; i++)
+            {
+                pcm.Xyz[3 * i] = 50 * (i % 200);
+                pcm.Xyz[3 * i + 1] = 50 * (i / 200);
+                pcm.Xyz[3 * i + 2] = (float)ModelSurface(50 * (i % 200), 50 * (i / 200), bump);
+                pcm.Confidence[i] = 1;
+            }
+            return pcm;
+        }
+
+        /// <summary>
+        /// Finish's meshing of the tabs of a crown on 14 with the pop-up's gingiva scan, in the order of the tabs (the
+        /// gingiva is scanned before its jaw), meshes the gingiva too: its reference is the upper jaw, and it waits for
+        /// the jaw's mesh. The gingiva's mesh is in millimetres, on its scan's points, where they stand off the jaw.
+        /// </summary>
+        [Fact]
+        public void TheGingivaScannedBeforeItsJawIsMeshedOnItsPoints()
+        {
+            _ = VirtualScanner.Scanner;
+            VirtualScanner.Enable();
+            ActivityRegKey.InitClass(false, false);
+            SO.ScannerInfo.DeviceInfo.CreateInstance(SystemSettings.Instance.CalibrationDirectory);
+            var viewer = new ActivityControl.Viewer3DControl();
+            viewer.CreateControl();
+            Measurement.Viewer3D = viewer;
+            Measurement.StatusUpdateRequested += StatusUpdate;
+            string folder = Path.Combine(Path.GetTempPath(), "scantab-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            var definition = new DentalDefinition { ProjectType = DentalJobType.Patient, ScanMode = ScanModeTypes.OneJaw };
+            var crown = new ToothInfo { IsoNumber = 14, Preparation = PreparationType.Stump, Reconstruction = ReconstructionType.AnatomicCrown, Gingiva = true };
+            definition.Jaws.Upper.Teeth[crown.Index] = crown;
+            var project = new DentalProjectModel("2026-01-01-120000", "", new FolderPath(folder), definition, DentalProjectProvider.SelnoTia);
+            Measurement.ProjectName = project.ProjectName;
+            var arches = DentalArch.CreateDentalArchesFrom(definition);
+            // the window's tabs, made as its tab creator makes their measurements
+            var tabs = new ViewModels.Osw.TabListVm();
+            typeof(MainWindow).GetProperty("TabListVm").SetValue(null, tabs);
+            var measurements = new List<Measurement>();
+            foreach (var instruction in new WorkflowGuide(arches, project).Instructions.Where(i => i.Type == WorkflowInstruction.InstructionType.Measurement))
+            {
+                measurements.Add(MeasurementFactory.CreateMeasurement(project, arches, measurements, instruction, false));
+                tabs.AddTabVm(new ViewModels.Osw.TabVm(measurements.Last()));
+            }
+            Measurement gingiva = measurements.First(), jaw = measurements.Single(m => m.MeasurementCategory.Type == MeasurementDescription.MeasurementType.UpperJaw);
+            ModelScan(true).Write(Path.Combine(folder, gingiva.BaseFileName + "_#A000000000000_Gingiva_w45h90_0.PCM"));
+            ModelScan(false).Write(Path.Combine(folder, jaw.BaseFileName + "_#A000000000000_Global_w45h90_0.PCM"));
+            measurements.ForEach(m => m.RefreshStatusInfoObject(project.ProjectDirectory));
+
+            var meshing = MeasurementProcessor.CreateMesh(tabs.Measurements);
+            while (!meshing.Wait(100))
+                System.Windows.Forms.Application.DoEvents();
+            Measurement.StatusUpdateRequested -= StatusUpdate;
+
+            Assert.True(gingiva.MeasurementCategory.IsGingiva);
+            var (vertices, triangles, _) = new AlneVik.StlMeshFile(new FilePath(gingiva.MeshFileName)).getRawData();
+            Assert.NotEmpty(triangles);
+            for (int v = 0; v < vertices.Length; v += 3)
+                Assert.InRange(vertices[v + 2] - ModelSurface(1000 * vertices[v], 1000 * vertices[v + 1], true) / 1000, -0.01, 0.01);
+            Assert.Contains(Enumerable.Range(0, vertices.Length / 3), v => vertices[3 * v + 2] - ModelSurface(1000 * vertices[3 * v], 1000 * vertices[3 * v + 1], false) / 1000 > 0.4);
+            Directory.Delete(folder, true);
         }
 
         /// <summary>
