@@ -1,11 +1,13 @@
 // Stands in for the native registration engine (SO_Registration: scenes, ICP, auto-registration,
 // subtraction), outside code that no registry serves. Point clouds, scenes and ICP objects live here
 // behind handles that the code keeps as pointers; the functions SO_Reg_* do the work on the points:
-// point-to-point ICP (closest points in a grid, Horn's closed form), subtraction by distance and
-// extraction of the largest connected region.
+// ICP (closest points in a k-d tree, each step onto the planes through them, reciprocal pairs off the
+// fixed cloud's edge only, those far beyond the typical pair distance left out), subtraction by
+// distance and extraction of the largest connected region.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
+using MathNet.Numerics.LinearAlgebra;
 
 namespace SO_Registration
 {
@@ -125,52 +127,163 @@ namespace SO_Registration
 		}
 
 		/// <summary>
-		/// Point-to-point ICP of moving onto fixed: starts from trafo (row-major 4x4, updated in
-		/// place) and pairs each moving point with its closest fixed point within searchRadius.
-		/// Returns the RMS distance of the pairs at the end, or -1 when fewer than three pairs were found.
+		/// ICP of moving onto fixed: starts from trafo (row-major 4x4, updated in place) and pairs
+		/// each moving point with its closest fixed point within searchRadius. Each step moves by the
+		/// reciprocal pairs (the moving point is the fixed point's closest one) whose fixed point is
+		/// not on the fixed cloud's edge, within the typical pair distance only (three times their
+		/// median), so that the parts of one cloud that the other does not hold do not pull it away:
+		/// a cloud of which only a part overlaps the other finds its place. The step brings the
+		/// moving points onto the fixed cloud's surface (the planes through the fixed points, their
+		/// normals from their neighbours), so that clouds sampled at other places lie on each other.
+		/// Returns the RMS
+		/// distance of those pairs once a step moves no point by a micrometre, or -1 when fewer than
+		/// three pairs were found or the cloud did not settle within maxIterations steps (clouds
+		/// that do not overlap).
 		/// </summary>
 		public static float SO_Reg_ICP(IPointCloud* fixedCloud, IPointCloud* moving, float searchRadius, int maxIterations, float[] trafo)
 		{
-			return Icp(SO_Reg_GetPoints(fixedCloud), SO_Reg_GetPoints(moving), searchRadius, maxIterations, trafo);
+			return Icp(new KdTree(SO_Reg_GetPoints(fixedCloud), searchRadius), SO_Reg_GetPoints(moving), maxIterations, trafo, out double _);
 		}
 
-		static float Icp(float[] f, float[] m, float searchRadius, int maxIterations, float[] trafo)
+		/// <summary>The ICP on the fixed points' tree; limit receives the typical pair distance it ended with.</summary>
+		static float Icp(KdTree f, float[] m, int maxIterations, float[] trafo, out double limit)
 		{
-			var grid = new Grid(f, searchRadius);
+			limit = f.Radius;
 			float rms = -1;
+			int stride = Math.Max(1, m.Length / 3 / 10000);
 			for (int it = 0; it < maxIterations; it++)
 			{
 				var src = new List<double[]>();
-				var dst = new List<double[]>();
-				double sum = 0;
-				for (int i = 0; i + 2 < m.Length; i += 3)
+				var dst = new List<int>();
+				var dist = new List<double>();
+				for (int i = 0; i + 2 < m.Length; i += 3 * stride)
 				{
 					double[] p = Apply(trafo, m[i], m[i + 1], m[i + 2]);
-					int j = grid.Nearest(p, out double d2);
+					int j = f.Nearest(p, out double d2);
 					if (j < 0) continue;
 					src.Add(p);
-					dst.Add(new double[] { f[3 * j], f[3 * j + 1], f[3 * j + 2] });
-					sum += d2;
+					dst.Add(j);
+					dist.Add(d2);
 				}
-				if (src.Count < 3)
+				// only pairs whose fixed point has its moving point as closest one (reciprocal) and
+				// does not lie on the fixed cloud's edge
+				var moved = new float[3 * src.Count];
+				for (int k = 0; k < src.Count; k++)
+					for (int c = 0; c < 3; c++) moved[3 * k + c] = (float)src[k][c];
+				var back = new KdTree(moved, f.Radius);
+				var reciprocal = new List<int>();
+				for (int k = 0; k < src.Count; k++)
+					if (back.Nearest(f.Point(dst[k]), out double _) == k && f.Normal(dst[k])[3] == 0)
+						reciprocal.Add(k);
+				int n = reciprocal.Count;
+				if (n < 3)
 					return -1;
-				rms = (float)Math.Sqrt(sum / src.Count);
-				double[] step = Horn(src, dst);
-				float[] next = Multiply(step, trafo);
-				double change = 0;
-				for (int k = 0; k < 12; k++) change += Math.Abs(next[k] - trafo[k]);
-				Array.Copy(next, trafo, 16);
-				if (change < 1e-6)
-					break;
+				int[] order = reciprocal.ToArray();
+				double[] sorted = new double[n];
+				for (int k = 0; k < n; k++) sorted[k] = dist[order[k]];
+				Array.Sort(sorted, order);
+				// the typical pair distance: three times the median of the pairs within it, narrowed
+				// down from the search radius (not below a hundredth of it)
+				int kept = n;
+				limit = f.Radius;
+				for (int pass = 0; pass < 20; pass++)
+				{
+					double narrowed = Math.Max(3 * Math.Sqrt(sorted[(kept - 1) / 2]), 0.01 * f.Radius);
+					if (narrowed >= limit)
+						break;
+					limit = narrowed;
+					while (kept > 3 && sorted[kept - 1] > limit * limit)
+						kept--;
+				}
+				double sum = 0;
+				for (int k = 0; k < kept; k++) sum += sorted[k];
+				rms = (float)Math.Sqrt(sum / kept);
+				var keptSrc = new List<double[]>();
+				var keptDst = new List<int>();
+				for (int k = 0; k < kept; k++)
+				{
+					keptSrc.Add(src[order[k]]);
+					keptDst.Add(dst[order[k]]);
+				}
+				double[] step = PointToPlane(keptSrc, keptDst, f);
+				Array.Copy(Multiply(step, trafo), trafo, 16);
+				// done when the step moves no point by a micrometre
+				double move = 0;
+				float[] stepF = Array.ConvertAll(step, v => (float)v);
+				foreach (double[] p in keptSrc)
+				{
+					double[] q = Apply(stepF, p[0], p[1], p[2]);
+					move = Math.Max(move, Math.Abs(q[0] - p[0]) + Math.Abs(q[1] - p[1]) + Math.Abs(q[2] - p[2]));
+				}
+				if (move < 1e-3)
+					return rms;
 			}
-			return rms;
+			return -1;
+		}
+
+		/// <summary>
+		/// The rigid motion (row-major 4x4) that brings the points src closest to the planes through
+		/// the fixed points dst (least squares, the rotation taken small about the fixed points'
+		/// centre, then made exact).
+		/// </summary>
+		static double[] PointToPlane(List<double[]> src, List<int> dst, KdTree f)
+		{
+			int n = src.Count;
+			var c = new double[3];
+			foreach (int j in dst)
+				for (int k = 0; k < 3; k++) c[k] += f.Point(j)[k] / n;
+			var a = new double[6, 6];
+			var b = new double[6];
+			var row = new double[6];
+			for (int i = 0; i < n; i++)
+			{
+				double[] p = src[i], q = f.Point(dst[i]), nv = f.Normal(dst[i]);
+				double px = p[0] - c[0], py = p[1] - c[1], pz = p[2] - c[2];
+				double r = (p[0] - q[0]) * nv[0] + (p[1] - q[1]) * nv[1] + (p[2] - q[2]) * nv[2];
+				row[0] = py * nv[2] - pz * nv[1]; row[1] = pz * nv[0] - px * nv[2]; row[2] = px * nv[1] - py * nv[0];
+				row[3] = nv[0]; row[4] = nv[1]; row[5] = nv[2];
+				for (int u = 0; u < 6; u++)
+				{
+					b[u] -= row[u] * r;
+					for (int v = 0; v < 6; v++) a[u, v] += row[u] * row[v];
+				}
+			}
+			// a motion the planes leave free (a flat cloud sliding in its plane) stays out
+			double scale = 0;
+			for (int u = 0; u < 6; u++) scale = Math.Max(scale, a[u, u]);
+			for (int u = 0; u < 6; u++) a[u, u] += 1e-9 * scale + 1e-12;
+			Vector<double> x = Matrix<double>.Build.DenseOfArray(a).Solve(Vector<double>.Build.DenseOfArray(b));
+			double angle = Math.Sqrt(x[0] * x[0] + x[1] * x[1] + x[2] * x[2]);
+			double[] axis = angle > 0 ? new[] { x[0] / angle, x[1] / angle, x[2] / angle } : new double[] { 1, 0, 0 };
+			double cos = Math.Cos(angle), sin = Math.Sin(angle);
+			var T = new double[16];
+			for (int u = 0; u < 3; u++)
+			{
+				for (int v = 0; v < 3; v++)
+					T[4 * u + v] = (u == v ? cos : 0) + (1 - cos) * axis[u] * axis[v] + sin * (u == v ? 0 : (v == (u + 1) % 3 ? -1 : 1) * axis[3 - u - v]);
+				T[4 * u + 3] = c[u] + x[3 + u] - (T[4 * u] * c[0] + T[4 * u + 1] * c[1] + T[4 * u + 2] * c[2]);
+			}
+			T[15] = 1;
+			return T;
+		}
+
+		/// <summary>The number of moving points (moved by trafo) that have a fixed point within limit.</summary>
+		static int Overlap(KdTree f, float[] m, float[] trafo, double limit)
+		{
+			int n = 0;
+			int stride = Math.Max(1, m.Length / 3 / 10000);
+			for (int i = 0; i + 2 < m.Length; i += 3 * stride)
+				if (f.Nearest(Apply(trafo, m[i], m[i + 1], m[i + 2]), out double _, limit) >= 0)
+					n++;
+			return n;
 		}
 
 		/// <summary>
 		/// Auto-registration of the scene's cloud at index obj onto the one at index master: ICP
 		/// within searchRadius, started once where the cloud lies and once with the centroids put on
-		/// each other; the start with the smaller RMS distance wins. trafo (row-major 4x4) receives
-		/// the motion; returns the RMS distance, or -1 when the clouds did not match.
+		/// each other; the start that brings more of the cloud onto the master wins (on a tie the
+		/// smaller RMS distance). trafo (row-major 4x4) receives the motion; returns the RMS
+		/// distance, or -1 when the clouds did not match.
 		/// </summary>
 		public static float SO_Reg_AutoRegister(IScene* scene, int master, int obj, float searchRadius, float[] trafo)
 		{
@@ -187,9 +300,12 @@ namespace SO_Registration
 			var inPlace = new float[16];
 			for (int k = 0; k < 16; k++) inPlace[k] = trafo[k] = k % 5 == 0 ? 1 : 0;
 			for (int k = 0; k < 3; k++) trafo[4 * k + 3] = (float)(cf[k] - cm[k]);
-			float rms = Icp(f, m, searchRadius, 50, trafo);
-			float rmsInPlace = Icp(f, m, searchRadius, 50, inPlace);
-			if (rmsInPlace >= 0 && (rms < 0 || rmsInPlace <= rms))
+			var tree = new KdTree(f, searchRadius);
+			float rms = Icp(tree, m, 50, trafo, out double limit);
+			float rmsInPlace = Icp(tree, m, 50, inPlace, out double limitInPlace);
+			double common = Math.Min(limit, limitInPlace);
+			int overlap = rms < 0 ? -1 : Overlap(tree, m, trafo, common), overlapInPlace = Overlap(tree, m, inPlace, common);
+			if (rmsInPlace >= 0 && (overlapInPlace > overlap || overlapInPlace == overlap && rmsInPlace <= rms))
 			{
 				Array.Copy(inPlace, trafo, 16);
 				return rmsInPlace;
@@ -318,86 +434,117 @@ namespace SO_Registration
 			return r;
 		}
 
-		/// <summary>The rigid motion (row-major 4x4) that best maps src onto dst (Horn's quaternion method).</summary>
-		static double[] Horn(List<double[]> src, List<double[]> dst)
+		/// <summary>A k-d tree over points for closest-point searches within a radius, and the normals at its points.</summary>
+		class KdTree
 		{
-			int n = src.Count;
-			double[] cs = new double[3], cd = new double[3];
-			for (int i = 0; i < n; i++)
-				for (int k = 0; k < 3; k++)
-				{
-					cs[k] += src[i][k] / n;
-					cd[k] += dst[i][k] / n;
-				}
-			var S = new double[3, 3];
-			for (int i = 0; i < n; i++)
-				for (int a = 0; a < 3; a++)
-					for (int b = 0; b < 3; b++)
-						S[a, b] += (src[i][a] - cs[a]) * (dst[i][b] - cd[b]);
-			double sxx = S[0, 0], sxy = S[0, 1], sxz = S[0, 2], syx = S[1, 0], syy = S[1, 1], syz = S[1, 2], szx = S[2, 0], szy = S[2, 1], szz = S[2, 2];
-			var N = new double[4, 4]
-			{
-				{ sxx + syy + szz, syz - szy, szx - sxz, sxy - syx },
-				{ syz - szy, sxx - syy - szz, sxy + syx, szx + sxz },
-				{ szx - sxz, sxy + syx, -sxx + syy - szz, syz + szy },
-				{ sxy - syx, szx + sxz, syz + szy, -sxx - syy + szz }
-			};
-			double[] q = LargestEigenvector(N);
-			double w = q[0], x = q[1], y = q[2], z = q[3];
-			var R = new double[3, 3]
-			{
-				{ w * w + x * x - y * y - z * z, 2 * (x * y - w * z), 2 * (x * z + w * y) },
-				{ 2 * (x * y + w * z), w * w - x * x + y * y - z * z, 2 * (y * z - w * x) },
-				{ 2 * (x * z - w * y), 2 * (y * z + w * x), w * w - x * x - y * y + z * z }
-			};
-			var T = new double[16];
-			for (int a = 0; a < 3; a++)
-			{
-				for (int b = 0; b < 3; b++) T[4 * a + b] = R[a, b];
-				T[4 * a + 3] = cd[a] - (R[a, 0] * cs[0] + R[a, 1] * cs[1] + R[a, 2] * cs[2]);
-			}
-			T[15] = 1;
-			return T;
-		}
+			readonly float[] m_p;
+			readonly int[] m_index;
+			readonly float[] m_keys;
 
-		/// <summary>Jacobi eigen decomposition of a symmetric 4x4 matrix; the eigenvector of the largest eigenvalue.</summary>
-		static double[] LargestEigenvector(double[,] a)
-		{
-			var v = new double[4, 4];
-			for (int i = 0; i < 4; i++) v[i, i] = 1;
-			for (int sweep = 0; sweep < 50; sweep++)
+			public KdTree(float[] p, double radius)
 			{
-				for (int p = 0; p < 3; p++)
-					for (int q = p + 1; q < 4; q++)
-					{
-						if (Math.Abs(a[p, q]) < 1e-15) continue;
-						double theta = (a[q, q] - a[p, p]) / (2 * a[p, q]);
-						double t = Math.Sign(theta == 0 ? 1 : theta) / (Math.Abs(theta) + Math.Sqrt(theta * theta + 1));
-						double c = 1 / Math.Sqrt(t * t + 1), s = t * c;
-						for (int k = 0; k < 4; k++)
-						{
-							double akp = a[k, p], akq = a[k, q];
-							a[k, p] = c * akp - s * akq;
-							a[k, q] = s * akp + c * akq;
-						}
-						for (int k = 0; k < 4; k++)
-						{
-							double apk = a[p, k], aqk = a[q, k];
-							a[p, k] = c * apk - s * aqk;
-							a[q, k] = s * apk + c * aqk;
-						}
-						for (int k = 0; k < 4; k++)
-						{
-							double vkp = v[k, p], vkq = v[k, q];
-							v[k, p] = c * vkp - s * vkq;
-							v[k, q] = s * vkp + c * vkq;
-						}
-					}
+				m_p = p;
+				Radius = radius;
+				m_index = new int[p.Length / 3];
+				for (int i = 0; i < m_index.Length; i++) m_index[i] = i;
+				m_keys = new float[m_index.Length];
+				Build(0, m_index.Length, 0);
 			}
-			int best = 0;
-			for (int i = 1; i < 4; i++)
-				if (a[i, i] > a[best, best]) best = i;
-			return new[] { v[0, best], v[1, best], v[2, best], v[3, best] };
+
+			public double Radius { get; }
+
+			public double[] Point(int i) { return new double[] { m_p[3 * i], m_p[3 * i + 1], m_p[3 * i + 2] }; }
+
+			readonly Dictionary<int, double[]> m_normals = new Dictionary<int, double[]>();
+
+			/// <summary>
+			/// The normal at a point (the direction in which its ten closest points spread least) and,
+			/// as fourth value, 1 when the point lies on the cloud's edge (its closest points' centre
+			/// lies off it by more than a third of their reach: they are all on one side), else 0.
+			/// </summary>
+			public double[] Normal(int i)
+			{
+				if (m_normals.TryGetValue(i, out double[] normal))
+					return normal;
+				var near = new List<int>();
+				var near2 = new List<double>();
+				Closest(0, m_index.Length, 0, Point(i), 10, near, near2);
+				var c = new double[3];
+				foreach (int j in near)
+					for (int k = 0; k < 3; k++) c[k] += m_p[3 * j + k] / near.Count;
+				var cov = Matrix<double>.Build.Dense(3, 3);
+				foreach (int j in near)
+					for (int u = 0; u < 3; u++)
+						for (int v = 0; v < 3; v++)
+							cov[u, v] += (m_p[3 * j + u] - c[u]) * (m_p[3 * j + v] - c[v]);
+				Vector<double> least = cov.Evd(Symmetricity.Symmetric).EigenVectors.Column(0);
+				double off = 0;
+				for (int k = 0; k < 3; k++) off += (c[k] - m_p[3 * i + k]) * (c[k] - m_p[3 * i + k]);
+				bool edge = off > near2[near2.Count - 1] / 9;
+				return m_normals[i] = new[] { least[0], least[1], least[2], edge ? 1 : 0 };
+			}
+
+			/// <summary>Adds to near (closest first, their squared distances in near2) the count closest points to q.</summary>
+			void Closest(int from, int to, int depth, double[] q, int count, List<int> near, List<double> near2)
+			{
+				if (from >= to) return;
+				int mid = (from + to) / 2, i = m_index[mid], axis = depth % 3;
+				double dx = m_p[3 * i] - q[0], dy = m_p[3 * i + 1] - q[1], dz = m_p[3 * i + 2] - q[2], d = dx * dx + dy * dy + dz * dz;
+				if (near.Count < count || d < near2[near.Count - 1])
+				{
+					int at = near2.BinarySearch(d);
+					at = at < 0 ? ~at : at;
+					near.Insert(at, i);
+					near2.Insert(at, d);
+					if (near.Count > count)
+					{
+						near.RemoveAt(count);
+						near2.RemoveAt(count);
+					}
+				}
+				double side = q[axis] - m_p[3 * i + axis];
+				Closest(side < 0 ? from : mid + 1, side < 0 ? mid : to, depth + 1, q, count, near, near2);
+				if (near.Count < count || side * side < near2[near.Count - 1])
+					Closest(side < 0 ? mid + 1 : from, side < 0 ? to : mid, depth + 1, q, count, near, near2);
+			}
+
+			/// <summary>The median point of each range splits it by the coordinate of its depth.</summary>
+			void Build(int from, int to, int depth)
+			{
+				if (to - from < 2) return;
+				int axis = depth % 3;
+				for (int k = from; k < to; k++) m_keys[k] = m_p[3 * m_index[k] + axis];
+				Array.Sort(m_keys, m_index, from, to - from);
+				int mid = (from + to) / 2;
+				Build(from, mid, depth + 1);
+				Build(mid + 1, to, depth + 1);
+			}
+
+			/// <summary>The closest point within the radius (or the smaller distance within), or -1.</summary>
+			public int Nearest(double[] q, out double dist2, double within = double.MaxValue)
+			{
+				int best = -1;
+				double r = Math.Min(Radius, within);
+				dist2 = r * r;
+				Search(0, m_index.Length, 0, q, ref best, ref dist2);
+				return best;
+			}
+
+			void Search(int from, int to, int depth, double[] q, ref int best, ref double dist2)
+			{
+				if (from >= to) return;
+				int mid = (from + to) / 2, i = m_index[mid], axis = depth % 3;
+				double dx = m_p[3 * i] - q[0], dy = m_p[3 * i + 1] - q[1], dz = m_p[3 * i + 2] - q[2], d = dx * dx + dy * dy + dz * dz;
+				if (d <= dist2)
+				{
+					dist2 = d;
+					best = i;
+				}
+				double side = q[axis] - m_p[3 * i + axis];
+				Search(side < 0 ? from : mid + 1, side < 0 ? mid : to, depth + 1, q, ref best, ref dist2);
+				if (side * side <= dist2)
+					Search(side < 0 ? mid + 1 : from, side < 0 ? to : mid, depth + 1, q, ref best, ref dist2);
+			}
 		}
 
 		/// <summary>A uniform grid over points for searches within a radius.</summary>

@@ -201,6 +201,26 @@ namespace Activity.Tests.Registration
         }
 
         [Fact]
+        public void VestScanHoldingOnlyTheFrontsRegistersTheWholeJaws()
+        {
+            var desc = new VestScanRegistrationTaskDesc2V
+            {
+                AutoFinalize = true,
+                EnableAutoRegistration = true,
+                ExtraJawICPMode = VestScanRegistrationTaskDesc2V.ExtraJawICPModeEnum.BreakTies,
+                VestScan = Pcm("Vestibular", Identity(), toX: 7),
+                UpperJaw = Pcm("UpperJaw", Motion()),
+            };
+            Matrix4f lowerMotion = Motion().Inverse();
+            desc.LowerJaw = Pcm("LowerJaw", lowerMotion);
+
+            RegistrationSummary summary = Complete(new VestScanRegistrationTask2V(m_ui, desc));
+
+            AssertRegistered(summary[1], Motion());
+            AssertRegistered(summary[2], lowerMotion);
+        }
+
+        [Fact]
         public void SubtractionDieWritesTheJawWithoutTheDie()
         {
             var desc = new SubtractionDieRegistrationTaskDesc { AutoFinalize = true };
