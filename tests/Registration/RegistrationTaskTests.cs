@@ -54,28 +54,45 @@ namespace Activity.Tests.Registration
             return m;
         }
 
-        /// <summary>
-        /// The surface's pixels with fromX &lt;= x &lt; toX, moved by the PCM's transformation, in
-        /// micrometres as the scanner writes them.
-        /// </summary>
-        private PCMRegistrationObjectDesc Pcm(string name, Matrix4f motion, int fromX = 0, int toX = 20)
+        /// <summary>A turn by the angle (degrees) about x, and down by drop (mm).</summary>
+        private static Matrix4f Turned(double degrees, float drop)
         {
+            float c = (float)Math.Cos(degrees * Math.PI / 180), s = (float)Math.Sin(degrees * Math.PI / 180);
+            return new Matrix4f(new[] { 1, 0, 0, 0, 0, c, -s, 0, 0, s, c, -drop, 0, 0, 0, 1 });
+        }
+
+        /// <summary>
+        /// A PCM of the surface's pixels with fromX &lt;= x &lt; toX, in micrometres as the scanner
+        /// writes them: its points as measured stored (the surface moved back by stored), its trafo
+        /// putting them where the motion moves the surface.
+        /// </summary>
+        private string MakePcm(string name, Matrix4f motion, int fromX = 0, int toX = 20, Matrix4f stored = null)
+        {
+            stored = stored ?? Identity();
+            Matrix4f back = stored.Inverse();
             var pcm = new PcmFile(20, 20);
             for (int y = 0; y < 20; y++)
                 for (int x = 0; x < 20; x++)
                 {
                     int i = y * 20 + x;
-                    pcm.Xyz[3 * i] = 1000 * x;
-                    pcm.Xyz[3 * i + 1] = 1000 * y;
-                    pcm.Xyz[3 * i + 2] = 1000 * Z(x, y);
+                    float px = x, py = y, pz = Z(x, y);
+                    back.TransformV3D(ref px, ref py, ref pz);
+                    pcm.Xyz[3 * i] = 1000 * px;
+                    pcm.Xyz[3 * i + 1] = 1000 * py;
+                    pcm.Xyz[3 * i + 2] = 1000 * pz;
                     pcm.Confidence[i] = 1;
                     pcm.Classification[i] = (byte)(x >= fromX && x < toX ? 0 : 255);
                 }
-            pcm.Trafo = Matrix4f.toSimpleTrafo(motion).ToFloatArray();
+            pcm.Trafo = Matrix4f.toSimpleTrafo(Matrix4f.Multiply(motion, stored)).ToFloatArray();
             string file = Path.Combine(m_dir, name + ".pcm");
             pcm.Write(file);
+            return file;
+        }
+
+        private PCMRegistrationObjectDesc Pcm(string name, Matrix4f motion, int fromX = 0, int toX = 20)
+        {
             var rod = new PCMRegistrationObjectDesc(name);
-            rod.AddPCMFile(file);
+            rod.AddPCMFile(MakePcm(name, motion, fromX, toX));
             return rod;
         }
 
@@ -142,13 +159,22 @@ namespace Activity.Tests.Registration
         }
 
         /// <summary>
-        /// The object's registration, as the PCM trafo it gives (in micrometres), undoes the motion it
-        /// was moved by: within 0.01 in the rotation and 50 µm in the translation.
+        /// The registration of each scan of the object undoes the motion the object was moved by.
         /// </summary>
         private static void AssertRegistered(RegistrationSummary.ObjectSummary obj, Matrix4f motion)
         {
             Assert.True(obj.HasRegSucceeded);
-            SimpleTrafo undone = Matrix4f.toSimpleTrafo(obj[0]) * Matrix4f.toSimpleTrafo(motion);
+            for (int i = 0; i < obj.NumberOfScans; i++)
+                AssertUndoes(obj[i], motion);
+        }
+
+        /// <summary>
+        /// A trafo of the registration, as the PCM trafo it gives (in micrometres), undoes the motion:
+        /// within 0.01 in the rotation and 50 µm in the translation.
+        /// </summary>
+        private static void AssertUndoes(Matrix4f trafo, Matrix4f motion)
+        {
+            SimpleTrafo undone = Matrix4f.toSimpleTrafo(trafo) * Matrix4f.toSimpleTrafo(motion);
             for (int k = 0; k < 12; k++)
                 Assert.InRange(undone[k] - (k % 5 == 0 ? 1 : 0), k % 4 == 3 ? -50 : -0.01, k % 4 == 3 ? 50 : 0.01);
         }
@@ -164,6 +190,30 @@ namespace Activity.Tests.Registration
 
             Assert.True(summary[0].IsMaster);
             AssertRegistered(summary[1], Motion());
+        }
+
+        [Fact]
+        public void EachPcmOfAnObjectIsAScanOfItsOwnWithItsOwnTrafo()
+        {
+            var desc = new MultiDieRegistrationTaskDesc { AutoFinalize = true };
+            desc.Jaw = Pcm("Jaw", Identity());
+            // the slot's two views, each measured turned and 5 mm lower, their trafos taking them back
+            Matrix4f[] stored = { Turned(20, 5), Turned(-30, 5) };
+            string[] files = { MakePcm("Slot1_1", Motion(), toX: 12, stored: stored[0]), MakePcm("Slot1_2", Motion(), fromX: 8, stored: stored[1]) };
+            var slot = new PCMRegistrationObjectDesc("Slot1");
+            slot.AddPCMFiles(files);
+            desc.AddTooth(slot);
+
+            RegistrationSummary summary = Complete(new MultiDieRegistrationTask(m_ui, desc));
+
+            Assert.Equal(2, summary[1].NumberOfScans);
+            AssertRegistered(summary[1], Motion());
+            for (int i = 0; i < 2; i++)
+            {
+                Assert.Equal(files[i], summary[1].get_FileName(i));
+                // the scan's whole trafo, its own and the registration, puts it where it was measured from
+                AssertUndoes(summary[1].get_TotalScanTrafo(i), stored[i].Inverse());
+            }
         }
 
         [Fact]

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using PcmStorage;
-using RaltaTor;
 using SO_Registration;
 
 namespace MultiViewRegistration
@@ -27,9 +26,10 @@ namespace MultiViewRegistration
     }
 
     /// <summary>
-    /// Matches each object to the first one by ICP on their PCMs' points. The correction goes
-    /// into the object's fine transformation and, where the object stands for one PCM file, into
-    /// that PCM's transformation.
+    /// Matches each object to the first one by ICP on their PCMs' points (where the PCMs' trafos
+    /// put them: their own trafo and the registration saved into them). The correction goes into
+    /// the object's fine transformation, and each PCM's trafo becomes its scan's trafo with the
+    /// corrected registration, composed as SubtractionWorkflowItem saves it.
     /// </summary>
     public override unsafe void Execute(ManualResetEventSlim abortFlag)
     {
@@ -68,7 +68,7 @@ namespace MultiViewRegistration
                 objInfo.get_FineTrafo(index).Assign(Matrix4f.Multiply(delta, objInfo.get_FineTrafo(index)));
                 objInfo.TransformScan(index, delta);
                 if (objInfo.get_PcmFileName(index) != null)
-                  updateScanTrafoInPcmFile(objInfo, index, delta);
+                  updateScanTrafoInPcmFile(objInfo, index, objInfo.CalcTransformation(index, true, false, true, true, false));
               }
               objInfo.IsFineTrafoValid = true;
             }
@@ -90,22 +90,21 @@ namespace MultiViewRegistration
     }
 
     /// <summary>
-    /// Moves the scan of a PCM by trafo (trafo applied after the PCM's own transformation); the
+    /// Writes trafo (the scan's whole trafo, its own included) as the trafo of a PCM; the
     /// registration's trafo is in millimetres, the PCM's in micrometres.
     /// </summary>
     internal static unsafe void updateScanTrafoInPcm(PCM* pcm, Matrix4f trafo)
     {
-      PcmFile data = NativeModule.pcmStorageData(pcm);
-      data.Trafo = (Matrix4f.toSimpleTrafo(trafo) * new SimpleTrafo(data.Trafo)).ToFloatArray();
+      NativeModule.pcmStorageData(pcm).Trafo = Matrix4f.toSimpleTrafo(trafo).ToFloatArray();
     }
 
     /// <summary>
-    /// Moves the scan of a PCM file by trafo and writes it back.
+    /// Writes trafo as the trafo of a PCM file.
     /// </summary>
     private static void updateScanTrafoInPcmFile(string pcmFileName, Matrix4f trafo)
     {
       PcmFile data = PcmFile.Read(pcmFileName);
-      data.Trafo = (Matrix4f.toSimpleTrafo(trafo) * new SimpleTrafo(data.Trafo)).ToFloatArray();
+      data.Trafo = Matrix4f.toSimpleTrafo(trafo).ToFloatArray();
       data.Write(pcmFileName);
     }
   }

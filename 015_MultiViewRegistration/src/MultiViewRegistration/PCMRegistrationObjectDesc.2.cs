@@ -16,15 +16,15 @@ namespace MultiViewRegistration
         private const byte InvalidPixel = 255;
 
         /// <summary>
-        /// The valid points of a PCM in object coordinates (its transformation applied), every
-        /// (skip+1)-th pixel in x and y, with confidence of at least minConf. pixels receives the
-        /// pixel index of each point when not null. The PCM holds micrometres; the points are
-        /// given in millimetres, as the registration engine takes them.
+        /// The valid points of a PCM in object coordinates (its transformation applied; as measured
+        /// when not placed), every (skip+1)-th pixel in x and y, with confidence of at least minConf.
+        /// pixels receives the pixel index of each point when not null. The PCM holds micrometres;
+        /// the points are given in millimetres, as the registration engine takes them.
         /// </summary>
-        private static List<float> PcmPoints(PcmFile pcm, int skipX, int skipY, float minConf, List<int> pixels)
+        private static List<float> PcmPoints(PcmFile pcm, int skipX, int skipY, float minConf, List<int> pixels, bool placed = true)
         {
             var pts = new List<float>();
-            float[] t = pcm.Trafo;
+            float[] t = placed ? pcm.Trafo : new float[] { 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1 };
             for (int y = 0; y < pcm.Height; y += skipY + 1)
             {
                 for (int x = 0; x < pcm.Width; x += skipX + 1)
@@ -329,14 +329,43 @@ namespace MultiViewRegistration
         }
 
         /// <summary>
-        /// Adds one scan to the viewer: the points of the cached PCM given in the parameter tuple.
+        /// One scan per PCM: its points and its trafo (in millimetres).
+        /// </summary>
+        internal override unsafe List<float[]> ScanPoints(List<Matrix4f> trafos)
+        {
+            var scans = new List<float[]>();
+            WorkOnPcms((entries, pcms, userParams) =>
+            {
+                foreach (PcmFile pcm in (List<PcmFile>)NativeBlock.Get(pcms))
+                {
+                    scans.Add(PcmPoints(pcm, m_addScanSkipPixels - 1, m_addScanSkipPixels - 1, 0.0f, null).ToArray());
+                    trafos.Add(MillimetreTrafo(pcm));
+                }
+            }, null);
+            return scans;
+        }
+
+        /// <summary>
+        /// The trafo of a PCM in millimetres, as the registration has its trafos (the PCM holds micrometres).
+        /// </summary>
+        internal static Matrix4f MillimetreTrafo(PcmFile pcm)
+        {
+            Matrix4f trafo = new Matrix4f(pcm.Trafo);
+            trafo.ScaleTranslation(0.001f);
+            return trafo;
+        }
+
+        /// <summary>
+        /// Adds one scan to the viewer, at its place among the scans of the import: the points of the
+        /// cached PCM given in the parameter tuple, placed by the PCM's trafo (the scan's trafo in
+        /// the viewer, which the registration sets).
         /// </summary>
         private void AddScansConcurrently(object param)
         {
             var p = (Tuple<PCMCache.CacheEntry, AxSO_3DVControl, IntPtr, IntPtr, int, bool, int>)param;
             PcmFile pcm = p.Item1.Data;
-            List<float> points = PcmPoints(pcm, m_addScanSkipPixels - 1, m_addScanSkipPixels - 1, 0.0f, null);
-            p.Item2.ImportPoints(p.Item1.FileName, points.ToArray(), p.Item7);
+            List<float> points = PcmPoints(pcm, m_addScanSkipPixels - 1, m_addScanSkipPixels - 1, 0.0f, null, false);
+            p.Item2.ImportPoints(p.Item1.FileName, points.ToArray(), p.Item7, MillimetreTrafo(pcm).Data(), p.Item5);
         }
 
         /// <summary>

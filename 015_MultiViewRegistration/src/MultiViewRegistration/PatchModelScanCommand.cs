@@ -49,8 +49,8 @@ namespace MultiViewRegistration {
 		/// </summary>
 		public override unsafe void Execute(ManualResetEventSlim abortFlag)
 		{
-			ApplyTrafo(m_modelScan, m_modelScanTrafos[0]);
-			ApplyTrafo(m_impressionScan, m_impScanTrafos[0]);
+			ApplyTrafo(m_modelScan, m_modelScanTrafos);
+			ApplyTrafo(m_impressionScan, m_impScanTrafos);
 			if (!m_asyncProgressHandler(0.4f, m_userParams))
 				return;
 			List<string> modelFiles = new List<string>();
@@ -62,21 +62,25 @@ namespace MultiViewRegistration {
 			GC.KeepAlive(this);
 		}
 
-		private static unsafe void ApplyTrafo(PCMRegistrationObjectDesc desc, Matrix4f trafo)
+		/// <summary>
+		/// Moves each PCM of the object (in the cache) by its scan's registration: its trafo becomes
+		/// the registration after its own trafo.
+		/// </summary>
+		private static unsafe void ApplyTrafo(PCMRegistrationObjectDesc desc, List<Matrix4f> trafos)
 		{
 			desc.LoadFilesIntoCache();
 			List<string> fileNames = new List<string>();
 			desc.AddFileNamesToList(fileNames);
-			foreach (string fileName in fileNames)
+			for (int i = 0; i < fileNames.Count; i++)
 			{
-				PCMCache.CacheEntry entry = PCMCache.Instance().ReadWriteLock(fileName);
+				PCMCache.CacheEntry entry = PCMCache.Instance().ReadWriteLock(fileNames[i]);
 				try
 				{
-					MatchPCMsCommand.updateScanTrafoInPcm(entry.Load(), trafo);
+					MatchPCMsCommand.updateScanTrafoInPcm(entry.Load(), Matrix4f.Multiply(trafos[i], PCMRegistrationObjectDesc.MillimetreTrafo(entry.Data)));
 				}
 				finally
 				{
-					PCMCache.Instance().ReadWriteUnlock(fileName);
+					PCMCache.Instance().ReadWriteUnlock(fileNames[i]);
 				}
 			}
 		}

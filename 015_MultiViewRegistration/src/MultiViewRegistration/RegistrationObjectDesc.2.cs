@@ -63,28 +63,52 @@ namespace MultiViewRegistration
         }
 
         /// <summary>
-        /// Uploads the points of this object to the scan-processing engine as one scan and keeps
-        /// its engine id in the object's entry of the PagodaResourceTable.
+        /// The scans of this object as the scan-processing engine takes them: the points of each
+        /// (millimetres, where its trafo puts them), its trafo into trafos (millimetres). One scan of
+        /// all points by default.
         /// </summary>
-        internal unsafe void UploadToPagoda()
+        internal virtual unsafe List<float[]> ScanPoints(List<Matrix4f> trafos)
         {
             EmPointer* cloud = CreatePointCloud(ScanProcessingModule.ModuleHandle, 0.0f);
             float[] p = (float[])NativeBlock.Get(cloud);
             NativeBlock.Delete(cloud);
-            int id;
-            AlneVik.Module1.PAGDLL_AddCloudData(p.Length / 3, p, null, null, null, 0.0f, out id);
+            Matrix4f identity = new Matrix4f();
+            identity.SetIdentity();
+            trafos.Add(identity);
+            return new List<float[]> { p };
+        }
+
+        /// <summary>
+        /// Uploads the scans of this object (ScanPoints) to the scan-processing engine and keeps,
+        /// per scan, its engine id, its PCM file name and its trafo as stored trafo in the object's
+        /// entry of the PagodaResourceTable.
+        /// </summary>
+        internal void UploadToPagoda()
+        {
+            List<Matrix4f> trafos = new List<Matrix4f>();
+            List<float[]> scans = ScanPoints(trafos);
+            List<string> fileNames = new List<string>();
+            if (this is PCMRegistrationObjectDesc)
+                AddFileNamesToList(fileNames);
+            int[] ids = new int[scans.Count];
+            for (int i = 0; i < scans.Count; i++)
+                AlneVik.Module1.PAGDLL_AddCloudData(scans[i].Length / 3, scans[i], null, null, null, 0.0f, out ids[i]);
             lock (PagodaResourceTable.LockObject())
             {
                 PagodaResourceTable.ObjectInfo info = PagodaResourceTable.Instance().NeedObjectInfo(ObjectName);
-                // An object uploaded again keeps its registration.
-                if (info.Count != 1)
-                    info.Alloc(1);
-                info.set_ScanID(0, id);
-                // The one scan stands for the object's PCM file where it has only one.
-                List<string> fileNames = new List<string>();
-                AddFileNamesToList(fileNames);
-                if (this is PCMRegistrationObjectDesc && fileNames.Count == 1)
-                    info.set_PcmFileName(0, fileNames[0]);
+                // An object uploaded again keeps its registration, and the trafos its PCMs had
+                // before (a registration saved into them since is the registration's).
+                bool uploadedBefore = info.Count == scans.Count;
+                if (!uploadedBefore)
+                    info.Alloc(scans.Count);
+                for (int i = 0; i < scans.Count; i++)
+                {
+                    info.set_ScanID(i, ids[i]);
+                    if (i < fileNames.Count)
+                        info.set_PcmFileName(i, fileNames[i]);
+                    if (!uploadedBefore)
+                        info.get_StoredTrafo(i).Assign(trafos[i]);
+                }
             }
         }
 
