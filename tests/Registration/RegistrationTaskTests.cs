@@ -139,11 +139,12 @@ namespace Activity.Tests.Registration
 
         /// <summary>
         /// Registers the object by hand: three point pairs picked on the master and on the object
-        /// (moved by the motion, and by offset in x), then Next to the object list and Next.
+        /// (moved by the motion, and by offset in x; its view shows it moved by its centre), then
+        /// Next to the object list and Next.
         /// </summary>
-        private void RegisterByHand(MultiObjectRegistrationTask task, string name, float offset)
+        private void RegisterByHand(MultiObjectRegistrationTask task, RegistrationObjectDesc obj, float offset)
         {
-            task.SelectObject(name);
+            task.SelectObject(obj.ObjectName);
             task.BeginManualRegistration();
             RunUntil(() => task.CurrentItem is MultiViewRegistrationWorkflowItem);
             foreach (int[] p in new[] { new[] { 2, 3 }, new[] { 15, 4 }, new[] { 8, 17 } })
@@ -151,7 +152,7 @@ namespace Activity.Tests.Registration
                 float x = p[0], y = p[1], z = Z(p[0], p[1]);
                 m_ui.Views[0].AddPickPointSphere(x, y, z, 0);
                 Motion().TransformV3D(ref x, ref y, ref z);
-                m_ui.Views[1].AddPickPointSphere(x + offset, y, z, 0);
+                m_ui.Views[1].AddPickPointSphere(x + offset - obj.CenterX, y - obj.CenterY, z - obj.CenterZ, 0);
             }
             m_ui.Next();
             RunUntil(() => task.CurrentItem is SelectManualRegObjectsWorkflowItem);
@@ -221,10 +222,15 @@ namespace Activity.Tests.Registration
         {
             var desc = new CorrectionScanTaskDesc { AutoFinalize = false, EnableAutoRegistration = false };
             desc.MasterObject = Ply("Jaw", Identity());
-            desc.AddObject(Ply("Snag1", Motion()));
+            // shown moved by a centre, as the programs give a correction scan
+            PLYRegistrationObjectDesc snag = Ply("Snag1", Motion());
+            snag.CenterX = 14;
+            snag.CenterY = 33;
+            snag.CenterZ = 7;
+            desc.AddObject(snag);
             var task = new CorrectionScanTask(m_ui, desc);
 
-            RegistrationSummary summary = Complete(task, () => RegisterByHand(task, "Snag1", 0));
+            RegistrationSummary summary = Complete(task, () => RegisterByHand(task, snag, 0));
 
             AssertRegistered(summary[1], Motion());
         }
@@ -302,11 +308,12 @@ namespace Activity.Tests.Registration
         {
             var desc = new SubtractionDieRegistrationTaskDesc { AutoFinalize = false, EnableAutoRegistration = false };
             desc.Jaw = Pcm("Jaw", Identity());
-            desc.AddTooth(Pcm("Die", Motion()));
+            PCMRegistrationObjectDesc die = Pcm("Die", Motion());
+            desc.AddTooth(die);
             var task = new SubtractionDieRegistrationTask(m_ui, desc);
 
             // the die's points are picked 0.3 mm off: the ICP after the picks corrects that
-            RegistrationSummary summary = Complete(task, () => RegisterByHand(task, "Die", 0.3f));
+            RegistrationSummary summary = Complete(task, () => RegisterByHand(task, die, 0.3f));
 
             AssertRegistered(summary[1], Motion());
         }

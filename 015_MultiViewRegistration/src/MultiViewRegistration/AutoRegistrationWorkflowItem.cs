@@ -92,6 +92,11 @@ namespace MultiViewRegistration
 					try
 					{
 						PagodaResourceTable.ObjectInfo objInfo = PagodaResourceTable.Instance().NeedObjectInfo(name);
+						// the scene holds the objects where they were measured, the engine and the
+						// views hold them moved by their centre trafos: the motion between the two,
+						// centred
+						PagodaResourceTable.ObjectInfo masterInfo = PagodaResourceTable.Instance().NeedObjectInfo(info.get_RegObjectName(info.MasterIndex));
+						rbt = Matrix4f.Multiply(Matrix4f.Multiply(masterInfo.CenterTrafo, rbt), objInfo.CenterTrafo.Inverse());
 						if (succeeded)
 							objInfo.TransformObject(rbt);
 						objInfo.HasRegFailed = !succeeded;

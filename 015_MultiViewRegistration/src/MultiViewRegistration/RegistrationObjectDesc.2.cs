@@ -79,7 +79,8 @@ namespace MultiViewRegistration
         }
 
         /// <summary>
-        /// Uploads the scans of this object (ScanPoints) to the scan-processing engine and keeps,
+        /// Uploads the scans of this object (ScanPoints) to the scan-processing engine, moved so that
+        /// the object's centre lies at the origin as the views show it (its centre trafo), and keeps,
         /// per scan, its engine id, its PCM file name and its trafo as stored trafo in the object's
         /// entry of the PagodaResourceTable.
         /// </summary>
@@ -87,6 +88,13 @@ namespace MultiViewRegistration
         {
             List<Matrix4f> trafos = new List<Matrix4f>();
             List<float[]> scans = ScanPoints(trafos);
+            foreach (float[] scan in scans)
+                for (int i = 0; i + 2 < scan.Length; i += 3)
+                {
+                    scan[i] -= CenterX;
+                    scan[i + 1] -= CenterY;
+                    scan[i + 2] -= CenterZ;
+                }
             List<string> fileNames = new List<string>();
             if (this is PCMRegistrationObjectDesc)
                 AddFileNamesToList(fileNames);
@@ -100,7 +108,10 @@ namespace MultiViewRegistration
                 // before (a registration saved into them since is the registration's).
                 bool uploadedBefore = info.Count == scans.Count;
                 if (!uploadedBefore)
+                {
                     info.Alloc(scans.Count);
+                    info.CenterTrafo.SetTranslation(-CenterX, -CenterY, -CenterZ);
+                }
                 for (int i = 0; i < scans.Count; i++)
                 {
                     info.set_ScanID(i, ids[i]);
