@@ -291,13 +291,17 @@ namespace ActivityControl
             m_viewer.PerformRefresh();
         }
 
+        /// <summary>
+        /// Places a file shown by the trafo, in micrometres as a PCM's, the registration's and the
+        /// articulation's trafos are; the view shows millimetres.
+        /// </summary>
         public void SetMeasurementTrafo(string fileName, float[] trafo)
         {
             int index = m_files.IndexOf(fileName);
             if (index < 0)
                 return;
-            m_viewer.SetTrafoOfScan((short)index, trafo[0], trafo[1], trafo[2], trafo[3], trafo[4], trafo[5], trafo[6], trafo[7],
-                trafo[8], trafo[9], trafo[10], trafo[11], trafo[12], trafo[13], trafo[14], trafo[15]);
+            m_viewer.SetTrafoOfScan((short)index, trafo[0], trafo[1], trafo[2], 0.001f * trafo[3], trafo[4], trafo[5], trafo[6], 0.001f * trafo[7],
+                trafo[8], trafo[9], trafo[10], 0.001f * trafo[11], trafo[12], trafo[13], trafo[14], trafo[15]);
         }
 
         /// <summary>Moves every object shown by the trafo (null: back to the identity).</summary>

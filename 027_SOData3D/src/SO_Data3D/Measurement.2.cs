@@ -60,12 +60,15 @@ namespace SO_Data3D
 
         /// <summary>
         /// Cuts the points under any of the masks and, with a clip plane, the points behind it
-        /// (on the side its normal points away from).
+        /// (on the side its normal points away from). Both are the viewer's, in millimetres.
         /// </summary>
         private int CutDataImpl(ViewerCutMask[] cutMasks, ClipPlaneDef clipPlane)
         {
             return this.cutPoints((x, y, z) =>
             {
+                x *= 0.001f;
+                y *= 0.001f;
+                z *= 0.001f;
                 foreach (ViewerCutMask mask in cutMasks)
                     if (mask.Cuts(x, y, z))
                         return true;
@@ -75,7 +78,8 @@ namespace SO_Data3D
 
         /// <summary>
         /// The valid points for the viewer, in the measurement's own coordinates with its
-        /// transformation beside them; null if no point is left.
+        /// transformation beside them, in millimetres as the viewer shows them (the PCM holds
+        /// micrometres); null if no point is left.
         /// </summary>
         public virtual ViewerMesh createViewerMesh()
         {
@@ -93,12 +97,16 @@ namespace SO_Data3D
                 {
                     if (!pcm.IsValid(i))
                         continue;
-                    Array.Copy(pcm.Xyz, 3 * i, points, 3 * n, 3);
+                    for (int k = 0; k < 3; k++)
+                        points[3 * n + k] = 0.001f * pcm.Xyz[3 * i + k];
                     if (colors != null)
                         colors[n] = pcm.Color[i];
                     n++;
                 }
-                return new ViewerMesh(points, new int[0], colors, (float[])pcm.Trafo.Clone());
+                float[] trafo = (float[])pcm.Trafo.Clone();
+                for (int k = 3; k < 12; k += 4)
+                    trafo[k] *= 0.001f;
+                return new ViewerMesh(points, new int[0], colors, trafo);
             }
             finally
             {
