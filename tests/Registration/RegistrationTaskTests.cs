@@ -54,28 +54,45 @@ namespace Activity.Tests.Registration
             return m;
         }
 
-        /// <summary>
-        /// The surface's pixels with fromX &lt;= x &lt; toX, moved by the PCM's transformation, in
-        /// micrometres as the scanner writes them.
-        /// </summary>
-        private PCMRegistrationObjectDesc Pcm(string name, Matrix4f motion, int fromX = 0, int toX = 20)
+        /// <summary>A turn by the angle (degrees) about x, and down by drop (mm).</summary>
+        private static Matrix4f Turned(double degrees, float drop)
         {
+            float c = (float)Math.Cos(degrees * Math.PI / 180), s = (float)Math.Sin(degrees * Math.PI / 180);
+            return new Matrix4f(new[] { 1, 0, 0, 0, 0, c, -s, 0, 0, s, c, -drop, 0, 0, 0, 1 });
+        }
+
+        /// <summary>
+        /// A PCM of the surface's pixels with fromX &lt;= x &lt; toX, in micrometres as the scanner
+        /// writes them: its points as measured stored (the surface moved back by stored), its trafo
+        /// putting them where the motion moves the surface.
+        /// </summary>
+        private string MakePcm(string name, Matrix4f motion, int fromX = 0, int toX = 20, Matrix4f stored = null)
+        {
+            stored = stored ?? Identity();
+            Matrix4f back = stored.Inverse();
             var pcm = new PcmFile(20, 20);
             for (int y = 0; y < 20; y++)
                 for (int x = 0; x < 20; x++)
                 {
                     int i = y * 20 + x;
-                    pcm.Xyz[3 * i] = 1000 * x;
-                    pcm.Xyz[3 * i + 1] = 1000 * y;
-                    pcm.Xyz[3 * i + 2] = 1000 * Z(x, y);
+                    float px = x, py = y, pz = Z(x, y);
+                    back.TransformV3D(ref px, ref py, ref pz);
+                    pcm.Xyz[3 * i] = 1000 * px;
+                    pcm.Xyz[3 * i + 1] = 1000 * py;
+                    pcm.Xyz[3 * i + 2] = 1000 * pz;
                     pcm.Confidence[i] = 1;
                     pcm.Classification[i] = (byte)(x >= fromX && x < toX ? 0 : 255);
                 }
-            pcm.Trafo = Matrix4f.toSimpleTrafo(motion).ToFloatArray();
+            pcm.Trafo = Matrix4f.toSimpleTrafo(Matrix4f.Multiply(motion, stored)).ToFloatArray();
             string file = Path.Combine(m_dir, name + ".pcm");
             pcm.Write(file);
+            return file;
+        }
+
+        private PCMRegistrationObjectDesc Pcm(string name, Matrix4f motion, int fromX = 0, int toX = 20)
+        {
             var rod = new PCMRegistrationObjectDesc(name);
-            rod.AddPCMFile(file);
+            rod.AddPCMFile(MakePcm(name, motion, fromX, toX));
             return rod;
         }
 
@@ -122,11 +139,12 @@ namespace Activity.Tests.Registration
 
         /// <summary>
         /// Registers the object by hand: three point pairs picked on the master and on the object
-        /// (moved by the motion, and by offset in x), then Next to the object list and Next.
+        /// (moved by the motion, and by offset in x; its view shows it moved by its centre), then
+        /// Next to the object list and Next.
         /// </summary>
-        private void RegisterByHand(MultiObjectRegistrationTask task, string name, float offset)
+        private void RegisterByHand(MultiObjectRegistrationTask task, RegistrationObjectDesc obj, float offset)
         {
-            task.SelectObject(name);
+            task.SelectObject(obj.ObjectName);
             task.BeginManualRegistration();
             RunUntil(() => task.CurrentItem is MultiViewRegistrationWorkflowItem);
             foreach (int[] p in new[] { new[] { 2, 3 }, new[] { 15, 4 }, new[] { 8, 17 } })
@@ -134,7 +152,7 @@ namespace Activity.Tests.Registration
                 float x = p[0], y = p[1], z = Z(p[0], p[1]);
                 m_ui.Views[0].AddPickPointSphere(x, y, z, 0);
                 Motion().TransformV3D(ref x, ref y, ref z);
-                m_ui.Views[1].AddPickPointSphere(x + offset, y, z, 0);
+                m_ui.Views[1].AddPickPointSphere(x + offset - obj.CenterX, y - obj.CenterY, z - obj.CenterZ, 0);
             }
             m_ui.Next();
             RunUntil(() => task.CurrentItem is SelectManualRegObjectsWorkflowItem);
@@ -142,13 +160,22 @@ namespace Activity.Tests.Registration
         }
 
         /// <summary>
-        /// The object's registration, as the PCM trafo it gives (in micrometres), undoes the motion it
-        /// was moved by: within 0.01 in the rotation and 50 µm in the translation.
+        /// The registration of each scan of the object undoes the motion the object was moved by.
         /// </summary>
         private static void AssertRegistered(RegistrationSummary.ObjectSummary obj, Matrix4f motion)
         {
             Assert.True(obj.HasRegSucceeded);
-            SimpleTrafo undone = Matrix4f.toSimpleTrafo(obj[0]) * Matrix4f.toSimpleTrafo(motion);
+            for (int i = 0; i < obj.NumberOfScans; i++)
+                AssertUndoes(obj[i], motion);
+        }
+
+        /// <summary>
+        /// A trafo of the registration, as the PCM trafo it gives (in micrometres), undoes the motion:
+        /// within 0.01 in the rotation and 50 µm in the translation.
+        /// </summary>
+        private static void AssertUndoes(Matrix4f trafo, Matrix4f motion)
+        {
+            SimpleTrafo undone = Matrix4f.toSimpleTrafo(trafo) * Matrix4f.toSimpleTrafo(motion);
             for (int k = 0; k < 12; k++)
                 Assert.InRange(undone[k] - (k % 5 == 0 ? 1 : 0), k % 4 == 3 ? -50 : -0.01, k % 4 == 3 ? 50 : 0.01);
         }
@@ -167,14 +194,43 @@ namespace Activity.Tests.Registration
         }
 
         [Fact]
+        public void EachPcmOfAnObjectIsAScanOfItsOwnWithItsOwnTrafo()
+        {
+            var desc = new MultiDieRegistrationTaskDesc { AutoFinalize = true };
+            desc.Jaw = Pcm("Jaw", Identity());
+            // the slot's two views, each measured turned and 5 mm lower, their trafos taking them back
+            Matrix4f[] stored = { Turned(20, 5), Turned(-30, 5) };
+            string[] files = { MakePcm("Slot1_1", Motion(), toX: 12, stored: stored[0]), MakePcm("Slot1_2", Motion(), fromX: 8, stored: stored[1]) };
+            var slot = new PCMRegistrationObjectDesc("Slot1");
+            slot.AddPCMFiles(files);
+            desc.AddTooth(slot);
+
+            RegistrationSummary summary = Complete(new MultiDieRegistrationTask(m_ui, desc));
+
+            Assert.Equal(2, summary[1].NumberOfScans);
+            AssertRegistered(summary[1], Motion());
+            for (int i = 0; i < 2; i++)
+            {
+                Assert.Equal(files[i], summary[1].get_FileName(i));
+                // the scan's whole trafo, its own and the registration, puts it where it was measured from
+                AssertUndoes(summary[1].get_TotalScanTrafo(i), stored[i].Inverse());
+            }
+        }
+
+        [Fact]
         public void CorrectionScanIsRegisteredByThreePickedPointPairs()
         {
             var desc = new CorrectionScanTaskDesc { AutoFinalize = false, EnableAutoRegistration = false };
             desc.MasterObject = Ply("Jaw", Identity());
-            desc.AddObject(Ply("Snag1", Motion()));
+            // shown moved by a centre, as the programs give a correction scan
+            PLYRegistrationObjectDesc snag = Ply("Snag1", Motion());
+            snag.CenterX = 14;
+            snag.CenterY = 33;
+            snag.CenterZ = 7;
+            desc.AddObject(snag);
             var task = new CorrectionScanTask(m_ui, desc);
 
-            RegistrationSummary summary = Complete(task, () => RegisterByHand(task, "Snag1", 0));
+            RegistrationSummary summary = Complete(task, () => RegisterByHand(task, snag, 0));
 
             AssertRegistered(summary[1], Motion());
         }
@@ -196,6 +252,26 @@ namespace Activity.Tests.Registration
             RegistrationSummary summary = Complete(new VestScanRegistrationTask2V(m_ui, desc));
 
             Assert.True(summary[0].HasRegSucceeded);
+            AssertRegistered(summary[1], Motion());
+            AssertRegistered(summary[2], lowerMotion);
+        }
+
+        [Fact]
+        public void VestScanHoldingOnlyTheFrontsRegistersTheWholeJaws()
+        {
+            var desc = new VestScanRegistrationTaskDesc2V
+            {
+                AutoFinalize = true,
+                EnableAutoRegistration = true,
+                ExtraJawICPMode = VestScanRegistrationTaskDesc2V.ExtraJawICPModeEnum.BreakTies,
+                VestScan = Pcm("Vestibular", Identity(), toX: 7),
+                UpperJaw = Pcm("UpperJaw", Motion()),
+            };
+            Matrix4f lowerMotion = Motion().Inverse();
+            desc.LowerJaw = Pcm("LowerJaw", lowerMotion);
+
+            RegistrationSummary summary = Complete(new VestScanRegistrationTask2V(m_ui, desc));
+
             AssertRegistered(summary[1], Motion());
             AssertRegistered(summary[2], lowerMotion);
         }
@@ -232,11 +308,12 @@ namespace Activity.Tests.Registration
         {
             var desc = new SubtractionDieRegistrationTaskDesc { AutoFinalize = false, EnableAutoRegistration = false };
             desc.Jaw = Pcm("Jaw", Identity());
-            desc.AddTooth(Pcm("Die", Motion()));
+            PCMRegistrationObjectDesc die = Pcm("Die", Motion());
+            desc.AddTooth(die);
             var task = new SubtractionDieRegistrationTask(m_ui, desc);
 
             // the die's points are picked 0.3 mm off: the ICP after the picks corrects that
-            RegistrationSummary summary = Complete(task, () => RegisterByHand(task, "Die", 0.3f));
+            RegistrationSummary summary = Complete(task, () => RegisterByHand(task, die, 0.3f));
 
             AssertRegistered(summary[1], Motion());
         }
