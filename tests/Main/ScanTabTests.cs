@@ -102,6 +102,34 @@ namespace Activity.Tests.Main
         }
 
         /// <summary>
+        /// A new-workflow step that asks the user in the window (the All-In registration): when it lets the
+        /// user go on, the window's Continue button, the one the user presses, is enabled.
+        /// </summary>
+        [Fact]
+        public void TheRegistrationOfANewWorkflowProjectEnablesTheWindowsContinue()
+        {
+            var window = (MainWindow)FormatterServices.GetUninitializedObject(typeof(MainWindow));
+            GC.SuppressFinalize(window);
+            var continueButton = new ActivityGUIElements.FlatGUI.FlatImageButton { Enabled = false };
+            typeof(MainWindow).GetField("ButtonContinue", Members).SetValue(window, continueButton);
+            FieldInfo instance = typeof(MainWindow).GetField("ourInstance", Members);
+            object before = instance.GetValue(null);
+            instance.SetValue(null, window);
+            var dispatcher = System.Windows.Threading.Dispatcher.CurrentDispatcher;
+            var registration = new SO.MVRViewUI(null, dispatcher, new SO.Camera());
+            new MVRDialog(registration);
+
+            registration.NextBtnEnabled = true;
+            // the window runs the dispatcher's queue
+            var frame = new System.Windows.Threading.DispatcherFrame();
+            dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new Action(() => frame.Continue = false));
+            System.Windows.Threading.Dispatcher.PushFrame(frame);
+            instance.SetValue(null, before);
+
+            Assert.True(continueButton.Enabled);
+        }
+
+        /// <summary>
         /// Two stone models in occlusion: the lower jaw's tab is chosen while the window still holds the upper
         /// jaw's measurement (it hears of the new one only after the tab's box has started the scan); the scan,
         /// started by the window for the lower jaw's measurement, leaves its point clouds under that

@@ -29,8 +29,9 @@ namespace Activity
             m_vm.DisplayProgress += (sender, progress) => updateProgress?.Invoke(progress, false, false);
             // The window has no finalize button of its own: continue finalizes.
             m_vm.DisplayFinalizeButtonChanged += visible => { };
-            m_vm.ContinueEnabledChanged += enabled => { if (enabled) ContinueAction.enable(); else ContinueAction.disable(); };
-            m_vm.AbortEnabledChanged += enabled => { if (enabled) AbortAction.enable(); else AbortAction.disable(); };
+            // The step's continue and abort states are the window's buttons too, which the user presses.
+            m_vm.ContinueEnabledChanged += enabled => { if (enabled) ContinueAction.enable(); else ContinueAction.disable(); MainWindow.get().EnableContinueButton(enabled); };
+            m_vm.AbortEnabledChanged += enabled => { if (enabled) AbortAction.enable(); else AbortAction.disable(); MainWindow.get().EnableAbortButton(enabled); };
         }
 
         public MVRViewUI getVM()
