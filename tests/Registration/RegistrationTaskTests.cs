@@ -258,6 +258,26 @@ namespace Activity.Tests.Registration
             Assert.Equal(15 * 20, PcmFile.Read(Path.Combine(m_dir, "ModelScan.pcm")).CountValid());
         }
 
+        /// <summary>
+        /// The All-In workflow puts its objects into the scene in parallel (AddGeometryToMVRegistration),
+        /// so in any order: each is registered by its own motion all the same.
+        /// </summary>
+        [Fact]
+        public void AllInAutoRegistrationMovesEachObjectByItsOwnMotionWhereverTheSceneHoldsIt()
+        {
+            var desc = new AllInRegistrationTaskDesc { AutoFinalize = true };
+            desc.Jaw = Pcm("Vestibular", Identity());
+            desc.AddObject(Pcm("LeftSlot", Motion(), toX: 10));
+            desc.AddObject(Pcm("RightSlot", Identity(), fromX: 10));
+            for (int i = desc.GetNumberOfRegistrationObjects() - 1; i >= 0; i--)
+                ResourcePool.Instance().AddToScene(desc.GetRegistrationObject(i), desc.GetRegistrationType());
+
+            RegistrationSummary summary = Complete(new AllInRegistrationTask(m_ui, desc));
+
+            AssertRegistered(summary[1], Motion());
+            AssertRegistered(summary[2], Identity());
+        }
+
         private class TestUi : AbstractUserInterface
         {
             public readonly TestViews Views = new TestViews();

@@ -84,8 +84,12 @@ namespace MultiViewRegistration
 					if (i != info.MasterIndex)
 					{
 						float[] trafo = new float[16];
+						// The scene holds the objects in the order they were added (the workflow adds
+						// them in parallel), so each is found there by its name.
+						List<RegistrationObjectDesc> inScene = ResourcePool.Instance().m_sceneObjects;
+						string masterName = info.get_RegObjectName(info.MasterIndex);
 						lock (info.SceneLockObject)
-							succeeded = Engine.SO_Reg_AutoRegister(info.Scene, info.MasterIndex, i, info.get_RegObjectSearchRadFac(i), trafo) >= 0;
+							succeeded = Engine.SO_Reg_AutoRegister(info.Scene, inScene.FindIndex(o => o.ObjectName == masterName), inScene.FindIndex(o => o.ObjectName == name), info.get_RegObjectSearchRadFac(i), trafo) >= 0;
 						rbt = new Matrix4f(trafo);
 					}
 					MTMonitor.Enter(PagodaResourceTable.LockObject(), "MultiViewRegistration::AutoRegistrationWorkflowItem::RunAutoRegistration");
