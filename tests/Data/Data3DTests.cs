@@ -32,5 +32,24 @@ namespace Activity.Tests.Data
             Assert.True(pointcloud.isMeshed());
             Assert.Equal(new float[] { 0, 0, 0 }, pointcloud.getMesh().createViewerMesh().Points);
         }
+
+        /// <summary>
+        /// A cloud its registration turns over (the All-In's upper jaw, scanned upside down on the plate,
+        /// moved by ApplyTrafo) is meshed upside down, which sends it to the upper jaw's file.
+        /// </summary>
+        [Fact]
+        public void ACloudTurnedOverByItsRegistrationIsMeshedUpsideDown()
+        {
+            string path = Path.Combine(m_folder, "scan.pcm");
+            Scanner.ScanWorkflowFactoryTests.WavyScan().Write(path);
+            var pointcloud = new PointcloudMaybeMeshed();
+            pointcloud.addMeasurement(new SO_Data3D.Measurement(new PcmFilePath(path), eSKIPVALUE.OFF, new MeasurementInstruction(0, 0, true)));
+            var turnedOver = new SimpleTrafo(new float[] { 1, 0, 0, 0, 0, -1, 0, 0, 0, 0, -1, 0, 0, 0, 0, 1 });
+
+            pointcloud.transform(new System.Collections.Generic.List<SimpleTrafo> { turnedOver });
+            pointcloud.executeMeshing(new Progress());
+
+            Assert.True(pointcloud.getMesh().isUpsideDown());
+        }
     }
 }

@@ -13,6 +13,12 @@ namespace SO_Data3D
 		protected readonly List<Measurement> m_measurements = new List<Measurement>();
 
 		/// <summary>
+		/// Whether the measurements were turned over (z flipped) since they were scanned, as a
+		/// mesh keeps it (Mesh.transform); a mesh made of them is upside down so.
+		/// </summary>
+		protected bool m_turnedOver;
+
+		/// <summary>
 		/// Raised after measurements were added or removed, e.g. for the viewer to follow.
 		/// </summary>
 		public event Action<Pointcloud> MeasurementsChanged;
@@ -28,6 +34,7 @@ namespace SO_Data3D
 		{
 			foreach (Measurement measurement in other.m_measurements)
 				m_measurements.Add(new Measurement(measurement));
+			m_turnedOver = other.m_turnedOver;
 		}
 
 		public List<Measurement> getMeasurements()
@@ -76,6 +83,7 @@ namespace SO_Data3D
 		{
 			foreach (Measurement measurement in m_measurements)
 				measurement.transform(trafo);
+			m_turnedOver ^= trafo.flipsZ();
 		}
 
 		/// <summary>
@@ -85,6 +93,7 @@ namespace SO_Data3D
 		{
 			for (int i = 0; i < m_measurements.Count; i++)
 				m_measurements[i].transform(trafos[i]);
+			m_turnedOver ^= m_measurements.Count > 0 && trafos[0].flipsZ();
 		}
 
 		/// <summary>

@@ -56,7 +56,7 @@ namespace SO_Data3D
 		public void executeMeshing(Progress progress)
 		{
 			deleteMesh();
-			m_mesh = new Mesh(getMeasurements(), m_isImpression, MergeRadiusFactor, progress);
+			m_mesh = new Mesh(getMeasurements(), m_isImpression ^ m_turnedOver, MergeRadiusFactor, progress);
 		}
 
 		public Mesh getMesh()
