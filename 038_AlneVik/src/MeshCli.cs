@@ -224,7 +224,11 @@ namespace AlneVik
 
             m_vertices.AddRange(meshToMerge.m_vertices);
             m_vertexColors.AddRange(meshToMerge.m_vertexColors);
-            m_vertexNormals.AddRange(meshToMerge.m_vertexNormals);
+            // A mesh read without vertex normals (STL) has none: then the merged mesh has none either.
+            if (m_vertexNormals != null && meshToMerge.m_vertexNormals != null)
+                m_vertexNormals.AddRange(meshToMerge.m_vertexNormals);
+            else
+                m_vertexNormals = null;
             foreach (int item in meshToMerge.m_indices)
             {
                 m_indices.Add(item + offset);

@@ -8,19 +8,31 @@ namespace AlneVik
 {
     public partial class PlyMeshFile
     {
+        /// <summary>
+        /// Reads the mesh of a PLY file, or of a binary STL file (the internal mesh format, which the
+        /// correction scan and the registration of meshes read through this class).
+        /// </summary>
         public PlyMeshFile(FilePath pathToMesh) : base(pathToMesh)
         {
-            this.m_mesh = PlyReader.read(pathToMesh);
+            this.m_mesh = IsStl(pathToMesh) ? new StlMeshFile(pathToMesh).getMesh() : PlyReader.read(pathToMesh);
             this.HasColor = this.m_mesh.HasColor();
             this.IsMonochrome = this.m_mesh.IsMonochrome();
         }
 
         /// <summary>
         /// Writes an ASCII PLY file: vertices with their colors when the mesh has colors, then the
-        /// triangles.
+        /// triangles; a path ending in .stl gets a binary STL file (without colors).
         /// </summary>
         public override void save(FilePath path)
         {
+            if (IsStl(path))
+            {
+                // an STL holds the faces' normals
+                this.m_mesh.UpdateTriangleNormals();
+                new StlMeshFile(this.m_mesh).save(path);
+                this.myPathToMeshFile = path;
+                return;
+            }
             var (vertices, indices, colors) = this.getRawData();
             bool withColor = this.HasColor && colors != null;
             var text = new StringBuilder();
@@ -40,6 +52,11 @@ namespace AlneVik
                 text.AppendFormat(CultureInfo.InvariantCulture, "3 {0} {1} {2}\n", indices[3 * t], indices[3 * t + 1], indices[3 * t + 2]);
             File.WriteAllText(path.Path, text.ToString(), Encoding.ASCII);
             this.myPathToMeshFile = path;
+        }
+
+        private static bool IsStl(FilePath path)
+        {
+            return string.Equals(path.Extension, ".STL", StringComparison.InvariantCultureIgnoreCase);
         }
 
         public override SO_PointCloud getTriangleCentersAsPointCloud()

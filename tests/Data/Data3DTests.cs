@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using ActivityControl;
 using AlneVik;
+using BelvoVex;
 using MelbeRix.Progress;
 using PcmStorage;
 using RaltaTor;
@@ -31,6 +33,33 @@ namespace Activity.Tests.Data
 
             Assert.True(pointcloud.isMeshed());
             Assert.Equal(new float[] { 0, 0, 0 }, pointcloud.getMesh().createViewerMesh().Points);
+        }
+
+        /// <summary>
+        /// Meshes of the internal mesh format (STL) are merged as the correction scan merges its mesh into the
+        /// jaw's: read, merged and written back in their format (the reader took only PLY, and a mesh read
+        /// without vertex normals could not be merged).
+        /// </summary>
+        [Fact]
+        public void StlMeshesAreMergedAsTheCorrectionScanMergesThem()
+        {
+            string jaw = Square("jaw.stl", 0), correction = Square("correction.stl", 5);
+
+            var merged = new PlyMeshFile(new FilePath(jaw));
+            merged.merge(new PlyMeshFile(new FilePath(correction)));
+            merged.save(new FilePath(jaw));
+
+            Assert.Equal(4, new StlMeshFile(new FilePath(jaw)).getMesh().NumTriangles());
+        }
+
+        /// <summary>An STL of two triangles, a 1 mm square at x.</summary>
+        private string Square(string name, float x)
+        {
+            var mesh = new MeshCli(new List<float> { x, 0, 0, x + 1, 0, 0, x, 1, 0, x + 1, 1, 0 }, new List<VertexCli>(), new List<int> { 0, 1, 2, 1, 3, 2 }, new List<uint> { 0, 0, 0, 0 }, false, false);
+            mesh.UpdateTriangleNormals();
+            string path = Path.Combine(m_folder, name);
+            new StlMeshFile(mesh).save(new FilePath(path));
+            return path;
         }
     }
 }

@@ -120,6 +120,27 @@ namespace Activity.Tests.Main
         }
 
         /// <summary>
+        /// The correction scan's measurement, as the window's correction scan makes it for the jaw's tab, is
+        /// the correction the correction mode scans: the scan procedure leaves it alone (before, it took the
+        /// tab too and started a second scan beside the correction's).
+        /// </summary>
+        [Fact]
+        public void ACorrectionScanIsScannedByTheCorrectionModeOnly()
+        {
+            SO.ScannerInfo.DeviceInfo.CreateInstance(SystemSettings.Instance.CalibrationDirectory);
+            Measurement.StatusUpdateRequested += StatusUpdate;
+            Measurement jaw = FirstTabOfACrownProject();
+            var tabs = new ViewModels.Osw.TabListVm { CurrentMeasurement = jaw };
+            var correctionScan = new CorrectionScan(tabs, null, null, null, jaw.ProjectModel.ProjectDirectory);
+
+            Measurement correction = correctionScan.createCorrectionMeasurement(jaw.ProjectModel);
+            Measurement.StatusUpdateRequested -= StatusUpdate;
+
+            Assert.True(correction.MeasurementCategory.IsCorrection);
+            Assert.False(ScanProcedure.UseScanProcedure(correction));
+        }
+
+        /// <summary>
         /// The first scan tab's measurement of a crown project (as the tab's creator makes it), shown in
         /// the view as the window shows it, with a point cloud of its scan in the project folder.
         /// </summary>

@@ -122,10 +122,12 @@ namespace Activity.Tests.Registration
 
         /// <summary>
         /// Registers the object by hand: three point pairs picked on the master and on the object
-        /// (moved by the motion, and by offset in x), then Next to the object list and Next.
+        /// (moved by the motion, and by offset in x, where the view shows it: moved by its centre),
+        /// then Next to the object list and Next.
         /// </summary>
         private void RegisterByHand(MultiObjectRegistrationTask task, string name, float offset)
         {
+            RegistrationObjectDesc shown = task.Description.GetRegistrationObject(name);
             task.SelectObject(name);
             task.BeginManualRegistration();
             RunUntil(() => task.CurrentItem is MultiViewRegistrationWorkflowItem);
@@ -134,7 +136,7 @@ namespace Activity.Tests.Registration
                 float x = p[0], y = p[1], z = Z(p[0], p[1]);
                 m_ui.Views[0].AddPickPointSphere(x, y, z, 0);
                 Motion().TransformV3D(ref x, ref y, ref z);
-                m_ui.Views[1].AddPickPointSphere(x + offset, y, z, 0);
+                m_ui.Views[1].AddPickPointSphere(x + offset - shown.CenterX, y - shown.CenterY, z - shown.CenterZ, 0);
             }
             m_ui.Next();
             RunUntil(() => task.CurrentItem is SelectManualRegObjectsWorkflowItem);
@@ -171,7 +173,16 @@ namespace Activity.Tests.Registration
         {
             var desc = new CorrectionScanTaskDesc { AutoFinalize = false, EnableAutoRegistration = false };
             desc.MasterObject = Ply("Jaw", Identity());
-            desc.AddObject(Ply("Snag1", Motion()));
+            PLYRegistrationObjectDesc snag = Ply("Snag1", Motion());
+            // shown as the window's correction scan (and SOMvrTestApp) sets it up: moved by the jaw's
+            // centre and its own (the engine took its points unmoved, so the picks missed them by that)
+            float jx = 0, jy = 0, jz = 0, sx = 0, sy = 0, sz = 0;
+            desc.MasterObject.CalcCenter(ref jx, ref jy, ref jz);
+            snag.CalcCenter(ref sx, ref sy, ref sz);
+            snag.CenterX = jx + sx;
+            snag.CenterY = jy + sy;
+            snag.CenterZ = jz + sz;
+            desc.AddObject(snag);
             var task = new CorrectionScanTask(m_ui, desc);
 
             RegistrationSummary summary = Complete(task, () => RegisterByHand(task, "Snag1", 0));

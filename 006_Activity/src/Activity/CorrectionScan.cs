@@ -100,7 +100,7 @@ namespace Activity
 
             m_AdditionalScan.DisplayName = correctionName;
             CorrectionMeasurement = m_AdditionalScan.createAdditionalMeasurement(
-                MeasurementDescription.MeasurementType.LimitedCorrection,
+                MeasurementDescription.MeasurementType.Correction,
                 correctionName, "CorrectionScan", projectModel);
             // Keeps the scan Z position of the reference, so the correction scan is taken at the
             // same height.

@@ -260,7 +260,7 @@ namespace Activity
                 case MeasurementDescription.MeasurementType.MultiScan_Measurement:
                     ActionEventArgsHelper.ConfigureArgsForMultiScan(measurement, actionArgs);
                     break;
-                case MeasurementDescription.MeasurementType.CorrectionScan:
+                case MeasurementDescription.MeasurementType.Correction:
                     ActionEventArgsHelper.ConfigureArgsForCorrectionScan(measurement, actionArgs);
                     break;
                 case MeasurementDescription.MeasurementType.Additional:

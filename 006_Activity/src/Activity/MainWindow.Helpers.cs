@@ -265,10 +265,19 @@ namespace Activity
             BeginInvoke(new System.Windows.Forms.MethodInvoker(() => ScannerCalibrationDialog.FlatProgress.UpdateProgress(percentage)));
         }
 
-        /// <summary>The correction mesh is registered: the correction scan goes on with its next step.</summary>
+        /// <summary>
+        /// The correction mesh is registered onto the jaw's: its region is cut out of the jaw's mesh and the
+        /// correction merged in (the jaw's mesh file), then the correction scan ends.
+        /// </summary>
         private void OnCorrectionRegistrationCompletedUpdate(object sender, EventArgs e)
         {
-            BeginInvoke(new System.Windows.Forms.MethodInvoker(ProceedWithCorrection));
+            BeginInvoke(new System.Windows.Forms.MethodInvoker(() =>
+            {
+                DisconnectMultiViewRegistrationEvents();
+                m_CorrectionScan.doCorrectionSubtraction();
+                m_CorrectionScan.doCorrectionMerging(m_projectModel.Articulation);
+                StopCorrectionScan();
+            }));
         }
 
         /// <summary>A step of the manual bite registration is left: the buttons follow its state.</summary>

@@ -66,11 +66,24 @@ namespace MultiViewRegistration
         }
 
         /// <summary>
-        /// The mesh's vertices; a mesh has no confidences, so minConf is not used.
+        /// The mesh's vertices where the views show them (moved so that the object centre lies at the
+        /// origin, AddObjectToViewCtrl), so that the points picked in the views and the rough alignment
+        /// made of them fit the engine's points; the object's centre transformation records the move, so
+        /// that its total transformations start from the mesh file. A mesh has no confidences, so
+        /// minConf is not used.
         /// </summary>
         protected override unsafe EmPointer* CreatePointCloud(EmPointer* module, float minConf)
         {
-            return NativeBlock.New<EmPointer>(ReadVertices());
+            float[] xyz = ReadVertices();
+            for (int i = 0; i + 2 < xyz.Length; i += 3)
+            {
+                xyz[i] -= CenterX;
+                xyz[i + 1] -= CenterY;
+                xyz[i + 2] -= CenterZ;
+            }
+            lock (PagodaResourceTable.LockObject())
+                PagodaResourceTable.Instance().NeedObjectInfo(ObjectName).CenterTrafo.SetTranslation(-CenterX, -CenterY, -CenterZ);
+            return NativeBlock.New<EmPointer>(xyz);
         }
 
         /// <summary>
