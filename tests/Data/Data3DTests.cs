@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using ActivityControl;
 using AlneVik;
 using BelvoVex;
@@ -60,6 +61,34 @@ namespace Activity.Tests.Data
             string path = Path.Combine(m_folder, name);
             new StlMeshFile(mesh).save(new FilePath(path));
             return path;
+        }
+
+        /// <summary>
+        /// A view of a multi-die scan with dies in slots 1 and 2 of the holder is cut, as the scan cuts it, into
+        /// one PCM per slot, in slot order ("" for a slot not scanned, as the slots' colouring reads them) and
+        /// named after the view, so that the views of one scan keep their own files.
+        /// </summary>
+        [Fact]
+        public void AMultiDieViewIsCutIntoAFileForEachDieNamedAfterTheView()
+        {
+            var holder = new ScanModeling.Objects.MultiDieHolder("SelnoTia12Slot");
+            var view = new PcmFile(200, 100);
+            for (int i = 0; i < 200 * 100; i++)
+            {
+                // 100 x 100 points 50 um apart round slot 1, then as many round slot 2 (micrometres)
+                Point3D slot = holder.GetSlot(i % 200 < 100 ? 0 : 1).Location;
+                view.Xyz[3 * i] = (float)(1000 * slot.X + 50 * (i % 100 - 50));
+                view.Xyz[3 * i + 1] = (float)(1000 * slot.Y + 50 * (i / 200 - 50));
+            }
+            string path = Path.Combine(m_folder, "view.PCM");
+            view.Write(path);
+            holder.GetSlot(0).IsToBeScanned = holder.GetSlot(1).IsToBeScanned = true;
+
+            string[] cut = ScanDataProcessing.PcmProcessing.MultiDieCutting(() => path, SimpleTrafo.getIdentityTransformationMatrix(), holder, true, float.NaN)();
+
+            Assert.Equal(new[] { Path.Combine(m_folder, "view_Slot01.pcm"), Path.Combine(m_folder, "view_Slot02.pcm") }, cut.Take(2));
+            Assert.Equal(new string[10].Select(_ => ""), cut.Skip(2));
+            Assert.Equal(100 * 100, PcmFile.Read(cut[1]).CountValid());
         }
     }
 }

@@ -181,6 +181,46 @@ namespace Activity.Tests.Gui
         }
 
         /// <summary>
+        /// A multi case project: the box shows the holder's twelve slots (HardwareDB.xml), refuses OK while no die
+        /// is chosen and accepts two dies clicked on the holder; the project's first tab, as the window makes it
+        /// from the workflow guide, is the multi-die scan of those two slots, which the scan procedure starts as
+        /// such and the guide counts as done (the guide, the measurement factory and the tab named the multi case
+        /// WAXUP, MultiCaseMasterlayer and MultiDie, the multi-case checks MultiScan: no tab was made).
+        /// </summary>
+        [Fact]
+        public void MultiCaseProjectWithTwoDiesGetsItsMultiDieTab()
+        {
+            const BindingFlags members = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance;
+            using (var box = GUIFactory.CreateNewProjectBox())
+            {
+                box.Reset();
+                box.JobType = DentalJobType.MultiCase;
+                var holder = (SO_DentalControls.MultiDieSelectionControl)typeof(NewProjectBox).GetProperty("MultiDieSelection", members).GetValue(box, null);
+                Assert.Equal(SO.Resources.ResourceManager.Instance.NEW_PROJECT_DEFINE_MULTICASE, box.GetValidationError());
+
+                typeof(SO_DentalControls.MultiDieSelectionControl).GetMethod("PlaceSlots", members).Invoke(holder, null);
+                foreach (int slot in new[] { 0, 1 })
+                {
+                    var midpoint = holder.SlotCircles[slot].Midpoint;
+                    typeof(Control).GetMethod("OnMouseClick", members).Invoke(holder, new object[] { new MouseEventArgs(MouseButtons.Left, 1, (int)midpoint.X, (int)midpoint.Y, 0) });
+                }
+
+                Assert.Equal(12, holder.SlotCircles.Length);
+                Assert.Null(box.GetValidationError());
+                var project = new DentalProjectModel("Case 49", "", new FolderPath(Path.GetTempPath()), box.GetDentalDefinition(), DentalProjectProvider.SelnoTia);
+                var arches = DentalArch.CreateDentalArchesFrom(project.DentalDefinition);
+                var guide = new Activity.Workflow.WorkflowGuide(arches, project);
+                var tabs = new System.Collections.Generic.List<Measurement>();
+                tabs.Add(Activity.Workflow.MeasurementFactory.CreateMeasurement(project, arches, tabs, guide.GetNextWorkflowInstruction(tabs), false));
+
+                var tab = Assert.IsType<Activity.MultiCaseMeasurement>(tabs[0]);
+                Assert.True(tab.MeasurementCategory.IsMultiCase);
+                Assert.Equal(2, tab.Holder.SlotCountToBeScanned);
+                Assert.Equal(Activity.Workflow.WorkflowInstruction.InstructionType.End, guide.GetNextWorkflowInstruction(tabs).Type);
+            }
+        }
+
+        /// <summary>
         /// An orthodontic project on the upper jaw, chosen with the box's own button, keeps the one-jaw scan mode
         /// the button sets and is accepted.
         /// </summary>

@@ -67,7 +67,7 @@ namespace Activity
             // The 16 tooth slots of the arch take the scan's presentation mode and layer; only
             // slots with a known tooth type go to the dialog. Multi-scan measurements skip this
             // step.
-            if (currentMeasurement.MeasurementCategory.Type != MeasurementDescription.MeasurementType.MultiScan_Measurement && dentalArch != null)
+            if (currentMeasurement.MeasurementCategory.Type != MeasurementDescription.MeasurementType.MultiScan && dentalArch != null)
             {
                 int i = 0;
                 for (i = 0; i < 16; ++i)
@@ -257,7 +257,7 @@ namespace Activity
                 case MeasurementDescription.MeasurementType.MovementMarkerScan:
                     ActionEventArgsHelper.ConfigureArgsForMovementMarker(actionArgs);
                     break;
-                case MeasurementDescription.MeasurementType.MultiScan_Measurement:
+                case MeasurementDescription.MeasurementType.MultiScan:
                     ActionEventArgsHelper.ConfigureArgsForMultiScan(measurement, actionArgs);
                     break;
                 case MeasurementDescription.MeasurementType.Correction:

@@ -656,8 +656,10 @@ namespace Activity
 
             // Regular patches follow "name_#...ext". Hybrid patches are added when none of those
             // exist or when they are requested explicitly.
+            // The folder's own search matches the extension in any case, as on Windows (a multi-die
+            // scan's slot files are .pcm).
             string searchPattern = string.Format("{0}_#*{1}", BaseFileName, Data3D.ScanFileExtension);
-            ret.AddRange(Directory.GetFiles(((TorneLin.ProjectModel)ProjectModel).ProjectDirectory.Path, searchPattern));
+            ret.AddRange(((TorneLin.ProjectModel)ProjectModel).ProjectDirectory.FindAll(searchPattern));
 
             if (ret.Count == 0 || findHybridPatches)
             {

@@ -23,9 +23,9 @@ namespace Activity
             if (ScanModeTypes.CorrectionHeightScan == scanMode && isAResultOfSplittingTheUpperJawForCorrectionHeightScan)
                 return s_resources.Mushbite;
 
-            // In a multi-die crown and bridge job, a MultiDie scan is titled as a multi case. In
+            // In a multi-die crown and bridge job, a MultiScan scan is titled as a multi case. In
             // any other job it falls through to the MultiDie title in the switch.
-            if (MeasurementType.MultiDie == type && job == DentalJobType.DENTAL_MULTIDIE_CROWN_BRIDGE)
+            if (MeasurementType.MultiScan == type && job == DentalJobType.DENTAL_MULTIDIE_CROWN_BRIDGE)
             {
                 return s_resources.MultiCase;
             }
@@ -112,7 +112,7 @@ namespace Activity
                     {
                         return null;
                     }
-                case MeasurementType.MultiDie:
+                case MeasurementType.MultiScan:
                     {
                         return s_resources.MultiDie;
                     }

@@ -42,9 +42,9 @@ namespace Activity
             : base(mainName, title, referenceMeasurement, projectModel, scanner, null)
         {
             Holder = holder;
-            // The category is always MultiDie, whatever the caller passes in. The title lookup and
+            // The category is always MultiScan, whatever the caller passes in. The title lookup and
             // the processing parameters both depend on this.
-            MeasurementCategory = new MeasurementDescription(MeasurementDescription.MeasurementType.MultiDie);
+            MeasurementCategory = new MeasurementDescription(MeasurementDescription.MeasurementType.MultiScan);
             ProcessingChain = null;
             myDisplayContainer = CreateGUIElement(holder, showSlotLabels);
             ScanInfo.ScanLayer = scanLayerType;

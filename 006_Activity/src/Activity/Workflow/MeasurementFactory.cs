@@ -47,7 +47,7 @@ namespace Activity.Workflow
           return CreateMasterLayerMeasurement(projectModel, dentalArches, workflowInstruction, hasVestibularReference);
         case MeasurementType.Vestibular:
           return CreateVestibularMeasurement(projectModel, workflowInstruction);
-        case MeasurementType.MultiCaseMasterlayer:
+        case MeasurementType.MultiScan:
           return CreateMultiCaseMeasurement(projectModel, dentalArches, existingMeasurements, workflowInstruction);
         case MeasurementType.AestheticPlateLowerJaw:
         case MeasurementType.AestheticPlate:
@@ -415,7 +415,7 @@ namespace Activity.Workflow
       // reference is null.
       var masterMeasurement = workflowInstruction.ScanLayer == ScanLayerType.ReferenceWaxUp
           ? existingMeasurements.FirstOrDefault(m =>
-              m.MeasurementCategory.Type == MeasurementType.MultiCaseMasterlayer
+              m.MeasurementCategory.Type == MeasurementType.MultiScan
               && m.ScanInfo.ScanLayer == ScanLayerType.Master)
           : null;
       var measurement = new MultiCaseMeasurement(multicaseName, title, holderDentalArch, projectModel, Scanner.Instance, workflowInstruction.ScanLayer, masterMeasurement, true);

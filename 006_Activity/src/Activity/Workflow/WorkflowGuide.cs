@@ -77,13 +77,13 @@ namespace Activity.Workflow
                         }
                         break;
                     case WorkflowInstruction.InstructionType.Measurement:
-                        // Wax-up steps also match on scan layer, so the SCANLAYER1 and SCANLAYER2
-                        // wax-up steps in a multi-case count separately. Other types are satisfied
+                        // Multi-case steps also match on scan layer, so the SCANLAYER1 (master) and
+                        // SCANLAYER2 (wax-up) layers of a multi-case count separately. Other types are satisfied
                         // by any measurement of the same category.
                         bool measurementHasBeenMade = measurements.Any(
                             measurement =>
                                     measurement.MeasurementCategory == instruction.MeasurementType &&
-                                    (instruction.MeasurementType != MeasurementDescription.MeasurementType.Waxup || instruction.ScanLayer == measurement.ScanInfo.ScanLayer)
+                                    (instruction.MeasurementType != MeasurementDescription.MeasurementType.MultiScan || instruction.ScanLayer == measurement.ScanInfo.ScanLayer)
                                 );
 
                         if (!measurementHasBeenMade)
@@ -183,16 +183,16 @@ namespace Activity.Workflow
             {
                 if (withTwoIterations)
                 {
-                    list.Add(new WorkflowInstruction(WorkflowInstruction.InstructionType.Measurement, "MULTICASE_WAXUPLAYER", "MultiCase1", MeasurementDescription.MeasurementType.Waxup, ScanLayerType.SCANLAYER2));
+                    list.Add(new WorkflowInstruction(WorkflowInstruction.InstructionType.Measurement, "MULTICASE_WAXUPLAYER", "MultiCase1", MeasurementDescription.MeasurementType.MultiScan, ScanLayerType.SCANLAYER2));
                 }
-                list.Add(new WorkflowInstruction(WorkflowInstruction.InstructionType.Measurement, "MULTICASE_MASTER", "MultiCase1", MeasurementDescription.MeasurementType.Waxup, ScanLayerType.SCANLAYER1));
+                list.Add(new WorkflowInstruction(WorkflowInstruction.InstructionType.Measurement, "MULTICASE_MASTER", "MultiCase1", MeasurementDescription.MeasurementType.MultiScan, ScanLayerType.SCANLAYER1));
             }
             else
             {
-                list.Add(new WorkflowInstruction(WorkflowInstruction.InstructionType.Measurement, "MULTICASE_MASTER", "MultiCase1", MeasurementDescription.MeasurementType.Waxup, ScanLayerType.SCANLAYER1));
+                list.Add(new WorkflowInstruction(WorkflowInstruction.InstructionType.Measurement, "MULTICASE_MASTER", "MultiCase1", MeasurementDescription.MeasurementType.MultiScan, ScanLayerType.SCANLAYER1));
                 if (withTwoIterations)
                 {
-                    list.Add(new WorkflowInstruction(WorkflowInstruction.InstructionType.Measurement, "MULTICASE_WAXUPLAYER", "MultiCase1", MeasurementDescription.MeasurementType.Waxup, ScanLayerType.SCANLAYER2));
+                    list.Add(new WorkflowInstruction(WorkflowInstruction.InstructionType.Measurement, "MULTICASE_WAXUPLAYER", "MultiCase1", MeasurementDescription.MeasurementType.MultiScan, ScanLayerType.SCANLAYER2));
                 }
             }
 
