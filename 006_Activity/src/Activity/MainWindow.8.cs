@@ -179,13 +179,18 @@ namespace Activity
             RegisterForceForegroundHandler();
         }
         /// <summary>
-        /// The previous measurement hands the viewer back, the new one takes it and shows its data.
+        /// The previous measurement hands the viewer back, the new one takes it and shows its data. The tab list
+        /// already holds the new one: the status update of the previous one's deactivation would run the new
+        /// tab's workflow (its insert box and scan, which hands the scanner the new tab's chain) before the
+        /// previous one takes back the scanner's chain; the new one's activation runs it.
         /// </summary>
         private void OnCurrentMeasurementChanged(Measurement measurement)
         {
             if (m_Measurement != null && m_Measurement != measurement)
             {
+                SuspendDoStatusUpdate();
                 m_Measurement.Active = false;
+                ResumeDoStatusUpdate();
             }
             m_Measurement = measurement;
             if (measurement != null)
