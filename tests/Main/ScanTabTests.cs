@@ -73,6 +73,24 @@ namespace Activity.Tests.Main
         }
 
         /// <summary>
+        /// Two stone models in occlusion: the lower jaw's tab gets the jaw's insert box (its text and target),
+        /// not the blank one of a type without a case.
+        /// </summary>
+        [Fact]
+        public void AJawsTabGetsTheJawsInsertBox()
+        {
+            Measurement.StatusUpdateRequested += StatusUpdate;
+            MainWindow window = WindowWithAnOcclusionProject(out List<TabVm> tabs);
+            tabs[1].SetSelected(true);
+            var box = new ActivityControl.Actions.ActionEventArgs();
+            typeof(MainWindow).GetMethod("ConfigureActionsArgsByMeasurementType", Members).Invoke(window, new object[] { box });
+            Measurement.StatusUpdateRequested -= StatusUpdate;
+
+            Assert.Equal(ActivityControl.Actions.Target.LowerJaw, box.ScanTarget);
+            Assert.False(string.IsNullOrEmpty(box.Message));
+        }
+
+        /// <summary>
         /// Two stone models in occlusion: the vestibular tab's insert box is the vestibular scan's, whose
         /// scan is the bite scan; once the bite is scanned (which chooses the automatic articulation), the
         /// window offers Continue, and Continue proceeds with the articulation.

@@ -703,11 +703,11 @@ namespace Activity
             if (actionArgs.ShowPresentationModeSelection)
             {
                 // The jaw for the presentation list comes from the measurement type: only
-                // IsMasterLower picks the lower jaw, every other type the upper.
+                // LowerJaw picks the lower jaw, every other type the upper.
                 actionArgs.availablePresentationTypes =
                     DentInfoModul.DentalExpert.GetValidProjectOptions(dentalDefinition)
                     .GetValidPresentationTypes(
-                        measurement.MeasurementCategory.Type == TorneLin.MeasurementDescription.MeasurementType.IsMasterLower ?
+                        measurement.MeasurementCategory.Type == TorneLin.MeasurementDescription.MeasurementType.LowerJaw ?
                         DentInfoModul.JawType.LowerJaw : DentInfoModul.JawType.UpperJaw);
             }
 

@@ -225,6 +225,8 @@ namespace Activity
                 case MeasurementDescription.MeasurementType.GingivaOfLowerJaw:
                     ActionEventArgsHelper.ConfigureArgsForGingivaScan(measurement, actionArgs);
                     break;
+                case MeasurementDescription.MeasurementType.UpperJaw:
+                case MeasurementDescription.MeasurementType.LowerJaw:
                 case MeasurementDescription.MeasurementType.Impression_Master:
                 case MeasurementDescription.MeasurementType.Impression_Master_MultiDieHolder:
                     ActionEventArgsHelper.ConfigureArgsForMaster(measurement, m_projectModel.DentalDefinition, actionArgs);
