@@ -139,13 +139,13 @@ namespace Activity
         {
             // A measurement of neither hybrid type gets no title, message or target, but the
             // height, texture and strategy below are still applied.
-            if (measurement.MeasurementCategory.Type == TorneLin.MeasurementDescription.MeasurementType.IsHybridScanUpper)
+            if (measurement.MeasurementCategory.Type == TorneLin.MeasurementDescription.MeasurementType.HybridScanUpperJaw)
             {
                 actionArgs.Title = s_resources.InsertDialogTitle_HybridScanUpper;
                 actionArgs.Message = SO.ApplicationSettings.Oem.OemSettings.IsAG ? s_resources.INSERT_IMPRESSION_UPPER_MESSAGE : s_resources.ATTACH_IMPRESSION_TO_UNIVERSALPLATE_MESSAGE;
                 actionArgs.ScanTarget = Target.HybridScanUpperJaw;
             }
-            else if (measurement.MeasurementCategory.Type == TorneLin.MeasurementDescription.MeasurementType.IsHybridScanLower)
+            else if (measurement.MeasurementCategory.Type == TorneLin.MeasurementDescription.MeasurementType.HybridScanLowerJaw)
             {
                 actionArgs.Title = s_resources.InsertDialogTitle_HybridScanLower;
                 actionArgs.Message = SO.ApplicationSettings.Oem.OemSettings.IsAG ? s_resources.INSERT_IMPRESSION_LOWER_MESSAGE : s_resources.ATTACH_IMPRESSION_TO_UNIVERSALPLATE_MESSAGE;
@@ -156,9 +156,9 @@ namespace Activity
             // height is not fixed.
             actionArgs.ScanZPosition = (float?)Tools.SystemSettings.Instance.TripleTrayZ;
             actionArgs.ShowTextureScanMode = false;
-            // Texture is forced to white and hidden, so the user cannot pick another texture mode
-            // for hybrid scans.
-            actionArgs.SelectedTextureScanMode = SO.ScannerInfo.TextureScanMode.White;
+            // Texture is forced to monochrome and hidden, so the user cannot pick another texture
+            // mode for hybrid scans.
+            actionArgs.SelectedTextureScanMode = SO.ScannerInfo.TextureScanMode.Monochrome;
             actionArgs.FixedTextureScanMode = true;
             actionArgs.ShowPresentationModeSelection = false;
             measurement.ScanInfo.ScanStrategy = ScanStrategyExpert.GetHybridScanStrategy();

@@ -817,7 +817,14 @@ namespace Activity
                         if (hybridScan == null)
                         {
                             WorkflowInstruction wfi = WorkflowGuide.GetNextWorkflowInstruction(m_tabListVm.Measurements);
-                            m_tabListVm.CurrentMeasurement = m_tabListVm.Measurements.GetFirstOfType(wfi.MeasurementType.Type);
+                            Measurement impression = m_tabListVm.Measurements.GetFirstOfType(wfi.MeasurementType.Type);
+                            // Before the impression's scan, Continue goes on to its tab.
+                            if (impression == null || impression.ScanState != ScanState.Finished)
+                            {
+                                CreateNextScanTab();
+                                break;
+                            }
+                            m_tabListVm.CurrentMeasurement = impression;
                             startHybridScanProcessing(m_tabListVm.CurrentMeasurement);
                         }
                         break;

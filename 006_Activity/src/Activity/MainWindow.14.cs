@@ -281,8 +281,8 @@ namespace Activity
                 case MeasurementDescription.MeasurementType.Additional:
                     ActionEventArgsHelper.ConfigureArgsForAdditionalScan(measurement, GetCurrentProjectJobType(), actionArgs);
                     break;
-                case MeasurementDescription.MeasurementType.Hybrid_UpperScan:
-                case MeasurementDescription.MeasurementType.Hybrid_LowerScan:
+                case MeasurementDescription.MeasurementType.HybridScanUpperJaw:
+                case MeasurementDescription.MeasurementType.HybridScanLowerJaw:
                     ActionEventArgsHelper.ConfigureArgsForHybridScan(measurement, actionArgs);
                     break;
                 case MeasurementDescription.MeasurementType.Copy_Direct:

@@ -115,10 +115,10 @@ namespace Activity
         {
             SetAllStatusMessages("", "", s_resources.HYBRID_SCAN_STARTING, "");
 
-            // Any tab that is not an upper jaw is paired with the lower-jaw impression.
+            // The jaw's scan (the model the impression patches) of the hybrid tab's jaw; any tab that is not an upper jaw takes the lower jaw.
             Measurement impressionMeasurement = hybridScanMeasurement.MeasurementCategory.IsUpperJaw
-                    ? m_tabListVm.Measurements.GetFirstOfType(MeasurementDescription.MeasurementType.UpperJawImpression)
-                    : m_tabListVm.Measurements.GetFirstOfType(MeasurementDescription.MeasurementType.LowerJawImpression);
+                    ? m_tabListVm.Measurements.GetFirstOfType(MeasurementDescription.MeasurementType.UpperJaw)
+                    : m_tabListVm.Measurements.GetFirstOfType(MeasurementDescription.MeasurementType.LowerJaw);
 
             hybridScan = new HybridScanAlgorithmController(impressionMeasurement, hybridScanMeasurement, m_multiViewUIAdapter);
             // Both the end event and StatusChanged are subscribed before Start, so no end
@@ -236,8 +236,8 @@ namespace Activity
             DeleteHybridScanProcessingResults(currentJawMeasurement);
 
             var impressionMeasurement = currentJawMeasurement.MeasurementCategory.IsUpperJaw
-                    ? m_tabListVm.Measurements.GetFirstOfType(MeasurementDescription.MeasurementType.UpperJawImpression)
-                    : m_tabListVm.Measurements.GetFirstOfType(MeasurementDescription.MeasurementType.LowerJawImpression);
+                    ? m_tabListVm.Measurements.GetFirstOfType(MeasurementDescription.MeasurementType.UpperJaw)
+                    : m_tabListVm.Measurements.GetFirstOfType(MeasurementDescription.MeasurementType.LowerJaw);
             impressionMeasurement.RestorePcms();
         }
 
@@ -248,8 +248,8 @@ namespace Activity
         private void DeleteHybridScanProcessingResults(Measurement measurement)
         {
             var impressionMeasurement = measurement.MeasurementCategory.IsUpperJaw
-                    ? m_tabListVm.Measurements.GetFirstOfType(MeasurementDescription.MeasurementType.UpperJawImpression)
-                    : m_tabListVm.Measurements.GetFirstOfType(MeasurementDescription.MeasurementType.LowerJawImpression);
+                    ? m_tabListVm.Measurements.GetFirstOfType(MeasurementDescription.MeasurementType.UpperJaw)
+                    : m_tabListVm.Measurements.GetFirstOfType(MeasurementDescription.MeasurementType.LowerJaw);
             // If this jaw has no impression, nothing is deleted and no status update is triggered.
             if (impressionMeasurement == null)
             {
@@ -700,11 +700,11 @@ namespace Activity
                 Measurement complementaryMeasurement = null;
                 if (m_Measurement.MeasurementCategory.IsUpperJaw)
                 {
-                    complementaryMeasurement = m_tabListVm.Measurements.GetFirstOfType(MeasurementDescription.MeasurementType.UpperJawImpression);
+                    complementaryMeasurement = m_tabListVm.Measurements.GetFirstOfType(MeasurementDescription.MeasurementType.UpperJaw);
                 }
                 else if (m_Measurement.MeasurementCategory.IsLowerJaw)
                 {
-                    complementaryMeasurement = m_tabListVm.Measurements.GetFirstOfType(MeasurementDescription.MeasurementType.LowerJawImpression);
+                    complementaryMeasurement = m_tabListVm.Measurements.GetFirstOfType(MeasurementDescription.MeasurementType.LowerJaw);
                 }
                 // A hybrid tab that is neither upper nor lower jaw ends up here with no
                 // impression, so matching stays off.

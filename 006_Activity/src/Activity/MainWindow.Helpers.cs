@@ -56,7 +56,7 @@ namespace Activity
             existing.ForEach(m => m.RefreshStatusInfoObject(m_projectModel.ProjectDirectory));
             bool hasVestibularReference = instructions.Any(i => i.MeasurementType != null && i.MeasurementType.IsVestibular);
             var tabs = new List<TabVm>();
-            foreach (WorkflowInstruction instruction in instructions.Where(i => i.Type == WorkflowInstruction.InstructionType.Measurement))
+            foreach (WorkflowInstruction instruction in instructions.Where(i => i.Type == WorkflowInstruction.InstructionType.Measurement || i.MeasurementType.IsHybrid))
             {
                 Func<Measurement> creator = () => MeasurementFactory.CreateMeasurement(m_projectModel, m_dentalArches.Value, m_tabListVm.Measurements, instruction, hasVestibularReference);
                 Measurement loaded = existing.Find(m => m.BaseFileName == instruction.MeasurementName);

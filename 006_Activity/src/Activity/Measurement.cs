@@ -803,10 +803,10 @@ namespace Activity
                 newState = GetAllRelatedPCMFiles(false).Count > 0 ? State.PCM : State.Empty;
 
                 var upperJaw = MeasurementCategory.IsUpperJaw
-                                    ? tabList.GetFirstOfType(MeasurementDescription.MeasurementType.ECO_OBJECT_CATEGORY_OUTER_BUCCAL_UPPER)
-                                    : tabList.GetFirstOfType(MeasurementDescription.MeasurementType.ECO_OBJECT_CATEGORY_OUTER_BUCCAL_LOWER);
-                // A hybrid measurement counts as meshed once the outer buccal measurement of its
-                // jaw has hybrid patches.
+                                    ? tabList.GetFirstOfType(MeasurementDescription.MeasurementType.UpperJaw)
+                                    : tabList.GetFirstOfType(MeasurementDescription.MeasurementType.LowerJaw);
+                // A hybrid measurement counts as meshed once the scan of its jaw has hybrid
+                // patches.
                 newState = (upperJaw != null && upperJaw.ContainsHybridScanPatches()) ? State.MSH : newState;
             }
             else

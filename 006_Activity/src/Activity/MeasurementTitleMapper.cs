@@ -165,11 +165,11 @@ namespace Activity
                     {
                         return null;
                     }
-                case MeasurementType.HybridScanUpper:
+                case MeasurementType.HybridScanUpperJaw:
                     {
                         return s_resources.MeasurementTitleHybridScanUpper;
                     }
-                case MeasurementType.HybridScanLower:
+                case MeasurementType.HybridScanLowerJaw:
                     {
                         return s_resources.MeasurementTitleHybridScanLower;
                     }

@@ -105,7 +105,7 @@ namespace MultiViewRegistration
       {
         // Only after a completed patch is the impression object replaced by the scan drawn in the
         // task's patch colour.
-        this.Owner.GetViewerObject("impression").Remove();
+        this.Owner.GetViewerObject(this.m_impressionScan.ObjectName).Remove();
         this.m_impressionScan.NormalColor = ((object) this.Owner.Description as HybridScanAlgorithmTaskDesc).PatchColor;
         this.m_impressionScan.AddObjectToViewCtrl(this.Owner.PrimaryViewCtrl);
       }

@@ -94,14 +94,15 @@ namespace Activity.Workflow
                     case WorkflowInstruction.InstructionType.Processing:
                         if(instruction.MeasurementType.IsHybrid)
                         {
-                            MeasurementDescription.MeasurementType searchThisMeasurementType = instruction.MeasurementType.IsUpperJaw ? MeasurementDescription.MeasurementType.SCAN_UPPERJAW : MeasurementDescription.MeasurementType.SCAN_LOWERJAW;
+                            MeasurementDescription.MeasurementType searchThisMeasurementType = instruction.MeasurementType.IsUpperJaw ? MeasurementDescription.MeasurementType.UpperJaw : MeasurementDescription.MeasurementType.LowerJaw;
                             // FirstOrDefault followed by .State needs a measurement of the plain
                             // jaw type. The scan order places that scan before the hybrid step, so
                             // it exists by this point.
-                            bool scanStateFinished = measurements.FirstOrDefault(measurement => measurement.MeasurementCategory == searchThisMeasurementType).ScanState == ScanState.Finished;
+                            bool scanStateFinished = measurements.FirstOrDefault(measurement => measurement.MeasurementCategory == searchThisMeasurementType).State == State.MSH;
 
-                            // The hybrid step is pending only while the base jaw scan is
-                            // unfinished and the hybrid measurement is missing or unfinished.
+                            // The hybrid step is pending while the jaw is not meshed and the
+                            // hybrid measurement (the impression's scan) is missing or does not yet
+                            // show its patches in the jaw (its state is MSH once they are there).
                             if (scanStateFinished == false)
                             {
                                 Measurement lastScan = measurements.FirstOrDefault(measurement => measurement.MeasurementCategory == instruction.MeasurementType);
@@ -110,7 +111,7 @@ namespace Activity.Workflow
                                     s_logger.Error($"Reached processing WorkflowInstruction where the related measurement does not exist! Should never happen.");
                                     return instruction;
                                 }
-                                if (lastScan.ScanState != ScanState.Finished)
+                                if (lastScan.State != State.MSH)
                                 {
                                     return instruction;
                                 }
@@ -286,17 +287,17 @@ namespace Activity.Workflow
 
                 // PresentationMode is compared as an int with 128, the hybrid mode value. The
                 // processing step is placed directly after its jaw scan.
-                if (measurementType == MeasurementDescription.MeasurementType.SCAN_UPPERJAW && (int)lastProcessedJaw.PresentationMode == c_hybridJawPresentationMode)
+                if (measurementType == MeasurementDescription.MeasurementType.UpperJaw && (int)lastProcessedJaw.PresentationMode == c_hybridJawPresentationMode)
                 {
                     var instruction1 = new WorkflowInstruction(WorkflowInstruction.InstructionType.Processing,
-                        c_hybridProcessingMeasurementTitle, "", MeasurementDescription.MeasurementType.HYBRID_UPPERJAW, ScanLayerType.UNDEFINED);
+                        c_hybridProcessingMeasurementTitle, Measurement.ProjectName + DentalFileNames.CreateWelnodorNamingSuffix(MeasurementDescription.MeasurementType.HybridScanUpperJaw), MeasurementDescription.MeasurementType.HybridScanUpperJaw, ScanLayerType.UNDEFINED);
                     list.Add(instruction1);
                 }
 
-                if (measurementType == MeasurementDescription.MeasurementType.SCAN_LOWERJAW && (int)lastProcessedJaw.PresentationMode == c_hybridJawPresentationMode)
+                if (measurementType == MeasurementDescription.MeasurementType.LowerJaw && (int)lastProcessedJaw.PresentationMode == c_hybridJawPresentationMode)
                 {
                     var instruction2 = new WorkflowInstruction(WorkflowInstruction.InstructionType.Processing,
-                        c_hybridProcessingMeasurementTitle, "", MeasurementDescription.MeasurementType.HYBRID_LOWERJAW, ScanLayerType.UNDEFINED);
+                        c_hybridProcessingMeasurementTitle, Measurement.ProjectName + DentalFileNames.CreateWelnodorNamingSuffix(MeasurementDescription.MeasurementType.HybridScanLowerJaw), MeasurementDescription.MeasurementType.HybridScanLowerJaw, ScanLayerType.UNDEFINED);
                     list.Add(instruction2);
                 }
             }
