@@ -280,8 +280,9 @@ namespace AlneVik
 		}
 
 		/// <summary>
-		/// Keeps the triangles of the minuend that have a corner farther than maxDiff from every
-		/// point of the subtrahend; fewer than minSize triangles leave an empty result.
+		/// Keeps the triangles of the minuend that have a corner farther than maxDiff from the
+		/// subtrahend's surface (its points and triangles); fewer than minSize triangles leave an
+		/// empty result.
 		/// </summary>
 		public static int PAGDLL_SubtractMesh(int minuendId, int subtrahendId, float maxDiff, float nrvMaxDiff, int minSize, out int resultId)
 		{
@@ -291,9 +292,24 @@ namespace AlneVik
 				if (!s_objects.TryGetValue(minuendId, out var minuend) || !s_objects.TryGetValue(subtrahendId, out var subtrahend)) return INVALID_PARAMS;
 				if (maxDiff <= 0) return INVALID_PARAMS;
 				var grid = Grid(subtrahend.Points, maxDiff);
+				// Each triangle is held at its centre's cell, as wide as maxDiff and the longest edge
+				// together: a triangle within maxDiff of a corner lies in one cell around it.
+				var centres = new float[subtrahend.Triangles.Length];
+				double longest = 0;
+				for (int t = 0; t < centres.Length; t++)
+				{
+					double[] a = Point(subtrahend.Points, subtrahend.Triangles[t]), b = Point(subtrahend.Points, subtrahend.Triangles[t - t % 3 + (t + 1) % 3]);
+					longest = Math.Max(longest, Length(Sub(b, a)));
+					for (int k = 0; k < 3; k++) centres[3 * (t / 3) + k] += (float)(a[k] / 3);
+				}
+				float triangleCell = (float)(maxDiff + longest);
+				var triangleGrid = Grid(centres, triangleCell);
 				var far = new bool[minuend.Points.Length / 3];
 				for (int i = 0; i < far.Length; i++)
-					far[i] = Nearest(grid, subtrahend.Points, maxDiff, minuend.Points[3 * i], minuend.Points[3 * i + 1], minuend.Points[3 * i + 2]) > maxDiff;
+				{
+					float x = minuend.Points[3 * i], y = minuend.Points[3 * i + 1], z = minuend.Points[3 * i + 2];
+					far[i] = Nearest(grid, subtrahend.Points, maxDiff, x, y, z) > maxDiff && NearestTriangle(triangleGrid, subtrahend, triangleCell, x, y, z) > maxDiff;
+				}
 				var tris = new List<int>();
 				for (int t = 0; t + 2 < minuend.Triangles.Length; t += 3)
 					if (far[minuend.Triangles[t]] || far[minuend.Triangles[t + 1]] || far[minuend.Triangles[t + 2]])
@@ -364,6 +380,43 @@ namespace AlneVik
 							}
 			return best;
 		}
+
+		// Distance to the nearest triangle held within one cell around; infinity if there is none.
+		static double NearestTriangle(Dictionary<(long, long, long), List<int>> grid, EngineObject mesh, float cell, float x, float y, float z)
+		{
+			var c = Cell(x, y, z, cell);
+			double best = double.PositiveInfinity;
+			double[] p = { x, y, z };
+			for (long dx = -1; dx <= 1; dx++)
+				for (long dy = -1; dy <= 1; dy++)
+					for (long dz = -1; dz <= 1; dz++)
+						if (grid.TryGetValue((c.Item1 + dx, c.Item2 + dy, c.Item3 + dz), out var list))
+							foreach (int t in list)
+								best = Math.Min(best, TriangleDistance(p, Point(mesh.Points, mesh.Triangles[3 * t]), Point(mesh.Points, mesh.Triangles[3 * t + 1]), Point(mesh.Points, mesh.Triangles[3 * t + 2])));
+			return best;
+		}
+
+		// To the triangle's plane where p lies over the triangle (on the inner side of each edge), else to its nearest edge.
+		static double TriangleDistance(double[] p, double[] a, double[] b, double[] c)
+		{
+			double[] n = Cross(Sub(b, a), Sub(c, a));
+			if (Length(n) > 0 && Dot(Cross(Sub(b, a), Sub(p, a)), n) >= 0 && Dot(Cross(Sub(c, b), Sub(p, b)), n) >= 0 && Dot(Cross(Sub(a, c), Sub(p, c)), n) >= 0)
+				return Math.Abs(Dot(Sub(p, a), n)) / Length(n);
+			return Math.Min(SegmentDistance(p, a, b), Math.Min(SegmentDistance(p, b, c), SegmentDistance(p, c, a)));
+		}
+
+		static double SegmentDistance(double[] p, double[] a, double[] b)
+		{
+			double[] ab = Sub(b, a);
+			double s = Dot(ab, ab) > 0 ? Math.Max(0, Math.Min(1, Dot(Sub(p, a), ab) / Dot(ab, ab))) : 0;
+			return Length(Sub(p, new[] { a[0] + s * ab[0], a[1] + s * ab[1], a[2] + s * ab[2] }));
+		}
+
+		static double[] Point(float[] points, int i) { return new double[] { points[3 * i], points[3 * i + 1], points[3 * i + 2] }; }
+		static double[] Sub(double[] a, double[] b) { return new[] { a[0] - b[0], a[1] - b[1], a[2] - b[2] }; }
+		static double[] Cross(double[] a, double[] b) { return new[] { a[1] * b[2] - a[2] * b[1], a[2] * b[0] - a[0] * b[2], a[0] * b[1] - a[1] * b[0] }; }
+		static double Dot(double[] a, double[] b) { return a[0] * b[0] + a[1] * b[1] + a[2] * b[2]; }
+		static double Length(double[] a) { return Math.Sqrt(Dot(a, a)); }
 
 		public static int PAGDLL_GetNumResultMeshes() { lock (s_lock) return Results().Count; }
 

@@ -306,14 +306,16 @@ namespace Activity.Tests.Main
             return 400 * Math.Sin(x / 700.0) * Math.Cos(y / 900.0) + (bump && r2 < 1 ? 800 * (1 - r2) * (1 - r2) : 0);
         }
 
+        // The gingiva's points lie between the jaw's, as two scans' points do, within the jaw's area.
         private static PcmFile ModelScan(bool bump)
         {
-            var pcm = new PcmFile(200, 200);
-            for (int i = 0; i < 200 * 200; i++)
+            int n = bump ? 198 : 200, start = bump ? 50 : 0;
+            var pcm = new PcmFile(n, n);
+            for (int i = 0; i < n * n; i++)
             {
-                pcm.Xyz[3 * i] = 50 * (i % 200);
-                pcm.Xyz[3 * i + 1] = 50 * (i / 200);
-                pcm.Xyz[3 * i + 2] = (float)ModelSurface(50 * (i % 200), 50 * (i / 200), bump);
+                pcm.Xyz[3 * i] = start + 50 * (i % n);
+                pcm.Xyz[3 * i + 1] = start + 50 * (i / n);
+                pcm.Xyz[3 * i + 2] = (float)ModelSurface(pcm.Xyz[3 * i], pcm.Xyz[3 * i + 1], bump);
                 pcm.Confidence[i] = 1;
             }
             return pcm;
@@ -322,7 +324,8 @@ namespace Activity.Tests.Main
         /// <summary>
         /// Finish's meshing of the tabs of a crown on 14 with the pop-up's gingiva scan, in the order of the tabs (the
         /// gingiva is scanned before its jaw), meshes the gingiva too: its reference is the upper jaw, and it waits for
-        /// the jaw's mesh. The gingiva's mesh is in millimetres, on its scan's points, where they stand off the jaw.
+        /// the jaw's mesh. The gingiva's mesh is in millimetres, on its scan's points, where they stand off the jaw: the jaw
+        /// is subtracted, though no point of the gingiva's scan is one of the jaw's.
         /// </summary>
         [Fact]
         public void TheGingivaScannedBeforeItsJawIsMeshedOnItsPoints()
@@ -368,6 +371,8 @@ namespace Activity.Tests.Main
             for (int v = 0; v < vertices.Length; v += 3)
                 Assert.InRange(vertices[v + 2] - ModelSurface(1000 * vertices[v], 1000 * vertices[v + 1], true) / 1000, -0.01, 0.01);
             Assert.Contains(Enumerable.Range(0, vertices.Length / 3), v => vertices[3 * v + 2] - ModelSurface(1000 * vertices[3 * v], 1000 * vertices[3 * v + 1], false) / 1000 > 0.4);
+            for (int t = 0; t < triangles.Length; t += 3)
+                Assert.Contains(new ArraySegment<int>(triangles, t, 3), v => vertices[3 * v + 2] - ModelSurface(1000 * vertices[3 * v], 1000 * vertices[3 * v + 1], false) / 1000 > 0.01);
             Directory.Delete(folder, true);
         }
 
