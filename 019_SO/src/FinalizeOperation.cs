@@ -73,8 +73,10 @@ namespace SO
             var filename = m_filenames[index];
 
             // The mesh is written in the internal mesh format, the one its name carries. With STL
-            // output, an STL goes beside it with the same base name, for example "a.ply" gives "a.stl".
-            if (Settings.InternalMeshFormat.getType() == SO.ApplicationSettings.Enumerations.OutputFormatTypes.STL)
+            // output, an STL goes beside it with the same base name, for example "a.ply" gives "a.stl"
+            // (an STL already written is not written again).
+            bool writtenAsStl = Settings.InternalMeshFormat.getType() == SO.ApplicationSettings.Enumerations.OutputFormatTypes.STL;
+            if (writtenAsStl)
                 mesh.saveSTL(filename);
             else
                 mesh.savePLY(filename, false);
@@ -82,7 +84,8 @@ namespace SO
             if (Settings.OutputMeshFormat.getType() == SO.ApplicationSettings.Enumerations.OutputFormatTypes.STL)
             {
                 var stlName = new FilePath(filename.Directory, filename.FilenameWithoutExtension + ".stl");
-                mesh.saveSTL(stlName);
+                if (!(writtenAsStl && stlName.Path == filename.Path))
+                    mesh.saveSTL(stlName);
             }
         }
     }
