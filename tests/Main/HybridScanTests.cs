@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.Serialization;
 using Activity.ViewModels.Osw;
 using Activity.Workflow;
 using BelvoVex;
@@ -32,39 +31,24 @@ namespace Activity.Tests.Main
         public void AHybridJawsImpressionIsScannedInItsTabAndItsPatchEndsTheHybridStep()
         {
             Measurement.StatusUpdateRequested += StatusUpdate;
-            SO.ScannerInfo.DeviceInfo.CreateInstance(SystemSettings.Instance.CalibrationDirectory);
-            var window = (MainWindow)FormatterServices.GetUninitializedObject(typeof(MainWindow));
-            GC.SuppressFinalize(window);
-            string folder = Path.Combine(Path.GetTempPath(), "hybrid-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            var definition = new DentalDefinition { ProjectType = DentalJobType.Patient, ScanMode = ScanModeTypes.OneJaw };
-            var tooth = new ToothInfo { IsoNumber = 14, Preparation = PreparationType.Stump, Reconstruction = ReconstructionType.AnatomicCrown };
-            definition.Jaws.Upper.Teeth[tooth.Index] = tooth;
-            definition.Jaws.Upper.PresentationMode = PresentationType.HybridScan;
-            var project = new DentalProjectModel("2026-01-01-120000", "", new FolderPath(folder), definition, DentalProjectProvider.SelnoTia);
-            Measurement.ProjectName = project.ProjectName;
+            MainWindow window = ScanTabTests.WindowWithAProject(ScanModeTypes.OneJaw, definition =>
+            {
+                var tooth = new ToothInfo { IsoNumber = 14, Preparation = PreparationType.Stump, Reconstruction = ReconstructionType.AnatomicCrown };
+                definition.Jaws.Upper.Teeth[tooth.Index] = tooth;
+                definition.Jaws.Upper.PresentationMode = PresentationType.HybridScan;
+            }, out List<TabVm> tabs);
             var viewer = new ActivityControl.Viewer3DControl();
             viewer.CreateControl();
             Measurement.Viewer3D = viewer;
-            var list = new TabListVm();
-            void Set(string name, object value)
-            {
-                FieldInfo field = typeof(MainWindow).GetField(name, Members);
-                if (field != null) field.SetValue(window, value);
-                else typeof(MainWindow).GetProperty(name, Members).SetValue(window, value);
-            }
-            Set("m_projectModel", project);
-            Set("m_dentalArches", DentalArch.CreateDentalArchesFrom(definition));
-            Set("m_tabListVm", list);
-            Set("Viewer3D", viewer);
-            typeof(MainWindow).GetProperty("TabListVm").SetValue(null, list);
-            WorkflowGuide guide = window.WorkflowGuide = new WorkflowGuide(DentalArch.CreateDentalArchesFrom(definition), project);
-            var tabs = (List<TabVm>)typeof(MainWindow).GetMethod("CreateTabVms", Members).Invoke(window, new object[] { guide.Instructions, null });
-            tabs.ForEach(list.AddTabVm);
+            typeof(MainWindow).GetProperty("Viewer3D", Members).SetValue(window, viewer);
+            var list = (TabListVm)typeof(MainWindow).GetField("m_tabListVm", Members).GetValue(window);
+            WorkflowGuide guide = window.WorkflowGuide;
             var pcm = Scanner.ScanWorkflowFactoryTests.WavyScan();
 
             tabs[0].SetSelected(true);
             Measurement jaw = tabs[0].Measurement;
+            var project = jaw.ProjectModel;
+            string folder = project.ProjectDirectory.Path;
             pcm.Write(Path.Combine(folder, jaw.BaseFileName + "_#A000000000000_Global_w45h90_0.PCM"));
             jaw.ScanState = ScanState.Finished;
             jaw.RefreshStatusInfoObject(project.ProjectDirectory);

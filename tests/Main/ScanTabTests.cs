@@ -40,22 +40,34 @@ namespace Activity.Tests.Main
         private const BindingFlags Members = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static;
 
         /// <summary>
-        /// The window (its own steps only: the constructor connects the scanner and runs the licence check)
-        /// with a project of crowns on 14 and 36 scanned as two stone models in occlusion, its tabs (upper
-        /// jaw, lower jaw, vestibular) made by the window's own code, in a folder of its own.
+        /// The window with a project of crowns on 14 and 36 scanned as two stone models in occlusion, its
+        /// tabs (upper jaw, lower jaw, vestibular) made by the window's own code, in a folder of its own.
         /// </summary>
         private static MainWindow WindowWithAnOcclusionProject(out List<TabVm> tabs)
+        {
+            return WindowWithAProject(ScanModeTypes.TwoJawsInOcclusion, definition =>
+            {
+                var upper = new ToothInfo { IsoNumber = 14, Preparation = PreparationType.Stump, Reconstruction = ReconstructionType.AnatomicCrown };
+                definition.Jaws.Upper.Teeth[upper.Index] = upper;
+                var lower = new ToothInfo { IsoNumber = 36, Preparation = PreparationType.Stump, Reconstruction = ReconstructionType.AnatomicCrown };
+                definition.Jaws.Lower.Teeth[lower.Index] = lower;
+            }, out tabs);
+        }
+
+        /// <summary>
+        /// The window (its own steps only: the constructor connects the scanner and runs the licence check)
+        /// with a patient project of the scan mode, defined by define, its tabs made by the window's own code,
+        /// in a folder of its own.
+        /// </summary>
+        internal static MainWindow WindowWithAProject(ScanModeTypes scanMode, Action<DentalDefinition> define, out List<TabVm> tabs)
         {
             var scanner = VirtualScanner.Scanner;
             var window = (MainWindow)FormatterServices.GetUninitializedObject(typeof(MainWindow));
             GC.SuppressFinalize(window);
             string folder = Path.Combine(Path.GetTempPath(), "scantab-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
-            var definition = new DentalDefinition { ProjectType = DentalJobType.Patient, ScanMode = ScanModeTypes.TwoJawsInOcclusion };
-            var upper = new ToothInfo { IsoNumber = 14, Preparation = PreparationType.Stump, Reconstruction = ReconstructionType.AnatomicCrown };
-            definition.Jaws.Upper.Teeth[upper.Index] = upper;
-            var lower = new ToothInfo { IsoNumber = 36, Preparation = PreparationType.Stump, Reconstruction = ReconstructionType.AnatomicCrown };
-            definition.Jaws.Lower.Teeth[lower.Index] = lower;
+            var definition = new DentalDefinition { ProjectType = DentalJobType.Patient, ScanMode = scanMode };
+            define(definition);
             var project = new DentalProjectModel("2026-01-01-120000", "", new FolderPath(folder), definition, DentalProjectProvider.SelnoTia);
             Measurement.ProjectName = project.ProjectName;
             var list = new TabListVm();
