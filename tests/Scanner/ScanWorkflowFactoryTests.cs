@@ -84,5 +84,45 @@ namespace Activity.Tests.Scanner
             var edge = Enumerable.Range(0, 3).Select(axis => vertices[3 * indices[0] + axis] - vertices[3 * indices[1] + axis]);
             Assert.Equal(0.1, Math.Sqrt(edge.Sum(e => e * e)), 4);
         }
+
+        /// <summary>
+        /// A Full impression with the upper jaw presented as an impression and the lower one as a model: the model
+        /// jaw's scan, offered when the workflow starts, is shown in the tooth presentation box with the picture of
+        /// its target (the box had none for it, and its look-up threw).
+        /// </summary>
+        [Fact]
+        public void TheModelJawOfAFullImpressionIsShownInTheInsertBox()
+        {
+            _ = VirtualScanner.Scanner;
+            VirtualScanner.Enable();
+            SO.ScannerInfo.DeviceInfo.CreateInstance(SystemSettings.Instance.CalibrationDirectory);
+            ActivityGUIElements.FlatGUI.Customization.LoadCustomGuiSettings(new FolderPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources")), "Default");
+            var definition = new DentalDefinition { ScanMode = ScanModeTypes.FullImpression };
+            definition.Jaws.Upper.PresentationMode = PresentationType.Impression;
+            definition.Jaws.Lower.PresentationMode = PresentationType.CompleteJaw;
+            string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "nsw-" + Guid.NewGuid().ToString("N"))).FullName;
+            var project = new DentalProjectModel("Case 10", "", new FolderPath(folder), definition, DentalProjectProvider.SelnoTia);
+            var offered = new System.Threading.Tasks.TaskCompletionSource<ActivityControl.Actions.ActionEventArgs>();
+
+            var workflow = new NewScanWorkflow(project, null);
+            foreach (var view in workflow.UserInteractionUserInterfaces)
+            {
+                view.BecamePossibleToStart += args => { if (view.JawType == JawType.LowerJaw) offered.TrySetResult(args); return false; };
+                view.ScannerBecameBusy += () => { };
+                view.ScannerBecameAvailable += () => { };
+                view.GeometryAdded += geometry => { };
+                view.MeasurementStateChanged += state => { };
+            }
+            workflow.Start();
+            Assert.True(offered.Task.Wait(10000));
+            using (var box = FlatGUIFramework.GUIFactory.CreateToothPresentationBox())
+            {
+                box.SetArgs(offered.Task.Result);
+
+                var picture = (System.Windows.Forms.PictureBox)typeof(FlatGUIFramework.ToothPresentationBox)
+                    .GetProperty("ScanTargetPictureBox", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(box, null);
+                Assert.NotNull(picture.Image);
+            }
+        }
     }
 }

@@ -317,6 +317,8 @@ namespace FlatGUIFramework
                 {Target.UpperJaw, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\LowerJawImpression.png").Path)},
                 {Target.ParkingModelTrayUpperJaw, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\UpperJawImpression.png").Path)},
                 {Target.ParkingModelTrayLowerJaw, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\LowerJawImpression.png").Path)},
+                {Target.ImpressionUpperJaw, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\UpperJawImpression.png").Path)},
+                {Target.ImpressionLowerJaw, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\LowerJawImpression.png").Path)},
                 {Target.HybridScanUpperJaw, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\HybridScanUpperJaw.png").Path)},
                 {Target.HybridScanLowerJaw, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\HybridScanLowerJaw.png").Path)},
                 {Target.AdditionalSingle, new Bitmap(Customization.CurrentTheme.GetFile(@"InsertDialogs\Additional.png").Path)},
