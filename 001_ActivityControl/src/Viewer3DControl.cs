@@ -501,7 +501,7 @@ namespace ActivityControl
 
         public void enableAll()
         {
-            Enabled = true;
+            m_viewer.Enabled = true;
             UpdateButtons();
         }
 
@@ -512,7 +512,7 @@ namespace ActivityControl
 
         public void disableAll()
         {
-            Enabled = false;
+            m_viewer.Enabled = false;
             DisableButtons(true);
         }
 
@@ -537,7 +537,7 @@ namespace ActivityControl
         public void UpdateButtons()
         {
             foreach (ToolStripButton button in m_buttons.Values)
-                button.Enabled = Enabled && !m_bCuttingButtonsDisabled && m_files.Count > 0;
+                button.Enabled = m_viewer.Enabled && !m_bCuttingButtonsDisabled && m_files.Count > 0;
         }
 
         public void UpdateSaveToChangeSettings()

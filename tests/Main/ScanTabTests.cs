@@ -160,6 +160,22 @@ namespace Activity.Tests.Main
         }
 
         /// <summary>
+        /// The registration step's views, as the window joins them (its view provider puts them into the window's 3D
+        /// view), take the pointer while the tab's state has the 3D view as every state's exit and a busy tab leave it.
+        /// </summary>
+        [Fact]
+        public void TheRegistrationsViewsTakeThePointerWhileTheTabIsBusy()
+        {
+            var viewer3D = new ActivityControl.Viewer3DControl();
+            var views = new Multi3DViewerRegistrationAdapter.Multi3DViewerControlProvider(viewer3D);
+            viewer3D.disableAll();
+            viewer3D.enable3DView(true);
+            views.PrepareViewControls(2);
+
+            Assert.True(views.AcquireViewControl(0).Enabled);
+        }
+
+        /// <summary>
         /// Two stone models in occlusion: the lower jaw's tab is chosen while the window still holds the upper
         /// jaw's measurement (it hears of the new one only after the tab's box has started the scan); the scan,
         /// started by the window for the lower jaw's measurement, leaves its point clouds under that
