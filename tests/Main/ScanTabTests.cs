@@ -55,22 +55,25 @@ namespace Activity.Tests.Main
         }
 
         /// <summary>
-        /// The window (its own steps only: the constructor connects the scanner and runs the licence check)
-        /// with a patient project of the scan mode, defined by define, its tabs made by the window's own code,
-        /// in a folder of its own.
+        /// The window (its own steps only: the constructor connects the scanner and runs the licence check; or the
+        /// window given) with a patient project of the scan mode, defined by define, its tabs made by the window's
+        /// own code, in a folder of its own.
         /// </summary>
-        internal static MainWindow WindowWithAProject(ScanModeTypes scanMode, Action<DentalDefinition> define, out List<TabVm> tabs)
+        internal static MainWindow WindowWithAProject(ScanModeTypes scanMode, Action<DentalDefinition> define, out List<TabVm> tabs, MainWindow window = null)
         {
             var scanner = VirtualScanner.Scanner;
-            var window = (MainWindow)FormatterServices.GetUninitializedObject(typeof(MainWindow));
-            GC.SuppressFinalize(window);
+            if (window == null)
+            {
+                window = (MainWindow)FormatterServices.GetUninitializedObject(typeof(MainWindow));
+                GC.SuppressFinalize(window);
+            }
             string folder = Path.Combine(Path.GetTempPath(), "scantab-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             var definition = new DentalDefinition { ProjectType = DentalJobType.Patient, ScanMode = scanMode };
             define(definition);
             var project = new DentalProjectModel("2026-01-01-120000", "", new FolderPath(folder), definition, DentalProjectProvider.SelnoTia);
             Measurement.ProjectName = project.ProjectName;
-            var list = new TabListVm();
+            var list = (TabListVm)typeof(MainWindow).GetField("m_tabListVm", Members).GetValue(window) ?? new TabListVm();
             void Set(string name, object value) => typeof(MainWindow).GetField(name, Members).SetValue(window, value);
             Set("m_projectModel", project);
             Set("m_dentalArches", DentalArch.CreateDentalArchesFrom(definition));

@@ -111,6 +111,34 @@ namespace Activity.Tests.Main
         public void WindowStartedWithoutAProjectDisablesTheProjectButtons()
         {
             const BindingFlags Members = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static;
+            object previousInstance = typeof(MainWindow).GetField("ourInstance", Members).GetValue(null);
+            MainWindow window = WindowByItsConstructorSteps();
+            object Member(string name) => (object)typeof(MainWindow).GetField(name, Members)?.GetValue(window) ?? typeof(MainWindow).GetProperty(name, Members).GetValue(window);
+            try
+            {
+                // lays out and shows the window, which loads it
+                window.ApplyCustomGUI(SO.ScannerInfo.DeviceInfo.Current);
+
+                foreach (var button in new[] { "ButtonRescanMode", "ButtonPerformRescanSequence", "ButtonPerform360DegreeRescan", "ButtonInvertMesh", "ButtonAdditionalScans", "ButtonAddScan" })
+                {
+                    Assert.False(((System.Windows.Forms.Control)Member(button)).Enabled, button);
+                }
+            }
+            finally
+            {
+                Measurement.StatusUpdateRequested -= (Action)Delegate.CreateDelegate(typeof(Action), window, "DoStatusUpdate");
+                window.Dispose();
+                typeof(MainWindow).GetField("ourInstance", Members).SetValue(null, previousInstance);
+            }
+        }
+
+        /// <summary>
+        /// The window built by its constructor's steps, without a project (the scanner it connects is the test's: the
+        /// licence check refuses a real start here); it is the window's instance.
+        /// </summary>
+        internal static MainWindow WindowByItsConstructorSteps()
+        {
+            const BindingFlags Members = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static;
             var scanner = VirtualScanner.Scanner;
             ActivityGUIElements.FlatGUI.Customization.LoadCustomGuiSettings(new BelvoVex.FolderPath(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources")), "Default");
             typeof(MainWindow).GetField("myStartupDentalProjectFile", Members).SetValue(null, null);
@@ -135,7 +163,6 @@ namespace Activity.Tests.Main
             Member("ButtonScanTabsOptions", new ActivityGUIElements.FlatGUI.FlatImageButton());
             Member("ButtonOpenAddScanMenu", new FlatGUIFramework.FlatImageButtonLinked());
             typeof(System.Windows.Forms.Form).GetConstructor(Type.EmptyTypes).Invoke(window, null);
-            object previousInstance = Member("ourInstance");
             Member("ourInstance", window);
             window.Load += (EventHandler)Delegate.CreateDelegate(typeof(EventHandler), window, "OnLoad");
             Member("m_actionQueue", new ActionQueue());
@@ -156,23 +183,14 @@ namespace Activity.Tests.Main
             {
                 typeof(MainWindow).GetMethod(step, Members).Invoke(window, null);
             }
+            var viewers = new Multi3DViewerRegistrationAdapter.Multi3DViewerControlProvider((ActivityControl.Viewer3DControl)Member("Viewer3D"));
+            Member("m_multiViewControlProvider", viewers);
+            Member("m_multiViewUIAdapter", new Multi3DViewerRegistrationAdapter.Multi3DViewerUIAdapter(viewers, (ActivityGUIElements.FlatGUI.IFlatProgressBar)Member("FlatProgress"),
+                System.Windows.Threading.Dispatcher.CurrentDispatcher, false, false,
+                (Multi3DViewerRegistrationAdapter.Multi3DViewerUIAdapter.ModifyUserHintHandler)Delegate.CreateDelegate(typeof(Multi3DViewerRegistrationAdapter.Multi3DViewerUIAdapter.ModifyUserHintHandler), window, "ModifyUserHintForMultiDiePlus")));
             Member("m_scanner", scanner);
-            try
-            {
-                // lays out and shows the window, which loads it
-                window.ApplyCustomGUI(SO.ScannerInfo.DeviceInfo.Current);
-
-                foreach (var button in new[] { "ButtonRescanMode", "ButtonPerformRescanSequence", "ButtonPerform360DegreeRescan", "ButtonInvertMesh", "ButtonAdditionalScans", "ButtonAddScan" })
-                {
-                    Assert.False(((System.Windows.Forms.Control)Member(button)).Enabled, button);
-                }
-            }
-            finally
-            {
-                Measurement.StatusUpdateRequested -= (Action)Delegate.CreateDelegate(typeof(Action), window, "DoStatusUpdate");
-                window.Dispose();
-                typeof(MainWindow).GetField("ourInstance", Members).SetValue(null, previousInstance);
-            }
+            Member("m_scannerUserInterface", new CalviDex.ScannerUserInterface(scanner));
+            return window;
         }
 
         /// <summary>

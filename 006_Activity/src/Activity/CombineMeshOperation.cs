@@ -116,7 +116,7 @@ namespace Activity
             m_deleteInputData = deleteInputData;
 
             m_combineTab = new TabVm(new Measurement("Combine", s_resources.Combination, null, projectModel, Scanner.Instance)
-                                   {DentalArch = new DentalArch(JawType.Both), MeasurementCategory = new MeasurementDescription(MeasurementDescription.MeasurementType.Combination)});
+                                   {DentalArch = new DentalArch(JawType.Both), MeasurementCategory = new MeasurementDescription(MeasurementDescription.MeasurementType.CombineMeshRegistration)});
         }
 
         /// <summary>

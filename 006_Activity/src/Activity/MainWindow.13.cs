@@ -422,14 +422,15 @@ namespace Activity
 			{
 				return null;
 			}
-			if (tabVm.Measurement.MeasurementCategory.IsAdditional)
+			// An additional scan and a transferred denture (handed over with its own title) show the measurement's title.
+			if (tabVm.Measurement.MeasurementCategory.IsAdditional || tabVm.Measurement.MeasurementCategory.Type == TorneLin.MeasurementDescription.MeasurementType.TransferredDenture)
 			{
 				return tabVm.Measurement.Title;
 			}
 			return MeasurementTitleMapper.TypeToDisplayTitle(GetCurrentProjectScanMode(), tabVm.Measurement.MeasurementCategory.Type, GetCurrentProjectJobType());
 		}
 		
-		private bool StartCombineMeshOperation()
+		private async System.Threading.Tasks.Task<bool> StartCombineMeshOperation()
 		{
 			if (m_tabListVm.CurrentTab == null)
 			{
@@ -459,6 +460,13 @@ namespace Activity
 			
 			var selected = selectionBox.CombineMeshSelection;
 			if (selected == null)
+			{
+				return false;
+			}
+			
+			// Both meshes are registered: the source (a tab with point clouds only, by the offer's rule) is meshed first.
+			await MeasurementProcessor.CreateMesh(new[] { sourceTab.Measurement, selected.Measurement }.Where(m => !System.IO.File.Exists(m.MeshFileName)));
+			if (!System.IO.File.Exists(sourceTab.Measurement.MeshFileName) || !System.IO.File.Exists(selected.Measurement.MeshFileName))
 			{
 				return false;
 			}
@@ -524,7 +532,7 @@ namespace Activity
 				}
 				else
 				{
-					succeeded = StartCombineMeshOperation();
+					succeeded = await StartCombineMeshOperation();
 				}
 				if (!succeeded)
 				{

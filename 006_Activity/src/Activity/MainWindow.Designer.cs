@@ -28,7 +28,7 @@ namespace Activity
             string tooltip = MeasurementTitleMapper.TypeToDisplayTitle(GetCurrentProjectScanMode(), tabVm.AssociatedMeasurementType, GetCurrentProjectJobType());
             var mDesc = new TorneLin.MeasurementDescription(tabVm.AssociatedMeasurementType);
             // Show case specific title
-            bool showCaseSpecificTitle = (mDesc.IsMultiCase && GetCurrentProjectJobType() == DentalJobType.NightGuard) || mDesc.IsAdditional || mDesc.IsCombineMeshRegistration;
+            bool showCaseSpecificTitle = (mDesc.IsMultiCase && GetCurrentProjectJobType() == DentalJobType.NightGuard) || mDesc.IsAdditional || mDesc.IsCombineMeshRegistration || mDesc.Type == TorneLin.MeasurementDescription.MeasurementType.TransferredDenture;
             var measurement = tabVm.Measurement;
             if (showCaseSpecificTitle)
             {

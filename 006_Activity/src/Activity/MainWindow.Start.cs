@@ -573,7 +573,7 @@ namespace Activity
         private void OnCombineMeshClicked(object sender, EventArgs e)
         {
             HideAllContextMenus();
-            StartCombineMeshOperation();
+            HandleCombineMeshOperation();
         }
 
         /// <summary>
