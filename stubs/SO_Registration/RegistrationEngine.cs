@@ -2,7 +2,8 @@
 // subtraction), outside code that no registry serves. Point clouds, scenes and ICP objects live here
 // behind handles that the code keeps as pointers; the functions SO_Reg_* do the work on the points:
 // ICP (closest points in a k-d tree, each step onto the planes through them, reciprocal pairs off the
-// fixed cloud's edge only, those far beyond the typical pair distance left out), subtraction by
+// fixed cloud's edge only, those far beyond the typical pair distance or the typical distance from
+// the plane left out; settled when a step moves nothing or the steps come round again), subtraction by
 // distance and extraction of the largest connected region.
 using System;
 using System.Collections.Generic;
@@ -134,11 +135,13 @@ namespace SO_Registration
 		/// median), so that the parts of one cloud that the other does not hold do not pull it away:
 		/// a cloud of which only a part overlaps the other finds its place. The step brings the
 		/// moving points onto the fixed cloud's surface (the planes through the fixed points, their
-		/// normals from their neighbours), so that clouds sampled at other places lie on each other.
-		/// Returns the RMS
-		/// distance of those pairs once a step moves no point by a micrometre, or -1 when fewer than
-		/// three pairs were found or the cloud did not settle within maxIterations steps (clouds
-		/// that do not overlap).
+		/// normals from their neighbours), so that clouds sampled at other places lie on each other;
+		/// the pairs farther from the plane than the typical distance from it (three times its
+		/// median) are left out too (a part lying off the other cloud's surface near it, as a die's
+		/// stem under the jaw round it). Returns the RMS distance of those pairs once a step moves no
+		/// point by a micrometre or brings the cloud back where an earlier step had it (the pairs
+		/// chosen anew alternate at the place), or -1 when fewer than three pairs were found or the
+		/// cloud did not settle within maxIterations steps (clouds that do not overlap).
 		/// </summary>
 		public static float SO_Reg_ICP(IPointCloud* fixedCloud, IPointCloud* moving, float searchRadius, int maxIterations, float[] trafo)
 		{
@@ -151,6 +154,10 @@ namespace SO_Registration
 			limit = f.Radius;
 			float rms = -1;
 			int stride = Math.Max(1, m.Length / 3 / 10000);
+			// where each trafo put the corners of the moving cloud's box (a trafo that places them
+			// within a micrometre of where an earlier one did places every point so)
+			double[][] box = Corners(m);
+			var earlier = new List<double[][]> { Array.ConvertAll(box, b => Apply(trafo, b[0], b[1], b[2])) };
 			for (int it = 0; it < maxIterations; it++)
 			{
 				var src = new List<double[]>();
@@ -195,16 +202,30 @@ namespace SO_Registration
 					while (kept > 3 && sorted[kept - 1] > limit * limit)
 						kept--;
 				}
+				// and of those the ones near the plane through their fixed point (within three times the
+				// median distance from it, not below a micrometre): the clouds sample the surface at
+				// other places, so their pairs lie apart along it by up to the sampling's spacing, while
+				// a point off the surface (a die's stem under the jaw round it) lies far from the plane
+				var fromPlane = new double[kept];
+				for (int k = 0; k < kept; k++)
+				{
+					double[] p = src[order[k]], q = f.Point(dst[order[k]]), nv = f.Normal(dst[order[k]]);
+					fromPlane[k] = Math.Abs((p[0] - q[0]) * nv[0] + (p[1] - q[1]) * nv[1] + (p[2] - q[2]) * nv[2]);
+				}
+				double[] byPlane = (double[])fromPlane.Clone();
+				Array.Sort(byPlane);
+				double planeLimit = Math.Max(3 * byPlane[(kept - 1) / 2], 1e-3);
 				double sum = 0;
-				for (int k = 0; k < kept; k++) sum += sorted[k];
-				rms = (float)Math.Sqrt(sum / kept);
 				var keptSrc = new List<double[]>();
 				var keptDst = new List<int>();
 				for (int k = 0; k < kept; k++)
-				{
-					keptSrc.Add(src[order[k]]);
-					keptDst.Add(dst[order[k]]);
-				}
+					if (fromPlane[k] <= planeLimit)
+					{
+						keptSrc.Add(src[order[k]]);
+						keptDst.Add(dst[order[k]]);
+						sum += sorted[k];
+					}
+				rms = (float)Math.Sqrt(sum / keptSrc.Count);
 				double[] step = PointToPlane(keptSrc, keptDst, f);
 				Array.Copy(Multiply(step, trafo), trafo, 16);
 				// done when the step moves no point by a micrometre
@@ -217,8 +238,38 @@ namespace SO_Registration
 				}
 				if (move < 1e-3)
 					return rms;
+				// or when the steps have come back to where they were: the pairs are chosen anew at
+				// each step, and at the place two sets of them may alternate, each one's step leading
+				// to the other
+				double[][] at = Array.ConvertAll(box, b => Apply(trafo, b[0], b[1], b[2]));
+				foreach (double[][] e in earlier)
+				{
+					double apart = 0;
+					for (int k = 0; k < at.Length; k++)
+						apart = Math.Max(apart, Math.Abs(at[k][0] - e[k][0]) + Math.Abs(at[k][1] - e[k][1]) + Math.Abs(at[k][2] - e[k][2]));
+					if (apart < 1e-3)
+						return rms;
+				}
+				earlier.Add(at);
 			}
 			return -1;
+		}
+
+		/// <summary>The eight corners of the points' bounding box.</summary>
+		static double[][] Corners(float[] p)
+		{
+			var lo = new double[] { double.MaxValue, double.MaxValue, double.MaxValue };
+			var hi = new double[] { double.MinValue, double.MinValue, double.MinValue };
+			for (int i = 0; i + 2 < p.Length; i += 3)
+				for (int c = 0; c < 3; c++)
+				{
+					lo[c] = Math.Min(lo[c], p[i + c]);
+					hi[c] = Math.Max(hi[c], p[i + c]);
+				}
+			var corners = new double[8][];
+			for (int k = 0; k < 8; k++)
+				corners[k] = new[] { (k & 1) == 0 ? lo[0] : hi[0], (k & 2) == 0 ? lo[1] : hi[1], (k & 4) == 0 ? lo[2] : hi[2] };
+			return corners;
 		}
 
 		/// <summary>

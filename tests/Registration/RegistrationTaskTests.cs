@@ -38,7 +38,7 @@ namespace Activity.Tests.Registration
             Directory.Delete(m_dir, true);
         }
 
-        private static float Z(int x, int y) => (float)(2 * Math.Sin(0.5 * x) + 1.5 * Math.Cos(0.4 * y));
+        private static float Z(float x, float y) => (float)(2 * Math.Sin(0.5 * x) + 1.5 * Math.Cos(0.4 * y));
 
         /// <summary>A rotation by 3° about z and the translation (0.6, -0.4, 0.3).</summary>
         private static Matrix4f Motion()
@@ -64,24 +64,26 @@ namespace Activity.Tests.Registration
         /// <summary>
         /// A PCM of the surface's pixels with fromX &lt;= x &lt; toX, in micrometres as the scanner
         /// writes them: its points as measured stored (the surface moved back by stored), its trafo
-        /// putting them where the motion moves the surface.
+        /// putting them where the motion moves the surface. Its pixels lie pitch mm apart, offset
+        /// by (offset, offset) mm from the grid, as another view samples the surface at other places.
         /// </summary>
-        private string MakePcm(string name, Matrix4f motion, int fromX = 0, int toX = 20, Matrix4f stored = null)
+        private string MakePcm(string name, Matrix4f motion, int fromX = 0, int toX = 20, Matrix4f stored = null, float offset = 0, float pitch = 1)
         {
             stored = stored ?? Identity();
             Matrix4f back = stored.Inverse();
-            var pcm = new PcmFile(20, 20);
-            for (int y = 0; y < 20; y++)
-                for (int x = 0; x < 20; x++)
+            int n = (int)Math.Round(20 / pitch);
+            var pcm = new PcmFile(n, n);
+            for (int y = 0; y < n; y++)
+                for (int x = 0; x < n; x++)
                 {
-                    int i = y * 20 + x;
-                    float px = x, py = y, pz = Z(x, y);
+                    int i = y * n + x;
+                    float px = x * pitch + offset, py = y * pitch + offset, pz = Z(px, py);
                     back.TransformV3D(ref px, ref py, ref pz);
                     pcm.Xyz[3 * i] = 1000 * px;
                     pcm.Xyz[3 * i + 1] = 1000 * py;
                     pcm.Xyz[3 * i + 2] = 1000 * pz;
                     pcm.Confidence[i] = 1;
-                    pcm.Classification[i] = (byte)(x >= fromX && x < toX ? 0 : 255);
+                    pcm.Classification[i] = (byte)(x * pitch >= fromX && x * pitch < toX ? 0 : 255);
                 }
             pcm.Trafo = Matrix4f.toSimpleTrafo(Matrix4f.Multiply(motion, stored)).ToFloatArray();
             string file = Path.Combine(m_dir, name + ".pcm");
@@ -276,6 +278,32 @@ namespace Activity.Tests.Registration
             AssertRegistered(summary[2], lowerMotion);
         }
 
+        /// <summary>
+        /// Activity's articulation (MainWindow.13): the vestibular scan in two views that overlap on
+        /// 6..8 mm, the second sampling the surface half a millimetre off the first's points.
+        /// </summary>
+        [Fact]
+        public void ArticulationWithOverlappingVestibularViewsRegistersBothJaws()
+        {
+            var vestScan = new PCMRegistrationObjectDesc("Vestibular");
+            vestScan.AddPCMFiles(new[] { MakePcm("Vestibular_1", Identity(), toX: 8), MakePcm("Vestibular_2", Identity(), fromX: 6, offset: 0.5f) });
+            Matrix4f lowerMotion = Motion().Inverse();
+            var desc = new VestScanRegistrationTaskDesc2V
+            {
+                AutoFinalize = true,
+                EnableAutoRegistration = true,
+                ExtraJawICPMode = VestScanRegistrationTaskDesc2V.ExtraJawICPModeEnum.Both,
+                VestScan = vestScan,
+                UpperJaw = Pcm("UpperJaw", Motion()),
+                LowerJaw = Pcm("LowerJaw", lowerMotion),
+            };
+
+            RegistrationSummary summary = Complete(new VestScanRegistrationTask2V(m_ui, desc));
+
+            AssertRegistered(summary[1], Motion());
+            AssertRegistered(summary[2], lowerMotion);
+        }
+
         [Fact]
         public void SubtractionDieWritesTheJawWithoutTheDie()
         {
@@ -300,6 +328,26 @@ namespace Activity.Tests.Registration
             RegistrationSummary summary = Complete(new SubtractionDieRegistrationTask(m_ui, desc));
 
             Assert.Equal(0, PcmFile.Read(Path.Combine(m_dir, "Jaw_subtracted.PCM")).CountValid());
+            AssertRegistered(summary[1], Motion());
+        }
+
+        /// <summary>
+        /// A die of 8..11 mm, sampled between the jaw's points (both 0.25 mm apart): the final ICP
+        /// after the subtraction keeps it where the registration placed it.
+        /// </summary>
+        [Fact]
+        public void SubtractionDieKeepsAWellPlacedDieInItsPlace()
+        {
+            var desc = new SubtractionDieRegistrationTaskDesc { AutoFinalize = true };
+            var jaw = new PCMRegistrationObjectDesc("Jaw");
+            jaw.AddPCMFile(MakePcm("Jaw", Identity(), pitch: 0.25f));
+            desc.Jaw = jaw;
+            var die = new PCMRegistrationObjectDesc("Die");
+            die.AddPCMFile(MakePcm("Die", Motion(), 8, 11, offset: 0.125f, pitch: 0.25f));
+            desc.AddTooth(die);
+
+            RegistrationSummary summary = Complete(new SubtractionDieRegistrationTask(m_ui, desc));
+
             AssertRegistered(summary[1], Motion());
         }
 

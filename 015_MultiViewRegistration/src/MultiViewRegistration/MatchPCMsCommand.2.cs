@@ -27,7 +27,9 @@ namespace MultiViewRegistration
 
     /// <summary>
     /// Matches each object to the first one by ICP on their PCMs' points (where the PCMs' trafos
-    /// put them: their own trafo and the registration saved into them). The correction goes into
+    /// put them: their own trafo and the registration saved into them), skipPixels pixels skipped
+    /// between two of the object's points and none of the first one's (the planes the points are
+    /// brought onto are fitted through the first one's closest points). The correction goes into
     /// the object's fine transformation, and each PCM's trafo becomes its scan's trafo with the
     /// corrected registration, composed as SubtractionWorkflowItem saves it.
     /// </summary>
@@ -45,7 +47,7 @@ namespace MultiViewRegistration
             return;
           Matrix4f delta = new Matrix4f();
           delta.SetIdentity();
-          IPointCloud* fixedCloud = Engine.SO_Reg_CreatePointCloud(m_objects[0].GetPoints(m_skipPixels));
+          IPointCloud* fixedCloud = Engine.SO_Reg_CreatePointCloud(m_objects[0].GetPoints(0));
           IPointCloud* moving = Engine.SO_Reg_CreatePointCloud(m_objects[k].GetPoints(m_skipPixels));
           bool ok;
           try
