@@ -133,6 +133,52 @@ namespace Activity.Tests.Main
         }
 
         /// <summary>
+        /// Started with -beginstandby, the window goes into standby on its own thread's idle only: under Mono, Idle
+        /// comes from every thread's loop (the splash screen's too), and InvokeRequired is false until the handle is made.
+        /// </summary>
+        [Fact]
+        public void BeginStandbyGoesIntoStandbyOnTheWindowsOwnThreadOnly()
+        {
+            const BindingFlags Members = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static;
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            bool wasStandbyEnabled = UserSettings.Default.EnableStandby;
+            uint previousPort = Tools.Settings.StandbyPort;
+            object previousInstance = typeof(MainWindow).GetField("ourInstance", Members).GetValue(null);
+            UserSettings.Default.EnableStandby = true;
+            Tools.Settings.StandbyIP_Address = "127.0.0.1";
+            Tools.Settings.StandbyPort = (uint)port;
+            typeof(MainWindow).GetField("myIsBeginningInStandbyMode", Members).SetValue(null, true);
+            MainWindow window = WindowByItsConstructorSteps();
+            var idle = typeof(MainWindow).GetMethod("StandByOnceIdle", Members);
+            try
+            {
+                // the window's Load, before its handle is made; then the splash screen's loop idles, then the window's
+                typeof(MainWindow).GetMethod("OnLoad", Members, null, new[] { typeof(object), typeof(EventArgs) }, null).Invoke(window, new object[] { window, EventArgs.Empty });
+                var splashScreen = new Thread(() => idle.Invoke(window, new object[] { null, EventArgs.Empty }));
+                splashScreen.Start();
+                splashScreen.Join();
+                bool shownAfterTheSplashScreensIdle = window.ShowInTaskbar;
+                idle.Invoke(window, new object[] { null, EventArgs.Empty });
+
+                Assert.True(shownAfterTheSplashScreensIdle);
+                Assert.False(window.ShowInTaskbar);
+            }
+            finally
+            {
+                typeof(MainWindow).GetField("myIsBeginningInStandbyMode", Members).SetValue(null, false);
+                (typeof(MainWindow).GetField("myProjectCommunicator", Members).GetValue(window) as IDisposable)?.Dispose();
+                Measurement.StatusUpdateRequested -= (Action)Delegate.CreateDelegate(typeof(Action), window, "DoStatusUpdate");
+                window.Dispose();
+                typeof(MainWindow).GetField("ourInstance", Members).SetValue(null, previousInstance);
+                UserSettings.Default.EnableStandby = wasStandbyEnabled;
+                Tools.Settings.StandbyPort = previousPort;
+            }
+        }
+
+        /// <summary>
         /// The window built by its constructor's steps, without a project (the scanner it connects is the test's: the
         /// licence check refuses a real start here); it is the window's instance.
         /// </summary>

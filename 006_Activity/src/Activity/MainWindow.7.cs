@@ -414,8 +414,8 @@ namespace Activity
 
 		/// <summary>
 		/// The partner layout puts the option buttons directly in the side bar. The standard layout
-		/// splits them into a large panel and a small panel, and settings and service appear as
-		/// buttons rather than menu entries.
+		/// splits them into a large panel and a small panel with the scanner options beside it; settings
+		/// and service appear as buttons rather than menu entries.
 		/// </summary>
 		private void layoutSideBar() {
 			if (isLayoutAG) {
@@ -429,6 +429,7 @@ namespace Activity
 				SideBarSmallButtonsPanel.Controls.Add(ButtonProjectOptions);
 				SideBarSmallButtonsPanel.Controls.Add(ButtonApplicationOptions);
 				SideBarSmallButtonsPanel.Controls.Add(MenuItemSettings);
+				SideBarPanel.Controls.Add(ButtonScannerOptions);
 				SideBarButtonsPanel.Controls.Add(ButtonModifyMesh);
 				SideBarButtonsPanel.Controls.Add(ButtonAdditionalScans);
 				SideBarButtonsPanel.Controls.Add(ButtonPerspectives);

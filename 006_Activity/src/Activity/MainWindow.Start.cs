@@ -238,6 +238,7 @@ namespace Activity
         private bool my3DMeasurementIsRunning;
         private bool myIsClosing;
         private bool myLoadEventHasFinished;
+        private System.Threading.Thread myWindowThread;
 
         // Set from the command line before the window exists (see Program).
         private static bool myIsBeginningInStandbyMode;
@@ -380,6 +381,7 @@ namespace Activity
                 {
                     // Standby waits until the start has shown the window (Application.Run shows it
                     // once more); hiding it inside Load hangs the Load under Mono.
+                    myWindowThread = System.Threading.Thread.CurrentThread;
                     Application.Idle += StandByOnceIdle;
                 }
             }
@@ -395,11 +397,12 @@ namespace Activity
 
         /// <summary>
         /// Goes into standby when the window's own message loop first idles; under Mono, Idle comes
-        /// from every thread's loop (the splash screen's too).
+        /// from every thread's loop (the splash screen's too), and InvokeRequired is false on every
+        /// thread until the handle is made (Load runs while it is made).
         /// </summary>
         private void StandByOnceIdle(object sender, EventArgs e)
         {
-            if (InvokeRequired)
+            if (System.Threading.Thread.CurrentThread != myWindowThread)
             {
                 return;
             }
