@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Windows.Threading;
@@ -141,20 +142,22 @@ namespace Activity.Tests.Registration
 
         /// <summary>
         /// Registers the object by hand: three point pairs picked on the master and on the object
-        /// (moved by the motion, and by offset in x; its view shows it moved by its centre), then
-        /// Next to the object list and Next.
+        /// (a whole 20 x 20 surface) where its view shows it (off by offset in x), then Next to the
+        /// object list and Next.
         /// </summary>
         private void RegisterByHand(MultiObjectRegistrationTask task, RegistrationObjectDesc obj, float offset)
         {
             task.SelectObject(obj.ObjectName);
             task.BeginManualRegistration();
             RunUntil(() => task.CurrentItem is MultiViewRegistrationWorkflowItem);
+            AxSO_3DVControl.ViewObject shown = m_ui.Views[1].Objects.First(o => o.Visible);
             foreach (int[] p in new[] { new[] { 2, 3 }, new[] { 15, 4 }, new[] { 8, 17 } })
             {
-                float x = p[0], y = p[1], z = Z(p[0], p[1]);
-                m_ui.Views[0].AddPickPointSphere(x, y, z, 0);
-                Motion().TransformV3D(ref x, ref y, ref z);
-                m_ui.Views[1].AddPickPointSphere(x + offset - obj.CenterX, y - obj.CenterY, z - obj.CenterZ, 0);
+                m_ui.Views[0].AddPickPointSphere(p[0], p[1], Z(p[0], p[1]), 0);
+                float[] q = shown.Points[20 * p[1] + p[0]];
+                float x = q[0], y = q[1], z = q[2];
+                new Matrix4f(shown.Trafo).TransformV3D(ref x, ref y, ref z);
+                m_ui.Views[1].AddPickPointSphere(x + offset, y, z, 0);
             }
             m_ui.Next();
             RunUntil(() => task.CurrentItem is SelectManualRegObjectsWorkflowItem);
@@ -401,6 +404,30 @@ namespace Activity.Tests.Registration
 
             AssertRegistered(summary[1], Motion());
             AssertRegistered(summary[2], Identity());
+        }
+
+        /// <summary>
+        /// An object the All-In's auto step moved (its motion: 25° about z and (14, -10, 3) mm) is
+        /// placed again by three point pairs picked where the views show it.
+        /// </summary>
+        [Fact]
+        public void AllInObjectTheAutoStepMovedIsPlacedByThreePickedPointPairs()
+        {
+            var desc = new AllInRegistrationTaskDesc { AutoFinalize = false };
+            desc.Jaw = Pcm("Vestibular", Identity());
+            float c = (float)Math.Cos(0.44), s = (float)Math.Sin(0.44);
+            var motion = new Matrix4f(new[] { c, -s, 0, 14, s, c, 0, -10, 0, 0, 1, 3, 0, 0, 0, 1 });
+            PCMRegistrationObjectDesc slot = Pcm("Slot", motion);
+            desc.AddObject(slot);
+            var task = new AllInRegistrationTask(m_ui, desc);
+
+            RegistrationSummary summary = Complete(task, () =>
+            {
+                RunUntil(() => task.CurrentItem is SelectManualRegObjectsWorkflowItem);
+                RegisterByHand(task, slot, 0);
+            });
+
+            AssertRegistered(summary[1], motion);
         }
 
         private class TestUi : AbstractUserInterface

@@ -152,13 +152,12 @@ namespace MultiViewRegistration
 			[MarshalAs(UnmanagedType.U1)] bool succeeded, Matrix4f rbt)
 		{
 			int index = Description.IndexOfObject(objName);
-			foreach (ViewerObject viewerObj in new[] { m_primaryObjects[index], m_secondaryObjects[index] })
+			// Only the primary view shows the object registered: the manual registration reads its
+			// picks in the secondary view in the object's own place.
+			if (succeeded)
 			{
-				if (succeeded)
-				{
-					viewerObj.ResetScanTrafos();
-					viewerObj.Transform(rbt);
-				}
+				m_primaryObjects[index].ResetScanTrafos();
+				m_primaryObjects[index].Transform(rbt);
 			}
 			RegistrationObjectDesc objDesc = Description.GetRegistrationObject(index);
 			m_primaryObjects[index].Color = succeeded ? objDesc.NormalColor : objDesc.RegFailedColor;
