@@ -133,6 +133,41 @@ namespace Activity.Tests.Main
         }
 
         /// <summary>
+        /// An All-In project finished with the program left open (standby on): the window shows no project and its
+        /// Finish button is disabled (before, the closed project's patient and Finish stayed, and Finish threw).
+        /// </summary>
+        [Fact]
+        public void FinishWithTheProgramLeftOpenLeavesNoProjectShown()
+        {
+            const BindingFlags Members = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static;
+            object previousInstance = typeof(MainWindow).GetField("ourInstance", Members).GetValue(null);
+            bool wasStandbyEnabled = UserSettings.Default.EnableStandby;
+            MainWindow window = WindowByItsConstructorSteps();
+            object Member(string name) => (object)typeof(MainWindow).GetField(name, Members)?.GetValue(window) ?? typeof(MainWindow).GetProperty(name, Members).GetValue(window);
+            try
+            {
+                window.ApplyCustomGUI(SO.ScannerInfo.DeviceInfo.Current);
+                ScanTabTests.WindowWithAProject(Tools.ScanModeTypes.AllIn, definition => { }, out _, window);
+                ((TorneLin.DentalProjectModel)Member("m_projectModel")).Patient = "allin8";
+                window.DoStatusUpdate();
+                window.EnableSOFinalizeButton(true);
+                UserSettings.Default.EnableStandby = true;
+
+                window.OnNewScanWorkflowFinished();
+
+                Assert.Equal("", ((System.Windows.Forms.Control)Member("PatientNameLabel")).Text);
+                Assert.False(((System.Windows.Forms.Control)Member("ButtonFinalizeNew")).Enabled);
+            }
+            finally
+            {
+                UserSettings.Default.EnableStandby = wasStandbyEnabled;
+                Measurement.StatusUpdateRequested -= (Action)Delegate.CreateDelegate(typeof(Action), window, "DoStatusUpdate");
+                window.Dispose();
+                typeof(MainWindow).GetField("ourInstance", Members).SetValue(null, previousInstance);
+            }
+        }
+
+        /// <summary>
         /// The window built by its constructor's steps, without a project (the scanner it connects is the test's: the
         /// licence check refuses a real start here); it is the window's instance.
         /// </summary>

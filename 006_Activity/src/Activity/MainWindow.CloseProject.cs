@@ -194,7 +194,6 @@ namespace Activity
 
             StopScanPlanMode();
             ClearWorkflowMessages();
-            DoStatusUpdate();
             m_scanner.ProcessingManager.abortAllChains();
             Tools.Monitoring.clearLog();
 
@@ -249,6 +248,7 @@ namespace Activity
             ResetWorkflowState();
 
             ResumeDoStatusUpdate();
+            DoStatusUpdate();
         }
 
         private void PrepareGuiForProjectTransactionToOrFromCache(string waitStatusMessage)
