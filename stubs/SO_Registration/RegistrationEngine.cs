@@ -3,8 +3,9 @@
 // behind handles that the code keeps as pointers; the functions SO_Reg_* do the work on the points:
 // ICP (closest points in a k-d tree, each step onto the planes through them, reciprocal pairs off the
 // fixed cloud's edge only, those far beyond the typical pair distance or the typical distance from
-// the plane left out; settled when a step moves nothing or the steps come round again), subtraction by
-// distance and extraction of the largest connected region.
+// the plane left out; settled when a step moves nothing or the steps come round again), auto-registration
+// (ICP from two starts, refused where the cloud lies on less than half of the master where it comes),
+// subtraction by distance and extraction of the largest connected region.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
@@ -145,13 +146,13 @@ namespace SO_Registration
 		/// </summary>
 		public static float SO_Reg_ICP(IPointCloud* fixedCloud, IPointCloud* moving, float searchRadius, int maxIterations, float[] trafo)
 		{
-			return Icp(new KdTree(SO_Reg_GetPoints(fixedCloud), searchRadius), SO_Reg_GetPoints(moving), maxIterations, trafo, out double _);
+			return Icp(new KdTree(SO_Reg_GetPoints(fixedCloud), searchRadius), SO_Reg_GetPoints(moving), maxIterations, trafo, true);
 		}
 
-		/// <summary>The ICP on the fixed points' tree; limit receives the typical pair distance it ended with.</summary>
-		static float Icp(KdTree f, float[] m, int maxIterations, float[] trafo, out double limit)
+		/// <summary>The ICP on the fixed points' tree, the pairs far from the plane left out when offPlaneOut.</summary>
+		static float Icp(KdTree f, float[] m, int maxIterations, float[] trafo, bool offPlaneOut)
 		{
-			limit = f.Radius;
+			double limit = f.Radius;
 			float rms = -1;
 			int stride = Math.Max(1, m.Length / 3 / 10000);
 			// where each trafo put the corners of the moving cloud's box (a trafo that places them
@@ -219,7 +220,7 @@ namespace SO_Registration
 				var keptSrc = new List<double[]>();
 				var keptDst = new List<int>();
 				for (int k = 0; k < kept; k++)
-					if (fromPlane[k] <= planeLimit)
+					if (!offPlaneOut || fromPlane[k] <= planeLimit)
 					{
 						keptSrc.Add(src[order[k]]);
 						keptDst.Add(dst[order[k]]);
@@ -318,23 +319,43 @@ namespace SO_Registration
 			return T;
 		}
 
-		/// <summary>The number of moving points (moved by trafo) that have a fixed point within limit.</summary>
-		static int Overlap(KdTree f, float[] m, float[] trafo, double limit)
+		/// <summary>
+		/// How much of the fixed cloud where the moving one (moved by trafo) comes lies under it: of
+		/// the fixed points off the edge that are the closest one of a moving point, the share that
+		/// has such a point within 0.1 mm of its plane. A part of the moving cloud that the fixed one
+		/// does not hold (a die's stem under the jaw) comes closest to fixed points that the rest of
+		/// it lies on; a cloud at a wrong place lies off most of the fixed points it comes to.
+		/// </summary>
+		static double OnSurface(KdTree f, float[] m, float[] trafo)
 		{
-			int n = 0;
+			var near = new HashSet<int>();
+			var on = new HashSet<int>();
 			int stride = Math.Max(1, m.Length / 3 / 10000);
 			for (int i = 0; i + 2 < m.Length; i += 3 * stride)
-				if (f.Nearest(Apply(trafo, m[i], m[i + 1], m[i + 2]), out double _, limit) >= 0)
-					n++;
-			return n;
+			{
+				double[] p = Apply(trafo, m[i], m[i + 1], m[i + 2]);
+				int j = f.Nearest(p, out double _);
+				if (j < 0 || f.Normal(j)[3] != 0)
+					continue;
+				double[] q = f.Point(j), nv = f.Normal(j);
+				near.Add(j);
+				if (Math.Abs((p[0] - q[0]) * nv[0] + (p[1] - q[1]) * nv[1] + (p[2] - q[2]) * nv[2]) <= 0.1)
+					on.Add(j);
+			}
+			return on.Count / (double)near.Count;
 		}
 
 		/// <summary>
 		/// Auto-registration of the scene's cloud at index obj onto the one at index master: ICP
 		/// within searchRadius, started once where the cloud lies and once with the centroids put on
-		/// each other; the start that brings more of the cloud onto the master wins (on a tie the
-		/// smaller RMS distance). trafo (row-major 4x4) receives the motion; returns the RMS
-		/// distance, or -1 when the clouds did not match.
+		/// each other, each first with the pairs far from the plane kept (started off the place, the
+		/// pairs near the planes are those where the clouds cross, and the cloud would stay there),
+		/// then with them left out from where that brought it. The start whose cloud lies on more of
+		/// the master where it comes wins (a die's stem lying along the jaw at a wrong place brings
+		/// more of it near the jaw than at its place, under the jaw). trafo (row-major 4x4) receives
+		/// the motion; returns the RMS distance, or -1 when the clouds did not match: no start
+		/// settled, or the cloud lies on less than half of the master where it comes (a registration
+		/// engine's measured fit).
 		/// </summary>
 		public static float SO_Reg_AutoRegister(IScene* scene, int master, int obj, float searchRadius, float[] trafo)
 		{
@@ -352,16 +373,18 @@ namespace SO_Registration
 			for (int k = 0; k < 16; k++) inPlace[k] = trafo[k] = k % 5 == 0 ? 1 : 0;
 			for (int k = 0; k < 3; k++) trafo[4 * k + 3] = (float)(cf[k] - cm[k]);
 			var tree = new KdTree(f, searchRadius);
-			float rms = Icp(tree, m, 50, trafo, out double limit);
-			float rmsInPlace = Icp(tree, m, 50, inPlace, out double limitInPlace);
-			double common = Math.Min(limit, limitInPlace);
-			int overlap = rms < 0 ? -1 : Overlap(tree, m, trafo, common), overlapInPlace = Overlap(tree, m, inPlace, common);
-			if (rmsInPlace >= 0 && (overlapInPlace > overlap || overlapInPlace == overlap && rmsInPlace <= rms))
+			Icp(tree, m, 50, trafo, false);
+			Icp(tree, m, 50, inPlace, false);
+			float rms = Icp(tree, m, 50, trafo, true);
+			float rmsInPlace = Icp(tree, m, 50, inPlace, true);
+			double fit = rms < 0 ? -1 : OnSurface(tree, m, trafo), fitInPlace = rmsInPlace < 0 ? -1 : OnSurface(tree, m, inPlace);
+			if (fitInPlace >= fit)
 			{
 				Array.Copy(inPlace, trafo, 16);
-				return rmsInPlace;
+				rms = rmsInPlace;
+				fit = fitInPlace;
 			}
-			return rms;
+			return fit >= 0.5 ? rms : -1;
 		}
 
 		static double[] Centroid(float[] p)

@@ -61,13 +61,29 @@ namespace Activity.Tests.Registration
             return new Matrix4f(new[] { 1, 0, 0, 0, 0, c, -s, 0, 0, s, c, -drop, 0, 0, 0, 1 });
         }
 
+        /// <summary>A turn by the angle (degrees) about the axis through the point at, then the shift.</summary>
+        private static Matrix4f Turned(float[] axis, double degrees, float[] at, float[] shift)
+        {
+            double n = Math.Sqrt(axis[0] * axis[0] + axis[1] * axis[1] + axis[2] * axis[2]), a = degrees * Math.PI / 180;
+            var m = new float[16];
+            for (int i = 0; i < 3; i++)
+            {
+                for (int j = 0; j < 3; j++)
+                    m[4 * i + j] = (float)((i == j ? Math.Cos(a) : 0) + (1 - Math.Cos(a)) * axis[i] * axis[j] / (n * n) + Math.Sin(a) * (i == j ? 0 : (j == (i + 1) % 3 ? -1 : 1) * axis[3 - i - j]) / n);
+                m[4 * i + 3] = at[i] + shift[i] - m[4 * i] * at[0] - m[4 * i + 1] * at[1] - m[4 * i + 2] * at[2];
+            }
+            m[15] = 1;
+            return new Matrix4f(m);
+        }
+
         /// <summary>
         /// A PCM of the surface's pixels with fromX &lt;= x &lt; toX, in micrometres as the scanner
         /// writes them: its points as measured stored (the surface moved back by stored), its trafo
         /// putting them where the motion moves the surface. Its pixels lie pitch mm apart, offset
-        /// by (offset, offset) mm from the grid, as another view samples the surface at other places.
+        /// by (offset, offset) mm from the grid, as another view samples the surface at other places;
+        /// surface gives another surface's height instead.
         /// </summary>
-        private string MakePcm(string name, Matrix4f motion, int fromX = 0, int toX = 20, Matrix4f stored = null, float offset = 0, float pitch = 1)
+        private string MakePcm(string name, Matrix4f motion, int fromX = 0, int toX = 20, Matrix4f stored = null, float offset = 0, float pitch = 1, Func<float, float, float> surface = null)
         {
             stored = stored ?? Identity();
             Matrix4f back = stored.Inverse();
@@ -77,7 +93,7 @@ namespace Activity.Tests.Registration
                 for (int x = 0; x < n; x++)
                 {
                     int i = y * n + x;
-                    float px = x * pitch + offset, py = y * pitch + offset, pz = Z(px, py);
+                    float px = x * pitch + offset, py = y * pitch + offset, pz = (surface ?? Z)(px, py);
                     back.TransformV3D(ref px, ref py, ref pz);
                     pcm.Xyz[3 * i] = 1000 * px;
                     pcm.Xyz[3 * i + 1] = 1000 * py;
@@ -89,6 +105,35 @@ namespace Activity.Tests.Registration
             string file = Path.Combine(m_dir, name + ".pcm");
             pcm.Write(file);
             return file;
+        }
+
+        /// <summary>
+        /// A die, in micrometres: the surface's disc of radius 3 mm about (cx, cy) on a stem going
+        /// 6 mm down from its rim (into the jaw's plaster), 0.15 mm apart, moved by motion.
+        /// </summary>
+        private PCMRegistrationObjectDesc Die(Matrix4f motion, float cx, float cy)
+        {
+            // the disc's pixels in the first 41 rows, the stem's (126 round the rim, 40 down) below
+            var pcm = new PcmFile(126, 81);
+            for (int i = 0; i < 126 * 81; i++)
+            {
+                int x = i % 126, y = i / 126;
+                double a = x * 2 * Math.PI / 126;
+                float px = y < 41 ? cx - 3 + 0.15f * x : cx + 3 * (float)Math.Cos(a), py = y < 41 ? cy - 3 + 0.15f * y : cy + 3 * (float)Math.Sin(a);
+                float pz = Z(px, py) - (y < 41 ? 0 : 0.15f * (y - 40));
+                bool valid = y > 40 || (px - cx) * (px - cx) + (py - cy) * (py - cy) <= 9;
+                motion.TransformV3D(ref px, ref py, ref pz);
+                pcm.Xyz[3 * i] = 1000 * px;
+                pcm.Xyz[3 * i + 1] = 1000 * py;
+                pcm.Xyz[3 * i + 2] = 1000 * pz;
+                pcm.Confidence[i] = 1;
+                pcm.Classification[i] = (byte)(valid ? 0 : 255);
+            }
+            pcm.Trafo = Matrix4f.toSimpleTrafo(Identity()).ToFloatArray();
+            var die = new PCMRegistrationObjectDesc("Die");
+            die.AddPCMFile(Path.Combine(m_dir, "Die.pcm"));
+            pcm.Write(Path.Combine(m_dir, "Die.pcm"));
+            return die;
         }
 
         private PCMRegistrationObjectDesc Pcm(string name, Matrix4f motion, int fromX = 0, int toX = 20)
@@ -304,6 +349,31 @@ namespace Activity.Tests.Registration
             AssertRegistered(summary[2], lowerMotion);
         }
 
+        /// <summary>
+        /// A vestibular scan of other jaws (another surface): the auto-registration settles the jaws
+        /// somewhere on it, but they lie off it there, and neither counts as registered.
+        /// </summary>
+        [Fact]
+        public void ArticulationWithAWrongVestibularScanLeavesBothJawsUnregistered()
+        {
+            var vestScan = new PCMRegistrationObjectDesc("Vestibular");
+            vestScan.AddPCMFile(MakePcm("Vestibular", Identity(), surface: (x, y) => (float)(1.6 * Math.Sin(0.42 * x + 0.8) + 1.8 * Math.Cos(0.55 * y) + 0.4 * Math.Sin(0.9 * (x + y)))));
+            var desc = new VestScanRegistrationTaskDesc2V
+            {
+                AutoFinalize = true,
+                EnableAutoRegistration = true,
+                ExtraJawICPMode = VestScanRegistrationTaskDesc2V.ExtraJawICPModeEnum.Both,
+                VestScan = vestScan,
+                UpperJaw = Pcm("UpperJaw", Motion()),
+                LowerJaw = Pcm("LowerJaw", Motion().Inverse()),
+            };
+
+            RegistrationSummary summary = Complete(new VestScanRegistrationTask2V(m_ui, desc));
+
+            Assert.False(summary[1].HasRegSucceeded);
+            Assert.False(summary[2].HasRegSucceeded);
+        }
+
         [Fact]
         public void SubtractionDieWritesTheJawWithoutTheDie()
         {
@@ -349,6 +419,32 @@ namespace Activity.Tests.Registration
             RegistrationSummary summary = Complete(new SubtractionDieRegistrationTask(m_ui, desc));
 
             AssertRegistered(summary[1], Motion());
+        }
+
+        /// <summary>
+        /// A die on its stem at (10, 16) mm, turned by 5° about (0.2, -1, 0.4) through its centre
+        /// and shifted by (1.5, -1.2, 0.9) mm: placed back, and only the jaw's points under it
+        /// (within its radius and the subtraction's 0.3 mm) subtracted.
+        /// </summary>
+        [Fact]
+        public void SubtractionDiePlacesADieOnItsStemTurnedAndShifted()
+        {
+            var desc = new SubtractionDieRegistrationTaskDesc { AutoFinalize = true };
+            var jaw = new PCMRegistrationObjectDesc("Jaw");
+            jaw.AddPCMFile(MakePcm("Jaw", Identity(), pitch: 0.3f));
+            desc.Jaw = jaw;
+            Matrix4f motion = Turned(new[] { 0.2f, -1, 0.4f }, 5, new[] { 10, 16, Z(10, 16) }, new[] { 1.5f, -1.2f, 0.9f });
+            desc.AddTooth(Die(motion, 10, 16));
+
+            RegistrationSummary summary = Complete(new SubtractionDieRegistrationTask(m_ui, desc));
+
+            AssertRegistered(summary[1], motion);
+            PcmFile subtracted = PcmFile.Read(Path.Combine(m_dir, "Jaw_subtracted.PCM"));
+            for (int i = 0; i < 67 * 67; i++)
+            {
+                double r = Math.Sqrt(Math.Pow(0.3 * (i % 67) - 10, 2) + Math.Pow(0.3 * (i / 67) - 16, 2));
+                Assert.True(r > 2.9 && r < 3.4 || subtracted.IsValid(i) == r >= 3.4, "pixel " + i);
+            }
         }
 
         [Fact]
