@@ -336,21 +336,23 @@ namespace Activity.Tests.Registration
             var vestScan = new PCMRegistrationObjectDesc("Vestibular");
             vestScan.AddPCMFiles(new[] { MakePcm("Vestibular_1", Identity(), toX: 8), MakePcm("Vestibular_2", Identity(), fromX: 6, offset: 0.5f) });
             Matrix4f lowerMotion = Motion().Inverse();
-            var desc = new VestScanRegistrationTaskDesc2V
-            {
-                AutoFinalize = true,
-                EnableAutoRegistration = true,
-                ExtraJawICPMode = VestScanRegistrationTaskDesc2V.ExtraJawICPModeEnum.Both,
-                VestScan = vestScan,
-                UpperJaw = Pcm("UpperJaw", Motion()),
-                LowerJaw = Pcm("LowerJaw", lowerMotion),
-            };
 
-            RegistrationSummary summary = Complete(new VestScanRegistrationTask2V(m_ui, desc));
+            RegistrationSummary summary = Complete(new VestScanRegistrationTask2V(m_ui, Articulation(vestScan)));
 
             AssertRegistered(summary[1], Motion());
             AssertRegistered(summary[2], lowerMotion);
         }
+
+        /// <summary>The articulation's task as MainWindow.13 sets it up, the jaws moved by Motion() and its inverse.</summary>
+        private VestScanRegistrationTaskDesc2V Articulation(PCMRegistrationObjectDesc vestScan) => new VestScanRegistrationTaskDesc2V
+        {
+            AutoFinalize = true,
+            EnableAutoRegistration = true,
+            ExtraJawICPMode = VestScanRegistrationTaskDesc2V.ExtraJawICPModeEnum.Both,
+            VestScan = vestScan,
+            UpperJaw = Pcm("UpperJaw", Motion()),
+            LowerJaw = Pcm("LowerJaw", Motion().Inverse()),
+        };
 
         /// <summary>
         /// A vestibular scan of other jaws (another surface): the auto-registration settles the jaws
@@ -361,17 +363,8 @@ namespace Activity.Tests.Registration
         {
             var vestScan = new PCMRegistrationObjectDesc("Vestibular");
             vestScan.AddPCMFile(MakePcm("Vestibular", Identity(), surface: (x, y) => (float)(1.6 * Math.Sin(0.42 * x + 0.8) + 1.8 * Math.Cos(0.55 * y) + 0.4 * Math.Sin(0.9 * (x + y)))));
-            var desc = new VestScanRegistrationTaskDesc2V
-            {
-                AutoFinalize = true,
-                EnableAutoRegistration = true,
-                ExtraJawICPMode = VestScanRegistrationTaskDesc2V.ExtraJawICPModeEnum.Both,
-                VestScan = vestScan,
-                UpperJaw = Pcm("UpperJaw", Motion()),
-                LowerJaw = Pcm("LowerJaw", Motion().Inverse()),
-            };
 
-            RegistrationSummary summary = Complete(new VestScanRegistrationTask2V(m_ui, desc));
+            RegistrationSummary summary = Complete(new VestScanRegistrationTask2V(m_ui, Articulation(vestScan)));
 
             Assert.False(summary[1].HasRegSucceeded);
             Assert.False(summary[2].HasRegSucceeded);
