@@ -22,6 +22,8 @@ namespace Activity.Tests.Gui
         {
             Customization.LoadCustomGuiSettings(new FolderPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources")), "Default");
             bool overlayWhileOpen = false, overlayAfterClose = true;
+            // Mono's WinForms posts every await's continuation to the thread that made its first control: the test's own, which goes on
+            _ = new WindowsFormsSynchronizationContext();
             var uiThread = new System.Threading.Thread(() =>
             {
                 using (var owner = new Form())

@@ -149,6 +149,8 @@ namespace Activity.Tests.Gui
             MethodInfo isEnabled = typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUI").GetMethod("IsEnabled", members);
             MethodInfo onMouseDown = typeof(Control).GetMethod("OnMouseDown", members);
             var windowEnabled = new System.Collections.Generic.List<bool>();
+            // Mono's WinForms posts every await's continuation to the thread that made its first control: the test's own, which goes on
+            _ = new WindowsFormsSynchronizationContext();
             var uiThread = new System.Threading.Thread(() =>
             {
                 using (var owner = new Form())

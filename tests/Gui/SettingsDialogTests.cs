@@ -43,6 +43,8 @@ namespace Activity.Tests.Gui
             UserSettings.Default.FileCachePath = null;
             UserSettings.Default.DentalNotationType = DentalNotationTypes.FDI;
 
+            // Mono's WinForms posts every await's continuation to the thread that made its first control: the test's own, which goes on
+            _ = new WindowsFormsSynchronizationContext();
             // The dialog runs on a thread of its own that does not keep the test process alive.
             DialogResult result = DialogResult.None;
             Exception error = null;

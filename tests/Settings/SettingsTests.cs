@@ -88,12 +88,23 @@ namespace Activity.Tests.Settings
             File.WriteAllText(Path.Combine(calibration, "output", "sensor.xml"), "<Sensor/>");
             File.WriteAllText(Path.Combine(calibration, "Scanner.xml"),
                 "<Scanner><DelayAfterMove Value=\"40\"/><Correction SensorIndex=\"0\"><SensorXY Value=\"1.02\"/></Correction></Scanner>");
+            float lateralResolution = SensorProperties.Current.getLateralResolution();
             SensorProperties.Current.Load(calibration, "20233");
+            try
+            {
+                DeviceInfo.CreateInstance(calibration);
 
-            DeviceInfo.CreateInstance(calibration);
-
-            Assert.Equal(40, DeviceInfo.Current.getDelayAfterMove());
-            Assert.Equal(1.02, DeviceInfo.Current.Correction.Sensors[0].ScaleFactorX, 6);
+                Assert.Equal(40, DeviceInfo.Current.getDelayAfterMove());
+                Assert.Equal(1.02, DeviceInfo.Current.Correction.Sensors[0].ScaleFactorX, 6);
+            }
+            finally
+            {
+                // the sensor's properties are process-wide: the tests after this mesh with those the start left
+                SensorProperties.Current.Load(SystemSettings.Instance.CalibrationDirectory, "");
+                if (lateralResolution > 0)
+                    SensorProperties.Current.setLateralResolution(lateralResolution);
+                DeviceInfo.CreateInstance(SystemSettings.Instance.CalibrationDirectory);
+            }
         }
 
         [Fact]
