@@ -57,7 +57,7 @@ namespace ActivityGUIElements.FlatGUI
 
         /// <summary>
         /// Shows the menu beside the control, placed by LocationAnchor and LocationOffset, in the
-        /// control's form.
+        /// control's form and within its client area.
         /// </summary>
         public void ShowMenu(Control opener)
         {
@@ -83,6 +83,15 @@ namespace ActivityGUIElements.FlatGUI
                 ? LocationOffset
                 : new Point(anchor.X + LocationOffset.X, anchor.Y + LocationOffset.Y);
             Visible = true;
+            // The menu takes its size once shown (its layout counts visible entries only). A child
+            // control cannot paint outside its form: a menu passing the form's bottom opens
+            // above the opener, and it is kept within the form's client area.
+            var client = form.ClientSize;
+            if (Bottom > client.Height && openerBounds.Top >= Height)
+            {
+                Top = openerBounds.Top - Height;
+            }
+            Location = new Point(Math.Max(0, Math.Min(Left, client.Width - Width)), Math.Max(0, Math.Min(Top, client.Height - Height)));
             BringToFront();
         }
 
