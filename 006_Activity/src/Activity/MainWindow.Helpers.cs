@@ -208,11 +208,12 @@ namespace Activity
             return m != null && m.ScanState == ScanState.Finished && (File.Exists(m.MeshFileName) || m.CreateMeshPossible);
         }
 
-        /// <summary>Back to the start of the workflow with no project.</summary>
+        /// <summary>Back to the start of the workflow with no project; the tab panel is enabled again, as at the start.</summary>
         private void ResetWorkflowState()
         {
             ResetWorkflow();
             m_currentWorkflowState = WorkflowState.Starting;
+            EnableTabControl(true);
         }
 
         /// <summary>New and open while the scanner and software are idle; close, export and clearing with an open project too.</summary>
