@@ -4,7 +4,8 @@
 // ICP (closest points in a k-d tree, each step onto the planes through them, reciprocal pairs off the
 // fixed cloud's edge only, those far beyond the typical pair distance or the typical distance from
 // the plane left out; settled when a step moves nothing or the steps come round again), auto-registration
-// (ICP from two starts, refused where the cloud lies on less than half of the master where it comes),
+// (ICP from two starts, refused where the cloud lies on less than half of the master where it comes,
+// or only near it),
 // subtraction by distance and extraction of the largest connected region.
 using System;
 using System.Collections.Generic;
@@ -324,12 +325,13 @@ namespace SO_Registration
 		/// the fixed points off the edge that are the closest one of a moving point, the share that
 		/// has such a point within 0.1 mm of its plane. A part of the moving cloud that the fixed one
 		/// does not hold (a die's stem under the jaw) comes closest to fixed points that the rest of
-		/// it lies on; a cloud at a wrong place lies off most of the fixed points it comes to.
+		/// it lies on; a cloud at a wrong place lies off most of the fixed points it comes to. 0 when
+		/// those within 0.1 mm lie 5 µm or more off their planes (their median): at a wrong place where
+		/// the surfaces are alike the cloud comes near them, at its place it lies on them.
 		/// </summary>
 		static double OnSurface(KdTree f, float[] m, float[] trafo)
 		{
-			var near = new HashSet<int>();
-			var on = new HashSet<int>();
+			var near = new Dictionary<int, double>();
 			int stride = Math.Max(1, m.Length / 3 / 10000);
 			for (int i = 0; i + 2 < m.Length; i += 3 * stride)
 			{
@@ -338,11 +340,12 @@ namespace SO_Registration
 				if (j < 0 || f.Normal(j)[3] != 0)
 					continue;
 				double[] q = f.Point(j), nv = f.Normal(j);
-				near.Add(j);
-				if (Math.Abs((p[0] - q[0]) * nv[0] + (p[1] - q[1]) * nv[1] + (p[2] - q[2]) * nv[2]) <= 0.1)
-					on.Add(j);
+				double d = Math.Abs((p[0] - q[0]) * nv[0] + (p[1] - q[1]) * nv[1] + (p[2] - q[2]) * nv[2]);
+				near[j] = near.TryGetValue(j, out double e) ? Math.Min(d, e) : d;
 			}
-			return on.Count / (double)near.Count;
+			var on = new List<double>(near.Values).FindAll(d => d <= 0.1);
+			on.Sort();
+			return on.Count > 0 && on[on.Count / 2] < 0.005 ? on.Count / (double)near.Count : 0;
 		}
 
 		/// <summary>

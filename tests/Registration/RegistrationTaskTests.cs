@@ -443,6 +443,51 @@ namespace Activity.Tests.Registration
             }
         }
 
+        /// <summary>
+        /// The lower jaw of #66: its crest along the arch y = 20 - 0.04 x² (d the distance from it),
+        /// its teeth 7 mm apart.
+        /// </summary>
+        private static float LowerJaw(float x, float y)
+        {
+            double d2 = Enumerable.Range(-500, 1001).Min(k => Math.Pow(0.02 * k, 2) + Math.Pow(y - 20 + 0.04 * Math.Pow(x + 0.02 * k, 2), 2));
+            return (float)(2 + 8 * Math.Exp(-d2 / 18) + 1.2 * Math.Cos(2 * Math.PI * x / 7) * Math.Exp(-d2 / 8));
+        }
+
+        /// <summary>
+        /// A die's top only (the jaw's crest within 4 mm of (10, 16), no stem), turned by 90° and
+        /// lying 20 mm above its place: the places where it comes near the jaw elsewhere are refused.
+        /// </summary>
+        [Fact]
+        public void SubtractionDieRefusesADieTopWhereItOnlyComesNearTheJaw()
+        {
+            var desc = new SubtractionDieRegistrationTaskDesc { AutoFinalize = true };
+            var jaw = new PCMRegistrationObjectDesc("Jaw");
+            jaw.AddPCMFile(MakePcm("Jaw", Identity(), pitch: 0.4f, surface: LowerJaw));
+            desc.Jaw = jaw;
+            Matrix4f motion = Turned(new[] { -0.26f, 0.292f, -0.03f }, -90, new float[3], new[] { -1.334f, -1.315f, 21.629f });
+            var pcm = new PcmFile(54, 54);
+            for (int i = 0; i < 54 * 54; i++)
+            {
+                float px = 6 + 0.15f * (i % 54), py = 12 + 0.15f * (i / 54), pz = LowerJaw(px, py);
+                pcm.Classification[i] = (byte)((px - 10) * (px - 10) + (py - 16) * (py - 16) <= 16 ? 0 : 255);
+                motion.TransformV3D(ref px, ref py, ref pz);
+                pcm.Xyz[3 * i] = 1000 * px;
+                pcm.Xyz[3 * i + 1] = 1000 * py;
+                pcm.Xyz[3 * i + 2] = 1000 * pz;
+                pcm.Confidence[i] = 1;
+            }
+            pcm.Trafo = Matrix4f.toSimpleTrafo(Identity()).ToFloatArray();
+            pcm.Write(Path.Combine(m_dir, "Die.pcm"));
+            var die = new PCMRegistrationObjectDesc("Die");
+            die.AddPCMFile(Path.Combine(m_dir, "Die.pcm"));
+            desc.AddTooth(die);
+
+            RegistrationSummary summary = Complete(new SubtractionDieRegistrationTask(m_ui, desc));
+
+            if (summary[1].HasRegSucceeded)
+                AssertRegistered(summary[1], motion);
+        }
+
         [Fact]
         public void SubtractionDieKeepsTheIcpCorrectionOfAManualRegistration()
         {
