@@ -326,24 +326,26 @@ namespace SO_Registration
 		/// has such a point within 0.1 mm of its plane. A part of the moving cloud that the fixed one
 		/// does not hold (a die's stem under the jaw) comes closest to fixed points that the rest of
 		/// it lies on; a cloud at a wrong place lies off most of the fixed points it comes to. 0 when
-		/// those within 0.1 mm lie 5 µm or more off their planes (their median): at a wrong place where
-		/// the surfaces are alike the cloud comes near them, at its place it lies on them.
+		/// those within 0.1 mm lie 5 µm or more off their planes (their median, each by its closest
+		/// moving point) beyond what the surface bends away from the plane over that point's distance r
+		/// (r² / 2R, R = 0.5 mm): at a wrong place where the surfaces are alike the cloud comes near
+		/// them, at its place it lies on them.
 		/// </summary>
 		static double OnSurface(KdTree f, float[] m, float[] trafo)
 		{
-			var near = new Dictionary<int, double>();
+			var near = new Dictionary<int, double[]>();
 			int stride = Math.Max(1, m.Length / 3 / 10000);
 			for (int i = 0; i + 2 < m.Length; i += 3 * stride)
 			{
 				double[] p = Apply(trafo, m[i], m[i + 1], m[i + 2]);
-				int j = f.Nearest(p, out double _);
+				int j = f.Nearest(p, out double r2);
 				if (j < 0 || f.Normal(j)[3] != 0)
 					continue;
 				double[] q = f.Point(j), nv = f.Normal(j);
 				double d = Math.Abs((p[0] - q[0]) * nv[0] + (p[1] - q[1]) * nv[1] + (p[2] - q[2]) * nv[2]);
-				near[j] = near.TryGetValue(j, out double e) ? Math.Min(d, e) : d;
+				near[j] = near.TryGetValue(j, out double[] e) ? new[] { Math.Min(d, e[0]), Math.Min(r2, e[1]), r2 < e[1] ? d - r2 : e[2] } : new[] { d, r2, d - r2 };
 			}
-			var on = new List<double>(near.Values).FindAll(d => d <= 0.1);
+			var on = new List<double[]>(near.Values).FindAll(e => e[0] <= 0.1).ConvertAll(e => e[2]);
 			on.Sort();
 			return on.Count > 0 && on[on.Count / 2] < 0.005 ? on.Count / (double)near.Count : 0;
 		}

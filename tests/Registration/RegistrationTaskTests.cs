@@ -355,6 +355,30 @@ namespace Activity.Tests.Registration
         };
 
         /// <summary>
+        /// Jaws with cusps 4 mm apart (bent by up to 2 /mm), each cloud sampled 0.3 mm apart on a
+        /// grid of its own: at their place the jaws lie off the vestibular scan's planes by its bend.
+        /// </summary>
+        [Fact]
+        public void ArticulationRegistersCurvedJawsSampledOnOtherGrids()
+        {
+            Func<float, float, float> cusps = (x, y) => Z(x, y) + (float)(0.8 * Math.Cos(Math.PI * x / 2) * Math.Cos(Math.PI * y / 2));
+            var vestScan = new PCMRegistrationObjectDesc("Vestibular");
+            vestScan.AddPCMFile(MakePcm("Vestibular", Identity(), pitch: 0.3f, surface: cusps));
+            var upper = new PCMRegistrationObjectDesc("UpperJaw");
+            upper.AddPCMFile(MakePcm("UpperJaw", Motion(), offset: 0.15f, pitch: 0.3f, surface: cusps));
+            var lower = new PCMRegistrationObjectDesc("LowerJaw");
+            lower.AddPCMFile(MakePcm("LowerJaw", Motion().Inverse(), offset: 0.1f, pitch: 0.3f, surface: cusps));
+            VestScanRegistrationTaskDesc2V desc = Articulation(vestScan);
+            desc.UpperJaw = upper;
+            desc.LowerJaw = lower;
+
+            RegistrationSummary summary = Complete(new VestScanRegistrationTask2V(m_ui, desc));
+
+            AssertRegistered(summary[1], Motion());
+            AssertRegistered(summary[2], Motion().Inverse());
+        }
+
+        /// <summary>
         /// A vestibular scan of other jaws (another surface): the auto-registration settles the jaws
         /// somewhere on it, but they lie off it there, and neither counts as registered.
         /// </summary>
