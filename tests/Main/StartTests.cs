@@ -249,6 +249,8 @@ namespace Activity.Tests.Main
             {
                 Call("CloseProject", false);
                 Measurement.StatusUpdateRequested -= (Action)Delegate.CreateDelegate(typeof(Action), window, "DoStatusUpdate");
+                // the new workflow's close hands the scanner's progress back to the window
+                VirtualScanner.Scanner.ProgressEvent -= (Action<ActivityControl.ProgressUpdate>)Delegate.CreateDelegate(typeof(Action<ActivityControl.ProgressUpdate>), window, "OnProgress");
                 window.Dispose();
                 typeof(MainWindow).GetField("ourInstance", Members).SetValue(null, previousInstance);
             }
