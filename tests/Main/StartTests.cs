@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -208,6 +209,54 @@ namespace Activity.Tests.Main
             {
                 UserSettings.Default.EnableStandby = wasStandbyEnabled;
                 Measurement.StatusUpdateRequested -= (Action)Delegate.CreateDelegate(typeof(Action), window, "DoStatusUpdate");
+                window.Dispose();
+                typeof(MainWindow).GetField("ourInstance", Members).SetValue(null, previousInstance);
+            }
+        }
+
+        /// <summary>
+        /// An All-In project (the new workflow) made and closed by the window, then a One stone model project made:
+        /// its tab panel takes the pointer (before, it stayed disabled from the All-In's close on).
+        /// </summary>
+        [Fact]
+        public void AOneStoneModelProjectAfterAClosedAllInProjectHasItsTabsEnabled()
+        {
+            const BindingFlags Members = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static;
+            object previousInstance = typeof(MainWindow).GetField("ourInstance", Members).GetValue(null);
+            MainWindow window = WindowByItsConstructorSteps();
+            object Call(string name, params object[] args) => typeof(MainWindow).GetMethod(name, Members).Invoke(window, args);
+            TorneLin.DentalProjectModel Project(Tools.ScanModeTypes scanMode, params int[] stumps)
+            {
+                string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "i68-" + Guid.NewGuid().ToString("N"));
+                System.IO.Directory.CreateDirectory(folder);
+                var definition = new DentInfoModul.DentalDefinition { ProjectType = DentInfoModul.DentalJobType.Patient, ScanMode = scanMode };
+                foreach (int iso in stumps)
+                {
+                    var tooth = new DentInfoModul.ToothInfo { IsoNumber = iso, Preparation = DentInfoModul.PreparationType.Stump, Reconstruction = DentInfoModul.ReconstructionType.AnatomicCrown };
+                    (iso < 30 ? definition.Jaws.Upper : definition.Jaws.Lower).Teeth[tooth.Index] = tooth;
+                }
+                return new TorneLin.DentalProjectModel("2026-01-01-120000", "", new BelvoVex.FolderPath(folder), definition, TorneLin.DentalProjectProvider.SelnoTia);
+            }
+            // the All-In's scans, offered and never started, stay on the process-wide scanner's events after the close
+            var scannerEvents = new[] { "ScannerBecameBusy", "ScanFinished" }.Select(name => typeof(SO.ScannerControl).GetField(name, Members)).ToArray();
+            object[] scannerEventsBefore = scannerEvents.Select(field => field.GetValue(null)).ToArray();
+            try
+            {
+                window.ApplyCustomGUI(SO.ScannerInfo.DeviceInfo.Current);
+                Assert.True((bool)Call("StartProject", Project(Tools.ScanModeTypes.AllIn, 14, 44)));
+                Call("CloseProject", false);
+                Assert.True((bool)Call("StartProject", Project(Tools.ScanModeTypes.OneJaw, 14)));
+
+                Assert.True(((System.Windows.Forms.Control)typeof(MainWindow).GetField("NewScanTabPanel", Members).GetValue(window)).Enabled);
+            }
+            finally
+            {
+                Call("CloseProject", false);
+                Measurement.StatusUpdateRequested -= (Action)Delegate.CreateDelegate(typeof(Action), window, "DoStatusUpdate");
+                // the new workflow's close hands the scanner's progress back to the window
+                VirtualScanner.Scanner.ProgressEvent -= (Action<ActivityControl.ProgressUpdate>)Delegate.CreateDelegate(typeof(Action<ActivityControl.ProgressUpdate>), window, "OnProgress");
+                for (int i = 0; i < scannerEvents.Length; i++)
+                    scannerEvents[i].SetValue(null, scannerEventsBefore[i]);
                 window.Dispose();
                 typeof(MainWindow).GetField("ourInstance", Members).SetValue(null, previousInstance);
             }
