@@ -333,7 +333,7 @@ namespace SO_Registration
 		/// </summary>
 		static double OnSurface(KdTree f, float[] m, float[] trafo)
 		{
-			var near = new Dictionary<int, double[]>();
+			var near = new Dictionary<int, (double d, double r2, double off)>();
 			int stride = Math.Max(1, m.Length / 3 / 10000);
 			for (int i = 0; i + 2 < m.Length; i += 3 * stride)
 			{
@@ -343,9 +343,9 @@ namespace SO_Registration
 					continue;
 				double[] q = f.Point(j), nv = f.Normal(j);
 				double d = Math.Abs((p[0] - q[0]) * nv[0] + (p[1] - q[1]) * nv[1] + (p[2] - q[2]) * nv[2]);
-				near[j] = near.TryGetValue(j, out double[] e) ? new[] { Math.Min(d, e[0]), Math.Min(r2, e[1]), r2 < e[1] ? d - r2 : e[2] } : new[] { d, r2, d - r2 };
+				near[j] = near.TryGetValue(j, out var e) ? (Math.Min(d, e.d), Math.Min(r2, e.r2), r2 < e.r2 ? d - r2 : e.off) : (d, r2, d - r2);
 			}
-			var on = new List<double[]>(near.Values).FindAll(e => e[0] <= 0.1).ConvertAll(e => e[2]);
+			var on = new List<(double d, double r2, double off)>(near.Values).FindAll(e => e.d <= 0.1).ConvertAll(e => e.off);
 			on.Sort();
 			return on.Count > 0 && on[on.Count / 2] < 0.005 ? on.Count / (double)near.Count : 0;
 		}
