@@ -47,6 +47,31 @@ namespace Activity.Tests.Gui
         }
 
         /// <summary>
+        /// A project's crown (Stump with AnatomicCrown) on 22, loaded into the box as the main window loads a handed-over
+        /// one, is drawn in the box's bow in the colour the main window's bow gives it; before, it was white, as not chosen.
+        /// </summary>
+        [Fact]
+        public void CrownOfALoadedProjectIsDrawnInTheMainWindowsColour()
+        {
+            const BindingFlags members = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance;
+            var definition = new DentalDefinition { ProjectType = DentalJobType.Patient };
+            var tooth = new ToothInfo { IsoNumber = 22, Preparation = PreparationType.Stump, Reconstruction = ReconstructionType.AnatomicCrown };
+            definition.Jaws.Upper.Teeth[tooth.Index] = tooth;
+            var project = new DentalProjectModel("Case 72", "", new FolderPath(Path.GetTempPath()), definition, DentalProjectProvider.SelnoTia);
+
+            using (var box = GUIFactory.CreateNewProjectBox())
+            {
+                box.Reset();
+                FlatGUIActivityInterfacer.SetDentalProject(project, box);
+                box.ProjectContext = NewProjectBox.ProjectContextType.New;
+                var bow = (ToothBowPanel)typeof(NewProjectBox).GetProperty("ToothBow", members).GetValue(box, null);
+
+                Assert.Equal(ActivityGUIElements.ToothColorProvider.GetToothColor(tooth.Reconstruction, tooth.Preparation), bow.UpperJawTeeth[tooth.Index].BackColorNormal);
+                Assert.NotEqual(System.Drawing.Color.White, bow.UpperJawTeeth[tooth.Index].BackColorNormal);
+            }
+        }
+
+        /// <summary>
         /// A dental project (.dentalproject) of one crown, imported and loaded into the new project box as the main
         /// window opens one handed over, is a patient's project.
         /// </summary>

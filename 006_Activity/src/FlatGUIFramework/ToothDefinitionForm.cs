@@ -197,8 +197,8 @@ namespace FlatGUIFramework
         }
 
         /// <summary>
-        /// Teeth with a reconstruction are coloured by reconstruction (the info carries no eMType) on the scan data
-        /// layer; only teeth without one use the preparation colour.
+        /// Teeth with a reconstruction are coloured as the main window's bow colours them (reconstruction colour,
+        /// else the preparation colour); teeth without one use the preparation colour.
         /// </summary>
         public Color GetToothInfoBackColor (ToothInfo info)
         {
@@ -208,7 +208,7 @@ namespace FlatGUIFramework
             }
             else
             {
-                return ToothColorProvider.GetToothColor (ScanLayerType.ScanData, info.Reconstruction, eMType.emt_EMPTY);
+                return ToothColorProvider.GetToothColor (info.Reconstruction, info.Preparation);
             }
         }
 
