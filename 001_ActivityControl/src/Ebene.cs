@@ -121,7 +121,7 @@ namespace ActivityControl
         //abstand zwischen punkt und ebene
         public double Distance(float x, float y, float z)
         {
-            return z - m_a * x - m_b * y - m_c;
+            return m_coeff[0] * x + m_coeff[1] * y + m_coeff[2] * z - m_B;
         }
 
         /// <summary>
