@@ -29,7 +29,7 @@ namespace ActivityControl
 		/// </summary>
 		private static System.Drawing.Image	EventImg;
 		private static bool					EventImgInUse;
-		private static System.Threading.Thread m_imageGathering = null;
+		private System.Threading.Thread m_imageGathering = null;
 
 		private System.Windows.Forms.Form myView = null;
 
@@ -279,7 +279,8 @@ namespace ActivityControl
 
 			if (m_Image != null)
 			{
-				m_Image = null;
+				pictureBoxViewer.Image = null;
+				m_Image.Dispose();
 				m_Image = null;
 			}
 			m_Image = EventImg;
@@ -354,14 +355,15 @@ namespace ActivityControl
 			if (m_bFreeRunning)
 			{
 				// This is a signal to the gathering loop, which receives the flag by ref. The
-				// sleep and DoEvents let pending Invoke calls from that thread complete before
-				// Join, which would otherwise block the UI thread that those calls wait on.
+				// sleep and DoEvents let pending Invoke calls from that thread complete, and the
+				// Join keeps pumping messages so the UI thread those calls wait on is not blocked.
 				m_CaptureImages = false;
 				System.Threading.Thread.Sleep(300);
 				System.Windows.Forms.Application.DoEvents();
 				// Draw once again after having made the thread termination:
 				Refresh();
-				m_imageGathering.Join();
+				while (!m_imageGathering.Join(50))
+					System.Windows.Forms.Application.DoEvents();
 				m_imageGathering = null;
 				this.Text = this.ControlName;
 				m_bFreeRunning = false;
