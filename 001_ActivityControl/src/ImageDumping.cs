@@ -268,6 +268,7 @@ namespace ActivityControl
                 return false;
 
             var result = Check();
+            var saved = (float[])Confidence.Clone();
 
             // Repeats filtering and refitting up to 9 times. It stops when nothing more is
             // removed, or when 1000 or fewer observations would remain.
@@ -280,7 +281,10 @@ namespace ActivityControl
                     return false;
 
                 result = Check();
+                saved = (float[])Confidence.Clone();
             }
+            if (Confidence.Count(x => x > 0) != NumberOfObservations)
+                Confidence = saved;
 
             return result;
         }
