@@ -284,7 +284,8 @@ namespace ActivityControl
                 meanb += SELECTB(i);
             meanb /= nobs;
             for (sum = i = 0; i < n; i++)
-                sum += (SELECTB(i) - meanb) * (SELECTB(i) - meanb);
+                if (C(i) != 0)
+                    sum += (SELECTB(i) - meanb) * (SELECTB(i) - meanb);
             for (sumdif = 0, resmax = resmin = 0, i = 0; i < n; i++)
             {
                 double f = SELECTF(i, c) - SELECTB(i);
