@@ -117,9 +117,9 @@ namespace ActivityControl
                         // Cleared first so pixels skipped below still write a defined value into
                         // nrm.
                         n.Clear();
-                        // This tests the current contents of nrm, not xyz, before they are
+                        // This tests the coordinates in xyz before nrm is
                         // overwritten.
-                        var p = new COnePoint(new ReadOnlySpan<float>(nrm, 3 * m, 3));
+                        var p = new COnePoint(new ReadOnlySpan<float>(xyz, 3 * m, 3));
                         if (conf[m] > 0 && p.IsHeightMapPoint())
                         {
                             if (i > 0)
