@@ -388,8 +388,8 @@ namespace ActivityControl
                     pixels[x + y * width].G = lastR;
                 }
                 lastR = pixels[x + (height - 1) * width].G;
-                // Unlike the row pass, this second column pass runs forward again, not in reverse.
-                for (int y = 0; y < height; y++)
+                // Like the row pass, this second column pass runs in reverse.
+                for (int y = height - 1; y >= 0; y--)
                 {
                     lastR = lastR * rf + pixels[x + y * width].G * f;
                     pixels[x + y * width].R = lastR;
