@@ -402,10 +402,16 @@ namespace ActivityControl
             }
             s_scanningLogger.Trace("Executing rescan. Registering 'restorePositionAfterLeavingRescanMode' to 'rescanModeLeft'.");
             Monitor.Enter(this);
-            // The axis position is read under the instance lock, the same lock held while moving
-            // back.
-            m_positionBeforeRescanMovement = m_motorControllerCard.GetAxesPosition();
-            Monitor.Exit(this);
+            try
+            {
+                // The axis position is read under the instance lock, the same lock held while moving
+                // back.
+                m_positionBeforeRescanMovement = m_motorControllerCard.GetAxesPosition();
+            }
+            finally
+            {
+                Monitor.Exit(this);
+            }
             Viewer3DControl.rescanModeLeft += RestorePositionAfterLeavingRescanMode;
         }
 
