@@ -257,6 +257,8 @@ namespace ActivityControl
                         // next axes signal.
                         success = false;
                         s_scanningLogger.Error($"Exception occurred in MessenThread: {ex.Message}");
+                        m_axesMovementIsFinished.Reset();
+                        m_imageGrabbingIsFinished.Set();
                     }
 
                     // 3. Messungen an das Processing-Modul übergeben
