@@ -50,7 +50,15 @@ namespace ActivityControl
                 return;
             }
 
-            preStartPolling();
+            try
+            {
+                preStartPolling();
+            }
+            catch
+            {
+                s_mutex.ReleaseMutex();
+                throw;
+            }
 
             // Resets abort and finished before the thread starts, so willContinuePolling is true
             // immediately.
