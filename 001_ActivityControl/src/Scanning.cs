@@ -531,6 +531,8 @@ namespace ActivityControl
 			// Setup progressbar
 			this.m_scanner.ProgressInit(ProgressType.Scan3D);
 
+			Exception scanException = null;
+
 			try
 			{
 				var measurementList = this.m_scanner.CreateMeasurementInformationList(scanInfo, dentalArch, overrideStrategyWithComplexStrategy);
@@ -549,6 +551,7 @@ namespace ActivityControl
 			catch (Exception exception)
 			{
 				this.m_log.Error(exception, "Exception in performStandard3DScan");
+				scanException = exception;
 			}
 
 			// in line mode: show 'please remove manual scan object' dialog at the end of the scanning range
@@ -562,6 +565,11 @@ namespace ActivityControl
 
 			// Wait for Threads to terminate
 			this.m_scanner.WaitForWorkerThreads();
+
+			if (scanException != null && !this.m_scanner.Is3dScanningToBeAborted)
+			{
+				throw scanException;
+			}
 
 			this.m_log.Info("performStandard3DScan() DONE.");
 		}
@@ -580,6 +588,8 @@ namespace ActivityControl
 
 			// Setup progressbar
 			this.m_scanner.ProgressInit(ProgressType.Scan3D);
+
+			Exception scanException = null;
 
 			try
 			{
@@ -600,6 +610,7 @@ namespace ActivityControl
 			catch (Exception exception)
 			{
 				this.m_log.Error(exception, "Exception in PerformPresentation3DScan");
+				scanException = exception;
 			}
 
 			// Move 2 reference position after scanning
@@ -607,6 +618,11 @@ namespace ActivityControl
 
 			// Wait for Threads to terminate
 			this.m_scanner.WaitForWorkerThreads();
+
+			if (scanException != null && !this.m_scanner.Is3dScanningToBeAborted)
+			{
+				throw scanException;
+			}
 		}
 	}
 }
