@@ -722,10 +722,16 @@ namespace ActivityControl
                 return;
             log.Trace(@"Executing rescan. Registering 'restorePositionAfterLeavingRescanMode' to 'rescanModeLeft'.");
             Monitor.Enter(Scanner);            
-            // The position is read under the Scanner lock so it is not taken in the middle of a
-            // movement.
-            m_positionBeforeRescanMovement = ourCard.GetAxesPosition();
-            Monitor.Exit(Scanner);
+            try
+            {
+                // The position is read under the Scanner lock so it is not taken in the middle of a
+                // movement.
+                m_positionBeforeRescanMovement = ourCard.GetAxesPosition();
+            }
+            finally
+            {
+                Monitor.Exit(Scanner);
+            }
             this.m_Viewer3DControl.rescanModeLeft +=
                 this.restorePositionAfterLeavingRescanMode;
         }
@@ -965,17 +971,19 @@ namespace ActivityControl
                     }
                 }
 
+                var measurementIndex = -1;
                 foreach (var decompressedMeasurement in decompressedMeasurements)
                 {
+                    ++measurementIndex;
                     if (!decompressedMeasurement.isValid)
                     {
                         mergeLogger.Warn("Decompressed measurement is invalid. Skipping.");
                         continue;
                     }
-                    mergeLogger.Debug("Processing3D-Data (In) Step Merge Sensor: Using CamID {0} for Measurement without corresponding sensor / Giving CamID {1} to it!", decompressedMeasurement.cameraIndex, analyzedMeasurements[0].CameraIndex);
-                    // Every valid measurement is paired with the first analysis and the first
-                    // confidence map, and not with its own.
-                    output.Add((decompressedMeasurement, analyzedMeasurements[0], confidenceMaps[0]));
+                    mergeLogger.Debug("Processing3D-Data (In) Step Merge Sensor: Using CamID {0} for Measurement without corresponding sensor / Giving CamID {1} to it!", decompressedMeasurement.cameraIndex, analyzedMeasurements[measurementIndex].CameraIndex);
+                    // Every valid measurement is paired with its own analysis and its own
+                    // confidence map.
+                    output.Add((decompressedMeasurement, analyzedMeasurements[measurementIndex], confidenceMaps[measurementIndex]));
                 }
             }, "MergeDualSensorTask", cancellationToken);
         }
