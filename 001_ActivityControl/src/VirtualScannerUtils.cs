@@ -147,6 +147,7 @@ namespace ActivityControl
 							}
 						}
 
+						bitmap.Dispose();
 						offset += singleImageSizeInDataPointsPayload;
 					}
 
@@ -192,7 +193,7 @@ namespace ActivityControl
 			{
 				// Names that do not parse as two integers separated by 'x' count as resolution 0x0
 				// and sort by their distance from that.
-				var resSplit = s.Split('x');
+				var resSplit = Path.GetFileName(s).Split('x');
 				if (resSplit.Length != 2
 					|| !int.TryParse(resSplit[0], out int resWidth)
 					|| !int.TryParse(resSplit[1], out int resHeight))
