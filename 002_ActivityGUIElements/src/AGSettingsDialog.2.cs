@@ -160,7 +160,8 @@ namespace ActivityGUIElements
                     e.Cancel = true;
                 }
 
-                // check if cache folder path is valid
+                // check if cache folder path is valid, only when the cache folder is in use
+                if (this.checkBoxUseCacheFolder.Checked)
                 try
                 {
                     // Unlike the work folder, the cache folder gets no absolute-path check, only
