@@ -86,9 +86,10 @@ namespace ActivityGUIElements
             Settings.Default.ProjectRepositoryExtendedPath = new System.IO.DirectoryInfo(textBoxWorkFolder.Text);
 
             Settings.Default.EnableFileCache = checkBoxUseCacheFolder.Checked;
-            // The cache path is built whether or not the cache is enabled, so an empty folder box
-            // throws even when the cache checkbox is unticked.
-            Settings.Default.FileCachePath = new System.IO.DirectoryInfo(textBoxCacheFolder.Text);
+            // The cache path is built only when the cache is enabled, as only then was it checked;
+            // with the cache checkbox unticked the stored path stays.
+            if (checkBoxUseCacheFolder.Checked)
+                Settings.Default.FileCachePath = new System.IO.DirectoryInfo(textBoxCacheFolder.Text);
 
             Settings.Default.OutputFormatType = checkBoxAlsoSaveMeshesAsStl.Checked ? OutputFormatTypes.STL : OutputFormatTypes.PLY;
             Settings.Default.EnableCreateRegisteredVestibularMesh = checkBoxCreateAdditionalVestibularMesh.Checked;
