@@ -377,7 +377,7 @@ namespace ActivityGUIElements.FlatGUI
             // and unselected texts are stored on their own.
             Apply(name, (FlatGUI.FlatImageButton)button, System.String.Empty, System.String.Empty);
             button.SelectedImagePath = GetButtonIconFilename(name, "SelectedImagePath", button.SelectedImagePath);
-            button.UnselectedImagePath = GetButtonIconFilename(name, "UnselectedImagePath", button.SelectedImagePath);
+            button.UnselectedImagePath = GetButtonIconFilename(name, "UnselectedImagePath", button.UnselectedImagePath);
             button.UnselectedToolTipText = unselectedToolTipText;
             button.SelectedToolTipText = selectedToolTipText;
         }
