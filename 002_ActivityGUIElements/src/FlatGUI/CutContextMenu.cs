@@ -77,6 +77,18 @@ namespace ActivityGUIElements.FlatGUI {
 			}
 		}
 
+		private void AddCloseHandlersToButtons( Control panel ) {
+			if ( panel == null ) {
+				return;
+			}
+			foreach ( Control child in panel.Controls ) {
+				FlatButton childButton = child as FlatButton;
+				if ( childButton != null && !childButton.IsToggleButton ) {
+					AddClickCloseHandler( childButton );
+				}
+			}
+		}
+
 		protected void HandleControlRemoved( object sender, ControlEventArgs e ) {
 			FlatButton childButton = e.Control as FlatButton;
 
@@ -92,9 +104,14 @@ namespace ActivityGUIElements.FlatGUI {
 				// twice.
 				if ( value != myTopSectionPanel ) {
 					// The replaced panel keeps its ControlAdded and ControlRemoved handlers.
+					int topIndex = Controls.GetChildIndex( myTopSectionPanel, false );
 					Controls.Remove( myTopSectionPanel );
 					AddControlHandlers( value );
+					AddCloseHandlersToButtons( value );
 					Controls.Add( value );
+					if ( value != null && topIndex >= 0 ) {
+						Controls.SetChildIndex( value, topIndex );
+					}
 				}
 
 				myTopSectionPanel = value;
@@ -107,6 +124,7 @@ namespace ActivityGUIElements.FlatGUI {
 				if ( value != myBottomSectionPanel ) {
 					Controls.Remove( myBottomSectionPanel );
 					AddControlHandlers( value );
+					AddCloseHandlersToButtons( value );
 					Controls.Add( value );
 				}
 
