@@ -51,7 +51,7 @@ namespace ActivityGUIElements.FlatGUI
       None                        = 0,
       NoBaseClassDarkening        = 1,
       NoBaseClassDrawing          = 2,
-      NoBaseClassIconDrawing      = 3,
+      NoBaseClassIconDrawing      = 16,
       NoBaseClassTextDrawing      = 4,
       DarkenMouseOver             = 8,
     }
@@ -465,15 +465,15 @@ namespace ActivityGUIElements.FlatGUI
       switch(direction)
       {
         case IndicatorDirections.Up:
-          angle = 60;
+          angle = 180;
           break;
 
         case IndicatorDirections.Left:
-          angle = 30;
+          angle = 90;
           break;
           
         case IndicatorDirections.Right:
-          angle = -30;
+          angle = -90;
           break;
 
         case IndicatorDirections.Down:
