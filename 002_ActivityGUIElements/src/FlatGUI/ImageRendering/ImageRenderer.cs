@@ -150,7 +150,8 @@ namespace ActivityGUIElements.FlatGUI.ImageRendering
         
         public override void LoadFromStream(Stream stream)
         {
-            _loadedBaseImage = new Bitmap(stream);
+            using (Bitmap streamBitmap = new Bitmap(stream))
+                _loadedBaseImage = new Bitmap(streamBitmap);
             LoadSize = _loadedBaseImage.Size;
             _internalImage = Image2D.ResizeImage(_loadedBaseImage, LoadSize, false, InterpolationMode.Default);
         }
