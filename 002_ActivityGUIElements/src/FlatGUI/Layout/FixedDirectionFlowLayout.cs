@@ -71,7 +71,7 @@ namespace ActivityGUIElements.FlatGUI.Layout
             switch (myLayoutDirection)
             {
                 case LayoutDirection.Horizontal:
-                    mySize = new Size(totalSize.Width, maxSize.Height);
+                    mySize = new Size(totalSize.Width, maxSize.Height + parent.Padding.Top + parent.Padding.Bottom);
                     break;
                 case LayoutDirection.Vertical:
                     mySize = new Size(maxSize.Width + parent.Padding.Left + parent.Padding.Right, totalSize.Height);
