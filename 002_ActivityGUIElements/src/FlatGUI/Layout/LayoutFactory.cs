@@ -42,10 +42,18 @@ namespace ActivityGUIElements.FlatGUI.Layout
         {
 
             var derivedType = typeof(T);
-            // GetTypes throws for an assembly whose types cannot all be loaded, and that would
-            // make the static initialiser fail.
-            return new HashSet<Type>(assembly
-                .GetTypes()
+            // GetTypes throws for an assembly whose types cannot all be loaded; the types that
+            // did load are used instead.
+            Type[] types;
+            try
+            {
+                types = assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                types = e.Types.Where(t => t != null).ToArray();
+            }
+            return new HashSet<Type>(types
                 .Where(t =>
                     t != derivedType &&
                     derivedType.IsAssignableFrom(t)
