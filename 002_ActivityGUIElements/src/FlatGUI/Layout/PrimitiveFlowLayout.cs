@@ -104,7 +104,7 @@ namespace ActivityGUIElements.FlatGUI.Layout
                             }
                             else
                             {
-                                point.Offset(latestKnownControlSize.Width, 0);
+                                point.Offset(-latestKnownControlSize.Width, 0);
                             }
 
                             break;
@@ -115,29 +115,32 @@ namespace ActivityGUIElements.FlatGUI.Layout
                             }
                             else
                             {
-                                point.Offset(latestKnownControlSize.Width, 0);
+                                point.Offset(0, latestKnownControlSize.Height);
                             }
 
                             break;
                         case FlowDirection.BottomUp:
                             if (point.Y - latestKnownControlSize.Height < clipRectangle.Top)
                             {
-                                point.Offset(lastlyAssumedControlSize.Width, 0);
+                                point = new Point(point.X + lastlyAssumedControlSize.Width, clipRectangle.Bottom);
                             }
                             else
                             {
-                                point.Offset(latestKnownControlSize.Width, 0);
+                                point.Offset(0, -latestKnownControlSize.Height);
                             }
 
                             break;
                     }
-
-                    // Tracks the largest child seen so far in both dimensions; it sets the step
-                    // taken on each wrap to a new row or column.
-                    lastlyAssumedControlSize = LayoutUtils.SizeMax(lastlyAssumedControlSize, child.Size);
-
-                    child.Location = point;
                 }
+
+                // Tracks the largest child seen so far in both dimensions; it sets the step
+                // taken on each wrap to a new row or column.
+                lastlyAssumedControlSize = LayoutUtils.SizeMax(lastlyAssumedControlSize, child.Size);
+
+                child.Location = new Point(xDir == 1 ? point.X : point.X - child.Width,
+                    yDir == 1 ? point.Y : point.Y - child.Height);
+                latestKnownControlSize = child.Size;
+                firstRun = false;
             }
 
             return false;
