@@ -133,7 +133,10 @@ namespace ActivityGUIElements.FlatGUI
             IntPtr dc = Win32Wrappers.GetDCEx(hWnd, hRgn, 0x0013 | NO_CLIP_CHILDREN | flag);
 
             if (hRgn == (IntPtr) 1)
+            {
+                Win32Wrappers.ReleaseDC(hWnd, dc);
                 dc = Win32Wrappers.GetWindowDC(hWnd);
+            }
 
             if (dc == IntPtr.Zero)
                 return;
@@ -307,7 +310,7 @@ namespace ActivityGUIElements.FlatGUI
             // Handlers are marshalled onto the UI thread when called from another thread.
             if (InvokeRequired)
             {
-                Invoke(PreWindowStateChanged, new object[] { state });
+                Invoke(PreWindowStateChanged, new object[] { sender, state });
             }
             else
             {
