@@ -16,8 +16,8 @@ namespace ActivityGUIElements.FlatGUI
     public class WorkflowScanTabsTopDownLayoutPanel<T> : FlatTopDownLayoutPanel, IWorkflowSelectionControl<T>, IControl  where T : Control, ISignalingSelected, INamedSelectable
     {
         /// <summary>
-        /// Each tab is keyed by the name it returned when it was added. It is removed using the
-        /// name it returns at the time of removal. GetNamedSelectableByName ignores the keys and
+        /// Each tab is keyed by the name it returned when it was added. It is removed by finding
+        /// the entry that holds it, whatever its key. GetNamedSelectableByName ignores the keys and
         /// compares each tab's current name instead.
         /// </summary>
         private IDictionary<string, T> m_selectablesDictionary = new Dictionary<string, T>();
@@ -75,10 +75,14 @@ namespace ActivityGUIElements.FlatGUI
 
         public void RemoveNamedSelectable(T selectable)
         {
-            // Removing a key that is absent returns false without throwing. Controls.Remove
+            // A tab with no entry is skipped without throwing. Controls.Remove
             // likewise does nothing for a control that is not a child, so removing a tab twice is
             // harmless.
-            m_selectablesDictionary.Remove(selectable.SelectableName());
+            var entry = m_selectablesDictionary.FirstOrDefault(a => a.Value == selectable);
+            if (entry.Value != null)
+            {
+                m_selectablesDictionary.Remove(entry.Key);
+            }
             Controls.Remove(selectable);
         }
 
