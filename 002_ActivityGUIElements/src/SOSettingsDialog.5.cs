@@ -165,11 +165,15 @@ namespace ActivityGUIElements
 					Directory.CreateDirectory(ResourceDirectories.UserResourcesDir.Path);
 				}
 				
-				if( File.Exists( destPath) )
+				// A file picked from the destination folder is already in place and is its own source.
+				if (!String.Equals(Path.GetFullPath(logoPath.Path), Path.GetFullPath(destPath), StringComparison.InvariantCultureIgnoreCase))
 				{
-					File.Delete( destPath );
+					if( File.Exists( destPath) )
+					{
+						File.Delete( destPath );
+					}
+					File.Copy( logoPath.Path, destPath, true );
 				}
-				File.Copy( logoPath.Path, destPath, true );
 
 				CustomerSelectableImagesContainer.Instance.SetCustomImagePath(CustomerSelectableImagesContainer.ImageType.InteriorProjectorCompanyLogo, new FilePath(destPath));
 				UpdateLogoForInteriorProjector();
