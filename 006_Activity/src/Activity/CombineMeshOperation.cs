@@ -179,6 +179,13 @@ namespace Activity
                         // m_nextState is set before combining, so the state is already advanced if
                         // PerformCombining returns early after an abort.
                         PerformCombining();
+                        if (m_nextState != CombineMeshState.Aborted && !File.Exists(m_tempResultMeshFilePath))
+                        {
+                            m_currentState = CombineMeshState.Aborted;
+                            m_nextState = CombineMeshState.Aborted;
+                            CleanUp();
+                            CombineFinished?.Invoke();
+                        }
 
                         break;
 
@@ -413,6 +420,15 @@ namespace Activity
 
         private void FinishCombining(FolderPath directory)
         {
+            if (m_resultTab == m_movableObjectTab || m_resultTab == m_fixedObjectTab)
+            {
+                // File.Move fails when the target already exists, so the old input mesh is removed
+                // first when its tab receives the result.
+                File.Delete(m_resultTab.Measurement.MeshFileName);
+            }   
+            
+            File.Move(m_tempResultMeshFilePath, m_resultTab.Measurement.MeshFileName);    
+
             // Input data is kept when that tab is also the result tab, since the result file is
             // written into it.
             if (m_deleteInputData && m_movableObjectTab != m_resultTab)
@@ -424,15 +440,6 @@ namespace Activity
             {
                 m_fixedObjectTab.Measurement.DeleteAllData();
             }
-
-            if (m_resultTab == m_movableObjectTab || m_resultTab == m_fixedObjectTab)
-            {
-                // File.Move fails when the target already exists, so the old input mesh is removed
-                // first when its tab receives the result.
-                File.Delete(m_resultTab.Measurement.MeshFileName);
-            }   
-            
-            File.Move(m_tempResultMeshFilePath, m_resultTab.Measurement.MeshFileName);    
 
             m_tempResultMeshFilePath = null;
 
