@@ -194,6 +194,10 @@ namespace Activity
         {
             // (1) Merge the subtracted mesh with the matched correction mesh
             bool correctionSuccess = File.Exists(pathToSubtractedMesh);
+            if (!correctionSuccess)
+            {
+                return;
+            }
 
             PlyMeshFile subtractedMesh = new PlyMeshFile(new FilePath(pathToSubtractedMesh));
             PlyMeshFile correctionMesh = new PlyMeshFile(new FilePath(CorrectionMeasurement.MeshFileName));
