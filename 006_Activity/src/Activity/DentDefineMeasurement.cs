@@ -23,6 +23,8 @@ namespace Activity
         // Flag used to restore the display of the AntagonistAlignmentChecked checkbox
         bool m_checkAntagonistAlignment = false;
         bool m_measuring = false;
+        // True when m_uiTypes holds the tooth types saved at the start of the current scan
+        bool m_uiTypesStored = false;
         #endregion
 
         /// <summary>
@@ -130,6 +132,7 @@ namespace Activity
                     m_measuring = value;
                     if (value)
                     {
+                        m_uiTypesStored = AntagonistAlignmentChecked;
                         // The tooth types are saved and the checkbox locked only when alignment is
                         // already on as the scan starts.
                         if (AntagonistAlignmentChecked)
@@ -151,8 +154,8 @@ namespace Activity
                     else
                     {
                         // Restore depends on alignment still being checked at the end of the scan,
-                        // which holds because the checkbox stays locked meanwhile.
-                        if (AntagonistAlignmentChecked)
+                        // and on the tooth types having been saved when the scan started.
+                        if (AntagonistAlignmentChecked && m_uiTypesStored)
                         {
                             // Reenable it...
                             AntagonistAlignmentEnabled = true;
