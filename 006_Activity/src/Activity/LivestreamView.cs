@@ -108,7 +108,11 @@ namespace Activity {
 						if (m_captureTask != null) {
 								log.Debug($"endCapture(): waiting for capture task.");
 								// wait for capturetask to finish
-								m_captureTask.Wait();
+								try {
+										m_captureTask.Wait();
+								} catch (AggregateException ex) when (ex.InnerException is TaskCanceledException) {
+										// the task was cancelled before it started running
+								}
 								m_captureTask = null;
 						}
 						// prepare for new cancellation
@@ -155,7 +159,14 @@ namespace Activity {
 				/// Cancels the capturetask if needed.
 				/// </summary>
 				void IDisposable.Dispose() {
-						endCapture();
+						Dispose();
+				}
+
+				protected override void Dispose(bool disposing) {
+						if (disposing) {
+								endCapture();
+						}
+						base.Dispose(disposing);
 				}
 		}
 
