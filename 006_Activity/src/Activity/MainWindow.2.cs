@@ -249,6 +249,11 @@ namespace Activity
 		{
 			Prepare3DScan(m);
 
+			if (!m_scanner.Connected)
+			{
+				return;
+			}
+
 			bool scanWasSuccessful = false;
 
 			switch (scanType)
