@@ -70,12 +70,12 @@ namespace Activity
             // the default reply to Windows is unchanged.
             if (m.Msg == WM_QUERYENDSESSION)    // Called when the user wants to begin Windows shutdown process
             {
-                log.Info("WM_QUERYENDSESSION: Windows wants to shut down [{0}]", m.LParam.ToInt32());
+                log.Info("WM_QUERYENDSESSION: Windows wants to shut down [{0}]", m.LParam.ToInt64());
                 m_bWindowsShutdownRequested = true;
             }
             if (m.Msg == WM_ENDSESSION) // Called after everything is shutdown
             {
-                log.Info("WM_ENDSESSION: Windows wants to shut down [{0}]", m.LParam.ToInt32());
+                log.Info("WM_ENDSESSION: Windows wants to shut down [{0}]", m.LParam.ToInt64());
                 m_bWindowsShutdownRequested = true;
             }
 
@@ -88,10 +88,10 @@ namespace Activity
                 // Handle form resizing manually
 
                 // Get cursor coordinates
-                int l = (int)(m.LParam.ToInt64() & 0xFFFFL);
+                int l = unchecked((short)(m.LParam.ToInt64() & 0xFFFFL));
                 // Example: LParam 0x012C0190 gives X 400 from the low word and Y 300 from the high
                 // word, both in screen coordinates.
-                int t = (int)((m.LParam.ToInt64() & 0xFFFF0000L) >> 16);
+                int t = unchecked((short)((m.LParam.ToInt64() & 0xFFFF0000L) >> 16));
                 // Convert from screen coordinates to client coordinates
                 Point pt = new Point(l, t);
                 pt = PointToClient(pt);
