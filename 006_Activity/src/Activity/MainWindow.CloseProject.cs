@@ -162,7 +162,7 @@ namespace Activity
             // that block was skipped.
             if ((m_Measurement != null) && m_Measurement.Active)
             {
-                if (!m_Measurement.Finished)
+                if (!m_Measurement.Finished && (m_projectModel != null))
                 {
                     m_Measurement.Save2DInfo(m_projectModel.ProjectDirectory.Path);
                 }
