@@ -93,8 +93,9 @@ namespace Activity
             if (m_tabListVm.CurrentMeasurement != null && DeviceInfo.Current.hasMotorizedElevator())
             {
                 m_scannerUserInterface.EnterState(CalviDex.ScannerUserInterface.State.rescan, new CalviDex.ScannerUiStateConfig { KeepInteriorSensorRunningEvenIfUnused = true });
-                var elevatorTarget = m_tabListVm.CurrentMeasurement.ScanInfo.ScanZPosition;
-                m_scanner.MoveElevatorToPosition(elevatorTarget.Value);
+                var elevatorTarget = m_tabListVm.CurrentMeasurement.ScanInfo?.ScanZPosition;
+                if (elevatorTarget.HasValue)
+                    m_scanner.MoveElevatorToPosition(elevatorTarget.Value);
             }
         }
         private void OnShowResultsClicked(object sender, EventArgs e)
@@ -171,7 +172,7 @@ namespace Activity
                         measurement.MeasurementCategory.IsVestibular ||
                         measurement.MeasurementCategory.IsAdditional ||
                         measurement.MeasurementCategory.IsSitu ||
-                        (measurement.MeasurementCategory.IsAestheticPlate && showAestheticPlate)
+                        (measurement.MeasurementCategory.IsAestheticPlate && !showAestheticPlate)
                         )
                         continue;
                     {
