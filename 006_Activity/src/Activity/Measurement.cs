@@ -975,7 +975,7 @@ namespace Activity
                     // not the same category (upper or lower jaw)
                     continue;
                 }
-                if (MeasurementCategory.IsSitu)
+                if (measurement.MeasurementCategory.IsSitu)
                 {
                     //we want to ignore the situ, because they are not representing the normal case
                     continue;
@@ -1060,10 +1060,19 @@ namespace Activity
             }
 
             // Set before the chain is built; if GetProcessingChain throws, the flag and the busy
-            // title stay set, because only FinishCreateMesh resets them.
+            // title are reset here before the exception is passed on.
             CreateMeshIsRunning = true;
             SetTabTitleToBusyMode();
-            ProcessingChain = GetProcessingChain();
+            try
+            {
+                ProcessingChain = GetProcessingChain();
+            }
+            catch
+            {
+                CreateMeshIsRunning = false;
+                RecoverTabTitleFromBusyMode();
+                throw;
+            }
             
             if (ProcessingChain != null)
             {
@@ -1232,8 +1241,8 @@ namespace Activity
                     s_logger.Error(errorMessage);
 
                     // The exception is logged with the category and then rethrown unchanged, so
-                    // StartCreateMesh fails with CreateMeshIsRunning already set to true and the
-                    // tab title still busy.
+                    // StartCreateMesh resets CreateMeshIsRunning and the busy tab title and then
+                    // fails.
                     throw; 
                 }
             }
@@ -1564,9 +1573,9 @@ namespace Activity
 
                     FileInfo item1 = new FileInfo(pcmFileIt.Current.Path);
 
-                    // Last access times are compared, not write times: any patch read after the
-                    // mesh was last read counts as needing matching.
-                    if (item1.LastAccessTimeUtc > meshFileInfo.LastAccessTimeUtc)
+                    // Last write times are compared: any patch written after the mesh was last
+                    // written counts as needing matching.
+                    if (item1.LastWriteTimeUtc > meshFileInfo.LastWriteTimeUtc)
                     {
                         return true;
                     }
