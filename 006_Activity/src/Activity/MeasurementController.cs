@@ -140,6 +140,8 @@ namespace Activity
                 {
                     selector.ResetMeasurement();
                 }
+
+                mySelectorForMeasurement.Remove(measurement);
             }
             else
             {
