@@ -154,9 +154,12 @@ namespace Activity
 					// If the measurement is not registered in the tab strip yet, then add it
 					if (value != null && !myTabStrip.Items.Contains(value))
 					{
-						// This add runs on the calling thread without Invoke, unlike the selection
-						// below.
-						myTabStrip.Items.Add(value);
+						// Like the selection below, the add is marshalled to the UI thread when
+						// needed.
+						if (myTabStrip.InvokeRequired)
+							myTabStrip.Invoke(new MethodInvoker(() => myTabStrip.Items.Add(value)));
+						else
+							myTabStrip.Items.Add(value);
                     }
 
 	                if (myTabStrip.InvokeRequired)
