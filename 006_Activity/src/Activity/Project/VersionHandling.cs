@@ -43,7 +43,7 @@ internal static class VersionHandling
             // and throws if the Name node is missing.
             var projectName = sopXmlDocument.SelectSingleNode("ActivityProject/DentalProject/Name").InnerText + "_from_" + projectVersionString;
             // Remove all invalid characters from the filename
-            var invalid = Regex.Escape(new string(Path.GetInvalidPathChars()));
+            var invalid = Regex.Escape(new string(Path.GetInvalidFileNameChars()));
             var re = new Regex($"[{invalid}]");
             projectName = re.Replace(projectName, "");
 
