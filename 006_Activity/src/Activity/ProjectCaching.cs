@@ -67,7 +67,7 @@ namespace Activity
             // not probed before copying.
             foreach (DirectoryInfo subDirectoryInfo in originalProjectDirectoryInfo.EnumerateDirectories())
             {
-                if (!AssureFileAccess(subDirectoryInfo, mainWindow))
+                if (!AssureFileAccess(subDirectoryInfo, mainWindow, false))
                 {
                     return;
                 }
@@ -94,15 +94,20 @@ namespace Activity
         /// </summary>
         private static bool AssureFileAccess(DirectoryInfo dir, MainWindow mainWindow)
         {
+            return AssureFileAccess(dir, mainWindow, true);
+        }
+
+        private static bool AssureFileAccess(DirectoryInfo dir, MainWindow mainWindow, bool spareHiddenAndSystem)
+        {
             foreach (FileInfo fileInfo in dir.EnumerateFiles())
             {
                 bool isLocked = true;
                 bool userCanceled = false;
                 while (isLocked && !userCanceled)
                 {
-                    // Locked system or hidden files count as free, because MirrorFolder never
-                    // deletes or overwrites those files.
-                    isLocked = fileInfo.IsLocked() && (!fileInfo.IsSystemFile() && !fileInfo.IsHidden());
+                    // In the top-level folder, locked system or hidden files count as free, because
+                    // MirrorFolder never deletes or overwrites those files there.
+                    isLocked = fileInfo.IsLocked() && (!spareHiddenAndSystem || (!fileInfo.IsSystemFile() && !fileInfo.IsHidden()));
                     if (isLocked)
                     {
                         userCanceled = System.Windows.Forms.DialogResult.Cancel == GUIFactory.ShowMessageBox(
