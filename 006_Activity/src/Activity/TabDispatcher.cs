@@ -111,7 +111,10 @@ namespace Activity
             TabButton tabToRemove = m_current;
             m_tabsThatHaveData.Remove(tabToRemove);
 
-            m_current.m_button.SetSelected(false);
+            if (m_current != null)
+            {
+                m_current.m_button.SetSelected(false);
+            }
 
             m_current = null;
 
