@@ -206,7 +206,7 @@ namespace Activity.ViewModels.Nsw
             }
 
             // If the current tab is approvable, mark it as approved and fire its approved event.
-            if (m_current.Value.Tab.isCurrentlyApprovable() == true)
+            if (m_current.Value.Tab.isCurrentlyApprovable() == true && !m_approvedTabs.Contains(m_current.Value))
             {
                 Logger.GetLogger("Workflow").Debug("Approved tab: " + m_current.Value.Tab.getVM().Name);
                 m_approvedTabs.Add(m_current.Value);
@@ -332,7 +332,7 @@ namespace Activity.ViewModels.Nsw
                 m_current.Value.Button.SetSelected(false);
 
                 // Approve the current tab if it is approvable
-                if (m_current.Value.Tab.isCurrentlyApprovable() == true)
+                if (m_current.Value.Tab.isCurrentlyApprovable() == true && !m_approvedTabs.Contains(m_current.Value))
                 {
                     Logger.GetLogger("Workflow").Debug("Approved tab: " + m_current.Value.Tab.getVM().Name);
                     m_approvedTabs.Add(m_current.Value);
