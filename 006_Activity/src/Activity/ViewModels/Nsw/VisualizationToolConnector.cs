@@ -139,6 +139,7 @@ namespace Activity.ViewModels.Nsw
                 visited.Add(item);
             }
 
+            getNode(newScanWorkflow.Graph.RootItem);
             visit(newScanWorkflow.Graph.RootItem);
             return nodes;
         }
