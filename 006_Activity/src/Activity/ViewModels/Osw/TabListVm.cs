@@ -194,18 +194,17 @@ namespace Activity.ViewModels.Osw
 
                 // select first left tab or, if none is found, first right tab
                 var activeTabs = m_tabVmList.Where(x => x.IsVisible && x.Measurement != null).ToList();
-                // The count and index here cover all measurements, but activeTabs holds only
-                // visible ones. The two can differ when a tab is hidden.
+                // The index is -1 when the removed tab is not among the visible tabs.
                 int indexOfMeasurement = activeTabs.IndexOf(tabVm);
-                if (Measurements.Count <= 1)
+                if (activeTabs.All(x => x == tabVm))
                 {
                     CurrentMeasurement = null;
                 }
-                else if (Measurements.Count > 1 && indexOfMeasurement == 0)
+                else if (indexOfMeasurement <= 0)
                 {
-                    // The removed tab is the leftmost active tab, so its right neighbour is
-                    // chosen. For example, removing index 0 of [A, B, C] selects B.
-                    CurrentMeasurement = activeTabs[1].Measurement;
+                    // The removed tab is the leftmost active tab or is not shown, so the first
+                    // other active tab is chosen. For example, removing index 0 of [A, B, C] selects B.
+                    CurrentMeasurement = activeTabs.First(x => x != tabVm).Measurement;
                 }
                 else
                 {
