@@ -150,11 +150,20 @@ namespace Activity.Views
 
                 if (IsMouseOver && Effects.HasFlag(Effects.AddMouseOverColor))
                 {
+                    var recoloredIcon = iconToRender;
                     iconToRender = Image2D.AddColor(iconToRender, ForeColor);
+                    if (!ReferenceEquals(recoloredIcon, iconToRender) && !ReferenceEquals(recoloredIcon, stateIcon))
+                    {
+                        recoloredIcon.Dispose();
+                    }
                 }
             }
 
             pevent.Graphics.DrawImage(iconToRender, bottomRight);
+            if (!ReferenceEquals(iconToRender, stateIcon))
+            {
+                iconToRender.Dispose();
+            }
         }
 
         private static Dictionary<State, Image> CreateImagesForStates(IList<State> states, Size stateIconSize)
