@@ -125,9 +125,9 @@ namespace Activity.Workflow
     private static DentDefineMeasurement CreateImpressionMeasurement(DentalProjectModel projectModel, DentalArches dentalArches, WorkflowInstruction workflowInstruction, bool hasVestibularMeasurement)
     {
       var isUpperJaw = workflowInstruction.MeasurementType.IsUpperJaw;
-      // Unlike the other builders this arch is not cloned, so CreateSegments in
-      // CreateDentDefineMeasurement runs on the shared DentalArches object itself.
-      var dentalArch = isUpperJaw ? dentalArches.Upper : dentalArches.Lower;
+      // Like the other builders this arch is cloned, so CreateSegments in
+      // CreateDentDefineMeasurement leaves the shared DentalArches object untouched.
+      var dentalArch = isUpperJaw ? dentalArches.Upper.Clone() : dentalArches.Lower.Clone();
       var title = isUpperJaw ? s_resources.UpperJawShort : s_resources.LowerJawShort;
 
       var measurement = CreateDentDefineMeasurement(projectModel, ScanLayerType.Master, workflowInstruction.MeasurementType.Type, dentalArch, workflowInstruction.MeasurementName, title, null);
