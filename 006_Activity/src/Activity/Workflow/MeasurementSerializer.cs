@@ -361,7 +361,7 @@ namespace Activity.Workflow
                 }
 
                 // Only the four known type names and multi-case categories create a measurement;
-                // any other type leaves m null and reaches the dereference further down.
+                // any other type leaves m null and the entry is skipped further down.
                 if (bTypeDefMeasurementOccl)
                 {
                     m = new DentDefineMeasurement(
@@ -462,6 +462,11 @@ namespace Activity.Workflow
                         scanLayerEnum,
                         null,
                         projectModel.DentalDefinition.ProjectType == DentalJobType.MultiCase);
+                }
+
+                if (m == null)
+                {
+                    continue;
                 }
 
                 // The stored category always overwrites the one set by the constructors above.
