@@ -44,9 +44,8 @@ namespace Activity.Workflow
                     Measurement reference = GetReferenceMeasurement(measurement);
                     if (measurement.MeasurementCategory.UsesClipPlaneOfReferenceMeasurement)
                     {
-                        // Assumes the reference has a clip plane; a reference whose ClipPlane is
-                        // null would throw here.
-                        if (reference != null && !reference.ClipPlane.Equals(measurement.ClipPlane))
+                        // A reference whose ClipPlane is null counts as having a different plane.
+                        if (reference != null && !measurement.ClipPlane.Equals(reference.ClipPlane))
                         {
                             needs = true;
                         }
