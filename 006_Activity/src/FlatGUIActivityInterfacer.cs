@@ -126,8 +126,10 @@ public class FlatGUIActivityInterfacer
             else
                 return ScanModeTypes.DentureRegisterMesh;
         }
-        // ArticulatorName must not be null here, because Equals is called on it. A known name
+        // A null ArticulatorName falls back to MultiDieHolder. A known name
         // without UseFixatorOrArticulator also falls through to MultiDieHolder.
+        if (arch.ArticulatorName == null)
+            return ScanModeTypes.MultiDieHolder;
         if (arch.ArticulatorName.Equals("ARTICULATORPFORZHEIM") && arch.UseFixatorOrArticulator)
             return ScanModeTypes.DentureArticulatorARTEXC;
         else if (arch.ArticulatorName.Equals("ARTICULATORARTEXCN") && arch.UseFixatorOrArticulator)
