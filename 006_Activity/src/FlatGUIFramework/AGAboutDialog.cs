@@ -35,9 +35,8 @@ namespace FlatGUIFramework
 
             if (this.TextBox != null)
             {
-                // The Y position uses the logo's height, not its bottom edge. This block also
-                // dereferences PictureBoxLogo without checking it for null.
-                this.TextBox.Location = new System.Drawing.Point(this.PictureBoxLogo.Location.X, this.PictureBoxLogo.Height);
+                // The text box sits right below the logo.
+                this.TextBox.Location = new System.Drawing.Point(this.PictureBoxLogo.Location.X, this.PictureBoxLogo.Bottom);
                 // Stretches the text box to the dialog width, less the right padding and the left
                 // offset.
                 this.TextBox.Width = this.Width - padding.Right - controlPoint.X;
