@@ -2,6 +2,7 @@ using ActivityControl.Actions;
 using SO.Resources;
 using SO_Text;
 using System;
+using System.Globalization;
 using System.Windows.Forms;
 
 namespace FlatGUIFramework
@@ -48,9 +49,9 @@ namespace FlatGUIFramework
             double tryParse;
             try
             {
-                // Parsing uses the current culture, so whether '.' is read as the decimal
-                // separator depends on the system locale.
-                tryParse = double.Parse(holeFillingValue);
+                // Parsing uses the invariant culture, so '.' is always read as the decimal
+                // separator regardless of the system locale.
+                tryParse = double.Parse(holeFillingValue, CultureInfo.InvariantCulture);
             }
             catch (Exception)
             {
