@@ -1742,7 +1742,7 @@ namespace FlatGUIFramework
             UpdateGUI();
         }
 
-        protected bool ProcessCmdKey(Message msg, Keys keyData)
+        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
         {
             // Escape always cancels. Return is consumed even when OK is disabled, so it never
             // reaches a focused control.
