@@ -230,7 +230,7 @@ namespace FlatGUIFramework
         /// <summary>
         /// Return and Escape are consumed here, and every other key goes to the base class.
         /// </summary>
-        protected bool ProcessCmdKey(Message msg, Keys keyData)
+        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
         {
             if (keyData == Keys.Return)
             {
