@@ -177,6 +177,8 @@ namespace FlatGUIFramework
 		protected void SetActions(List<Action> actions)
 		{
 			ClearAction();
+			SelectedActionButton = null;
+			EscapeActionButton = null;
 			SuspendLayout();
 			for (var i = 0; i < actions.Count; i++)
 			{
@@ -746,16 +748,27 @@ namespace FlatGUIFramework
 					}
 
 					break;
-
-				// Compares the character codes 38 and 40 that the arrow-key handling uses here.
-				case (char)38:
-					SelectPreviousActionButton();
-					break;
-
-				case (char)40:
-					SelectNextActionButton();
-					break;
 			}
+		}
+
+		protected override bool ProcessCmdKey(ref System.Windows.Forms.Message msg, Keys keyData)
+		{
+			// A multi-line text box, such as the notes or the about text, keeps the arrow keys.
+			if (SelectedActionButton != null && !(FromChildHandle(msg.HWnd) is TextBoxBase { Multiline: true }))
+			{
+				switch (keyData)
+				{
+					case Keys.Up:
+						SelectPreviousActionButton();
+						return true;
+
+					case Keys.Down:
+						SelectNextActionButton();
+						return true;
+				}
+			}
+
+			return base.ProcessCmdKey(ref msg, keyData);
 		}
 
 		private static readonly SO.Resources.ResourceManager s_resources = SO.Resources.ResourceManager.Instance;
