@@ -195,6 +195,7 @@ namespace FlatGUIFramework
             
             // Works on a clone so the hover tint never alters the cached resized image.
             Image mixedDisplayImage = myCombinedResizedImage != null ? (Image)myCombinedResizedImage.Clone() : null;
+            Image clonedDisplayImage = mixedDisplayImage;
             if (IsMouseOver && mixedDisplayImage != null)
             {
                 if ((Behavior & Behavior.GlowOnMouseOver) != 0)
@@ -207,6 +208,14 @@ namespace FlatGUIFramework
                 // Drawn at (1, 1) because the resized image is 2 px smaller than the button in
                 // each direction.
                 pevent.Graphics.DrawImage(mixedDisplayImage, new Point(1, 1));
+            }
+            if (clonedDisplayImage != null && !ReferenceEquals(clonedDisplayImage, mixedDisplayImage))
+            {
+                clonedDisplayImage.Dispose();
+            }
+            if (mixedDisplayImage != null)
+            {
+                mixedDisplayImage.Dispose();
             }
 
             if (Text != String.Empty)
