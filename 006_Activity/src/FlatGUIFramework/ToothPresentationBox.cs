@@ -369,8 +369,12 @@ namespace FlatGUIFramework
 			try
 			{
 				++AsyncActionsRunning;
-				// Throws if no handler is attached to the event.
-				await EnqueueAsyncMoveToReference(HeightSelectionControl.DefaultSelectedHeight);
+				// Completes immediately if no handler is attached to the event.
+				await (EnqueueAsyncMoveToReference?.Invoke(HeightSelectionControl.DefaultSelectedHeight) ?? Task.CompletedTask);
+			}
+			catch (Exception ex)
+			{
+				s_logger.Info($"Move to reference failed: {ex}");
 			}
 			finally
 			{
