@@ -23,6 +23,8 @@ namespace DentControlModul
 
         public bool m_measuring;
 
+        private bool m_typesSaved;
+
         public bool bCheckAntagonistAlignment;
 
         public CheckBox cbAntagonistAlignment;
@@ -135,6 +137,7 @@ namespace DentControlModul
             {
                 // Tooth types are saved only when alignment is checked on entry; if it was
                 // unchecked, nothing is saved and nothing is restored when measuring ends.
+                m_typesSaved = cbAntagonistAlignment.Checked;
                 if (cbAntagonistAlignment.Checked)
                 {
                     cbAntagonistAlignment.Enabled = false;
@@ -146,7 +149,7 @@ namespace DentControlModul
                     }
                 }
             }
-            else if (cbAntagonistAlignment.Checked)
+            else if (m_typesSaved && cbAntagonistAlignment.Checked)
             {
                 cbAntagonistAlignment.Enabled = true;
                 for (int num2 = 0; num2 < 16; num2++)
