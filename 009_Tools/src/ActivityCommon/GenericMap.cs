@@ -208,7 +208,7 @@ namespace ActivityCommon
 
             for (int index = 0; index < m_numberOfImages; index++)
             {
-                Bitmap bitmap = new Bitmap(FrameToImage(index));
+                Bitmap bitmap = (Bitmap)FrameToImage(index);
                 // 8bpp indexed bitmaps need a palette to map byte values to colours.
                 bitmap.Palette = palette;
 
