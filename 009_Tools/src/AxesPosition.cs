@@ -56,9 +56,13 @@ namespace Tools
 
     public override int GetHashCode()
     {
-      // Hashes the array reference, not its contents, so equal positions held in separate arrays
-      // usually hash differently.
-      return 633581876 + EqualityComparer<double[]>.Default.GetHashCode(Axis);
+      // Hashes the array contents, so equal positions held in separate arrays hash alike.
+      unchecked
+      {
+        int hash = 633581876;
+        foreach (var a in Axis) hash = hash * -1521134295 + (a == 0 ? 0 : a.GetHashCode());
+        return hash;
+      }
     }
   }
 
