@@ -1513,7 +1513,6 @@ namespace Tools
             this.comboBoxDefaultProjectMode.ItemHeight = 13;
             this.comboBoxDefaultProjectMode.Location = new System.Drawing.Point(190, 0);
             this.comboBoxDefaultProjectMode.Size = new System.Drawing.Size(170, 17);
-            this.populateDefaultProjectModes(this.comboBoxDefaultProjectMode);
             this.panelDefaultProjectMode.Controls.Add(labelDefaultProjectMode);
             this.panelDefaultProjectMode.Controls.Add(this.comboBoxDefaultProjectMode);
 
@@ -2547,6 +2546,7 @@ namespace Tools
                 // loaded, so they are populated here rather than in the layout code.
                 populateDefaultPlasterModelScanModes(comboBoxPlasterModelScanmode);
                 populateFullImpressionDefaultScanModeCombobox(comboBoxFullImpressionDefaultScanMode);
+                populateDefaultProjectModes(comboBoxDefaultProjectMode);
 
                 buttonObjectColor.BackColor = Settings.ViewerObjectColor;
                 buttonObjectColorPresentation.BackColor = Settings.ViewerSegmentationColor2;
