@@ -80,9 +80,9 @@ namespace Tools
       }
 
 
-      // For the projector logo with no candidate, imageFile stays null, and Path.Combine throws on
-      // a null argument.
-      if (File.Exists(Path.Combine(ResourceDirectories.GetPath(directory).Path, imageFile)))
+      // For the projector logo with no candidate, imageFile stays null and the method returns
+      // null.
+      if (imageFile != null && File.Exists(Path.Combine(ResourceDirectories.GetPath(directory).Path, imageFile)))
       {
         // Only a default that exists is cached; a missing one is looked up again on every call and
         // yields null.
