@@ -625,6 +625,11 @@ namespace Tools
             else if (toothIndexA >= 31 && toothIndexA <= 38)
             {
                 // Lower left quadrant
+                if (toothIndexB <= 28)
+                {
+                    // A lower left tooth is never left of an upper tooth.
+                    return false;
+                }
                 return toothIndexB > 38 || toothIndexA > toothIndexB;
             }
             else if (toothIndexA >= 21 && toothIndexA <= 28)
