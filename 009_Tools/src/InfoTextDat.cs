@@ -220,13 +220,13 @@ namespace Tools
         {
             try
             {
-                // OpenOrCreate without seeking writes from position 0, so an existing log is
-                // overwritten from the start rather than appended to; the synchronized wrapper
+                // Append creates the log if needed and extends an existing one rather than
+                // overwriting it from the start; the synchronized wrapper
                 // serialises writes from several threads.
                 stream = System.IO.Stream.Synchronized(
                     new FileStream(
                         InfoTextDat.Filepath,
-                        FileMode.OpenOrCreate,
+                        FileMode.Append,
                         FileAccess.Write,
                         FileShare.ReadWrite) );
                 // UTF8Encoding(true) writes a byte-order mark at the start of the file.
