@@ -490,7 +490,7 @@ namespace Tools
 
     /// <summary>
     /// Always re-reads the path from ResourceDirectories, replacing the initial value. An empty
-    /// path returns false and loads nothing. A missing or invalid file throws from Load uncaught.
+    /// path returns false and loads nothing. A missing or invalid file also returns false.
     /// </summary>
     public static bool ReadLogLevel()
     	{
@@ -501,7 +501,14 @@ namespace Tools
         }
 
         XmlDocument doc = new XmlDocument();
-        doc.Load(m_settingsFilename);
+        try
+        {
+          doc.Load(m_settingsFilename);
+        }
+        catch (Exception)
+        { // prevent logging to end application
+          return false;
+        }
 
         foreach (XmlNode node in doc.DocumentElement.SelectNodes("/Settings/Logging/Logger"))
         {
