@@ -181,6 +181,7 @@ namespace Tools
                         {
                             line = "";
                             word = "";
+                            continue;
                         }
 
                         // StartsWith is used rather than an exact match, so the '=' and the name
@@ -340,31 +341,29 @@ namespace Tools
                         MotorTestPosition motorPos = new MotorTestPosition();
 
                         // A POSITION value is carrier|excenter|spin|wedge. Each part is read as a
-                        // double and truncated toward zero. For example, "12.7" becomes 12,7 and
-                        // then 12 when parsed with a comma-decimal culture. Under a culture that
-                        // does not use ',' as the decimal separator, the comma is treated as a
-                        // group separator and "12,7" reads as 127 instead. The culture argument is
-                        // not used here.
+                        // double and truncated toward zero. A '.' is replaced by the decimal
+                        // separator of the given culture and parsed with that culture, so "12.7"
+                        // becomes 12.
                         string tmp = words.Substring(0, words.IndexOf('|')).Trim();
-                        tmp = tmp.Replace(".", ",");
-                        motorPos.carrier = (int) Convert.ToDouble(tmp,CultureInfo.CurrentCulture.NumberFormat);
+                        tmp = tmp.Replace(".", culture.NumberFormat.NumberDecimalSeparator);
+                        motorPos.carrier = (int) Convert.ToDouble(tmp,culture.NumberFormat);
                         words = words.Substring(words.IndexOf('|') + 1).Trim();
 
                         tmp = words.Substring(0, words.IndexOf('|')).Trim();
-                        tmp = tmp.Replace(".", ",");
-                        motorPos.excenter = (int) Convert.ToDouble(tmp,CultureInfo.CurrentCulture.NumberFormat);
+                        tmp = tmp.Replace(".", culture.NumberFormat.NumberDecimalSeparator);
+                        motorPos.excenter = (int) Convert.ToDouble(tmp,culture.NumberFormat);
                         words = words.Substring(words.IndexOf('|') + 1).Trim();
 
                         tmp = words.Substring(0, words.IndexOf('|')).Trim();
-                        tmp = tmp.Replace(".", ",");
-                        motorPos.spin = (int) Convert.ToDouble(tmp,CultureInfo.CurrentCulture.NumberFormat);
+                        tmp = tmp.Replace(".", culture.NumberFormat.NumberDecimalSeparator);
+                        motorPos.spin = (int) Convert.ToDouble(tmp,culture.NumberFormat);
                         words = words.Substring( words.IndexOf('|') + 1).Trim();
 
                         // After three '|' separators, the rest of the string is the wedge value.
                         // Any extra '|' in it makes the conversion throw.
                         tmp = words;
-                        tmp = tmp.Replace(".", ",");
-                        motorPos.wedge = (int) Convert.ToDouble(tmp,CultureInfo.CurrentCulture.NumberFormat);
+                        tmp = tmp.Replace(".", culture.NumberFormat.NumberDecimalSeparator);
+                        motorPos.wedge = (int) Convert.ToDouble(tmp,culture.NumberFormat);
 
                         
                         motortest.listMotorPositions.Add(motorPos);
