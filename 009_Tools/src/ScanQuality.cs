@@ -76,8 +76,7 @@ namespace Tools
     }
 
     /// <summary>
-    /// These are ordinary methods, not operators. The != test inside compares references, because
-    /// no == operator is declared.
+    /// These are ordinary methods, not operators. op_NotEquals is the negation of op_Equals.
     /// </summary>
     public static bool op_Equals(ScanQuality l, ScanQuality r)
     {
@@ -91,7 +90,7 @@ namespace Tools
 
     public static bool op_NotEquals(ScanQuality l, ScanQuality r)
     {
-      return !(l == r);
+      return !op_Equals(l, r);
     }
 
     public virtual string Type { get; }
