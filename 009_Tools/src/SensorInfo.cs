@@ -894,8 +894,9 @@ namespace Tools
       // folder named "SO-20216.01-07-132_Demoscanner_copy" still matches. A trailing directory
       // separator gives an empty name, which matches no non-empty entry.
       String fileName = Path.GetFileName(myCalibrationDataDirectory).ToUpperInvariant();
-      // MirrorSensorList is filled only when Current first creates the singleton. Calling this on
-      // an instance built with new SensorInfo() before Current has been read dereferences null.
+      // MirrorSensorList is filled when Current first creates the singleton, or here when an
+      // instance built with new SensorInfo() is used before Current has been read.
+      if (MirrorSensorList == null) updateMirrorSensorList();
       for (int i = 0; i < MirrorSensorList.Length; i++)
       {
         String sensorNumber = MirrorSensorList[i].ToUpperInvariant();
