@@ -1289,9 +1289,10 @@ namespace Tools {
                 if (!pathToDefaultTarget.FolderExists())
                     Directory.CreateDirectory(pathToDefaultTarget.Path);
 
-                // Only the stored setting changes here; the work directory below still gets the
-                // original target.
+                // Both the stored setting and the work directory below switch to the default
+                // folder.
                 m_pathToProjectRepository = pathToDefaultTarget;
+                pathToTarget = pathToDefaultTarget;
 
                 log.Debug(text);
             }
@@ -1577,11 +1578,14 @@ namespace Tools {
 			XmlNode standbyModeEnabled = userSettingsDoc.CreateTextNode(m_standbyModeEnabled.ToString().ToLowerInvariant());
 			newNode.AppendChild(standbyModeEnabled);
 
-            newNode = userSettingsDoc.CreateElement("IP_Address");
-            standbyNode.AppendChild(newNode);
-            // Throws when no layer provided IP_Address, because the field starts out null.
-            XmlNode ipAddress = userSettingsDoc.CreateTextNode(m_standbyIPAddress.ToString());
-            newNode.AppendChild(ipAddress);
+            // Written only when a layer provided IP_Address, because the field starts out null.
+            if (m_standbyIPAddress != null)
+            {
+                newNode = userSettingsDoc.CreateElement("IP_Address");
+                standbyNode.AppendChild(newNode);
+                XmlNode ipAddress = userSettingsDoc.CreateTextNode(m_standbyIPAddress);
+                newNode.AppendChild(ipAddress);
+            }
 
             newNode = userSettingsDoc.CreateElement("Port");
             standbyNode.AppendChild(newNode);
