@@ -133,10 +133,10 @@ namespace MotorControl {
         }
 
         public void MoveNonNullpositionCorrected(int axis, double target) {
-            // Only axes 2 and 3 are wrapped into [0, 360). The other axes are passed through
+            // Only axes 0 and 2 are wrapped into [0, 360). The other axes are passed through
             // unchanged. No limit clamping or null offset is applied here, so the target goes to
             // the card as given.
-            if ((2 == axis) || (3 == axis)) {
+            if ((0 == axis) || (2 == axis)) {
                 target = NormalizeAxis(target);
             }
 
