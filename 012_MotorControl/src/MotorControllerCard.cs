@@ -440,7 +440,7 @@ namespace MotorControl
 			{
 				log.Error(ex, "Exception occurred when attempting to move axis #{0} to the position {1}.",
 					axis, pos);
-				return true;
+				return false;
 			}
 		}
 
@@ -473,8 +473,8 @@ namespace MotorControl
 							Stopwatch retryTimer = Stopwatch.StartNew();
 							DalroTec.SO_ByteArray barr2;
 							// Polls again for up to 5 s while the axis reports busy or
-							// power-stage. Index i is read from the retry reply, while the first
-							// read used getAxisErrorCodesIndex(i). A null reply keeps the previous
+							// power-stage. The retry reply is read at the same index as the first
+							// read, getAxisErrorCodesIndex(i). A null reply keeps the previous
 							// code and polls again.
 							while((ERROR_DEVICE_BUSY == errorCode ||
 								ERROR_POWER_STAGE == errorCode) && retryTimer.Elapsed.TotalSeconds < 5)
@@ -482,7 +482,7 @@ namespace MotorControl
 								barr2 = sendCheckMoveOkayCommand();
 								if(null != barr2)
 								{
-									errorCode = barr2.GetAt(i);
+									errorCode = barr2.GetAt(errorCodeIndex);
 								}
 							}
 						}
