@@ -114,16 +114,15 @@ namespace MotorControl
         }
 
         /// <summary>
-        /// Builds a TMC5130 set. The name comes from the first attribute of the element, whatever
-        /// that attribute is called. A missing Version child throws NullReferenceException.
+        /// Builds a TMC5130 set. The name comes from the first attribute of the element other than
+        /// ControllerType. A missing Version child throws NullReferenceException.
         /// </summary>
         private static TMC5130MotorParameterSet readTMC5130ParameterSet(XmlNode xmlParameterset)
         {
             XmlNode version = xmlParameterset.SelectSingleNode("Version");
 
-            // Attributes.Item(0) is the first attribute in document order. Reordering attributes
-            // in the XML changes which value becomes the set name.
-            TMC5130MotorParameterSet result = new TMC5130MotorParameterSet(xmlParameterset.Attributes.Item(0).Value, version.InnerText);
+            // The set name is the first attribute in document order other than ControllerType.
+            TMC5130MotorParameterSet result = new TMC5130MotorParameterSet((xmlParameterset.Attributes.Cast<XmlAttribute>().FirstOrDefault(a => a.Name != "ControllerType") ?? xmlParameterset.Attributes.Item(0)).Value, version.InnerText);
             XmlNodeList axes = xmlParameterset.SelectNodes("Axis");
             for (int i = 0; i < axes.Count; ++i)
             {
@@ -146,7 +145,7 @@ namespace MotorControl
         {
             XmlNode version = xmlParameterset.SelectSingleNode("Version");
 
-            TMC5160MotorParameterSet result = new TMC5160MotorParameterSet(xmlParameterset.Attributes.Item(0).Value, version.InnerText);
+            TMC5160MotorParameterSet result = new TMC5160MotorParameterSet((xmlParameterset.Attributes.Cast<XmlAttribute>().FirstOrDefault(a => a.Name != "ControllerType") ?? xmlParameterset.Attributes.Item(0)).Value, version.InnerText);
             XmlNodeList axes = xmlParameterset.SelectNodes("Axis");
             foreach (XmlNode xmlAxis in axes)
             {
