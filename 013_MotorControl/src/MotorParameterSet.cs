@@ -185,11 +185,11 @@ namespace MotorControl
         public override
         int GetHashCode()
         {
-            // The hash uses the axes array reference, so sets that are equal by content can still
-            // hash differently.
+            // The hash uses only how many axes are present, so sets that are equal by content
+            // hash alike.
             int hashCode = 1518790353;
             hashCode = hashCode * -1521134295 + myScannerFamily.GetHashCode();
-            hashCode = hashCode * -1521134295 + EqualityComparer< MotorParameters[] >.Default.GetHashCode( myAxes );
+            hashCode = hashCode * -1521134295 + ( myAxes == null ? -1 : myAxes.Count( a => a != null ) );
             hashCode = hashCode * -1521134295 + myPower.GetHashCode();
             return hashCode;
         }
