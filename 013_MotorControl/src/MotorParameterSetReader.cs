@@ -96,7 +96,7 @@ namespace MotorControl
 							// checking a previous axis.
 							ourCurrentAxis = -1;
 						}
-						else if( !ourIsNextSetToBeFound )
+						else if( !ourIsNextSetToBeFound && parWort.Length > 0 )
 							parseWord( thisSet, parWort );
 					} // Spalten durchlaufen
 				} // Zeilen durchlaufen
