@@ -389,6 +389,11 @@ namespace Multi3DViewerRegistrationAdapter
         public void ChangeViewDirection(ViewDirection viewDirection)
         {
             log.Trace("change view direction");
+            if (m_parent.InvokeRequired)
+            {
+                m_parent.Invoke(new Action<ViewDirection>(ChangeViewDirection), viewDirection);
+                return;
+            }
             // This loops over all viewers, acquired or not.
             if (m_refCounts != null)
             {
@@ -405,6 +410,11 @@ namespace Multi3DViewerRegistrationAdapter
         /// <param name="viewRotation">Rotation mode.</param>
         public void ChangeRotationMode(RotationMode viewRotation)
         {
+            if (m_parent.InvokeRequired)
+            {
+                m_parent.Invoke(new Action<RotationMode>(ChangeRotationMode), viewRotation);
+                return;
+            }
             if (m_refCounts != null)
             {
                 for (var i = 0; i < m_refCounts.Length; i++)
@@ -420,6 +430,11 @@ namespace Multi3DViewerRegistrationAdapter
         /// <param name="renderMode">Render mode.</param>
         public void ChangeRenderMode(RenderMode renderMode)
         {
+            if (m_parent.InvokeRequired)
+            {
+                m_parent.Invoke(new Action<RenderMode>(ChangeRenderMode), renderMode);
+                return;
+            }
             if (m_refCounts != null)
             {
                 for (var i = 0; i < m_refCounts.Length; i++)
@@ -446,6 +461,11 @@ namespace Multi3DViewerRegistrationAdapter
             float cy, float cz, float zoom)
         {
             log.Trace("change field of view");
+            if (m_parent.InvokeRequired)
+            {
+                m_parent.Invoke(new Action(() => ChangeFieldOfView(wx1, wx2, wx3, wy1, wy2, wy3, cx, cy, cz, zoom)));
+                return;
+            }
             if (m_refCounts != null)
             {
                 for (var i = 0; i < m_refCounts.Length; i++)
@@ -470,7 +490,7 @@ namespace Multi3DViewerRegistrationAdapter
         private AxSO_3DVControl selectViewer(int index)
         {
             log.Trace("select viewer [{0}]", index);
-            // The Change methods call this without marshalling, so the lookup marshals itself.
+            // Callers may run off the owning thread, so the lookup marshals itself.
             if (m_parent.InvokeRequired)
             {
                 return (AxSO_3DVControl)(m_parent.Invoke(new Func<int, AxSO_3DVControl>(selectViewer), index));
