@@ -360,10 +360,9 @@ namespace MultiViewRegistration
 		{
 			if (exceptResourcePool)
 			{
-				// When the pool is kept, the current reason is passed on. It is CleaningUp only if
-				// the caller set it, so leaving a canceled run through this branch is dropped by
-				// SetWorkflowItemIndex.
-				SetWorkflowItemIndex(RegistrationTask.NullStateIndex, m_reason);
+				// When the pool is kept, CleaningUp still lets this transition pass even from the
+				// cancel state.
+				SetWorkflowItemIndex(RegistrationTask.NullStateIndex, Reason.CleaningUp);
 			}
 			else
 			{
