@@ -94,7 +94,7 @@ namespace ScanModeling.Objects
                 if ((FilePath)GetMeasurement(i) == (FilePath)pathToMeasurementFileToBeRemoved)
                 {
                     myMeasurementPaths.RemoveAt(i);
-                    myMeasurementProcessor.remove3DData(myMeasurementProcessor.count3DData() - 1);
+                    myMeasurementProcessor.remove3DData(i);
                 }
             }
         }
