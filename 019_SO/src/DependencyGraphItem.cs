@@ -141,10 +141,10 @@ namespace SO
                         default:
                             break;
                     }
-                    // The separator here is the literal two characters backslash-n, not a newline.
+                    // The separator here is a newline.
                     // The edge lines below use the same separator.
                     edgeString += "\"" + passedItem.Value + "\" " +
-                        "[label=\"" + name + "\", " + shape + ", style=filled, " + color + "]\\n";
+                        "[label=\"" + name + "\", " + shape + ", style=filled, " + color + "]\n";
                 }
             }
             edgeString += "\n";
@@ -164,7 +164,7 @@ namespace SO
                             actualSuccessor = enumerator.Current;
                             Trace.Assert(!enumerator.MoveNext());
                         }
-                        edgeString += "\"" + passedItems[item] + "\" -> \"" + passedItems[actualSuccessor] + "\"\\n";
+                        edgeString += "\"" + passedItems[item] + "\" -> \"" + passedItems[actualSuccessor] + "\"\n";
                     }
                 }
             }
@@ -286,17 +286,22 @@ namespace SO
 
         protected void FinishedWork()
         {
+            bool abortRequested;
             lock (this)
             {
                 // Work that finished after an abort was requested is thrown away: it is reverted
                 // and set to Virgin instead of Finished.
-                if (getAbortRequested())
+                abortRequested = getAbortRequested();
+                if (!abortRequested)
                 {
-                    AbortedWork();
-                    return;
+                    CurrentWorkState = WorkState.Finished;
+                    m_logger.Info("Finished:       " + Name);
                 }
-                CurrentWorkState = WorkState.Finished;
-                m_logger.Info("Finished:       " + Name);
+            }
+            if (abortRequested)
+            {
+                AbortedWork();
+                return;
             }
             Completed?.Invoke(this);
             // Not null-checked. At least one OperationFinished handler must be attached, or this
