@@ -77,7 +77,7 @@ namespace SO
 
         public override void ShowStatus(MessageType t, string message)
         {
-            string body = null;
+            string body = message;
             // This literal is compared as a key, not as display text. It switches the UI into the
             // result view with the verify text, and shows the finalize button when
             // Settings.isResellerAG is set.
