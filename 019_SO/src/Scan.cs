@@ -180,7 +180,7 @@ namespace SO
         /// </summary>
         public void OnUserDecision(bool startScan)
         {
-            if (startScan)
+            if (startScan && m_scanState is NewScan)
             {
                 // Reads the dialog arguments built in PrepareStart, so PrepareStart must have run
                 // first.
@@ -668,6 +668,14 @@ namespace SO
             public override void Unpause()
             {
                 ChangeTo<Scanning>(ref m_machine.m_scanState, new Scanning(m_machine));
+            }
+
+            public override void Abort()
+            {
+                // Returns to Scanning so the scanner's abort report ends the scan and drains the
+                // queue.
+                ChangeTo<Scanning>(ref m_machine.m_scanState, new Scanning(m_machine));
+                ScannerControl.AbortScan();
             }
         }
 
