@@ -191,8 +191,8 @@ namespace SO.ScanWorkflow.ScanProcedure.DependencyGraph.Operations.Scan
         }
 
         /// <summary>
-        /// Leaving this state always unpauses the scanner, including when an abort moves it to
-        /// Aborted, so a paused scanner is not left hanging.
+        /// Leaving this state always unpauses the scanner, including when an abort moves it back
+        /// to Scanning to stop the scan, so a paused scanner is not left hanging.
         /// </summary>
         internal sealed class Paused : ScanState
         {
@@ -212,6 +212,12 @@ namespace SO.ScanWorkflow.ScanProcedure.DependencyGraph.Operations.Scan
             public override void Unpause()
             {
                 ChangeTo<Scanning>(ref StateMachine.m_scanState, new Scanning(StateMachine));
+            }
+
+            public override void Abort()
+            {
+                ChangeTo<Scanning>(ref StateMachine.m_scanState, new Scanning(StateMachine));
+                StateMachine.m_scanState.Abort();
             }
         }
         
@@ -381,7 +387,7 @@ namespace SO.ScanWorkflow.ScanProcedure.DependencyGraph.Operations.Scan
 
         private void OnUserDecision(bool startScan)
         {
-            if (startScan)
+            if (startScan && m_scanState is NewScan)
             {
                 // Applies the settings chosen in the dialog before StartScanning moves to Waiting,
                 // which starts the scan with them.
