@@ -164,7 +164,7 @@ namespace SO
         /// </summary>
         public void BeginImportRescan(string filename, int rescanGroup)
         {
-            new Action(() =>
+            var importAction = new Action(() =>
             {
                 foreach(var item in m_pointcloudDictionary)
                 {
@@ -174,7 +174,8 @@ namespace SO
 
                 RescanDone.Invoke(filename, rescanGroup);
 
-            }).BeginInvoke(FireRescanImportCompleted, null);
+            });
+            importAction.BeginInvoke(FireRescanImportCompleted, importAction);
         }
 
         /// <summary>
@@ -365,6 +366,7 @@ namespace SO
 
         internal void FireRescanImportCompleted(IAsyncResult result)
         {
+            (result.AsyncState as Action)?.EndInvoke(result);
             RescanImportCompleted.Invoke();
         }
 
