@@ -172,6 +172,12 @@ namespace CalviDex
                 }
             };
             m_objectRegionTracker.ActivationChanged += HandleObjectActivationChanged;
+
+            // Before Start, monitoring is deferred; Start calls StartMonitoring itself.
+            if (m_callbackThread != null)
+            {
+                ObjectRegion.StartMonitoring();
+            }
         }
 
         public void DisableObjectDetection (Boolean finalDetectionState = false)
@@ -260,7 +266,16 @@ namespace CalviDex
             {
                 // A release is reported only when the outside region was active, so subscribers
                 // see it become free.
-                m_callbackQueue.Enqueue(() => { if (m_currentDetectionStatus.OutsideActive) { OnDetectionStatusChanged(null, false); } } );
+                m_callbackQueue.Enqueue(() =>
+                {
+                    if (m_currentDetectionStatus.OutsideActive) { OnDetectionStatusChanged(null, false); }
+                    bool detectionPending;
+                    lock (this.m_outsideInactiveForCallbacks)
+                    {
+                        detectionPending = this.m_outsideInactiveForCallbacks.Find(a => a.Item3 == (Action)EmitStableObjectDetectedOnOutsideFree) != null;
+                    }
+                    if (detectionPending) { EmitStableObjectDetectedOnOutsideFree(); }
+                });
                 m_newAction.Release();
             }
         }
@@ -325,12 +340,14 @@ namespace CalviDex
             m_newAction.Release();
             if (ObjectRegion != null)
             {
+                ObjectRegion.WaitForCallbacks();
                 ObjectRegion.Dispose();
                 ObjectRegion = null;
                 m_objectRegionTracker = null;
             }
             if (OutsideRegion != null)
             {
+                OutsideRegion.WaitForCallbacks();
                 OutsideRegion.Dispose();
                 OutsideRegion = null;
                 m_outsideRegionTracker = null;
