@@ -66,8 +66,8 @@ namespace CalviDex
             System.Diagnostics.Trace.Assert ( (from.AlignWithEdge == to.AlignWithEdge) && (from.RelativeToScannerFront == to.RelativeToScannerFront) );
 
             // Returning early at t == 0 keeps every property of 'from'. For any other t,
-            // RotationAngle, ZOffset and RotationCenter fall back to their defaults and
-            // SubjectToAlignment becomes false.
+            // RotationAngle, ZOffset and RotationCenter are interpolated too and
+            // SubjectToAlignment is taken from 'from'.
             if (t == 0.0)
             {
                 return from;
@@ -75,10 +75,16 @@ namespace CalviDex
             // Width 10 mm to 30 mm at t = 0.25 gives 15 mm. A t outside 0 to 1 extrapolates.
             return new ImageProjectionSettings { Width = from.Width + t * (to.Width - from.Width),
                                                  UnalignedAngle = from.UnalignedAngle + t * (to.UnalignedAngle - from.UnalignedAngle),
+                                                 RotationAngle = from.RotationAngle + t * (to.RotationAngle - from.RotationAngle),
+                                                 ZOffset = from.ZOffset + t * (to.ZOffset - from.ZOffset),
+                                                 RotationCenter = (from.RotationCenter.HasValue && to.RotationCenter.HasValue)
+                                                     ? new PointF ( from.RotationCenter.Value.X + (Single) t * (to.RotationCenter.Value.X - from.RotationCenter.Value.X),
+                                                                    from.RotationCenter.Value.Y + (Single) t * (to.RotationCenter.Value.Y - from.RotationCenter.Value.Y) )
+                                                     : from.RotationCenter,
                                                  NormedRadial = from.NormedRadial + (Single) t * (to.NormedRadial - from.NormedRadial),
                                                  AlignWithEdge = from.AlignWithEdge,
                                                  RelativeToScannerFront = from.RelativeToScannerFront,
-                                                 SubjectToAlignment = false
+                                                 SubjectToAlignment = from.SubjectToAlignment
             };
         }
 
