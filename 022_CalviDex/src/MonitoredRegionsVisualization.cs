@@ -239,7 +239,9 @@ namespace CalviDex {
             if (m_newImageData.AllNew()) {
                 var tmp = m_combinedFrontBuffer;
                 m_combinedFrontBuffer = m_combinedBackBuffer;
-                m_combinedBackBuffer = tmp;
+                // The old front buffer may still be shown until the UI thread sets the new one, so
+                // handlers see no back buffer until then.
+                m_combinedBackBuffer = null;
 
                 // Test grids and the exposure rectangle go only on the buffer being shown. The
                 // next full frame overwrites every pixel of the other buffer anyway.
@@ -261,6 +263,7 @@ namespace CalviDex {
                 pbCombinedImage.Invoke(new MethodInvoker(() => {
                     m_imageDataMutex.WaitOne();
                     pbCombinedImage.Image = m_combinedFrontBuffer.Value.Item1;
+                    m_combinedBackBuffer = tmp;
                     m_imageDataMutex.ReleaseMutex();
                 }));
                 return true;
@@ -348,7 +351,7 @@ namespace CalviDex {
             foreach (var region in m_regions) {
                 region.Key.WaitForCallbacks();
             }
-            StereoSensor.WaitForCallbacks();
+            StereoSensor?.WaitForCallbacks();
         }
 
         private void MonitoredRegionsVisualization_FormClosing(object sender, FormClosingEventArgs e) {
