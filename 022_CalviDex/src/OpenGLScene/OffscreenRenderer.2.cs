@@ -143,6 +143,7 @@ namespace CalviDex.OpenGLScene
 
             m_gl.BindFramebuffer(OpenGL.GL_FRAMEBUFFER, m_outputFrameBuffer);
             m_gl.FramebufferRenderbuffer(OpenGL.GL_FRAMEBUFFER, OpenGL.GL_COLOR_ATTACHMENT0, OpenGL.GL_RENDERBUFFER, m_outputColorRenderBuffer);
+            m_gl.FramebufferRenderbuffer(OpenGL.GL_FRAMEBUFFER, OpenGL.GL_DEPTH_ATTACHMENT, OpenGL.GL_RENDERBUFFER, m_outputDepthRenderBuffer);
             uint outputStatus = m_gl.CheckFramebufferStatus(OpenGL.GL_FRAMEBUFFER);
             if (outputStatus != OpenGL.GL_FRAMEBUFFER_COMPLETE_EXT)
                 throw new InvalidOperationException(outputStatus.ToString());
@@ -288,7 +289,7 @@ namespace CalviDex.OpenGLScene
         #region Dispose
         protected virtual void Dispose(bool disposing)
         {
-            if (!disposedValue)
+            if (!disposedValue && disposing)
             {
                 // GL deletions act on the current context, so this one is made current first.
                 m_gl.MakeCurrent();
