@@ -187,6 +187,7 @@ namespace CalviDex
 					// This state is only entered when the hold count is set, so .Value is never
 					// read on null.
 					case ButtonState.ReadyAfterClickedByHolding when updatedActivation.SuccessiveActiveFrames >= m_stableFramesForClickByHolding.Value:
+						this.ResetActivationHistory();
 						Click?.Invoke(this, EventArgs.Empty);
 						break;
 					// The region must go empty before the click-after-removal path is available
