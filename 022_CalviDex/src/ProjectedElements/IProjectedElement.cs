@@ -25,6 +25,7 @@ namespace CalviDex.ProjectedElements
         /// </summary>
         public bool OpenGLDataCreated => OpenGLObjects.Count > 0;
         public IList<IOpenGLObject> OpenGLObjects = new List<IOpenGLObject>();
+        private readonly object openGLObjectsLock = new object();
 
         //INTERFACE METHODS **************************************
 
@@ -34,7 +35,7 @@ namespace CalviDex.ProjectedElements
         /// <param name="gl">A valid and open OpenGL interface that allows the creation of openGL visualization objects.</param>
         public IList<IOpenGLObject> CreateOpenGLData(OpenGL gl)
         {
-            lock (this.OpenGLObjects)
+            lock (this.openGLObjectsLock)
             {
                 // The implementation's list replaces the previous one entirely; the old objects
                 // are not marked or kept.
@@ -71,7 +72,7 @@ namespace CalviDex.ProjectedElements
         /// </summary>
         public void MarkOpenGLDataForDeletion()
         {
-            lock (this.OpenGLObjects)
+            lock (this.openGLObjectsLock)
             {
                 // Objects are only flagged, never removed, so the list keeps its count and this
                 // element is not treated as needing new OpenGL data.
