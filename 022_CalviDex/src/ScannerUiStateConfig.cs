@@ -23,7 +23,7 @@ namespace CalviDex
         /// </summary>
         public PositionMarkList(IEnumerable<(string? filename, FilePath path, UnitsNet.Length angle, UnitsNet.Length minAngle, UnitsNet.Length maxAngle)> other)
         {
-            this.AddRange(other.Select(e => (string.Copy(e.filename), new FilePath(e.path.Path), e.angle, e.minAngle, e.maxAngle)));
+            this.AddRange(other.Select(e => (e.filename != null ? string.Copy(e.filename) : null, new FilePath(e.path.Path), e.angle, e.minAngle, e.maxAngle)));
         }
     }
 
