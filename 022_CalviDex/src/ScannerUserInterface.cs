@@ -1350,6 +1350,11 @@ namespace CalviDex
             }
             else
             {
+                foreach (string coloredPointKey in m_simpleProjectedElements.Keys.Where(a => a.StartsWith("ColoredPoint_")).ToList())
+                {
+                    RemoveSimpleProjectedElement(coloredPointKey);
+                }
+
                 for (int i = 0; i < config.ProjectColoredPoints.Count; ++i)
                 {
                     // Points are recreated under index keys on every call. The position is scaled
