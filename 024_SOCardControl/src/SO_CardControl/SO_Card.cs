@@ -702,7 +702,8 @@ namespace SO_CardControl
             if (myPort == null)
                 return true;
             // The plaster factor is applied before clamping to 0..100. The stored value is the
-            // scaled one, so a later Licht(SOCL_LED3D) scales it again.
+            // unscaled one, so a later Licht(SOCL_LED3D) scales it only once.
+            int unscaledWert = wert;
             wert = (int)(wert * Tools.ActivityRegKey.dPlasterFactor);
             if (wert < 0) wert = 0;
             if (wert > 100) wert = 100;
@@ -716,7 +717,7 @@ namespace SO_CardControl
             myPort.SendCommand((byte)cmd, buf, 2, myPort.StdTimeout);           
             bool everythingOkay = (myPort.GetErrorFor((byte)cmd) == 0);
             if (everythingOkay)
-                s_iHelligkeit3D = wert;
+                s_iHelligkeit3D = unscaledWert;
 
             return everythingOkay;
         }
