@@ -21,7 +21,7 @@ namespace SO_CardControl
 	}
 	/// <summary>
 	/// Keeps a separate reply buffer for each thread, so a thread reads its own last reply through
-	/// PrtDat. At most 10 threads hold slots at once, and slots are not locked.
+	/// PrtDat. At most 10 threads hold slots at once, and slot buffers are not locked.
 	/// </summary>
 	public class PortinData {
 		private int [] m_ThreadHash; 
@@ -67,7 +67,7 @@ namespace SO_CardControl
 		/// used slot is handed to the new thread and its previous reply is lost.
 		/// </summary>
 		private int ThreadIndex {
-			get {
+			get { lock (m_ThreadHash) {
 				int i;
 				int iThreadHash = System.Threading.Thread.CurrentThread.GetHashCode();
 				for (i = 0; i < m_ThreadCnt; i++)
@@ -97,7 +97,7 @@ namespace SO_CardControl
 				m_ThreadHash[iRetIdx] = iThreadHash;
 				m_LastUse[iRetIdx] = m_UseCount++;
 				return iRetIdx;
-			}
+			} }
 		}
 	}
 
