@@ -71,6 +71,10 @@ namespace RalsaVia
         {
             myTextFilter = newFilter;
             myIsFilterInclusive = isInclusive;
+            if (null == myTextFilter)
+            {
+                return;
+            }
             if (myIsFilterInclusive)
             {
                 Text = myTextFilter.ExtractFilterCharactersFrom(Text);
@@ -339,10 +343,9 @@ namespace RalsaVia
 
             if (myIsFilterInclusive)
             {
-                // Other keys are compared by their Keys enum name, so letter keys match filter
-                // letters as the upper-case name, for example "A".
-                return allowOperationalInputs ||
-                    (0 <= new string(myTextFilter.FilterCharacters).IndexOf(keycodeString));
+                // Key names such as "A" or "Space" do not match the filter characters, so the
+                // typed character itself is checked in OnKeyPress instead.
+                return true;
             }
             else
             {
@@ -385,8 +388,8 @@ namespace RalsaVia
                 selectedString.Equals(Keys.Home.ToString()) ||
                 selectedString.Equals(Keys.End.ToString()) ||
                 selectedString.Equals(Keys.Insert.ToString()) ||
-                selectedString.Equals(Keys.Return.ToString()) ||
-                selectedString.Equals(Keys.Escape.ToString()))
+                '\r' == charToCheck ||
+                (char)27 == charToCheck)
             {
                 return true;
             }
