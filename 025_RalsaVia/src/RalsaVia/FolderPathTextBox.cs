@@ -48,10 +48,17 @@ namespace RalsaVia
         {
             FolderPath databaseFolder = null;
 
-            if (null != Text && 0 < Text.Trim().Length &&
-                Directory.Exists(System.IO.Path.GetDirectoryName(Text.Trim())))
+            try
             {
-                databaseFolder = new FolderPath(System.IO.Path.GetDirectoryName(Text.Trim()));
+                if (null != Text && 0 < Text.Trim().Length &&
+                    Directory.Exists(System.IO.Path.GetDirectoryName(Text.Trim())))
+                {
+                    databaseFolder = new FolderPath(System.IO.Path.GetDirectoryName(Text.Trim()));
+                }
+            }
+            catch (Exception)
+            {
+                databaseFolder = null;
             }
             myFolderBrowser.SelectedPath = null != databaseFolder ? databaseFolder.Path :
                 null != myBrowseDirectory ? myBrowseDirectory.Path : "";
