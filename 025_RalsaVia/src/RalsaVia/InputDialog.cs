@@ -64,7 +64,7 @@ namespace RalsaVia
         /// InitializeComponent itself rather than through the other overload.
         /// </summary>
         public InputDialog(string title, string caption, uint numCharsMaxInput,
-            char passwordChar)
+            char passwordChar) : base(title, caption)
         {
             InitializeComponent();
             initialize(title, caption, numCharsMaxInput, passwordChar);
@@ -261,6 +261,7 @@ namespace RalsaVia
             // 
             this.buttonCancel.Anchor = System.Windows.Forms.AnchorStyles.Bottom;
             this.buttonCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+            this.buttonCancel.CausesValidation = false;
             this.buttonCancel.Location = new System.Drawing.Point(154, 77);
             this.buttonCancel.Name = "buttonCancel";
             this.buttonCancel.Size = new System.Drawing.Size(75, 23);
