@@ -65,7 +65,7 @@ namespace RalsaVia
 			buttonCancel.Text = s_resources.CancelButton;
 
 			// Escape closes the dialog only when cancelling is allowed.
-			if (buttonCancel.Visible && buttonCancel.Enabled)
+			if (buttonCancel.Enabled)
 				CancelButton = buttonCancel;
 
 			resizeWindow();
@@ -80,7 +80,7 @@ namespace RalsaVia
 
 		private void resizeWindow()
 		{
-			if (buttonCancel.Visible)
+			if (buttonCancel.Enabled)
 			{
 				// Centres both buttons as one group; at the minimum width of 456 this gives (456 -
 				// 90 - 6 - 90) / 2 = 135 for OK and 231 for Cancel.
