@@ -168,8 +168,10 @@ namespace SO_Data3D
                 if (this.m_trafo == null)
                     this.m_trafo = SimpleTrafo.getIdentityTransformationMatrix();
                 SimpleTrafo simpleTrafo = new SimpleTrafo(this.m_trafo).getTransformed(trafoToApply);
-                // Throws if the mesh is empty, because m_data is dereferenced without a check.
-                this.m_data.Transform(trafoToApply);
+                this.m_trafo = simpleTrafo;
+                // Skipped if the mesh is empty, because there is no data to transform.
+                if (this.m_data != null)
+                    this.m_data.Transform(trafoToApply);
                 // XOR so that two Z-flipping transformations in a row cancel out and restore the
                 // original orientation.
                 this.m_isUpsideDown = trafoToApply.flipsZ() ^ this.m_isUpsideDown;
@@ -195,7 +197,7 @@ namespace SO_Data3D
             Module1.PAGDLL_DeleteObject(this.m_pagodaId);
             GC.KeepAlive((object)this);
             this.m_data.invertNormals();
-            this.addToPagoda();
+            this.m_pagodaId = this.addToPagoda();
             this.OnGeometryChanged();
         }
 
