@@ -68,8 +68,8 @@ namespace TorneLin
             foreach (var file in targetDir.EnumerateFiles().Where(f => !f.IsSystemFile() && !f.IsHidden()))
                 file.Delete();
 
-            // All target subfolders are removed, hidden or not, unlike the file filter above.
-            foreach (var subDir in targetDir.EnumerateDirectories())
+            // Target subfolders absent from the source are removed, hidden or not; the others are mirrored below.
+            foreach (var subDir in targetDir.EnumerateDirectories().Where(d => !Directory.Exists(Path.Combine(sourceDir.FullName, d.Name))))
                 subDir.Delete(recursive: true);
 
             var subDirs = sourceDir.GetDirectories();
