@@ -76,13 +76,15 @@ namespace SO_Drawing
             // stroke falls outside the radius.
             RectangleF drawnRect = new RectangleF((float)myMidpoint.X - myRadius, (float)myMidpoint.Y - myRadius, 2 * myRadius, 2 * myRadius);
             // The fill is drawn before the edge so the outline stays visible.
-            if (((!isPointWithin) && (myBackgroundBrush != null)) || (isPointWithin && (myHighlightedBackgroundBrush != null)))
+            Brush fillBrush = (isPointWithin && (myHighlightedBackgroundBrush != null)) ? myHighlightedBackgroundBrush : myBackgroundBrush;
+            if (fillBrush != null)
             {
-                surface.FillEllipse(((isPointWithin) ? myHighlightedBackgroundBrush : myBackgroundBrush), drawnRect);
+                surface.FillEllipse(fillBrush, drawnRect);
             }
-            if (((!isPointWithin) && (myEdgePen != null)) || (isPointWithin && (myHighlightedEdgePen != null)))
+            Pen outlinePen = (isPointWithin && (myHighlightedEdgePen != null)) ? myHighlightedEdgePen : myEdgePen;
+            if (outlinePen != null)
             {
-                surface.DrawEllipse(((isPointWithin) ? myHighlightedEdgePen : myEdgePen), drawnRect);
+                surface.DrawEllipse(outlinePen, drawnRect);
             }
         }
     }
