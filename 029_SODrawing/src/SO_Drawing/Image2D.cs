@@ -348,12 +348,12 @@ namespace SO_Drawing {
 		}
 
 		/// <summary>
-		/// Null bitmaps produce a null path, but c.Value.Size is still read for them.
+		/// Null bitmaps produce a null path and an empty size.
 		/// </summary>
 		public static IDictionary<String, Tuple<GraphicsPath, System.Drawing.Size>> GetAllOutlinesFromAllImages(IDictionary<string, Bitmap> images) {
 			return images
 				.AsParallel()
-				.Select(c => Tuple.Create(c.Key, Tuple.Create(CreateOutlinePathFromImage(c.Value), c.Value.Size)))
+				.Select(c => Tuple.Create(c.Key, Tuple.Create(CreateOutlinePathFromImage(c.Value), c.Value == null ? System.Drawing.Size.Empty : c.Value.Size)))
 				.ToDictionary(c => c.Item1, c => c.Item2);
 		}
 
