@@ -308,7 +308,7 @@ namespace DalroTec {
          return this.ToString().Equals(obj.ToString());
       }
       public override int GetHashCode() {
-         return myBytes.GetHashCode();
+         return this.ToString().GetHashCode();
       }
       /// <summary>
       /// Converts this SO_ByteArray to an actual byte[]
