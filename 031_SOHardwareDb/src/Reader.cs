@@ -118,7 +118,7 @@ namespace SO.HardwareDb
                     if (segmentName.StartsWith("PresentationSlot"))
                     {
                         boundingVolume.translate(slotBarOffsetVector);
-                    } else if (segmentName.Equals("LeftPresentationSlot") || segmentName.StartsWith("RightPresentationSlot"))
+                    } else if (segmentName.StartsWith("LeftPresentationSlot") || segmentName.StartsWith("RightPresentationSlot"))
                     {
                         boundingVolume.translate(universalPlateOffsetVector);
                     }
