@@ -227,10 +227,10 @@ namespace SO.Logging
         {
             try
             {
-                // OpenOrCreate without Append starts writing at offset 0, overwriting existing
-                // content rather than extending it; FileShare.ReadWrite lets other programs read
+                // Append creates the file if needed and extends existing content rather than
+                // overwriting it; FileShare.ReadWrite lets other programs read
                 // the file while it is open.
-                stream = Stream.Synchronized(new FileStream(Filepath, FileMode.OpenOrCreate, System.IO.FileAccess.Write, FileShare.ReadWrite));
+                stream = Stream.Synchronized(new FileStream(Filepath, FileMode.Append, System.IO.FileAccess.Write, FileShare.ReadWrite));
                 writer = new StreamWriter(stream, new UTF8Encoding(true));
             }
             catch (ArgumentNullException)
