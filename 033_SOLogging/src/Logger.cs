@@ -357,8 +357,8 @@ namespace SO.Logging
                     // on Windows paths alone.
                     int sep = fileName.LastIndexOf("\\");
                     string file = (-1 != sep) ? fileName.Substring(sep + 1, fileName.Length - sep - 1) : fileName;
-                    // The line number printed is one less than the one the frame reports.
-                    sb.AppendFormat("({0}:{1})", file, fileLineNumber - 1);
+                    // The line number printed is the one the frame reports.
+                    sb.AppendFormat("({0}:{1})", file, fileLineNumber);
                 }
 
                 return sb.ToString();
