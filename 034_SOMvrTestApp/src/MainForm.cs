@@ -618,7 +618,7 @@ namespace SO.MvrTestApp
         /// <summary>
         /// Example: "Slot03_multidie_2.pcm" gives 3 + 20×1 = 23, and "Slot03.pcm" gives 3. The
         /// search runs over the whole lower-cased path and takes the last "slot". Exactly two
-        /// characters after it are parsed, and Convert.ToInt32 throws if they are not a number.
+        /// characters after it are parsed, and -1 is returned if they are not a number.
         /// </summary>
         static int ExtractSlotFromFileName(string fileName)
         {
@@ -644,7 +644,12 @@ namespace SO.MvrTestApp
 
             // Each stone spans 20 slot numbers, so slots from different stones never share a
             // number.
-            var slot = Convert.ToInt32(fileName.Substring(index + 4, 2)) + 20 * stoneNumber;
+            if (!Int32.TryParse(fileName.Substring(index + 4, 2), out int slotNumber))
+            {
+                return -1;
+            }
+
+            var slot = slotNumber + 20 * stoneNumber;
 
             // Slot 00 or a negative number counts as "no slot".
             if (slot <= 0)
