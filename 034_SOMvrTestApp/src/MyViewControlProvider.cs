@@ -70,7 +70,7 @@ namespace SO.MvrTestApp
                 
                 // Runs only after a rebuild, so the skip value and confidence filter are applied
                 // once to each new view and not again when the same count is requested.
-                for (int i = 0; i < m_numViews; i++)
+                for (int i = 0; m_current != null && i < m_numViews; i++)
                 {
                     this.GetViewByIndex(i).SetScanSkipVal((short)ScanSkipValue);
                     this.GetViewByIndex(i).SetConfidenceFilter(MinConfidence);
@@ -78,7 +78,7 @@ namespace SO.MvrTestApp
                 
                 // New arrays already start at zero. This loop also resets the counts when an
                 // unsupported count kept the previous array.
-                for (int i = 0; i < m_refCounts.Length; i++)
+                for (int i = 0; m_refCounts != null && i < m_refCounts.Length; i++)
                 {
                     m_refCounts[i] = 0;
                 }
@@ -92,7 +92,8 @@ namespace SO.MvrTestApp
             
             // Runs on every call, even when the count is unchanged, so each preparation starts
             // with only the primary view showing.
-            this.ShowPrimaryViewOnly = true;
+            if (m_current != null)
+                this.ShowPrimaryViewOnly = true;
         }
         
         
