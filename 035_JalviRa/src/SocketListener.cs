@@ -48,6 +48,9 @@ namespace JalviRa
          // the garbage collector can call Dispose() since all the contained objects are still valid. Dispose of all the resources, including the other managed objects.
          if(isToDisposeOfManagedResources == true)
          {
+            if(myListeningThread != null)
+               StopListeningBlocking();
+
             if(myAllDone != null)
             {
                myAllDone.Dispose();
@@ -231,6 +234,10 @@ namespace JalviRa
 
             myClient.LogError($"The following error was experienced when trying to listen to port #{myEndPoint.Port}: {err.Message}", err);
          }
+         finally
+         {
+            listener.Close();
+         }
       } // end of startListeningLoop()
 
       /// <summary>
@@ -239,21 +246,32 @@ namespace JalviRa
       /// <param name="asyncRes">Async object conveying data about the connection.</param>
       private void onAccept(IAsyncResult asyncRes)
       {
-         myAllDone.Set();     // flag that we're done.
+         try
+         {
+            myAllDone?.Set();     // flag that we're done.
 
-         if(asyncRes == null) return;// can't do anything if there's no async object.
+            if(asyncRes == null) return;// can't do anything if there's no async object.
 
-         // see who accepted the connection.
-         var listener = (Socket)asyncRes.AsyncState;
-         var client = listener.EndAccept(asyncRes);
+            // see who accepted the connection.
+            var listener = (Socket)asyncRes.AsyncState;
+            var client = listener.EndAccept(asyncRes);
 
-         // store the client's socket.
-         var clientPt = new ClientMessage();
-         clientPt.WorkSocket = client;
+            // store the client's socket.
+            var clientPt = new ClientMessage();
+            clientPt.WorkSocket = client;
 
 
-          // now listen for a message from the client
+            // now listen for a message from the client
             client.BeginReceive(clientPt.Buffer, 0, ourBufferSize, SocketFlags.None, onDataReceived, clientPt);
+         }
+         catch(ObjectDisposedException)
+         {
+            // the listening socket has been closed; nothing more to accept.
+         }
+         catch(SocketException err)
+         {
+            myClient.LogError($"The following error was experienced when accepting a connection on port #{myEndPoint.Port}: {err.Message}", err);
+         }
 
             // onAccept is completed - ready for a new connection.
       } // end of onAccept
@@ -272,7 +290,17 @@ namespace JalviRa
          var workSocket = clientPt.WorkSocket;
 
          // read all the data.
-         var numRead = workSocket.EndReceive(asyncRes);
+         int numRead;
+         try
+         {
+            numRead = workSocket.EndReceive(asyncRes);
+         }
+         catch(Exception err) when (err is SocketException || err is ObjectDisposedException)
+         {
+            myClient.LogError($"The following error was experienced when receiving data: {err.Message}", err);
+            workSocket.Close();
+            return;
+         }
          if(numRead > 0)
          {
             // where to start in the buffer
@@ -290,10 +318,14 @@ namespace JalviRa
                // if it has a preamble, don't use that as part of the string.
                else
                   startInBufferForText += myCurrentIncomingMessageEncoding.GetPreamble().Length;
+
+               myCurrentIncomingMessageDecoder = myCurrentIncomingMessageEncoding.GetDecoder();
             }
 
             // convert the number bytes read into a string and add it to what we have. Note that this doesn't assume that what we read contains a whole message.
-            clientPt.TextBuilder.Append(myCurrentIncomingMessageEncoding.GetString(clientPt.Buffer, startInBufferForText, numRead - startInBufferForText));
+            var chars = new char[myCurrentIncomingMessageDecoder.GetCharCount(clientPt.Buffer, startInBufferForText, numRead - startInBufferForText)];
+            int numChars = myCurrentIncomingMessageDecoder.GetChars(clientPt.Buffer, startInBufferForText, numRead - startInBufferForText, chars, 0);
+            clientPt.TextBuilder.Append(chars, 0, numChars);
 
             // capture the text that was received so far.
             currentMessage = clientPt.TextBuilder.ToString();
@@ -317,7 +349,15 @@ namespace JalviRa
             else
             {
                // not all the data has been received - get more.
-               workSocket.BeginReceive(clientPt.Buffer, 0, ourBufferSize, SocketFlags.None, onDataReceived, clientPt);
+               try
+               {
+                  workSocket.BeginReceive(clientPt.Buffer, 0, ourBufferSize, SocketFlags.None, onDataReceived, clientPt);
+               }
+               catch(Exception err) when (err is SocketException || err is ObjectDisposedException)
+               {
+                  myClient.LogError($"The following error was experienced when receiving data: {err.Message}", err);
+                  workSocket.Close();
+               }
             }
          } // end of "if more streaming data left to deal with"
       } // end of onDataReceived()
@@ -332,6 +372,7 @@ namespace JalviRa
       private Thread myListeningThread;
       private bool myIsListening;
       private Encoding myCurrentIncomingMessageEncoding;
+      private Decoder myCurrentIncomingMessageDecoder;
       private bool myHasBeenDisposed;
       private volatile bool myStartRequested;
    }  // end of SocketListener class
