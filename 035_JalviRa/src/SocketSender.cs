@@ -89,7 +89,7 @@ namespace JalviRa
             return;
 
          // the "client.LocalEndPoint" is the recipient since the two are connected socket.
-         sendMessage(client.LocalEndPoint, null, messageToSend, encodingToUse);       // try to establish a connection with the destination.
+         sendMessage(client.LocalEndPoint, client, messageToSend, encodingToUse);       // try to establish a connection with the destination.
       } // end of Send()
 
 
@@ -163,12 +163,15 @@ namespace JalviRa
 
          try
          {
-            // if there's an error, an exception will be thrown here.
-            myConnectDone.Reset();
-            client.BeginConnect(recipient, onConnect, client);
+            // a socket accepted from a client is already connected; if there's an error, an exception will be thrown here.
+            if(client.Connected == false)
+            {
+               myConnectDone.Reset();
+               client.BeginConnect(recipient, onConnect, client);
 
-            // wait until the connection completes.
-            myConnectDone.WaitOne();
+               // wait until the connection completes.
+               myConnectDone.WaitOne();
+            }
          }
          catch(Exception err)
          {
@@ -227,13 +230,25 @@ namespace JalviRa
          // get the socket on which the data was sent.
          var client = (Socket)asyncRes.AsyncState;
 
-         // complete sending the data to the destination. This will throw an exception if there is an error completing the send.
-         client.EndSend(asyncRes);
-         mySendDone.Set();
+         try
+         {
+            // complete sending the data to the destination. This will throw an exception if there is an error completing the send.
+            client.EndSend(asyncRes);
+            mySendDone.Set();
 
-         // no more data will be sent, so shut down sending and close the socket.
-         client.Shutdown(SocketShutdown.Send);
-         client.Close();
+            // no more data will be sent, so shut down sending and close the socket.
+            client.Shutdown(SocketShutdown.Send);
+         }
+         catch(Exception err)
+         {
+            if(myClient != null)
+               myClient.LogError($"The following error was experienced while completing a send: {err.Message}", err);
+         }
+         finally
+         {
+            mySendDone.Set();           // release the lock so that execution can continue in Send().
+            client.Close();
+         }
       } // end of onSent
 
       protected static string ourMessageClosingTag = "<EOF>";
