@@ -81,9 +81,10 @@ namespace SO.Processing3dApp
 			catch (Exception ex)
 			{
 				MessageBox.Show("Program crashed with Exception: " + ex.Message + " - Trace" + ex.StackTrace);
+				return 1;
 			}
 
-			// The exit code is 0 even after a caught exception.
+			// The exit code is 0 when no exception was caught.
 			return 0;
 		}
 	}
