@@ -108,6 +108,8 @@ namespace AlneVik {
 				Buffer.BlockCopy(BitConverter.GetBytes(((float)curPointY * scalingFactor) + curCenterY), 0, this.myByteBuffer, addressOfXOfCurPoint + 4, 4);
 				Buffer.BlockCopy(BitConverter.GetBytes(curPointZ), 0, this.myByteBuffer, addressOfZofCurPoint, 4);
 			}
+			// Cached mesh info no longer matches the scaled points, so it is dropped here.
+			this.myMeshInfo = null;
 			GC.KeepAlive(this);
 		}
 
@@ -159,7 +161,7 @@ namespace AlneVik {
 		/// <summary>Gets the mesh information.</summary>
 		/// <returns></returns>
 		public MeshInfo getMeshInfo() {
-			// May be null if no mesh info has been computed yet, or if a transform has reset it.
+			// May be null if no mesh info has been computed yet, or if a transform or scale has reset it.
 			return this.myMeshInfo;
 		}
 
