@@ -212,11 +212,17 @@ namespace AlneVik
 		{
 			if (myContainerOfActiveProcessingChains != null)
 			{
-				// Each successful abort removes index 0; if one keeps failing to kill, this loop
-				// never ends.
-				while (myContainerOfActiveProcessingChains.Count > 0)
+				// Each successful abort removes the chain at the current index; a chain that fails
+				// to be killed stays registered and is skipped.
+				int index = 0;
+				while (myContainerOfActiveProcessingChains.Count > index)
 				{
-					abortProcessingChain(myContainerOfActiveProcessingChains.getAt(0));
+					int countBefore = myContainerOfActiveProcessingChains.Count;
+					abortProcessingChain(myContainerOfActiveProcessingChains.getAt(index));
+					if (myContainerOfActiveProcessingChains.Count == countBefore)
+					{
+						index++;
+					}
 				}
 			}
 		}
