@@ -99,9 +99,15 @@ namespace SO_ProjectorApiFacade
             Monitor.Enter(m_newImageEventLock);
             // Handlers run while the lock is held, so a handler that subscribes or unsubscribes
             // from another thread blocks until every handler returns.
-            if (m_newImageEvent != null)
-                m_newImageEvent.Invoke(arg);
-            Monitor.Exit(m_newImageEventLock);
+            try
+            {
+                if (m_newImageEvent != null)
+                    m_newImageEvent.Invoke(arg);
+            }
+            finally
+            {
+                Monitor.Exit(m_newImageEventLock);
+            }
             //---------------
             GC.KeepAlive(this);
         }
