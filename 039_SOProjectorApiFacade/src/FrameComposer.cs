@@ -76,9 +76,9 @@ namespace SO_ProjectorApiFacade
         //---------------------------------------------------------------------------
         public void DrawImage(Bitmap image, float pixelPerMillimeter, [MarshalAs(UnmanagedType.U1)] bool withTransparency, [MarshalAs(UnmanagedType.U1)] bool zeroInCenter, SimpleTrafo trafo)
         {
-            // Uses the opaque minimum alpha even when withTransparency is set, and a zero z
+            // Uses the minimum alpha matching withTransparency, and a zero z
             // offset.
-            CachedProjectedImage cachedImage = CachedProjectedImage.FromBitmap(image, pixelPerMillimeter, withTransparency, zeroInCenter, m_opaqueImagesMinimumAlpha, 0f);
+            CachedProjectedImage cachedImage = CachedProjectedImage.FromBitmap(image, pixelPerMillimeter, withTransparency, zeroInCenter, withTransparency ? m_withTransparencyImagesMinimumAlpha : m_opaqueImagesMinimumAlpha, 0f);
             DrawImage(cachedImage, trafo, (byte?)null);
             GC.KeepAlive(this);
         }
