@@ -93,12 +93,12 @@ namespace SO_Reflection
         {
             ManagementClass mc = new ManagementClass("Win32_OperatingSystem");
             ManagementObject managementObj = GetFirstObject(mc.GetInstances());
-            // The raw WMI number is stored as is; if no instance was found, all four fields stay
-            // 0.
-            myTotalVisibleMemorySizeInBytes = extractULongCharacteristic(managementObj, "TotalVisibleMemorySize");
-            myFreePhysicalMemoryInBytes = extractULongCharacteristic(managementObj, "FreePhysicalMemory");
-            myTotalVirtualMemorySizeInBytes = extractULongCharacteristic(managementObj, "TotalVirtualMemorySize");
-            myFreeVirtualMemoryInBytes = extractULongCharacteristic(managementObj, "FreeVirtualMemory");
+            // The WMI number in kilobytes is converted to bytes; if no instance was found, all four
+            // fields stay 0.
+            myTotalVisibleMemorySizeInBytes = extractULongCharacteristic(managementObj, "TotalVisibleMemorySize") * 1024UL;
+            myFreePhysicalMemoryInBytes = extractULongCharacteristic(managementObj, "FreePhysicalMemory") * 1024UL;
+            myTotalVirtualMemorySizeInBytes = extractULongCharacteristic(managementObj, "TotalVirtualMemorySize") * 1024UL;
+            myFreeVirtualMemoryInBytes = extractULongCharacteristic(managementObj, "FreeVirtualMemory") * 1024UL;
         }
 
         private ulong myTotalVisibleMemorySizeInBytes;
