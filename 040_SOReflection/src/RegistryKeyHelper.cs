@@ -228,8 +228,8 @@ namespace SO_Reflection
             {
                 if (null != destinationKey)
                 {
-                    // Non-recursive delete; it throws if the existing destination has subkeys.
-                    destinationParent.DeleteSubKey(destinationKeyName);
+                    // Recursive delete, so an existing destination is removed along with its subkeys.
+                    destinationParent.DeleteSubKeyTree(destinationKeyName);
                     destinationKey = null;
                 }
             }
