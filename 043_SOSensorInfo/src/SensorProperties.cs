@@ -187,7 +187,7 @@ namespace SO.SensorInfo
 
         /// <summary>
         /// Lazily created shared instance. The mirror list is filled on the first access, so
-        /// MirrorSensorList stays null until Current has been read once. The null check is not
+        /// MirrorSensorList stays null until Current or IsMirrorSensor has filled it. The null check is not
         /// locked, so first access from two threads at once may build two instances.
         /// </summary>
         public static SensorProperties Current
@@ -581,8 +581,8 @@ namespace SO.SensorInfo
 
         /// <summary>
         /// An explicit Mirror entry in the file decides. Without one, the directory name is matched
-        /// against the known mirror prefixes. This throws if Current was never read, because the
-        /// list is still null then.
+        /// against the known mirror prefixes. The list is filled here if Current has not filled it
+        /// yet.
         /// </summary>
         public bool IsMirrorSensor()
         {
@@ -601,6 +601,10 @@ namespace SO.SensorInfo
             // Only the last path segment is compared, so a trailing separator on the directory
             // gives an empty name and no match.
             string fileName = Path.GetFileName(myCalibrationDataDirectory).ToUpperInvariant();
+            if (MirrorSensorList == null)
+            {
+                updateMirrorSensorList();
+            }
             for (int i = 0; i < MirrorSensorList.Length; i++)
             {
                 string sub = MirrorSensorList[i].ToUpperInvariant();
