@@ -153,7 +153,7 @@ namespace BelvoVex
         /// </summary>
         /// <returns>value to use for identifying this object</returns>
         public override Int32 GetHashCode()
-        { return base.GetHashCode(); }
+        { return StringComparer.CurrentCulture.GetHashCode(Path.ToUpper(CultureInfo.CurrentCulture)); }
         /// <summary>
         /// Supports value comparison by ordering the file paths as strings according to case-insensitive comparison.
         /// If the references are equal or refer to the same referenced location, these are deemed identical.
