@@ -64,7 +64,20 @@ namespace BelvoVex
         /// <summary>
         /// The name of the last folder in a path, or root folder if this object represents the root
         /// </summary>
-        public String LastFolderName { get { return RemoveDirectorySeparatorAtEnd(Path.Substring((null == Parent) ? 0 : Parent.Path.Length)); } }
+        public String LastFolderName
+        {
+            get
+            {
+                FolderPath parent = Parent;
+                if ((null != parent) && (parent.Path.Length < Path.Length) && Path.StartsWith(parent.Path, StringComparison.OrdinalIgnoreCase))
+                {
+                    return RemoveDirectorySeparatorAtEnd(Path.Substring(parent.Path.Length));
+                }
+                String trimmedPath = RemoveDirectorySeparatorAtEnd(Path);
+                String name = System.IO.Path.GetFileName(trimmedPath);
+                return String.IsNullOrEmpty(name) ? trimmedPath : name;
+            }
+        }
         /// <summary>
         /// Check on whether a valid pathname
         /// </summary>
@@ -102,7 +115,7 @@ namespace BelvoVex
         /// </summary>
         /// <returns>value to use for identifying this object</returns>
         public override Int32 GetHashCode()
-        { return base.GetHashCode(); }
+        { return StringComparer.CurrentCulture.GetHashCode(Path.ToUpper(CultureInfo.CurrentCulture)); }
         /// <summary>
         /// Supports value comparison by ordering the folder paths as strings according to case-insensitive comparison.
         /// If the references are equal or refer to the same referenced location, these are deemed identical.
