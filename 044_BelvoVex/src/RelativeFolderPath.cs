@@ -70,7 +70,7 @@ namespace BelvoVex
     }
     public override int GetHashCode()
     {
-      return base.GetHashCode();
+      return System.StringComparer.CurrentCulture.GetHashCode(Path);
     }
 
     public int CompareTo(RelativeFolderPath r)
