@@ -167,9 +167,14 @@ namespace BelvoVex
                     // file itself.
                     linkSettings.Schemas.Add(null, pathToSchema.Path);
                     linkSettings.ValidationType = ValidationType.Schema;
-                    // With no ValidationEventHandler attached to these settings, a schema
-                    // violation during the read throws XmlSchemaValidationException from Load, so
-                    // the handler below is never reached for that document.
+                    // When no ValidationEventHandler is attached to these settings, a schema
+                    // violation during the read throws XmlSchemaValidationException from Load.
+                    // With a handler supplied, the read ignores violations; the Validate pass
+                    // below reports each of them once.
+                    if (invalidDocumentProcessor != null)
+                    {
+                        linkSettings.ValidationEventHandler += delegate { };
+                    }
                     docReader = XmlReader.Create(pathToDoc.Path, linkSettings);
                     xmlDoc.Load(docReader);
 
