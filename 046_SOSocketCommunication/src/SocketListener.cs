@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using System.Linq;
+using System.Runtime.CompilerServices;
 
 
 namespace SO.SocketCommunication
@@ -118,6 +119,8 @@ namespace SO.SocketCommunication
         private const string MessageClosingTag = "<EOF>";
         private const string c_ThreadName = "ListeningThread";
         private Encoding m_currentIncomingMessageEncoding;
+        private readonly ConditionalWeakTable<Socket, Decoder> m_incomingMessageDecoders =
+            new ConditionalWeakTable<Socket, Decoder>();
 
         private bool m_hasBeenDisposed;
 
@@ -231,6 +234,10 @@ namespace SO.SocketCommunication
                 m_client.LogError($"The following error was experienced when trying to listen to port #" +
                 $"{EndPoint.Port}: {ex.Message}", ex);
             }
+            finally
+            {
+                localListener.Close();
+            }
         }
 
 
@@ -256,7 +263,15 @@ namespace SO.SocketCommunication
              * action to this method will complete (and OnAccept will not be called) until another thread makes a call to 
              * Connect to the port that this app is listenning to.
              */
-            var actedClient = listener.EndAccept(asyncRes);
+            Socket actedClient;
+            try
+            {
+                actedClient = listener.EndAccept(asyncRes);
+            }
+            catch (ObjectDisposedException)
+            {
+                return;
+            }
 
             var newState = new ClientMessage { WorkSocket = actedClient };
 
@@ -290,7 +305,16 @@ namespace SO.SocketCommunication
              * to be processed. We need to keep a lit of how many bytes were processed and we should continue
              * processing until there are none left.
              */
-            int bytesRead = actedClient.EndReceive(asyncRes);
+            int bytesRead;
+            try
+            {
+                bytesRead = actedClient.EndReceive(asyncRes);
+            }
+            catch (SocketException)
+            {
+                actedClient.Close();
+                return;
+            }
 
             if (bytesRead > 0)
             {
@@ -299,16 +323,17 @@ namespace SO.SocketCommunication
                  * of the incoming message.
                  */
                 int startIndex = 0;
-                if (m_currentIncomingMessageEncoding == null)
+                Decoder messageDecoder;
+                if (!m_incomingMessageDecoders.TryGetValue(actedClient, out messageDecoder))
                 {
-                    m_currentIncomingMessageEncoding = CheckForRecognizedPreamble(recMessage.Buffer);
+                    Encoding messageEncoding = CheckForRecognizedPreamble(recMessage.Buffer);
 
-                    if (m_currentIncomingMessageEncoding == null)
+                    if (messageEncoding == null)
                     {
                         /*
                          * Unless we know beyond doubt what encoding we should work with, we always assume Unicode UTF-8.
                          */
-                        m_currentIncomingMessageEncoding = Encoding.UTF8;
+                        messageEncoding = Encoding.UTF8;
                     }
                     else
                     {
@@ -316,12 +341,18 @@ namespace SO.SocketCommunication
                          * Otherwise, we may want to start writing after the file preamble (which contains no text, only
                          * encoding indication)...
                          */
-                        startIndex += m_currentIncomingMessageEncoding.GetPreamble().Length;
+                        startIndex += messageEncoding.GetPreamble().Length;
                     }
+
+                    messageDecoder = messageEncoding.GetDecoder();
+                    m_incomingMessageDecoders.Add(actedClient, messageDecoder);
                 }
 
-                recMessage.TextBuilder.Append(m_currentIncomingMessageEncoding.GetString(recMessage.Buffer, 
-                    startIndex, bytesRead - startIndex));
+                char[] decodedChars = new char[messageDecoder.GetCharCount(recMessage.Buffer, startIndex,
+                    bytesRead - startIndex)];
+                int decodedCount = messageDecoder.GetChars(recMessage.Buffer, startIndex, bytesRead - startIndex,
+                    decodedChars, 0);
+                recMessage.TextBuilder.Append(decodedChars, 0, decodedCount);
 
                 messageReceived = recMessage.TextBuilder.ToString();
 
@@ -332,7 +363,7 @@ namespace SO.SocketCommunication
                 int messageClosingTagIndex = messageReceived.IndexOf(MessageClosingTag);
                 if (messageClosingTagIndex > -1)
                 {
-                    m_currentIncomingMessageEncoding = null;
+                    m_incomingMessageDecoders.Remove(actedClient);
 
                     string actualMessage = messageReceived.Substring(0, messageClosingTagIndex);
 
