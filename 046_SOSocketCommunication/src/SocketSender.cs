@@ -91,7 +91,7 @@ namespace SO.SocketCommunication
                 return;
             }
 
-            SendMessage(client.LocalEndPoint, null, messageToSend, encodingToUse);
+            SendMessage(client.RemoteEndPoint, client, messageToSend, encodingToUse);
         }
 
         #endregion ==========> PUBLIC METHODS <==========
@@ -150,8 +150,12 @@ namespace SO.SocketCommunication
              */
             try
             {
-                client.BeginConnect(recipient, new AsyncCallback(OnConnect), client);
-                m_connectDone.WaitOne();
+                if (!client.Connected)
+                {
+                    m_connectDone.Reset();
+                    client.BeginConnect(recipient, new AsyncCallback(OnConnect), client);
+                    m_connectDone.WaitOne();
+                }
             }
             catch (Exception ex)
             {
@@ -165,6 +169,7 @@ namespace SO.SocketCommunication
 
             try
             {
+                m_sendDone.Reset();
                 client.BeginSend(bytesToSend, offset, numBytesToSend, SocketFlags.None, new AsyncCallback(OnSent), client);
                 m_sendDone.WaitOne();
             }
@@ -211,7 +216,17 @@ namespace SO.SocketCommunication
              * Retrieving the socket (referred to as an async state) that is acting as the client to send the data
              */
             var client = (Socket)asyncRes.AsyncState;
-            int bytesSent = client.EndSend(asyncRes);
+            int bytesSent;
+            try
+            {
+                bytesSent = client.EndSend(asyncRes);
+            }
+            catch (Exception)
+            {
+                m_sendDone.Set();
+                client.Close();
+                return;
+            }
 
             /*
              * We let the calling thread/task know that the message has now been sent, so they can move forward by 
