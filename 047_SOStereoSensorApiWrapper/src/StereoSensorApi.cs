@@ -72,14 +72,16 @@ namespace SO.StereoSensorApiWrapper
     }
 
     /// <summary>
-    /// Managed wrappers are disposed before the native side is told to clear its callbacks, so the
+    /// Managed wrappers are disposed after the native side is told to clear its callbacks, and the
     /// wrapper maps are emptied even if the native call reports an error.
     /// </summary>
     public static unsafe Result ClearAllCallbackFunctions(ApiHandle handle)
     {
+      var result = new Result(Module1.clearAllCallbackFunctions(handle.handle));
+
       DisposeAllCallbackWrappers();
 
-      return new Result(Module1.clearAllCallbackFunctions(handle.handle));
+      return result;
     }
 
     public static unsafe Result StartCapture(ApiHandle handle, int sensorSources, [MarshalAs(UnmanagedType.U1)] bool useCallbacks)
