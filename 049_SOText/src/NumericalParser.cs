@@ -80,9 +80,10 @@ namespace SO_Text
 					currentFilter = new FloatFilter(culture.NumberFormat, false);
 				else
 					currentFilter = new IntegerFilter();
-				// Throws when valueSeparator is null and numValuesToParse is zero, since the check
-				// above lets that combination through.
-				currentFilter.AddToFilter(valueSeparator.ToCharArray());
+				// valueSeparator may be null when numValuesToParse is zero, since the check above
+				// lets that combination through; the whole text is then one value.
+				if (null != valueSeparator)
+					currentFilter.AddToFilter(valueSeparator.ToCharArray());
 				// Everything outside the filter is dropped before splitting, so "a1.5;b2.5" with
 				// "." and ";" becomes "1.5;2.5".
 				expressionToParse = currentFilter.ExtractFilterCharactersFrom(expressionToParse);
@@ -101,11 +102,11 @@ namespace SO_Text
 							// decimal separator. With "," as both separators, "1,5,2,5" splits
 							// into 1.5 and 2.5. A value without a decimal separator ends the loop,
 							// and later values are lost.
-							valueSeparatorLoc = expressionToParse.IndexOf(valueSeparator, decSepLoc + 1);
+							valueSeparatorLoc = (null == valueSeparator) ? -1 : expressionToParse.IndexOf(valueSeparator, decSepLoc + 1);
 						}
 						else
 						{
-							valueSeparatorLoc = expressionToParse.IndexOf(valueSeparator, prevValueSeparatorLoc + 1);
+							valueSeparatorLoc = (null == valueSeparator) ? -1 : expressionToParse.IndexOf(valueSeparator, prevValueSeparatorLoc + 1);
 						}
 						string substr = expressionToParse.Substring(prevValueSeparatorLoc + 1,
 							((0 > valueSeparatorLoc) ? expressionToParse.Length : valueSeparatorLoc)
