@@ -344,8 +344,8 @@ namespace SO_Text
 			if (null == expressionToFilter)
 				return (null);
 			int cdataTagLoc = expressionToFilter.IndexOf(ourCDataOpeningTag);
-			// A tag at index 0 is not unwrapped, because the test is strictly greater than zero.
-			if (0 < cdataTagLoc)
+			// A tag at any index, including 0, is unwrapped.
+			if (0 <= cdataTagLoc)
 			{
 				int closeCDataTagLoc = expressionToFilter.IndexOf(ourCDataClosingTag);
 				if (closeCDataTagLoc > cdataTagLoc)
