@@ -22,8 +22,8 @@ namespace SO_Text
 		}
 		
 		/// <summary>
-		/// Joins lines so that about maxLines rows remain. With 10 lines and maxLines 3, jump is 3,
-		/// giving rows of 3, 3, 3 and 1 lines.
+		/// Joins lines so that about maxLines rows remain. With 10 lines and maxLines 3, jump is 4,
+		/// giving rows of 4, 4 and 2 lines.
 		/// </summary>
 		public static string CompressTextToLineCount (string text, int maxLines)
 		{
@@ -44,7 +44,7 @@ namespace SO_Text
 
 			// A maxLines of zero or less makes jump zero or negative; a jump of zero throws in the
 			// modulo below.
-			int jump = (int) Math.Floor((double)numLines / maxLines);
+			int jump = (int) Math.Ceiling((double)numLines / maxLines);
 			
 			if (numLines <= maxLines)
 			{
