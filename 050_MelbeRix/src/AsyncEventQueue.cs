@@ -86,7 +86,7 @@ namespace MelbeRix
                         // started but before the action is called.
                         token.ThrowIfCancellationRequested();
                         action.Invoke(token);
-                    }, token);
+                    }, token, TaskContinuationOptions.LazyCancellation, TaskScheduler.Current);
                 }
             }
         }
@@ -137,8 +137,14 @@ namespace MelbeRix
                 {
                     m_cancelSource.Cancel();
                     // If the tail ended Canceled or Faulted this Wait throws an
-                    // AggregateException, and the disposal steps after it are skipped.
-                    m_queue.Wait();
+                    // AggregateException, which is ignored so the disposal steps still run.
+                    try
+                    {
+                        m_queue.Wait();
+                    }
+                    catch (AggregateException)
+                    {
+                    }
                     m_queue.Dispose();
                     m_cancelSource.Dispose();
                 }
