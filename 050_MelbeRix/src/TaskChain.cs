@@ -42,7 +42,7 @@ namespace MelbeRix
           m_task = m_task.ContinueWith(_ => {
             token.ThrowIfCancellationRequested();
             action(token);
-          }, token);
+          }, token, TaskContinuationOptions.LazyCancellation, TaskScheduler.Current);
         }
       }
     }
@@ -83,7 +83,10 @@ namespace MelbeRix
         m_cancelSource.Cancel();
         // Cancels first so the wait only covers the action currently running, not every queued
         // one.
-        m_task.Wait();
+        try {
+          m_task.Wait();
+        } catch (AggregateException) {
+        }
 
         m_task.Dispose();
         m_cancelSource.Dispose();
