@@ -88,13 +88,13 @@ namespace RaltaTor
                 var centerY = 1000 * float.Parse(xmlBoundingVolume.SelectSingleNode("CenterY").InnerText, System.Globalization.CultureInfo.InvariantCulture);
                 var centerZ = 1000 * float.Parse(xmlBoundingVolume.SelectSingleNode("CenterZ").InnerText, System.Globalization.CultureInfo.InvariantCulture);
 
-                // Only RadiusX is used, giving a cube, but RadiusY and RadiusZ must still be
-                // present and parse.
-                var radius = 1000 * float.Parse(xmlBoundingVolume.SelectSingleNode("RadiusX").InnerText, System.Globalization.CultureInfo.InvariantCulture);
-                float.Parse(xmlBoundingVolume.SelectSingleNode("RadiusY").InnerText, System.Globalization.CultureInfo.InvariantCulture);
-                float.Parse(xmlBoundingVolume.SelectSingleNode("RadiusZ").InnerText, System.Globalization.CultureInfo.InvariantCulture);
+                // RadiusX, RadiusY and RadiusZ give the half extents along each axis and must all
+                // be present and parse.
+                var radiusX = 1000 * float.Parse(xmlBoundingVolume.SelectSingleNode("RadiusX").InnerText, System.Globalization.CultureInfo.InvariantCulture);
+                var radiusY = 1000 * float.Parse(xmlBoundingVolume.SelectSingleNode("RadiusY").InnerText, System.Globalization.CultureInfo.InvariantCulture);
+                var radiusZ = 1000 * float.Parse(xmlBoundingVolume.SelectSingleNode("RadiusZ").InnerText, System.Globalization.CultureInfo.InvariantCulture);
 
-                boundingVolume = AxisAlignedBoundingBox.createCenteredAABB(new Point3D(centerX, centerY, centerZ), radius, radius, radius);
+                boundingVolume = AxisAlignedBoundingBox.createCenteredAABB(new Point3D(centerX, centerY, centerZ), radiusX, radiusY, radiusZ);
             }
             else if (xmlBoundingVolume.Name == "AxisAlignedBoundingCylinder")
             {
