@@ -62,7 +62,7 @@ namespace RaltaTor
             }
 
             // Rounding can push the cosine slightly above 1, and Acos then returns NaN.
-            return FloatMath.TinyToZero(System.Math.Acos(DotProduct(r) / (r_length * this_length)));
+            return FloatMath.TinyToZero(System.Math.Acos(System.Math.Max(-1.0, System.Math.Min(1.0, DotProduct(r) / (r_length * this_length)))));
         }
 
         protected void determineProjectionCoordinates(IVector3D r, ref float projX, ref float projY, ref float projZ)
