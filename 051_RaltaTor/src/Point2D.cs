@@ -155,7 +155,7 @@ public double AngleTo(Point2D pointRef)
         if (0.0 != FloatMath.TinyToZero(pointRef.Y - this.Y))
             return (Math.Atan2(pointRef.Y - this.Y, pointRef.X - this.X));
 
-        return 0.0;
+        return (FloatMath.TinyToZero(pointRef.X - this.X) < 0.0) ? Math.PI : 0.0;
     }
 
     return 0.0;
