@@ -76,6 +76,9 @@ namespace RaltaTor
 			// The difference is this point minus the pivot.
 			var v = GetDifference(pointToRotateAbout);
 			v.Rotate(rotationMatrix);
+			X = pointToRotateAbout.X;
+			Y = pointToRotateAbout.Y;
+			Z = pointToRotateAbout.Z;
 			Move(v);
 		}
 
