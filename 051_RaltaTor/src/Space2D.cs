@@ -85,9 +85,9 @@ namespace RaltaTor {
 		}
 		public override int GetHashCode() {
 			try {
-				// Reinterprets the bits of the weighted float sum as an int rather than rounding
-				// its value.
-				return BitConverter.ToInt32(BitConverter.GetBytes(357.9f * X + 749.3f * Y), 0);
+				// Equals tolerates tiny coordinate differences, so the hash depends only on the
+				// runtime type to stay consistent with it.
+				return GetType().GetHashCode();
 			} catch {
 			}
 			try {
