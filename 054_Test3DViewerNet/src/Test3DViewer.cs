@@ -357,6 +357,10 @@ namespace Test3DViewer_Net
             int screenHeight = 200;
 
             Bitmap screenShot = new Bitmap(screenWidth, screenHeight, PixelFormat.Format32bppArgb);
+            using (Graphics g = Graphics.FromImage(screenShot))
+            {
+                g.CopyFromScreen(m_viewer.PointToScreen(Point.Empty), Point.Empty, new Size(screenWidth, screenHeight));
+            }
             BitmapData bmpData = screenShot.LockBits(new Rectangle(0, 0, screenWidth, screenHeight),
                                                          ImageLockMode.ReadWrite, screenShot.PixelFormat);
             screenShot.UnlockBits(bmpData);
