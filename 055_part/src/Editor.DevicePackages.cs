@@ -7,7 +7,7 @@ public sealed class ArrayCellValueModel : GridValueModel, SourceGrid.Cells.Model
 	public object GetValue( SourceGrid.CellContext context ) {
 		// The grid must implement IArrayGridHost, otherwise the cast throws.
 		Array values = ( (IArrayGridHost)context.Grid ).GetCurrentSource();
-		return values.GetValue( context.Position.Row - context.Grid.FixedColumns, context.Position.Column - context.Grid.FixedRows );
+		return values.GetValue( context.Position.Row - context.Grid.FixedRows, context.Position.Column - context.Grid.FixedColumns );
 	}
 
 	/// <summary>
@@ -16,11 +16,11 @@ public sealed class ArrayCellValueModel : GridValueModel, SourceGrid.Cells.Model
 	/// </summary>
 	public void SetValue( SourceGrid.CellContext context, object value ) {
 		Array values = ( (IArrayGridHost)context.Grid ).GetCurrentSource();
-		object current = values.GetValue( context.Position.Row - context.Grid.FixedColumns, context.Position.Column - context.Grid.FixedRows );
+		object current = values.GetValue( context.Position.Row - context.Grid.FixedRows, context.Position.Column - context.Grid.FixedColumns );
 		ValueChangedEventArgs e = new ValueChangedEventArgs( current, value );
 
 		if (null != context.Grid) { context.Grid.PositionManager.OnBeforeValueChanged( context, e ); }
-		values.SetValue( value, context.Position.Row - context.Grid.FixedColumns, context.Position.Column - context.Grid.FixedRows );
+		values.SetValue( value, context.Position.Row - context.Grid.FixedRows, context.Position.Column - context.Grid.FixedColumns );
 		if (null != context.Grid) { context.Grid.PositionManager.OnValueChanged( context, EventArgs.Empty ); }
 	}
 }
