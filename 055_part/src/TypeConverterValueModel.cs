@@ -65,7 +65,7 @@ public class TypeConverterValueModel : TypedEditorValueModel {
 			if (this.IsNullText( text )) {
 				e.SetValue( null );
 			} else if (!e.GetTargetType().IsAssignableFrom( source.GetType() )) {
-				if (!this.SupportsStringConversion()) {
+				if (!this.SupportsStringConversion() || ( null == this.converter )) {
 					throw new ApplicationException( ResourcesText.ConversionNotSupported );
 				}
 				e.SetValue( this.converter.ConvertFromString( EmptyTypeDescriptorContext.Instance, this.GetCulture(), text ) );
