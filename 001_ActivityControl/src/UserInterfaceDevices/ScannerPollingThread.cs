@@ -64,7 +64,15 @@ namespace ActivityControl.UserInterfaceDevices
 				System.Diagnostics.Trace.Assert(false, "startPolling was called without calling stopCalling previously");
 				return;
 			}
-			this.preStartPolling();
+			try
+			{
+				this.preStartPolling();
+			}
+			catch
+			{
+				s_mutex.ReleaseMutex();
+				throw;
+			}
 
 			this.m_abortPolling.Reset();
 			this.m_pollingFinished = false;
