@@ -271,6 +271,8 @@ namespace ActivityControl
                         {
                             imagesAcquired = false;
                             log.Error(string.Format("Exception occurred in MessenThread: {0}", ex.Message));
+                            ourAxesMovementIsFinished.Reset();
+                            ourImageGrabbingIsFinished.Set();
                         }
 
                         if (imagesAcquired)
