@@ -219,7 +219,8 @@ namespace ActivityControl
             var = 0.0;
             for (int i = 0; i < n; i++)
             { // Varianz
-                var += (B(i) - m) * (B(i) - m);
+                if (m_conf[i] > 0.0f)
+                    var += (B(i) - m) * (B(i) - m);
             }
             sum_dev = 0.0f;
             // Start at zero, so m_resmax is never negative and m_resmin never positive.
