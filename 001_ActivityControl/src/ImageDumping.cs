@@ -186,7 +186,8 @@ namespace ActivityControl
             // Hilfsgrößen für die Varianzreduktion (SQR: Summe der Quadrate)
             double sqr0 = 0;
             for (int i = 0; i < NumberOfPoints; i++)
-                sqr0 += (Intercept * Confidence[i] - y0) * (Intercept * Confidence[i] - y0);
+                if (Confidence[i] > 0)
+                    sqr0 += (Intercept * Confidence[i] - y0) * (Intercept * Confidence[i] - y0);
 
             // Kalkulation der Residuen der Filterung
             double sqr = 0;                                                 // Summe der Quadrate der Residuen
