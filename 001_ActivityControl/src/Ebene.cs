@@ -396,6 +396,7 @@ namespace ActivityControl
             if (cntfits <= 1)
                 return res;
 
+            var saved = (float[])m_conf.Clone();
             int cnt = ResidualFilter(m_coeff, fac);
             for (int i = 1; i < cntfits && cnt > 0 && (m_nobs - cnt) > minnobs; i++)
             {
@@ -404,8 +405,11 @@ namespace ActivityControl
                 if (Fit() == false)
                     return false;
                 res = Check();
+                saved = (float[])m_conf.Clone();
                 cnt = ResidualFilter(m_coeff, fac);
             }
+            if (cnt > 0)
+                m_conf = saved;
 
             return res;
         }
