@@ -90,4 +90,30 @@ namespace Activity.Tests.Devices
             }
         }
     }
+
+    public class ScannerPollingThreadTests
+    {
+        /// <summary>A poller whose card does not answer the setup before polling.</summary>
+        private sealed class CardWithoutAnswer : ActivityControl.UserInterfaceDevices.ScannerPollingThread
+        {
+            protected override void preStartPolling() => throw new System.IO.IOException("no answer from the card");
+            protected override bool pollAction() => false;
+            protected override void postStopPolling() { }
+        }
+
+        /// <summary>
+        /// A start whose setup fails leaves the pollers' lock free: another thread can still ask a poller
+        /// whether it runs.
+        /// </summary>
+        [Fact]
+        public void FailedStartLeavesOtherPollersFree()
+        {
+            Assert.Throws<System.IO.IOException>(() => new CardWithoutAnswer().startPolling());
+            var other = new CardWithoutAnswer();
+            var query = new System.Threading.Thread(() => other.isPollingThreadRunning()) { IsBackground = true };
+            query.Start();
+            Assert.True(query.Join(5000));
+        }
+    }
+
 }
