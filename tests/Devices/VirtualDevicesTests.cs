@@ -116,4 +116,44 @@ namespace Activity.Tests.Devices
         }
     }
 
+    public class VirtualScannerTests
+    {
+        /// <summary>
+        /// The virtual camera takes its fringe images from the image set folder named after the requested
+        /// resolution, whatever other resolutions lie beside it.
+        /// </summary>
+        [Fact]
+        public void FringeImagesComeFromTheFolderOfTheRequestedResolution()
+        {
+            string xml = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "3D-Scanner", "VirtualScanner.xml");
+            string before = System.IO.File.Exists(xml) ? System.IO.File.ReadAllText(xml) : null;
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "virtual-fringes-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                foreach (var (width, height, value) in new[] { (64u, 48u, 7), (32u, 24u, 1), (128u, 96u, 2), (16u, 12u, 3) })
+                {
+                    var images = new ActivityCommon.FlatImage(width, height, width, height, 1, 1, 1);
+                    for (int i = 0; i < images.m_imageDataPtr.Length; i++)
+                        images.m_imageDataPtr[i] = (byte)value;
+                    string set = System.IO.Path.Combine(folder, "Fringes", width + "x" + height);
+                    System.IO.Directory.CreateDirectory(set);
+                    ActivityControl.ImageDumping.DumpFringeImageSet(images, set, 0, 0);
+                }
+                System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(xml));
+                System.IO.File.WriteAllText(xml, "<VirtualScanner><Enabled>true</Enabled><ScanBaseDirectory>" + folder
+                    + "/</ScanBaseDirectory><ImageSets><FringeImages><Subfolder>Fringes</Subfolder></FringeImages></ImageSets></VirtualScanner>");
+
+                var loaded = ActivityControl.VirtualScannerUtils.FindVirtualScannerPreExistingFringeImages(0, 1, 0, (64, 48, 64, 48, 1, 1));
+
+                Assert.Equal(7, loaded.m_imageDataPtr[0]);
+            }
+            finally
+            {
+                if (before == null)
+                    System.IO.File.Delete(xml);
+                else
+                    System.IO.File.WriteAllText(xml, before);
+            }
+        }
+    }
 }
