@@ -86,6 +86,8 @@ namespace ActivityGUIElements
 					e.Cancel = true;
 				}
 
+				// The cache folder is checked only when the cache is in use.
+				if (checkBoxUseCacheFolder.Checked)
 				try
 				{
 					FolderPath newWorkFolder = new FolderPath(textBoxCacheFolder.Text);
