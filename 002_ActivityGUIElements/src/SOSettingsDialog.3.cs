@@ -170,10 +170,11 @@ namespace ActivityGUIElements
             // DIRECTORIES
             Properties.Settings.Default.ProjectRepositoryExtendedPath = new DirectoryInfo(textBoxWorkFolder.Text);
 
-            // The cache path below is stored whether or not the cache is enabled.
+            // The cache path below is stored only when the cache is enabled, as only then was it checked.
             Properties.Settings.Default.EnableFileCache = checkBoxUseCacheFolder.Checked;
 
-            Properties.Settings.Default.FileCachePath = new DirectoryInfo(textBoxCacheFolder.Text);
+            if (checkBoxUseCacheFolder.Checked)
+                Properties.Settings.Default.FileCachePath = new DirectoryInfo(textBoxCacheFolder.Text);
 
             // MESH TRANSFORMATION
             Properties.Settings.Default.MeshTransformation = GetSelectedTransformationType() ?? default;
