@@ -59,9 +59,11 @@ namespace ActivityGUIElements.FlatGUI
         /// <param name="selectable"> Control to remove</param>
         public void RemoveNamedSelectable(T selectable)
         {
-            // Removing a selector that is not in the menu is harmless, because neither the
-            // dictionary nor Controls throws for a missing entry.
-            m_selectablesDictionary.Remove(selectable.SelectableName());
+            // The entry is found by the selector it holds, as its name may have changed since it
+            // was added. Removing a selector that is not in the menu is harmless.
+            var entry = m_selectablesDictionary.FirstOrDefault(a => a.Value == selectable);
+            if (entry.Value != null)
+                m_selectablesDictionary.Remove(entry.Key);
             Controls.Remove(selectable);
             RemoveClickCloseHandler(selectable);
         }
