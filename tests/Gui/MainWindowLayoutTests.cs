@@ -45,5 +45,27 @@ namespace Activity.Tests.Gui
             Assert.All(parts, part => Assert.True(windowArea.Contains(part) && part.Width > 0 && part.Height > 0, part.ToString()));
             Assert.All(parts.SelectMany((a, i) => parts.Skip(i + 1).Select(b => (a, b))), pair => Assert.False(pair.a.IntersectsWith(pair.b), pair.ToString()));
         }
+
+        /// <summary>
+        /// The flat layout engines place a panel's children one after the other inside it.
+        /// </summary>
+        [Fact]
+        public void LayoutEnginesPlaceEveryChildInsideThePanel()
+        {
+            using (var column = new Panel { ClientSize = new Size(100, 100) })
+            using (var row = new Panel { Padding = new Padding(0, 5, 0, 5) })
+            {
+                column.Controls.AddRange(Enumerable.Range(0, 3).Select(i => new Control { Size = new Size(30, 20) }).ToArray());
+                new ActivityGUIElements.FlatGUI.Layout.PrimitiveFlowLayout(ActivityGUIElements.FlatGUI.Layout.PrimitiveFlowLayout.FlowDirection.TopDown)
+                    .Layout(column, new LayoutEventArgs(column, null));
+                Assert.Equal(new[] { new Point(0, 0), new Point(0, 20), new Point(0, 40) }, column.Controls.Cast<Control>().Select(c => c.Location));
+
+                var child = new Control { Size = new Size(30, 20) };
+                row.Controls.Add(child);
+                new ActivityGUIElements.FlatGUI.Layout.FixedDirectionFlowLayout(ActivityGUIElements.FlatGUI.Layout.FixedDirectionFlowLayout.LayoutDirection.Horizontal)
+                    .Layout(row, new LayoutEventArgs(row, null));
+                Assert.True(row.ClientRectangle.Contains(child.Bounds), child.Bounds + " in " + row.ClientRectangle);
+            }
+        }
     }
 }
