@@ -104,13 +104,14 @@ namespace Activity.ViewModels.Nsw
             Monitor.Enter(this);
             m_currentDialog.deactivate();
             m_currentDialog = null;
-            // Requires a current tab; canceling a dialog shown before any tab was switched to
-            // throws here.
-            TabButton currentTab = m_current.Value;
-            // The canceled tab leaves the history, so the following Undispatch steps back to the
-            // tab before it.
-            m_tabsThatHaveData.Remove(currentTab);
-            m_current.Value.Button.SetSelected(false);
+            if (m_current != null)
+            {
+                TabButton currentTab = m_current.Value;
+                // The canceled tab leaves the history, so the following Undispatch steps back to the
+                // tab before it.
+                m_tabsThatHaveData.Remove(currentTab);
+                m_current.Value.Button.SetSelected(false);
+            }
             m_current = null;
             m_continueAction.enable();
 
