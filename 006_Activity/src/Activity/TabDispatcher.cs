@@ -226,7 +226,7 @@ namespace Activity
 
             // The current tab is only approved here, once every other tab has already been
             // approved.
-            if (m_current.m_tab.isCurrentlyApprovable())
+            if (m_current.m_tab.isCurrentlyApprovable() && !m_approvedTabs.Contains(m_current))
             {
                 Tools.Logger.GetLogger("Workflow").Debug("Approved tab: " + m_current.m_tab.getUI().Name);
                 m_approvedTabs.Add(m_current);
@@ -384,7 +384,7 @@ namespace Activity
                 m_current.m_tab.deactivate();
                 m_current.m_button.SetSelected(false);
 
-                if (m_current.m_tab.isCurrentlyApprovable())
+                if (m_current.m_tab.isCurrentlyApprovable() && !m_approvedTabs.Contains(m_current))
                 {
                     Logger.GetLogger("Workflow").Debug("Approved tab: " + m_current.m_tab.getUI().Name);
                     m_approvedTabs.Add(m_current);
