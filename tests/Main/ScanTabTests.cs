@@ -507,6 +507,51 @@ namespace Activity.Tests.Main
         }
 
         /// <summary>
+        /// A measurement meshed after its scan, whose point clouds were only read since, is not offered meshing
+        /// again: the mesh is newer than the scan's files (their last writes), whatever was read last.
+        /// </summary>
+        [Fact]
+        public void AMeshedMeasurementWhosePointCloudsWereReadIsNotMeshedAgain()
+        {
+            var viewer = new ActivityControl.Viewer3DControl();
+            Measurement.StatusUpdateRequested += StatusUpdate;
+            Measurement measurement = ScannedMeasurement(viewer);
+            string pcm = Directory.GetFiles(measurement.ProjectModel.ProjectDirectory.Path, "*.PCM").Single();
+            File.WriteAllText(measurement.MeshFileName, "solid mesh\nendsolid mesh\n");
+            File.SetLastWriteTimeUtc(pcm, File.GetLastWriteTimeUtc(measurement.MeshFileName).AddMinutes(-1));
+            measurement.RefreshStatusInfoObject(measurement.ProjectModel.ProjectDirectory);
+            // its scan shown with the mesh, and read after the meshing
+            viewer.CreateControl();
+            viewer.ImportScan(pcm, 0, false);
+            File.SetLastAccessTimeUtc(pcm, File.GetLastAccessTimeUtc(measurement.MeshFileName).AddMinutes(1));
+
+            bool meshingOffered = measurement.CreateMeshPossible;
+            Measurement.StatusUpdateRequested -= StatusUpdate;
+
+            Assert.False(meshingOffered);
+        }
+
+        /// <summary>
+        /// A scan started without the antagonist alignment, which the user checks during the scan, keeps the
+        /// jaw's tooth types when it ends (none were saved at its start to be put back).
+        /// </summary>
+        [Fact]
+        public void AlignmentCheckedDuringTheScanKeepsTheToothTypes()
+        {
+            var viewer = new ActivityControl.Viewer3DControl();
+            Measurement.StatusUpdateRequested += StatusUpdate;
+            var measurement = (DentDefineMeasurement)ScannedMeasurement(viewer);
+            var types = Enumerable.Range(0, 16).Select(i => measurement.DentalArch.GetSingleTooth(i).Type).ToList();
+
+            measurement.IsMeasuring = true;
+            measurement.AntagonistAlignmentChecked = true;
+            measurement.IsMeasuring = false;
+            Measurement.StatusUpdateRequested -= StatusUpdate;
+
+            Assert.Equal(types, Enumerable.Range(0, 16).Select(i => measurement.DentalArch.GetSingleTooth(i).Type));
+        }
+
+        /// <summary>
         /// Deleting a measurement's mesh shows its scan's point clouds in the view again.
         /// </summary>
         [Fact]
