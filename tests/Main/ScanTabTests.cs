@@ -552,6 +552,32 @@ namespace Activity.Tests.Main
         }
 
         /// <summary>
+        /// A jaw's tab takes no tooth positions from a finished situ scan of the same jaw: situ scans are not the
+        /// normal case (before, the check asked the jaw itself whether it is a situ).
+        /// </summary>
+        [Fact]
+        public void AJawTakesNoToothPositionsFromASituOfTheSameJaw()
+        {
+            var viewer = new ActivityControl.Viewer3DControl();
+            Measurement.StatusUpdateRequested += StatusUpdate;
+            Measurement jaw = ScannedMeasurement(viewer);
+            var situ = new DentDefineMeasurement(Measurement.ProjectName + "-situ", "Situ", null, (DentalProjectModel)jaw.ProjectModel, VirtualScanner.Scanner, jaw.DentalArch.Clone())
+            {
+                MeasurementCategory = new MeasurementDescription(MeasurementDescription.MeasurementType.SituOfUpperJaw),
+                ScanState = ScanState.Finished
+            };
+            situ.DentalArch.Scan2DPositionInfo = new View2DInfo(View2DInfo.Position3DOrigin.FROM_2D_BIT)
+            {
+                Positions3D = Enumerable.Range(0, 16).ToDictionary(i => i, i => new RaltaTor.Vector3D(i, 0, 0))
+            };
+
+            bool taken = jaw.TryToGetToothPositionsFromOtherMeasurements(new List<Measurement> { jaw, situ });
+            Measurement.StatusUpdateRequested -= StatusUpdate;
+
+            Assert.False(taken);
+        }
+
+        /// <summary>
         /// Deleting a measurement's mesh shows its scan's point clouds in the view again.
         /// </summary>
         [Fact]
