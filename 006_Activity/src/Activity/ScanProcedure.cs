@@ -417,6 +417,11 @@ namespace Activity
             // Switch UI to PresentationScan
             s_mainWindow.Prepare3DScan(m);
 
+            if (!s_scanner.Connected)
+            {
+                return;
+            }
+
             // Start blinking indicator
             group.IsScanning = true;
 
