@@ -143,6 +143,11 @@ namespace Activity
                 }
             }
 
+            if (arch.ArticulatorName == null)
+            {
+                return ScanModeTypes.Regular;
+            }
+
             if (arch.ArticulatorName.Equals("ARTICULATORPFORZHEIM") && arch.UseFixatorOrArticulator)
             {
                 return ScanModeTypes.Articulator;
