@@ -289,7 +289,7 @@ namespace Activity
             {
                 return;
             }
-            float fillValue = float.Parse(dialog.Text);
+            float fillValue = float.Parse(dialog.Text, CultureInfo.InvariantCulture);
             if (m_projectModel.IsNewScanWorkflow())
             {
                 // Use new A/B/C button logic
