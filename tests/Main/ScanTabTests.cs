@@ -408,6 +408,39 @@ namespace Activity.Tests.Main
         }
 
         /// <summary>
+        /// The current tab's measurement removed while the project's other tab is hidden, so it was the only tab
+        /// shown: no tab is current any more. Before, the next one was looked for past the only shown tab, and the
+        /// removal threw.
+        /// </summary>
+        [Fact]
+        public void RemovingTheOnlyShownTabLeavesNoneCurrent()
+        {
+            SO.ScannerInfo.DeviceInfo.CreateInstance(SystemSettings.Instance.CalibrationDirectory);
+            Measurement.StatusUpdateRequested += StatusUpdate;
+            var definition = new DentalDefinition { ProjectType = DentalJobType.Patient, ScanMode = ScanModeTypes.OneJaw };
+            var crown = new ToothInfo { IsoNumber = 14, Preparation = PreparationType.Stump, Reconstruction = ReconstructionType.AnatomicCrown, Gingiva = true };
+            definition.Jaws.Upper.Teeth[crown.Index] = crown;
+            var project = new DentalProjectModel("2026-01-01-120000", "", new FolderPath(Path.GetTempPath()), definition, DentalProjectProvider.SelnoTia);
+            Measurement.ProjectName = project.ProjectName;
+            var arches = DentalArch.CreateDentalArchesFrom(definition);
+            var tabs = new TabListVm();
+            var measurements = new List<Measurement>();
+            foreach (var instruction in new WorkflowGuide(arches, project).Instructions.Where(i => i.Type == WorkflowInstruction.InstructionType.Measurement))
+            {
+                measurements.Add(MeasurementFactory.CreateMeasurement(project, arches, measurements, instruction, false));
+                tabs.AddTabVm(new TabVm(measurements.Last()));
+            }
+            Measurement.StatusUpdateRequested -= StatusUpdate;
+            tabs.HideTab(tabs.TabViewModels.Last());
+            tabs.CurrentMeasurement = measurements.First();
+
+            tabs.RemoveMeasurement(measurements.First());
+
+            Assert.Equal(2, measurements.Count);
+            Assert.Null(tabs.CurrentMeasurement);
+        }
+
+        /// <summary>
         /// An additional scan, as the window makes its measurement, is one the additional-scan checks
         /// hold: the scan procedure leaves it to the additional-scan handler (it is scanned once).
         /// </summary>
