@@ -77,6 +77,35 @@ namespace Activity.Tests.Data
             Assert.False(Activity.ProjectIO.IsProjectEmpty(new FolderPath(m_folder)));
         }
 
+        /// <summary>
+        /// A project saved with its combine tab open (a measurement of none of the types that are read back)
+        /// opens again with its scan tab; before, the import threw on the combine tab.
+        /// </summary>
+        [Fact]
+        public void SavedProjectWithItsCombineTabOpensWithItsScanTab()
+        {
+            var model = new DentalProjectModel("Case 29", "", new FolderPath(m_folder), DefinitionWithCrownOn(14), DentalProjectProvider.SelnoTia);
+            var arches = DentalArch.CreateDentalArchesFrom(model.DentalDefinition);
+            var workflowGuide = new Activity.Workflow.WorkflowGuide(arches, model);
+            var firstTab = workflowGuide.Instructions.First(i => i.Type == Activity.Workflow.WorkflowInstruction.InstructionType.Measurement);
+            Measurement.StatusUpdateRequested += StatusUpdate;
+            Measurement measurement = Activity.Workflow.MeasurementFactory.CreateMeasurement(model, arches, new List<Measurement>(), firstTab, false);
+            // the combine tab, as the combine operation makes it
+            var combine = new Measurement("Combine", "Combination", null, model, ActivityControl.Scanner.Instance)
+                { DentalArch = new DentalArch(JawType.Both), MeasurementCategory = new MeasurementDescription(MeasurementDescription.MeasurementType.CombineMeshRegistration) };
+            var tabs = new Activity.ViewModels.Osw.TabListVm();
+            tabs.AddTabVm(new Activity.ViewModels.Osw.TabVm(measurement));
+            tabs.AddTabVm(new Activity.ViewModels.Osw.TabVm(combine));
+            Assert.True(Activity.ProjectIO.SaveProject(model, tabs, workflowGuide));
+            var sop = new XmlDocument();
+            sop.Load(InFolder("Case 29.sop"));
+
+            List<Measurement> loaded = Activity.Workflow.MeasurementSerializer.Import(sop, model);
+            Measurement.StatusUpdateRequested -= StatusUpdate;
+
+            Assert.Equal(new[] { measurement.BaseFileName }, loaded.Select(m => m.BaseFileName));
+        }
+
         [Fact]
         public void SopOfThePlainScanTypeIsAPatientsProject()
         {
