@@ -63,12 +63,16 @@ namespace MotorControl
       return false;
     }
     /// <summary>
-    /// Hashes the array reference, not its contents. Two positions that are equal by value can
-    /// therefore hash differently.
+    /// Hashes the array contents, so positions that are equal by value hash alike.
     /// </summary>
     public override int GetHashCode()
     {
-      return 633581876 + System.Collections.Generic.EqualityComparer<double[]>.Default.GetHashCode(Axis);
+      unchecked
+      {
+        int hash = 633581876;
+        foreach (var a in Axis) hash = hash * -1521134295 + (a == 0 ? 0 : a.GetHashCode());
+        return hash;
+      }
     }
   }
 }
