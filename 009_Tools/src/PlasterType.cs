@@ -139,8 +139,7 @@ namespace Tools
         
         public static bool op_NotEquals(PlasterType l, PlasterType r)
         {
-			// The method does not call op_Equals; == here is reference inequality.
-			return !( l == r ) ;
+			return !op_Equals( l, r ) ;
         }
     } 
     
