@@ -477,7 +477,7 @@ namespace Tools
             else
               fileNameShort = fileName;
 
-            sb.AppendFormat("({0}:{1})", fileNameShort, lineNumber - 1);
+            sb.AppendFormat("({0}:{1})", fileNameShort, lineNumber);
           }
           return sb.ToString();
         }
