@@ -39,6 +39,31 @@ namespace Activity.Tests.Devices
         {
             Assert.Equal(-1, new AxisTiming().GetMoveTime(15.0));
         }
+
+        [Fact]
+        public void MotorTestPositionsKeepTheirDecimalsAndTheEntriesAfterALineWithoutClosingSemicolon()
+        {
+            var file = Path.GetTempFileName();
+            File.WriteAllText(file, "TESTNAME=Positions;TESTTYPE=SEQUENCE;POSITION=12.7|0|0|0;POSITION=1|0|0|0\nPOSITION=0|0|0|30;\n");
+            // Load only, not the constructor: that one reads (and makes) MotorTest.txt in the program's folder.
+            var info = (Tools.MotorTestInfo)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(Tools.MotorTestInfo));
+            const System.Reflection.BindingFlags Field = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            typeof(Tools.MotorTestInfo).GetField("myTests", Field).SetValue(info, new List<Tools.MotorTest>());
+            typeof(Tools.MotorTestInfo).GetField("myPathToMotorTestFile", Field).SetValue(info, new BelvoVex.FilePath(file));
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+            try
+            {
+                Assert.True(info.Load());
+                var positions = info.GetMotorTest("Positions").listMotorPositions;
+                Assert.Equal(new[] { (12, 0), (0, 30) }, positions.ConvertAll(p => (p.carrier, p.wedge)));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+                File.Delete(file);
+            }
+        }
     }
 
     public class ControllerCardTests
