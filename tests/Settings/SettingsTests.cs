@@ -69,6 +69,24 @@ namespace Activity.Tests.Settings
         }
 
         [Fact]
+        public void UserSettingsAreWrittenWithoutAStandbyAddress()
+        {
+            string file = Path.Combine(TempFolder(), "UserSettings.xml");
+            string address = global::Tools.Settings.StandbyIP_Address;
+            global::Tools.Settings.StandbyIP_Address = null;
+            try
+            {
+                typeof(global::Tools.Settings).GetMethod("saveToDisk", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(global::Tools.Settings.getInstance(), new object[] { new FilePath(file) });
+                Assert.NotNull(XDocument.Load(file).Root.Element("UserSettings"));
+            }
+            finally
+            {
+                global::Tools.Settings.StandbyIP_Address = address;
+            }
+        }
+
+        [Fact]
         public void SensorIdComesFromTheCalibrationFolderNameAndPacksIntoThreeBytes()
         {
             var id = new SensorID(Path.Combine("calibration", "Sensors", "SO-2023302100451"));
