@@ -634,9 +634,10 @@ namespace SO
 		/// <summary>
 		/// Fires the event to inform about the availability of an imported rescan mesh.
 		/// </summary>
-		/// <param name="result">The async result from the asynchronous import call (not used).</param>
+		/// <param name="result">The async result from the asynchronous import call.</param>
 		internal void FireRescanImportCompleted(IAsyncResult result)
 		{
+			((Action)((System.Runtime.Remoting.Messaging.AsyncResult)result).AsyncDelegate).EndInvoke(result);
 			RescanImportCompleted();
 		}
 
