@@ -13,6 +13,7 @@ namespace CalviDex.ProjectedElements
         public bool Visible { get; set; } = true;
 
         public IList<IOpenGLObject> OpenGLObjects { get; set; } = new List<IOpenGLObject>();
+        private readonly object m_openGLObjectsLock = new object();
 
         protected ProjectedElement(string uniquePrefix)
         {
@@ -31,9 +32,7 @@ namespace CalviDex.ProjectedElements
 
         public IList<IOpenGLObject> CreateOpenGLData(OpenGL gl)
         {
-            // The lock is on the old list, which is then replaced, so later locks use the new
-            // list.
-            lock (OpenGLObjects)
+            lock (m_openGLObjectsLock)
             {
                 OpenGLObjects = CreateOpenGLDataCore(gl);
             }
@@ -44,7 +43,7 @@ namespace CalviDex.ProjectedElements
 
         public void MarkOpenGLDataForDeletion()
         {
-            lock (OpenGLObjects)
+            lock (m_openGLObjectsLock)
             {
                 foreach (var o in OpenGLObjects)
                 {
