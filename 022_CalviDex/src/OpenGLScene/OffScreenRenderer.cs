@@ -278,13 +278,12 @@ namespace CalviDex.OpenGLScene
 
         void Dispose(bool disposing)
         {
-            // Guards against deleting the GL objects twice when Dispose is followed by the
-            // finalizer.
-            if (m_disposed)
+            // Guards against deleting the GL objects twice, and leaves them alone on the
+            // finalizer thread, where their context must not be touched.
+            if (m_disposed || !disposing)
                 return;
 
-            // GL objects can only be deleted while their context is current, and a finalizer may
-            // run on another thread.
+            // GL objects can only be deleted while their context is current.
             OpenGL.MakeCurrent();
             OpenGL.DeleteRenderbuffers(3, new[] { m_interiorProjectorCorrectedDepthRenderBuffer, m_outputColorRenderBuffer, m_outputDepthRenderBuffer });
             m_fxaaInput?.Destroy(OpenGL);
