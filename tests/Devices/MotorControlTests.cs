@@ -1,6 +1,9 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Text;
+using BelvoVex;
 using DalroTec;
 using MotorControl;
 using SO_CardControl;
@@ -63,6 +66,38 @@ namespace Activity.Tests.Devices
                 System.Threading.Thread.CurrentThread.CurrentCulture = culture;
                 File.Delete(file);
             }
+        }
+
+        [Fact]
+        public void MotorConfigLinesMayEndInAComment()
+        {
+            string[] items = { "vmin", "vmax", "amax", "vmin_ref", "vmax_ref", "amax_ref", "ref_step", "ref_diff", "axistype", "gear_ratio",
+                               "steps_per_rev", "a_threshold", "is_v0", "is_agtat", "is_aleat", "rm", "refconf", "stepparameter", "puldiv", "rmpdiv" };
+            var text = new StringBuilder("MOTORPARAMETER=TEST;\n");
+            for (int axis = 0; axis < 4; axis++)
+                text.Append("ACHSE=" + axis + "; " + string.Join(" ", items.Select(i => i + "=1;")) + " // axis " + axis + "\n");
+            for (int n = 0; n < 12; n++)
+                text.AppendFormat("vmin{0:00}=1; vmax{0:00}=1; amax{0:00}=1;\n", n);
+            var file = Path.GetTempFileName();
+            File.WriteAllText(file, text.ToString());
+
+            List<MotorParameterSet> sets = MotorParameterSetReader.ReadDefinedSets(new FilePath(file));
+
+            Assert.Equal("TEST", Assert.Single(sets).Name);
+            File.Delete(file);
+        }
+
+        [Fact]
+        public void AParameterSetIsFoundByItsNameWhenItsControllerTypeComesFirst()
+        {
+            var file = Path.GetTempFileName();
+            File.WriteAllText(file, "<MotorConfig>" +
+                                    "<ParameterSet ControllerType=\"TMC5130\" Name=\"Slow\"><Version>1</Version></ParameterSet>" +
+                                    "<ParameterSet ControllerType=\"TMC5160\" Name=\"Fast\"><Version>2</Version></ParameterSet></MotorConfig>");
+
+            Assert.NotNull(MotorConfigReader.readMotorParameterSet(file, "Slow"));
+            Assert.NotNull(MotorConfigReader.readMotorParameterSet(file, "Fast"));
+            File.Delete(file);
         }
     }
 
