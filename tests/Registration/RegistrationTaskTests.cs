@@ -588,6 +588,25 @@ namespace Activity.Tests.Registration
             AssertRegistered(summary[1], motion);
         }
 
+        [Fact]
+        public void ACanceledTaskCleanedUpWithItsPoolKeptIsBackInTheNullState()
+        {
+            var desc = new AllInRegistrationTaskDesc { AutoFinalize = false };
+            desc.Jaw = Pcm("Vestibular", Identity());
+            desc.AddObject(Pcm("Slot", Motion()));
+            var task = new AllInRegistrationTask(m_ui, desc);
+            bool canceled = false;
+            task.TaskCanceled += sender => canceled = true;
+            task.Start();
+            RunUntil(() => task.CurrentItem is SelectManualRegObjectsWorkflowItem);
+
+            m_ui.Cancel();
+            RunUntil(() => canceled);
+            task.Cleanup(true);
+
+            Assert.Null(task.CurrentItem);
+        }
+
         private class TestUi : AbstractUserInterface
         {
             public readonly TestViews Views = new TestViews();
@@ -602,6 +621,7 @@ namespace Activity.Tests.Registration
             public override ViewControlProvider ViewControls => Views;
 
             public void Next() => FireNextClicked();
+            public void Cancel() => FireCancelClicked();
         }
 
         private class TestViews : ViewControlProvider
