@@ -75,6 +75,31 @@ namespace Activity.Tests.Automation
 		}
 
 		[Fact]
+		public void ReplyOnAnAcceptedSocketReachesThePeer()
+		{
+			var listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			try
+			{
+				using (var peer = new TcpClient())
+				{
+					peer.Connect((IPEndPoint)listener.LocalEndpoint);
+					peer.ReceiveTimeout = 5000;
+					var client = new Client();
+					using (var sender = new SocketSender(client))
+						sender.Send(listener.AcceptSocket(), "done", new UTF8Encoding());
+
+					Assert.Equal("done<EOF>", new StreamReader(peer.GetStream()).ReadToEnd());
+					Assert.Equal("", client.Errors);
+				}
+			}
+			finally
+			{
+				listener.Stop();
+			}
+		}
+
+		[Fact]
 		public void AssignmentFailingItsSchemaIsRefused()
 		{
 			var client = new Client();
