@@ -109,5 +109,18 @@ namespace Activity.Tests.Data
             Assert.Equal(new string[10].Select(_ => ""), cut.Skip(2));
             Assert.Equal(100 * 100, PcmFile.Read(cut[1]).CountValid());
         }
+
+        [Fact]
+        public void EmptyMeshMovedTwiceReportsBothMoves()
+        {
+            var mesh = new Mesh((List<Mesh>)null);
+            SimpleTrafo reported = null;
+            mesh.TrafoChanged += (data, trafo) => reported = trafo;
+
+            mesh.transform(SimpleTrafo.FromTranslation(1, 0, 0));
+            mesh.transform(SimpleTrafo.FromTranslation(0, 2, 0));
+
+            Assert.Equal(SimpleTrafo.FromTranslation(1, 2, 0).ToFloatArray(), reported.ToFloatArray());
+        }
     }
 }
