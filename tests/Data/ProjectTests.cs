@@ -168,5 +168,27 @@ namespace Activity.Tests.Data
             Assert.Equal(eMType.emt_SIMPLECOPING, loaded.GetSingleTooth(index).Type);
             Assert.Equal(eMType.emt_EMPTY, loaded.GetSingleTooth(index + 1).Type);
         }
+
+        [Fact]
+        public void ProjectBackFromTheFileCacheKeepsTheHiddenFilesOfItsSubfolders()
+        {
+            DirectoryInfo cacheBefore = SO.ApplicationSettings.Properties.Settings.Default.FileCachePath;
+            try
+            {
+                SO.ApplicationSettings.Properties.Settings.Default.FileCachePath = new DirectoryInfo(InFolder("cache"));
+                Directory.CreateDirectory(InFolder(Path.Combine("case", "scans")));
+                File.WriteAllText(InFolder(Path.Combine("case", "scans", ".hidden")), "kept");
+                var model = new DentalProjectModel("Case 5", "", new FolderPath(InFolder("case")), DefinitionWithCrownOn(14), DentalProjectProvider.SelnoTia);
+
+                model.LoadIntoCache(null);
+                model.RetrieveFromCache(null);
+
+                Assert.Equal("kept", File.ReadAllText(InFolder(Path.Combine("case", "scans", ".hidden"))));
+            }
+            finally
+            {
+                SO.ApplicationSettings.Properties.Settings.Default.FileCachePath = cacheBefore;
+            }
+        }
     }
 }
