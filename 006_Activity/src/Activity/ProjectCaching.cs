@@ -160,11 +160,14 @@ namespace Activity
                     fileInfo.Delete();
                 }
             }
-            // Subfolders are deleted with all their contents, including any hidden or system files
-            // inside them; only top-level files are spared.
+            // Subfolders missing from the source are deleted with all their contents; the others
+            // are mirrored below, so hidden or system files inside them are spared too.
             foreach (DirectoryInfo subDirectoryInfo in targetDir.EnumerateDirectories())
             {
-                subDirectoryInfo.Delete(true);
+                if (!Directory.Exists(Path.Combine(sourceDir.FullName, subDirectoryInfo.Name)))
+                {
+                    subDirectoryInfo.Delete(true);
+                }
             }
 
             //
