@@ -283,7 +283,9 @@ namespace RaltaTor
         /// <returns></returns>
         public override int GetHashCode()
         {
-            return get3DHashCode(X, Y, Z);
+            // Equals tolerates tiny coordinate differences, so the hash cannot depend on the
+            // coordinates; 0 also matches the hash Point3D keeps for its default point.
+            return 0;
         }
 
         /// <summary>
