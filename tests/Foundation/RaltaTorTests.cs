@@ -35,6 +35,15 @@ namespace Activity.Tests.Foundation
         }
 
         [Fact]
+        public void CenteredBoxKeepsARadiusPerAxis()
+        {
+            var box = Parse("<AxisAlignedCenteredBoundingBox><CenterX>0</CenterX><CenterY>0</CenterY><CenterZ>0</CenterZ>"
+                + "<RadiusX>0.01</RadiusX><RadiusY>0.001</RadiusY><RadiusZ>0.001</RadiusZ></AxisAlignedCenteredBoundingBox>");
+            Assert.True(box.isInside(5, 0, 0));
+            Assert.False(box.isInside(0, 5, 0));
+        }
+
+        [Fact]
         public void UnknownVolumeIsRefused()
         {
             Assert.Throws<XmlException>(() => Parse("<BoundingPyramid/>"));
@@ -45,6 +54,14 @@ namespace Activity.Tests.Foundation
         {
             Assert.True(new Point3D(1, 2, 3) == new Point3D(1.0000001f, 2, 3));
             Assert.False(new Point3D(1, 2, 3) == new Point3D(1.001f, 2, 3));
+        }
+
+        [Fact]
+        public void PointRotatedByNoAngleAboutAPivotStaysPut()
+        {
+            var point = new Point3D(2, 0, 0);
+            point.Rotate(new Point3D(1, 0, 0), new RotationMatrix3D(new Vector3D(0, 0, 1), 0));
+            Assert.True(point == new Point3D(2, 0, 0), point.ToString());
         }
     }
 }
