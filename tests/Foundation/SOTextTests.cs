@@ -15,6 +15,19 @@ namespace Activity.Tests.Foundation
         }
 
         [Fact]
+        public void ParsesASingleValueWithoutSeparator()
+        {
+            Assert.Equal(new[] { 1.5 }, NumericalParser.ParseAllFloatingPointValues("1.5", ".", null, 0));
+            Assert.Equal(new[] { 7 }, NumericalParser.ParseIntegerValues("7", null, 0));
+        }
+
+        [Fact]
+        public void CompressedTextHasAtMostTheMaximumRows()
+        {
+            Assert.Equal("a b\nc d\ne ", TextUtilities.CompressTextToLineCount("a\nb\nc\nd\ne", 3));
+        }
+
+        [Fact]
         public void RefusesTextThatIsNoNumberAndListsWithoutSeparator()
         {
             Assert.Throws<Exception>(() => NumericalParser.ParseFloatingPointValue("abc"));
