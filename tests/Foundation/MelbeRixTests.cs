@@ -1,3 +1,6 @@
+using System.Threading;
+using System.Threading.Tasks;
+using MelbeRix;
 using MelbeRix.Progress;
 using Xunit;
 
@@ -21,6 +24,24 @@ namespace Activity.Tests.Foundation
 
             first.completeProgress();
             Assert.True(target.isProgressComplete());
+        }
+
+        [Fact]
+        public void WaitForQueueCanceledWaitsForTheRunningJob()
+        {
+            using (var queue = new AsyncEventQueue())
+            using (var started = new ManualResetEventSlim())
+            using (var release = new ManualResetEventSlim())
+            {
+                queue.Enqueue(token => { started.Set(); release.Wait(); });
+                queue.Enqueue(token => { });
+                started.Wait();
+                queue.Cancel();
+                var waiting = Task.Run(() => queue.WaitForQueueCanceled());
+                Assert.False(waiting.Wait(300));
+                release.Set();
+                Assert.True(waiting.Wait(5000));
+            }
         }
 
         [Fact]
