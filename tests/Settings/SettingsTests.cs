@@ -126,6 +126,26 @@ namespace Activity.Tests.Settings
         }
 
         [Fact]
+        public void MirrorCheckWorksBeforeTheSharedPropertiesAreRead()
+        {
+            string calibration = Path.Combine(TempFolder(), "SO-20216.01-07-089");
+            Directory.CreateDirectory(Path.Combine(calibration, "output"));
+            File.WriteAllText(Path.Combine(calibration, "output", "sensor.xml"), "<Sensor/>");
+            var prefixes = SensorProperties.MirrorSensorList;
+            SensorProperties.MirrorSensorList = null;
+            try
+            {
+                var properties = new SensorProperties();
+                properties.Load(calibration, "20216");
+                Assert.True(properties.IsMirrorSensor());
+            }
+            finally
+            {
+                SensorProperties.MirrorSensorList = prefixes;
+            }
+        }
+
+        [Fact]
         public void VirtualScannerSchemaNeedsTheEnabledFlag()
         {
             var schemas = new XmlSchemaSet();
