@@ -63,6 +63,31 @@ namespace Activity.Tests.Devices
                     Assert.Equal(Color.Black.ToArgb(), frame.GetPixel(20, 10).ToArgb());
             }
         }
+
+        [Fact]
+        public unsafe void FaintPixelsAreDrawnOnlyWhenTheImageIsOpaque()
+        {
+            using (var composer = new FrameComposer(null, new Size(40, 20), 2f))
+            using (var image = new Bitmap(4, 4, PixelFormat.Format32bppArgb))
+            {
+                using (var g = Graphics.FromImage(image))
+                    g.Clear(Color.FromArgb(64, 255, 0, 0));
+                composer.DrawImage(image, 2f, true, true, SimpleTrafo.getIdentityTransformationMatrix());
+                Assert.False(AnyLit(composer));
+                composer.DrawImage(image, 2f, false, true, SimpleTrafo.getIdentityTransformationMatrix());
+                Assert.True(AnyLit(composer));
+            }
+        }
+
+        private static bool AnyLit(FrameComposer composer)
+        {
+            using (var frame = composer.GetFrame())
+                for (int y = 0; y < frame.Height; y++)
+                    for (int x = 0; x < frame.Width; x++)
+                        if (frame.GetPixel(x, y).ToArgb() != Color.Black.ToArgb())
+                            return true;
+            return false;
+        }
     }
 
     public class VirtualStereoSensorTests
