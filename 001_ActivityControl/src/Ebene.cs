@@ -121,7 +121,7 @@ namespace ActivityControl
         //abstand zwischen punkt und ebene
         public double Distance(float x, float y, float z)
         {
-            return z - m_a * x - m_b * y - m_c;
+            return m_coeff[0] * x + m_coeff[1] * y + m_coeff[2] * z - m_B;
         }
 
         /// <summary>
@@ -219,7 +219,8 @@ namespace ActivityControl
             var = 0.0;
             for (int i = 0; i < n; i++)
             { // Varianz
-                var += (B(i) - m) * (B(i) - m);
+                if (m_conf[i] > 0.0f)
+                    var += (B(i) - m) * (B(i) - m);
             }
             sum_dev = 0.0f;
             // Start at zero, so m_resmax is never negative and m_resmin never positive.
@@ -395,6 +396,7 @@ namespace ActivityControl
             if (cntfits <= 1)
                 return res;
 
+            var saved = (float[])m_conf.Clone();
             int cnt = ResidualFilter(m_coeff, fac);
             for (int i = 1; i < cntfits && cnt > 0 && (m_nobs - cnt) > minnobs; i++)
             {
@@ -403,8 +405,11 @@ namespace ActivityControl
                 if (Fit() == false)
                     return false;
                 res = Check();
+                saved = (float[])m_conf.Clone();
                 cnt = ResidualFilter(m_coeff, fac);
             }
+            if (cnt > 0)
+                m_conf = saved;
 
             return res;
         }

@@ -186,7 +186,8 @@ namespace ActivityControl
             // Hilfsgrößen für die Varianzreduktion (SQR: Summe der Quadrate)
             double sqr0 = 0;
             for (int i = 0; i < NumberOfPoints; i++)
-                sqr0 += (Intercept * Confidence[i] - y0) * (Intercept * Confidence[i] - y0);
+                if (Confidence[i] > 0)
+                    sqr0 += (Intercept * Confidence[i] - y0) * (Intercept * Confidence[i] - y0);
 
             // Kalkulation der Residuen der Filterung
             double sqr = 0;                                                 // Summe der Quadrate der Residuen
@@ -268,6 +269,7 @@ namespace ActivityControl
                 return false;
 
             var result = Check();
+            var saved = (float[])Confidence.Clone();
 
             // Repeats filtering and refitting up to 9 times. It stops when nothing more is
             // removed, or when 1000 or fewer observations would remain.
@@ -280,7 +282,10 @@ namespace ActivityControl
                     return false;
 
                 result = Check();
+                saved = (float[])Confidence.Clone();
             }
+            if (Confidence.Count(x => x > 0) != NumberOfObservations)
+                Confidence = saved;
 
             return result;
         }

@@ -1,6 +1,9 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Text;
+using BelvoVex;
 using DalroTec;
 using MotorControl;
 using SO_CardControl;
@@ -38,6 +41,63 @@ namespace Activity.Tests.Devices
         public void MoveTimeWithoutTableIsUnknown()
         {
             Assert.Equal(-1, new AxisTiming().GetMoveTime(15.0));
+        }
+
+        [Fact]
+        public void MotorTestPositionsKeepTheirDecimalsAndTheEntriesAfterALineWithoutClosingSemicolon()
+        {
+            var file = Path.GetTempFileName();
+            File.WriteAllText(file, "TESTNAME=Positions;TESTTYPE=SEQUENCE;POSITION=12.7|0|0|0;POSITION=1|0|0|0\nPOSITION=0|0|0|30;\n");
+            // Load only, not the constructor: that one reads (and makes) MotorTest.txt in the program's folder.
+            var info = (Tools.MotorTestInfo)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(Tools.MotorTestInfo));
+            const System.Reflection.BindingFlags Field = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            typeof(Tools.MotorTestInfo).GetField("myTests", Field).SetValue(info, new List<Tools.MotorTest>());
+            typeof(Tools.MotorTestInfo).GetField("myPathToMotorTestFile", Field).SetValue(info, new BelvoVex.FilePath(file));
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+            try
+            {
+                Assert.True(info.Load());
+                var positions = info.GetMotorTest("Positions").listMotorPositions;
+                Assert.Equal(new[] { (12, 0), (0, 30) }, positions.ConvertAll(p => (p.carrier, p.wedge)));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void MotorConfigLinesMayEndInAComment()
+        {
+            string[] items = { "vmin", "vmax", "amax", "vmin_ref", "vmax_ref", "amax_ref", "ref_step", "ref_diff", "axistype", "gear_ratio",
+                               "steps_per_rev", "a_threshold", "is_v0", "is_agtat", "is_aleat", "rm", "refconf", "stepparameter", "puldiv", "rmpdiv" };
+            var text = new StringBuilder("MOTORPARAMETER=TEST;\n");
+            for (int axis = 0; axis < 4; axis++)
+                text.Append("ACHSE=" + axis + "; " + string.Join(" ", items.Select(i => i + "=1;")) + " // axis " + axis + "\n");
+            for (int n = 0; n < 12; n++)
+                text.AppendFormat("vmin{0:00}=1; vmax{0:00}=1; amax{0:00}=1;\n", n);
+            var file = Path.GetTempFileName();
+            File.WriteAllText(file, text.ToString());
+
+            List<MotorParameterSet> sets = MotorParameterSetReader.ReadDefinedSets(new FilePath(file));
+
+            Assert.Equal("TEST", Assert.Single(sets).Name);
+            File.Delete(file);
+        }
+
+        [Fact]
+        public void AParameterSetIsFoundByItsNameWhenItsControllerTypeComesFirst()
+        {
+            var file = Path.GetTempFileName();
+            File.WriteAllText(file, "<MotorConfig>" +
+                                    "<ParameterSet ControllerType=\"TMC5130\" Name=\"Slow\"><Version>1</Version></ParameterSet>" +
+                                    "<ParameterSet ControllerType=\"TMC5160\" Name=\"Fast\"><Version>2</Version></ParameterSet></MotorConfig>");
+
+            Assert.NotNull(MotorConfigReader.readMotorParameterSet(file, "Slow"));
+            Assert.NotNull(MotorConfigReader.readMotorParameterSet(file, "Fast"));
+            File.Delete(file);
         }
     }
 

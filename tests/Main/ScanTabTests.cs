@@ -408,6 +408,39 @@ namespace Activity.Tests.Main
         }
 
         /// <summary>
+        /// The current tab's measurement removed while the project's other tab is hidden, so it was the only tab
+        /// shown: no tab is current any more. Before, the next one was looked for past the only shown tab, and the
+        /// removal threw.
+        /// </summary>
+        [Fact]
+        public void RemovingTheOnlyShownTabLeavesNoneCurrent()
+        {
+            SO.ScannerInfo.DeviceInfo.CreateInstance(SystemSettings.Instance.CalibrationDirectory);
+            Measurement.StatusUpdateRequested += StatusUpdate;
+            var definition = new DentalDefinition { ProjectType = DentalJobType.Patient, ScanMode = ScanModeTypes.OneJaw };
+            var crown = new ToothInfo { IsoNumber = 14, Preparation = PreparationType.Stump, Reconstruction = ReconstructionType.AnatomicCrown, Gingiva = true };
+            definition.Jaws.Upper.Teeth[crown.Index] = crown;
+            var project = new DentalProjectModel("2026-01-01-120000", "", new FolderPath(Path.GetTempPath()), definition, DentalProjectProvider.SelnoTia);
+            Measurement.ProjectName = project.ProjectName;
+            var arches = DentalArch.CreateDentalArchesFrom(definition);
+            var tabs = new TabListVm();
+            var measurements = new List<Measurement>();
+            foreach (var instruction in new WorkflowGuide(arches, project).Instructions.Where(i => i.Type == WorkflowInstruction.InstructionType.Measurement))
+            {
+                measurements.Add(MeasurementFactory.CreateMeasurement(project, arches, measurements, instruction, false));
+                tabs.AddTabVm(new TabVm(measurements.Last()));
+            }
+            Measurement.StatusUpdateRequested -= StatusUpdate;
+            tabs.HideTab(tabs.TabViewModels.Last());
+            tabs.CurrentMeasurement = measurements.First();
+
+            tabs.RemoveMeasurement(measurements.First());
+
+            Assert.Equal(2, measurements.Count);
+            Assert.Null(tabs.CurrentMeasurement);
+        }
+
+        /// <summary>
         /// An additional scan, as the window makes its measurement, is one the additional-scan checks
         /// hold: the scan procedure leaves it to the additional-scan handler (it is scanned once).
         /// </summary>
@@ -504,6 +537,77 @@ namespace Activity.Tests.Main
             Measurement.StatusUpdateRequested -= StatusUpdate;
 
             Assert.Equal(State.MSH, measurement.State);
+        }
+
+        /// <summary>
+        /// A measurement meshed after its scan, whose point clouds were only read since, is not offered meshing
+        /// again: the mesh is newer than the scan's files (their last writes), whatever was read last.
+        /// </summary>
+        [Fact]
+        public void AMeshedMeasurementWhosePointCloudsWereReadIsNotMeshedAgain()
+        {
+            var viewer = new ActivityControl.Viewer3DControl();
+            Measurement.StatusUpdateRequested += StatusUpdate;
+            Measurement measurement = ScannedMeasurement(viewer);
+            string pcm = Directory.GetFiles(measurement.ProjectModel.ProjectDirectory.Path, "*.PCM").Single();
+            File.WriteAllText(measurement.MeshFileName, "solid mesh\nendsolid mesh\n");
+            File.SetLastWriteTimeUtc(pcm, File.GetLastWriteTimeUtc(measurement.MeshFileName).AddMinutes(-1));
+            measurement.RefreshStatusInfoObject(measurement.ProjectModel.ProjectDirectory);
+            // its scan shown with the mesh, and read after the meshing
+            viewer.CreateControl();
+            viewer.ImportScan(pcm, 0, false);
+            File.SetLastAccessTimeUtc(pcm, File.GetLastAccessTimeUtc(measurement.MeshFileName).AddMinutes(1));
+
+            bool meshingOffered = measurement.CreateMeshPossible;
+            Measurement.StatusUpdateRequested -= StatusUpdate;
+
+            Assert.False(meshingOffered);
+        }
+
+        /// <summary>
+        /// A scan started without the antagonist alignment, which the user checks during the scan, keeps the
+        /// jaw's tooth types when it ends (none were saved at its start to be put back).
+        /// </summary>
+        [Fact]
+        public void AlignmentCheckedDuringTheScanKeepsTheToothTypes()
+        {
+            var viewer = new ActivityControl.Viewer3DControl();
+            Measurement.StatusUpdateRequested += StatusUpdate;
+            var measurement = (DentDefineMeasurement)ScannedMeasurement(viewer);
+            var types = Enumerable.Range(0, 16).Select(i => measurement.DentalArch.GetSingleTooth(i).Type).ToList();
+
+            measurement.IsMeasuring = true;
+            measurement.AntagonistAlignmentChecked = true;
+            measurement.IsMeasuring = false;
+            Measurement.StatusUpdateRequested -= StatusUpdate;
+
+            Assert.Equal(types, Enumerable.Range(0, 16).Select(i => measurement.DentalArch.GetSingleTooth(i).Type));
+        }
+
+        /// <summary>
+        /// A jaw's tab takes no tooth positions from a finished situ scan of the same jaw: situ scans are not the
+        /// normal case (before, the check asked the jaw itself whether it is a situ).
+        /// </summary>
+        [Fact]
+        public void AJawTakesNoToothPositionsFromASituOfTheSameJaw()
+        {
+            var viewer = new ActivityControl.Viewer3DControl();
+            Measurement.StatusUpdateRequested += StatusUpdate;
+            Measurement jaw = ScannedMeasurement(viewer);
+            var situ = new DentDefineMeasurement(Measurement.ProjectName + "-situ", "Situ", null, (DentalProjectModel)jaw.ProjectModel, VirtualScanner.Scanner, jaw.DentalArch.Clone())
+            {
+                MeasurementCategory = new MeasurementDescription(MeasurementDescription.MeasurementType.SituOfUpperJaw),
+                ScanState = ScanState.Finished
+            };
+            situ.DentalArch.Scan2DPositionInfo = new View2DInfo(View2DInfo.Position3DOrigin.FROM_2D_BIT)
+            {
+                Positions3D = Enumerable.Range(0, 16).ToDictionary(i => i, i => new RaltaTor.Vector3D(i, 0, 0))
+            };
+
+            bool taken = jaw.TryToGetToothPositionsFromOtherMeasurements(new List<Measurement> { jaw, situ });
+            Measurement.StatusUpdateRequested -= StatusUpdate;
+
+            Assert.False(taken);
         }
 
         /// <summary>

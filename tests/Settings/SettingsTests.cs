@@ -69,6 +69,24 @@ namespace Activity.Tests.Settings
         }
 
         [Fact]
+        public void UserSettingsAreWrittenWithoutAStandbyAddress()
+        {
+            string file = Path.Combine(TempFolder(), "UserSettings.xml");
+            string address = global::Tools.Settings.StandbyIP_Address;
+            global::Tools.Settings.StandbyIP_Address = null;
+            try
+            {
+                typeof(global::Tools.Settings).GetMethod("saveToDisk", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(global::Tools.Settings.getInstance(), new object[] { new FilePath(file) });
+                Assert.NotNull(XDocument.Load(file).Root.Element("UserSettings"));
+            }
+            finally
+            {
+                global::Tools.Settings.StandbyIP_Address = address;
+            }
+        }
+
+        [Fact]
         public void SensorIdComesFromTheCalibrationFolderNameAndPacksIntoThreeBytes()
         {
             var id = new SensorID(Path.Combine("calibration", "Sensors", "SO-2023302100451"));
@@ -104,6 +122,26 @@ namespace Activity.Tests.Settings
                 if (lateralResolution > 0)
                     SensorProperties.Current.setLateralResolution(lateralResolution);
                 DeviceInfo.CreateInstance(SystemSettings.Instance.CalibrationDirectory);
+            }
+        }
+
+        [Fact]
+        public void MirrorCheckWorksBeforeTheSharedPropertiesAreRead()
+        {
+            string calibration = Path.Combine(TempFolder(), "SO-20216.01-07-089");
+            Directory.CreateDirectory(Path.Combine(calibration, "output"));
+            File.WriteAllText(Path.Combine(calibration, "output", "sensor.xml"), "<Sensor/>");
+            var prefixes = SensorProperties.MirrorSensorList;
+            SensorProperties.MirrorSensorList = null;
+            try
+            {
+                var properties = new SensorProperties();
+                properties.Load(calibration, "20216");
+                Assert.True(properties.IsMirrorSensor());
+            }
+            finally
+            {
+                SensorProperties.MirrorSensorList = prefixes;
             }
         }
 

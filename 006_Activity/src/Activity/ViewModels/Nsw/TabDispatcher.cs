@@ -104,13 +104,14 @@ namespace Activity.ViewModels.Nsw
             Monitor.Enter(this);
             m_currentDialog.deactivate();
             m_currentDialog = null;
-            // Requires a current tab; canceling a dialog shown before any tab was switched to
-            // throws here.
-            TabButton currentTab = m_current.Value;
-            // The canceled tab leaves the history, so the following Undispatch steps back to the
-            // tab before it.
-            m_tabsThatHaveData.Remove(currentTab);
-            m_current.Value.Button.SetSelected(false);
+            if (m_current != null)
+            {
+                TabButton currentTab = m_current.Value;
+                // The canceled tab leaves the history, so the following Undispatch steps back to the
+                // tab before it.
+                m_tabsThatHaveData.Remove(currentTab);
+                m_current.Value.Button.SetSelected(false);
+            }
             m_current = null;
             m_continueAction.enable();
 
@@ -206,7 +207,7 @@ namespace Activity.ViewModels.Nsw
             }
 
             // If the current tab is approvable, mark it as approved and fire its approved event.
-            if (m_current.Value.Tab.isCurrentlyApprovable() == true)
+            if (m_current.Value.Tab.isCurrentlyApprovable() == true && !m_approvedTabs.Contains(m_current.Value))
             {
                 Logger.GetLogger("Workflow").Debug("Approved tab: " + m_current.Value.Tab.getVM().Name);
                 m_approvedTabs.Add(m_current.Value);
@@ -332,7 +333,7 @@ namespace Activity.ViewModels.Nsw
                 m_current.Value.Button.SetSelected(false);
 
                 // Approve the current tab if it is approvable
-                if (m_current.Value.Tab.isCurrentlyApprovable() == true)
+                if (m_current.Value.Tab.isCurrentlyApprovable() == true && !m_approvedTabs.Contains(m_current.Value))
                 {
                     Logger.GetLogger("Workflow").Debug("Approved tab: " + m_current.Value.Tab.getVM().Name);
                     m_approvedTabs.Add(m_current.Value);
