@@ -468,8 +468,9 @@ namespace Activity.Tests.Registration
         }
 
         /// <summary>
-        /// The lower jaw of #66: its crest along the arch y = 20 - 0.04 x² (d the distance from it),
-        /// its teeth 7 mm apart.
+        /// A lower jaw with teeth alike along its arch, on which a lone die top comes near the jaw at
+        /// wrong places: its crest along the arch y = 20 - 0.04 x² (d the distance from it), its teeth
+        /// 7 mm apart.
         /// </summary>
         private static float LowerJaw(float x, float y)
         {
