@@ -164,15 +164,16 @@ namespace ActivityControl
             }
                 
             // Averages spin and wedge axes only; carrier and excenter of the merged pose are set
-            // to 0. Averaging after normalizing means 350 and 10 give 180.
-            double s = (mi1.Target.Axis[2] + mi2.Target.Axis[2]) / 2.0;
-            double w = (mi1.Target.Axis[3] + mi2.Target.Axis[3]) / 2.0;
+            // to 0. Spin and wedge are averaged the shorter way round the circle, so 350 and 10
+            // give 0, not 180.
+            double s = (mi1.Target.Axis[2] + Math.IEEERemainder(mi2.Target.Axis[2] - mi1.Target.Axis[2], 360.0) / 2.0 + 360.0) % 360.0;
+            double w = (mi1.Target.Axis[3] + Math.IEEERemainder(mi2.Target.Axis[3] - mi1.Target.Axis[3], 360.0) / 2.0 + 360.0) % 360.0;
 
             // The merged measurement keeps the first input's strategy and always allows further
             // merging.
             var mi = new MeasurementInformation(new AxesInformation(new AxesPosition(0.0, 0.0, s, w)), mi1.StrategyInfo, true);
-            mi.Target.spin = (mi1.Target.spin + mi2.Target.spin) / 2.0;
-            mi.Target.wedge = (mi1.Target.wedge + mi2.Target.wedge) / 2.0;
+            mi.Target.spin = (mi1.Target.spin + Math.IEEERemainder(mi2.Target.spin - mi1.Target.spin, 360.0) / 2.0 + 360.0) % 360.0;
+            mi.Target.wedge = (mi1.Target.wedge + Math.IEEERemainder(mi2.Target.wedge - mi1.Target.wedge, 360.0) / 2.0 + 360.0) % 360.0;
             mi.Target.p0 = (mi1.Target.p0 + mi2.Target.p0) / 2.0;
             mi.Target.p1 = (mi1.Target.p1 + mi2.Target.p1) / 2.0;
 

@@ -25,6 +25,25 @@ namespace Activity.Tests.Scanner
             Assert.Null(BewegungsPlaner.motiontime);
         }
 
+        /// <summary>
+        /// Two measurements a few degrees either side of zero (spin -6 and 4, wedge -4 and 2, as a
+        /// strategy may plan them) are merged at -1 degree, i.e. 359, and not on the opposite side.
+        /// </summary>
+        [Fact]
+        public void MeasurementsEitherSideOfZeroAreMergedBetweenThem()
+        {
+            var strategy = new StrategyInformation("Test");
+            var below = new MeasurementInformation(new MotorControl.AxesInformation(0, 0, -4, -6, new double[] { 0, 0, -6, -4 }), strategy);
+            var above = new MeasurementInformation(new MotorControl.AxesInformation(0, 0, 2, 4, new double[] { 0, 0, 4, 2 }), strategy);
+
+            var merged = MeasurementInformation.Combine(below, above);
+
+            Assert.Equal(359, merged.Target.Axis[2], 6);
+            Assert.Equal(359, merged.Target.Axis[3], 6);
+            Assert.Equal(359, merged.Target.spin, 6);
+            Assert.Equal(359, merged.Target.wedge, 6);
+        }
+
         private sealed class Operation : DependencyGraphItem
         {
             public int Order;
