@@ -78,13 +78,13 @@ namespace ActivityControl
         }
 
         /// <summary>
-        /// Sub changes Pts[0] and Pts[1] themselves, since these are references and not copies, so
-        /// the triangle's vertices are altered after this call.
+        /// The edge vectors are formed on copies of Pts[0] and Pts[1], so the triangle's vertices
+        /// stay as they are.
         /// </summary>
         public COnePoint CalcTriNormalFromPoints()
         {
-            COnePoint OnePoint1 = Pts[0];
-            COnePoint OnePoint2 = Pts[1];
+            COnePoint OnePoint1 = new COnePoint(Pts[0].m_fCX, Pts[0].m_fCY, Pts[0].m_fCZ);
+            COnePoint OnePoint2 = new COnePoint(Pts[1].m_fCX, Pts[1].m_fCY, Pts[1].m_fCZ);
             COnePoint OnePoint3 = Pts[2];
 
             OnePoint1.Sub(OnePoint2);

@@ -110,6 +110,24 @@ namespace Activity.Tests.Data
             Assert.Equal(100 * 100, PcmFile.Read(cut[1]).CountValid());
         }
 
+        /// <summary>
+        /// A triangle keeps its corners when its normal is computed from them: the normal of the
+        /// tilted triangle points up, and z inside it is still read from the corners' heights.
+        /// </summary>
+        [Fact]
+        public void TriangleNormalLeavesTheCornersAsTheyWere()
+        {
+            var triangle = new CTriangle();
+            triangle.Pts = new[] { new COnePoint(1, 1, 2), new COnePoint(5, 1, 6), new COnePoint(1, 5, 10) };
+
+            triangle.Nrv = triangle.CalcTriNormalFromPoints();
+            float z = 0;
+
+            Assert.True(triangle.Nrv.m_fCZ > 0);
+            Assert.True(triangle.CalcTrianglePointZ(2, 2, ref z, true));
+            Assert.Equal(5, z, 4);
+        }
+
         [Fact]
         public void EmptyMeshMovedTwiceReportsBothMoves()
         {
