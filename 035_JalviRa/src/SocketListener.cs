@@ -327,8 +327,9 @@ namespace JalviRa
             int numChars = myCurrentIncomingMessageDecoder.GetChars(clientPt.Buffer, startInBufferForText, numRead - startInBufferForText, chars, 0);
             clientPt.TextBuilder.Append(chars, 0, numChars);
 
-            // capture the text that was received so far.
-            currentMessage = clientPt.TextBuilder.ToString();
+            // capture the text that was received so far, from where an end tag can start: the earlier text held none.
+            int searchFrom = Math.Max(0, clientPt.TextBuilder.Length - numChars - ourMessageClosingTag.Length + 1);
+            currentMessage = clientPt.TextBuilder.ToString(searchFrom, clientPt.TextBuilder.Length - searchFrom);
 
             // see if we've got all we need
             int endTagLoc = currentMessage.IndexOf(ourMessageClosingTag);
@@ -338,7 +339,7 @@ namespace JalviRa
                myCurrentIncomingMessageEncoding = null;
 
                // message has been completely received. Strip out everything after the tag, and we've got a message.
-               string message = currentMessage.Substring(0, endTagLoc);
+               string message = clientPt.TextBuilder.ToString(0, searchFrom + endTagLoc);
                myClient.OnClientMessage(message, workSocket);
 
                // Empirical evidence dictates that the connection is closed after onClientMessage() returns, so closing it here can lead to unpredictable errors.

@@ -354,7 +354,11 @@ namespace SO.SocketCommunication
                     decodedChars, 0);
                 recMessage.TextBuilder.Append(decodedChars, 0, decodedCount);
 
-                messageReceived = recMessage.TextBuilder.ToString();
+                /*
+                 * Only the text from where a closing tag can start is taken: the earlier text held none.
+                 */
+                int searchStart = Math.Max(0, recMessage.TextBuilder.Length - decodedCount - MessageClosingTag.Length + 1);
+                messageReceived = recMessage.TextBuilder.ToString(searchStart, recMessage.TextBuilder.Length - searchStart);
 
                 /*
                  * We now need to check if all of the bytes to be sent have been sent, as indicated by the closing tag 
@@ -365,7 +369,7 @@ namespace SO.SocketCommunication
                 {
                     m_incomingMessageDecoders.Remove(actedClient);
 
-                    string actualMessage = messageReceived.Substring(0, messageClosingTagIndex);
+                    string actualMessage = recMessage.TextBuilder.ToString(0, searchStart + messageClosingTagIndex);
 
                     /*
                      * It is up to the client to call disconnect on actedClient once the entire 
