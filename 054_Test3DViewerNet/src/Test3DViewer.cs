@@ -364,7 +364,8 @@ namespace Test3DViewer_Net
             BitmapData bmpData = screenShot.LockBits(new Rectangle(0, 0, screenWidth, screenHeight),
                                                          ImageLockMode.ReadWrite, screenShot.PixelFormat);
             screenShot.UnlockBits(bmpData);
-            // Bitmap.Save throws if the c:/test folder does not exist.
+            // Bitmap.Save throws if the c:/test folder does not exist, so it is made first.
+            Directory.CreateDirectory("c:/test");
             screenShot.Save("c:/test/screenshot.png");
 
             // Show the screenshot in a popup window for testing purposes
