@@ -229,7 +229,8 @@ namespace AlneVik
                 m_vertexNormals.AddRange(meshToMerge.m_vertexNormals);
             else
                 m_vertexNormals = null;
-            foreach (int item in meshToMerge.m_indices)
+            // A copy is enumerated, so a mesh can be merged with itself.
+            foreach (int item in meshToMerge.m_indices.ToArray())
             {
                 m_indices.Add(item + offset);
             }

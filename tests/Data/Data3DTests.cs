@@ -72,6 +72,18 @@ namespace Activity.Tests.Data
             Assert.Equal(4, new StlMeshFile(new FilePath(jaw)).getMesh().NumTriangles());
         }
 
+        [Fact]
+        public void AMeshMergedWithItselfHoldsItsTrianglesTwice()
+        {
+            var merged = new PlyMeshFile(new FilePath(Square("jaw.stl", 0)));
+            int vertices = (int)merged.getMesh().NumVertices();
+
+            merged.merge(merged);
+
+            Assert.Equal(4, merged.getMesh().NumTriangles());
+            Assert.Equal(merged.getMesh().GetTriangle(0).v0 + vertices, merged.getMesh().GetTriangle(2).v0);
+        }
+
         /// <summary>An STL of two triangles, a 1 mm square at x.</summary>
         private string Square(string name, float x)
         {
