@@ -82,9 +82,12 @@ namespace AlneVik
             m_vertices.Add(value.GetX());
             m_vertices.Add(value.GetY());
             m_vertices.Add(value.GetZ());
-            // A colour entry is added per vertex to keep colours in step with positions, but no
-            // normal is added, so normals can fall behind vertices.
+            // A colour entry is added per vertex to keep colours in step with positions, and a
+            // zero normal (as GetVertexNormal gives for a vertex without one) where the mesh holds
+            // vertex normals, so they do not fall behind the vertices.
             m_vertexColors.Add(0);
+            if (m_vertexNormals?.Count > 0)
+                m_vertexNormals.Add(new VertexCli());
             GC.KeepAlive(this);
             return (long)ret;
         }

@@ -84,6 +84,20 @@ namespace Activity.Tests.Data
             Assert.Equal(merged.getMesh().GetTriangle(0).v0 + vertices, merged.getMesh().GetTriangle(2).v0);
         }
 
+        [Fact]
+        public void AVertexAddedBeforeAMergeKeepsTheMergedNormalsOnTheirVertices()
+        {
+            var mesh = new MeshCli(new List<float> { 0, 0, 0, 1, 0, 0, 0, 1, 0 }, new List<VertexCli> { new VertexCli(0, 0, 1), new VertexCli(0, 0, 1), new VertexCli(0, 0, 1) }, new List<int> { 0, 1, 2 }, new List<uint> { 0, 0, 0 }, false, false);
+            var other = new MeshCli(new List<float> { 5, 0, 0, 6, 0, 0, 5, 1, 0 }, new List<VertexCli> { new VertexCli(1, 0, 0), new VertexCli(0, 1, 0), new VertexCli(0, 0, -1) }, new List<int> { 0, 1, 2 }, new List<uint> { 0, 0, 0 }, false, false);
+
+            mesh.AddVertex(new VertexCli(2, 2, 2));
+            mesh.Merge(other);
+
+            Assert.Equal(5f, mesh.GetVertex(4).GetX());
+            Assert.Equal(1f, mesh.GetVertexNormal(4).GetX());
+            Assert.Equal(-1f, mesh.GetVertexNormal(6).GetZ());
+        }
+
         /// <summary>An STL of two triangles, a 1 mm square at x.</summary>
         private string Square(string name, float x)
         {
