@@ -532,7 +532,10 @@ namespace ActivityControl
 
         public void Move2ToothPresentationPosition(int toothIndex, double elevatorHeightInMM)
         {
-            Move2ToothPresentation(toothIndex);
+            if (!Move2ToothPresentation(toothIndex))
+            {
+                throw new MotorException("MotorPositioningError");
+            }
             if (DeviceInfo.Current.hasMotorizedElevator())
             {
                 MoveElevatorToPosition(elevatorHeightInMM);

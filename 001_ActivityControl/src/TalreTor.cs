@@ -665,7 +665,10 @@ namespace ActivityControl
 
         public static void Move2ToothPresentationPosition(int toothIndex, double elevatorHeightInMM)
         {
-            Scanner.Move2ToothPresentation(toothIndex);
+            if (!Scanner.Move2ToothPresentation(toothIndex))
+            {
+                throw new Exception("MotorPositioningError");
+            }
 
             if (DeviceInfo.Current.hasMotorizedElevator())
             {

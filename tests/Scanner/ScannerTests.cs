@@ -102,5 +102,15 @@ namespace Activity.Tests.Scanner
             Assert.Contains("Sensor ID from SO folder", VirtualScanner.InitializationLog);
             Assert.DoesNotContain("SensorId in EEPROM", VirtualScanner.InitializationLog);
         }
+
+        /// <summary>
+        /// The virtual scanner has no service position, so the axes can't be moved to a tooth: the
+        /// move says so rather than going on to the elevator and the motors' power.
+        /// </summary>
+        [Fact]
+        public void ToothPresentationMoveReportsAxesThatCouldNotBeMoved()
+        {
+            Assert.Throws<MotorControl.MotorException>(() => VirtualScanner.Scanner.Move2ToothPresentationPosition(7, 0));
+        }
     }
 }
