@@ -871,13 +871,13 @@ namespace ActivityControl
                 return;
             }
 
-            // Locks the Scanner instance so moves from other threads, such as MoveToServiceThread,
-            // do not overlap.
-            Monitor.Enter(Scanner);
-
             // Light-barrier angles are used because both the compare below and
             // MoveRelativeToLightBarriers use that frame.
             AxesPosition servicePosition = GetServicePosition(true);
+
+            // Locks the Scanner instance so moves from other threads, such as MoveToServiceThread,
+            // do not overlap.
+            Monitor.Enter(Scanner);
 
             try
             {
