@@ -67,5 +67,28 @@ namespace Activity.Tests.Gui
                 Assert.True(row.ClientRectangle.Contains(child.Bounds), child.Bounds + " in " + row.ClientRectangle);
             }
         }
+
+        /// <summary>
+        /// The layouts made for a top-down flow stack the children of the panel they lay out one below
+        /// the other, narrow ones too, as the combo box's drop-down list its entries.
+        /// </summary>
+        [Fact]
+        public void TopDownLayoutsStackTheChildrenOfAnyPanel()
+        {
+            using (var menu = new Panel())
+            using (var column = new Panel { ClientSize = new Size(100, 100) })
+            {
+                foreach (var panel in new[] { menu, column })
+                {
+                    panel.Controls.AddRange(new[] { 60, 20, 20 }.Select(width => new Control { Size = new Size(width, 20), Margin = Padding.Empty }).ToArray());
+                }
+                new ActivityGUIElements.FlatGUI.Layout.FixedDirectionFlowLayout(ActivityGUIElements.FlatGUI.Layout.FixedDirectionFlowLayout.LayoutDirection.Vertical)
+                    .Layout(menu, new LayoutEventArgs(menu, null));
+                new ActivityGUIElements.FlatGUI.Layout.FlowLayout(FlowDirection.TopDown).Layout(column, new LayoutEventArgs(column, null));
+
+                Assert.All(new[] { menu, column }, panel => Assert.Equal(new[] { new Point(0, 0), new Point(0, 20), new Point(0, 40) },
+                                                                          panel.Controls.Cast<Control>().Select(c => c.Location)));
+            }
+        }
     }
 }

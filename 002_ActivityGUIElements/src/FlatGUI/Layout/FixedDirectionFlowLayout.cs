@@ -84,7 +84,19 @@ namespace ActivityGUIElements.FlatGUI.Layout
             // This brilliant solution allows a deferred layout after the layout has been processed. ^^
             myLayoutLock = false;
             // Placing the children is left to the FlowLayoutPanel engine once the container size
-            // is settled, with the lock already cleared.
+            // is settled, with the lock already cleared. That engine reads its flow direction from
+            // the container it lays out, left to right for all but a FlowLayoutPanel, so a
+            // vertical layout stacks its children here.
+            if (myLayoutDirection == LayoutDirection.Vertical)
+            {
+                var top = parent.DisplayRectangle.Top;
+                foreach (var child in children)
+                {
+                    child.Location = new Point(parent.DisplayRectangle.Left + child.Margin.Left, top + child.Margin.Top);
+                    top = child.Bottom + child.Margin.Bottom;
+                }
+                return false;
+            }
             myDefferedLayoutEngine.Layout(container,layoutEventArgs);
             return false;
         }
@@ -100,8 +112,8 @@ namespace ActivityGUIElements.FlatGUI.Layout
                 // Panel.PerformLayout() uses the FlowLayout LayoutEngine and everything might work since this constructor call isn't 
                 // bugged on its own! :(
                 case LayoutDirection.Horizontal:
-                    // The direction is set explicitly after the panel is created, and the engine
-                    // is taken only afterwards so it picks up this direction.
+                    // The direction is set explicitly after the panel is created; the engine taken
+                    // from it still reads the direction of the container it lays out.
                     panel.FlowDirection = FlowDirection.LeftToRight;
                     break;
                 case LayoutDirection.Vertical:

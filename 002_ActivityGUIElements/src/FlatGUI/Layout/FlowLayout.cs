@@ -4,8 +4,9 @@ using System.Windows.Forms.Layout;
 namespace ActivityGUIElements.FlatGUI.Layout
 {
     /// <summary>
-    /// Uses the layout engine of a FlowLayoutPanel, created with the given direction, for any
-    /// container.
+    /// Uses the layout engine of a FlowLayoutPanel for any container. That engine reads the flow
+    /// direction from the container it lays out, left to right for all but a FlowLayoutPanel, so
+    /// the other directions take the primitive flow of the same name.
     /// </summary>
     internal sealed class FlowLayout : LayoutEngine
     {
@@ -15,7 +16,8 @@ namespace ActivityGUIElements.FlatGUI.Layout
         {
             var flowLayoutPanel = new FlowLayoutPanel {FlowDirection = direction};
 
-            flowLayoutPanelLayoutEngine = flowLayoutPanel.LayoutEngine;
+            flowLayoutPanelLayoutEngine = direction == FlowDirection.LeftToRight ? flowLayoutPanel.LayoutEngine
+                : new PrimitiveFlowLayout((PrimitiveFlowLayout.FlowDirection)System.Enum.Parse(typeof(PrimitiveFlowLayout.FlowDirection), direction.ToString()));
         }
 
         public override bool Layout(object container, LayoutEventArgs layoutEventArgs)
