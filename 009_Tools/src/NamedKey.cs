@@ -715,14 +715,10 @@ namespace Tools
 			return (val==null)?TConvert.get_Split((string)myDefValue, i ):val;
 		}
 		
-		/// <summary>
-		/// Whether set_Split changes temp in place is not visible here. The value written back is
-		/// whatever temp refers to after the call.
-		/// </summary>
 		public void set_ValueExternItem( int i, string value )
 		{
 			var temp = (string)RawValueExtern;
-			TConvert.set_Split( temp, i, value );
+			TConvert.set_Split( ref temp, i, value );
 			RawValueExtern = temp;
 		}
 
@@ -754,7 +750,7 @@ namespace Tools
 		public void set_ValueItem( int i, string value )
 		{
 			var temp = (string)RawValue;
-			TConvert.set_Split( temp, i, value );
+			TConvert.set_Split( ref temp, i, value );
 			RawValue = temp;
 		}
 		

@@ -226,12 +226,11 @@ namespace Tools
 		}
 
 		/// <summary>
-		/// The updated string is returned by SetSplitStringItem and discarded here, so the caller's
-		/// string is never changed.
+		/// The updated string is handed back to the caller through s.
 		/// </summary>
-		public static void set_Split(char c, string s, int i, string value)
+		public static void set_Split(char c, ref string s, int i, string value)
 		{
-			SetSplitStringItem(c, s, i, value);
+			s = SetSplitStringItem(c, s, i, value);
 		}
 
 		/// <summary>
@@ -245,9 +244,9 @@ namespace Tools
 			return get_Split(StdSep, s, i);
 		}
 
-		public static void set_Split(string s, int i, string value)
+		public static void set_Split(ref string s, int i, string value)
 		{
-			set_Split(StdSep, s, i, value);
+			set_Split(StdSep, ref s, i, value);
 		}
 
 		/// <summary>

@@ -99,16 +99,15 @@ namespace MelbeRix
     /// </summary>
     public static string get_Split(char c, string s, int i)            { return GetSplitStringItem(c, s, i); } 
     /// <summary>
-    /// The updated string is discarded and strings are immutable, so this setter has no visible
-    /// effect.
+    /// The updated string is handed back to the caller through s.
     /// </summary>
-    public static void   set_Split(char c, string s, int i, string value) { TConvert.SetSplitStringItem(c, s, i, value); }
+    public static void   set_Split(char c, ref string s, int i, string value) { s = TConvert.SetSplitStringItem(c, s, i, value); }
 
     /// <summary>
     /// string split item Indexer (Standard-Separator)
     /// </summary>
     public static string get_Split(string s, int i) { return get_Split(StdSep, s, i); } 
-    public static void   set_Split(string s, int i, string value) { set_Split(StdSep, s, i, value); }
+    public static void   set_Split(ref string s, int i, string value) { set_Split(StdSep, ref s, i, value); }
 
     #endregion
 

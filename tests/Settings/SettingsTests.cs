@@ -55,6 +55,21 @@ namespace Activity.Tests.Settings
         }
 
         [Fact]
+        public void OneItemOfASplitSettingIsChangedInTheFileAndInMemory()
+        {
+            LoadSystemSettings("<Settings><Activity><AxisPoint Value=\"1;2;3\"/></Activity></Settings>");
+            var key = new NamedKey(NamedKey.Type.Xml, "Activity/", "AxisPoint", "0;0;0", false);
+            var intern = new NamedKey("AxisPoint", "1;2;3");
+
+            key.set_ValueItem(1, "5");
+            Assert.Equal("1;5;3", NamedKey.XmlDoc.SelectSingleNode("//Activity/AxisPoint/@Value").Value);
+            key.set_ValueExternItem(2, "7");
+            Assert.Equal("1;5;7", key.Value);
+            intern.set_ValueItem(0, "4");
+            Assert.Equal("4;2;3", intern.Value);
+        }
+
+        [Fact]
         public void ChangedUserSettingIsSavedAndReadBack()
         {
             string folder = TempFolder();
