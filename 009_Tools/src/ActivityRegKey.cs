@@ -295,9 +295,7 @@ namespace Tools
                 AntagonistArticulatorAxisPoint1 = new NamedKey("AntagonistArticulatorAxisPoint1", "");
                 AntagonistArticulatorAxisPoint2 = new NamedKey("AntagonistArticulatorAxisPoint2", "");
                 AntagonistArticulatorTrafo = new NamedKey("AntagonistArticulatorTrafo", "");
-                // This uses the same key name as AntagonistArticulatorTrafo, so both fields refer
-                // to the "AntagonistArticulatorTrafo" setting, not a separate lower-jaw one.
-                AntagonistArticulatorTrafoLower = new NamedKey("AntagonistArticulatorTrafo", "");
+                AntagonistArticulatorTrafoLower = new NamedKey("AntagonistArticulatorTrafoLower", "");
                 log.Debug("DONE.");
                 try
                 {  // to read the config with additional missing key exception
