@@ -38,5 +38,22 @@ namespace MotorControl
 			puldiv = -1;
             rmpdiv = -1;
         }
+
+        public override bool Equals(object objToCompare)
+        {
+            MotorParameterValues r = objToCompare as MotorParameterValues;
+            if (r == null)
+                return false;
+
+            return vmin == r.vmin && vmax == r.vmax && amax == r.amax &&
+                    a_threshold == r.a_threshold && is_v0 == r.is_v0 && is_agtat == r.is_agtat &&
+                    is_aleat == r.is_aleat && rm == r.rm && refconf == r.refconf &&
+                    stepparameter == r.stepparameter && puldiv == r.puldiv && rmpdiv == r.rmpdiv;
+        }
+
+        public override int GetHashCode()
+        {
+            return unchecked(((vmin * 31 + vmax) * 31 + amax) * 31 + refconf);
+        }
     }
 }

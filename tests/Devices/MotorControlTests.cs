@@ -88,6 +88,28 @@ namespace Activity.Tests.Devices
         }
 
         [Fact]
+        public void ParameterSetsReadTwiceFromTheSameFileAreEqual()
+        {
+            string[] items = { "vmin", "vmax", "amax", "vmin_ref", "vmax_ref", "amax_ref", "ref_step", "ref_diff", "axistype", "gear_ratio",
+                               "steps_per_rev", "a_threshold", "is_v0", "is_agtat", "is_aleat", "rm", "refconf", "stepparameter", "puldiv", "rmpdiv" };
+            var text = new StringBuilder("MOTORPARAMETER=TEST;\n");
+            for (int axis = 0; axis < 4; axis++)
+                text.Append("ACHSE=" + axis + "; " + string.Join(" ", items.Select(i => i + "=1;")) + "\n");
+            for (int n = 0; n < 12; n++)
+                text.AppendFormat("vmin{0:00}=1; vmax{0:00}=1; amax{0:00}=1;\n", n);
+            var file = Path.GetTempFileName();
+            File.WriteAllText(file, text.ToString());
+
+            var first = Assert.Single(MotorParameterSetReader.ReadDefinedSets(new FilePath(file)));
+            var second = Assert.Single(MotorParameterSetReader.ReadDefinedSets(new FilePath(file)));
+
+            Assert.True(first.Equals(second));
+            Assert.Equal(first.Axes[2], second.Axes[2]);
+            Assert.Equal(first.Axes[2].GetHashCode(), second.Axes[2].GetHashCode());
+            File.Delete(file);
+        }
+
+        [Fact]
         public void AParameterSetIsFoundByItsNameWhenItsControllerTypeComesFirst()
         {
             var file = Path.GetTempFileName();
