@@ -382,14 +382,15 @@ namespace RaltaTor
         public SimpleTrafo(string stringTrafo)
         {
             myRawTrafo = new double[16];
-            // Commas become dots, so values must be split by ';' only. Split stops at 16 parts,
-            // and the 16th part keeps any remaining text.
-            string[] s = stringTrafo.Replace(",", ".").Split(new Char[] { ';' }, 16, StringSplitOptions.RemoveEmptyEntries);
+            // Commas become dots, so values must be split by ';' only. Trailing ';', as ToString
+            // writes, are dropped; split stops at 16 parts, and the 16th part keeps any remaining text.
+            string[] s = stringTrafo.Replace(",", ".").TrimEnd(';').Split(new Char[] { ';' }, 16, StringSplitOptions.RemoveEmptyEntries);
             for (int i = 0; i < 16; i++)
             {
-                // A parse failure is ignored and leaves that slot at 0. Fewer than 16 parts throws
-                // IndexOutOfRangeException. Use FromString for validated input.
-                FastTryParseDouble(s[i], out myRawTrafo[i]);
+                // A value that is no number throws FormatException; the infinity and NaN symbols
+                // are taken as they are. Fewer than 16 parts throws IndexOutOfRangeException.
+                if (!FastTryParseDouble(s[i], out myRawTrafo[i]))
+                    throw new FormatException("Trafo value " + i + " is no number: " + s[i]);
             }
         }
 

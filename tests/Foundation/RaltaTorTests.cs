@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Xml;
 using RaltaTor;
 using Xunit;
@@ -62,6 +63,16 @@ namespace Activity.Tests.Foundation
             var point = new Point3D(2, 0, 0);
             point.Rotate(new Point3D(1, 0, 0), new RotationMatrix3D(new Vector3D(0, 0, 1), 0));
             Assert.True(point == new Point3D(2, 0, 0), point.ToString());
+        }
+
+        [Fact]
+        public void AxisTrafoTextIsReadBackWholeAndTextThatIsNoNumberIsRefused()
+        {
+            // The axes' trafos are kept as ToString writes them (AxesFuncs.SetFineMatrix) and read with the text constructor.
+            var axis = new double[] { 0, 0, 1, 0, 1, 0, 0, 0, 0, 1, 0, 15, 0, 0, 0, 1 };
+            var read = new SimpleTrafo(new SimpleTrafo(axis).ToString());
+            Assert.Equal(axis, Enumerable.Range(0, 16).Select(i => read[i]));
+            Assert.Throws<System.FormatException>(() => new SimpleTrafo("1;0;0;0;0;1;0;0;0;0;1;0;0;0;0;one"));
         }
     }
 }
