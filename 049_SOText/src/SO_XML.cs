@@ -274,8 +274,8 @@ namespace SO_Text
 				if (XmlNodeType.CDATA == nodeToWrite.NodeType)
 					currentValueToWrite = RemoveCDataTags(currentValueToWrite);
 				// Stored entity text is changed back to characters before writing. "&amp;#013;" is
-				// replaced first, so "&amp;#013;" becomes "\r" and not "&\r". The writer then
-				// escapes '&' once more, so "&lt;" in the output text becomes "&amp;lt;".
+				// replaced first, so "&amp;#013;" becomes "\r" and not "&\r". The writer escapes
+				// '<', '>' and '&' itself.
 				writer.WriteString
 				(
 					currentValueToWrite
@@ -286,9 +286,7 @@ namespace SO_Text
 						.Replace("&quot;", "\"")
 						.Replace("apos;", "'")
 						.Replace("&amp;'", "'")
-						.Replace("<", "&lt;")
 						.Replace("&amp;lt;", "&lt;")
-						.Replace(">", "&gt;")
 						.Replace("&amp;#013;", "\r")
 						.Replace("&amp;gt;", "&gt;")
 				);

@@ -49,5 +49,19 @@ namespace Activity.Tests.Foundation
                 NumericalSerializer.Culture = programs;
             }
         }
+
+        [Fact]
+        public void TextWithAngleBracketsIsWrittenSoThatItReadsBackUnchanged()
+        {
+            var document = new System.Xml.XmlDocument();
+            document.LoadXml("<Note>a &lt; b &gt; c</Note>");
+            var output = new System.IO.StringWriter();
+            using (var writer = System.Xml.XmlWriter.Create(output, new System.Xml.XmlWriterSettings { OmitXmlDeclaration = true }))
+                SO_XML.WriteNodeAndChildrenExplicitly(writer, document.DocumentElement);
+
+            var read = new System.Xml.XmlDocument();
+            read.LoadXml(output.ToString());
+            Assert.Equal("a < b > c", read.DocumentElement.InnerText);
+        }
     }
 }
