@@ -11,6 +11,7 @@ namespace SO
     public class ScanUserInteractionOperation : UserInteractionBase<List<PointcloudMaybeMeshed>>
     {
         private readonly Scan m_scan;
+        private readonly System.Action<bool> m_scanFinishedHandler;
 
         public ScanUserInteractionOperation(string shortName, ViewUI viewUi, Scan scan) : base(scan.Name + "_ScanUIO", shortName, viewUi)
         {
@@ -19,8 +20,9 @@ namespace SO
             AddDependency(m_scan);
 
             ScannerControl.ScannerBecameBusy += viewUi.FireScannerBecameBusy;
-            // Anonymous lambda, so this subscription can never be removed.
-            ScannerControl.ScanFinished += _ => viewUi.FireScannerBecameAvailable();
+            // Kept in a field so Dispose removes the same delegate it added.
+            m_scanFinishedHandler = _ => viewUi.FireScannerBecameAvailable();
+            ScannerControl.ScanFinished += m_scanFinishedHandler;
 
             abortRequested += OnAbortRequested;
         }
@@ -42,6 +44,8 @@ namespace SO
             // Only the reference is dropped; the clouds belong to the scan and are not deleted
             // here.
             Result = null;
+            ScannerControl.ScannerBecameBusy -= Ui.FireScannerBecameBusy;
+            ScannerControl.ScanFinished -= m_scanFinishedHandler;
             base.Dispose(disposing);
         }
         

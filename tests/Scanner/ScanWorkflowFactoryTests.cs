@@ -86,6 +86,60 @@ namespace Activity.Tests.Scanner
         }
 
         /// <summary>
+        /// A Full impression project's workflow closed (disposed), then the next project's impression scanned: the
+        /// closed project's tabs hear nothing of the scanner (its user input steps stayed on the scanner's events).
+        /// </summary>
+        [Fact]
+        public void AClosedWorkflowsTabsHearNothingOfTheNextWorkflowsScan()
+        {
+            _ = VirtualScanner.Scanner;
+            VirtualScanner.Enable();
+            SO.ScannerInfo.DeviceInfo.CreateInstance(SystemSettings.Instance.CalibrationDirectory);
+            WavyScan().Write(Path.Combine(VirtualScanner.BaseDirectory, "2026-01-01-120000_UpperJaw_#A000000000000_ImpressionScan__0.PCM"));
+            string strategies = Path.Combine(ResourceDirectories.ResourcesDir.Path, "Strategy_custom.xml");
+            File.WriteAllText(strategies, "<Strategies><Strategy><Name>ImpressionScan</Name><MeasurementInstructions>[{\"spinAngle\":0,\"visibleToUser\":true,\"wedgeAngle\":45}]</MeasurementInstructions></Strategy></Strategies>");
+            NewScanWorkflow Workflow(string name, PresentationType lower)
+            {
+                string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "nsw-" + Guid.NewGuid().ToString("N"))).FullName;
+                var definition = new DentalDefinition { ScanMode = ScanModeTypes.FullImpression };
+                definition.Jaws.Upper.PresentationMode = PresentationType.Impression;
+                definition.Jaws.Lower.PresentationMode = lower;
+                return new NewScanWorkflow(new DentalProjectModel(name, "", new FolderPath(folder), definition, DentalProjectProvider.SelnoTia), null);
+            }
+            var heard = new List<string>();
+            var closed = Workflow("Case 11", PresentationType.Impression);
+            foreach (var view in closed.UserInteractionUserInterfaces)
+            {
+                view.ScannerBecameBusy += () => heard.Add(view.Name + " busy");
+                view.ScannerBecameAvailable += () => heard.Add(view.Name + " available");
+            }
+            closed.Dispose();
+
+            var next = Workflow("Case 12", PresentationType.NoScanData);
+            var scanned = new ManualResetEventSlim();
+            var tab = next.UserInteractionUserInterfaces.Single();
+            tab.BecamePossibleToStart += args => true;
+            tab.ScannerBecameBusy += () => { };
+            tab.ScannerBecameAvailable += () => { };
+            tab.GeometryAdded += geometry => { };
+            tab.GeometryRemoved += geometry => { };
+            tab.UserInteractionStarted += () => { };
+            tab.MeasurementStateChanged += state => { if (state.ToString() == "Scanned") scanned.Set(); };
+            try
+            {
+                next.Start();
+                Assert.True(scanned.Wait(60000));
+            }
+            finally
+            {
+                next.Dispose();
+                File.Delete(strategies);
+            }
+
+            Assert.Empty(heard);
+        }
+
+        /// <summary>
         /// A Full impression with the upper jaw presented as an impression and the lower one as a model: the model
         /// jaw's scan, offered when the workflow starts, is shown in the tooth presentation box with the picture of
         /// its target (the box had none for it, and its look-up threw).
