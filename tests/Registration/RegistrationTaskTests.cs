@@ -306,6 +306,39 @@ namespace Activity.Tests.Registration
             AssertRegistered(summary[2], lowerMotion);
         }
 
+        /// <summary>
+        /// A vestibular registration in two views run to its end: each viewer object tells whether
+        /// the view shows its scans (the vestibular scan, never hidden, said hidden before).
+        /// </summary>
+        [Fact]
+        public void EachViewerObjectOfAVestibularTaskSaysWhetherItsScansAreShown()
+        {
+            var desc = new VestScanRegistrationTaskDesc2V
+            {
+                AutoFinalize = true,
+                EnableAutoRegistration = true,
+                ExtraJawICPMode = VestScanRegistrationTaskDesc2V.ExtraJawICPModeEnum.BreakTies,
+                VestScan = Pcm("Vestibular", Identity()),
+                UpperJaw = Pcm("UpperJaw", Motion(), toX: 12),
+                LowerJaw = Pcm("LowerJaw", Motion().Inverse(), fromX: 8),
+            };
+            var task = new VestScanRegistrationTask2V(m_ui, desc);
+            RegistrationSummary summary = null;
+            task.TaskCompleted += (sender, s) => summary = s;
+            task.Start();
+            try
+            {
+                RunUntil(() => summary != null);
+                foreach (ViewerObject obj in new[] { task.GetViewerObject(0), task.GetViewerObject(1), task.GetViewerObject(2), task.SecView_UJObject, task.SecView_LJObject })
+                    foreach (int id in obj.ObjectIndices)
+                        Assert.Equal(obj.Owner.Objects[id].Visible, obj.Visible);
+            }
+            finally
+            {
+                task.Cleanup(false);
+            }
+        }
+
         [Fact]
         public void VestScanHoldingOnlyTheFrontsRegistersTheWholeJaws()
         {

@@ -40,10 +40,10 @@ namespace MultiViewRegistration
             m_bb                = new BoundingBox();
             m_enableColorBlending = true;
 
-            // Set through the properties so the viewer objects are hidden and recoloured before
-            // the indices are added; at that point the list is still empty, so nothing is sent to
-            // the viewer yet.
-            Visible				= false;
+            // Set through the properties before the indices are added, while the list is still
+            // empty, so nothing is sent to the viewer: its scans stay shown as imported, and the
+            // callers set the colour.
+            Visible				= true;
             Color				= (int)0x00ffffff;
 
 	        m_objectIndices.AddRange(indices);
