@@ -362,8 +362,7 @@ namespace SO
 
         /// <summary>
         /// Moves Finished back to Working without reverting this item's own result, then blocks
-        /// until every successor is Virgin. Invalidated is not null-checked here, so at least one
-        /// subscriber must exist.
+        /// until every successor is Virgin. An item without successors has nothing to withdraw.
         /// </summary>
         protected void ReenterWorkingStateAndWithdrawFinishedWork()
         {
@@ -377,7 +376,7 @@ namespace SO
                 else { return; }
             }
             // Withdraw "Finished" work step by step; start with successors
-            Invalidated(this);
+            Invalidated?.Invoke(this);
             m_logger.Info(Name + " waiting for " + string.Join(", ", m_successors.Select(e => e.Name)) + " to revert");
             WaitUntilItemsAreVirgin(m_successors);
         }
