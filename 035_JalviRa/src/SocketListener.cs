@@ -115,8 +115,9 @@ namespace JalviRa
          // ignore if already listening.
          if(IsListening) return;
 
-         // flag that we're starting.
+         // flag that we're starting; a stop requested before the thread runs is kept.
          myStartRequested = true;
+         IsToKeepListening = true;
 
          // make a thread to handle listening so we can return from this function. And start it.
          myListeningThread = new Thread(this.StartListening);
@@ -130,7 +131,6 @@ namespace JalviRa
       /// </summary>
       private void StartListening()
       {
-         IsToKeepListening = true;
          myListentingStateValid.Reset();
          startListeningLoop();        // function that will actually handle "listening."
       }
@@ -218,8 +218,9 @@ namespace JalviRa
                // Starts waiting for a connection; the callback function is called when one arrives.
                listener.BeginAccept(onAccept, listener);
 
-               // wait until a connection is made.
-               myAllDone.WaitOne();
+               // wait until a connection is made, unless a stop came before the Reset above.
+               if(IsToKeepListening == true)
+                  myAllDone.WaitOne();
             }
             while(IsToKeepListening == true);
 

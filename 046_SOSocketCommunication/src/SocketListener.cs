@@ -72,6 +72,8 @@ namespace SO.SocketCommunication
             }
 
             m_startRequested = true;
+            // Set here, so a stop requested before the thread runs is kept.
+            IsToKeepListening = true;
 
             Thread listenerThread = new Thread(StartListening)
             {
@@ -85,8 +87,6 @@ namespace SO.SocketCommunication
 
         private void StartListening()
         {
-            IsToKeepListening = true;
-
             /*
              * Reducing a signal's state means that it now becomes an unsignalled state, which in turn means that when we 
              * constantly call WaitOne (to determine the state) after starting this thread, we will then be blocked until 
@@ -219,7 +219,9 @@ namespace SO.SocketCommunication
                     }
 
                     localListener.BeginAccept(new AsyncCallback(OnAccept), localListener);
-                    m_allDone.WaitOne();
+                    // A stop that came before the Reset above is not waited for.
+                    if (IsToKeepListening)
+                        m_allDone.WaitOne();
                 }
                 while (IsToKeepListening);
 

@@ -75,6 +75,23 @@ namespace Activity.Tests.Automation
 		}
 
 		[Fact]
+		public void StandbyListenerStoppedRightAfterItsStartEnds()
+		{
+			var probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			for (int i = 0; i < 1000; i++)
+			{
+				var communicator = new ProjectCommunicator("127.0.0.1", port, new Client());
+				communicator.Start();
+				var stop = new Thread(() => ((IDisposable)communicator).Dispose()) { IsBackground = true };
+				stop.Start();
+				Assert.True(stop.Join(5000), "stop " + i + " did not end");
+			}
+		}
+
+		[Fact]
 		public void ReplyOnAnAcceptedSocketReachesThePeer()
 		{
 			var listener = new TcpListener(IPAddress.Loopback, 0);
