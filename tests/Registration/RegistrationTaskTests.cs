@@ -285,25 +285,31 @@ namespace Activity.Tests.Registration
             AssertRegistered(summary[1], Motion());
         }
 
-        [Fact]
-        public void VestScanTwoViewsRegistersBothJawsToTheVestibularScan()
+        /// <summary>
+        /// A vestibular scan in two views with the upper jaw moved by Motion() and the lower jaw by
+        /// its inverse, each overlapping the vestibular scan on one side.
+        /// </summary>
+        private VestScanRegistrationTaskDesc2V VestScanTwoViews()
         {
-            var desc = new VestScanRegistrationTaskDesc2V
+            return new VestScanRegistrationTaskDesc2V
             {
                 AutoFinalize = true,
                 EnableAutoRegistration = true,
                 ExtraJawICPMode = VestScanRegistrationTaskDesc2V.ExtraJawICPModeEnum.BreakTies,
                 VestScan = Pcm("Vestibular", Identity()),
                 UpperJaw = Pcm("UpperJaw", Motion(), toX: 12),
+                LowerJaw = Pcm("LowerJaw", Motion().Inverse(), fromX: 8),
             };
-            Matrix4f lowerMotion = Motion().Inverse();
-            desc.LowerJaw = Pcm("LowerJaw", lowerMotion, fromX: 8);
+        }
 
-            RegistrationSummary summary = Complete(new VestScanRegistrationTask2V(m_ui, desc));
+        [Fact]
+        public void VestScanTwoViewsRegistersBothJawsToTheVestibularScan()
+        {
+            RegistrationSummary summary = Complete(new VestScanRegistrationTask2V(m_ui, VestScanTwoViews()));
 
             Assert.True(summary[0].HasRegSucceeded);
             AssertRegistered(summary[1], Motion());
-            AssertRegistered(summary[2], lowerMotion);
+            AssertRegistered(summary[2], Motion().Inverse());
         }
 
         /// <summary>
@@ -313,16 +319,7 @@ namespace Activity.Tests.Registration
         [Fact]
         public void EachViewerObjectOfAVestibularTaskSaysWhetherItsScansAreShown()
         {
-            var desc = new VestScanRegistrationTaskDesc2V
-            {
-                AutoFinalize = true,
-                EnableAutoRegistration = true,
-                ExtraJawICPMode = VestScanRegistrationTaskDesc2V.ExtraJawICPModeEnum.BreakTies,
-                VestScan = Pcm("Vestibular", Identity()),
-                UpperJaw = Pcm("UpperJaw", Motion(), toX: 12),
-                LowerJaw = Pcm("LowerJaw", Motion().Inverse(), fromX: 8),
-            };
-            var task = new VestScanRegistrationTask2V(m_ui, desc);
+            var task = new VestScanRegistrationTask2V(m_ui, VestScanTwoViews());
             RegistrationSummary summary = null;
             task.TaskCompleted += (sender, s) => summary = s;
             task.Start();
