@@ -68,18 +68,28 @@ namespace Activity.Tests.Devices
             }
         }
 
-        [Fact]
-        public void MotorConfigLinesMayEndInAComment()
+        /// <summary>
+        /// A motor config file with one parameter set TEST: four axes with every item 1, each axis
+        /// line ending in the given text, and twelve speed lines.
+        /// </summary>
+        private static string MotorConfigFile(System.Func<int, string> axisLineEnd)
         {
             string[] items = { "vmin", "vmax", "amax", "vmin_ref", "vmax_ref", "amax_ref", "ref_step", "ref_diff", "axistype", "gear_ratio",
                                "steps_per_rev", "a_threshold", "is_v0", "is_agtat", "is_aleat", "rm", "refconf", "stepparameter", "puldiv", "rmpdiv" };
             var text = new StringBuilder("MOTORPARAMETER=TEST;\n");
             for (int axis = 0; axis < 4; axis++)
-                text.Append("ACHSE=" + axis + "; " + string.Join(" ", items.Select(i => i + "=1;")) + " // axis " + axis + "\n");
+                text.Append("ACHSE=" + axis + "; " + string.Join(" ", items.Select(i => i + "=1;")) + axisLineEnd(axis) + "\n");
             for (int n = 0; n < 12; n++)
                 text.AppendFormat("vmin{0:00}=1; vmax{0:00}=1; amax{0:00}=1;\n", n);
             var file = Path.GetTempFileName();
             File.WriteAllText(file, text.ToString());
+            return file;
+        }
+
+        [Fact]
+        public void MotorConfigLinesMayEndInAComment()
+        {
+            var file = MotorConfigFile(axis => " // axis " + axis);
 
             List<MotorParameterSet> sets = MotorParameterSetReader.ReadDefinedSets(new FilePath(file));
 
@@ -90,15 +100,7 @@ namespace Activity.Tests.Devices
         [Fact]
         public void ParameterSetsReadTwiceFromTheSameFileAreEqual()
         {
-            string[] items = { "vmin", "vmax", "amax", "vmin_ref", "vmax_ref", "amax_ref", "ref_step", "ref_diff", "axistype", "gear_ratio",
-                               "steps_per_rev", "a_threshold", "is_v0", "is_agtat", "is_aleat", "rm", "refconf", "stepparameter", "puldiv", "rmpdiv" };
-            var text = new StringBuilder("MOTORPARAMETER=TEST;\n");
-            for (int axis = 0; axis < 4; axis++)
-                text.Append("ACHSE=" + axis + "; " + string.Join(" ", items.Select(i => i + "=1;")) + "\n");
-            for (int n = 0; n < 12; n++)
-                text.AppendFormat("vmin{0:00}=1; vmax{0:00}=1; amax{0:00}=1;\n", n);
-            var file = Path.GetTempFileName();
-            File.WriteAllText(file, text.ToString());
+            var file = MotorConfigFile(axis => "");
 
             var first = Assert.Single(MotorParameterSetReader.ReadDefinedSets(new FilePath(file)));
             var second = Assert.Single(MotorParameterSetReader.ReadDefinedSets(new FilePath(file)));
