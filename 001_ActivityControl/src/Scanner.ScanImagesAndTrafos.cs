@@ -509,8 +509,8 @@ namespace ActivityControl
                                 Viewer3DControl.UseInvokeRequired = false;
                                 break;
                             case MeasurementContext.Rescan:
-                                // Only the last import of the batch clears the viewer, so earlier
-                                // meshes from this batch are replaced by the final one.
+                                // Only the last import of the batch centres the view (the flag is
+                                // bCenterView); the earlier meshes of the batch stay in the viewer.
                                 bool cleanViewer = (i == imports.Length - 1);
                                 Viewer3DControl.UseInvokeRequired = true;
                                 ImportMeshIntoViewerControl(path, cleanViewer, color);

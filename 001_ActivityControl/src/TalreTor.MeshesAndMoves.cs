@@ -179,9 +179,9 @@ namespace ActivityControl
                 int subtrahendPointCount;
                 int subtrahendTriangleCount;
 
-                // The return value of the import is not checked; the counts and arrays it produces
-                // go straight to the native call.
-                ImportSTLMesh(subtrahendFileName, out subtrahendPointCount, out subtrahendTriangleCount, out pSubtrahendPoints, out pSubtrahendTriangles);
+                // A file that can't be read ends the subtraction before the native call.
+                if (ImportSTLMesh(subtrahendFileName, out subtrahendPointCount, out subtrahendTriangleCount, out pSubtrahendPoints, out pSubtrahendTriangles) != 0)
+                    return 0;
 
                 PagodaLibWrapper.PAGRetVal ret = PagodaLibWrapper.PAGDLL_AddMeshData((int)subtrahendPointCount, 
                                                                                      (int)subtrahendTriangleCount,
@@ -204,7 +204,8 @@ namespace ActivityControl
                 int minuendPointCount, minuendTriangleCount;
 
 
-                ImportSTLMesh(minuendFileName, out minuendPointCount, out minuendTriangleCount, out pMinuendPoints, out pMinuendTriangles);
+                if (ImportSTLMesh(minuendFileName, out minuendPointCount, out minuendTriangleCount, out pMinuendPoints, out pMinuendTriangles) != 0)
+                    return 0;
 
                 ret = PagodaLibWrapper.PAGDLL_AddMeshData(minuendPointCount,
                                                     minuendTriangleCount,

@@ -93,15 +93,14 @@ namespace SO_Text
 					int valueSeparatorLoc, decSepLoc;
 					do
 					{
-						if (hasDecimalSeparator)
+						if (hasDecimalSeparator && (decimalSeparator == valueSeparator))
 						{
 							decSepLoc = expressionToParse.IndexOf(decimalSeparator, prevValueSeparatorLoc + 1);
 							if (0 > decSepLoc)
 								break;
-							// In decimal mode the value separator is searched only after the next
-							// decimal separator. With "," as both separators, "1,5,2,5" splits
-							// into 1.5 and 2.5. A value without a decimal separator ends the loop,
-							// and later values are lost.
+							// Where both separators are the same, the value separator is searched
+							// only after the next decimal separator, so "1,5,2,5" splits into 1.5
+							// and 2.5. A value without a decimal separator then ends the loop.
 							valueSeparatorLoc = (null == valueSeparator) ? -1 : expressionToParse.IndexOf(valueSeparator, decSepLoc + 1);
 						}
 						else

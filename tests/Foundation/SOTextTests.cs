@@ -12,6 +12,8 @@ namespace Activity.Tests.Foundation
             Assert.Equal(new[] { 1.5, 2.25 }, NumericalParser.ParseAllFloatingPointValues("1,5;2,25", ",", ";"));
             Assert.Equal(new[] { 1.5, 2.25 }, NumericalParser.ParseAllFloatingPointValues("1.5 2.25", ".", " "));
             Assert.Equal(new[] { 3, 4 }, NumericalParser.ParseAllIntegerValues("3;4", ";"));
+            Assert.Equal(new[] { 1.5, 2, 3.5 }, NumericalParser.ParseAllFloatingPointValues("1.5;2;3.5", ".", ";"));
+            Assert.Equal(new[] { 1.5, 2.5 }, NumericalParser.ParseAllFloatingPointValues("1,5,2,5", ",", ","));
         }
 
         [Fact]

@@ -183,7 +183,7 @@ namespace ActivityGUIElements.FlatGUI.Layout.Utils
             {
                 // IsSmallerThan is true if either dimension is short, so both dimensions are set
                 // to content plus padding, including the one that already fitted.
-                control.Size = Size.Subtract(Size.Add(controlsContentSize, minimumPadding.ToSize()), minimumPadding.Size);
+                control.Size = Size.Add(controlsContentSize, minimumPadding.ToSize());
                 controlSize = Size.Add(controlsContentSize, minimumPadding.ToSize());
             }
             // apply padding dictated by containated controls placement
@@ -192,12 +192,11 @@ namespace ActivityGUIElements.FlatGUI.Layout.Utils
         }
 
         /// <summary>
-        /// Enlarges only: if usableArea fits in both dimensions, paddingAddition stays default, so
-        /// ClientSize is still assigned an empty size.
+        /// Enlarges only: if usableArea fits in both dimensions, the client size stays as it is.
         /// </summary>
         public static  void ResizeClientArea(this Control control, Size usableArea, bool keepPaddingOnEnlarge)
         {
-            Size clientArea = control.FixedClientSize(), paddingAddition = default;
+            Size clientArea = control.FixedClientSize(), paddingAddition = control.ClientSize;
 
             if (usableArea.Width > clientArea.Width ||
                 usableArea.Height > clientArea.Height)
