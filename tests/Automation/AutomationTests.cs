@@ -47,13 +47,20 @@ namespace Activity.Tests.Automation
 			Assert.Equal(expected, CliCommandDeterminator.recognizeCommandFromCommandLineArguments(args));
 		}
 
-		[Fact]
-		public void DentalProjectSentOverLoopbackReachesTheClient()
+		/// <summary>A loopback port that was free a moment ago.</summary>
+		internal static int FreeLoopbackPort()
 		{
 			var probe = new TcpListener(IPAddress.Loopback, 0);
 			probe.Start();
 			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
 			probe.Stop();
+			return port;
+		}
+
+		[Fact]
+		public void DentalProjectSentOverLoopbackReachesTheClient()
+		{
+			int port = FreeLoopbackPort();
 
 			if (SO_Reflection.SO_App.Current == null)
 				new SO_Reflection.SO_ActivityApp(new FolderPath(Path.GetTempPath()));
@@ -77,10 +84,7 @@ namespace Activity.Tests.Automation
 		[Fact]
 		public void StandbyListenerStoppedRightAfterItsStartEnds()
 		{
-			var probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
+			int port = FreeLoopbackPort();
 			for (int i = 0; i < 1000; i++)
 			{
 				var communicator = new ProjectCommunicator("127.0.0.1", port, new Client());

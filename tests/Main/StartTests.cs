@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Threading;
@@ -64,10 +62,7 @@ namespace Activity.Tests.Main
         [Fact]
         public void WindowLoadWorkRunsOnceWhenLoadComesAgain()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            int port = Automation.AutomationTests.FreeLoopbackPort();
             // A start without arguments, with standby on.
             const BindingFlags Static = BindingFlags.NonPublic | BindingFlags.Static;
             typeof(MainWindow).GetField("myStartupDentalProjectFile", Static).SetValue(null, null);
@@ -141,10 +136,7 @@ namespace Activity.Tests.Main
         public void BeginStandbyGoesIntoStandbyOnTheWindowsOwnThreadOnly()
         {
             const BindingFlags Members = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static;
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            int port = Automation.AutomationTests.FreeLoopbackPort();
             bool wasStandbyEnabled = UserSettings.Default.EnableStandby;
             uint previousPort = Tools.Settings.StandbyPort;
             object previousInstance = typeof(MainWindow).GetField("ourInstance", Members).GetValue(null);
